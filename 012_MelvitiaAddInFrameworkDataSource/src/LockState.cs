@@ -1,0 +1,14 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
+{
+    using System.CodeDom.Compiler;
+    
+    [GeneratedCode("PipelineBuilder", "1.0.0.0")]
+    public enum LockState
+    {
+        LockingNotSupported,
+        Unknown,
+        NotLocked,
+        LockedByMe,
+        LockedByOther,
+    }
+}

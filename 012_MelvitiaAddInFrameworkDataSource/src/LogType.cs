@@ -1,0 +1,15 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
+{
+    using System.CodeDom.Compiler;
+    
+    [GeneratedCode("PipelineBuilder", "1.0.0.0")]
+    public enum LogType
+    {
+        Verbose,
+        Debug,
+        Information,
+        Warning,
+        Error,
+        Fatal,
+    }
+}

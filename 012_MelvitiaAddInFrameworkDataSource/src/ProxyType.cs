@@ -1,0 +1,12 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
+{
+    using System.CodeDom.Compiler;
+    
+    [GeneratedCode("PipelineBuilder", "1.0.0.0")]
+    public enum ProxyType
+    {
+        None,
+        Windows,
+        Manual,
+    }
+}

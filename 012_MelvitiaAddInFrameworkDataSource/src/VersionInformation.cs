@@ -1,0 +1,16 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
+{
+    using System.CodeDom.Compiler;
+    
+    [GeneratedCode("PipelineBuilder", "1.0.0.0")]
+    public enum VersionInformation
+    {
+        Unknown,
+        VersionInformationNotSupported,
+        NoMatch,
+        OlderVersion,
+        LatestVersion,
+        ModifiedLatestVersion,
+        ModifiedOlderVersion,
+    }
+}

@@ -1,0 +1,20 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
+{
+    using System.CodeDom.Compiler;
+    
+    
+    [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+    public class BridgeOperationAddInAdapter
+    {
+        
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation contract)
+        {
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation)(contract));
+        }
+        
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation view)
+        {
+            return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation)(view));
+        }
+    }
+}

@@ -1,0 +1,52 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
+{
+    using System;
+    using System.AddIn.Pipeline;
+    using System.CodeDom.Compiler;
+    
+    using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
+    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix;
+    
+    
+    [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+    public class IVelvaNixContractToViewAddInAdapter : ViewType
+    {
+        private ContractType _contract;
+        
+        private ContractHandle _handle;
+        
+        public IVelvaNixContractToViewAddInAdapter(ContractType contract)
+        {
+            this._contract = contract;
+            this._handle = new ContractHandle(contract);
+        }
+        
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.VelvaNixInformation ProviderInformation
+        {
+            get
+            {
+                return VelvaNixInformationAddInAdapter.ContractToViewAdapter(this._contract.ProviderInformation);
+            }
+        }
+        
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] ExecuteMethod(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, string method, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] parameters)
+        {
+            return KeyValuePairArrayAddInAdapter.ContractToViewAdapter(this._contract.ExecuteMethod(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), method, KeyValuePairArrayAddInAdapter.ViewToContractAdapter(parameters)));
+        }
+        
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[] GetItemsByPaths(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] paths)
+        {
+            return ItemArrayAddInAdapter.ContractToViewAdapter(this._contract.GetItemsByPaths(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), RelativePathArrayAddInAdapter.ViewToContractAdapter(paths)));
+        }
+        
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation GetVersionInformation(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item item, string localFileName, System.DateTime createDate, System.DateTime originalLastModifiedDate, System.DateTime currentLastModifiedDate, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] propertiesFromDownload)
+        {
+            return VersionInformationAddInAdapter.ContractToViewAdapter(this._contract.GetVersionInformation(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), ItemAddInAdapter.ViewToContractAdapter(item), localFileName, createDate, originalLastModifiedDate, currentLastModifiedDate, KeyValuePairArrayAddInAdapter.ViewToContractAdapter(propertiesFromDownload)));
+        }
+        
+        internal ContractType GetSourceContract()
+        {
+            return this._contract;
+        }
+    }
+}

@@ -1,0 +1,48 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
+{
+	using System;
+	using System.AddIn.Pipeline;
+	using System.CodeDom.Compiler;
+
+	using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
+	using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix;
+
+	[GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+	public class IVelvaNixViewToContractAddInAdapter : ContractBase, ContractType
+	{
+		private ViewType _view;
+
+		public IVelvaNixViewToContractAddInAdapter(ViewType view)
+		{
+			this._view = view;
+		}
+
+		public global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.VelvaNixInformation ProviderInformation
+		{
+			get
+			{
+				return VelvaNixInformationAddInAdapter.ViewToContractAdapter(this._view.ProviderInformation);
+			}
+		}
+
+		public virtual global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] ExecuteMethod(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, string method, global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] parameters)
+		{
+			return KeyValuePairArrayAddInAdapter.ViewToContractAdapter(this._view.ExecuteMethod(ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext), method, KeyValuePairArrayAddInAdapter.ContractToViewAdapter(parameters)));
+		}
+
+		public virtual global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract[] GetItemsByPaths(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePath[] paths)
+		{
+			return ItemArrayAddInAdapter.ViewToContractAdapter(this._view.GetItemsByPaths(ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext), RelativePathArrayAddInAdapter.ContractToViewAdapter(paths)));
+		}
+
+		public virtual global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation GetVersionInformation(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract item, string localFileName, System.DateTime createDate, System.DateTime originalLastModifiedDate, System.DateTime currentLastModifiedDate, global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] propertiesFromDownload)
+		{
+			return VersionInformationAddInAdapter.ViewToContractAdapter(this._view.GetVersionInformation(ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext), ItemAddInAdapter.ContractToViewAdapter(item), localFileName, createDate, originalLastModifiedDate, currentLastModifiedDate, KeyValuePairArrayAddInAdapter.ContractToViewAdapter(propertiesFromDownload)));
+		}
+
+		internal ViewType GetSourceView()
+		{
+			return this._view;
+		}
+	}
+}

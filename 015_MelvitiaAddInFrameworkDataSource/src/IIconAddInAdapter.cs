@@ -1,0 +1,6 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.AddIn.Pipeline;
+using DataSourceContracts = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts;
+using DataSourceViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews;namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters{[System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+public class IIconAddInAdapter{ internal static DataSourceViews.V1500.IIcon ContractToViewAdapter(DataSourceContracts.ProviderContracts.Icon.IIconContract contract){if ((contract == null)) {return null;}if (((System.Runtime.Remoting.RemotingServices.IsObjectOutOfAppDomain(contract) == false) 
+            && contract.GetType().Equals(typeof(IIconViewToContractAddInAdapter)))) {return ((IIconViewToContractAddInAdapter)(contract)).GetSourceView();}else {return new IIconContractToViewAddInAdapter(contract);}}internal static DataSourceContracts.ProviderContracts.Icon.IIconContract ViewToContractAdapter(DataSourceViews.V1500.IIcon view){if ((view == null)) {return null;}if ((view.GetType().Equals(typeof(IIconContractToViewAddInAdapter)) == true)) {return ((IIconContractToViewAddInAdapter)(view)).GetSourceContract();}else {return new IIconViewToContractAddInAdapter(view);}}}
+}

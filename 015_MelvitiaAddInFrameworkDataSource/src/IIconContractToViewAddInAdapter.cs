@@ -1,0 +1,5 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.AddIn.Pipeline;
+using DataSourceContracts = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts;
+using DataSourceViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews;namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters{[System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+public class IIconContractToViewAddInAdapter : DataSourceViews.V1500.IIcon{private DataSourceContracts.ProviderContracts.Icon.IIconContract _contract;private ContractHandle _handle;static IIconContractToViewAddInAdapter(){}public IIconContractToViewAddInAdapter(DataSourceContracts.ProviderContracts.Icon.IIconContract contract){this._contract = contract; this._handle = new ContractHandle(contract);}public byte[] Content{get {return this._contract.Content;}}public DataSourceViews.V1500.IconFile File{get {return ProviderAdapters.IconFileAddInAdapter.ContractToViewAdapter(this._contract.File);}}internal DataSourceContracts.ProviderContracts.Icon.IIconContract GetSourceContract(){return this._contract;}}
+}

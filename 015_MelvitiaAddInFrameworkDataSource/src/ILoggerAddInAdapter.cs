@@ -1,0 +1,6 @@
+using System;using System.Collections.Generic;using System.Linq;using System.Text;using System.AddIn.Pipeline;
+using DataSourceContracts = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts;
+using DataSourceViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews;namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters{[System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+public class ILoggerAddInAdapter{ internal static DataSourceViews.V1500.ILogger ContractToViewAdapter(DataSourceContracts.CoreContracts.Logger.ILogger contract){if ((contract == null)) {return null;}if (((System.Runtime.Remoting.RemotingServices.IsObjectOutOfAppDomain(contract) == false) 
+            && contract.GetType().Equals(typeof(ILoggerViewToContractAddInAdapter)))) {return ((ILoggerViewToContractAddInAdapter)(contract)).GetSourceView();}else {return new ILoggerContractToViewAddInAdapter(contract);}}internal static DataSourceContracts.CoreContracts.Logger.ILogger ViewToContractAdapter(DataSourceViews.V1500.ILogger view){if ((view == null)) {return null;}if ((view.GetType().Equals(typeof(ILoggerContractToViewAddInAdapter)) == true)) {return ((ILoggerContractToViewAddInAdapter)(view)).GetSourceContract();}else {return new ILoggerViewToContractAddInAdapter(view);}}}
+}

@@ -1,0 +1,20 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
+{
+    using System.CodeDom.Compiler;
+    
+    
+    [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+    public class UploadedItemStatusAddInAdapter
+    {
+        
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus contract)
+        {
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus)(contract));
+        }
+        
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus view)
+        {
+            return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus)(view));
+        }
+    }
+}

@@ -1,0 +1,20 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
+{
+    using System.CodeDom.Compiler;
+    
+    
+    [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+    public class VersionInformationAddInAdapter
+    {
+        
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation contract)
+        {
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation)(contract));
+        }
+        
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation view)
+        {
+            return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation)(view));
+        }
+    }
+}

@@ -1,0 +1,10 @@
+#if !NET461
+namespace System.Runtime.CompilerServices
+{
+    [AttributeUsage(AttributeTargets.Module, AllowMultiple = false, Inherited = false)]
+    internal sealed partial class RefSafetyRulesAttribute : Attribute
+    {
+        public RefSafetyRulesAttribute(int f) => Version = f;
+    }
+}
+#endif

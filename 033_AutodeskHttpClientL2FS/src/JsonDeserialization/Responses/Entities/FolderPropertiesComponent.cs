@@ -1,0 +1,15 @@
+namespace Autodesk.HttpClient.L2FS.JsonDeserialization.Responses.Entities
+{
+    /// <summary>
+    /// Folder-only component holding the number of children.
+    /// </summary>
+    internal class FolderPropertiesComponent
+    {
+        public FolderPropertiesComponent(int childCount)
+        {
+            ChildCount = childCount;
+        }
+
+        public int ChildCount { get; }
+    }
+}

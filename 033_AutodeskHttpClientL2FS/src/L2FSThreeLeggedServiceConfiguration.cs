@@ -1,0 +1,11 @@
+using Autodesk.HttpClient.Common.ServiceConfiguration;
+
+namespace Autodesk.HttpClient.L2FS
+{
+    /// <summary>
+    /// A 3-legged service configuration for the L2FS service.
+    /// </summary>
+    public sealed class L2FSThreeLeggedServiceConfiguration : ThreeLeggedServiceConfiguration
+    {
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+
+namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge
+{
+    /// <summary>
+    /// Type of bridge operation.
+    /// </summary>
+    [Serializable]
+    public enum BridgeOperation
+    {
+        /// <summary>
+        /// Velvanix will be asked about whether an item should be uploaded to the source provider.
+        /// </summary>
+        Upload,
+        /// <summary>
+        /// Velvanix will be asked for the local state of an item.
+        /// </summary>
+        GetLocalState
+    }
+}

@@ -1,0 +1,23 @@
+namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters
+{
+using System.CodeDom.Compiler;
+using System.AddIn.Pipeline;
+using contractv2_System_AddIn = System.AddIn.Contract;
+using hostview_AddInFramework_DataSourceProviders_HostViews_V1500 = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
+using contractv1_Framework_DataSource_Pipeline_DataSourceProviderContracts_ProviderContracts_DriveDataSource = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
+
+
+[GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
+public class IdentifierAndItemKeyValuePairHostAdapter
+{
+	public static hostview_AddInFramework_DataSourceProviders_HostViews_V1500.IdentifierAndItemKeyValuePair ContractToViewAdapter(contractv1_Framework_DataSource_Pipeline_DataSourceProviderContracts_ProviderContracts_DriveDataSource.IdentifierAndItemKeyValuePair contract)
+	{
+		return new hostview_AddInFramework_DataSourceProviders_HostViews_V1500.IdentifierAndItemKeyValuePair(IdentifierHostAdapter.ContractToViewAdapter(contract.Key), ItemHostAdapter.ContractToViewAdapter(contract.Value));
+	}
+	
+	public static contractv1_Framework_DataSource_Pipeline_DataSourceProviderContracts_ProviderContracts_DriveDataSource.IdentifierAndItemKeyValuePair ViewToContractAdapter(hostview_AddInFramework_DataSourceProviders_HostViews_V1500.IdentifierAndItemKeyValuePair view)
+	{
+		return new contractv1_Framework_DataSource_Pipeline_DataSourceProviderContracts_ProviderContracts_DriveDataSource.IdentifierAndItemKeyValuePair(IdentifierHostAdapter.ViewToContractAdapter(view.Key), ItemHostAdapter.ViewToContractAdapter(view.Value));
+	}
+}
+}

@@ -1,0 +1,7 @@
+namespace Autodesk.Model.Results
+{
+    public class CreateChecksumResult : Result
+    {
+       public long ThreadNumber;
+    }
+}

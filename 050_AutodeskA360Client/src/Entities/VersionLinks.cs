@@ -1,0 +1,10 @@
+using Newtonsoft.Json;
+
+namespace Autodesk.A360.Client.Entities
+{
+    public class VersionLinks
+    {
+        [JsonProperty("self")]
+        public string Self { get; set; }
+    }
+}

@@ -1,0 +1,11 @@
+using Melvitia.Common.Contracts.FileSystem.Remote;
+using System;
+
+namespace Melvitia.RemoteFileSystem.AccDocs
+{
+    /// <summary>
+    /// Pairs the sync folder that failed with the exception that stopped it, so one folder's
+    /// failure can be reported without the others.
+    /// </summary>
+    internal sealed record FailedSyncResponse(FileSystemId SyncFolderId, Exception Exception) : IFailedSyncResponse;
+}

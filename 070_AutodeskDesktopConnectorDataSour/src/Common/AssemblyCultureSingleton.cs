@@ -1,0 +1,8 @@
+using Autodesk.Common.Globalize;
+
+namespace Autodesk.DesktopConnector.DataSources.API.Common
+{
+    internal class AssemblyCultureSingleton : AppDomainCultureSingletonBase<AssemblyCultureSingleton>
+    {
+    }
+}

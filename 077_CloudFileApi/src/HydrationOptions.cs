@@ -1,0 +1,10 @@
+namespace CloudFileApi
+{
+    /// <summary>
+    /// Per-request hydration options.
+    /// </summary>
+    public class HydrationOptions
+    {
+        public bool CheckPinnedStatus { get; set; }
+    }
+}

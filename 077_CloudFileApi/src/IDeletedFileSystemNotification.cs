@@ -1,0 +1,10 @@
+namespace CloudFileApi
+{
+	public interface IDeletedFileSystemNotification : IFileSystemNotification
+	{
+		/// <summary>
+		/// Source tells a placeholder callback apart from a folder-monitor event.
+		/// </summary>
+		IFileSystemNotification.NotificationSource Source { get; }
+	}
+}

@@ -1,0 +1,27 @@
+using Melvitia.Common.Contracts.Currency;
+using System;
+
+namespace CloudFileApi
+{
+	public interface IFileSystemNotificationFactory
+	{
+		ICreatedFileSystemNotification CreateCreatedFileSystemNotification(string path, string name, long fileId, ProcessInfo processInfo);
+
+		IModifiedFileSystemNotification CreateModifiedFileSystemNotification(string path, string name, long fileId, bool contentChanged, DateTimeOffset? lastModified, ProcessInfo processInfo);
+
+		/// <summary>
+		/// Only the Moved and Deleted notifications record a source. Moved carries both the old and
+		/// new path, name and file id.
+		/// </summary>
+		IMovedFileSystemNotification CreateMovedFileSystemNotification(string path, string name, long fileId, string oldPath, string oldName, long oldFileId, IFileSystemNotification.NotificationSource source, ProcessInfo processInfo);
+
+		IDeletedFileSystemNotification CreateDeletedFileSystemNotification(string path, string name, long fileId, IFileSystemNotification.NotificationSource source, ProcessInfo processInfo);
+
+		/// <summary>
+		/// Opened and Closed take the same arguments as Created and carry no extra state.
+		/// </summary>
+		IOpenedFileSystemNotification CreateOpenedFileSystemNotification(string path, string name, long fileId, ProcessInfo processInfo);
+
+		IClosedFileSystemNotification CreateClosedFileSystemNotification(string path, string name, long fileId, ProcessInfo processInfo);
+	}
+}

@@ -1,0 +1,63 @@
+using FileSystemMonitor.Service.Sdk;
+using System.Collections.Generic;
+
+namespace Melvitia.Server.WorkspaceMonitor
+{
+    public class GlobalProcessFilters
+    {
+        /// <summary>
+        /// A null filters argument gives the same empty filters as the parameterless constructor,
+        /// with files without an extension allowed.
+        /// </summary>
+        public GlobalProcessFilters(FileSystemMonitorService.GlobalProcessFilters filters)
+        {
+            this.FileExtensions = filters != null ? new HashSet<string>(filters.FileExtensions) : new HashSet<string>();
+            this.FileNames = filters != null ? new HashSet<string>(filters.FileNames) : new HashSet<string>();
+            this.FileNameContains = filters != null ? new HashSet<string>(filters.FileNameContains) : new HashSet<string>();
+            this.PathContains = filters != null ? new HashSet<string>(filters.PathContains) : new HashSet<string>();
+            this.AllowFilesWithoutExtension = filters != null ? filters.AllowFilesWithoutExtension : true;
+        }
+
+        public GlobalProcessFilters()
+        {
+            this.FileExtensions = new HashSet<string>();
+            this.FileNames = new HashSet<string>();
+            this.FileNameContains = new HashSet<string>();
+            this.PathContains = new HashSet<string>();
+            this.AllowFilesWithoutExtension = true;
+        }
+
+        public HashSet<string> FileExtensions { get; private set; }
+        public HashSet<string> FileNames { get; private set; }
+        public HashSet<string> FileNameContains { get; private set; }
+        public HashSet<string> PathContains { get; private set; }
+        public bool AllowFilesWithoutExtension { get; private set; }
+
+        public override bool Equals(object obj)
+        {
+            var filters = obj as GlobalProcessFilters;
+            if (filters == null)
+            {
+                return false;
+            }
+
+            // HashSet.Equals compares references, so two instances are only equal when they share
+            // the same set objects, even if the contents match.
+            return this.FileExtensions.Equals(filters.FileExtensions) &&
+                   this.FileNames.Equals(filters.FileNames) &&
+                   this.FileNameContains.Equals(filters.FileNameContains) &&
+                   this.PathContains.Equals(filters.PathContains) &&
+                   this.AllowFilesWithoutExtension == filters.AllowFilesWithoutExtension;
+        }
+
+        public override int GetHashCode()
+        {
+            return this.FileExtensions.GetHashCode() + 
+                    this.FileNames.GetHashCode() +
+                    this.FileNameContains.GetHashCode() +
+                    this.PathContains.GetHashCode() +
+                    this.AllowFilesWithoutExtension.GetHashCode();
+        }
+    }
+
+}

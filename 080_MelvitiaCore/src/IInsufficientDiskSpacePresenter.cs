@@ -1,0 +1,10 @@
+namespace Melvitia.Core
+{
+    /// <summary>
+    /// Shows the user that there is not enough disk space.
+    /// </summary>
+    public interface IInsufficientDiskSpacePresenter
+    {
+        void PresentInsufficientDiskSpace();
+    }
+}

@@ -1,0 +1,10 @@
+namespace Melvitia.Core
+{
+    /// <summary>
+    /// Reports whether syncing is paused.
+    /// </summary>
+    public interface ISyncManagerPausedProvider
+    {
+        bool Paused { get; }
+    }
+}

@@ -1,0 +1,205 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using Autodesk.Common.IO;
+using Autodesk.Common.Logging;
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Utilities.ExtensionMethods;
+using Melvitia.Core.JobProcessor;
+using Melvitia.Core.Persistence;
+using Melvitia.LiteDatabase;
+using Microsoft.Extensions.Options;
+using LiteDB;
+
+namespace Melvitia.Core.JobHistorian.Persistence
+{
+    /// <summary>
+    /// LiteDB store for historical jobs; records older than RetentionDuration are removed by Purge.
+    /// </summary>
+    internal sealed class JobHistorianStorage :
+        LiteDbDirectConnectionBase, IJobHistorianStorage
+    {
+        public JobHistorianStorage(ILiteDatabaseFactory databaseFactory, IOptions<JobHistorianStorageOptions> options,
+            IFileSystem fileSystem, ILogger logger) :
+            base(databaseFactory, options.Value.DatabaseLocation.Value, fileSystem, logger)
+        {
+            _recordStorageDuration = options.Value.RetentionDuration;
+            // Zero is accepted, and then Purge removes every record completed before the current
+            // time.
+            if (_recordStorageDuration < TimeSpan.Zero)
+            {
+                throw new ArgumentOutOfRangeException(nameof(options),
+                    "RetentionDuration in options must be a positive time span");
+            }
+        }
+
+        protected override void InitializeDatabase(ILiteDatabase db)
+        {
+            var collection = GetCollection(db);
+            // Non-unique indexes, so duplicate UniqueIds are allowed; CompletedDateTime backs the
+            // range queries and purge.
+            collection.EnsureIndex(x => x.UniqueId, false);
+            collection.EnsureIndex(x => x.CompletedDateTime, false);
+        }
+
+        #region publics
+
+        public void Add(IHistoricalJob historicalJob)
+        {
+            RunWithJobHistorianStorage(collection =>
+            {
+                var historicalJobEntity = new HistoricalJobEntity(historicalJob);
+                collection.Insert(historicalJobEntity);
+            }, "add historical job to");
+        }
+
+        public int Purge()
+        {
+            return Purge(DateTime.Now);
+        }
+
+        /// <summary>
+        /// Deletes records completed strictly before currentDateTime minus retention. With
+        /// retention of 24 hours at 10:00, records before 10:00 the previous day go. Returns the
+        /// number deleted.
+        /// </summary>
+        public int Purge(DateTime currentDateTime)
+        {
+            var endDateTime = currentDateTime - _recordStorageDuration;
+            return RunWithJobHistorianStorage(collection =>
+            {
+                return collection.DeleteMany(j => j.CompletedDateTime < endDateTime);
+            }, "purge expired historical jobs from");
+        }
+
+        public IReadOnlyList<IHistoricalJob> GetAllHistoricalJobs()
+        {
+            return RunWithJobHistorianStorage(ReadAllImpl, "read all historical jobs from");
+
+            IReadOnlyList<IHistoricalJob> ReadAllImpl(ILiteCollection<HistoricalJobEntity> collection)
+            {
+                return collection.FindAll().AsEnumerable()
+                    .Select(j => j.ToHistoricalJob()).ToList();
+            }
+        }
+
+        public IReadOnlyList<IHistoricalJob> GetHistoricalJobs(DateTime startDateTime)
+        {
+            return RunWithJobHistorianStorage(collection =>
+            {
+                // Strict comparison: a job completed exactly at startDateTime is excluded.
+                return collection.Find(j => j.CompletedDateTime > startDateTime, 0, Int32.MaxValue).AsEnumerable()
+                    .Select(j => j.ToHistoricalJob()).ToList();
+            }, "read historical jobs from");
+        }
+
+        public IReadOnlyList<Guid> GetHistoricalJobUniqueIds(DateTime start, DateTime end)
+        {
+            // Both bounds are exclusive, so jobs at exactly start or end are left out.
+            return RunWithJobHistorianStorage(
+                collection => collection.Find(j => j.CompletedDateTime > start && j.CompletedDateTime < end).AsEnumerable().Select(j => j.UniqueId).ToList(),
+                "read historical job ids from"
+            );
+        }
+
+        public int Count()
+        {
+            return RunWithJobHistorianStorage(c => c.Count(), "count historical jobs in");
+        }
+
+        public int Clear()
+        {
+            return RunWithJobHistorianStorage(c => c.DeleteAll(), "clear");
+        }
+
+        #endregion
+
+        #region Privates
+
+        /// <summary>
+        /// Persisted shape of a historical job, with ids and paths flattened to strings; the
+        /// parameterless constructor is for LiteDB.
+        /// </summary>
+        private sealed class HistoricalJobEntity
+        {
+            /// <summary>
+            /// Storage key generated by LiteDB, separate from the job's UniqueId.
+            /// </summary>
+            [BsonId]
+            public ObjectId DbId { get; set; }
+            public Guid UniqueId { get; set; }
+            public string ValueId { get; set; } = string.Empty;
+            public JobFamily Family { get; set; }
+            public JobType Type { get; set; }
+            public DateTime CompletedDateTime { get; set; }
+            public string Title { get; set; } = string.Empty;
+            public string Description { get; set; } = string.Empty;
+            public string? Path { get; set; }
+            public string? DriveType { get; set; }
+
+            public HistoricalJobEntity()
+            {
+            }
+
+            public HistoricalJobEntity(IHistoricalJob historicalJob)
+            {
+                UniqueId = historicalJob.UniqueId;
+                ValueId = historicalJob.ValueId.Value;
+                Family = historicalJob.Family;
+                Type = historicalJob.Type;
+                CompletedDateTime = historicalJob.CompletedDateTime;
+                Title = historicalJob.Title;
+                Description = historicalJob.Description;
+                // A null Path is stored as null and restored as null in ToHistoricalJob.
+                Path = historicalJob.Path?.Value;
+                DriveType = historicalJob.DriveType;
+            }
+
+            public HistoricalJob ToHistoricalJob()
+            {
+                return new HistoricalJob(
+                    Family,
+                    Type,
+                    UniqueId,
+                    new JobValueId(ValueId),
+                    Title,
+                    Description,
+                    Path != null ? new FileSystemPath(Path) : null!,
+                    CompletedDateTime,
+                    DriveType ?? HistoricalJob.DefaultDriveType);
+            }
+        }
+
+        private ILiteCollection<HistoricalJobEntity> GetTrackedCollection()
+        {
+            return GetCollection(ConnectDb());
+        }
+
+        private static ILiteCollection<HistoricalJobEntity> GetCollection(ILiteDatabase db)
+        {
+            // ObjectId auto-id fills DbId on insert.
+            return db.GetCollection<HistoricalJobEntity>(TableName, BsonAutoId.ObjectId);
+        }
+
+        private void RunWithJobHistorianStorage(Action<ILiteCollection<HistoricalJobEntity>> work,
+            string operationClause)
+        {
+            RunWithJobHistorianStorage(work.ToFunc(), operationClause);
+        }
+
+        private TResult RunWithJobHistorianStorage<TResult>(Func<ILiteCollection<HistoricalJobEntity>, TResult> work,
+            string operationClause)
+        {
+            // Every operation opens its collection through ConnectDb; failures are reported by the
+            // base class with the given clause.
+            return RunWithCollection(GetTrackedCollection, work, operationClause, "job historian storage");
+        }
+
+        #endregion
+
+        private const string TableName = "job_history";
+
+        private readonly TimeSpan _recordStorageDuration;
+    }
+}

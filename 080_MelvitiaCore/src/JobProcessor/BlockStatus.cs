@@ -1,0 +1,12 @@
+namespace Melvitia.Core.JobProcessor
+{
+	/// <summary>
+	/// Why a queued job cannot run yet.
+	/// </summary>
+	public enum BlockStatus
+	{
+		NotBlocked,
+		BlockedBecauseSubscriptionIsStale,
+		BlockedBecauseBecausePendingMove,
+	}
+}

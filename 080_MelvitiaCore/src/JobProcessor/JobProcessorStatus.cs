@@ -1,0 +1,8 @@
+namespace Melvitia.Core.JobProcessor
+{
+	public enum JobProcessorStatus
+	{
+		Idle,
+		Running
+	}
+}

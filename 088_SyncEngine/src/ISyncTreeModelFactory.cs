@@ -1,0 +1,10 @@
+namespace SyncEngine
+{
+    /// <summary>
+    /// Builds a tree model from a document cache.
+    /// </summary>
+    public interface ISyncTreeModelFactory
+    {
+        ISyncTreeModel Create(ISyncDocumentCache documentCache);
+    }
+}

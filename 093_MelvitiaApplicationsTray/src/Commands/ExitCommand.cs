@@ -1,0 +1,23 @@
+using Melvitia.Applications.Tray.Interfaces;
+using Melvitia.Applications.Tray.Properties;
+
+namespace Melvitia.Applications.Tray.Commands
+{
+    internal sealed class ExitCommand : RenderedCommand
+    {
+        private IApplicationEventsInvoker _applicationEvents;
+
+        /// <summary>
+        /// Passes the restarting flag as true along with a null second argument and the "ExitCmd"
+        /// source tag.
+        /// </summary>
+        public override void Execute(object parameter)
+        {
+            Implementations.ApplicationEventsUtils.InvokeExiting(
+                _applicationEvents,
+                null,
+                "ExitCmd",
+                isApplicationRestarting: true);
+        }
+    }
+}

@@ -1,0 +1,24 @@
+using Melvitia.Common.Utilities.IO;
+
+namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
+{
+    internal partial class ReviewUploadNode : UploadNode, IReviewUploadNode
+    {
+        private FileSystemMapping _initialPathMapping;
+
+        public virtual FileSystemMapping PathMapping { get; }
+
+        /// <summary>
+        /// Uses the initial mapping, so the shown name comes from the first destination, while
+        /// PathValue and ParentPathValue follow the current PathMapping.
+        /// </summary>
+        public override Melvitia.Common.Contracts.FileSystem.Common.FileSystemName Name => PathMethods.GetFileName(_initialPathMapping.Destination);
+
+        public override string PathValue => PathMapping.Destination.Value;
+
+        /// <summary>
+        /// Null when the destination has no parent; ParentKeyValue then throws.
+        /// </summary>
+        public override string ParentPathValue => PathMethods.GetDirectoryName(PathMapping.Destination)?.Value;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Melvitia.Applications.Tray
+{
+    internal interface IDesktopConnectorTrayRuntime
+    {
+        /// <summary>
+        /// Starts the tray runtime.
+        /// </summary>
+        void Run();
+    }
+}

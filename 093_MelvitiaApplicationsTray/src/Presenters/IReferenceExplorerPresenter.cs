@@ -1,0 +1,10 @@
+namespace Melvitia.Applications.Tray.Presenters
+{
+    /// <summary>
+    /// Opens the reference explorer.
+    /// </summary>
+    internal interface IReferenceExplorerPresenter
+    {
+        void Show();
+    }
+}

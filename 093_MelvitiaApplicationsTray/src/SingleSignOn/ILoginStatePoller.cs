@@ -1,0 +1,9 @@
+namespace Melvitia.Applications.Tray.SingleSignOn
+{
+    internal interface ILoginStatePoller
+    {
+        void StartPolling();
+
+        void StopPolling();
+    }
+}

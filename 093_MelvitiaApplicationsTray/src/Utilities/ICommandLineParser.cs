@@ -1,0 +1,10 @@
+namespace Melvitia.Applications.Tray.Utilities
+{
+    /// <summary>
+    /// Exposes flags parsed from the command line.
+    /// </summary>
+    internal interface ICommandLineParser
+    {
+        bool IsRunningAutomations { get; }
+    }
+}

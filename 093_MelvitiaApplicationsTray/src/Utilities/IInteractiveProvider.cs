@@ -1,0 +1,12 @@
+using Melvitia.Server.Core;
+
+namespace Melvitia.Applications.Tray.Utilities
+{
+    /// <summary>
+    /// Provides the shared instance used for user interaction.
+    /// </summary>
+    internal interface IInteractiveProvider
+    {
+        IInteractive Interactive { get; }
+    }
+}

@@ -1,0 +1,34 @@
+using System.Diagnostics.CodeAnalysis;
+using System.IO;
+
+namespace Melvitia.Derivative.Services
+{
+	[ExcludeFromCodeCoverage]
+	public sealed class DerivativeFileService : IDerivativeFileService
+	{
+		public string GetTargetSubdirectory(string outputPath)
+		{
+			if (string.IsNullOrEmpty(outputPath))
+			{
+				throw new System.ArgumentException("Output path cannot be null or empty", nameof(outputPath));
+			}
+			(string directory, string fileName) = ExtractPathComponents(outputPath);
+			return Path.Combine(directory, fileName);
+		}
+
+		public (string directory, string fileName) ExtractPathComponents(string path)
+		{
+			if (string.IsNullOrEmpty(path))
+			{
+				return (directory: string.Empty, fileName: string.Empty);
+			}
+			string text = Path.GetDirectoryName(path);
+			if (text == null)
+			{
+				text = string.Empty;
+			}
+			string item2 = Path.GetFileName(path) ?? string.Empty;
+			return (directory: text, fileName: item2);
+		}
+	}
+}

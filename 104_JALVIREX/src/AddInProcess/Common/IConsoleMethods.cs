@@ -1,0 +1,10 @@
+namespace JALVIREX.AddInProcess.Common
+{
+  /// <summary>
+  /// Wraps allocating a console window for the process.
+  /// </summary>
+  internal interface IConsoleMethods
+  {
+    void AllocConsole();
+  }
+}

@@ -1,0 +1,3 @@
+namespace callback.ShellBoost.Core.Synchronization
+{
+}

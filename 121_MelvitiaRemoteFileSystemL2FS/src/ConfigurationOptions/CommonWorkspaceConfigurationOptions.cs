@@ -1,0 +1,23 @@
+namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
+{
+    using Autodesk.HttpClient.CommonWorkspace;
+    using Autodesk.HttpClient.Common;
+    using Microsoft.Extensions.Options;
+    using System;
+
+    /// <summary>
+    /// Common Workspace Configuration Options.
+    /// </summary>
+    internal class CommonWorkspaceConfigurationOptions : IConfigureOptions<CommonWorkspaceThreeLeggedServiceConfiguration>
+    {
+        public void Configure(CommonWorkspaceThreeLeggedServiceConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            // An unset region falls back to US, while any region already chosen by the host is
+            // left unchanged, so this only fills a default.
+            configuration.ServerRegion = configuration.ServerRegion == ServerRegion.Unknown ? ServerRegion.US : configuration.ServerRegion;
+        }
+    }
+}

@@ -1,0 +1,31 @@
+namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
+{
+    using Autodesk.HttpClient;
+    using Autodesk.HttpClient.Common;
+    using Autodesk.HttpClient.L2FS;
+    using Microsoft.Extensions.Options;
+    using System;
+
+    /// <summary>
+    /// L2FS Configuration Options.
+    /// </summary>
+    internal class L2FSConfigurationOptions : IConfigureOptions<L2FSThreeLeggedServiceConfiguration>
+    {
+        /// <summary>
+        /// Runs when the options are first resolved and overrides AdminAccount whatever the host
+        /// configured, so every client built from these options acts for the signed-in user.
+        /// </summary>
+        public void Configure(L2FSThreeLeggedServiceConfiguration configuration)
+        {
+            if (configuration is null)
+                throw new ArgumentNullException(nameof(configuration));
+
+            // An unset region defaults to US; a region supplied earlier in the options pipeline is
+            // kept.
+            configuration.ServerRegion = configuration.ServerRegion == ServerRegion.Unknown ? ServerRegion.US : configuration.ServerRegion;
+
+            // set this parameter to false for S2S authentication (most plugins are S3L)
+            configuration.AdminAccount = false;
+        }
+    }
+}
