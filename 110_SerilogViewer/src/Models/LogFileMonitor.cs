@@ -107,6 +107,7 @@ namespace SerilogViewer.Models
 					this.FileSize = currentFileSize;
 
 					var fileInfoNew = new FileInfo(this.LogFile);
+					fileInfoNew.Refresh();
 					if (_lastReadFileInfo != null)
 					{
 						// If the file was recreated, drop all items.
