@@ -3,6 +3,11 @@ using System.Reflection;
 
 namespace c
 {
+    /// <summary>
+    /// Static constructor loads all four runtime libraries once, before the first access to
+    /// SACRuntimeAssembly; if any file is missing, the type initializer throws and every later
+    /// access fails too.
+    /// </summary>
     internal class SACRuntimeLoader
     {
         private static Assembly runtimeAssembly;
