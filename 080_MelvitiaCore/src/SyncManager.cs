@@ -1,5 +1,4 @@
 using Autodesk.ACE.Platform.Diagnostics;
-using Autodesk.Algorithms.Extensions;
 using Autodesk.Common.Exceptions.ErrorReporting;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;

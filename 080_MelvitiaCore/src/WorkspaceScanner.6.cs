@@ -1,5 +1,5 @@
 using System.Security.Cryptography;
-using Algorithms.Graphs;
+using Autodesk.Algorithms.Graphs;
 using Autodesk.Common.Data;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;

@@ -25,7 +25,7 @@ namespace Autodesk.Forge.Model.Derivative.Client
         public async Task<Result> Download(string encodedUrn, Bubble.ManifestFilter filter, string destination, IDictionary<string, object> properties = null, CancellationToken cancellationToken = default)
         {
             // The encoded URN is URL-safe Base64 and is decoded before being parsed.
-            return await Download(Urn.FromString(Conversion.SafeBase64.SafeUrlDecode_RFC6920(encodedUrn)), filter, destination, properties, cancellationToken).ConfigureAwait(false);
+            return await Download(Urn.FromString(Autodesk.Extensions.Conversion.SafeBase64.SafeUrlDecode_RFC6920(encodedUrn)), filter, destination, properties, cancellationToken).ConfigureAwait(false);
         }
 
         public async Task<Result> Download(Urn urn, Bubble.ManifestFilter filter, string destination, IDictionary<string, object> properties = null, CancellationToken cancellationToken = default)

@@ -5,7 +5,6 @@ using System.IO;
 using System.Linq;
 
 using Autodesk.Algorithms.Graphs;
-using Autodesk.Algorithms.Graphs.Model;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;

@@ -13,7 +13,6 @@ using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using SyncEngine;
-using static Autodesk.Extensions.LinqOverloads;
 namespace Melvitia.Core.JobProcessor
 {
     /// <summary>

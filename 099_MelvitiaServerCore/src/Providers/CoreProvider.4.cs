@@ -9,7 +9,6 @@ using Autodesk.Common.Windows.Extensions;
 using Autodesk.Common.Windows.Imaging;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
-using Autodesk.Extensions.VirtualFileSystem.RemoteFileSystem;
 using Melvitia.AddIns.Host.Maf;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;

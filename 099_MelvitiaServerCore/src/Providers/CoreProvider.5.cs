@@ -26,7 +26,6 @@ using Melvitia.Server.Core.Utils;
 using Melvitia.Server.WorkspaceMonitor;
 using Newtonsoft.Json;
 using ErrorHelper = Melvitia.Server.Core.Utils.ErrorHelper;
-using IPath = Autodesk.Extensions.IPath;
 using Path = Melvitia.Server.Core.Utils.Path;
 
 namespace Melvitia.Server.Core.Providers

@@ -4,7 +4,6 @@ using System.Globalization;
 using System.Linq;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
-using Autodesk.Extensions.VirtualFileSystem.RemoteFileSystem;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Common.Contracts.Interfaces;

@@ -13,7 +13,6 @@ using Autodesk.Common.Windows.Threading;
 using Autodesk.Extensions;
 using Autodesk.Extensions.Collections;
 using Autodesk.Extensions.OpenTracing;
-using Autodesk.Extensions.OpenTracing.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddIns.Host.Maf;
 using Melvitia.Branding;

@@ -30,7 +30,6 @@ using CoreBranding = Melvitia.Server.Core.Properties.Resources;
 using Melvitia.Server.Core;
 using Autodesk.Common.Exceptions;
 using Melvitia.Server.Core.GlobalSettings;
-using Autodesk.Extensions.Diagnostics.Tracing;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
