@@ -1,0 +1,11 @@
+namespace Melvitia.API.Internal.Contracts.FileService.Models
+{
+    public enum FileLockStatus
+    {
+        Unlocked,
+        LockedByUser,
+        LockedBySomeone,
+        WasLockedByUser,
+        WasLockedBySomeone,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvitia.API.Internal.Contracts.FileService.Models
+{
+    public enum PinStatus
+    {
+        Unpinned,
+        Pinned,
+    }
+}

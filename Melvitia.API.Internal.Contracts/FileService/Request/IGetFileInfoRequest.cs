@@ -1,0 +1,7 @@
+namespace Melvitia.API.Internal.Contracts.FileService.Request
+{
+    public interface IGetFileInfoRequest
+    {
+        string FilePath { get; }
+    }
+}

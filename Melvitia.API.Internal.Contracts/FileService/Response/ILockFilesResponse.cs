@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+using Melvitia.API.Internal.Contracts.FileService.Models;
+
+namespace Melvitia.API.Internal.Contracts.FileService.Response
+{
+    public interface ILockFilesResponse
+    {
+        IReadOnlyList<IFileOperationResult> Results { get; }
+    }
+}

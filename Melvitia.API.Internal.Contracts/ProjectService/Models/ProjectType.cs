@@ -1,0 +1,9 @@
+namespace Melvitia.API.Internal.Contracts.ProjectService.Models
+{
+    public enum ProjectType
+    {
+        Unknown,
+        Fusion,
+        BIMDocs,
+    }
+}

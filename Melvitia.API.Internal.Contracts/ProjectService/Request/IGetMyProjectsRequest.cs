@@ -1,0 +1,6 @@
+namespace Melvitia.API.Internal.Contracts.ProjectService.Request
+{
+    public interface IGetMyProjectsRequest
+    {
+    }
+}

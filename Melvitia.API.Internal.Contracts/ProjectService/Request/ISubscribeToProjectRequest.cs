@@ -1,0 +1,7 @@
+namespace Melvitia.API.Internal.Contracts.ProjectService.Request
+{
+    public interface ISubscribeToProjectRequest
+    {
+        string ProjectId { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvitia.API.Internal.Contracts.ProjectService.Request
+{
+    public interface IUnsubscribeFromProjectRequest
+    {
+        string ProjectId { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.API.Internal.Contracts.ProjectService.Response
+{
+    public interface IUnsubscribeFromProjectResponse
+    {
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Melvitia.API.Internal.Contracts.FileService.Models;
+using Melvitia.API.Internal.Contracts.FileService.Response;
+
+namespace Melvitia.API.Internal.Proxies.FileService
+{
+    public sealed partial class LockFilesResponse : ILockFilesResponse
+    {
+        IReadOnlyList<IFileOperationResult> ILockFilesResponse.Results => Results;
+    }
+}

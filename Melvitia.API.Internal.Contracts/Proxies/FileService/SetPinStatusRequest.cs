@@ -1,0 +1,9 @@
+using Melvitia.API.Internal.Contracts.FileService.Request;
+
+namespace Melvitia.API.Internal.Proxies.FileService
+{
+    public sealed partial class SetPinStatusRequest : ISetPinStatusRequest
+    {
+        Contracts.FileService.Models.PinStatus ISetPinStatusRequest.Status => Status.ToContract();
+    }
+}
