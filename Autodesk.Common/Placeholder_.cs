@@ -1,0 +1,1 @@
+namespace Autodesk.Common; public class Placeholder_ {}

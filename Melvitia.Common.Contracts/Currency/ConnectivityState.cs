@@ -1,0 +1,10 @@
+namespace Melvitia.Common.Contracts.Currency;
+
+public enum ConnectivityState
+{
+    Unknown,
+    Online,
+    Offline,
+    Connected,
+    Disconnected,
+}

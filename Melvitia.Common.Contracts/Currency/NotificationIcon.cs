@@ -1,0 +1,10 @@
+namespace Melvitia.Common.Contracts.Currency;
+
+public enum NotificationIcon
+{
+    None,
+    Info,
+    Warning,
+    Warn,
+    Error,
+}

@@ -1,0 +1,11 @@
+namespace Melvitia.Common.Contracts.Currency;
+
+public enum PropertyDataType
+{
+    String,
+    Integer,
+    Number,
+    Boolean,
+    DateTime,
+    DateTimeOffset,
+}

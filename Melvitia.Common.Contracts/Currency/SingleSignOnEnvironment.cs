@@ -1,0 +1,9 @@
+namespace Melvitia.Common.Contracts.Currency;
+
+public enum SingleSignOnEnvironment
+{
+    Production,
+    Staging,
+    Development,
+    Test,
+}

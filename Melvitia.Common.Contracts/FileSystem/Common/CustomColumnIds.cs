@@ -1,0 +1,7 @@
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public enum CustomColumnIds
+{
+    LockStateIcon,
+    ISONamingIcon,
+}

@@ -1,0 +1,5 @@
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public interface IAccDocsClient
+{
+}

@@ -1,0 +1,14 @@
+using Autodesk.Common.IO;
+using Melvitia.Common.Contracts;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics.CodeAnalysis;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public interface ICreateFolderImplementation
+{
+
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public interface IFileComplianceInformation
+{
+    FileComplianceStatus ComplianceStatus { get; }
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public interface IFileLockInformation
+{
+    FileLockStatus LockStatus { get; }
+
+    string LockOwner { get; }
+
+    DateTimeOffset LockTime { get; }
+}

@@ -1,0 +1,10 @@
+using System.Collections.Generic;
+
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public interface IFolderNamingStandard
+{
+    bool HasNamingStandard { get; }
+
+    IReadOnlyList<NamingStandard> NamingStandards { get; }
+}

@@ -1,0 +1,8 @@
+namespace Melvitia.Common.Contracts.FileSystem.Common;
+
+public enum ReadOnlyOption
+{
+    SetReadOnly,
+    Restore,
+    DontRestore,
+}

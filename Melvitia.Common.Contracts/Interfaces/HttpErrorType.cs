@@ -1,0 +1,8 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public enum HttpErrorType
+{
+    ErrorResponse,
+    HttpStatusCode,
+    WebExceptionStatus,
+}

@@ -1,0 +1,10 @@
+using Autodesk.Common.IO;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IAlternateDataStreamsOperations
+{
+    bool WriteToAdsStream(FilePath path, string text);
+
+    string? ReadFromAdsStream(FilePath path);
+}

@@ -1,0 +1,7 @@
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IAsyncDuplicateLockFactory
+{
+    IAsyncDuplicateLock<T> CreateAsyncDuplicateLock<T>();
+}

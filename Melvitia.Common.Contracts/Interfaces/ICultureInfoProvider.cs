@@ -1,0 +1,15 @@
+using Autodesk.Common.Globalize;
+using Autodesk.Common.IO;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface ICultureInfoProvider
+{
+    CultureInfo GetCultureInfo();
+    void Initialize();
+}

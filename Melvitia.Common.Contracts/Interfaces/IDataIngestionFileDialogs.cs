@@ -1,0 +1,10 @@
+using Autodesk.Common.IO;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IDataIngestionFileDialogs
+{
+    FilePath ShowFindNewReferenceSelectionDialog(FilePath originalPath);
+
+    FilePath ShowInventorProjectSelectionDialog();
+}

@@ -1,0 +1,14 @@
+using Autodesk.Common.IO;
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Runtime.Serialization;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IExpectedHttpException
+{
+
+}

@@ -1,0 +1,8 @@
+using System;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IFolderMonitorController
+{
+    bool Enabled { get; }
+}

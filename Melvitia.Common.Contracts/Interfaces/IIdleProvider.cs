@@ -1,0 +1,6 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IIdleProvider
+{
+    bool IsIdle();
+}

@@ -1,0 +1,5 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface ILocalReferenceUpdater
+{
+}

@@ -1,0 +1,15 @@
+using Autodesk.Common.IO;
+using Autodesk.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface ILockProcessFilter
+{
+    bool ShouldTrackProcess(int processId, out string? processPath);
+}

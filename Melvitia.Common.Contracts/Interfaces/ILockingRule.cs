@@ -1,0 +1,8 @@
+using Melvitia.Common.Contracts.Currency;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface ILockingRule
+{
+    bool IsProcessConfiguredInRule(string path, ProcessInfo processInfo);
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IMelvitiaRegistry
+{
+    IReadOnlyCollection<string> GetMelvitiaWorkspacePaths();
+
+    void SetMelvitiaWorkspacePaths(IEnumerable<string> workspacePaths);
+}

@@ -1,0 +1,14 @@
+using System.Diagnostics;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IProcessMethods
+{
+    Process Start(string fileName);
+
+    Process Start(string fileName, string arguments);
+
+    Process[] GetProcessesByName(string processName);
+
+    Process GetCurrentProcess();
+}

@@ -1,0 +1,15 @@
+using Autodesk.Common.IO;
+using Autodesk.Common.Logging;
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IProcessValidator
+{
+
+}

@@ -1,0 +1,8 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IReadOnlyDragDropHandlerSettings
+{
+    bool DragDropCommandsEnabled { get; }
+
+    bool AlwaysAskToIncludeReferences { get; }
+}

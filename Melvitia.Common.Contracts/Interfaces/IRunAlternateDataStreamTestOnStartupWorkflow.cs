@@ -1,0 +1,16 @@
+using Autodesk.Common.IO;
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.Currency;
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IRunAlternateDataStreamTestOnStartupWorkflow
+{
+
+}

@@ -1,0 +1,7 @@
+
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IUserIdentitySnapshot
+{
+    string? LastKnownUserId { get; }
+}

@@ -1,0 +1,7 @@
+using Autodesk.Common.IO;
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public interface IVirtualSyncRootsInfo
+{
+    bool IsInVirtualSyncRoot(FileSystemPath path);
+}

@@ -1,0 +1,9 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public enum IconOption
+{
+    Warning,
+    Success,
+    Error,
+    Question,
+}

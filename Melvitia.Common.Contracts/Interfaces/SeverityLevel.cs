@@ -1,0 +1,14 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+public enum SeverityLevel
+{
+    None,
+    Warning,
+    Error,
+    Elevated,
+    Critical,
+    Minor,
+    Major,
+    Undetermined,
+    Default,
+}

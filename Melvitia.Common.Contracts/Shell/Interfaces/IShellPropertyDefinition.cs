@@ -1,0 +1,15 @@
+using Autodesk.Common.IO;
+using Autodesk.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace Melvitia.Common.Contracts.Shell.Interfaces;
+
+public interface IShellPropertyDefinition
+{
+    string Id { get; }
+    ShellPropertyDataType DataType { get; }
+    IEnumerable<string> DerivedPropertyIds { get; }
+}

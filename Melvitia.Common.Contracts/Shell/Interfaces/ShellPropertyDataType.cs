@@ -1,0 +1,13 @@
+namespace Melvitia.Common.Contracts.Shell.Interfaces;
+
+public enum ShellPropertyDataType
+{
+    Binary,
+    String,
+    Single,
+    Boolean,
+    DateTime,
+    Image,
+    DateAndTime,
+    Integer,
+}

@@ -1,0 +1,19 @@
+namespace Melvitia.FileSystem.Common.Contracts.Currency
+{
+    /// <summary>The outcome of one translation, with where its output was written.</summary>
+    public sealed class TranslationResult
+    {
+        public TranslationResult(FileSystemId itemId, string? resultPath, TranslateItemResult? itemResult)
+        {
+            ItemID = itemId;
+            ResultPath = resultPath;
+            ItemResult = itemResult;
+        }
+
+        public FileSystemId ItemID { get; }
+
+        public string? ResultPath { get; }
+
+        public TranslateItemResult? ItemResult { get; }
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.FileSystem.Common.Contracts
+{
+    public interface IAttributesAccess
+    {
+    }
+}

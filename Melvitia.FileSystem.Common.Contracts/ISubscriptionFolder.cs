@@ -1,0 +1,23 @@
+using System.Collections.Generic;
+using Melvitia.Common.Contracts.FileSystem.Common;
+
+namespace Melvitia.FileSystem.Common.Contracts
+{
+    /// <summary>A remote folder that a subscription syncs (a hub, project or subscription root).</summary>
+    public interface ISubscriptionFolder
+    {
+        string DriveType { get; }
+
+        FileSystemId Id { get; }
+
+        FileSystemName Name { get; }
+
+        string DisplayName { get; }
+
+        IFileSystemId ParentId { get; }
+
+        bool IsSubscriptionFolder { get; }
+
+        IReadOnlyDictionary<string, IFileSystemPropertyValue> Properties { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvitia.FileSystem.Common.Contracts
+{
+    public interface ISyncFile : ISyncObject
+    {
+        long Size { get; }
+
+        long Version { get; }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvitia.FileSystem.Common.Contracts
+{
+    public enum ObjectType
+    {
+        File,
+        Folder,
+    }
+}

@@ -1,0 +1,8 @@
+namespace Melvitia.FileSystem.Common.Contracts
+{
+    public enum SyncObjectType
+    {
+        File,
+        Folder,
+    }
+}

@@ -1,0 +1,57 @@
+using System.Collections.Generic;
+using Autodesk.Common.IO;
+
+namespace Melvitia.FileSystem.Common.Contracts.WorkspaceScan
+{
+    /// <summary>The outcome of scanning a subscription's folder on disk against the sync store.</summary>
+    public interface IWorkspaceScanResult
+    {
+        public enum ItemState
+        {
+            Unknown,
+            Synced,
+            WaitingForSync,
+            Untracked,
+            Invalid,
+            Duplicated,
+            DuplicatesSameId,
+            IllegalInFileSystemTarget,
+        }
+
+        public enum OperationType
+        {
+            None,
+            Unknown,
+            Add,
+            Copy,
+            Created,
+            Delete,
+            Deleted,
+            Dehydrate,
+            Dehydrated,
+            Download,
+            Downloaded,
+            DownloadedAndDeleted,
+            ExistInRemote,
+            FilesDifferSameName,
+            Identity,
+            InitializeFolder,
+            MarkedForDelete,
+            Modified,
+            Move,
+            Moved,
+            NotPublished,
+            PartialFetch,
+            ReferencesDifferIdButSameName,
+            Rename,
+            Update,
+            Uploaded,
+            UploadedAndDeleted,
+            CloudUnsyncableExclude,
+        }
+
+        FolderPath ScannedFolderPath { get; }
+
+        IEnumerable<FileSystemPath> ScannedPaths();
+    }
+}

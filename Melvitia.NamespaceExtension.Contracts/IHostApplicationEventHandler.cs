@@ -1,0 +1,9 @@
+namespace Melvitia.NamespaceExtension.Contracts
+{
+    public interface IHostApplicationEventHandler
+    {
+        void StartListening();
+
+        void StopListening();
+    }
+}

@@ -1,0 +1,7 @@
+namespace Melvitia.NamespaceExtension.Contracts
+{
+    public interface IObsarioInitializer
+    {
+        void Initialize();
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.NamespaceExtension.Contracts
+{
+    public interface IVfsShellItemCache
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Melvitia.VirtualFileSystem.Contracts
+{
+    public interface IEngineCallbackSettings
+    {
+        bool ClearInSyncOnFileModify { get; }
+
+        int GetDownloadPipeSize();
+    }
+}
