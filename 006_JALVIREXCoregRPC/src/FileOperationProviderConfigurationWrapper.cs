@@ -4,6 +4,8 @@ using Grpc.Core;
 using System;
 using System.Collections.Generic;
 using FileOperationProviderConfiguration = JALVIREX.AddIns.Protobufs.FileOperationProviderConfiguration;
+using Guid = System.Guid;
+using String = System.String;
 
 namespace JALVIREX.Core.gRPC
 {

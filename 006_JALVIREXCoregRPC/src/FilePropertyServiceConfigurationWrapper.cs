@@ -12,10 +12,10 @@ namespace JALVIREX.Core.gRPC
     /// </summary>
     internal sealed class FilePropertyServiceConfigurationWrapper : IFilePropertyServiceConfiguration
     {
-        private readonly FilePropertyServiceConfiguration.FileProperyServiceConfigurationClient _client;
+        private readonly FileProperyServiceConfiguration.FileProperyServiceConfigurationClient _client;
         private readonly IProtobufFactory _protoBufFactory;
 
-        public FilePropertyServiceConfigurationWrapper(FilePropertyServiceConfiguration.FileProperyServiceConfigurationClient client, IProtobufFactory protoBufFactory)
+        public FilePropertyServiceConfigurationWrapper(FileProperyServiceConfiguration.FileProperyServiceConfigurationClient client, IProtobufFactory protoBufFactory)
         {
             _client = client;
             _protoBufFactory = protoBufFactory;

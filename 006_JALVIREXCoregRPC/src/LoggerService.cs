@@ -10,14 +10,14 @@ namespace JALVIREX.Core.gRPC;
 /// Receives log calls from add-in processes and forwards them to the host logger; it registers
 /// itself with the binder on construction.
 /// </summary>
-internal sealed class LoggerService : Logger.LoggerBase
+internal sealed class LoggerService : AddIns.Protobufs.Logger.LoggerBase
 {
     public LoggerService(ILogger logger, IProtobufFactory protobufFactory, ServiceBinderBase serviceBinderBase)
     {
         _logger = logger ?? throw new ArgumentNullException(nameof(logger));
         _protobufFactory = protobufFactory ?? throw new ArgumentNullException(nameof(protobufFactory));
         // Binding runs last, so the fields are set before any call can arrive.
-        Logger.BindService(serviceBinderBase, this);
+        AddIns.Protobufs.Logger.BindService(serviceBinderBase, this);
     }
 
     private Empty Empty => _protobufFactory.Empty;

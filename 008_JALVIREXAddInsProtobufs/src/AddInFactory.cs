@@ -106,7 +106,7 @@ namespace JALVIREX.AddIns.Protobufs
             return filePropertyServiceCfg;
         }
 
-        public IFileReferenceIn CreateFileReferenceIn(string refId, string path, Guid? providerId)
+        public IFileReferenceIn CreateFileReferenceIn(string refId, string path, System.Guid? providerId)
         {
             IFileReferenceIn fileReferenceIn = _protobufFactory.CreateFileReferenceIn(refId, path, providerId);
             return fileReferenceIn;
@@ -119,7 +119,7 @@ namespace JALVIREX.AddIns.Protobufs
         }
 
         public IProviderProperty CreateProviderProperty(string name,
-            Guid id,
+            System.Guid id,
             PropertyDataType dataType,
             string description,
             bool isPublic,

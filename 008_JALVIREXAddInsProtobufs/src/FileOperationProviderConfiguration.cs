@@ -45,7 +45,7 @@ namespace JALVIREX.AddIns.Protobufs
         }
 
         [System.CodeDom.Compiler.GeneratedCode(GeneratorName, null)]
-        private static Marshaller<T> CreateMarshaller<T>(MessageParser<T> parser) where T : IMessage<T>
+        private static Marshaller<T> CreateMarshaller<T>(MessageParser<T> parser) where T : class, IMessage<T>
         {
             return Marshallers.Create<T>(__Helper_SerializeMessage, context => __Helper_DeserializeMessage(context, parser));
         }

@@ -9,7 +9,7 @@ namespace JALVIREX.AddIns.Protobufs
     /// Builds the messages exchanged with provider processes. AddProtobufs registers the
     /// implementation as a singleton, so an implementation must keep no per-call state.
     /// </summary>
-    internal interface IProtobufFactory
+    public interface IProtobufFactory
     {
         /// <summary>
         /// Unlike the other Cfg builders, this one takes no current value, only options and a
@@ -32,7 +32,7 @@ namespace JALVIREX.AddIns.Protobufs
         /// </summary>
         IntegerCfg CreateIntegerCfg(int minimum, int maximum, int value, bool readOnly, int defaultValue);
         ProcessesTypeCfg CreateProcessesTypeCfg(RepeatedField<ProcessesType> options, ProcessesType value, bool readOnly, ProcessesType defaultValue);
-        ProviderProperty CreateProviderProperty(string name, Guid id, PropertyDataType dataType, string description, bool isPublic, bool readOnly, string defaultValue, string resultPropertyName, PropertyDataType resultDataType, bool resultIsGlobal);
+        ProviderProperty CreateProviderProperty(string name, System.Guid id, PropertyDataType dataType, string description, bool isPublic, bool readOnly, string defaultValue, string resultPropertyName, PropertyDataType resultDataType, bool resultIsGlobal);
         BlockPropertyCfg CreateBlockPropertyCfg(bool supportsBlockProperty, RepeatedField<string> blockFilterNames);
         /// <summary>
         /// value is typed as object, so nothing in this signature ties it to propertyDataType.
@@ -45,7 +45,7 @@ namespace JALVIREX.AddIns.Protobufs
 
         FilePropertyServiceCustomConfigurationMessage CreateFilePropertyServiceCustomConfigurationMessage(
             FilePropertyServiceCustomConfiguration filePropertyServiceCustomConfiguration);
-        FileReferenceIn CreateFileReferenceIn(string refId, string path, Guid? providerId);
+        FileReferenceIn CreateFileReferenceIn(string refId, string path, System.Guid? providerId);
         SourceFile CreateSourceFile(string name);
         /// <summary>
         /// Failures travel inside the result as a google.rpc.Status rather than as an RPC error.

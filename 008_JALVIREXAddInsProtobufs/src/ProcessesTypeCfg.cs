@@ -50,20 +50,20 @@ namespace JALVIREX.AddIns.Protobufs
     /// <summary>
     /// A processes IntegerCfg
     /// </summary>
-    public partial class ProcessesTypeCfg : Contracts.IProcessCfg
+    public partial class ProcessesTypeCfg : Contracts.IProcessesTypeCfg
     {
         /// <summary>
         /// The stored integer is cast directly to ProcessType, so the number must match an enum
         /// member; an unmatched number still casts without error.
         /// </summary>
-        Contracts.ProcessType Contracts.IProcessCfg.Value =>
-            (Contracts.ProcessType)this.Value;
+        Contracts.ProcessesType Contracts.IProcessesTypeCfg.Value =>
+            (Contracts.ProcessesType)this.Value;
 
         /// <summary>
         /// Options is exposed through IProcessCfgExtension.GetCfgOptions rather than returned
         /// directly, so callers see a read-only set of ProcessType values.
         /// </summary>
-        IReadOnlyCollection<Contracts.ProcessType> Contracts.IProcessCfg.Options =>
+        IEnumerable<Contracts.ProcessesType> Contracts.IProcessesTypeCfg.Options =>
             IProcessCfgExtension.GetCfgOptions(this.Options);
     }
 }

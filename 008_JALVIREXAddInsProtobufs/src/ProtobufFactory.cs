@@ -58,7 +58,7 @@ namespace JALVIREX.AddIns.Protobufs
         /// The two PropertyDataType parameters, dataType and resultDataType, can be swapped without
         /// a compile error.
         /// </summary>
-        public ProviderProperty CreateProviderProperty(string name, Guid id, PropertyDataType dataType, string description, bool isPublic, bool readOnly,
+        public ProviderProperty CreateProviderProperty(string name, System.Guid id, PropertyDataType dataType, string description, bool isPublic, bool readOnly,
             string defaultValue, string resultPropertyName, PropertyDataType resultDataType, bool resultIsGlobal)
             => new ProviderProperty(name, id, dataType, description, isPublic, readOnly,
                 defaultValue, resultPropertyName, resultDataType, resultIsGlobal);
@@ -80,7 +80,7 @@ namespace JALVIREX.AddIns.Protobufs
         /// A null providerId is forwarded unchanged, and what null means is left to
         /// FileReferenceIn.
         /// </summary>
-        public FileReferenceIn CreateFileReferenceIn(string refId, string path, Guid? providerId) => new FileReferenceIn(refId, path, providerId);
+        public FileReferenceIn CreateFileReferenceIn(string refId, string path, System.Guid? providerId) => new FileReferenceIn(refId, path, providerId);
 
         public SourceFile CreateSourceFile(string name) => new SourceFile(name);
 

@@ -72,7 +72,7 @@ namespace JALVIREX.SDK.Common
             var name = propId;
             var displayName = propId;
             var displaySuffix = string.Empty;
-            var readWrite = ReadWriteEnum.ReadWrite;
+            var readWrite = ReadWriteEnum.ReadAndWrite;
             var canCreateNew = false;
             var canRemove = false;
             var classification = ClassificationEnum.Custom;
@@ -99,10 +99,10 @@ namespace JALVIREX.SDK.Common
                     {
                         errorMessage = Resource.DataTypeNotSupported;
                     }
-                    else if (null == UnknownPropertySetConfiguration.DefaultAttributes || UnknownPropertySetConfiguration.DefaultAttributes.ReadWrite == ReadWriteEnum.WriteOnly)
+                    else if (null == UnknownPropertySetConfiguration.DefaultAttributes || UnknownPropertySetConfiguration.DefaultAttributes.ReadWrite == ReadWriteEnum.None)
                     {
                         errorMessage = Resource.RestrictedAccessProperty;
-                        readWrite = ReadWriteEnum.WriteOnly;
+                        readWrite = ReadWriteEnum.None;
                     }
                     else
                     {
@@ -111,7 +111,7 @@ namespace JALVIREX.SDK.Common
                         // while the property itself is flagged.
                         isValid = false;
                         displaySuffix = UnknownPropertySetConfiguration.DefaultAttributes.DisplayNameSuffix;
-                        readWrite = UnknownPropertySetConfiguration.DefaultAttributes.ReadWrite ?? ReadWriteEnum.ReadWrite;
+                        readWrite = UnknownPropertySetConfiguration.DefaultAttributes.ReadWrite ?? ReadWriteEnum.ReadAndWrite;
                         canCreateNew = UnknownPropertySetConfiguration.DefaultAttributes.CanCreateNew ?? false;
                         classification = UnknownPropertySetConfiguration.DefaultAttributes.Classification ?? ClassificationEnum.Custom;
                     }
@@ -141,15 +141,15 @@ namespace JALVIREX.SDK.Common
                 // permission.
                 if (null == filePropDefs || filePropDefs.Any() is false)
                 {
-                    if (null == knownPropertyConfig.DefaultAttributes || knownPropertyConfig.DefaultAttributes.ReadWrite == ReadWriteEnum.WriteOnly)
+                    if (null == knownPropertyConfig.DefaultAttributes || knownPropertyConfig.DefaultAttributes.ReadWrite == ReadWriteEnum.None)
                     {
                         errorMessage = Resource.RestrictedAccessProperty;
-                        readWrite = ReadWriteEnum.WriteOnly;
+                        readWrite = ReadWriteEnum.None;
                     }
                     else
                     {
                         displaySuffix = knownPropertyConfig.DefaultAttributes.DisplayNameSuffix;
-                        readWrite = knownPropertyConfig.DefaultAttributes.ReadWrite ?? ReadWriteEnum.ReadWrite;
+                        readWrite = knownPropertyConfig.DefaultAttributes.ReadWrite ?? ReadWriteEnum.ReadAndWrite;
                         canCreateNew = knownPropertyConfig.DefaultAttributes.CanCreateNew ?? false;
                         classification = knownPropertyConfig.DefaultAttributes.Classification ?? ClassificationEnum.Custom;
                     }
@@ -160,10 +160,10 @@ namespace JALVIREX.SDK.Common
                     // wins.
                     var propDef = filePropDefs.First();
 
-                    if (propDef.ReadWrite == ReadWriteEnum.WriteOnly)
+                    if (propDef.ReadWrite == ReadWriteEnum.None)
                     {
                         errorMessage = Resource.RestrictedAccessProperty;
-                        readWrite = ReadWriteEnum.WriteOnly;
+                        readWrite = ReadWriteEnum.None;
                     }
                     else
                     {
@@ -461,12 +461,12 @@ namespace JALVIREX.SDK.Common
             if (filePropsDef.rw == null)
             {
                 // Precedence: the definition's own value, then the set default, then ReadWrite.
-                readWrite = defAttr.ReadWrite ?? ReadWriteEnum.ReadWrite;
+                readWrite = defAttr.ReadWrite ?? ReadWriteEnum.ReadAndWrite;
             }
             else
             {
                 var rw = filePropsDef.rw.StringToEnum<ReadWriteEnum>(ref warningList);
-                readWrite = rw ?? (defAttr.ReadWrite ?? ReadWriteEnum.ReadWrite);
+                readWrite = rw ?? (defAttr.ReadWrite ?? ReadWriteEnum.ReadAndWrite);
             }
 
             ClassificationEnum classification;

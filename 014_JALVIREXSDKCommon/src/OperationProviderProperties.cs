@@ -32,25 +32,25 @@ namespace JALVIREX.SDK.Common
                 addInFactory.CreateProviderProperty(
                     name: "Operation.FileEdited.Check",
                     id: new Guid("{C8B6840D-B657-4A26-8C53-76FDEDA3ABAB}"),
-                    dataType: PropertyDataType.Boolean,
+                    dataType: PropertyDataType.Bool,
                     description: Resource.OperationPropDesc_OperationFileEditedCheck,
                     isPublic: true,
                     readOnly: false,
                     defaultValue: bool.FalseString,
-                    resultName: "Operation.FileEdited.Result",
-                    dataTypeResult: PropertyDataType.Boolean,
+                    resultPropertyName: "Operation.FileEdited.Result",
+                    resultDataType: PropertyDataType.Bool,
                     resultIsGlobal: false);
 
             IProviderProperty operationExitProviderProcess = addInFactory.CreateProviderProperty(
                     name: "Operation.ExitProviderProcess",
                     id: new Guid("{62FA7547-830B-4F39-905D-0C9E0DCB198A}"),
-                    dataType: PropertyDataType.Boolean,
+                    dataType: PropertyDataType.Bool,
                     description: Resource.OperationPropDesc_OperationExitProviderProcess,
                     isPublic: true,
                     readOnly: false,
                     defaultValue: bool.FalseString,
-                    resultName: null,
-                    dataTypeResult: PropertyDataType.Boolean,
+                    resultPropertyName: null,
+                    resultDataType: PropertyDataType.Bool,
                     resultIsGlobal: false);
 
             // Read and write preparation default to "True", unlike the other yes/no options, so
@@ -59,26 +59,26 @@ namespace JALVIREX.SDK.Common
                 addInFactory.CreateProviderProperty(
                     name: "Operation.PrepareFilesForRead",
                     id: new Guid("{5B173FF4-CD2D-403E-8D27-3F64AF39CFBD}"),
-                    dataType: PropertyDataType.Boolean,
+                    dataType: PropertyDataType.Bool,
                     description: Resource.OperationPropDesc_OperationPrepareFilesForRead,
                     isPublic: true,
                     readOnly: false,
                     defaultValue: bool.TrueString,
-                    resultName: null,
-                    dataTypeResult: PropertyDataType.Boolean,
+                    resultPropertyName: null,
+                    resultDataType: PropertyDataType.Bool,
                     resultIsGlobal: false);
 
             IProviderProperty operationPrepareFilesForWrite =
                 addInFactory.CreateProviderProperty(
                     name: "Operation.PrepareFilesForWrite",
                     id: new Guid("{DCB98FF0-AF5E-4B8B-B06E-F505D2C5CC4B}"),
-                    dataType: PropertyDataType.Boolean,
+                    dataType: PropertyDataType.Bool,
                     description: Resource.OperationPropDesc_OperationPrepareFilesForWrite,
                     isPublic: true,
                     readOnly: false,
                     defaultValue: bool.TrueString,
-                    resultName: null,
-                    dataTypeResult: PropertyDataType.Boolean,
+                    resultPropertyName: null,
+                    resultDataType: PropertyDataType.Bool,
                     resultIsGlobal: false);
 
             // The only text option; its default is an empty string rather than null.
@@ -90,8 +90,8 @@ namespace JALVIREX.SDK.Common
                 isPublic: true,
                 readOnly: false,
                 defaultValue: string.Empty,
-                resultName: null,
-                dataTypeResult: PropertyDataType.String,
+                resultPropertyName: null,
+                resultDataType: PropertyDataType.String,
                 resultIsGlobal: false);
 
             // Adding in this order fixes the enumeration order seen through ProviderProperties.

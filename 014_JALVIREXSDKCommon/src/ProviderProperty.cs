@@ -6,7 +6,7 @@ namespace JALVIREX.SDK.Common
     /// <summary>
     /// A provider property.
     /// </summary>
-    public sealed record ProviderProperty : JALVIREX.Providers.Contracts.SDK.IProviderProperty
+    public sealed record ProviderProperty : JALVIREX.Providers.Contracts.SDK.ISdkProviderProperty
     {
         /// <summary>
         /// Parameter names match the property names, so each assignment copies one argument across
@@ -37,7 +37,7 @@ namespace JALVIREX.SDK.Common
         /// The interface asks for the contract result type; this returns the concrete record under
         /// that type.
         /// </summary>
-        JALVIREX.Providers.Contracts.SDK.IProviderPropertyResult JALVIREX.Providers.Contracts.SDK.IProviderProperty.PropertyResult => this.PropertyResult;
+        JALVIREX.Providers.Contracts.SDK.ISdkProviderPropertyResult JALVIREX.Providers.Contracts.SDK.ISdkProviderProperty.PropertyResult => this.PropertyResult;
         [Obsolete]
         private PropertyDataType DataType => PropertyData;
 

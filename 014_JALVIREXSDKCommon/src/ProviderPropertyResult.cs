@@ -6,7 +6,7 @@ namespace JALVIREX.SDK.Common
     /// <summary>
     /// A provider property result.
     /// </summary>
-    public sealed record ProviderPropertyResult : JALVIREX.Providers.Contracts.SDK.IProviderPropertyResult
+    public sealed record ProviderPropertyResult : JALVIREX.Providers.Contracts.SDK.ISdkProviderPropertyResult
     {
         /// <summary>
         /// Describes where an operation's outcome is stored: its name, its type and whether it is

@@ -32,7 +32,7 @@ namespace JALVIREX.SDK.Common
 
         public ProviderProperty Property { get; }
 
-        IProviderProperty IProviderPropertyValue.Property => Property;
+        ISdkProviderProperty IProviderPropertyValue.Property => Property;
 
         public bool IsProviderProperty => !(Property is null);
 

@@ -185,7 +185,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             }
 
             return fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(fileProps, null,
-                processException == null ? ProcessedStatus.Processed : ProcessedStatus.Error, processException);
+                processException == null ? ProcessedStatus.Processed : ProcessedStatus.ProcessedWithErrors, processException);
         }
 
         /// <summary>
@@ -279,7 +279,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                     }
 
                     // Read-only properties get a failure entry and are never written.
-                    if (updatedProp.ReadWrite == ReadWriteEnum.ReadOnly)
+                    if (updatedProp.ReadWrite == ReadWriteEnum.Read)
                     {
                         updatedProperties.Add(fileOperationProviderTypesFactory.CreateUpdatedFileProperty(updatedProp, FileState.FailedToProcessByProvider, string.Empty,
                             new Exception(Resource.UpdatePropertyFailed_ReadOnly)));
@@ -336,7 +336,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 {
                     // The finally block still closes the manager after this return.
                     return fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedProperties,
-                        warnings, ProcessedStatus.Error, processException);
+                        warnings, ProcessedStatus.ProcessedWithErrors, processException);
                 }
 
                 foreach (var prop in updateableProps)
@@ -353,20 +353,20 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                         {
                             // Numbers are written as invariant-culture text, e.g. 1.5 becomes
                             // "1.5" whatever the local decimal separator is.
-                            if (prop.PropertyDataType == DataTypeEnum.Number)
+                            if (prop.PropertyDataType == DataTypeEnum.Numeric)
                             {
                                 newValue = Convert.ToDouble(prop.Value)
                                     .ToString(CultureInfo.InvariantCulture);
                             }
-                            else if (prop.PropertyDataType == DataTypeEnum.YesNo)
+                            else if (prop.PropertyDataType == DataTypeEnum.Bool)
                             {
                                 newValue = Convert.ToBoolean(prop.Value);
                             }
-                            else if (prop.PropertyDataType == DataTypeEnum.Date)
+                            else if (prop.PropertyDataType == DataTypeEnum.DateTime)
                             {
                                 newValue = Convert.ToDateTime(prop.Value);
                             }
-                            else if (prop.PropertyDataType == DataTypeEnum.Time)
+                            else if (prop.PropertyDataType == DataTypeEnum.DateTime)
                             {
                                 //not supported.
                                 status = FileState.FailedToProcessByProvider;
@@ -376,8 +376,8 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                 newValue = prop.Value.ToString();
                             }
                         }
-                        else if (prop.PropertyDataType != DataTypeEnum.Text &&
-                                 prop.PropertyDataType != DataTypeEnum.Date &&
+                        else if (prop.PropertyDataType != DataTypeEnum.String &&
+                                 prop.PropertyDataType != DataTypeEnum.DateTime &&
                                  !isCustomPropertySetId) // verify property value cannot be null.
                         {
                             tmpException = new Exception(Resource.UpdatePropertyFailed_InputNullValue);
@@ -424,7 +424,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             }
 
             return fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedProperties, warnings,
-                processException == null ? ProcessedStatus.Processed : ProcessedStatus.Error, processException);
+                processException == null ? ProcessedStatus.Processed : ProcessedStatus.ProcessedWithErrors, processException);
         }
 
         /// <summary>

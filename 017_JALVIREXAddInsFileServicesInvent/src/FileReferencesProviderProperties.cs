@@ -29,13 +29,13 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             IProviderProperty projFileProp = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorProjectFile,
                 new Guid("{36E716D0-6FAA-4105-8E21-8C3184BC6A52}"),
-                PropertyDataType.Str,
+                PropertyDataType.String,
                 Resource.InvPropDesc_ProjectFile,
                 requestResult: true,
                 requestDependentProperties: false,
                 setResultDefaultValue: string.Empty,
                 ProviderPropertyNames.InventorProjectFileUsed, // Dependent property name as result of operation on instance
-                PropertyDataType.Str,
+                PropertyDataType.String,
                 isCacheable: false);
 
             // Defaults to false, so the project file is added as a reference only when a caller
@@ -43,13 +43,13 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             IProviderProperty projFileAsRef = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorProjectFileAsRef,
                 new Guid("{41F571CC-B639-4130-A4E6-0316C30BA037}"), // Guid of property Inventor.Project.File.AsRef
-                PropertyDataType.Bln,
+                PropertyDataType.Bool,
                 Resource.InvPropDesc_ProjectFileAsRef,
                 requestResult: true,
                 requestDependentProperties: false,
                 setResultDefaultValue: bool.FalseString,
                 dependentPropertyName: string.Empty,
-                dependentPropertyDataType: PropertyDataType.Str,
+                dependentPropertyDataType: PropertyDataType.String,
                 isCacheable: false);
 
             // Defaults to true, so each reference reports whether its path resolved unless the
@@ -57,13 +57,13 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             IProviderProperty projFileResolvedAsReturn = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorProjectFileResolvedWithReturn,
                 new Guid("{4C1372E8-DDCF-41E9-8ABB-0B8EA3DD9705}"), // Guid of property Inventor.Project.File.WithReturn
-                PropertyDataType.Bln,
+                PropertyDataType.Bool,
                 Resource.InvPropDesc_ProjectFileResolvedWithReturn,
                 requestResult: true,
                 requestDependentProperties: false,
                 setResultDefaultValue: bool.TrueString,
                 dependentPropertyName: ProviderPropertyNames.InventorProjectFileResolvedWithResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.Bln,
+                dependentPropertyDataType: PropertyDataType.Bool,
                 isCacheable: false);
 
             // Cloud and drive-id flags are cacheable and request dependent properties.
@@ -72,25 +72,25 @@ namespace JALVIREX.AddIns.FileServices.Inventor
             IProviderProperty refIsCloudFile = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorReferenceIsCloudFileReturn,
                 new Guid("{3B154931-AC46-4334-B868-B4766799EA3E}"), // Guid of property Inventor.Reference.IsCloudFile.WithReturn
-                PropertyDataType.Bln,
+                PropertyDataType.Bool,
                 Resource.InvPropDesc_ReferenceIsCloudFileReturn,
                 requestResult: true,
                 requestDependentProperties: true,
                 setResultDefaultValue: bool.TrueString,
                 dependentPropertyName: ProviderPropertyNames.InventorReferenceIsCloudFileResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.Bln,
+                dependentPropertyDataType: PropertyDataType.Bool,
                 isCacheable: true);
 
             IProviderProperty referenceFileIdReturn = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorReferencePermanentDriveIdReturn,
                 new Guid("{A5E29934-E916-40BB-9ABE-9808C5BCFA9A}"), // Guid of property Inventor.Reference.PermanentDriveId.WithReturn
-                PropertyDataType.Bln,
+                PropertyDataType.Bool,
                 Resource.InvPropDesc_ReferencePermanentDriveIdReturn,
                 requestResult: true,
                 requestDependentProperties: true,
                 setResultDefaultValue: bool.TrueString,
                 dependentPropertyName: ProviderPropertyNames.InventorReferencePermanentDriveIdResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.Str,
+                dependentPropertyDataType: PropertyDataType.String,
                 isCacheable: true);
 
             // Supported provider's file property sets

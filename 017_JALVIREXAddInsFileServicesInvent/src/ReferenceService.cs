@@ -287,7 +287,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                     item.Value.RedirectionId,
                                     referencePath,
                                     item.Value.StoredPath,
-                                    UpdateSupport.Full,
+                                    UpdateSupport.True,
                                     foundRefMDataDictionary
                                     );
 
@@ -313,7 +313,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                     FileReferenceIds.ProjectFileAsReference,
                                     projectFilePath,
                                     projectFilePath,
-                                    UpdateSupport.NoUpdatePerRef,
+                                    UpdateSupport.False,
                                     foundRefMDataDictionary
                                     );
 
@@ -407,7 +407,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 {
                     // The cast assumes the factory returns a read-only collection; any other type
                     // throws here and is caught as the operation's error.
-                    IReadOnlyCollection<IFileReference> originalRefs = (IReadOnlyCollection<IFileReference>)_fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(references, UpdateSupport.Full);
+                    IReadOnlyCollection<IFileReference> originalRefs = (IReadOnlyCollection<IFileReference>)_fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(references, UpdateSupport.True);
                     // Redirection ids are matched ignoring case, in line with the RefId
                     // comparisons below.
                     Dictionary<string, IFileReference> repathedRedirectionIds = new Dictionary<string, IFileReference>(StringComparer.InvariantCultureIgnoreCase);
@@ -478,7 +478,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                 for (int i = 0; i < originalRefs.Count; i++)
                                 {
                                     IFileReference originalRef = originalRefs.ElementAt(i);
-                                    FileState updStatus = FileState.Unknown;
+                                    FileState updStatus = FileState.NotProcessed;
                                     string updMsg = string.Empty;
                                     bool isRefUpdateResultDetermined = false;
 
@@ -492,7 +492,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                         // CloseAllDBs() is not consistent. It resets importante file (for SOM-Disabled DWG only) 
                                         // to the before-opened version, which may not be the most recent version.
                                         // Importante files don't have a redirection id therefor we have to identify this undesired update from the Original Ref Path.
-                                        updStatus = FileState.UpdateSkipped;
+                                        updStatus = FileState.NoUpdateNeeded;
                                         updMsg = Resource.UpdateReferencesMsg_IpjFileReferencesCannotBeUpdated;
 
                                         if (isProjectFileAsReturnPropertySet)
@@ -515,7 +515,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                                 && item.Value.StoredPath.Equals(originalRef.Path, StringComparison.InvariantCultureIgnoreCase))
                                         {
                                             // Undesired ref update basec on comparing ref path, ex: "C:\projdir\RefParts\project_-_Pedestal.IPT"
-                                            updStatus = FileState.UpdateSkipped;
+                                            updStatus = FileState.NoUpdateNeeded;
                                             updMsg = Resource.UpdateReferencesMsg_PathIsEquivalent;
                                         }
                                         else
@@ -535,7 +535,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
 
                                             // An empty incoming path leaves the cache entry
                                             // unchanged and reports Unknown.
-                                            updStatus = FileState.Unknown;
+                                            updStatus = FileState.NotProcessed;
                                         }
 
                                         isRefUpdateResultDetermined = true;
@@ -565,7 +565,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                 // ids are ignored.
                                 if (repathedRedirectionIds.TryGetValue(redirIdResult.Key, out IFileReference originalRef))
                                 {
-                                    FileState updStatus = redirIdResult.Value.Success ? FileState.UpdateSuceeded : FileState.UpdateFailed;
+                                    FileState updStatus = redirIdResult.Value.Success ? FileState.Updated : FileState.Failed;
                                     updFileReferences.Add(_fileOperationProviderTypesFactory.CreateUpdatedFileReference(originalRef, updStatus, redirIdResult.Value.Message, null));
                                 }
                             }

@@ -74,7 +74,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             catch (Exception ex)
             {
                 return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(Array.Empty<IFileProperty>(),
-                    Array.Empty<IProviderPropertyResult>(), ProcessedStatus.Error, ex);
+                    Array.Empty<IProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, ex);
             }
 
             // The using block closes the document on every path, including the early return from
@@ -90,12 +90,12 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                 catch (Exception ex)
                 {
                     return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(Array.Empty<IFileProperty>(),
-                        Array.Empty<IProviderPropertyResult>(), ProcessedStatus.Warning, ex);
+                        Array.Empty<IProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, ex);
                 }
             }
 
             return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(fileProps, providerResults,
-                ProcessedStatus.Success, null);
+                ProcessedStatus.Processed, null);
         }
 
         /// <summary>
@@ -116,7 +116,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             {
                 return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(
                     new SimpleArray<IUpdatedFileProperty>(fileProps.ToArray()), providerResults,
-                    ProcessedStatus.Success, exception);
+                    ProcessedStatus.Processed, exception);
             }
 
             DocumentHelper document = null;
@@ -128,7 +128,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             {
                 return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(
                         new SimpleArray<IUpdatedFileProperty>(fileProps.ToArray()), providerResults,
-                        ProcessedStatus.Error, ex);
+                        ProcessedStatus.ProcessedWithErrors, ex);
             }
 
             using (document)
@@ -141,7 +141,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         {
                             // Only read-write properties are written; others are reported as
                             // unsupported without touching the document.
-                            if (fileSourceProperty.ReadWrite != ReadWriteEnum.ReadWrite)
+                            if (fileSourceProperty.ReadWrite != ReadWriteEnum.ReadAndWrite)
                             {
                                 fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Failed, string.Empty,
                                         new Exception(Resource.UpdatePropertyFailed_UpdateNotSupported)));
@@ -154,7 +154,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                             {
                                 // Numbers are formatted with the invariant culture so the stored
                                 // text does not depend on the machine's regional settings.
-                                case DataTypeEnum.XSD_NON_NEGATIVE_INTEGER:
+                                case DataTypeEnum.Numeric:
                                     newPropValue = fileSourceProperty.Value == null
                                         ? string.Empty
                                         : Convert.ToString(fileSourceProperty.Value,
@@ -162,7 +162,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                                     break;
                                 // Dates use the current culture, so a DateTime becomes text in the
                                 // user's short date and long time pattern.
-                                case DataTypeEnum.TIME:
+                                case DataTypeEnum.DateTime:
                                     newPropValue = fileSourceProperty.Value == null ? string.Empty : Convert.ToString(fileSourceProperty.Value,
                                         CultureInfo.CurrentCulture);
                                     break;
@@ -275,7 +275,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             }
 
             return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(new SimpleArray<IUpdatedFileProperty>(fileProps.ToArray()), providerResults,
-                exception == null ? ProcessedStatus.Success : ProcessedStatus.Warning, exception);
+                exception == null ? ProcessedStatus.Processed : ProcessedStatus.ProcessedWithErrors, exception);
         }
 
         /// <summary>
@@ -324,7 +324,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         var customProp = new CustomProperty(fileSourceProperty.DisplayName, customInfoTypeEnumVal,
                             newPropValue);
                         docHelper.m_document.SetCustomProperty(customProp);
-                        fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Modified, string.Empty, null));
+                        fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Updated, string.Empty, null));
                     }
                 }
                 else if (fileSourceProperty.CanCreateNew)
@@ -335,7 +335,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         newPropValue);
                     if (docHelper.m_document.AddCustomProperty(customProp))
                     {
-                        fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Modified, string.Empty, null));
+                        fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Updated, string.Empty, null));
                     }
                     else
                     {
@@ -369,7 +369,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                 return false;
             }
 
-            updatedFileProperty = CreateUpdatedFileProperty(fileProperty, FileState.Modified, string.Empty, null);
+            updatedFileProperty = CreateUpdatedFileProperty(fileProperty, FileState.Updated, string.Empty, null);
 
             return true;
         }
@@ -431,7 +431,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         x.PropSetId.Equals(PropertySetIdDefinitions.MicrosoftSummaryId) &&
                         x.PropId.Equals(propId.ToString())))
                     {
-                        var result = propertyCfg.GetFilePropertyDefinition(propId.ToString(), PropertySetIdDefinitions.MicrosoftSummaryId, DataTypeEnum.XSD_STRING, providerId);
+                        var result = propertyCfg.GetFilePropertyDefinition(propId.ToString(), PropertySetIdDefinitions.MicrosoftSummaryId, DataTypeEnum.String, providerId);
                         if (result.Success)
                         {
                             var fileProperty = result.FilePropertyDefinition;
@@ -474,7 +474,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         fileProperty.Value = cprop.Value;
                         // Yes/No values are stored as text. Only "yes" in any case becomes true;
                         // anything else becomes false.
-                        if (fileProperty.PropertyDataType == DataTypeEnum.BOOL)
+                        if (fileProperty.PropertyDataType == DataTypeEnum.Bool)
                         {
                             fileProperty.Value = fileProperty.Value.ToString().ToLower() == "yes";
                         }
@@ -584,13 +584,13 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             switch (dataTypeEnum)
             {
                 case CustomInfoType.CustomInfoYesNo:
-                    return DataTypeEnum.BOOL;
+                    return DataTypeEnum.Bool;
                 case CustomInfoType.CustomInfoDate:
-                    return DataTypeEnum.TIME;
+                    return DataTypeEnum.DateTime;
                 case CustomInfoType.CustomInfoNumber:
-                    return DataTypeEnum.XSD_NON_NEGATIVE_INTEGER;
+                    return DataTypeEnum.Numeric;
                 case CustomInfoType.CustomInfoText:
-                    return DataTypeEnum.XSD_STRING;
+                    return DataTypeEnum.String;
                 default:
                     throw new InvalidCastException(Resource.FilePropertyUnknownDatatype);
             }
@@ -605,16 +605,16 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             CustomInfoType customDataTypeEnum;
             switch (dataTypeEnum)
             {
-                case DataTypeEnum.BOOL:
+                case DataTypeEnum.Bool:
                     customDataTypeEnum = CustomInfoType.CustomInfoYesNo;
                     break;
-                case DataTypeEnum.TIME:
+                case DataTypeEnum.DateTime:
                     customDataTypeEnum = CustomInfoType.CustomInfoDate;
                     break;
-                case DataTypeEnum.XSD_NON_NEGATIVE_INTEGER:
+                case DataTypeEnum.Numeric:
                     customDataTypeEnum = CustomInfoType.CustomInfoNumber;
                     break;
-                case DataTypeEnum.XSD_STRING:
+                case DataTypeEnum.String:
                     customDataTypeEnum = CustomInfoType.CustomInfoText;
                     break;
                 default:

@@ -74,7 +74,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         // callers get it without a provider-specific type.
                         var _dicCustomIdentifiers = new Dictionary<string, string> { { _strReferenceStatus, refItem.Status.ToString() } };
                         lsFileReferences.Add(_fileOperationProviderTypesFactory.CreateFileReference(
-                            refId: strRefId, path: refItem.Reference, refNameInFile: refItem.StoredPath, canWrite: UpdateSupport.YES,
+                            refId: strRefId, path: refItem.Reference, refNameInFile: refItem.StoredPath, canWrite: UpdateSupport.True,
                             customIdentifiers: _dicCustomIdentifiers));
                     }
                 }
@@ -115,28 +115,28 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             switch (replaceError)
             {
                 case ReplaceReferenceError.NO_ERROR:
-                    status = FileState.SUCCESS;
+                    status = FileState.Updated;
                     description = string.Empty;
                     break;
                 case ReplaceReferenceError.E_REF_NOT_FOUND:
-                    status = FileState.FAILED;
+                    status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_OriginalRefNotFound;
                     break;
                 case ReplaceReferenceError.E_PARAM_EMPTY:
-                    status = FileState.FAILED;
+                    status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_ParameterIsEmpty;
                     break;
                 case ReplaceReferenceError.E_DOCUMENT_NULL:
-                    status = FileState.FAILED;
+                    status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_DocumentIsNull;
                     break;
 
                 case ReplaceReferenceError.E_GENERAL_ERROR:
-                    status = FileState.FAILED;
+                    status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_UnknownError;
                     break;
                 default:
-                    status = FileState.NOT_PROCESSED;
+                    status = FileState.NotProcessed;
                     description = string.Empty;
                     break;
             }
@@ -168,7 +168,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                     // Materialised once so every requested reference is matched against the same
                     // snapshot of the file's references.
                     var _extRefs = doc.m_document.GetDistinctExternalReferences().ToList();
-                    var filreferences = _fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(references, UpdateSupport.YES);
+                    var filreferences = _fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(references, UpdateSupport.True);
                     bool isSavingRequired = false;
                     foreach (var updateRef in filreferences)
                     {
@@ -177,7 +177,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         var existingRef = _extRefs.FirstOrDefault(x => x.RefId.Equals(updateRef.RefId, StringComparison.OrdinalIgnoreCase));
                         if (existingRef != null)
                         {
-                            var fileState = FileState.NOT_PROCESSED;
+                            var fileState = FileState.NotProcessed;
                             string description = string.Empty;
 
                             // A path equal to the current one, ignoring case, is reported as a
@@ -185,7 +185,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                             // the empty-path check.
                             if (existingRef.Reference.Equals(updateRef.Path, StringComparison.OrdinalIgnoreCase))
                             {
-                                fileState = FileState.WARNING;
+                                fileState = FileState.NoUpdateNeeded;
                                 description = Resource.UpdateReferenceWarning_SameValuesForUpdate;
                             }
                             else if (!string.IsNullOrWhiteSpace(updateRef.Path))
@@ -198,11 +198,11 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                                 GetReplaceReferenceResultInfo(rslt, out fileState, out description);
                                 // Only a successful replace marks the document dirty; failures and
                                 // warnings alone never cause a save.
-                                isSavingRequired = isSavingRequired || fileState == FileState.SUCCESS;
+                                isSavingRequired = isSavingRequired || fileState == FileState.Updated;
                             }
                             else
                             {
-                                fileState = FileState.NOT_PROCESSED;
+                                fileState = FileState.NotProcessed;
                                 description = Resource.UpdateReferenceNotProcessed_InvalidPathValuePassed;
                             }
 
@@ -213,7 +213,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         else
                         {
                             lstUpdateReferenceResult.Add(_fileOperationProviderTypesFactory.CreateUpdatedFileReference(updateRef,
-                                status: FileState.NOT_PROCESSED, description: Resource.UpdateReferenceNotProcessed_InvalidRefIdValuePassed, exception: null));
+                                status: FileState.NotProcessed, description: Resource.UpdateReferenceNotProcessed_InvalidRefIdValuePassed, exception: null));
                         }
                     }
                     // Saving happens once after all references are handled, so one failed replace

@@ -86,11 +86,11 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         catch (Exception e)
         {
             return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(Array.Empty<IFileProperty>(),
-                Array.Empty<IProviderPropertyResult>(), ProcessedStatus.Error, e);
+                Array.Empty<IProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, e);
         }
 
         return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(properties, providerPropertyResults,
-            ProcessedStatus.Success);
+            ProcessedStatus.Processed);
     }
 
     public IUpdateFilePropertiesResult UpdateFileProperties(ISourceFile file, IEnumerable<IFileProperty> fileProperties,
@@ -103,7 +103,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         // touches the file. Count() may enumerate a lazy sequence once here and again in the loop.
         if (fileProperties == null || fileProperties.Count() < 1)
             return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedFileProperties,
-                providerPropertyResults, ProcessedStatus.Success);
+                providerPropertyResults, ProcessedStatus.Processed);
 
         try
         {
@@ -122,7 +122,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
 
                 // Read-only properties are reported as Unchanged with an error and left out of the
                 // write, so one read-only entry never blocks the others.
-                if (prop.ReadWrite == ReadWriteEnum.READ)
+                if (prop.ReadWrite == ReadWriteEnum.Read)
                 {
                     var readOnlyRes = _fileOperationProviderTypesFactory.CreateUpdatedFileProperty(prop,
                         FileState.Unchanged, "", new Exception(Resource.UpdatePropertyFailed_ReadOnly));
@@ -165,10 +165,10 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         catch (Exception e)
         {
             return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(Array.Empty<IUpdatedFileProperty>(), Array.Empty<IProviderPropertyResult>(),
-                ProcessedStatus.Error, e);
+                ProcessedStatus.ProcessedWithErrors, e);
         }
 
         return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedFileProperties, providerPropertyResults,
-            ProcessedStatus.Success);
+            ProcessedStatus.Processed);
     }
 }

@@ -299,7 +299,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                             refId,
                             refAbsolutePath,
                             refAbsolutePath,
-                            UpdateSupport.all
+                            UpdateSupport.True
                         );
                         references.Add(fileReference);
                     }
@@ -347,7 +347,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                             // Full update support needs both the child to support repathing and
                             // the version check above to pass. If either fails, the reference is
                             // reported as noRefId.
-                            var fileReference = fileOperationProviderTypesFactory.CreateFileReference(refId, path, child.GetSavedPath(), child.GetSupportRepath() && updateSupport ? UpdateSupport.all : UpdateSupport.noRefId, metaData);
+                            var fileReference = fileOperationProviderTypesFactory.CreateFileReference(refId, path, child.GetSavedPath(), child.GetSupportRepath() && updateSupport ? UpdateSupport.True : UpdateSupport.False, metaData);
 
                             references.Add(fileReference);
 
@@ -382,7 +382,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                         {
                             // The prefix marks these references so that UpdateReferences can pick
                             // them out again and send them back to the Inventor plug-in.
-                            references.AddRange(inventorResult.References.Select(reference => fileOperationProviderTypesFactory.CreateFileReference(SYNERGY_REFID_PREFIX + reference.RefId, reference.Path, reference.StoredPath, UpdateSupport.all, reference.Metadata)));
+                            references.AddRange(inventorResult.References.Select(reference => fileOperationProviderTypesFactory.CreateFileReference(SYNERGY_REFID_PREFIX + reference.RefId, reference.Path, reference.StoredPath, UpdateSupport.True, reference.Metadata)));
                         }
 
                         // Any properties found in the IDW get added
@@ -512,7 +512,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                 i.RefId,
                                 i.Path,
                                 i.Path,
-                                UpdateSupport.all
+                                UpdateSupport.True
                             ),
                             FileState.success
                         )
@@ -573,7 +573,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                             .ToList();
 
                         // ...then convert these objects into a more appropriate data structure, and convert their IDs to the format the plugin interface expects.
-                        var refsWithIds = fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(synergyInventorFileReferences, UpdateSupport.all); // should work without IDs
+                        var refsWithIds = fileOperationProviderTypesFactory.CreateFileReferencesFromFileReferenceIns(synergyInventorFileReferences, UpdateSupport.True); // should work without IDs
 
                         // ...finally, run the update
                         var updatedReferenceDict = new Dictionary<string, IFileReference>();
@@ -688,7 +688,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                         someFilesUpdated = true;
                                     }
 
-                                    var origReference = fileOperationProviderTypesFactory.CreateFileReference(origInvRefId, invUpdate.Reference.Path, invUpdate.Reference.StoredPath, UpdateSupport.all, invUpdate.Reference.Metadata);
+                                    var origReference = fileOperationProviderTypesFactory.CreateFileReference(origInvRefId, invUpdate.Reference.Path, invUpdate.Reference.StoredPath, UpdateSupport.True, invUpdate.Reference.Metadata);
 	                                updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(origReference, invFileState, invUpdate.Description, invUpdate.Exception));
                                 }
 

@@ -194,7 +194,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard
                 #region Check the Value
                 switch (actualResult.PropertyDataType)
                 {
-                    case DataTypeEnum.Category:
+                    case DataTypeEnum.String:
                         Assert.AreEqual(expectedResult.Value, actualResult.Value);
                         break;
                     case DataTypeEnum.DateTime:
@@ -210,7 +210,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard
                             Assert.IsTrue(fileDateTime.Equals(baselineDateTime));
                         }
                         break;
-                    case DataTypeEnum.Float:
+                    case DataTypeEnum.Numeric:
                         // Float-typed values may hold a FileAttributes enum; the baseline must
                         // then hold the same enum type or the cast fails.
                         if (actualResult.Value is FileAttributes)
@@ -238,7 +238,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard
                         // is used, so the result can differ between machines.
                         Assert.IsTrue(string.Compare(actualStr, expectedStr, CultureInfo.CurrentCulture, CompareOptions.IgnoreSymbols) == 0);
                         break;
-                    case DataTypeEnum.ByteArray:
+                    case DataTypeEnum.Image:
                         Assert.IsNotNull(actualResult.Value);
 
                         // The message formats the arrays by type name, not by content.

@@ -3,7 +3,6 @@ using System.Diagnostics.CodeAnalysis;
 using System.Net.Http;
 using Autodesk.HttpClient.Common;
 using Autodesk.HttpClient.Common.Exceptions;
-using Melvitia.Common.Contracts.FileSystem.Exceptions;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.RemoteFileSystem.Common;
 using Melvitia.RemoteFileSystem.Forma.Utilities;

@@ -6,6 +6,7 @@ using JALVIREX.AddIns.Contracts;
 using JALVIREX.AddIns.Protobufs;
 using JALVIREX.Providers.gRPC.Interfaces;
 using Grpc.Core;
+using Guid = System.Guid;
 
 namespace JALVIREX.Providers.gRPC
 {

@@ -34,7 +34,7 @@ namespace JALVIREX.Providers.gRPC
             // These implementations talk back to the core over the callback channel, so an
             // ICallbackChannelProvider must be registered elsewhere.
             sc.AddSingleton<ILogger, LoggerWrapper>();
-            sc.AddSingleton<IConfigurationService, ConfigurationServiceWrapper>();
+            sc.AddSingleton<JALVIREX.AddIns.Contracts.IConfigurationService, ConfigurationServiceWrapper>();
             sc.AddSingleton<ICoreCallback, CoreCallbackWrapper>();
         }
 

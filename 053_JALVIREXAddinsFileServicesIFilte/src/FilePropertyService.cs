@@ -89,7 +89,7 @@ namespace JALVIREX.Addins.FileServices.IFilter
 			if (exception != null)
 			{
 				// Any error yields empty results, so partial data is never returned.
-				return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.Error, exception);
+				return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, exception);
 			}
 			Exception resultException = null;
 			try
@@ -130,9 +130,9 @@ namespace JALVIREX.Addins.FileServices.IFilter
 			catch (Exception processingException)
 			{
 				// A failure while mapping discards every property collected so far.
-				return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.Error, processingException);
+				return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, processingException);
 			}
-			return new GetFilePropertiesResult(fileProperties.ToArray(), providerPropertyResults.ToArray(), ProcessedStatus.Successful, resultException);
+			return new GetFilePropertiesResult(fileProperties.ToArray(), providerPropertyResults.ToArray(), ProcessedStatus.Processed, resultException);
 		}
 	}
 }

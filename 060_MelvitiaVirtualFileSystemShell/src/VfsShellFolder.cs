@@ -16,8 +16,6 @@ using callback.ShellBoost.Core.WindowsPropertySystem;
 using callback.ShellBoost.Core.WindowsShell;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using Melvitia.Common.Contracts.FileSystem.Paging;
-using Melvitia.Common.Contracts.FileSystem.Upstream;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;

@@ -2,8 +2,6 @@ using callback.ShellBoost.Core;
 using Autodesk.Extensions;
 using System.Collections.Concurrent;
 using System.Linq;
-using Melvitia.Common.Contracts.FileSystem.Paging;
-using Melvitia.Common.Contracts.FileSystem.Upstream;
 using Melvitia.NamespaceExtension.Contracts;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
 

@@ -5,6 +5,7 @@ using Directory = Autodesk.Common.IO.Directory;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
+using File = System.IO.File;
 
 namespace Melvitia.VirtualFileSystem.Shell
 {

@@ -1,5 +1,4 @@
 using System;
-using Melvitia.Common.Contracts.FileSystem.Remote;
 using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.Common.Exceptions;
 

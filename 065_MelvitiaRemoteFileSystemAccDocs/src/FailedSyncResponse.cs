@@ -1,4 +1,3 @@
-using Melvitia.Common.Contracts.FileSystem.Remote;
 using System;
 
 namespace Melvitia.RemoteFileSystem.AccDocs

@@ -39,6 +39,7 @@ using Melvitia.RemoteFileSystem.Contracts.Responses;
 using Newtonsoft.Json.Linq;
 using Forge_Dm_Client = Autodesk.Forge.Dm.Client;
 using FolderNamingStandardLocal = Melvitia.Common.Contracts.FileSystem.Common.FolderNamingStandard;
+using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.RemoteFileSystem.AccDocs
 {

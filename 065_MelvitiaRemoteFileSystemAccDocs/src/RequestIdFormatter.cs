@@ -1,7 +1,7 @@
 using System.Text;
-using Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
+using static Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
-using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.ExecutionContext;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.RemoteFileSystem.AccDocs
 {

@@ -35,6 +35,13 @@ namespace Autodesk.HttpClient.ACCDocs
         private readonly System.Net.Http.HttpClient _httpClient;
         private readonly AccDocsThreeLeggedServiceConfiguration _options;
 
+        public AccDocsClient(IHttpClientFactory factory, Microsoft.Extensions.Options.IOptions<AccDocsThreeLeggedServiceConfiguration> options, ILogger logger)
+            : base(options.Value, logger, ClientName)
+        {
+            _options = options.Value;
+            _httpClient = factory.CreateClient(ClientName);
+        }
+
         /// <summary>
         /// Get the naming standard rule
         /// </summary>

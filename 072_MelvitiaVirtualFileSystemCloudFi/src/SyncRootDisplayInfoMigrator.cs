@@ -1,7 +1,6 @@
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.Interfaces.HostServices;
 using Melvitia.VirtualFileSystem.Contracts;
 using CloudFileApi;
 using System;

@@ -379,7 +379,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         catch (ExpectedException e)
         {
             string message = $"Expected exception occurred while {operationMessage}: {{message}}";
-            Logger.Log(LogType.Expected, null, null, e, message, new object[] { e.Message });
+            Logger.Log(LogType.Warning, null, null, e, message, new object[] { e.Message });
         }
         catch (CloudFileApiException cfapiException)
         {
@@ -388,7 +388,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             {
                 string message =
                     $"Path not found when {operationMessage} for path '{{path}}' - Inner exception message: {{message}}";
-                Logger.Log(LogType.Expected, message, new object[] { fullPath, innerExceptionMessage });
+                Logger.Log(LogType.Warning, message, new object[] { fullPath, innerExceptionMessage });
             }
             else
             {
@@ -423,12 +423,12 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string message =
                 "Path not found when reverting placeholder - Inner exception message: {message}";
-            Logger.Log(LogType.Expected, message, new object[] { innerExceptionMessage });
+            Logger.Log(LogType.Warning, message, new object[] { innerExceptionMessage });
         }
         catch (ExpectedException ee)
         {
             string message = "Expected exception occurred while reverting a placeholder: {message}";
-            Logger.Log(LogType.Expected, null, null, ee, message, new object[] { ee.Message });
+            Logger.Log(LogType.Warning, null, null, ee, message, new object[] { ee.Message });
         }
     }
 
@@ -457,12 +457,12 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string message =
                 "Path not found when deleting placeholder '{path}' - Inner exception message: {message}";
-            Logger.Log(LogType.Expected, message, new object[] { filePath, innerExceptionMessage });
+            Logger.Log(LogType.Warning, message, new object[] { filePath, innerExceptionMessage });
         }
         catch (ExpectedException ee)
         {
             string message = "Expected exception occurred while deleting a placeholder: {message}";
-            Logger.Log(LogType.Expected, null, null, ee, message, new object[] { ee.Message });
+            Logger.Log(LogType.Warning, null, null, ee, message, new object[] { ee.Message });
         }
 
         return false;
@@ -506,7 +506,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string logMessage =
                 "Path not found when marking placeholder in sync '{path}' - Inner exception message: {message}";
-            Logger.Log(LogType.Expected, logMessage, new object[] { fullPath, innerExceptionMessage });
+            Logger.Log(LogType.Warning, logMessage, new object[] { fullPath, innerExceptionMessage });
         }
         catch (CloudFileApiException cfapiException)
         {
@@ -568,7 +568,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         }
         catch (Exception e)
         {
-            Logger.Log(LogType.Expected, null, null, e, "Failed to gather file {filePath}", new object[] { filePath });
+            Logger.Log(LogType.Warning, null, null, e, "Failed to gather file {filePath}", new object[] { filePath });
             return null;
         }
     }
@@ -608,7 +608,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         }
         catch (Exception e)
         {
-            Logger.Log(LogType.Expected, null, null, e, "Failed to gather folder {folderPath}",
+            Logger.Log(LogType.Warning, null, null, e, "Failed to gather folder {folderPath}",
                 new object[] { folderPath });
             return null;
         }
@@ -661,7 +661,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
                 // Windows error codes: ERROR_FILE_NOT_FOUND = 2, ERROR_PATH_NOT_FOUND = 3
                 // Both of which indicate the folder was deleted between listing its parent and scanning it.
                 var last = Win32Error.GetLastError();
-                Logger.Log(LogType.Expected, null, null, null,
+                Logger.Log(LogType.Warning, null, null, null,
                     "WorkspaceGatherer reported error {error} processing {path}",
                     new object[] { last.ToString(), searchPattern });
                 // Error codes 2 and 3 mean the folder disappeared after its parent was listed.
@@ -702,7 +702,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
                                                                                or CloudFileApiExceptionType
                                                                                .CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
                         {
-                            Logger.Log(LogType.Expected,
+                            Logger.Log(LogType.Warning,
                                 "Folder not found when getting placeholder identity, skipping: '{path}'",
                                 new object[] { fullPath });
                             // A folder whose identity cannot be read is left out together with its
@@ -862,7 +862,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             }
             catch (CloudFileApiException cfapiException)
             {
-                workspaceGatherer.Logger.Log(LogType.Expected, null, null, cfapiException,
+                workspaceGatherer.Logger.Log(LogType.Warning, null, null, cfapiException,
                     "Failed to read placeholder info for file '{path}'", new object[] { FullPath });
                 throw new WorkspaceScanInvalidatedException(
                     $"Failed to read placeholder info for file '{FullPath}'.",
@@ -976,7 +976,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             }
             catch (CloudFileApiException cfapiException)
             {
-                workspaceGatherer.Logger.Log(LogType.Expected, null, null, cfapiException,
+                workspaceGatherer.Logger.Log(LogType.Warning, null, null, cfapiException,
                     "Failed to read placeholder identity for folder '{path}'", new object[] { FullPath });
                 throw new WorkspaceScanInvalidatedException(
                     $"Failed to read placeholder identity for folder '{FullPath}'.",

@@ -7,7 +7,6 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.ExceptionContracts;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Windows;

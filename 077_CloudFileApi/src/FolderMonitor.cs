@@ -6,7 +6,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.VirtualFileSystem.Contracts;

@@ -23,6 +23,7 @@ using static CloudFileApi.ExtensionMethods.FileAttributesExtensions;
 using static CloudFileApi.ExtensionMethods.HresultExtensions;
 using static Vanara.PInvoke.CldApi;
 using static Vanara.PInvoke.WinErrExtensions;
+using Directory = System.IO.Directory;
 
 namespace CloudFileApi
 {
@@ -313,7 +314,7 @@ namespace CloudFileApi
 		{
 			// Counting paths for the log tag enumerates the sequence once before ForEachAsync
 			// enumerates it again.
-			using var hydrating = _logger.CreatePerformanceLog(LogType.Log, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "HydratePlaceholder");
+			using var hydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "HydratePlaceholder");
 
 			try
 			{
@@ -352,7 +353,7 @@ namespace CloudFileApi
 
 		public async Task DehydratePlaceholdersAsync(IEnumerable<FilePath> paths, DehydrationOptions options, CancellationToken cancellationToken)
 		{
-			using var dehydrating = _logger.CreatePerformanceLog(LogType.Log, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "DehydratePlaceholder");
+			using var dehydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "DehydratePlaceholder");
 
 			try
 			{
@@ -390,7 +391,7 @@ namespace CloudFileApi
 
 		public async Task RevertPlaceholdersAsync(IEnumerable<FilePath> paths, CancellationToken cancellationToken)
 		{
-			using var reverting = _logger.CreatePerformanceLog(LogType.Log, null, null, "Reverting {count} placeholders", paths.Count());
+			using var reverting = _logger.CreatePerformanceLog(LogType.Info, null, null, "Reverting {count} placeholders", paths.Count());
 			try
 			{
 				await paths.ForEachAsync(async (fileName, ct) =>

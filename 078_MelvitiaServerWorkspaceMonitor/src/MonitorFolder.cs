@@ -1,6 +1,8 @@
 using System.IO;
 using System;
 using Autodesk.Common.IO;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace Melvitia.Server.WorkspaceMonitor
 {

@@ -25,6 +25,7 @@ using ResourceStrings = Melvitia.Server.WorkspaceMonitor.Properties.Resources;
 using FileSystemMonitor.Service.Sdk.Exceptions;
 using SysWind = System.Windows;
 using Interop = System.Windows.Interop;
+using File = System.IO.File;
 
 namespace Melvitia.Server.WorkspaceMonitor
 {

@@ -9,7 +9,6 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using Melvitia.Common.Contracts.Shell.Interfaces.GridViewModel;
 using Melvitia.Common.Utilities;
 using Melvitia.ShellBoost.Interfaces;
 

@@ -4,6 +4,7 @@ using System.IO;
 using Autodesk.Common.IO;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
+using File = System.IO.File;
 
 namespace Melvitia.ShellBoost
 {

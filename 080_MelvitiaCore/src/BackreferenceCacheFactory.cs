@@ -5,6 +5,7 @@ using Melvitia.LiteDatabase;
 using Melvitia.RemoteFileSystem.Contracts;
 using Microsoft.Extensions.Options;
 using Autodesk.Common.IO;
+using File = System.IO.File;
 
 namespace Melvitia.Core
 {

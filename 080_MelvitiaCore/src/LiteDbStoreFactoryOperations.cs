@@ -8,6 +8,8 @@ using Melvitia.Core.Utils;
 using Melvitia.LiteDatabase;
 using Microsoft.Extensions.Options;
 using SyncEngine;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace Melvitia.Core
 {

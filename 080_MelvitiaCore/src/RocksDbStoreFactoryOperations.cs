@@ -7,6 +7,7 @@ using Melvitia.Common.Utilities.Synchronization;
 using Melvitia.Core.Utils;
 using Microsoft.Extensions.Options;
 using SyncEngine;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Core
 {

@@ -17,7 +17,6 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Utilities;
 using Melvitia.Core.Extensions;
 using Melvitia.Core.Messages;
-using Melvitia.Common.Contracts.Sync;
 using Melvitia.Core.FileSystemProperties;
 
 using Melvitia.Core.SubscriptionManager;
@@ -38,6 +37,7 @@ using Melvitia.Core.Properties;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using Melvitia.Common.Contracts.Interfaces;
+using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.Core
 {

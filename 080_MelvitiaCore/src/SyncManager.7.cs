@@ -42,7 +42,7 @@ namespace Melvitia.Core
                                 // Deleted entries are logged by their Value, while current entries
                                 // rely on their own string form.
                                 _logger.Log(
-                                    LogType.Diagnostic,
+                                    LogType.Debug,
                                     new[]
                                     {
                                         new KeyValuePair<string, string>("CurrentFiles", string.Join(Environment.NewLine, currentFiles)),
@@ -57,7 +57,7 @@ namespace Melvitia.Core
                             // Times the shared state update; the count shown is changes.Count,
                             // which may differ from changeCount above.
                             using (_logger.CreatePerformanceLog(
-                                LogType.Diagnostic, null, null, "Attempting to apply {number} changes locally: Updating sync store shared state",
+                                LogType.Debug, null, null, "Attempting to apply {number} changes locally: Updating sync store shared state",
                                 (changes.Count)))
                             {
                                 // Runs inside the performance log scope so that its duration

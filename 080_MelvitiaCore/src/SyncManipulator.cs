@@ -19,6 +19,7 @@ using SyncEngine;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
 using SyncEngine.SyncOperations;
+using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.Core
 {

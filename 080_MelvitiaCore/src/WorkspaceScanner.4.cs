@@ -7,7 +7,6 @@ using Autodesk.Common.Collections;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Common.Utilities;
-using Melvitia.Common.Contracts.FileSystem.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Essentials.Threading.Extensions;

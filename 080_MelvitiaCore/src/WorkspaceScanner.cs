@@ -11,8 +11,6 @@ using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.Interfaces.Scan;
-using Melvitia.Common.Contracts.Interfaces.Workspace.Configuration;
 using Melvitia.Common.Utilities.FileSystem;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.Common.Utilities.RemoteFileSystem;

@@ -6,6 +6,7 @@ using System.IO.Compression;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.FileCollector;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.DiagnosticLogs
 {

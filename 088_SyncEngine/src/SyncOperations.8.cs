@@ -3,7 +3,6 @@ using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions.Collections;
-using Melvitia.Common.Contracts.Services.Results;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.FileSystem.Common.Contracts;

@@ -1,7 +1,4 @@
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Contracts.Diffs;
-using Melvitia.Common.Contracts.Extensions;
-using Melvitia.Common.Contracts.Utilities;
 using Melvitia.Common.Utilities.NetStandard;
 using Melvitia.FileSystem.Common.Contracts;
 using Newtonsoft.Json.Linq;

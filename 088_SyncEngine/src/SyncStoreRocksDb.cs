@@ -71,7 +71,7 @@ namespace SyncEngine
 
             _syncStoreStateCache = syncStoreStateCache;
             _databaseLocation = databaseLocation;
-            _logger?.Log(LogType.ImportantInfo, "Opening RocksDB store at {databaseLocation}", databaseLocation);
+            _logger?.Log(LogType.Info, "Opening RocksDB store at {databaseLocation}", databaseLocation);
             _rocksDb = RocksDbOpen(options, databaseLocation);
             _rwLock = new ThreadSafeRWLock();
         }
@@ -515,7 +515,7 @@ namespace SyncEngine
         /// </summary>
         public ISyncStoreActions LockStore([CallerMemberName] string? callerMemberName = null)
         {
-            IPerformanceLog? perfLogger = _logger?.CreatePerformanceLog(LogType.DebugInfo, null, null,
+            IPerformanceLog? perfLogger = _logger?.CreatePerformanceLog(LogType.Debug, null, null,
                 "RocksDB locking database for '{callerMemberName}' with read and write",
                 callerMemberName ?? string.Empty);
             IDisposable lockHandle = AcquireLockOrThrow(_rwLock.WriterLock);
@@ -549,7 +549,7 @@ namespace SyncEngine
 
         public ISyncStoreReader LockStoreForRead([CallerMemberName] string? callerMemberName = null)
         {
-            IPerformanceLog? perfLogger = _logger?.CreatePerformanceLog(LogType.DebugInfo, null, null,
+            IPerformanceLog? perfLogger = _logger?.CreatePerformanceLog(LogType.Debug, null, null,
                 "RocksDB locking database for '{callerMemberName}' as read only", callerMemberName ?? string.Empty);
             IDisposable lockHandle = AcquireLockOrThrow(_rwLock.ReaderLock);
             return new StoreReader(this, onDispose: () =>

@@ -41,9 +41,9 @@ internal sealed class CWProjectProvider : ICWProjectProvider
     /// <inheritdoc/>
     public async Task<IReadOnlyList<CWHubInfo>> GetHubsAsync(CancellationToken ct)
     {
-        this.logger.Log(LogType.Diagnostic, "GetHubsAsync entry");
+        this.logger.Log(LogType.Debug, "GetHubsAsync entry");
 
-        using var _ = this.logger.CreatePerformanceLog(LogType.Diagnostic, null, null, "CWProjectProvider.GetHubsAsync");
+        using var _ = this.logger.CreatePerformanceLog(LogType.Debug, null, null, "CWProjectProvider.GetHubsAsync");
 
         // Each call builds a new fallback request id, so hub and project fetches are logged under
         // different ids.
@@ -52,16 +52,16 @@ internal sealed class CWProjectProvider : ICWProjectProvider
         // A missing hub URL becomes null rather than an empty string.
         var result = response.Hubs.Select(h => new CWHubInfo(h.Id, h.HubName, h.HubUrl?.ToString(), h.SourceId)).ToArray();
 
-        this.logger.Log(LogType.Diagnostic, "GetHubsAsync returned {HubCount} hubs", result.Length);
+        this.logger.Log(LogType.Debug, "GetHubsAsync returned {HubCount} hubs", result.Length);
         return result;
     }
 
     /// <inheritdoc/>
     public async Task<IReadOnlyList<CWProjectInfo>> GetProjectsAsync(CancellationToken ct)
     {
-        this.logger.Log(LogType.Diagnostic, "GetProjectsAsync entry");
+        this.logger.Log(LogType.Debug, "GetProjectsAsync entry");
 
-        using var _ = this.logger.CreatePerformanceLog(LogType.Diagnostic, null, null, "CWProjectProvider.GetProjectsAsync");
+        using var _ = this.logger.CreatePerformanceLog(LogType.Debug, null, null, "CWProjectProvider.GetProjectsAsync");
 
         var req = new GetProjectsRequest(null, null, requestId: this.requestIdProvider.BuildFallbackRequestId(), null);
         var response = await this.cwClient.GetProjectsAsync(req, ct).ConfigureAwait(false);
@@ -71,7 +71,7 @@ internal sealed class CWProjectProvider : ICWProjectProvider
         // Archived projects are counted for the log but not filtered; they are mapped with their
         // Archived flag set.
         var archivedCount = projects.Count(p => p.Archived);
-        this.logger.Log(LogType.Diagnostic, "GetProjectsAsync: totalProjects={Total}, archived={Archived}", projects.Length, archivedCount);
+        this.logger.Log(LogType.Debug, "GetProjectsAsync: totalProjects={Total}, archived={Archived}", projects.Length, archivedCount);
 
         // The response is not paged here, so a count of 100 or more is only logged as possibly
         // truncated; the projects are still returned as is.
@@ -144,7 +144,7 @@ internal sealed class CWProjectProvider : ICWProjectProvider
         }
         catch (MissingL2FSReferenceException)
         {
-            this.logger.Log(LogType.Diagnostic,
+            this.logger.Log(LogType.Debug,
                 "No L2FS URL reference found for project {ProjectId} (source: {Source}). CollectionId and FileSystemId will be null.",
                 p.Id,
                 p.Source);

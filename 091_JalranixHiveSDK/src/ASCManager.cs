@@ -35,37 +35,37 @@ public sealed class ASCManager
     /// </summary>
     public string GetSharedComponentsPathManaged()
     {
-        _logger.Log(LogType.DEBUG, "ASCManager: Calling {DllName}!GetSharedComponentsPath...", DllName);
+        _logger.Log(LogType.Debug, "ASCManager: Calling {DllName}!GetSharedComponentsPath...", DllName);
         try
         {
             var sharedComponentsPath = GetSharedComponentsPath();
-            _logger.Log(LogType.INFO,
+            _logger.Log(LogType.Info,
                 "ASCManager: GetSharedComponentsPath returned {SharedComponentsPath}",
                 sharedComponentsPath);
             return sharedComponentsPath;
         }
         catch (DllNotFoundException dllNotFoundEx)
         {
-            _logger.Log(LogType.ERROR, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
+            _logger.Log(LogType.Error, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
                 dllNotFoundEx, "ASCManager: {DllName} could not be loaded.", DllName);
             throw;
         }
         catch (EntryPointNotFoundException entryPointNotFoundEx)
         {
-            _logger.Log(LogType.ERROR, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
+            _logger.Log(LogType.Error, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
                 entryPointNotFoundEx, "ASCManager: GetSharedComponentsPath export not found in {DllName}.", DllName);
             throw;
         }
         catch (SEHException sehEx)
         {
-            _logger.Log(LogType.ERROR, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
+            _logger.Log(LogType.Error, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
                 sehEx, "ASCManager: Native SEH exception from {DllName}. Error code: {ErrorCode}",
                 DllName, $"0x{sehEx.ErrorCode:X8}");
             throw;
         }
         catch (Exception ex)
         {
-            _logger.Log(LogType.ERROR, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
+            _logger.Log(LogType.Error, default(IEnumerable<string>), default(IEnumerable<KeyValuePair<string, string>>),
                 ex, "ASCManager: Error calling {DllName}", DllName);
             throw;
         }

@@ -70,7 +70,7 @@ namespace JALVIREX.Providers
             // Parsing ignores case; a missing or unknown default falls back to Enabled.
             if (!Enum.TryParse(_appSettings.GetAppSettingValue($"{settingName}.Default"), true, out EnabledStatus defaultValue))
             {
-                defaultValue = EnabledStatus.Enabled;
+                defaultValue = EnabledStatus.True;
             }
 
             List<EnabledStatus> options = new List<EnabledStatus>();
@@ -82,14 +82,14 @@ namespace JALVIREX.Providers
                     // Unknown option text becomes Disabled rather than being skipped.
                     if (!Enum.TryParse(str, true, out EnabledStatus b))
                     {
-                        b = EnabledStatus.Disabled;
+                        b = EnabledStatus.False;
                     }
                     options.Add(b);
                 }
             }
             else
             {
-                options.AddRange(new[] { EnabledStatus.Disabled, EnabledStatus.Enabled, EnabledStatus.DisabledValue});
+                options.AddRange(new[] { EnabledStatus.False, EnabledStatus.True, EnabledStatus.False});
             }
 
             return this._fileOperationProviderTypesFactory.CreateEnabledStatusCfg(
@@ -138,7 +138,7 @@ namespace JALVIREX.Providers
             // A missing or unknown default and any unknown option text both become Legacy.
             if (!Enum.TryParse(this._appSettings.GetAppSettingValue($"{settingName}.Default"), true, out ProcessesType defaultValue))
             {
-                defaultValue = ProcessesType.Legacy;
+                defaultValue = ProcessesType.Single;
             }
 
             List<ProcessesType> options = new List<ProcessesType>();
@@ -149,14 +149,14 @@ namespace JALVIREX.Providers
                 {
                     if (!Enum.TryParse(str, true, out ProcessesType b))
                     {
-                        b = ProcessesType.Legacy;
+                        b = ProcessesType.Single;
                     }
                     options.Add(b);
                 }
             }
             else
             {
-                options.AddRange(new[] { ProcessesType.Legacy, ProcessesType.Cad});
+                options.AddRange(new[] { ProcessesType.Single, ProcessesType.PerInstance});
             }
 
             return this._fileOperationProviderTypesFactory.CreateProcessesTypeCfg(

@@ -46,11 +46,11 @@ namespace JALVIREX.Providers
             new(6)
             {
                 new BasicPropDef("16",  DataTypeEnum.DateTime, m_accessStr ),
-                new BasicPropDef("18", DataTypeEnum.Integer, m_allocSizeStr ),
-                new BasicPropDef("13",  DataTypeEnum.Integer, m_attribStr ),
+                new BasicPropDef("18", DataTypeEnum.Numeric, m_allocSizeStr ),
+                new BasicPropDef("13",  DataTypeEnum.Numeric, m_attribStr ),
                 new BasicPropDef("15",  DataTypeEnum.DateTime, m_createDateStr ),
                 new BasicPropDef("14",  DataTypeEnum.DateTime, m_lastWriteStr ),
-                new BasicPropDef("12", DataTypeEnum.Integer , m_fileSizeStr )
+                new BasicPropDef("12", DataTypeEnum.Numeric , m_fileSizeStr )
             };
 
         /// <summary>

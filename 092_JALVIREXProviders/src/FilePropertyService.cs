@@ -99,7 +99,7 @@ namespace JALVIREX.Providers
                 // Successful status still falls through and is returned with the full property
                 // list.
                 if (getFilePropertiesResult.Exception != null &&
-                    getFilePropertiesResult.ProcessedStatus != ProcessedStatus.Successful)
+                    getFilePropertiesResult.ProcessedStatus != ProcessedStatus.Processed)
                 {
                     return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(Array.Empty<IFileProperty>(), Array.Empty<IProviderPropertyResult>(),
                         getFilePropertiesResult.ProcessedStatus, getFilePropertiesResult.Exception);
@@ -107,13 +107,13 @@ namespace JALVIREX.Providers
 
                 // handle thumbnail property
                 IFilePropertyDefinitionResult thumbnailPropDefResult = FilePropertyConfiguration.GetFilePropertyDefinition(
-                    "17", "{F29F85E0-4FF9-1068-AB91-08002B27B3D9}", DataTypeEnum.StringData, _propertyProvider.ProviderId);
+                    "17", "{F29F85E0-4FF9-1068-AB91-08002B27B3D9}", DataTypeEnum.String, _propertyProvider.ProviderId);
                 IFileProperty thumbnailPropDef = thumbnailPropDefResult.FilePropertyDefinition;
 
-                // Note that the service that this wraps supports properties where ReadWrite is not ReadWriteEnum.ReadOnly and IsDefined is true
+                // Note that the service that this wraps supports properties where ReadWrite is not ReadWriteEnum.Read and IsDefined is true
                 // However, it also makes sense to check if it is read and writable here.
                 if (thumbnailPropDefResult.Success && thumbnailPropDef.IsDefined &&
-                    thumbnailPropDef.ReadWrite != ReadWriteEnum.ReadOnly)
+                    thumbnailPropDef.ReadWrite != ReadWriteEnum.Read)
                 {
                     byte[] thumbnailPropValue = GetThumbnailPropertyValue(file.FileName, propertyManager, operationResultProperties);
 
@@ -314,7 +314,7 @@ namespace JALVIREX.Providers
                 if (!SupportsUpdate)
                 {
                     return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(null, null,
-                        ProcessedStatus.Failed, new NotSupportedException(_resource.UpdatePropertyNotSupported));
+                        ProcessedStatus.ProcessedWithErrors, new NotSupportedException(_resource.UpdatePropertyNotSupported));
                 }
 
                 // info about file properties to update
@@ -408,7 +408,7 @@ namespace JALVIREX.Providers
                 // Successful and custom Failed gives PartiallySuccessful.
                 ProcessedStatus status = (updateKnownFilePropertiesResult.ProcessedStatus == updateCustomFilePropertiesResult.ProcessedStatus)
                     ? updateKnownFilePropertiesResult.ProcessedStatus
-                    : ProcessedStatus.PartiallySuccessful;
+                    : ProcessedStatus.ProcessedWithErrors;
 
                 return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(
                     processedFileProperties, processedProviderPropertyResults, status, operationsException);
@@ -420,7 +420,7 @@ namespace JALVIREX.Providers
                 // Failed result instead of being thrown, unlike the read methods that log and
                 // rethrow.
                 return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(
-                    null, null, ProcessedStatus.Failed, ex);
+                    null, null, ProcessedStatus.ProcessedWithErrors, ex);
             }
         }
 
@@ -449,7 +449,7 @@ namespace JALVIREX.Providers
                 // and the reason as its exception, so callers can report the failure against the
                 // requested name and type.
                 IFileProperty fileProperty = _fileOperationProviderTypesFactory.CreateFileProperty(
-                    displayName, string.Empty, dataType, null, displayName, displayName, ReadWriteEnum.ReadWrite, false,
+                    displayName, string.Empty, dataType, null, displayName, displayName, ReadWriteEnum.ReadAndWrite, false,
                     false, ClassificationEnum.MiscellaneousFileProperties, string.Empty, null, providerId,
                     false, null);
 

@@ -93,8 +93,8 @@ namespace JALVIREX.Providers
                     if (!_pathUtilities.IsValidFilePath(refIn.Path, ref iSecMessage))
                     {
                         // Instead of a full exception stack, this message should provide a sufficient explanation.
-                        var fileRef = _typeFactory.CreateFileReferenceFromFileReferenceIn(refIn, UpdateSupport.RefUpdatable);
-                        var refThatFailed = _typeFactory.CreateUpdatedFileReference(fileRef, FileState.Error, iSecMessage, null); 
+                        var fileRef = _typeFactory.CreateFileReferenceFromFileReferenceIn(refIn, UpdateSupport.True);
+                        var refThatFailed = _typeFactory.CreateUpdatedFileReference(fileRef, FileState.Failed, iSecMessage, null); 
                         packagedReferences.Add(refThatFailed);
 
                         continue;

@@ -47,7 +47,7 @@ namespace Melvitia.Server.Core
         /// </summary>
         public static async Task<DataSourceManager> CreateAsync(CoreExecutionContext executionContext, IFacilities facilities, IDataSourceConnectorLoader connectorLoader)
         {
-            using (facilities.Logger?.CreatePerformanceLog(LogType.Duration, Tags.DataSourceManager, null, "DataSourceManager.CreateAsync"))
+            using (facilities.Logger?.CreatePerformanceLog(LogType.Performance, Tags.DataSourceManager, null, "DataSourceManager.CreateAsync"))
             {
                 var configurationManager = new ConfigurationManager();
                 await configurationManager.InitializeAsync().ConfigureAwait(false);
@@ -124,7 +124,7 @@ namespace Melvitia.Server.Core
 
         public async Task ShutdownAsync(bool sessionEnding = false)
         {
-            using (_logger?.CreatePerformanceLog(LogType.Duration, null, null, "DataSourceManager.Shutdown"))
+            using (_logger?.CreatePerformanceLog(LogType.Performance, null, null, "DataSourceManager.Shutdown"))
             {
                 // Shutdown runs under a new root context, since no command is in flight. Symbolic
                 // links are cleaned up only after the host has stopped every drive.

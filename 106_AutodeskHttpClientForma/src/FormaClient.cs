@@ -16,7 +16,6 @@ using Autodesk.HttpClient.Forma.Entities.API;
 using Autodesk.HttpClient.Forma.Requests;
 using Autodesk.HttpClient.Forma.Responses;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using Melvitia.Common.Contracts.FileSystem.Errors;
 using FluentHttpClient;
 using Microsoft.Extensions.Http;
 using Microsoft.Extensions.Options;
@@ -51,7 +50,7 @@ namespace Autodesk.HttpClient.Forma
             _httpClient = httpClient ?? throw new ArgumentNullException(nameof(httpClient));
             // The named options instance for ClientName is resolved once at construction, so later
             // changes to the options are not seen by this instance.
-            _options = optionMonitor.Get(ClientName) ?? throw new Autodesk.Common.Exceptions.InvalidOperationException(
+            _options = optionMonitor.Get(ClientName) ?? throw new System.InvalidOperationException(
                 $"Unable to resolve '{nameof(FormaThreeLeggedServiceConfiguration)}'");
 
             // BaseAddress must be set on the injected HttpClient, because reading its Port

@@ -411,7 +411,7 @@ namespace FileSystemMonitor.Core
                 // the driver until Start calls this method again.
                 if (_FilterDriverApiInstance.IsFilterStarted)
                 {
-                    Logger?.Log(LogType.DebugEventLog, Tags.EventLog, new KeyValuePair<string, string>[] {KeyValuePairUtils.CreateStringPair("File", _configuration.FullFilePathToConfiguration),
+                    Logger?.Log(LogType.Debug, Tags.EventLog, new KeyValuePair<string, string>[] {KeyValuePairUtils.CreateStringPair("File", _configuration.FullFilePathToConfiguration),
                         KeyValuePairUtils.CreateStringPair("LastWrite", _configuration.FullFilePathToConfigurationLastWrite),
                         KeyValuePairUtils.CreateStringPair("Monitored Folder Paths", monFoldersSet?.Select(s => s.MonitorPath) ?? Array.Empty<string>())  },
                         "Applying configuration"); 

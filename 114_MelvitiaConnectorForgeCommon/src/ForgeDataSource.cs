@@ -35,6 +35,7 @@ using Telemetry = Melvitia.CommonPlatform.Utils.Telemetry.StaticSettings;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.Categories;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Urn = Autodesk.Extensions.Urn;
+using File = System.IO.File;
 
 namespace Melvitia.Connector.Forge.Common
 {

@@ -11,7 +11,6 @@ using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Contracts.ApiClients;
 using Melvitia.Connector.Forge.Common.Paths;
 using Melvitia.Derivative;
 

@@ -14,6 +14,7 @@ using Melvitia.Connector.Forge.Common.Exceptions;
 using Melvitia.Derivative;
 using Newtonsoft.Json.Linq;
 using Autodesk.Derivatives.Client.Entities.DesignDescription;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Connector.Forge.Common
 {

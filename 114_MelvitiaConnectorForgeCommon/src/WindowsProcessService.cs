@@ -43,9 +43,9 @@ namespace Melvitia.Connector.Forge.Common
                         Content = dialogContent,
                         EnableHyperlinks = true,
                         Callback = DuplicateHubDialogCallback,
-                        MainIcon = TaskDialogIcon.TD_WARNING_ICON,
+                        MainIcon = TaskDialogIcon.Warning,
                         AllowDialogCancellation = true,
-                        CommonButtons = TaskDialogCommonButtons.OK,
+                        CommonButtons = TaskDialogCommonButtons.Ok,
                         PositionRelativeToWindow = true
                     };
 
@@ -67,7 +67,7 @@ namespace Melvitia.Connector.Forge.Common
         /// </summary>
         private static bool DuplicateHubDialogCallback(ActiveTaskDialog taskDialog, TaskDialogNotificationArgs args, object callbackData)
         {
-            if (args.Notification == TaskDialogNotification.Hyperlink_Clicked)
+            if (args.Notification == TaskDialogNotification.HyperlinkClicked)
             {
                 Process.Start(args.Hyperlink);
             }

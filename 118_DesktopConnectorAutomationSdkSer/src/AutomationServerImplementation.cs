@@ -42,6 +42,8 @@ using MediatR;
 using SyncEngine.Model;
 using IPlaceholderFactory = CloudFileApi.IPlaceholderFactory;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
+using File = System.IO.File;
+using Directory = System.IO.Directory;
 
 namespace DesktopConnector.Automation.Sdk.Server
 {

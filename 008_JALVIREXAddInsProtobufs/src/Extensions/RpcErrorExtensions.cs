@@ -18,7 +18,7 @@ namespace JALVIREX.AddIns.Protobufs.Extensions
 
             // Codes outside Grpc.Core.StatusCode become Unknown, so a google.rpc code of 99
             // reaches the caller as Unknown instead of an undefined enum value.
-            var statusCode = Enum.IsDefined(typeof(StatusCode), status.Code) ? status.Code : (int)StatusCode.Unknown;
+            var statusCode = System.Enum.IsDefined(typeof(StatusCode), status.Code) ? status.Code : (int)StatusCode.Unknown;
             var metadata = new Metadata();
             metadata.SetRpcStatus(status);
             var ex = new RpcException(new global::Grpc.Core.Status((StatusCode)statusCode, status.Message), metadata, status.Message);

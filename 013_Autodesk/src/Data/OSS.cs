@@ -2676,10 +2676,10 @@ namespace Autodesk.Data
                 {
                     EndpointInfo = new OSSEndpointInfo(Endpoint.Production);
                     EndpointInfo = new OSSEndpointInfo(Endpoint.Custom);
-                    EndpointInfo.APIEndpoint = "https://api-dev.example";
-                    EndpointInfo.DownloadEndpoint = "https://api-dev.example";
-                    EndpointInfo.UploadEndpoint = "https://api-dev.example";
-                    EndpointInfo.CDEEndpoint = "http://cde-dev.example";
+                    EndpointInfo.APIEndpoint = OSS_SDK.HostSetting.Apply("https://api-dev.example");
+                    EndpointInfo.DownloadEndpoint = OSS_SDK.HostSetting.Apply("https://api-dev.example");
+                    EndpointInfo.UploadEndpoint = OSS_SDK.HostSetting.Apply("https://api-dev.example");
+                    EndpointInfo.CDEEndpoint = OSS_SDK.HostSetting.Apply("http://cde-dev.example");
                 }
 
                 this.CDEEndpoint = EndpointInfo.CDEEndpoint;
@@ -2960,20 +2960,20 @@ namespace Autodesk.Data
                 if (UploadPatch == false)
                 {
                     //Upload entire object
-                    UploadParameter objUploadParam = new UploadParameter();
-                    objUploadParam.AuthenticationFunction = objUploadRelatedParam.AuthenticationFunction;
-                    objUploadParam.BucketName = objUploadRelatedParam.BucketName;
-                    objUploadParam.IOStreamArray = new Stream[] { new FileStream(objUploadRelatedParam.ObjectPath, FileMode.Open, FileAccess.Read) };
-                    objUploadParam.ObjectKey = new string[] { objUploadRelatedParam.ObjectKey };
-                    objUploadParam.OSSEndpointInfo = objUploadRelatedParam.OSSEndpointInfo;
-                    objUploadParam.OSSHeaders = objUploadRelatedParam.OSSHeaders;
-                    objUploadParam.ProgressInfo = objUploadRelatedParam.ProgressInfo;
-                    objUploadParam.ProxySetting = objUploadRelatedParam.ProxySetting;
+                    UploadParameter objEntireUploadParam = new UploadParameter();
+                    objEntireUploadParam.AuthenticationFunction = objUploadRelatedParam.AuthenticationFunction;
+                    objEntireUploadParam.BucketName = objUploadRelatedParam.BucketName;
+                    objEntireUploadParam.IOStreamArray = new Stream[] { new FileStream(objUploadRelatedParam.ObjectPath, FileMode.Open, FileAccess.Read) };
+                    objEntireUploadParam.ObjectKey = new string[] { objUploadRelatedParam.ObjectKey };
+                    objEntireUploadParam.OSSEndpointInfo = objUploadRelatedParam.OSSEndpointInfo;
+                    objEntireUploadParam.OSSHeaders = objUploadRelatedParam.OSSHeaders;
+                    objEntireUploadParam.ProgressInfo = objUploadRelatedParam.ProgressInfo;
+                    objEntireUploadParam.ProxySetting = objUploadRelatedParam.ProxySetting;
 
-                    UploadObjectResult objUploadResult = Upload(objUploadParam);
+                    UploadObjectResult objEntireUploadResult = Upload(objEntireUploadParam);
 
-                    objResult.Code = objUploadResult.Code;
-                    objResult.Description = objUploadResult.Description;
+                    objResult.Code = objEntireUploadResult.Code;
+                    objResult.Description = objEntireUploadResult.Description;
                     return objResult; //'return upload's response
                 }
 

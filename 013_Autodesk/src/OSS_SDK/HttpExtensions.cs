@@ -97,7 +97,7 @@ namespace OSS_SDK
         /// 256 characters of Body; on failure Code is -1 and Description holds the exception
         /// message.
         /// </summary>
-        public static Result GetHttpWebRequestText(this HttpWebRequest Request, string Body)
+        public static Result GetHttpWebRequestText(this HttpWebRequest Request, string Body = "")
         {
             Result Result = new Result();
             try
@@ -125,7 +125,7 @@ namespace OSS_SDK
         /// Writes the numeric status and description, then one line per header with all its values
         /// separated by spaces, then Body untruncated.
         /// </summary>
-        public static Result GetHttpWebResponseText(this HttpWebResponse Response, string Body)
+        public static Result GetHttpWebResponseText(this HttpWebResponse Response, string Body = "")
         {
             Result Result = new Result();
             try

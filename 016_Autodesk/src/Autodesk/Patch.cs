@@ -278,7 +278,7 @@ namespace Autodesk
                         }
                         else
                         {
-                            objZipFile.CompressionLevel = CompressionLevel;
+                            objZipFile.CompressionLevel = (Ionic.Zlib.CompressionLevel)CompressionLevel;
                             objZipFile.AddFile(DerivativeFilePath, ".").FileName = "patch.bin";
                             objZipFile.AddFile(strInstructionFilePath, ".").FileName = "instructions.txt";
                             if (!String.IsNullOrEmpty(PreInstructionsPath))

@@ -1126,8 +1126,8 @@ namespace Autodesk
                         // 1000 starts at byte 3000.
                         fs.Seek(objParameters.BlockOffset * objParameters.SignatureHeader.BlockSize, SeekOrigin.Begin);
 
-                        Autodesk.Valletor.Valletor Checksumer;
-                        Checksumer = new Autodesk.Valletor.Valletor();
+                        global::Valletor.Valletor Checksumer;
+                        Checksumer = new global::Valletor.Valletor();
                         while (totalfilebyteslength > 0)
                         {
                             // This is the fraction of the assigned bytes done so far. For example,

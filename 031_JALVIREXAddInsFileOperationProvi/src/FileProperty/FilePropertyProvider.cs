@@ -49,12 +49,12 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileProperty
         var providerPropertyResults = new List<IProviderPropertyResult>();
         
         return this._fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(fileProperties.ToArray(),
-          providerPropertyResults.ToArray(), ProcessedStatus.Succeeded);
+          providerPropertyResults.ToArray(), ProcessedStatus.Processed);
       }
       catch (Exception e)
       {
         return this._fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(Array.Empty<IFileProperty>(),
-          Array.Empty<IProviderPropertyResult>(), ProcessedStatus.Failed, e);
+          Array.Empty<IProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, e);
       }
     }
 
@@ -67,7 +67,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileProperty
       // Returns a failed status with NotSupportedException instead of throwing, so the host
       // receives a normal result.
       return this._fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(Array.Empty<IUpdatedFileProperty>(),
-        Array.Empty<IProviderPropertyResult>(), ProcessedStatus.Failed, new NotSupportedException());
+        Array.Empty<IProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, new NotSupportedException());
     }
 
     /// <summary>

@@ -55,7 +55,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileReference
           var uuid = refsList[i];
           var p = refsList[i + 1];
 
-          fileReferences.Add(this._fileOperationProviderTypesFactory.CreateFileReference(uuid, p, p, UpdateSupport.Optional, null));
+          fileReferences.Add(this._fileOperationProviderTypesFactory.CreateFileReference(uuid, p, p, UpdateSupport.True, null));
 
         }
 
@@ -96,8 +96,8 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileReference
           uuids = uuids + item.RefId + ",";
           paths = paths + item.Path + ",";
           updatedFileReferences.Add(this._fileOperationProviderTypesFactory.CreateUpdatedFileReference(
-            this._fileOperationProviderTypesFactory.CreateFileReference(item.RefId, item.Path, item.Path, UpdateSupport.Supported, null),
-            FileState.SuccessfullyUpdated,
+            this._fileOperationProviderTypesFactory.CreateFileReference(item.RefId, item.Path, item.Path, UpdateSupport.True, null),
+            FileState.Updated,
             null,
             null));
         }
@@ -130,7 +130,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileReference
           var uuid = newRefsList[i];
           var p = newRefsList[i + 1];
 
-          updatedFileReferences.Add(this._fileOperationProviderTypesFactory.CreateUpdatedFileReference(this._fileOperationProviderTypesFactory.CreateFileReference(uuid, p, p, UpdateSupport.Supported, null), FileState.SuccessfullyUpdated, "", null));
+          updatedFileReferences.Add(this._fileOperationProviderTypesFactory.CreateUpdatedFileReference(this._fileOperationProviderTypesFactory.CreateFileReference(uuid, p, p, UpdateSupport.True, null), FileState.Updated, "", null));
 
           // Any id still in the dictionary after this loop was not confirmed by the library.
           if (refDictionary.ContainsKey(uuid)) refDictionary.Remove(uuid);
@@ -139,7 +139,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileReference
         foreach (var p in refDictionary)
         {
             updatedFileReferences.Add(
-            this._fileOperationProviderTypesFactory.CreateUpdatedFileReference(this._fileOperationProviderTypesFactory.CreateFileReference(p.Key, p.Value, p.Value, UpdateSupport.Supported, null), FileState.NotUpdatedDueToRuntimeError,
+            this._fileOperationProviderTypesFactory.CreateUpdatedFileReference(this._fileOperationProviderTypesFactory.CreateFileReference(p.Key, p.Value, p.Value, UpdateSupport.True, null), FileState.Failed,
             "", null));
         }
 

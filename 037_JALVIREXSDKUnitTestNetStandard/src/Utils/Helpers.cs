@@ -451,7 +451,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard.Utils
         /// </summary>
         public static IEnumerable<FilePropertyIn> GetBoolTypeProps(UpdateFilePropObject source)
         {
-            return source.FileProps.Where(x => x.PropertyDataType.Equals(DataTypeEnum.Boolean));
+            return source.FileProps.Where(x => x.PropertyDataType.Equals(DataTypeEnum.Bool));
         }
 
         public static IEnumerable<FilePropertyIn> ChangePropertyId(IEnumerable<FilePropertyIn> properties, string propertyId)

@@ -15,6 +15,7 @@ using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.Resource;
 using Melvitia.Http;
 using Polly.CircuitBreaker;
+using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.RemoteFileSystem.Forma.Utilities
 {

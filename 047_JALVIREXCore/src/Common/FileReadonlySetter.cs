@@ -3,7 +3,7 @@ using System.Globalization;
 using System.IO;
 using Autodesk.Common.Algorithms;
 using JALVIREX.Logger;
-using Resource = JALVIREX.Core.Common.Resource;
+using Resource = JALVIREX.Core.Resource;
 
 namespace JALVIREX.Core.Common
 {

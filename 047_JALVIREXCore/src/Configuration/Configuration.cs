@@ -23,7 +23,7 @@ namespace JALVIREX.Core.Configuration
    /// configurations as providers come up. One static lock guards every read and write of the saved
    /// settings and the property map across all instances of this class.
    /// </summary>
-   internal class Configuration : Contracts.IConfiguration
+   internal class Configuration : IConfiguration
    {
       private readonly ICoreAddInFactory _addInFactory;
       private readonly ConfigurationSettings m_savedSettings;
@@ -379,7 +379,7 @@ namespace JALVIREX.Core.Configuration
 
                   // FileProperties.Enabled must have a value here when FileProperties is given, or
                   // .Value throws.
-                  if (providerCfg.FileProperties != null && providerCfg.FileProperties.Enabled.Value == EnabledStatus.Enabled)
+                  if (providerCfg.FileProperties != null && providerCfg.FileProperties.Enabled.Value == EnabledStatus.True)
                   {
                      // if SupportCustomConfiguration set to true then none empty custom configuration object should be set
                      if (providerCfg.FileProperties.CustomCfg != null)

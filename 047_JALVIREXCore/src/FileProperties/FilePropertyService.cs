@@ -73,7 +73,7 @@ namespace JALVIREX.Core.FileProperties
                         IEnumerable<FileServiceConfiguration> enabledCfgs, supportedCfgs;
                         CoreOperationsManager.GetFileServiceConfigurations(_providerTypes.FilePropertyServiceCfgType, sourceFile, out enabledCfgs, out supportedCfgs);
 
-                        var processedStatus = ProcessedStatus.NoProcessingDone;
+                        var processedStatus = ProcessedStatus.NotProcessed;
                         foreach (FileServiceConfiguration propertyServiceCfg in enabledCfgs)
                         {
                             var cfg = (FilePropertyServiceConfiguration)propertyServiceCfg;
@@ -129,7 +129,7 @@ namespace JALVIREX.Core.FileProperties
                             // A provider that reports anything but NoProcessingDone ends the
                             // search; its result is the only one kept, so later providers are
                             // never asked.
-                            if (processedStatus != ProcessedStatus.NoProcessingDone)
+                            if (processedStatus != ProcessedStatus.NotProcessed)
                                 break;
 
                             JalvirexRollingLog.Instance.LogInformation(
@@ -261,7 +261,7 @@ namespace JALVIREX.Core.FileProperties
                         IEnumerable<FileServiceConfiguration> enabledCfgs, supportedCfgs;
                         CoreOperationsManager.GetFileServiceConfigurations(_providerTypes.FilePropertyServiceCfgType, sourceFile, out enabledCfgs, out supportedCfgs);
 
-                        var processedStatus = ProcessedStatus.NoProcessingDone;
+                        var processedStatus = ProcessedStatus.NotProcessed;
                         foreach (FileServiceConfiguration propertyServiceCfg in enabledCfgs)
                         {
                             CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, propertyServiceCfg.Id, fileOperationProvider =>
@@ -304,7 +304,7 @@ namespace JALVIREX.Core.FileProperties
                                 });
                             // Same rule as reading: the first provider that does some processing
                             // ends the search and only its result is kept.
-                            if (processedStatus != ProcessedStatus.NoProcessingDone)
+                            if (processedStatus != ProcessedStatus.NotProcessed)
                                 break;
 
                             JalvirexRollingLog.Instance.LogInformation(

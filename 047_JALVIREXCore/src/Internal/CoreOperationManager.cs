@@ -377,7 +377,7 @@ namespace JALVIREX.Core.Internal
 
             var enabledFileSvcCfgs = (from fileSrvCfg in configs
                                       where
-                                          fileSrvCfg.ParentFileOperationProviderCfg.Enabled.Value == EnabledStatus.Enabled && fileSrvCfg.Enabled.Value == EnabledStatus.Enabled &&
+                                          fileSrvCfg.ParentFileOperationProviderCfg.Enabled.Value == EnabledStatus.True && fileSrvCfg.Enabled.Value == EnabledStatus.True &&
                                           fileSrvCfg.IsSupportedExtension(extension)
                                       select fileSrvCfg);
 
@@ -408,8 +408,8 @@ namespace JALVIREX.Core.Internal
             disabledCfgs = from fileSrvCfg in configs
                            where
                                fileSrvCfg.IsSupportedExtension(extension) &&
-                               (fileSrvCfg.ParentFileOperationProviderCfg.Enabled.Value == EnabledStatus.Disabled ||
-                                fileSrvCfg.Enabled.Value == EnabledStatus.Disabled)
+                               (fileSrvCfg.ParentFileOperationProviderCfg.Enabled.Value == EnabledStatus.False ||
+                                fileSrvCfg.Enabled.Value == EnabledStatus.False)
                            select fileSrvCfg;
         }
 
@@ -430,7 +430,7 @@ namespace JALVIREX.Core.Internal
 
             // Enabling a provider with no instances yet creates them at once. Disabling only
             // changes the config, and the inactivity timer unloads the instances later.
-            if (status == EnabledStatus.Enabled && !_fileOperationProvider_id_to_instances.TryGetValue(providerId, out _))
+            if (status == EnabledStatus.True && !_fileOperationProvider_id_to_instances.TryGetValue(providerId, out _))
             {
                 CreateFileOperationProviderInstance(fopCfg, _fileOperationProvider_id_to_instances);
             }
@@ -616,7 +616,7 @@ namespace JALVIREX.Core.Internal
                 {
                     if (provider.Provider != null && provider.ProviderCfg != null)
                     {
-                        var isEnabled = provider.ProviderCfg.FilePropertyServiceCfg?.Enabled?.Value == EnabledStatus.Enabled;
+                        var isEnabled = provider.ProviderCfg.FilePropertyServiceCfg?.Enabled?.Value == EnabledStatus.True;
                         if (isEnabled)
                         {
                             if (provider.Provider.FilePropertyService != null)
@@ -637,7 +637,7 @@ namespace JALVIREX.Core.Internal
                 {
                     if (provider.Provider != null && provider.ProviderCfg != null)
                     {
-                        var isEnabled = provider.ProviderCfg.FilePropertyServiceCfg?.Enabled?.Value == EnabledStatus.Enabled;
+                        var isEnabled = provider.ProviderCfg.FilePropertyServiceCfg?.Enabled?.Value == EnabledStatus.True;
                         if (isEnabled)
                         {
                             if (provider.Provider.FilePropertyService != null)
@@ -1311,7 +1311,7 @@ namespace JALVIREX.Core.Internal
             LogMessageBeginAndEnd.Execute(() =>
             {
                 // Validate FileOperationProviderCfg is enabled
-                if (fileOperationProviderCfg.Enabled.Value != EnabledStatus.Enabled)
+                if (fileOperationProviderCfg.Enabled.Value != EnabledStatus.True)
                     return;
 
 
@@ -1458,7 +1458,7 @@ namespace JALVIREX.Core.Internal
 
         private void RepairFileOperationProviderInstance(FileOperationProvider fileOperationProvider)
         {
-            if (fileOperationProvider.ProviderCfg.Enabled.Value != EnabledStatus.Enabled)
+            if (fileOperationProvider.ProviderCfg.Enabled.Value != EnabledStatus.True)
             {
                 return;
             }
@@ -1669,8 +1669,8 @@ namespace JALVIREX.Core.Internal
                             continue;
 
                         // ignore if the option didn't say to unload - unloadAfterMinutesofInactivity == 0 - meaning immortal
-                        //        or merely disabled - cfg.Enabled.Value != EnabledStatus.Enabled  ---> Unload all of these...
-                        if ((unloadAfterMinutesofInactivity >= 1) || (cfg.Enabled.Value != EnabledStatus.Enabled))
+                        //        or merely disabled - cfg.Enabled.Value != EnabledStatus.True  ---> Unload all of these...
+                        if ((unloadAfterMinutesofInactivity >= 1) || (cfg.Enabled.Value != EnabledStatus.True))
                         {
                             var items = item.Value.Where(x =>
                             {
@@ -1685,7 +1685,7 @@ namespace JALVIREX.Core.Internal
                                     return true;
                                 }
 
-                                if (x.ActiveServiceExecutionCount == 0 && x.ProviderCfg.Enabled.Value != EnabledStatus.Enabled)
+                                if (x.ActiveServiceExecutionCount == 0 && x.ProviderCfg.Enabled.Value != EnabledStatus.True)
                                 {
                                     return true;
                                 }
@@ -1693,9 +1693,9 @@ namespace JALVIREX.Core.Internal
                                 // When both services are disabled or missing, the instance is
                                 // unloaded even while busy or recently used.
                                 return (x.ProviderCfg.FileReferenceServiceCfg == null ||
-                                        x.ProviderCfg.FileReferenceServiceCfg.Enabled.Value != EnabledStatus.Enabled) &&
+                                        x.ProviderCfg.FileReferenceServiceCfg.Enabled.Value != EnabledStatus.True) &&
                                        (x.ProviderCfg.FilePropertyServiceCfg == null ||
-                                        x.ProviderCfg.FilePropertyServiceCfg.Enabled.Value != EnabledStatus.Enabled);
+                                        x.ProviderCfg.FilePropertyServiceCfg.Enabled.Value != EnabledStatus.True);
                             });
 
                             UnloadFileOperationProviderInstance(item, items);

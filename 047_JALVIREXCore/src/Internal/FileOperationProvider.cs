@@ -120,7 +120,7 @@ namespace JALVIREX.Core.Internal
             get
             {
                 //if processes type single  
-                if (ProviderCfg.Processes.Value != JALVIREX.AddIns.Contracts.ProcessesType.Multiple && CoreOperationManager.SupportProcessTypeSingle)
+                if (ProviderCfg.Processes.Value != JALVIREX.AddIns.Contracts.ProcessesType.PerInstance && CoreOperationManager.SupportProcessTypeSingle)
                 {
                     return ClassId;
                 }

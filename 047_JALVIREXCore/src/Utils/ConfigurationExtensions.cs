@@ -534,7 +534,7 @@ namespace JALVIREX.Core.Utils
         {
             // Find custom configuration using provided function.
             if (propCfg == null ||
-                propCfg.Enabled.Value != EnabledStatus.Enabled ||
+                propCfg.Enabled.Value != EnabledStatus.True ||
                 propCfg.SupportCustomConfiguration == null ||
                 !propCfg.SupportCustomConfiguration.Value ||
                 GetFilePropertyServiceCustomConfigFunc == null)

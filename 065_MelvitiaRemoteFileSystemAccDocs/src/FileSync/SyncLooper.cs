@@ -1,6 +1,5 @@
 using Autodesk.Common.Logging;
 using Autodesk.Forge.Dm.Client;
-using Melvitia.Common.Contracts.FileSystem.Remote;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Hardware;

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Autodesk.Common.IO;
+using Autodesk.Common.Windows.Win32;
 using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity;

@@ -6,6 +6,7 @@ using Melvitia.Core.Utils;
 using Melvitia.LiteDatabase;
 using Microsoft.Extensions.Options;
 using Melvitia.Common.Contracts.FileSystem.Common;
+using File = System.IO.File;
 
 namespace Melvitia.Core.FileSystemProperties;
 

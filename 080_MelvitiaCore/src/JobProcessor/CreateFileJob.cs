@@ -120,7 +120,7 @@ namespace Melvitia.Core.JobProcessor
                         tempDirectoryFullName = tempDirectory.FullName;
                         // A GUID file name avoids clashes between uploads that share the temp
                         // folder.
-                        var tempFilePath = new FilePath(Path.Combine(tempDirectoryFullName, Guid.NewGuid().ToString()));
+                        var tempFilePath = new FilePath(System.IO.Path.Combine(tempDirectoryFullName, Guid.NewGuid().ToString()));
 
                         var maxFileSizeForUploadFile =
                             await _remoteFileSystem.GetMaxFileSizeForUploadAsync();

@@ -2,7 +2,6 @@ using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using Melvitia.Common.Contracts.FileSystem.LocalDrive;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.Properties;
 using Melvitia.Core.SubscriptionManager;

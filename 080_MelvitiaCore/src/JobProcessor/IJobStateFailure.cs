@@ -1,5 +1,4 @@
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.Templates;
 using Melvitia.Core.JobHistorian;
 using Melvitia.Core.SubscriptionManager;
 

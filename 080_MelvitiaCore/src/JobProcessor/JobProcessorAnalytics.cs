@@ -153,7 +153,7 @@ namespace Melvitia.Core.JobProcessor
                 .Select(static kvp => $"{kvp.Key}: {kvp.Value}");
 
             var statusString = string.Join(", ", statusDescriptions);
-            _logger.Log(LogType.ProcessStateUpdate, Tags.JobProcessor, null, "Job processor stopped despite blocked jobs remaining; {status}", statusString);
+            _logger.Log(LogType.Info, Tags.JobProcessor, null, "Job processor stopped despite blocked jobs remaining; {status}", statusString);
 
             var analyticsEvent = new AnalyticsEvent("Job Processor", "ProcessingStoppedWithBlockedJobsRemaining", statusString, queuedJobStates.Count());
             _analytics.TrackEvent(analyticsEvent);

@@ -613,7 +613,7 @@ namespace Melvitia.Core.JobProcessor
 
                     foreach (var item in tree.Objects)
                     {
-                        string itemPath = Path.Combine(localDir, item.Name);
+                        string itemPath = System.IO.Path.Combine(localDir, item.Name);
 
                         // Only files in scope are collected, but directories are always pushed, so
                         // a changed folder nested inside an out-of-scope one is still found.

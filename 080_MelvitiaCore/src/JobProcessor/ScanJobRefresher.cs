@@ -11,6 +11,7 @@ using Autodesk.Extensions.Collections;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.SubscriptionManager;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -18,6 +18,7 @@ using System.Linq;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using File = System.IO.File;
 
 namespace Melvitia.Core.JobProcessor
 {
@@ -208,7 +209,7 @@ namespace Melvitia.Core.JobProcessor
                 // The name uses local time down to milliseconds, for example
                 // subscription_longpath_240105-134502123.txt. Two reports with the same prefix in
                 // the same millisecond would overwrite each other.
-                var filePath = new FilePath(Path.Combine(_logPathProvider.GetLogPath(), $"{fileNamePrefix}{DateTime.Now:yyMMdd-HHmmssfff}.txt"));
+                var filePath = new FilePath(System.IO.Path.Combine(_logPathProvider.GetLogPath(), $"{fileNamePrefix}{DateTime.Now:yyMMdd-HHmmssfff}.txt"));
                 // These three header lines always come before the path lines in the report file.
                 var contentLines = new string[] { $"DisplayParentPath \"{Subscription.DisplayParentPath}\"", $"DisplaySubscriptionName  \"{Subscription.DisplaySubscriptionName}\"", $"DatabaseFileId {encodedFileId}" };
                 File.WriteAllLines(filePath.ToString(), contentLines.Concat(unsupportedPaths));

@@ -18,7 +18,6 @@ using Autodesk.Extensions;
 using Autodesk.Extensions.Collections;
 
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Contracts.Automation;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
@@ -167,7 +166,7 @@ namespace Melvitia.Core.JobProcessor
         {
             var jobs = new List<IJob>();
 
-            using (var perfLogger = _logger.CreatePerformanceLog(LogType.Structured, Tags.Telemetry,
+            using (var perfLogger = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry,
                        ActivityKind.Internal,
                        new KeyValuePair<string, string>("subscription.path", path.Value),
                        "ProcessLocalChangesForSubscription"))
@@ -227,7 +226,7 @@ namespace Melvitia.Core.JobProcessor
                     jobs = jobsForSubscription.ToList();
                     if (jobs.Any())
                     {
-                        _logger.Log(LogType.Structured,
+                        _logger.Log(LogType.Info,
                             new KeyValuePair<string, string>("Jobs", string.Join(Environment.NewLine, jobs)),
                             "{JobCount} remote jobs created", jobs.Count);
                     }
@@ -448,7 +447,7 @@ namespace Melvitia.Core.JobProcessor
 
             ISyncStoreAccess syncStoreAccess = subscriptionInfo.SyncStoreAccess;
 
-            using (_logger.CreatePerformanceLog(LogType.Structured, null, null,
+            using (_logger.CreatePerformanceLog(LogType.Info, null, null,
                        "Attempting to apply {number} changes locally: Updating sync store shared state",
                        changesToShared.Count))
             {

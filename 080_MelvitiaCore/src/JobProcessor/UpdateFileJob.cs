@@ -177,7 +177,7 @@ namespace Melvitia.Core.JobProcessor
                 {
                     // Make a copy of the file being uploaded, and use the copy for upload, because the file copy
                     // can fail if the file on disk changes during transfer
-                    var copiedFile = new FilePath(Path.Combine(tempDirectory.FullName, Guid.NewGuid().ToString()));
+                    var copiedFile = new FilePath(System.IO.Path.Combine(tempDirectory.FullName, Guid.NewGuid().ToString()));
                     var filePreUploadLastWriteTime = _fileSystem.CreateFileInfo(_fileToUpload.GetExtendedPath()).LastWriteTimeUtc;
                     CopyFileWithRetry(_fileToUpload, copiedFile);
 

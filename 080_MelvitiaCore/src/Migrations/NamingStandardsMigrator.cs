@@ -74,7 +74,7 @@ internal class NamingStandardsMigrator : ISubscriptionsMigrator
         var propertyCache = subscriptionInfo.PropertyCache;
 
         var remoteFileSystem = _remoteFileSystemResolver.GetRemoteFileSystem(subscription.DriveType);
-        using var performanceLog = _logger.CreatePerformanceLog(LogType.Action,
+        using var performanceLog = _logger.CreatePerformanceLog(LogType.Info,
                         null,
                         null,
                         "Migrate subscription : '{0}' for ISO Naming Standards", subscription.SubscriptionName);

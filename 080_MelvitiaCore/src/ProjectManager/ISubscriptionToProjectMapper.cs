@@ -3,7 +3,6 @@ using System.Collections.Immutable;
 using System.Threading.Tasks;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.Common.Contracts.Attributes;
 
 namespace Melvitia.Core.ProjectManager
 {

@@ -10,7 +10,6 @@ using Melvitia.Core.Telemetry;
 
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.DependencyInjection;
-using Melvitia.Common.Contracts.Telemetry;
 using Melvitia.Common.Utilities.IO;
 
 using Microsoft.Win32;

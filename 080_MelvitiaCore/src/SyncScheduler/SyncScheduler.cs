@@ -153,7 +153,7 @@ namespace Melvitia.Core.SyncScheduler
             var subscription = _subscriptionManagerStorage.SingleOrDefault(driveType, syncFolderId);
             if(subscription == null)
             {
-                _logger.Log(LogType.WARNING, "A sync folder {syncFolderId} with drive type {driveType} has been updated, but no associated subscription could be found", syncFolderId.UniqueId, driveType);
+                _logger.Log(LogType.Warning, "A sync folder {syncFolderId} with drive type {driveType} has been updated, but no associated subscription could be found", syncFolderId.UniqueId, driveType);
                 return;
             }
             subscription = _subscriptionFactory.ChangeLastAccess(subscription, currentLastAccess);
@@ -175,7 +175,7 @@ namespace Melvitia.Core.SyncScheduler
             DateTime currentTime = DateTime.UtcNow;
             // Idle takes precedence over recency, and the cache is not touched in that case.
             if (_idleProvider.IsIdle()) {
-                _logger.Log(LogType.DEBUG, "Computing next sync time for folder {syncFolderId} with drive type {driveType} while machine was idle, using idle polling",
+                _logger.Log(LogType.Debug, "Computing next sync time for folder {syncFolderId} with drive type {driveType} while machine was idle, using idle polling",
                     syncFolderId.UniqueId, driveType);
                 return _syncSchedulerSettings.GetIdlePollingInterval();
             }
@@ -205,7 +205,7 @@ namespace Melvitia.Core.SyncScheduler
                 }
                 if (subscription == null)
                 {
-                    _logger.Log(LogType.WARNING, "A sync folder {syncFolderId} with drive type {driveType} is looking for a next sync time, but no associated subscription could be found, using slow polling", 
+                    _logger.Log(LogType.Warning, "A sync folder {syncFolderId} with drive type {driveType} is looking for a next sync time, but no associated subscription could be found, using slow polling", 
                         syncFolderId.UniqueId, driveType);
                     return _syncSchedulerSettings.GetNonPriorityPollingInterval();
                 }
@@ -216,13 +216,13 @@ namespace Melvitia.Core.SyncScheduler
             // as fast.
             if (accessAge < _syncSchedulerSettings.GetProjectActivityPriorityThreshold() && previousLastAccess >= highPriorityThresholdTimestampCopy)
             {
-                _logger.Log(LogType.INFO, "Computing next sync time for folder {syncFolderId}, drive type {driveType}, accessed {accessAge} ago, newer than threshold {highPriorityThreshold} - using fast polling", 
+                _logger.Log(LogType.Info, "Computing next sync time for folder {syncFolderId}, drive type {driveType}, accessed {accessAge} ago, newer than threshold {highPriorityThreshold} - using fast polling", 
                     syncFolderId.UniqueId, driveType, accessAge, highPriorityThresholdTimestampCopy);
                 return _syncSchedulerSettings.GetHighPriorityPollingInterval();
             }
             else
             {
-                _logger.Log(LogType.INFO, "Computing next sync time for folder {syncFolderId}, drive type {driveType}, accessed {accessAge} ago, older than threshold {highPriorityThreshold} - using slow polling", 
+                _logger.Log(LogType.Info, "Computing next sync time for folder {syncFolderId}, drive type {driveType}, accessed {accessAge} ago, older than threshold {highPriorityThreshold} - using slow polling", 
                     syncFolderId.UniqueId, driveType, accessAge, highPriorityThresholdTimestampCopy);
                 return _syncSchedulerSettings.GetNonPriorityPollingInterval();
             }

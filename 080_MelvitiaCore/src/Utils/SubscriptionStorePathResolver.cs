@@ -3,6 +3,7 @@ using System.IO;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.FileSystem.Common.Contracts;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Core.Utils
 {

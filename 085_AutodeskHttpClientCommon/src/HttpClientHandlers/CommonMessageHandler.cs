@@ -46,7 +46,7 @@ namespace Autodesk.HttpClient.Common.HttpClientHandlers
             }
 
             // The using declaration keeps the timing open until the awaited send below completes.
-            using var perfLog = _logger.CreatePerformanceLog(LogType.Normal, new [] { _serviceName, "ServerCall" }, new[] { new KeyValuePair<string, string>("InputPayload", requestPayload) }, "{RequestName}", requestName ?? string.Empty);
+            using var perfLog = _logger.CreatePerformanceLog(LogType.Info, new [] { _serviceName, "ServerCall" }, new[] { new KeyValuePair<string, string>("InputPayload", requestPayload) }, "{RequestName}", requestName ?? string.Empty);
             return await base.SendAsync(request, cancellationToken);
         }
     }

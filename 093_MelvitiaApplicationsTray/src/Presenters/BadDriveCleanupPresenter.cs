@@ -13,6 +13,7 @@ using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.Utilities;
 using Melvitia.Branding.Properties;
 using Melvitia.Common.Contracts.Interfaces;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Presenters
 {

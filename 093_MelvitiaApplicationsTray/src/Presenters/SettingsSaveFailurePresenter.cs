@@ -6,7 +6,6 @@ using Melvitia.Applications.Tray.Implementations;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Utilities;
-using Melvitia.Common.Contracts.Logging;
 using Melvitia.Common.Contracts.Interfaces;
 
 namespace Melvitia.Applications.Tray.Presenters

@@ -17,7 +17,6 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Autodesk.Extensions;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Contracts.FileSystem.ReadWrite;
 using Melvitia.FileSystem.Common.Contracts.Notifications;
 
 namespace Melvitia.Applications.Tray.ShellBoost

@@ -260,7 +260,7 @@ namespace Melvitia.Applications.Tray.SingleSignOn
             }
             catch (Exception e) when (!e.IsKnownProgrammingException())
             {
-                _logger.Log(LogType.Crit, category: null, properties: null, exception: e, message: $"Error shutting down in {nameof(LoginManager)}. {nameof(IManagedWebService.Uninitialize)}() call to IDSDK managed web service threw an exception.");
+                _logger.Log(LogType.Critical, category: null, properties: null, exception: e, message: $"Error shutting down in {nameof(LoginManager)}. {nameof(IManagedWebService.Uninitialize)}() call to IDSDK managed web service threw an exception.");
             }
         }
 

@@ -13,6 +13,7 @@ using Melvitia.Common.Utilities.Configuration;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Server.Core.Utils;
 using Serilog.Events;
+using File = System.IO.File;
 
 namespace Melvitia.Applications.Tray.Utilities
 {

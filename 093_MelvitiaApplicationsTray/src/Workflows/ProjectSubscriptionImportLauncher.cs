@@ -10,6 +10,7 @@ using Melvitia.Core;
 using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.RemoteFileSystem.Contracts;
+using Autodesk.Common.Logging;
 using ILogger = Autodesk.Common.Logging.ILogger;
 
 namespace Melvitia.Applications.Tray.Workflows

@@ -61,6 +61,7 @@ using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ExecutionContext;
 using FolderPath = Autodesk.Common.IO.FolderPath;
 using FilePath = Autodesk.Common.IO.FilePath;
+using File = System.IO.File;
 
 namespace Melvitia.Server.Core.DataSourceHost
 {
@@ -872,7 +873,7 @@ namespace Melvitia.Server.Core.DataSourceHost
 
       string[] alternatePaths = GetAlternateAddInSearchPaths();
       string pipelineDir = ConfigurationManager.Admin.PipelineDirectory ?? $"<Unexpected null {nameof(ConfigurationManager.Admin.PipelineDirectory)}>";
-      using (_logger?.CreatePerformanceLog(LogType.DEBUG, null, new[]
+      using (_logger?.CreatePerformanceLog(LogType.Debug, null, new[]
       {
         KeyValuePairUtils.CreateStringPair("PipelineFolder", pipelineDir),
         KeyValuePairUtils.CreateStringPair("AlternateLocations", string.Join(", ", alternatePaths))
@@ -1125,7 +1126,7 @@ namespace Melvitia.Server.Core.DataSourceHost
       if (joiningProvider is null)
       {
         TrayNotifier.ShowBalloonDebug(string.Format(CultureInfo.CurrentCulture, Resources.WarningUnableToFindConnector, instance.Name, instance.DataSourceDefinitionId), TrayNotifier.PostType.Warning);
-        _logger?.Log(LogType.ERROR, "Unable to load the Data Source Connector for drive '{DriveName}'.  Reason:  ID {DatasourceDefinitionId} was not found.", instance.Name, instance.DataSourceDefinitionId);
+        _logger?.Log(LogType.Error, "Unable to load the Data Source Connector for drive '{DriveName}'.  Reason:  ID {DatasourceDefinitionId} was not found.", instance.Name, instance.DataSourceDefinitionId);
         return null;
       }
 
@@ -1202,7 +1203,7 @@ namespace Melvitia.Server.Core.DataSourceHost
 
     private IDriveDataSource ProviderFromId(AddInToken token, AddInProcess processToUse)
     {
-      using IPerformanceLog? perfLog = _logger?.CreatePerformanceLog(LogType.DEBUG, null, null, "Activating Token: {TokenName}", token.Name);
+      using IPerformanceLog? perfLog = _logger?.CreatePerformanceLog(LogType.Debug, null, null, "Activating Token: {TokenName}", token.Name);
 
       IDriveDataSource? provider = ActivateToken<IDriveDataSource>(token, processToUse);
 
@@ -1307,7 +1308,7 @@ namespace Melvitia.Server.Core.DataSourceHost
       {
         void ThrowException(IDataSourceInstance d, string message)
         {
-          logger?.Log(LogType.ERROR, "Error creating Data Source instance for {DataSource}: {Message}", d.Name, message);
+          logger?.Log(LogType.Error, "Error creating Data Source instance for {DataSource}: {Message}", d.Name, message);
           throw new InvalidOperationException(message);
         }
 
@@ -1386,7 +1387,7 @@ namespace Melvitia.Server.Core.DataSourceHost
       }
       else
       {
-        Logger?.Log(LogType.ERROR, new[] { "ShellNamespace", "DataSourceHost" }, null, "Tried to call SetJunctionPoint on a non-IWorkspaceDataSouce {ProviderName}", workspaceProvider.Name);
+        Logger?.Log(LogType.Error, new[] { "ShellNamespace", "DataSourceHost" }, null, "Tried to call SetJunctionPoint on a non-IWorkspaceDataSouce {ProviderName}", workspaceProvider.Name);
       }
 
     }
@@ -1505,9 +1506,9 @@ namespace Melvitia.Server.Core.DataSourceHost
         // null.
         if (warningMessage != null)
         {
-          Logger?.Log(LogType.WARNING, Common.Utilities.Tags.DataSourceHost, null, warningMessage);
+          Logger?.Log(LogType.Warning, Common.Utilities.Tags.DataSourceHost, null, warningMessage);
         }
-        Logger?.Log(LogType.WARNING, Common.Utilities.Tags.DataSourceHost, null, exception, exception.Message);
+        Logger?.Log(LogType.Warning, Common.Utilities.Tags.DataSourceHost, null, exception, exception.Message);
       }
     }
 

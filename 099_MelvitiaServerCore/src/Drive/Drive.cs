@@ -10,6 +10,7 @@ namespace Melvitia.Server.Core.Drive
     using Melvitia.Common.ServiceLocator;
     using Melvitia.Server.Core.Drive.Interfaces;
     using Melvitia.Server.Core.Providers;
+    using File = System.IO.File;
 
     /// <summary>
     /// Thin wrapper over one core provider that exposes it as a drive and raises an event after

@@ -46,6 +46,7 @@ namespace Melvitia.Server.Core.Providers
     using Security = Melvitia.Server.Core.Security.Cryptography;
     using UploadSettings = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.UploadSettings;
     using Version = Autodesk.Common.Version;
+    using File = System.IO.File;
 
     /// <summary>
     ///     Defines the <see cref="CoreProvider" />

@@ -19,7 +19,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.ProviderProperties.Interfaces;
 using Melvitia.Common.Entities;
 using Melvitia.Common.Entities.Fuel;
 using Melvitia.Common.Utilities;

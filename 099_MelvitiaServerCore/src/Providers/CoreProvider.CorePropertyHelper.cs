@@ -7,7 +7,6 @@ using Autodesk.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.VirtualFileSystem;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.CommonPlatform.Utils;

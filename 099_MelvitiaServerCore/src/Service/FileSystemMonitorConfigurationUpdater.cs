@@ -8,6 +8,7 @@ using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
+using File = System.IO.File;
 
 namespace Melvitia.Server.Core.Service
 {

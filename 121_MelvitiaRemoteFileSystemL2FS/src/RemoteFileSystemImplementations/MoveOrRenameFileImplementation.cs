@@ -14,6 +14,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     using System.IO;
     using System.Threading;
     using System.Threading.Tasks;
+    using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
     internal class MoveOrRenameFileImplementation : IMoveOrRenameFileImplementation
     {

@@ -2,7 +2,7 @@ using System;
 using Autodesk.Model.Results;
 using Newtonsoft.Json;
 using System.Collections.Generic;
-using OSS;
+using static Autodesk.Data.OSS;
 
 namespace Autodesk.Data.Model
 {

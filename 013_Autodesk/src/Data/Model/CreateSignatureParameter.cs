@@ -2,7 +2,7 @@ using System;
 using Autodesk.Model.Results;
 using System.Collections.Generic;
 using Newtonsoft.Json;
-using OSS;
+using static Autodesk.Data.OSS;
 
 
 namespace Autodesk.Data.Model

@@ -93,16 +93,16 @@ namespace Autodesk.Data.Model
             switch (Endpoint)
             {
                 case Endpoint.Staging:
-                    this.APIEndpoint = "https://developer-stg.api.autodesk.com";
-                    this.DownloadEndpoint = "https://developer-stg.api.autodesk.com";
-                    this.UploadEndpoint = "https://developer-stg.api.autodesk.com";
-                    this.CDEEndpoint = "https://developer-stg.api.autodesk.com";
+                    this.APIEndpoint = OSS_SDK.HostSetting.Apply("https://developer-stg.api.autodesk.com");
+                    this.DownloadEndpoint = OSS_SDK.HostSetting.Apply("https://developer-stg.api.autodesk.com");
+                    this.UploadEndpoint = OSS_SDK.HostSetting.Apply("https://developer-stg.api.autodesk.com");
+                    this.CDEEndpoint = OSS_SDK.HostSetting.Apply("https://developer-stg.api.autodesk.com");
                     break;
                 case Endpoint.Production:
-                    this.APIEndpoint = "https://developer.api.autodesk.com";
-                    this.DownloadEndpoint = "https://developer.api.autodesk.com";
-                    this.UploadEndpoint = "https://developer.api.autodesk.com";
-                    this.CDEEndpoint = "https://developer.api.autodesk.com";
+                    this.APIEndpoint = OSS_SDK.HostSetting.Apply("https://developer.api.autodesk.com");
+                    this.DownloadEndpoint = OSS_SDK.HostSetting.Apply("https://developer.api.autodesk.com");
+                    this.UploadEndpoint = OSS_SDK.HostSetting.Apply("https://developer.api.autodesk.com");
+                    this.CDEEndpoint = OSS_SDK.HostSetting.Apply("https://developer.api.autodesk.com");
                     break;
                 default:
                     break;

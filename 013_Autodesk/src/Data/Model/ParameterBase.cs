@@ -1,7 +1,7 @@
 using System;
 using System.Reflection;
 using System.Collections.Generic;
-using OSS;
+using static Autodesk.Data.OSS;
 
 namespace Autodesk.Data.Model
 {

@@ -1,6 +1,6 @@
 using System;
 using System.IO;
-using OSS;
+using static Autodesk.Data.OSS;
 
 namespace Autodesk.Data.Model
 {

@@ -1,7 +1,7 @@
 using System;
 using System.Threading;
 using Autodesk.Model.Results;
-using OSS;
+using static Autodesk.Data.OSS;
 
 namespace Autodesk.Data.Model
 {

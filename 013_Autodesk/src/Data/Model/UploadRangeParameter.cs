@@ -1,6 +1,6 @@
 using Autodesk.Model.Results;
 using System.Threading;
-using OSS;
+using static Autodesk.Data.OSS;
 
 namespace Autodesk.Data.Model
 {

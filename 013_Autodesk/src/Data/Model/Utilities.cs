@@ -19,6 +19,7 @@ namespace Autodesk.Data.Model
 		/// <returns></returns>
 		public static string DefaultAuthenticate(string Key, string SecretKey, string Scope = "", string AuthenticationEndpoint = "https://developer.api.autodesk.com/authentication/v1/authenticate")
 		{
+			AuthenticationEndpoint = OSS_SDK.HostSetting.Apply(AuthenticationEndpoint);
 			// Fallback returned when the request fails: a bearer response with an empty access
 			// token and expiry 1.
 			string objReturn = "{\"token_type\":\"Bearer\",\"expires_in\":1,\"access_token\":\"\"}\r\n";

@@ -69,7 +69,7 @@ public class JalvirexLocalReferenceGatherer : ILocalReferenceGatherer
         // asks the service to cancel the same operation id.
         RegisterJalvirexCancellation(operationToken, cancellationToken);
         GetReferencesResults result;
-        using (_logger.CreatePerformanceLog(LogType.UserAction,
+        using (_logger.CreatePerformanceLog(LogType.Usage,
                                             Tags.Telemetry,
                                             ActivityKind.Internal,
                                             new[]

@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.Core.Common;
-using Resource = JALVIREX.Core.Common.Resource;
+using Resource = JALVIREX.Core.Resource;
 using JALVIREX.Core.Contracts;
 
 namespace JALVIREX.Core.Configuration.Currencies

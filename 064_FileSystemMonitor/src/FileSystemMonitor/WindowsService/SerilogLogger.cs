@@ -223,7 +223,7 @@ namespace FileSystemMonitor.WindowsService
                 case LogType.Info:
                     logger.Information(ex, messageTemplate, propertyValues);
                     break;
-                case LogType.Basic:
+                case LogType.Verbose:
                     logger.Verbose(ex, messageTemplate, propertyValues);
                     break;
                 case LogType.Warn:

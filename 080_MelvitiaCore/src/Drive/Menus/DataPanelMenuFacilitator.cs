@@ -9,6 +9,7 @@ namespace Melvitia.Core.Drive.Menus
     using Melvitia.Common.Contracts.FileSystem.Virtual;
     using Melvitia.Core.DataPanel;
     using Melvitia.Core.Properties;
+    using Directory = System.IO.Directory;
 
     /// <summary>
     /// Offers the details panel for exactly one selected item that is not an existing directory.

@@ -1,7 +1,6 @@
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Contracts.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;

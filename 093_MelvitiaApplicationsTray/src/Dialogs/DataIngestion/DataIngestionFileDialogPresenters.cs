@@ -11,6 +11,7 @@ using Melvitia.Common.Utilities.IO;
 using Melvitia.Core.Drive;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 {

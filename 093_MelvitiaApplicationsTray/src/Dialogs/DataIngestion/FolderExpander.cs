@@ -7,7 +7,6 @@ using System.Threading;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Properties;
-using Melvitia.Common.Contracts.Extensions;
 using Melvitia.Common.Utilities.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using File = Autodesk.Common.IO.File;

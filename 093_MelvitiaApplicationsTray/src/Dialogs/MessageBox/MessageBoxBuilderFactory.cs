@@ -1,5 +1,3 @@
-using Melvitia.Common.Contracts.Dialogs.MessageBox;
-using Melvitia.Common.Contracts.Factories;
 
 namespace Melvitia.Applications.Tray.Dialogs.MessageBox
 {

@@ -13,7 +13,6 @@ using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Dialogs.ProjectSelection.Analytics;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Wpf;
-using Melvitia.Common.Contracts.Analytics;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.SubscriptionManager;

@@ -18,7 +18,6 @@ using File = Autodesk.Common.IO.File;
 using IFilePath = Autodesk.Common.IO.IFilePath;
 using FilePath = Autodesk.Common.IO.FilePath;
 using IFileSystemPath = Autodesk.Common.IO.IFileSystemPath;
-using Path = Autodesk.Common.IO.Path;
 
 namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 {

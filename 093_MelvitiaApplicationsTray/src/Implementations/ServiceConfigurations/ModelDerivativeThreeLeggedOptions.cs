@@ -6,7 +6,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Forge.Model.Derivative.Client;
 using Autodesk.Http;
 using Autodesk.Http.Pipeline;
-using Melvitia.Common.Contracts.FileSystem.Remote;
 using Melvitia.Http;
 using Melvitia.RemoteFileSystem.AccDocs;
 using Melvitia.RemoteFileSystem.AccDocs.Utilities;

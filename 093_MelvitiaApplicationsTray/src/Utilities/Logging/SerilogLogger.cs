@@ -17,6 +17,7 @@ using Serilog.Configuration;
 using Serilog.Core;
 using Serilog.Events;
 using Serilog.Sinks.File;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Utilities.Logging
 {

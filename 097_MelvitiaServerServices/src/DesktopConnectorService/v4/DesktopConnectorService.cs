@@ -5,7 +5,6 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using System.ServiceModel;
 using Autodesk.Extensions;
-using Melvitia.Common.Contracts.Diagnostics;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Service;

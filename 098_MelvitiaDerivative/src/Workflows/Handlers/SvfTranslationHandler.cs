@@ -77,7 +77,7 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			}
 			List<DesignTreeResourceNode> svfResources = FindResourcesRecursively(jsonResponse.Body, DerivativeConstants.SvfTargetRoles).ToList();
 			var value = svfResources.Select((DesignTreeResourceNode r) => r.Role + ":" + r.Urn);
-			_logger.Log(LogType._Debug, null, null, null, "SVF manifest status={0} resourceCount={1} resources=[{2}]", jsonResponse.Body.Status, svfResources.Count, string.Join(", ", value));
+			_logger.Log(LogType.Debug, null, null, null, "SVF manifest status={0} resourceCount={1} resources=[{2}]", jsonResponse.Body.Status, svfResources.Count, string.Join(", ", value));
 			if (!svfResources.Any())
 			{
 				return WorkflowResult.FromSvfResult(TranslateItemResult.Failed, request.OutputPath);
@@ -174,7 +174,7 @@ namespace Melvitia.Derivative.Workflows.Handlers
 				}
 				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
 				{
-					_logger.Log(LogType._Warning, null, null, ex, "Failed to remove partial SVF output file {0} after a dropped resource", text);
+					_logger.Log(LogType.Warning, null, null, ex, "Failed to remove partial SVF output file {0} after a dropped resource", text);
 				}
 			}
 		}
@@ -182,10 +182,10 @@ namespace Melvitia.Derivative.Workflows.Handlers
 		private async Task<bool> DownloadSingleResourceAsync(string urn, string resourceUrn, string outputPath, IDictionary<string, object> properties, CancellationToken cancellationToken)
 		{
 			bool? flag = await IsResourceAvailableAsync(urn, resourceUrn, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
-			_logger.Log(LogType._Debug, null, null, null, "SVF HEAD check available={0} resource={1}", flag?.ToString() ?? "unknown", resourceUrn);
+			_logger.Log(LogType.Debug, null, null, null, "SVF HEAD check available={0} resource={1}", flag?.ToString() ?? "unknown", resourceUrn);
 			if (flag == false)
 			{
-				_logger.Log(LogType._Warning, null, null, null, "SVF download skipped — derivative not immediately available (HEAD 202 or timeout) for resource {0}", resourceUrn);
+				_logger.Log(LogType.Warning, null, null, null, "SVF download skipped — derivative not immediately available (HEAD 202 or timeout) for resource {0}", resourceUrn);
 				return false;
 			}
 			return await ExecuteWithResourceTimeoutAsync((CancellationToken cts) => DownloadSingleResourceImplAsync(resourceUrn, outputPath, properties, cts), "SVF download single resource", urn, resourceUrn, outputPath, DerivativeConstants.SingleResourceDownloadTimeout, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
@@ -204,10 +204,10 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			Stopwatch phase1 = Stopwatch.StartNew();
 			StreamResponse streamResponse = await _client.GetDerivativeContent(request, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			phase1.Stop();
-			_logger.Log(LogType._Debug, null, null, null, "SVF GetDerivativeContent phase1={0}ms resource={1} bodyIsNull={2}", phase1.ElapsedMilliseconds, resourceUrn, streamResponse?.Body == null);
+			_logger.Log(LogType.Debug, null, null, null, "SVF GetDerivativeContent phase1={0}ms resource={1} bodyIsNull={2}", phase1.ElapsedMilliseconds, resourceUrn, streamResponse?.Body == null);
 			if (streamResponse?.Body == null)
 			{
-				_logger.Log(LogType._Warning, null, null, null, "SVF download dropped — GetDerivativeContent (stage 1) returned no body for resource {0}", resourceUrn);
+				_logger.Log(LogType.Warning, null, null, null, "SVF download dropped — GetDerivativeContent (stage 1) returned no body for resource {0}", resourceUrn);
 				return false;
 			}
 			using Stream body = streamResponse.Body;
@@ -216,7 +216,7 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			await body.CopyToAsync(destination, 81920, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			phase2.Stop();
 			long length = destination.Length;
-			_logger.Log(LogType._Debug, null, null, null, "SVF CopyToAsync phase2={0}ms bytes={1} resource={2}", phase2.ElapsedMilliseconds, length, resourceUrn);
+			_logger.Log(LogType.Debug, null, null, null, "SVF CopyToAsync phase2={0}ms bytes={1} resource={2}", phase2.ElapsedMilliseconds, length, resourceUrn);
 			return true;
 		}
 
@@ -236,7 +236,7 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			StreamResponse streamResponse = await _client.GetViewingDerivative(request, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
 			if (streamResponse?.Body == null)
 			{
-				_logger.Log(LogType._Warning, null, null, null, "SVF download dropped — GetViewingDerivative package (stage 2) returned no body for resource {0}", resourceUrn);
+				_logger.Log(LogType.Warning, null, null, null, "SVF download dropped — GetViewingDerivative package (stage 2) returned no body for resource {0}", resourceUrn);
 				return false;
 			}
 			using ZipArchive zipArchive = new ZipArchive(streamResponse.Body, ZipArchiveMode.Read);
@@ -263,7 +263,7 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			bool svfTranslationSucceeded = await _exceptionHandler.ExecuteAsync(() => operation(cts.Token), false, operationName, catchPayload).ConfigureAwait(continueOnCapturedContext: false);
 			if (!svfTranslationSucceeded && cts.IsCancellationRequested && !cancellationToken.IsCancellationRequested)
 			{
-				_logger.Log(LogType._Warning, null, null, null, "{0} timed out after {1}s for resource {2}", operationName, (int)timeout.TotalSeconds, resourceUrn);
+				_logger.Log(LogType.Warning, null, null, null, "{0} timed out after {1}s for resource {2}", operationName, (int)timeout.TotalSeconds, resourceUrn);
 				return false;
 			}
 			return svfTranslationSucceeded;

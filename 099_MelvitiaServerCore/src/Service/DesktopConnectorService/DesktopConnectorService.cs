@@ -41,6 +41,7 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 using uct = Autodesk.Common.Threading;
+using Directory = System.IO.Directory;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService
 {

@@ -19,6 +19,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Co
     using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
     using ConversionExtensionMethods = Autodesk.DesktopConnector.DataSources.API.Common.ConversionExtensionMethods;
     using Directory = System.IO.Directory;
+    using File = System.IO.File;
 
     internal static class BaseDiskDataSourceShared
     {
@@ -314,7 +315,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Co
                 var dirInfo = new DirectoryInfo(itemId);
                 bool usingB0 = false;
                 var driveMappings = externalMappings?.ToCommonMappings();
-                var relativePath = Autodesk.Common.IO.Directory.RelativePathFromFullPath(root.Id, dirInfo.FullName, driveMappings, new RelativePath(additionalRootPath), ref usingB0, maxRelativePathLength);
+                var relativePath = Autodesk.Common.IO.Directory.RelativePathFromFullPath(root.Id, dirInfo.FullName, driveMappings, new RelativePath(additionalRootPath), out usingB0, maxRelativePathLength);
                 // A relative path that needed the fallback mapping marks the item as not
                 // addressable.
                 bool isAddressable = !usingB0;

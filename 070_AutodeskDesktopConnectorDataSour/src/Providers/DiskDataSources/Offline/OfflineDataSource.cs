@@ -13,6 +13,8 @@ using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity;
 using Autodesk.DesktopConnector.DataSources.API.Properties;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Common;
+using Directory = System.IO.Directory;
+using File = System.IO.File;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline
 {

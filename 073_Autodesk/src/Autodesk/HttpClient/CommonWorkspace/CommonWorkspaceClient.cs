@@ -60,7 +60,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
         /// </summary>
         public async Task<GetHubsResponse> GetHubsAsync(GetHubsRequest request, CancellationToken token = default)
         {
-            Logger.Log(LogType.Detail, "GetHubsAsync: requesting hubs");
+            Logger.Log(LogType.Debug, "GetHubsAsync: requesting hubs");
 
             // Starts at offset 0 with the largest page size so that the fewest follow-up page
             // requests are needed; later pages come from the service's next links.
@@ -83,7 +83,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
             // and returned can be lower than the number of pages fetched.
             var hubsArray = new JsonDeserialization.GetHubsResponse[] { response }.Union(additionalPages).ToArray();
 
-            Logger.Log(LogType.Detail, "GetHubsAsync complete: pageCount={PageCount}", hubsArray.Length);
+            Logger.Log(LogType.Debug, "GetHubsAsync complete: pageCount={PageCount}", hubsArray.Length);
 
             return new GetHubsResponse(hubsArray);
         }
@@ -93,7 +93,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
         /// </summary>
         public async Task<GetProjectsResponse> GetProjectsAsync(GetProjectsRequest request, CancellationToken token = default)
         {
-            Logger.Log(LogType.Detail, "GetProjectsAsync: requesting projects");
+            Logger.Log(LogType.Debug, "GetProjectsAsync: requesting projects");
 
             // Same paging as hubs; empty hub or source filters are left off the query rather than
             // sent blank.
@@ -117,7 +117,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
 
             var projectsArray = new[] { response }.Union(additionalPages).ToArray();
 
-            Logger.Log(LogType.Detail, "GetProjectsAsync complete: pageCount={PageCount}", projectsArray.Length);
+            Logger.Log(LogType.Debug, "GetProjectsAsync complete: pageCount={PageCount}", projectsArray.Length);
 
             return new GetProjectsResponse(projectsArray);
         }
@@ -175,7 +175,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
                 additionalPages.Add(additionalPage);
                 // Numbering counts the first page as 1, so the first additional page logs as page
                 // 2.
-                Logger.Log(LogType.Detail, "GetAdditionalPagesAsync: fetched page {Page}, cumulativeAdditionalPages={CumulativePages}", ++pageNumber, additionalPages.Count);
+                Logger.Log(LogType.Debug, "GetAdditionalPagesAsync: fetched page {Page}, cumulativeAdditionalPages={CumulativePages}", ++pageNumber, additionalPages.Count);
 
                 pagination = additionalPage.Pagination;
             }

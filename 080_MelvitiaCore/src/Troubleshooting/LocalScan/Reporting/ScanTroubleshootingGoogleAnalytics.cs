@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
-using Melvitia.Common.Contracts.FileSystem.Virtual.WorkspaceScan;
 using Melvitia.Common.Contracts.Interfaces;
 
 namespace Melvitia.Core.Troubleshooting.LocalScan.Reporting

@@ -40,18 +40,18 @@ internal static class Program
         // disposed at most once whichever path runs first.
         AddInProcessLoggerFactory.RegisterCrashHandlers(logger, serilogInstance, onDisposed: () => Interlocked.Exchange(ref _serilogDisposed, 1));
 
-        logger.Log(LogType.INFO, "AddInProcess starting. Args: {Args}", string.Join(" ", args));
+        logger.Log(LogType.Info, "AddInProcess starting. Args: {Args}", string.Join(" ", args));
 
         // Early UTX/ATL initialization — Inventor requires this BEFORE DI container
         IDisposable _utxInitializer;
         try
         {
             _utxInitializer = FRMWrapperUtils.ServiceCollectionExtensions.InitializeUtxEarly();
-            logger.Log(LogType.INFO, "UTX initialization succeeded");
+            logger.Log(LogType.Info, "UTX initialization succeeded");
         }
         catch (Exception ex)
         {
-            logger.Log(LogType.ERROR, (IEnumerable<string>?)null, (IEnumerable<KeyValuePair<string, string>>?)null, ex, "Critical: Early UTX initialization failed");
+            logger.Log(LogType.Error, (IEnumerable<string>?)null, (IEnumerable<KeyValuePair<string, string>>?)null, ex, "Critical: Early UTX initialization failed");
             // Rethrowing ends startup, because the DI container must not be built without UTX
             // initialized.
             throw;
@@ -59,7 +59,7 @@ internal static class Program
 
         AppDomain.CurrentDomain.ProcessExit += (_, _) =>
         {
-            logger.Log(LogType.INFO, "AddInProcess exiting");
+            logger.Log(LogType.Info, "AddInProcess exiting");
             try
             {
                 // UTX is released before the logger, so any logging during its disposal can still
@@ -102,7 +102,7 @@ internal static class Program
                     // This registration is not wrapped in a try, so a failure propagates out of
                     // container building before the success message is logged.
                     sc.AddInventorFileOperationProvider(appSettings, logger);
-                    logger.Log(LogType.INFO, "RealDWG/ASC/Hive resolution succeeded");
+                    logger.Log(LogType.Info, "RealDWG/ASC/Hive resolution succeeded");
                     sc.AddInventorFileOperationProviderTypes();
                 }
                 // Configuration is registered for every activation type, not only DWG.

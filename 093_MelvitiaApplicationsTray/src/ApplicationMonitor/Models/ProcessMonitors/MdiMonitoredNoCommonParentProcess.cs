@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.Interfaces;
+using Autodesk.Common.Windows.Win32;
 using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 

@@ -7,6 +7,7 @@ using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Applications.Tray.ApplicationMonitor.Currency;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
+using Autodesk.Common.Windows.Win32;
 using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Melvitia.Common.Utilities.Collections;
 

@@ -102,7 +102,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.AttentionNotification
             if (response == null)
             {
                 const string errorMessage = "ProcessAttentionIncidentResponseCommandHandler expected a DisplayAttentionIncidentResponse object";
-                _logger.Log(LogType.ERROR, errorMessage);
+                _logger.Log(LogType.Error, errorMessage);
                 return;
             }
 

@@ -29,6 +29,7 @@ using ShellProviders.V1_5;
 using ShellProviders.V1_5_1;
 using V1500 = AddInFramework.DataSourceProviders.HostViews.V1500;
 using ExtensionMethods = Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
+using File = System.IO.File;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

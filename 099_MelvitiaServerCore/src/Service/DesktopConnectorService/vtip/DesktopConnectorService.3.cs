@@ -18,7 +18,6 @@ using Autodesk.Extensions.OpenTracing;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.MAFContracts;
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Contracts.ServiceTracing;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Exceptions;
@@ -56,6 +55,7 @@ using Melvitia.VirtualFileSystem.Proxy.DriveSelector;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using WorkspaceItem = Melvitia.Server.Core.Providers.WorkspaceItem;
+using File = System.IO.File;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -13,7 +13,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using Melvitia.Common.Contracts.FileSystem.Readers.ReadFilesystem;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core;

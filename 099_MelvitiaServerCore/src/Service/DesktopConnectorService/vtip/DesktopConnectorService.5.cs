@@ -30,6 +30,7 @@ using CoreBranding = Melvitia.Server.Core.Properties.Resources;
 using Melvitia.Server.Core;
 using Autodesk.Common.Exceptions;
 using Melvitia.Server.Core.GlobalSettings;
+using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -17,6 +17,7 @@ using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.Interfaces;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.WorkspaceMonitor;
+using File = System.IO.File;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

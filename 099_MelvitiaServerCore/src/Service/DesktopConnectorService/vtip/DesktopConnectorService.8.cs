@@ -10,7 +10,6 @@ using System.Diagnostics;
 using System.Net.Sockets;
 using System.Net;
 using System.Collections.Generic;
-using Melvitia.Common.Contracts.Branding;
 using Melvitia.Common.Contracts.Interfaces;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Utilities.Exceptions;

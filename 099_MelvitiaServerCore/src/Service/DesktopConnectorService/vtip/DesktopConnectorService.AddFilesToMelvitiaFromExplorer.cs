@@ -22,6 +22,7 @@ using System.Linq;
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
     using KeyValuePair = System.Collections.Generic.KeyValuePair<string, string>;
+    using File = System.IO.File;
     internal sealed partial class DesktopConnectorService
     {
         /// <summary>

@@ -20,7 +20,6 @@ using Melvitia.Branding;
 using Melvitia.CommonPlatform.Utils;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Contracts.Plugins.Browser.SelectionContext;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Shell;

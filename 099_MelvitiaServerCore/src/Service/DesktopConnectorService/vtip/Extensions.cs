@@ -7,7 +7,6 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
     using Autodesk.Common.IO;
     using Autodesk.Extensions;
 
-    using Melvitia.Common.Contracts.Utils.Analytics;
     using Melvitia.Common.Utilities;
     using Melvitia.Common.Utilities.Process;
     using Melvitia.FileSystem.Common.Contracts;

@@ -174,7 +174,7 @@ namespace JALVIREX.Testing.Common
                     await InitializeJALVIREXInDirectMode(initSettings);
                     break;
 
-                case JALVIREXServiceStartMode.SelfHost:
+                case JALVIREXServiceStartMode.SelfHosted:
 
                     await InitializeJALVIREXInSelfHostMode(initSettings);
                     break;
@@ -183,7 +183,7 @@ namespace JALVIREX.Testing.Common
 
                     await InitializeJALVIREXInWindowsServiceMode(initSettings, isInstalledVersion);
                     break;
-                case JALVIREXServiceStartMode.CustomHost:
+                case JALVIREXServiceStartMode.CustomHosted:
 
                     await InitializeJALVIREXInCustomHostMode(initSettings);
                     break;

@@ -220,7 +220,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.VRED.FileReference
                 configuredRelPath = relPath;
                 runtimeRelPath = relPath;
             }
-            return typesFactory.CreateFileReference(displayName, configuredRelPath, runtimeRelPath, UpdateSupport.NotSupported, null);
+            return typesFactory.CreateFileReference(displayName, configuredRelPath, runtimeRelPath, UpdateSupport.False, null);
         }
 
         /// <summary>

@@ -159,7 +159,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerInspect.FileReference
 				id_managed,
 				path_managed,
 				path_managed,
-				UpdateSupport.Full,
+				UpdateSupport.True,
 				null);
 		}
 
@@ -240,17 +240,17 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerInspect.FileReference
 				id,
 				path,
 				path,
-				UpdateSupport.Full,
+				UpdateSupport.True,
 				null);
 
 			// A false return marks only this reference as rejected; the rest still go through the
 			// update.
 			if (!pif_add_reference_data(updater, id, path))
 			{
-				return m_fileOperationProviderTypesFactory.CreateUpdatedFileReference(fileReference, FileState.Rejected, "update failed", null);
+				return m_fileOperationProviderTypesFactory.CreateUpdatedFileReference(fileReference, FileState.Failed, "update failed", null);
 			}
 
-			return m_fileOperationProviderTypesFactory.CreateUpdatedFileReference(fileReference, FileState.Accepted, "reference updated", null);
+			return m_fileOperationProviderTypesFactory.CreateUpdatedFileReference(fileReference, FileState.Updated, "reference updated", null);
 		}
 
 		#endregion

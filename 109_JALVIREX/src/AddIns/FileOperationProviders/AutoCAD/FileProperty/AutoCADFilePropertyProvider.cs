@@ -48,7 +48,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
         public ResourceManager GetCustomDisplayNameManager()
             => null;
 
-        public IGetFilePropertiesResult GetFileProperties(ISourceFile file, SDK.IProviderPropertyManager propertyManager,
+        public IGetFilePropertiesResult GetFileProperties(ISourceFile file, SDK::IProviderPropertyManager propertyManager,
             IFilePropertyCfgMgr filePropertyConfiguration)
         {
             IFilePropertyService filePropertyService = _filePropertyServiceSingleton.GetInstance(propertyManager);
@@ -63,7 +63,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
                 return _typesFactory.CreateGetFilePropertiesResult(
                     Array.Empty<JALVIREX.AddIns.Contracts.IFileProperty>(),
                     Array.Empty<JALVIREX.AddIns.Contracts.IProviderPropertyResult>(),
-                    ProcessedStatus.Error,
+                    ProcessedStatus.ProcessedWithErrors,
                     new Exception(e.Message));
             }
 
@@ -74,7 +74,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
                 return _typesFactory.CreateGetFilePropertiesResult(
                     Array.Empty<JALVIREX.AddIns.Contracts.IFileProperty>(),
                     Array.Empty<JALVIREX.AddIns.Contracts.IProviderPropertyResult>(),
-                    ProcessedStatus.NoResult,
+                    ProcessedStatus.NotProcessed,
                     null);
             }
 
@@ -107,7 +107,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
         }
 
         public IUpdateFilePropertiesResult UpdateFileProperties(ISourceFile file, IEnumerable<IFileProperty> fileProperties,
-            SDK.IProviderPropertyManager propertyManager, IFilePropertyCfgMgr filePropertyConfiguration)
+            SDK::IProviderPropertyManager propertyManager, IFilePropertyCfgMgr filePropertyConfiguration)
         {
             IFilePropertyService filePropertyService = _filePropertyServiceSingleton.GetInstance(propertyManager);
 
@@ -119,7 +119,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
                 return _typesFactory.CreateUpdateFilePropertiesResult(
                     Array.Empty<IUpdatedFileProperty>(),
                     Array.Empty<IProviderPropertyResult>(),
-                    ProcessedStatus.NoResult,
+                    ProcessedStatus.NotProcessed,
                     null);
             }
 

@@ -25,7 +25,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileReference
         private IFileReferenceProvider FopProvider => _fileReferenceProviders.FopProvider;
         private IFileReferenceProvider XrefDumperProvider => _fileReferenceProviders.XrefDumperProvider;
 
-        public IGetReferencesResult GetReferences(ISourceFile file, SDK.IProviderPropertyManager providerPropertyManager)
+        public IGetReferencesResult GetReferences(ISourceFile file, SDK::IProviderPropertyManager providerPropertyManager)
         {
             // Null is checked again here in addition to the guard inside IsDumperEnabled.
             if (IsDumperEnabled(providerPropertyManager) && XrefDumperProvider != null)
@@ -39,7 +39,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileReference
         /// <summary>
         /// A missing setting, or one with no value, counts as disabled.
         /// </summary>
-        private bool IsDumperEnabled(SDK.IProviderPropertyManager providerPropertyManager)
+        private bool IsDumperEnabled(SDK::IProviderPropertyManager providerPropertyManager)
         {
             bool dumperEnabled = providerPropertyManager.GetProperty(Addins.FileServices.Common.DbxUtils.DbxPropertyNames.EnableXrefDumper)?.GetValueAsBool() ?? false;
             // Enabled but not injected logs a warning and falls back instead of throwing, since an
@@ -58,7 +58,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileReference
         /// <summary>
         /// Updates always go through the default provider, even when the dumper is enabled.
         /// </summary>
-        public IUpdateReferencesResult UpdateReferences(ISourceFile file, IEnumerable<IFileReferenceIn> references, SDK.IProviderPropertyManager providerPropertyManager)
+        public IUpdateReferencesResult UpdateReferences(ISourceFile file, IEnumerable<IFileReferenceIn> references, SDK::IProviderPropertyManager providerPropertyManager)
         {
             return FopProvider.UpdateReferences(file, references, providerPropertyManager);
         }

@@ -73,14 +73,14 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileReference
             UnsubscribeEvents();
         }
 
-        public IGetReferencesResult GetReferences(ISourceFile file, SDK.IProviderPropertyManager providerPropertyManager)
+        public IGetReferencesResult GetReferences(ISourceFile file, SDK::IProviderPropertyManager providerPropertyManager)
         {
             // The instance is fetched with the caller's property manager on every call, so its
             // settings apply to that call.
             return _fileReferenceServiceSingleton.GetInstance(providerPropertyManager).GetReferences(file);
         }
 
-        public IUpdateReferencesResult UpdateReferences(ISourceFile file, IEnumerable<IFileReferenceIn> references, SDK.IProviderPropertyManager providerPropertyManager)
+        public IUpdateReferencesResult UpdateReferences(ISourceFile file, IEnumerable<IFileReferenceIn> references, SDK::IProviderPropertyManager providerPropertyManager)
         {
             return _fileReferenceServiceSingleton.GetInstance(providerPropertyManager).UpdateReferences(file, references);
         }

@@ -98,7 +98,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook.FileProperty
                 return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(
                     Array.Empty<IFileProperty>(),
                     Array.Empty<IProviderPropertyResult>(),
-                    ProcessedStatus.Error, ex);
+                    ProcessedStatus.ProcessedWithErrors, ex);
             }
 
             try
@@ -138,7 +138,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook.FileProperty
 
             // Success only when no exception was seen.
             return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult([.. providerFileProperties],
-                [.. providerExceptions], !(ex is null)? ProcessedStatus.Error : ProcessedStatus.Success, ex);
+                [.. providerExceptions], !(ex is null)? ProcessedStatus.ProcessedWithErrors : ProcessedStatus.Processed, ex);
         }
 
         /// <summary>
@@ -152,7 +152,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook.FileProperty
         {
             return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(
                 Array.Empty<IUpdatedFileProperty>(),
-                Array.Empty<IProviderPropertyResult>(), ProcessedStatus.None,
+                Array.Empty<IProviderPropertyResult>(), ProcessedStatus.NotProcessed,
                 new NotSupportedException(string.Format(Resource.UpdatePropertiesNotSupported,
                     IdentityStatic.ProviderName)));
         }

@@ -112,8 +112,8 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerMill.FileReference
         private IUpdatedFileReference CreateUpdatedFileReferenceForPath(string filePath)
         {
             var refId = GetRefId(filePath);
-            var r = _typesFactory.CreateFileReference(refId, filePath, string.Empty, UpdateSupport.Supported);
-            var state = FileState.Modified;
+            var r = _typesFactory.CreateFileReference(refId, filePath, string.Empty, UpdateSupport.True);
+            var state = FileState.Updated;
             return _typesFactory.CreateUpdatedFileReference(r, state, "update reference");
         }
 
@@ -144,7 +144,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerMill.FileReference
         private IFileReference CreateFileReference(string filePath)
         {
             var refId = GetRefId(filePath);
-            return _typesFactory.CreateFileReference(refId, filePath, string.Empty, UpdateSupport.Supported);
+            return _typesFactory.CreateFileReference(refId, filePath, string.Empty, UpdateSupport.True);
         }
 
         private string GetRefId(string filePath)

@@ -90,7 +90,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Showcase.FileReference
         {
             // Ids are formatted in invariant culture so they read the same on every machine; each
             // reference is marked NoUpdate.
-            return _fileOperationProviderTypesFactory.CreateFileReference(refId.ToString(System.Globalization.CultureInfo.InvariantCulture), filePath, filePath, UpdateSupport.NoUpdate, null);
+            return _fileOperationProviderTypesFactory.CreateFileReference(refId.ToString(System.Globalization.CultureInfo.InvariantCulture), filePath, filePath, UpdateSupport.False, null);
         }
 
         private IFileOperationProviderTypesFactory _fileOperationProviderTypesFactory;

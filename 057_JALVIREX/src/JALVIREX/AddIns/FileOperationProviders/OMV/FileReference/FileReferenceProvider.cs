@@ -72,7 +72,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.OMV.FileReference
             string filename = Directory.GetFiles(directory, searchPattern, SearchOption.TopDirectoryOnly).FirstOrDefault();
 
             if (string.IsNullOrEmpty(filename) || !File.Exists(filename)) return null;
-            return _typesFactory.CreateFileReference(refId, filename, string.Empty, UpdateSupport.NotSupported, null);
+            return _typesFactory.CreateFileReference(refId, filename, string.Empty, UpdateSupport.False, null);
         }
 
         /// <summary>

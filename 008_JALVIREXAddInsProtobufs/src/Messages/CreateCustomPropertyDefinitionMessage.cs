@@ -1,0 +1,22 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Google.Protobuf;
+using Google.Protobuf.Collections;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.AddIns.Protobufs.Extensions;
+
+namespace JALVIREX.AddIns.Protobufs
+{
+    public sealed partial class CreateCustomPropertyDefinitionMessage
+    {
+        public CreateCustomPropertyDefinitionMessage(string displayName, DataTypeEnum dataType) : this()
+        {
+            DisplayName = displayName ?? string.Empty;
+            DataTypeValue = (int)dataType;
+        }
+
+        public DataTypeEnum DataType => (DataTypeEnum)DataTypeValue;
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Google.Protobuf;
+using Google.Protobuf.Collections;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.AddIns.Protobufs.Extensions;
+
+namespace JALVIREX.AddIns.Protobufs
+{
+    public sealed partial class PropertiesMessage
+    {
+        public PropertiesMessage(IEnumerable<string> values, IEnumerable<ProviderProperty> properties) : this()
+        {
+            if (values != null) Values.Add(values);
+            if (properties != null) Properties.Add(properties);
+        }
+    }
+}

@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Google.Protobuf;
+using Google.Protobuf.Collections;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.AddIns.Protobufs.Extensions;
+
+namespace JALVIREX.AddIns.Protobufs
+{
+    public sealed partial class UpdateFilePropertiesMessage
+    {
+        public UpdateFilePropertiesMessage(SourceFile file, IEnumerable<FilePropertyIn> fileProperties, IDictionary<string, string> properties) : this()
+        {
+            File = file;
+            if (fileProperties != null) FileProperties.Add(fileProperties);
+            if (properties != null) Properties.Add(properties);
+        }
+    }
+}

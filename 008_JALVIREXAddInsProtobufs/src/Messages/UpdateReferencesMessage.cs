@@ -1,0 +1,21 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Linq;
+using Google.Protobuf;
+using Google.Protobuf.Collections;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.AddIns.Protobufs.Extensions;
+
+namespace JALVIREX.AddIns.Protobufs
+{
+    public sealed partial class UpdateReferencesMessage
+    {
+        public UpdateReferencesMessage(SourceFile file, IEnumerable<FileReferenceIn> references, IDictionary<string, string> properties) : this()
+        {
+            File = file;
+            if (references != null) References.Add(references);
+            if (properties != null) Properties.Add(properties);
+        }
+    }
+}

@@ -1,0 +1,11 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public enum DataTypeEnum
+    {
+        Bool,
+        Numeric,
+        String,
+        DateTime,
+        Image
+    }
+}

@@ -1,0 +1,10 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public enum FileState
+    {
+        NotProcessed,
+        Updated,
+        Failed,
+        NoUpdateNeeded
+    }
+}

@@ -1,0 +1,11 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace JALVIREX.AddIns.Contracts
+{
+    public interface ICoreCallback
+    {
+        void StartupComplete();
+    }
+}

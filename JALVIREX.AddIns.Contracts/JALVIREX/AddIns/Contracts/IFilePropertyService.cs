@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace JALVIREX.AddIns.Contracts
+{
+    public interface IFilePropertyService
+    {
+        bool SupportsUpdate { get; }
+        void Initialize(IFilePropertyServiceCustomConfiguration customConfig);
+        IFilePropertyServiceCustomConfiguration GetCustomConfiguration();
+        void UpdateCustomConfiguration(IFilePropertyServiceCustomConfiguration customConfig);
+        IGetFilePropertiesResult GetFileProperties(ISourceFile file, IDictionary<string, string> properties);
+        IUpdateFilePropertiesResult UpdateFileProperties(ISourceFile file, IEnumerable<IFilePropertyIn> fileProperties, IDictionary<string, string> properties);
+        IFilePropertyDefinitionResult GetFilePropertyDefinition(string propId, string propSetId, DataTypeEnum dataType);
+        IFilePropertyDefinitionResult CreateCustomPropertyDefinition(string displayName, DataTypeEnum dataType);
+        void SetProperties(IEnumerable<IProviderProperty> properties, IEnumerable<string> values);
+        void UpdateProperties(IEnumerable<IProviderProperty> properties, IEnumerable<string> values);
+    }
+}

@@ -1,0 +1,10 @@
+using System;
+using System.Collections.Generic;
+
+namespace JALVIREX.AddIns.Contracts
+{
+    public interface IFileReferenceServiceEvents
+    {
+        event Action<IEnumerable<IProviderProperty>> PropertiesUpdated;
+    }
+}

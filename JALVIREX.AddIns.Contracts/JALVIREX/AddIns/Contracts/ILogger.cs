@@ -1,0 +1,14 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+
+namespace JALVIREX.AddIns.Contracts
+{
+    public interface ILogger
+    {
+        bool IsEnabled { get; }
+        void LogMessage(string category, string subCategory, string message, TraceEventType eventType, int priorityId, DateTime? startTimeUtc, IDictionary<string, object> properties, string memberName, string sourceFilePath, int sourceLineNumber);
+        Guid LogMessageBegin(string category, string subCategory, string message, TraceEventType eventType, int priorityId, DateTime? startTimeUtc, IDictionary<string, object> properties, bool allowChildMessages, string memberName, string sourceFilePath, int sourceLineNumber);
+        void LogMessageEnd(Guid id, string message, TraceEventType? eventType, DateTime? endTimeUtc, IDictionary<string, object> properties);
+    }
+}

@@ -1,0 +1,7 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public interface IReferencesCfg
+    {
+        IStringsCfg FilteredExtensions { get; }
+    }
+}

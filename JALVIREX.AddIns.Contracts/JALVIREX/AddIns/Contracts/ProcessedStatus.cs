@@ -1,0 +1,9 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public enum ProcessedStatus
+    {
+        NotProcessed,
+        ProcessedWithErrors,
+        Processed
+    }
+}

@@ -1,0 +1,8 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public enum ProcessesType
+    {
+        Single,
+        PerInstance
+    }
+}

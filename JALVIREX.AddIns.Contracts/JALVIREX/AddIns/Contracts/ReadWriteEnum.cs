@@ -1,0 +1,9 @@
+namespace JALVIREX.AddIns.Contracts
+{
+    public enum ReadWriteEnum
+    {
+        None,
+        Read,
+        ReadAndWrite
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.Common.Contracts.AddIns;
+using JALVIREX.Common.Utils;
+
+namespace JALVIREX.Core.Contracts
+{
+    public interface IInitializationSettings
+    {
+        string PipelineDirectory { get; }
+        IEnumerable<string> ProviderLookupPaths { get; }
+        bool ForceInitialLoadOfAllProviders { get; }
+        string JalvirexCoreConfigurationFileLocation { get; }
+        string JalvirexProvidersCustomConfigurationFileLocation { get; }
+    }
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.Providers.Contracts.SDK;
+
+namespace JALVIREX.Providers.Contracts
+{
+    public interface IBlockFilter
+    {
+        string BlockName { get; }
+        string GUID { get; }
+    }
+}

@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.Providers.Contracts.SDK;
+
+namespace JALVIREX.Providers.Contracts
+{
+    public interface IFileServiceCommon
+    {
+        IProviderPropertyManagerFactory ProviderPropertyManagerFactory { get; }
+        void SetProperties(IEnumerable<IProviderProperty> properties, IEnumerable<string> values);
+        void UpdateProperties(IEnumerable<IProviderProperty> properties, IEnumerable<string> values);
+    }
+}

@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.Providers.Contracts.SDK;
+
+namespace JALVIREX.Providers.Contracts
+{
+    public interface IProviderConfig
+    {
+        IEnabledStatusCfg Enabled { get; }
+        IIntegerCfg Instances { get; }
+        IProcessesTypeCfg Processes { get; }
+        IBoolCfg LoadOnDemand { get; }
+        IBoolCfg ShowAboutInfo { get; }
+        IIntegerCfg UnloadAfterMinutesOfInactivity { get; }
+    }
+}

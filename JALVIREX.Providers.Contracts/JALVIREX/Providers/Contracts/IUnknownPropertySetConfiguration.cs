@@ -1,0 +1,17 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.Resources;
+using System.Runtime.CompilerServices;
+using JALVIREX.AddIns.Contracts;
+using JALVIREX.Providers.Contracts.SDK;
+
+namespace JALVIREX.Providers.Contracts
+{
+    public interface IUnknownPropertySetConfiguration
+    {
+        IEnumerable<DataTypeEnum> SupportedDataTypes { get; }
+        IDefaultFilePropDefAttributes DefaultAttributes { get; }
+        bool IsSupported { get; }
+    }
+}
