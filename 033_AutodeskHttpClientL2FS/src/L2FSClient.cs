@@ -6,14 +6,16 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Exceptions;
 using Autodesk.HttpClient.Common;
-using Autodesk.HttpClient.Common.Clients;
 using Autodesk.HttpClient.Common.Exceptions;
 using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.HttpClient.L2FS.JsonDeserialization.Responses.Entities;
 using Autodesk.HttpClient.L2FS.Requests;
 using Autodesk.HttpClient.L2FS.Responses;
+using Autodesk.Common.Logging;
 using FluentHttpClient;
+using Microsoft.Extensions.Options;
 using JsonResponses = Autodesk.HttpClient.L2FS.JsonDeserialization.Responses;
+using FolderSyncItem = Autodesk.HttpClient.L2FS.Responses.Entities.FolderSyncItem;
 
 namespace Autodesk.HttpClient.L2FS
 {
@@ -33,6 +35,15 @@ namespace Autodesk.HttpClient.L2FS
         public const string ClientName = "L2FS";
         private readonly L2FSThreeLeggedServiceConfiguration options;
         public static string AnalyticsId { get; } = ClientName;
+
+        public L2FSClient(IHttpClientFactory factory, IOptions<L2FSThreeLeggedServiceConfiguration> options, IHttpClientL2FSFactory l2FSFactory, ILogger logger)
+            : base(options.Value, logger, ClientName)
+        {
+            this.options = options.Value;
+            this.l2FSFactory = l2FSFactory;
+            _httpClient = factory.CreateClient(ClientName);
+        }
+
         /// <summary>
         /// Posts to the filesystem id with ":sync" appended rather than to a child route, and asks
         /// for gzip-encoded content since sync bodies can be large.

@@ -55,12 +55,7 @@ using Tags = Melvitia.Common.Utilities.Tags;
 using Task = System.Threading.Tasks.Task;
 using Melvitia.RemoteFileSystem.Contracts.Properties;
 
-using NamingStandardRuleRow = Melvitia.Common.Contracts.FileSystem.Common.NamingStandardRuleRow;
 using NamingStandardRuleConfiguration = Melvitia.Common.Contracts.FileSystem.Common.NamingStandardRuleConfiguration;
-using NamingStandardMetaData = Melvitia.Common.Contracts.FileSystem.Common.NamingStandardMetaData;
-using StringSeparator = Melvitia.Common.Contracts.FileSystem.Common.StringSeparator;
-using StaticTextToken = Melvitia.Common.Contracts.FileSystem.Common.StaticTextToken;
-using NamingStandardRuleToken = Melvitia.Common.Contracts.FileSystem.Common.NamingStandardRuleToken;
 using Newtonsoft.Json;
 using Melvitia.RemoteFileSystem.Forma.ActivityService;
 using Melvitia.RemoteFileSystem.Forma.Configuration;

@@ -207,8 +207,8 @@ namespace JALVIREX.Core
         /// Singleton
         /// </summary>
         private static readonly Lazy<FileOperationManager> lazy = new Lazy<FileOperationManager>(() => new FileOperationManager());
-        public IFileReferenceService References { get; private set; }
-        public IFilePropertyService FileProperties { get; private set; }
+        public JALVIREX.Core.FileReferences.IFileReferenceService References { get; private set; }
+        public JALVIREX.Core.FileProperties.IFilePropertyService FileProperties { get; private set; }
         public IConfiguration Configuration { get; private set; }
     }
 }

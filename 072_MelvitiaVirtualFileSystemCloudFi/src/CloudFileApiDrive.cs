@@ -21,6 +21,7 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using Melvitia.VirtualFileSystem.Contracts.Notifications;
 using Nito.AsyncEx;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

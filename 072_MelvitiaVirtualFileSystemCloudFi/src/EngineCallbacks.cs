@@ -108,7 +108,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                 return;
             }
 
-            using (Logger.CreatePerformanceLog(LogType.Debug, attributes: null, properties: null, "NotifyFilesystemChanged {Notification}`", notification.ToString()))
+            using (Logger.CreatePerformanceLog(LogType.Debug, null, null, "NotifyFilesystemChanged {Notification}`", notification.ToString()))
             {
                 switch (notification)
                 {
@@ -571,7 +571,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                 return HydratePlaceholderStatus.Ignored;
             }
 
-            using (Logger.CreatePerformanceLog(LogType.Debug, attributes: null, properties: null, "HydratePlaceholderAsync - `{Path}`", path))
+            using (Logger.CreatePerformanceLog(LogType.Debug, null, null, "HydratePlaceholderAsync - `{Path}`", path))
             {
                 FileSystemId fileSystemId = FileSystemId.Deserialize(fileId.ToByteArray());
                 if (fileSystemId.IsTemporaryId)

@@ -19,6 +19,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.Permissions;
 using Melvitia.VirtualFileSystem.CloudFileApi.Utilities;
 using ShortLongNameConflictDetector = CloudFileApi.Utilities.ShortLongNameConflictDetector;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

@@ -21,6 +21,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
     using System.Threading.Tasks;
     using Windows.Storage;
     using Windows.Storage.Provider;
+    using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
     internal class ShellCustomPropertyManager : IReadOnlyCustomPropertyManager, IWriteOnlyCustomPropertyManager
     {

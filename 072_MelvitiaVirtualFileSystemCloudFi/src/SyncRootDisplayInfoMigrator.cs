@@ -5,6 +5,7 @@ using Melvitia.VirtualFileSystem.Contracts;
 using CloudFileApi;
 using System;
 using System.IO;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

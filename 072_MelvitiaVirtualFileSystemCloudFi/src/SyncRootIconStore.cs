@@ -2,6 +2,7 @@ using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.Interfaces;
 using System;
 using System.IO;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

@@ -10,6 +10,7 @@ using System.Linq;
 using System.Runtime.InteropServices;
 using System.Threading.Tasks;
 using VFS_Resources = Melvitia.VirtualFileSystem.CloudFileApi.Properties.Resources;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

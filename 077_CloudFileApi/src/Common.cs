@@ -583,9 +583,9 @@ namespace CloudFileApi
             {
                 _logger.Log(
                     LogType.Debug,
-                    tags: default(string[]),
-                    properties: default(Dictionary<string, string>),
-                    exception: ex,
+                    default(string[]),
+                    default(Dictionary<string, string>),
+                    ex,
                     "Exception occurred while handling a `{Name}` notification for `{Path}`.",
                     notification.GetType().Name, notification.Path);
             }
@@ -625,8 +625,8 @@ namespace CloudFileApi
 
             _logger.Log(
                 LogType.Debug,
-                tags:                Tags.FileSystemNotifications,
-                properties:          null,
+                Tags.FileSystemNotifications,
+                null,
                 $"{prefix}: " + template,
                 properties);
         }

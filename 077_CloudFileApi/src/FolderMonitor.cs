@@ -12,6 +12,7 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.Events;
 using Vanara.PInvoke;
 using CloudFileApi.Utilities;
+using IFileSystem = Autodesk.Common.IO.IFileSystem;
 
 namespace CloudFileApi
 {

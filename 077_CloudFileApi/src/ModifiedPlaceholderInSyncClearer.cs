@@ -7,6 +7,7 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Exceptions;
 using CloudFileApi.Utilities;
 using Melvitia.VirtualFileSystem.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace CloudFileApi
 {

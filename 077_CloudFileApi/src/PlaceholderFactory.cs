@@ -314,7 +314,7 @@ namespace CloudFileApi
 		{
 			// Counting paths for the log tag enumerates the sequence once before ForEachAsync
 			// enumerates it again.
-			using var hydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "HydratePlaceholder");
+			using var hydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, "HydratePlaceholder");
 
 			try
 			{
@@ -353,7 +353,7 @@ namespace CloudFileApi
 
 		public async Task DehydratePlaceholdersAsync(IEnumerable<FilePath> paths, DehydrationOptions options, CancellationToken cancellationToken)
 		{
-			using var dehydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, additionalTags: new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, message: "DehydratePlaceholder");
+			using var dehydrating = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry, new[] { new KeyValuePair<string, string>("file.count", paths.Count().ToString(CultureInfo.InvariantCulture)) }, "DehydratePlaceholder");
 
 			try
 			{

@@ -3,6 +3,7 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace CloudFileApi
 {

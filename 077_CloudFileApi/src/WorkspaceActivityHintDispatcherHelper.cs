@@ -7,6 +7,7 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.VirtualFileSystem.Contracts;
 using System;
 using System.IO;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace CloudFileApi
 {

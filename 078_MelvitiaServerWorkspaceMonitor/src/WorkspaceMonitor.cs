@@ -484,7 +484,7 @@ namespace Melvitia.Server.WorkspaceMonitor
             catch (Exception e)
             {
                 _Dispose();
-                _logger?.Log(LogType.Error, exception: e, message: "Unable to start Workspace Monitor");
+                _logger?.Log(LogType.Error, e, "Unable to start Workspace Monitor");
                 throw;
             }
             // Loading happens after the try block, so a load failure never disposes the monitor.
@@ -776,7 +776,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                 catch (Exception ex)
                 {
                     exception = new InvalidOperationException("Error getting the global process filters from the Autodesk File System Monitor Service.", ex);
-                    _logger?.Log(LogType.Error, exception: ex, message: exception.Message);
+                    _logger?.Log(LogType.Error, ex, exception.Message);
                     throw exception;
                 }
                 finally
@@ -821,7 +821,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                 catch (Exception ex)
                 {
                     exception = new InvalidOperationException("Error setting monitor folders with Autodesk File System Monitor Service.", ex);
-                    _logger?.Log(LogType.Error, exception: ex, message: exception.Message);
+                    _logger?.Log(LogType.Error, ex, exception.Message);
                     throw exception;
                 }
                 finally
@@ -859,7 +859,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                 catch (Exception ex)
                 {
                     exception = new InvalidOperationException(ResourceStrings.PrepareFilesForOpen, ex);
-                    _logger?.Log(LogType.Error, exception: ex, message: "Unable to prepare files for open");
+                    _logger?.Log(LogType.Error, ex, "Unable to prepare files for open");
                     throw exception;
                 }
                 finally
@@ -1248,7 +1248,7 @@ namespace Melvitia.Server.WorkspaceMonitor
             catch (Exception e)
             {
                 exception = new InvalidOperationException("Autodesk File System Monitor Service is not available.", e);
-                _logger?.Log(LogType.Error, exception: exception, message: exception.Message);
+                _logger?.Log(LogType.Error, exception, exception.Message);
                 throw exception;
             }
             finally
@@ -1283,7 +1283,7 @@ namespace Melvitia.Server.WorkspaceMonitor
         {
             try
             {
-                using (_logger?.CreatePerformanceLog(LogType.Debug, message: "Workspace Monitor disposed"))
+                using (_logger?.CreatePerformanceLog(LogType.Debug, "Workspace Monitor disposed"))
                 {
                     if (_FSMServiceClient != null)
                     {
@@ -1308,7 +1308,7 @@ namespace Melvitia.Server.WorkspaceMonitor
             }
             catch (Exception e)
             {
-                _logger?.Log(LogType.Error, exception: e, message: "Error disposing workspace monitor");
+                _logger?.Log(LogType.Error, e, "Error disposing workspace monitor");
                 throw;
             }
         }
@@ -2378,7 +2378,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                     // Repeated save failures are logged only once, until a save succeeds again.
                     if (!_lastSaveFailed)
                     {
-                        _logger?.Log(LogType.Error, exception: e, message: "Error saving File Actions List");
+                        _logger?.Log(LogType.Error, e, "Error saving File Actions List");
                     }
                     _lastSaveFailed = true;
                 }

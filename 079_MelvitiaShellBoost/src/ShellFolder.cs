@@ -584,7 +584,7 @@ namespace Melvitia.ShellBoost
                     }
                     catch (ExternalException ex)
                     {
-                        Logger?.Log(LogType.Error, logProperties: null, customProperties: null, ex, $"Unable to set clipboard contents in {nameof(ShellFolder)}.{nameof(OnMenuInvoke)}");
+                        Logger?.Log(LogType.Error, null, null, ex, $"Unable to set clipboard contents in {nameof(ShellFolder)}.{nameof(OnMenuInvoke)}");
                     }
                 });
             }

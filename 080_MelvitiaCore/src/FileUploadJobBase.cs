@@ -21,6 +21,7 @@ using SyncEngine;
 using SyncEngine.Model;
 
 using ExtendedPathExtensions = Melvitia.Common.Utilities.ExtensionMethods.ExtendedPathExtensions;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {

@@ -8,6 +8,7 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {

@@ -217,8 +217,8 @@ namespace Melvitia.Core
 
             using var performanceLogger = logger.CreatePerformanceLog(
                 LogType.Info,
-                contextKeyValuePairs: null,
-                userKeyValuePairs: null,
+                null,
+                null,
                 "Attempting to apply {number} changes locally, updating operating system.", changes.Count);
 
             // Get properties for all changes

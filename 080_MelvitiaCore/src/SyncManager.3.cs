@@ -122,7 +122,7 @@ namespace Melvitia.Core
 
         internal async Task ProcessRemoteSyncForSubscriptionAsync(IFolderRelativePath path, ISubscriptionInfo subscriptionInfo)
         {
-            using var _ = _logger.CreatePerformanceLog(LogType.Debug, tags: Tags.Telemetry, kind: System.Diagnostics.ActivityKind.Internal, tagValues: new[]
+            using var _ = _logger.CreatePerformanceLog(LogType.Debug, Tags.Telemetry, System.Diagnostics.ActivityKind.Internal, new[]
             {
                             new KeyValuePair<string, string>("subscription.path", path.Value),
                         }, "ProcessRemoteSyncForSubscription");
@@ -390,7 +390,7 @@ namespace Melvitia.Core
             var syncStoreAccess = subscriptionInfo.SyncStoreAccess;
             using (_logger.CreatePerformanceLog(
                        LogType.Debug,
-                       message: "Attempting to apply {number} changes locally: Updating sync store shared state",
+                       "Attempting to apply {number} changes locally: Updating sync store shared state",
                        changesToShared.Count))
             {
                 // Changes are split into file and folder operations, then into deletions, which
@@ -430,7 +430,7 @@ namespace Melvitia.Core
 
             var syncStoreAccess = subscriptionInfo.SyncStoreAccess;
             var propertyCache = subscriptionInfo.PropertyCache;
-            using var logger = _logger.CreatePerformanceLog(LogType.Debug, message: "Attempting to revert {number} changes locally.", changes.Count);
+            using var logger = _logger.CreatePerformanceLog(LogType.Debug, "Attempting to revert {number} changes locally.", changes.Count);
             var subscriptionRoot = new FileSystemPath(Path.Combine(_rootFolderPath, syncStoreAccess.SubscriptionPath.Value));
 
             var localChanges = new LocalChangesBuilder();
@@ -454,7 +454,7 @@ namespace Melvitia.Core
 
             try
             {
-                using (_logger.CreatePerformanceLog(LogType.Debug, message: "Attempting to revert {number} changes locally: Updating operating system", changes.Count))
+                using (_logger.CreatePerformanceLog(LogType.Debug, "Attempting to revert {number} changes locally: Updating operating system", changes.Count))
                 {
                     var itemStatuses = propertyCache
                         .GetPropertyInformation(changes.Select(x => x.Object.SyncObject.ToFileSystemId()));

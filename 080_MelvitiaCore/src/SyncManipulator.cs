@@ -20,6 +20,7 @@ using SyncEngine.Model;
 using SyncEngine.Model.Store;
 using SyncEngine.SyncOperations;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {
@@ -159,7 +160,7 @@ namespace Melvitia.Core
 			catch (Exception e) when (!e.IsKnownProgrammingException())
 			{
 				string error = Resources.SyncManipulationStatus_FailedToUndo;
-				_logger?.Log(LogType.Error, error: e, message: "Failed to undo the local changes");
+				_logger?.Log(LogType.Error, e, "Failed to undo the local changes");
 				statuses.Add(new SyncManipulationCompletionStatus(false, error));
 			}
 
@@ -196,7 +197,7 @@ namespace Melvitia.Core
 			catch (Exception e) when (!e.IsKnownProgrammingException())
 			{
 				string error = Resources.SyncManipulationStatus_FailedToUndo;
-				_logger?.Log(LogType.Error, error: e, message: "Failed to undo the local changes");
+				_logger?.Log(LogType.Error, e, "Failed to undo the local changes");
 				return new SyncManipulationCompletionStatus(false, error);
 			}
 
@@ -218,7 +219,7 @@ namespace Melvitia.Core
 			catch (Exception e) when (!e.IsKnownProgrammingException())
 			{
 				string error = Resources.SyncManipulationStatus_FailedToUndo;
-				_logger?.Log(LogType.Error, error: e, message: "Failed to undo the local changes");
+				_logger?.Log(LogType.Error, e, "Failed to undo the local changes");
 				return new SyncManipulationCompletionStatus(false, error);
 			}
 
@@ -265,8 +266,8 @@ namespace Melvitia.Core
 				// lastException keeps the earlier failure.
 				if (lastException != null)
 				{
-					_logger?.Log(LogType.Error, error: lastException, message: "Could not delete folder {FolderPath}",
-						args: fileOrFolderPath);
+					_logger?.Log(LogType.Error, lastException, "Could not delete folder {FolderPath}",
+						fileOrFolderPath);
 				}
 
 				// Reaching the attempt limit is the only failure signal. A successful break leaves
@@ -302,8 +303,8 @@ namespace Melvitia.Core
 
 				if (lastException != null)
 				{
-					_logger?.Log(LogType.Error, error: lastException, message: "Could not delete file {FilePath}",
-						args: fileOrFolderPath);
+					_logger?.Log(LogType.Error, lastException, "Could not delete file {FilePath}",
+						fileOrFolderPath);
 				}
 
 				if (deleteAttemptNumber >= MaxFileOperationAttempts)
@@ -384,9 +385,9 @@ namespace Melvitia.Core
 
 			if (lastException != null)
 			{
-				_logger?.Log(LogType.Error, error: lastException,
-					message: "Could not copy file {SourceFilePath} to {DestinationFilePath}",
-					args: new object[] { sourceFilePath, destinationFilePath });
+				_logger?.Log(LogType.Error, lastException,
+					"Could not copy file {SourceFilePath} to {DestinationFilePath}",
+					new object[] { sourceFilePath, destinationFilePath });
 			}
 
 			if (copyAttemptNumber >= MaxFileOperationAttempts)
@@ -487,8 +488,8 @@ namespace Melvitia.Core
 				}
 				catch (Exception e) when (e is IOException || e is UnauthorizedAccessException)
 				{
-					_logger?.Log(LogType.Error, error: e, message: "Failed to delete file {FilePath}",
-						args: localFileFullPath);
+					_logger?.Log(LogType.Error, e, "Failed to delete file {FilePath}",
+						localFileFullPath);
 					string error = string.Format(Resources.SyncManipulationStatus_FailedToDiscardLocalFile,
 						Path.GetFileName(localFileFullPath));
 					return Task.FromResult(new SyncManipulationCompletionStatus(false, error));
@@ -555,9 +556,9 @@ namespace Melvitia.Core
 
 			if (lastException != null)
 			{
-				_logger?.Log(LogType.Error, error: lastException,
-					message: "Could not rename file {SourceFilePath} to {DestinationFilePath}",
-					args: new object[] { filePath, newFilePath });
+				_logger?.Log(LogType.Error, lastException,
+					"Could not rename file {SourceFilePath} to {DestinationFilePath}",
+					new object[] { filePath, newFilePath });
 			}
 
 			if (moveAttemptNumber >= MaxFileOperationAttempts)
@@ -603,9 +604,9 @@ namespace Melvitia.Core
 
 			if (lastException != null)
 			{
-				_logger?.Log(LogType.Error, error: lastException,
-					message: "Could not rename folder {SourceFolderPath} to {DestinationFolderPath}",
-					args: new object[] { folderPath, newFolderPath });
+				_logger?.Log(LogType.Error, lastException,
+					"Could not rename folder {SourceFolderPath} to {DestinationFolderPath}",
+					new object[] { folderPath, newFolderPath });
 			}
 
 			if (moveAttemptNumber >= MaxFileOperationAttempts)
@@ -636,8 +637,8 @@ namespace Melvitia.Core
 				return await AutoRenameAsync(new FilePath(fileOrFolderPath)).ConfigureAwait(false);
 			}
 
-			_logger?.Log(LogType.Error, message: "Supplied path {FileOrFolderPath} is not a valid file or folder",
-				args: path.Value);
+			_logger?.Log(LogType.Error, "Supplied path {FileOrFolderPath} is not a valid file or folder",
+				path.Value);
 			string error = string.Format(Resources.SyncManipulationStatus_PathError, path.Value);
 			return new SyncManipulationCompletionStatus(false, error);
 		}
@@ -806,7 +807,7 @@ namespace Melvitia.Core
 			{
 				// Both IO and expected failures map to one status, because the move often fails
 				// while a related conflict is still unresolved.
-				_logger?.Log(LogType.Error, error: e, message: "Failed to take the remote move, another conflict may need to be resolved first");
+				_logger?.Log(LogType.Error, e, "Failed to take the remote move, another conflict may need to be resolved first");
 				return Task.FromResult(new SyncManipulationCompletionStatus(false, Resources.SyncManipulationStatus_FailedToMoveMultipleConflict));
 			}
 			return Task.FromResult(new SyncManipulationCompletionStatus(true));

@@ -4,6 +4,7 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Interfaces;
 using SyncEngine;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core;
 

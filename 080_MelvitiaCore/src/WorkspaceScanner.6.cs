@@ -13,6 +13,7 @@ using Polly;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
 using SyncEngine.Scanning;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core;
 /// <summary>

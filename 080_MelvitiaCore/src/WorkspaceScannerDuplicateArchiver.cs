@@ -6,6 +6,7 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.Common.Utilities.ExtensionMethods;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {

@@ -11,6 +11,7 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using SyncEngine.Model.Store;
 using SyncEngine.Scanning;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core;
 

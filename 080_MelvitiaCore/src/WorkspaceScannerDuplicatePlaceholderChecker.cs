@@ -8,6 +8,7 @@ using SyncEngine.Model.Store;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {

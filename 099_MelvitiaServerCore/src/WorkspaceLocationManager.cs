@@ -21,6 +21,7 @@ using Melvitia.Common.Utilities;
 using Melvitia.Server.Core.Utils;
 using ISystem = Melvitia.Common.Utilities.ISystem;
 using Melvitia.Common.Contracts.Interfaces;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Server.Core
 {

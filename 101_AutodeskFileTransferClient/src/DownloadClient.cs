@@ -158,7 +158,7 @@ namespace Autodesk.FileTransfer.Client
                 var chunkSize = _clientConfiguration.DownloadConfiguration.ChunkSize;
 
                 Uri ossSignedUri;
-                (ossSignedUri, totalSize) = await signedUrlProvider.GetNextUrlAsync(ct).ConfigureAwait(false);
+                (ossSignedUri, totalSize) = await signedUrlProvider.GetSignedUrlAsync(1, ct).ConfigureAwait(false);
 
                 // On the first pass both values are 0 and totalSize comes from the provider. A 12
                 // MB file with 5 MB chunks is read as 5, 5 and 2 MB.
@@ -207,7 +207,7 @@ namespace Autodesk.FileTransfer.Client
                     hashPartHeaderRead = false;
 
                     // Expire the cached signed urls and fetch a new one.
-                    signedUrlProvider.Invalidate();
+                    signedUrlProvider.Advance();
                 }
                 catch (Exception ex)
                 {

@@ -75,7 +75,7 @@ namespace Autodesk.FileTransfer.Client
 				_clientConfiguration);
 
 			var ossSignedS3UploadUrisRequest = new GetSignedS3UploadUrlsRequest(
-				numUrls: numParts,
+				numParts: numParts,
 				firstPart: firstPart,
 				uploadKey: previousUploadKey,
 				timeout: _clientConfiguration.UploadConfiguration.Timeout,

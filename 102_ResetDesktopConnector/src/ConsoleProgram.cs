@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Autodesk.Extensions;
+using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Interfaces;
 using ResetDesktopConnector.Exceptions;
 using ResetDesktopConnector.IO;

@@ -127,7 +127,7 @@ namespace Melvitia.Connector.Forge.Common
 
         private void DownloadFromOss(VersionAndLineage vl, string filePath, CancellationToken cancellationToken)
         {
-            using (Logging.Logger?.CreatePerformanceLog(LogType.Info, methodName: $"{nameof(DownloadFromOss)} {{{nameof(filePath)}}}", arguments: filePath))
+            using (Logging.Logger?.CreatePerformanceLog(LogType.Info, $"{nameof(DownloadFromOss)} {{{nameof(filePath)}}}", filePath))
             {
                 // Without a storage URN there is no bucket or object to fetch, so this fails
                 // before anything is parsed.

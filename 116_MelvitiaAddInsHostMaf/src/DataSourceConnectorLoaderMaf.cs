@@ -93,13 +93,13 @@ namespace Melvitia.AddIns.Host.Maf
             }
             catch (AddInException ex)
             {
-                _logger?.Log(LogType.Error, exception: ex, message: "Add-in process failed during factory loading. Some drive connectors will not be loaded.");
+                _logger?.Log(LogType.Error, ex, "Add-in process failed during factory loading. Some drive connectors will not be loaded.");
                 return Array.Empty<IDataSourceConnectorFactory>();
             }
 
             // The return sits inside the using block, so the performance log covers every factory
             // construction and is disposed on both the return and the rethrow path.
-            using (_logger?.CreatePerformanceLog(LogType.Info, operationDetails: "Initializing factory instances"))
+            using (_logger?.CreatePerformanceLog(LogType.Info, "Initializing factory instances"))
             {
                 foreach (var dataSourceFactory in dataSourceFactories)
                 {
@@ -153,12 +153,12 @@ namespace Melvitia.AddIns.Host.Maf
                 {
                     var alternateSearchPaths = _mafAlternateSearchPaths.Select(p => p.Value).ToArray();
                     
-                    using(_logger?.CreatePerformanceLog(LogType.Trace, operationDetails: $"Searching for {interfaceType.Name} add-ins",
-                              keyValuePairs: new[]
+                    using(_logger?.CreatePerformanceLog(LogType.Trace, null,
+                              new[]
                               {
                                   KeyValuePairUtils.CreateStringPair("PipelineFolder", _mafPipelineRootFolder.Value),
                                   KeyValuePairUtils.CreateStringPair("AlternateLocations", string.Join(", ", alternateSearchPaths))
-                              }))
+                              }, $"Searching for {interfaceType.Name} add-ins"))
                     {
                         return AddInStore.FindAddIns(
                             interfaceType,
@@ -175,7 +175,7 @@ namespace Melvitia.AddIns.Host.Maf
             var interfaceType = typeof(T);
             var tasks = new ConcurrentBag<Task<MafInstance<T>>>();
 
-            using (_logger?.CreatePerformanceLog(LogType.Info, operationDetails: "Loading {Interface} instances", interfaceType.Name))
+            using (_logger?.CreatePerformanceLog(LogType.Info, "Loading {Interface} instances", interfaceType.Name))
             {
                 foreach (var token in tokens)
                 {
@@ -191,7 +191,7 @@ namespace Melvitia.AddIns.Host.Maf
                         }
                         catch (Exception ex)
                         {
-                            _logger?.Log(LogType.Error, exception: ex, message: "Unable to load {Interface} for {DataSource}", interfaceType.Name, token.Name);
+                            _logger?.Log(LogType.Error, ex, "Unable to load {Interface} for {DataSource}", interfaceType.Name, token.Name);
 
                             // Rethrowing faults this task, so Task.WhenAll below throws and the
                             // load fails; any other failure yields null, which the final
@@ -208,7 +208,7 @@ namespace Melvitia.AddIns.Host.Maf
                 }
             }
 
-            using (_logger?.CreatePerformanceLog(LogType.Trace, operationDetails: "Awaiting all token activations"))
+            using (_logger?.CreatePerformanceLog(LogType.Trace, "Awaiting all token activations"))
             {
                 await Task.WhenAll(tasks).ConfigureAwait(false);
             }

@@ -1130,10 +1130,11 @@ namespace DesktopConnector.Automation.Sdk.Server
             }
 
             _performanceLog = _logger.CreatePerformanceLog(
-                logType: LogType.Info,
-                tags: Melvitia.Common.Utilities.Tags.Telemetry,
-                kind: ActivityKind.Internal,
-                firstLineOfMessage: testName
+                LogType.Info,
+                Melvitia.Common.Utilities.Tags.Telemetry,
+                ActivityKind.Internal,
+                null,
+                testName
             );
 
             // The current activity at this point becomes the trace root. Its duration is what gets

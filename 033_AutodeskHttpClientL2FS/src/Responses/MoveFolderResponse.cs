@@ -48,11 +48,11 @@ namespace Autodesk.HttpClient.L2FS.Responses
             MovedFolder = new FolderSyncItem(
                 name: request.FolderName,
                 id: request.FolderId,
-                parentFolderItemId: request.DestinationParentFolderId,
+                parentFolderId: request.DestinationParentFolderId,
                 path: new[] { new PathComponent(id: request.FolderId) },
-                lastModifiedTime: lastModifiedDate,
-                createdTime: createdDate,
-                syncComponents: new SyncComponents(version: null, storage: null));
+                lastModifiedDate: lastModifiedDate,
+                createdDate: createdDate,
+                components: new SyncComponents(version: null, storageProperties: null));
         }
 
         /// <summary>

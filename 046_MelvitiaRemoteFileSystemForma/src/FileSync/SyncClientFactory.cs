@@ -39,7 +39,7 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
             IFormaProjectIdMappingStorage formaProjectIdMapping,
             IPermissionsSyncPolicyFactory permissionsSyncPolicyFactory)
         {
-            _logger = logger.CreateContextLogger(contextStrings: new[] { nameof(SyncClientFactory) });
+            _logger = logger.CreateContextLogger(new[] { nameof(SyncClientFactory) });
             _httpClientFactory = httpClientFactory;
             _authenticator = authenticator;
             _syncClientSettings = syncClientSettings;

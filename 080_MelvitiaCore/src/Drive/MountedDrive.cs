@@ -28,6 +28,7 @@ using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.Notifications;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.Drive
 {

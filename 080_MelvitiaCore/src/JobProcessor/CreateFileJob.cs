@@ -26,6 +26,7 @@ using MediatR;
 using SyncEngine;
 using SyncEngine.Model;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -12,6 +12,7 @@ using MediatR;
 using SyncEngine;
 using SyncEngine.Model;
 using SyncEngine.Model.DiffRecord;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -36,6 +36,7 @@ using MediatR;
 using SyncEngine;
 using SyncEngine.Model;
 using SyncEngine.SyncOperations;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor
 {
@@ -168,7 +169,7 @@ namespace Melvitia.Core.JobProcessor
 
             using (var perfLogger = _logger.CreatePerformanceLog(LogType.Info, Tags.Telemetry,
                        ActivityKind.Internal,
-                       new KeyValuePair<string, string>("subscription.path", path.Value),
+                       new[] { new KeyValuePair<string, string>("subscription.path", path.Value) },
                        "ProcessLocalChangesForSubscription"))
             {
                 try
@@ -227,7 +228,7 @@ namespace Melvitia.Core.JobProcessor
                     if (jobs.Any())
                     {
                         _logger.Log(LogType.Info,
-                            new KeyValuePair<string, string>("Jobs", string.Join(Environment.NewLine, jobs)),
+                            new[] { new KeyValuePair<string, string>("Jobs", string.Join(Environment.NewLine, jobs)) },
                             "{JobCount} remote jobs created", jobs.Count);
                     }
 

@@ -3,6 +3,7 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -7,6 +7,7 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.Persistence;
 using Melvitia.LiteDatabase;
 using LiteDB;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.SubscriptionManager
 {

@@ -20,6 +20,7 @@ namespace Melvitia.Core.SubscriptionManager
     using LiteDB;
 
     using SyncEngine;
+    using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
     /// <summary>
     /// Persists subscriptions and their parent folder chains in LiteDB, and mirrors the folders in

@@ -233,7 +233,7 @@ namespace Melvitia.Applications.Tray.SingleSignOn
 
         public Task Shutdown()
         {
-            using (_logger.CreatePerformanceLog(LogType.Info, category: null, properties: null, message: "Shutting down LoginManager"))
+            using (_logger.CreatePerformanceLog(LogType.Info, null, null, "Shutting down LoginManager"))
             {
                 // Need to marshal the Uninitialize() call to the main thread because the Interactive SSO object is
                 // created on the main thread by ManagedWebService.InitializeImpl(). If we allow the Uninitialize() call 
@@ -260,7 +260,7 @@ namespace Melvitia.Applications.Tray.SingleSignOn
             }
             catch (Exception e) when (!e.IsKnownProgrammingException())
             {
-                _logger.Log(LogType.Critical, category: null, properties: null, exception: e, message: $"Error shutting down in {nameof(LoginManager)}. {nameof(IManagedWebService.Uninitialize)}() call to IDSDK managed web service threw an exception.");
+                _logger.Log(LogType.Critical, null, null, e, $"Error shutting down in {nameof(LoginManager)}. {nameof(IManagedWebService.Uninitialize)}() call to IDSDK managed web service threw an exception.");
             }
         }
 

@@ -86,12 +86,12 @@ namespace Melvitia.Applications.Tray.SingleSignOn
             bool isUserLoggedIn = Client.IsLoggedIn();
             bool isUserloginValid = Client.IsLoginValid();
 
-            _logger.Log(LogType.Info, loggingCategories: new[] { "SSO" }, messageTemplate: "PollLoginState - IsLoggedIn : {isUserLoggedIn}, IsLogInValid : {isUserloginValid}.", isUserLoggedIn, isUserloginValid);
+            _logger.Log(LogType.Info, new[] { "SSO" }, "PollLoginState - IsLoggedIn : {isUserLoggedIn}, IsLogInValid : {isUserloginValid}.", isUserLoggedIn, isUserloginValid);
 
             // Either a lost login or an invalid one triggers the resolver.
             if (!isUserLoggedIn || !isUserloginValid)
             {
-                _logger.Log(LogType.Warning, loggingCategories: new[] { "SSO" }, messageTemplate: "PollLoginState - Invalid login state detected.");
+                _logger.Log(LogType.Warning, new[] { "SSO" }, "PollLoginState - Invalid login state detected.");
                 _invalidLoginStateResolver.InvalidLoginStateResolver();
             }
         }

@@ -54,12 +54,12 @@ namespace Melvitia.Applications.Tray.SingleSignOn
                 {
                     _tokenExpiry = token.ValidTo;
                     _cachedToken = jwtToken;
-                    _logger.Log(LogType.Info, loggingCategories: Tags.Sso, messageTemplate: "Token is added to cache successfully.");
+                    _logger.Log(LogType.Info, Tags.Sso, "Token is added to cache successfully.");
                 }
             }
             catch (Exception ex)
             {
-                _logger.Log(LogType.Error, loggingCategories: Tags.Sso, messageTemplate: "Failed to add token to cache. Exception is {exceptionMessage}", ex.Message);
+                _logger.Log(LogType.Error, Tags.Sso, "Failed to add token to cache. Exception is {exceptionMessage}", ex.Message);
             }
         }
 
@@ -68,7 +68,7 @@ namespace Melvitia.Applications.Tray.SingleSignOn
             _cachedToken = string.Empty;
             _tokenExpiry = DateTime.MinValue.ToUniversalTime();
 
-            _logger.Log(LogType.Info, loggingCategories: Tags.Sso, messageTemplate: "Token is cleared from cache successfully.");
+            _logger.Log(LogType.Info, Tags.Sso, "Token is cleared from cache successfully.");
         }
     }
 }

@@ -5,6 +5,7 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Applications.Tray.Workflows
 {

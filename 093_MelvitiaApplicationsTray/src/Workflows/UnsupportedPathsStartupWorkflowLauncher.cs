@@ -109,7 +109,7 @@ internal sealed class UnsupportedPathsStartupWorkflowLauncher : IStartupUnsuppor
             analyticsEvent.CustomDimensions[AnalyticsCustomDimensions.ErrorDetails] = ex.ToString();
             _analytics.TrackEvent(analyticsEvent);
 
-            _logger.Log(LogType.Error, errorDetails: ex, messageTemplate: "Error scanning workspace folder structures for unsupported paths on startup");
+            _logger.Log(LogType.Error, ex, "Error scanning workspace folder structures for unsupported paths on startup");
         }
 
         return false;
@@ -166,7 +166,7 @@ internal sealed class UnsupportedPathsStartupWorkflowLauncher : IStartupUnsuppor
                 analyticsEvent.CustomDimensions[AnalyticsCustomDimensions.ErrorDetails] = ex.ToString();
                 _analytics.TrackEvent(analyticsEvent);
 
-                _logger.Log(LogType.Error, errorDetails: ex, messageTemplate: "Error scanning workspace folder structures for connector {connector} unsupported paths on startup", drive.Settings.Name);
+                _logger.Log(LogType.Error, ex, "Error scanning workspace folder structures for connector {connector} unsupported paths on startup", drive.Settings.Name);
             }
         }
 

@@ -146,9 +146,9 @@ namespace Melvitia.Server.Core.PendingTasks
             if (_retryDuration.TotalMilliseconds > 0)
             {
                 _logger?.Log(
-                    logType: LogType.Information,
-                    message: "Initializing Pending Task Manager to update every {NumMinutes} minutes",
-                    properties: _retryDuration.TotalMinutes);
+                    LogType.Information,
+                    "Initializing Pending Task Manager to update every {NumMinutes} minutes",
+                    _retryDuration.TotalMinutes);
                 _timer.Interval = _retryDuration.TotalMilliseconds;
                 _timer.Elapsed += Timer_Elapsed;
                 _timer.Start();
@@ -188,9 +188,9 @@ namespace Melvitia.Server.Core.PendingTasks
                 if (_notificationDuration.TotalMinutes > 0 && !_notificationTimer.Enabled)
                 {
                     _logger?.Log(
-                        logType: LogType.Information,
-                        message: "Starting failed tasks notification timer with duration {NumMinutes} minutes",
-                        properties: _notificationDuration.TotalMinutes);
+                        LogType.Information,
+                        "Starting failed tasks notification timer with duration {NumMinutes} minutes",
+                        _notificationDuration.TotalMinutes);
                     _notificationTimer.Start();
                 }
             }
@@ -603,8 +603,8 @@ namespace Melvitia.Server.Core.PendingTasks
             {
                 TrayNotifier.ShowBalloon(Resources.PendingTasksExist, TrayNotifier.PostType.Warning, int.MaxValue);
                 _logger?.Log(
-                    logType: LogType.Warning,
-                    message: "There are pending actions in the queue");
+                    LogType.Warning,
+                    "There are pending actions in the queue");
 
                 StartNotificationTimer();
             }
@@ -742,12 +742,7 @@ namespace Melvitia.Server.Core.PendingTasks
                     // still rethrown.
                     var errorMessage = pendingTasks.Select(pt => pt.ErrorMessage).Where(em => !string.IsNullOrEmpty(em));
                     var allErrors = string.Join(";", errorMessage);
-                    _logger?.Log(
-                        logType: LogType.Error,
-                        message: "CDX-16130: ArugmentException during PendingTask serialization: {ErrorMessages}",
-                        exception: ex,
-                        eventTags: null,
-                        properties: allErrors);
+                    _logger?.Log(LogType.Error, null, null, ex, "CDX-16130: ArugmentException during PendingTask serialization: {ErrorMessages}", allErrors);
                 }
                 catch
                 {
@@ -811,12 +806,7 @@ namespace Melvitia.Server.Core.PendingTasks
                     File.Delete(SaveFileName);
                     return LoadPendingTasksFromFile(showDialogOnError: false);
                 }
-                _logger?.Log(
-                    logType: LogType.Error,
-                    message: "Unable to deserialize Pending Task file: {FileName}",
-                    exception: ex,
-                    eventTags: null,
-                    properties: SaveFileName);
+                _logger?.Log(LogType.Error, null, null, ex, "Unable to deserialize Pending Task file: {FileName}", SaveFileName);
 
                 throw new ExitException(
                     string.Format(

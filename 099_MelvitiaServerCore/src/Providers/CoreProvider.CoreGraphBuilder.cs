@@ -63,13 +63,13 @@ namespace Melvitia.Server.Core.Providers
                                 if (logger != null)
                                 {
                                     logger.Log(Autodesk.Common.Logging.LogType.Information,
-                                               properties: new[]
+                                               new[]
                                                            {
                                                                KeyValuePairUtils.CreateStringPair("EdgeParent", edge.Parent),
                                                                KeyValuePairUtils.CreateStringPair("EdgeChild", edge.Child)
                                                            },
-                                               messageTemplate: "Circular reference detected in {RelativePath}: Removing edges from from graph",
-                                               parameters: relativePath);
+                                               "Circular reference detected in {RelativePath}: Removing edges from from graph",
+                                               relativePath);
                                 }
                             }
                         }

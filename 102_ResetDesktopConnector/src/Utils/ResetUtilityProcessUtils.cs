@@ -5,7 +5,7 @@ using ResetDesktopConnector.Properties;
 
 namespace ResetDesktopConnector.Utils
 {
-    internal sealed class ResetUtilityProcessUtils : IResetUtilityProcessUtils
+    internal sealed partial class ResetUtilityProcessUtils : IResetUtilityProcessUtils
     {
         private readonly IProcessMethods _processMethods;
         /// <summary>

@@ -59,7 +59,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
             }
             catch (Exception ex) when (ex is UriFormatException || ex is JsonException)
             {
-                logger.Log(LogType.Error, exception: ex, format: "Failed to get view online URL for item {FileId}; item metadata is invalid", args: new object[] { fileId });
+                logger.Log(LogType.Error, ex, "Failed to get view online URL for item {FileId}; item metadata is invalid", new object[] { fileId });
                 url = null;
             }
 

@@ -54,7 +54,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
                 // The HDM client will flag entitlement as true in some cases where the given user is not entitled. In this case,
                 // the folder chooser will not update and will remain empty until the login window is refreshed. In order to combat this,
                 // this function will return null if an error is thrown for any reason that is not related to inadequate user entitlements.
-                logger.Log(LogType.Warning, exception: ex, message: "Expected error or cancellation during IsEntitledImplementation");
+                logger.Log(LogType.Warning, ex, "Expected error or cancellation during IsEntitledImplementation");
                 return null;
             }
         }

@@ -18,6 +18,7 @@ using static Melvitia.RemoteFileSystem.L2FS.L2FSMetaData;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Parsers;
 using Melvitia.Common.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations;
 

@@ -17,7 +17,7 @@ namespace Autodesk.HttpClient.L2FS.Responses.Entities
             this.Id   = src.Id;
             // A missing or unrecognised system name becomes StorageSystem.Unknown instead of
             // throwing.
-            this.StorageType   = Enum<StorageSystem>.TryParse( src.System, out var s ) ? s : StorageSystem.Unknown;
+            this.StorageType   = Enum<StorageSystem>.TryParse( src.System, out var s ) ? s : StorageSystem.NONE;
         }
 
         public string Id { get; }

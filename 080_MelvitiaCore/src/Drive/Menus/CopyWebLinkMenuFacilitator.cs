@@ -17,6 +17,7 @@ namespace Melvitia.Core.Drive.Menus
     using Melvitia.Core.Properties;
     using Melvitia.Core.SubscriptionManager;
     using Melvitia.FileSystem.Common.Contracts;
+    using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
     /// <summary>
     /// Offers a menu option that copies the item's web link to the clipboard, using the selection

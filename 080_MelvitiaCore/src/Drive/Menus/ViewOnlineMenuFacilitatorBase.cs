@@ -12,6 +12,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.Drive.Menus
 {

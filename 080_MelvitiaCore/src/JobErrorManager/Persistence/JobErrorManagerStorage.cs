@@ -9,6 +9,7 @@ using Melvitia.Core.Persistence;
 using Melvitia.LiteDatabase;
 using LiteDB;
 using Microsoft.Extensions.Options;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobErrorManager.Persistence
 {

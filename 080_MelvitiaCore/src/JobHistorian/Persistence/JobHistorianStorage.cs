@@ -11,6 +11,7 @@ using Melvitia.Core.Persistence;
 using Melvitia.LiteDatabase;
 using Microsoft.Extensions.Options;
 using LiteDB;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobHistorian.Persistence
 {

@@ -7,6 +7,7 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.Filter;
 using Melvitia.VirtualFileSystem.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.Migrations.BulkChanges
 {

@@ -4,6 +4,7 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.Migrations.BulkChanges
 {

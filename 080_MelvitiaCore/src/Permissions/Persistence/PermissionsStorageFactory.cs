@@ -10,6 +10,7 @@ using Melvitia.Core.Persistence;
 using Melvitia.LiteDatabase;
 using Microsoft.Extensions.Options;
 using SyncEngine;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 // ReSharper disable once CheckNamespace
 namespace Melvitia.Core.Permissions.Persistence;

@@ -9,6 +9,7 @@ using System.IO;
 using System.Linq;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Directory = Autodesk.Common.IO.Directory;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 {

@@ -15,6 +15,7 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using FileInfo = System.IO.FileInfo;
 using Path = System.IO.Path;
 using PathTooLongException = System.IO.PathTooLongException;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 {

@@ -3,6 +3,7 @@ using Melvitia.Common.Utilities.Interfaces;
 using Melvitia.Core.Drive;
 using Melvitia.VirtualFileSystem.Contracts;
 using Autodesk.Common.IO;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 {

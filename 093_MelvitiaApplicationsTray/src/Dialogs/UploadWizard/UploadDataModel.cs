@@ -5,6 +5,7 @@ using System.Linq;
 using System.Threading;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
+using Melvitia.Common.Contracts.FileSystem.Common;
 using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Dialogs.DataIngestion;
 using Melvitia.Common.Utilities;

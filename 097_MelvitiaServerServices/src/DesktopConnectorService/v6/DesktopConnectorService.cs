@@ -1,6 +1,5 @@
 using Autodesk.Common.Exceptions;
 using Autodesk.Extensions;
-using Melvitia.Common.Contracts.DesktopConnector.v6;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Interfaces.v3;
 using Melvitia.Server.Core.Messaging;

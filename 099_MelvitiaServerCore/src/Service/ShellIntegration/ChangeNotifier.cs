@@ -71,7 +71,7 @@ namespace Melvitia.Server.Core.Service.ShellIntegration
                             if (pidl != null)
                             {
                                 _logger?.Log(LogType.Trace,
-                                    KeyValuePairUtils.CreateStringPair("PIDL", new ShellItemIdList(pidl).ToString()),
+                                    new[] { KeyValuePairUtils.CreateStringPair("PIDL", new ShellItemIdList(pidl).ToString()) },
                                     "Sending shell notification {NotificationType} for {RelativePath}",
                                     _notifyEvent.ToString(),
                                     coreItem.Item.RelativePath.Value);

@@ -29,7 +29,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.VRED
             sc.AddSingleton<JALVIREX.Providers.Contracts.IProviderIdentity, VREDProviderIdentity>();
 
             JALVIREX.Providers.ServiceCollectionExtensions.AddProvidersCommon(sc);
-            return JALVIREX.Common.Utils.ServiceCollectionExtensions.GetAndAddConfigurationBasedAppSettings(sc, configurationAssembly);
+            return JALVIREX.Common.Utils.AppSettingsServiceCollectionExtensions.GetAndAddConfigurationBasedAppSettings(sc, configurationAssembly);
         }
 
         public static void AddVREDFileOperationProviderConfiguration(this IServiceCollection sc)

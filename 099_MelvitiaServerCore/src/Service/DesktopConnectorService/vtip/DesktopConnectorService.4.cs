@@ -34,7 +34,6 @@ using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using Melvitia.VirtualFileSystem.DataSourceProviders;
-using Container = Melvitia.Common.Contracts.TransientHistory.Container;
 using CoreCommandContext = Melvitia.Server.Core.Providers.CoreCommandContext;
 using ShellItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ShellItem;
 

@@ -1,1 +1,0 @@
-namespace Autodesk.Common; public class Placeholder_ {}
