@@ -114,11 +114,11 @@ namespace JALVIREX.Core
                         fileOperationMgr.CoreOperationManger.LoadFileOperationProviders();
 
                         // 3 - Reference Service
-                        IFileReferenceService references = fileOperationMgr._fileReferenceServiceFactory.CreateFileReferenceService(fileOperationMgr.CoreOperationManger);
+                        JALVIREX.Core.FileReferences.IFileReferenceService references = fileOperationMgr._fileReferenceServiceFactory.CreateFileReferenceService(fileOperationMgr.CoreOperationManger);
                         fileOperationMgr.References = references;
 
                         // 4 - Property Service
-                        IFilePropertyService properties = fileOperationMgr._filePropertyServiceFactory.CreateFilePropertyService(fileOperationMgr.CoreOperationManger);                       
+                        JALVIREX.Core.FileProperties.IFilePropertyService properties = fileOperationMgr._filePropertyServiceFactory.CreateFilePropertyService(fileOperationMgr.CoreOperationManger);                       
                         fileOperationMgr.FileProperties = properties;
 
                         // Wait for the framework cache to be ready

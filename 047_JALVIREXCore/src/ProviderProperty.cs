@@ -59,7 +59,7 @@ namespace JALVIREX.Core
 
             string valueToPersist = null;
             // Booleans are normalized, so "TRUE" is stored as "True".
-            if (Property.DataType == PropertyDataType.Boolean)
+            if (Property.DataType == PropertyDataType.Bool)
             {
                 bool isValSet = false;
                 if (bool.TryParse(newVal, out isValSet))

@@ -1,13 +1,13 @@
-using Autodesk.Common.IO;
-using Melvitia.Common.Contracts.Currency;
-using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IAnalytics
 {
     void TrackEvent(string category, string action, string label, long value, bool nonInteractiveEvent = false);
+
+    void TrackEvent(AnalyticsEvent analyticsEvent);
+
+    void TrackEvent(IEnumerable<AnalyticsEvent> analyticsEvents);
 }

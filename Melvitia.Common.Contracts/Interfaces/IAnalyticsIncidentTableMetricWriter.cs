@@ -1,12 +1,7 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
-using Melvitia.Common.Contracts.Currency;
-using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

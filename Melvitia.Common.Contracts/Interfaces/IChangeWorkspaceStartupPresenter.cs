@@ -1,11 +1,7 @@
-using Autodesk.Common.IO;
+using System.Globalization;
+using System.Threading.Tasks;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
-using System;
-using System.Collections.Generic;
-using System.Globalization;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,11 +1,6 @@
-using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

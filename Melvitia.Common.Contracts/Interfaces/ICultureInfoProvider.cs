@@ -1,15 +1,11 @@
-using Autodesk.Common.Globalize;
-using Autodesk.Common.IO;
-using System;
-using System.Collections.Generic;
 using System.Globalization;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.Globalize;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ICultureInfoProvider
 {
     CultureInfo GetCultureInfo();
+
     void Initialize();
 }

@@ -1,9 +1,4 @@
-using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.Currency;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

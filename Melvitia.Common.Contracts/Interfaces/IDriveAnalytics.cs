@@ -1,14 +1,8 @@
-using Autodesk.Common.IO;
+using System.Collections.Concurrent;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using System;
-using System.Collections.Concurrent;
-using System.Collections.Generic;
-using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

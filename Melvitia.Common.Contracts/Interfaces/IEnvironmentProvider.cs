@@ -1,9 +1,5 @@
-using Autodesk.Common.IO;
-using Melvitia.Common.Contracts.Currency;
 using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,19 +1,21 @@
+using System.Text;
+using System.Threading.Tasks;
 using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using System;
-using System.Collections.Generic;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IFileSystemOutOfProcess
 {
     void DeleteDirectory(FolderPath path);
+
     void DeleteFile(FilePath path);
+
     Task DeleteFileAsync(FilePath path);
+
     void CreateDirectory(FolderPath path);
+
     void MoveFileOrDirectory(FileSystemPath sourcePath, FileSystemPath destinationPath);
+
     Task MoveFileOrDirectoryAsync(FileSystemPath sourcePath, FileSystemPath destinationPath);
 }

@@ -1,5 +1,3 @@
-using System;
-
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IFolderMonitorController

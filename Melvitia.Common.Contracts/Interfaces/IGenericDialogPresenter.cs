@@ -1,14 +1,10 @@
-using Autodesk.Common.IO;
 using Autodesk.Extensions;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IGenericDialogPresenter
 {
     void ShowMessage(string? title, string? subtitle, string? messageText, string? helpLink);
+
     bool ShowOkCancelDialog(string? title, string? subtitle, string? messageText, string? helpLink, string? okButtonText = null);
 }

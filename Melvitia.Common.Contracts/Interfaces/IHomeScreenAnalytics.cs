@@ -1,14 +1,8 @@
-using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Currency;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,14 +1,13 @@
-using Autodesk.Common.IO;
-using Autodesk.Common.Logging;
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
+using Autodesk.Common.Logging;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ILocalActivityTracker
 {
     IDisposable CreateLocalActivity();
+
     Task<bool> WaitUntilNoLocalActivityAsync(CancellationToken ct);
 }

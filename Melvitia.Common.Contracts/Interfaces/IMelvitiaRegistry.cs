@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IMelvitiaRegistry

@@ -1,4 +1,3 @@
-
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IMelvitiaSyncRoot

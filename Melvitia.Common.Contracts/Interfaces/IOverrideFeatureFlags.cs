@@ -1,13 +1,8 @@
-using Autodesk.Common.IO;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
-
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IOverrideFeatureFlags
 {
     T? GetFeatureFlag<T>(string name) where T : struct;
+
     T? GetRegistryFeatureFlag<T>(string name) where T : struct;
 }

@@ -1,11 +1,5 @@
-using Autodesk.Common.IO;
-using Autodesk.Common.Logging;
-using System;
-using System.Collections.Generic;
 using System.Diagnostics;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.Logging;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

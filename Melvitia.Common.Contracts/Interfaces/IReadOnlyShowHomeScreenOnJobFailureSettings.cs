@@ -1,4 +1,5 @@
 using System;
+
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IReadOnlyShowHomeScreenOnJobFailureSettings

@@ -1,14 +1,8 @@
-using Autodesk.Common.IO;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
-
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IReferenceGraphStyler
 {
     string GetEdgeLabel(ILocalFileEdge edge);
+
     string GetNodeLabel(ILocalFileVertex vertex);
 }

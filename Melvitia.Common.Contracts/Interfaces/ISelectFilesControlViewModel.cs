@@ -1,14 +1,8 @@
-using Autodesk.Common.Exceptions;
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
-using Melvitia.Common.Contracts.Currency;
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.ComponentModel;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.Exceptions;
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,6 +1,4 @@
-using Autodesk.Common.IO;
 using System;
-using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -9,5 +7,6 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface ISignInWorkflowGate
 {
     Task WaitUntilIdleAsync(CancellationToken ct);
+
     IDisposable Acquire();
 }

@@ -1,10 +1,4 @@
-using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,14 +1,12 @@
-using Autodesk.Common.IO;
+using System;
 using Autodesk.Common.Logging;
 using LiteDB;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ISubscriptionCWDatabase
 {
     void RunWithCollection<TDocument>( string collectionName, Action<ILiteCollection<TDocument>> work, string operationClause, string storeName);
+
+    TResult RunWithCollection<TDocument, TResult>(string collectionName, Func<ILiteCollection<TDocument>, TResult> work, string operationClause, string storeName);
 }

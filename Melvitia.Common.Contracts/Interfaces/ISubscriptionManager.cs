@@ -1,4 +1,3 @@
-using Autodesk.Common.IO;
 using System;
 using System.Collections.Generic;
 using System.Threading;
@@ -9,8 +8,12 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface ISubscriptionManager
 {
     event EventHandler? SubscriptionInitializationEnded;
+
     int ProjectSubscriptionLimit { get; }
+
     IReadOnlyCollection<string> GetActiveCWProjectIds();
+
     Task StopAllSyncAsync();
+
     Task ResetAsync(CancellationToken ct);
 }

@@ -1,9 +1,5 @@
-using Autodesk.Common.IO;
 using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,16 +1,15 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
 using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Extensions;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ISyncSchedulerSettings
 {
     TimeSpan GetProjectActivityPriorityThreshold();
+
     TimeSpan GetNonPriorityPollingInterval();
+
     TimeSpan GetHighPriorityPollingInterval();
+
     TimeSpan GetIdlePollingInterval();
 }

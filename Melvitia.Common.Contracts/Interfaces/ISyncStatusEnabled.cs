@@ -1,15 +1,12 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
 using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Extensions;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ISyncStatusEnabled
 {
     event EventHandler<EventArgs> SyncEnabledChanged;
+
     bool IsSyncEnabled();
 
     SyncStatusReason GetSyncStatus();

@@ -1,9 +1,5 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
 using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Extensions;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

@@ -1,17 +1,13 @@
+using System.Threading.Tasks;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IVirtualFileSystemOperations
 {
     void CleanupMountedDrives();
+
     Task<string> IsValidDriveWorkspaceLocationAsync(Autodesk.Common.IO.FolderPath path);
 }

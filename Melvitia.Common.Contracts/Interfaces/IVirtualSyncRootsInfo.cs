@@ -1,4 +1,5 @@
 using Autodesk.Common.IO;
+
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IVirtualSyncRootsInfo

@@ -1,23 +1,31 @@
-using Autodesk.Common.IO;
 using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IWorkspaceScannerAnalyticsData
 {
     DateTime UtcStartTime { get; }
+
     Guid ScanId { get; }
+
     bool Success { get; set; }
+
     Exception Exception { get; set; }
+
     string ActivityInterruptPath { get; set; }
+
     FileSystemPath ProjectRootPath { get; set; }
+
     FileSystemPath TargetScanPath { get; set; }
+
     int? HintPathCount { get; set; }
+
     long? FileCount { get; set; }
+
     long? FolderCount { get; set; }
+
     string DiagnosticMessage { get; set; }
 
     WorkspaceScanType ScanType { get; set; }

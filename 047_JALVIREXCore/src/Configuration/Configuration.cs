@@ -625,7 +625,7 @@ namespace JALVIREX.Core.Configuration
 
       private bool ValidateProperty(ProviderProperty prop, PropertyOptions option)
       {
-         if (option == PropertyOptions.None)
+         if (option == PropertyOptions.All)
             return true;
 
          var bools = new List<bool>

@@ -15,6 +15,7 @@ using JALVIREX.Core.OperationProperties;
 using JALVIREX.Core.Utils;
 using JALVIREX.SDK.Common;
 using JALVIREX.Logger;
+using ProviderPropertyResult = JALVIREX.Core.OperationProperties.ProviderPropertyResult;
 
 namespace JALVIREX.Core.FileProperties
 {

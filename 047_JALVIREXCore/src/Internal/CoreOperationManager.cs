@@ -1512,7 +1512,7 @@ namespace JALVIREX.Core.Internal
                             var pluginName = token.Name;
                             var coreLogger = new CoreLogger(Category.CallFileOperationProvider, Category.FileOperationProvider, pluginName);
 
-                            var customConfigurationFilepath = Path.Combine(Exceptions.ExceptionUtils.GetNonNullOrThrow(Settings.JalvirexProvidersCustomConfigurationFileLocation, nameof(Settings.JalvirexProvidersCustomConfigurationFileLocation), nameof(RepairFileOperationProviderInstance)), pluginName);
+                            var customConfigurationFilepath = Path.Combine(Autodesk.Common.Exceptions.ExceptionUtils.GetNonNullOrThrow(Settings.JalvirexProvidersCustomConfigurationFileLocation, nameof(Settings.JalvirexProvidersCustomConfigurationFileLocation), nameof(RepairFileOperationProviderInstance)), pluginName);
 
                             var initializationContext = _initializationContextFactory.Create(customConfigurationFilepath, coreLogger);
 

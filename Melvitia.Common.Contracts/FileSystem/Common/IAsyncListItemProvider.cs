@@ -1,10 +1,7 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
-using System;
-using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Threading;
 using System.Threading.Tasks;
+using Autodesk.Extensions;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 

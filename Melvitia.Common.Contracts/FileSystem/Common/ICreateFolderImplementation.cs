@@ -1,10 +1,5 @@
-using Autodesk.Common.IO;
-using Melvitia.Common.Contracts;
-using System;
-using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using System.Threading;
-using System.Threading.Tasks;
+using Melvitia.Common.Contracts;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 

@@ -1,15 +1,11 @@
-using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
 public interface IEngineProvider
 {
     void Start();
+
     void Stop();
 }

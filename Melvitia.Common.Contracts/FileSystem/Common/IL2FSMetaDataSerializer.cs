@@ -1,9 +1,4 @@
-using Autodesk.Common.IO;
-using System;
-using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 

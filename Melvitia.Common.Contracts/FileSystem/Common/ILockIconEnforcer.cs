@@ -1,11 +1,6 @@
 using Autodesk.Common;
 using Autodesk.Common.Collections;
-using Autodesk.Common.IO;
 using Autodesk.Extensions;
-using System;
-using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 

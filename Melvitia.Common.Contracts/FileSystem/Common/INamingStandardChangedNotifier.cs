@@ -1,15 +1,14 @@
-using Autodesk.Common.IO;
 using System;
-using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
 public interface INamingStandardChangedNotifier
 {
     void OnComplianceStatusChanged(FilePath filePath, IFileComplianceInformation complianceInformation);
+
     event EventHandler<NamingStandardChangedEventArgs> NamingStandardChanged;
+
     event EventHandler<ComplianceStatusChangedEventArgs> ComplianceStatusChanged;
 }

@@ -1,23 +1,22 @@
-using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using LiteDB;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Interfaces;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
 public interface ISubscriptionManagerCWStorage
 {
     void Delete(string projectId);
+
     void UpdateSyncToken(string projectId, string syncToken);
+
     bool Any();
+
     string GetProjectSyncDbGuid(string projectId);
+
     bool IsLocalPathTaken(string localPath, string projectId);
+
     string GetProjectIdByRootFolderId(string rootFolderId);
 }

@@ -1,15 +1,12 @@
-using Autodesk.Common.IO;
-using Melvitia.Common.Contracts.Currency;
-using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Common.Contracts.FileSystem.Virtual;
 
 public interface IDriveAdditionalPropertySettings
 {
     IEnumerable<string> DefaultApiPropertyDefinitions { get; }
+
     IEnumerable<string> DefaultNsePropertyDefinitions { get; }
 
     IEnumerable<PropertyDefinition> AvailablePropertyDefinitions { get; }

@@ -1,11 +1,6 @@
-using Autodesk.Common.IO;
+using System.Collections.Generic;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Virtual;
 

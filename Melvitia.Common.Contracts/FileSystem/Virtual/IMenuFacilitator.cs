@@ -1,18 +1,16 @@
+using System.Collections.Generic;
+using System.Threading;
+using System.Threading.Tasks;
 using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
-using System;
-using System.Collections.Generic;
-using System.IO;
-using System.Linq;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.FileSystem.Virtual;
 
 public interface IMenuFacilitator
 {
     IEnumerable<IMenuOption> GetMenus(IEnumerable<FileSystemPath> selection);
+
     Task<bool> TryExecuteCommandAsync(string menuOptionId, IEnumerable<FileSystemPath> selection, CancellationToken ct);
 }

@@ -1,12 +1,7 @@
-using Autodesk.Common.IO;
+using System.Collections.Generic;
+using System.Text;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Shell;
-using System;
-using System.Collections.Generic;
-using System.Linq;
-using System.Text;
-using System.Threading;
-using System.Threading.Tasks;
 
 namespace Melvitia.Common.Contracts.Shell.Interfaces;
 

@@ -1,15 +1,13 @@
-using Autodesk.Common.IO;
-using Autodesk.Extensions;
-using System;
 using System.Collections.Generic;
-using System.Threading;
-using System.Threading.Tasks;
+using Autodesk.Extensions;
 
 namespace Melvitia.Common.Contracts.Shell.Interfaces;
 
 public interface IShellPropertyDefinition
 {
     string Id { get; }
+
     ShellPropertyDataType DataType { get; }
+
     IEnumerable<string> DerivedPropertyIds { get; }
 }

@@ -31,7 +31,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook
             // Singleton, so every consumer shares one identity instance.
             _ = sc.AddSingleton<IProviderIdentity, OutlookProviderIdentity>();
 
-            _ = sc.AddProvidersCommon();
+            sc.AddProvidersCommon();
 
             /* this will update AppSetting from Configuration Assembly and register updated AppSetting types */
             return sc.GetAndAddConfigurationBasedAppSettings(configurationAssembly);
@@ -42,8 +42,8 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook
         /// </summary>
         public static void AddOutlookFileOperationProviderConfiguration(this IServiceCollection sc)
         {
-            _ = sc.AddFileOperationProviderConfiguration();
-            _ = sc.AddFilePropertyServiceConfiguration();
+            sc.AddFileOperationProviderConfiguration();
+            sc.AddFilePropertyServiceConfiguration();
         }
 
         /// <summary>
@@ -53,10 +53,10 @@ namespace JALVIREX.AddIns.FileOperationProviders.Outlook
         /// <param name="sc"></param>
         public static void AddOutlookFileOperationProvider(this IServiceCollection sc)
         {
-            _ = sc.AddFileOperationProvider();
+            sc.AddFileOperationProvider();
 
             /* this will register type declared by attribute converter and customdeserializer */
-            _ = sc.AddFilePropertyService();
+            sc.AddFilePropertyService();
 
             // Only this registration binds the Outlook reader; the calls above add the shared
             // infrastructure it depends on.

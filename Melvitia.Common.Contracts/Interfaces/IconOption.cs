@@ -1,9 +1,0 @@
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public enum IconOption
-{
-    Warning,
-    Success,
-    Error,
-    Question,
-}

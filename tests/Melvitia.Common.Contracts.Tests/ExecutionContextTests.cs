@@ -1,0 +1,23 @@
+using System;
+using Melvitia.Common.Contracts.FileSystem.Common;
+using Xunit;
+
+namespace Melvitia.Common.Contracts.Tests;
+
+public class ExecutionContextTests
+{
+    [Fact]
+    public void MissingApplicationFieldsAreUnknown()
+    {
+        var application = new ExecutionContext(new ExecutionContext.ExternalApplicationInfo("Inventor", " ", null)).ExternalApplication;
+
+        Assert.Equal(("Inventor", "U", "U"), (application.ApplicationName, application.ApplicationVersion, application.Bitness));
+        Assert.Equal("U", ExecutionContext.Empty.ExternalApplication.ApplicationName);
+    }
+
+    [Fact]
+    public void HostBitnessFollowsTheProcess()
+    {
+        Assert.Equal(Environment.Is64BitProcess ? "64" : "32", ExecutionContext.Empty.HostBitness);
+    }
+}

@@ -1,0 +1,28 @@
+using System;
+using Melvitia.Common.Contracts.FileSystem.Common;
+using Xunit;
+
+namespace Melvitia.Common.Contracts.Tests;
+
+public class FileSystemNameTests
+{
+    [Fact]
+    public void NamesDifferingOnlyInCaseAreEqualAndHashAlike()
+    {
+        var a = new FileSystemName("Plan.DWG");
+        var b = "plan.dwg".ToFileSystemName();
+
+        Assert.True(a == b);
+        Assert.Equal(a.GetHashCode(), b.GetHashCode());
+        Assert.Equal("Plan.DWG", a.ToString());
+    }
+
+    [Theory]
+    [InlineData("a/b")]
+    [InlineData("a:b")]
+    [InlineData("what?")]
+    public void NameWithCharacterNotAllowedInAFileNameIsRefused(string value)
+    {
+        Assert.Throws<ArgumentException>(() => new FileSystemName(value));
+    }
+}
