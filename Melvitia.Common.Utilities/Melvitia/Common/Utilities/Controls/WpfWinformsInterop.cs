@@ -1,0 +1,14 @@
+using System.Windows;
+using System.Windows.Forms.Integration;
+
+namespace Melvitia.Common.Utilities.Controls;
+
+public static class WpfWinformsInterop
+{
+    /// <summary>
+    /// Lets a WPF window opened from the Windows Forms message loop of the tray receive keyboard
+    /// input (it gets the Windows Forms message filter).
+    /// </summary>
+    public static void SetupWpfWindowToHostInWinforms(this Window window)
+        => ElementHost.EnableModelessKeyboardInterop(window);
+}

@@ -1,0 +1,43 @@
+using System;
+using Melvitia.Common.Utilities.Exceptions;
+
+namespace Melvitia.Common.Utilities.ExtensionMethods;
+
+public static class ExceptionExtensions
+{
+    public static bool IsKnownProgrammingException(this Exception exception)
+        => ExceptionUtils.IsKnownProgrammingException(exception);
+
+    /// <summary>
+    /// Searches the exception, its inner exceptions and those of an AggregateException, depth first.
+    /// </summary>
+    public static T? FindExceptionOfTypeRecursive<T>(this Exception? exception)
+        where T : Exception
+    {
+        if (exception is null)
+        {
+            return null;
+        }
+
+        if (exception is T found)
+        {
+            return found;
+        }
+
+        if (exception is AggregateException aggregate)
+        {
+            foreach (var inner in aggregate.InnerExceptions)
+            {
+                var result = inner.FindExceptionOfTypeRecursive<T>();
+                if (result != null)
+                {
+                    return result;
+                }
+            }
+
+            return null;
+        }
+
+        return exception.InnerException.FindExceptionOfTypeRecursive<T>();
+    }
+}

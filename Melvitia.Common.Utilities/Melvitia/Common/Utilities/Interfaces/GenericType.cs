@@ -1,0 +1,13 @@
+namespace Melvitia.Common.Utilities.Interfaces;
+
+public enum GenericType
+{
+    Info,
+    Information,
+    Success,
+    Warning,
+    Error,
+    Hidden,
+    ServerEvent,
+    CountData
+}

@@ -1,0 +1,10 @@
+namespace Melvitia.Common.Utilities.Net;
+
+public enum ConnectivityState
+{
+    Unknown,
+    Connected,
+    Disconnected,
+    Online,
+    Offline
+}

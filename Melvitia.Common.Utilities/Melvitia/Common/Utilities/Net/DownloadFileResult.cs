@@ -1,0 +1,9 @@
+namespace Melvitia.Common.Utilities.Net;
+
+public enum DownloadFileResult
+{
+    Success,
+    NoInternetConnection,
+    SignatureValidationFailed,
+    Error
+}

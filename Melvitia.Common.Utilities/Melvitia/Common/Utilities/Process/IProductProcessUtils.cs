@@ -1,0 +1,8 @@
+using System.Collections.Generic;
+
+namespace Melvitia.Common.Utilities.Process;
+
+public interface IProductProcessUtils
+{
+    IReadOnlyList<System.Diagnostics.Process> GetRunningProductProcesses();
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Common.Utilities.Reset.Utils;
+
+public interface IWorkspaceResetter
+{
+    WorkspaceResetterResult RunWorkspaceReset();
+}

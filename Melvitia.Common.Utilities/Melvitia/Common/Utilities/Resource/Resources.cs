@@ -1,0 +1,14 @@
+using Melvitia.Common.Utilities.Configuration;
+
+namespace Melvitia.Common.Utilities.Resource;
+
+/// <summary>Values shared by the product's programs.</summary>
+public static class Resources
+{
+    /// <summary>
+    /// The RSA public key (RSAKeyValue XML) that downloaded configuration files must be signed
+    /// with, from the program's setting "Update.SignaturePublicKey"; empty when not configured,
+    /// and then no signature verifies.
+    /// </summary>
+    public static string CDXPublicKey => ExeConfigurationManager.GetAppSetting("Update.SignaturePublicKey") ?? string.Empty;
+}

@@ -1,0 +1,15 @@
+// Stand-in for LaunchDarkly.Sdk.EvaluationDetail of the LaunchDarkly SDK.
+namespace LaunchDarkly.Sdk;
+
+public readonly struct EvaluationDetail<T>
+{
+    public EvaluationDetail(T value, EvaluationReason reason)
+    {
+        Value = value;
+        Reason = reason;
+    }
+
+    public T Value { get; }
+
+    public EvaluationReason Reason { get; }
+}
