@@ -1,0 +1,7 @@
+namespace ResetDesktopConnector
+{
+    internal interface IAppSettings
+    {
+        bool VerboseLogging { get; }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ResetDesktopConnector
+{
+    internal interface IConsoleProgramOptions
+    {
+        bool VerboseLogging { get; }
+    }
+}

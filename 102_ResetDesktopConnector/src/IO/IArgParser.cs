@@ -1,0 +1,7 @@
+namespace ResetDesktopConnector.IO
+{
+    internal interface IArgParser
+    {
+        Args ParseArgs(string[] args);
+    }
+}

@@ -1,0 +1,7 @@
+namespace ResetDesktopConnector.IO
+{
+    internal interface IHelpLauncher
+    {
+        void ShowHelp();
+    }
+}

@@ -1,0 +1,10 @@
+namespace ResetDesktopConnector.IO
+{
+    internal enum Prompt
+    {
+        Main,
+        MainCondensed,
+        FinalCheck,
+        Continue
+    }
+}

@@ -1,0 +1,10 @@
+namespace ResetDesktopConnector.IO
+{
+    internal enum RequestedAction
+    {
+        OpenHelp,
+        Reset,
+        ResetAndReconnect,
+        Cancel
+    }
+}

@@ -1,0 +1,9 @@
+namespace ResetDesktopConnector.Utils
+{
+    internal interface IResetUtilityProcessUtils
+    {
+        void ThrowIfResetUtilityIsRunning();
+
+        void RestartExplorerIfRequired();
+    }
+}
