@@ -182,10 +182,10 @@ namespace JALVIREX.Service.Contracts
     [DataContract(Namespace = Constants.FileOperationsServiceNamespace)]
     public class CancellationStatus : ModelBase
     {
-        private StatusCode _code;
+        private CancellationStatusEnum _code;
 
         [DataMember]
-        public StatusCode Code
+        public CancellationStatusEnum Code
         {
             get => _code;
             set

@@ -516,7 +516,7 @@ namespace JALVIREX.Core.Configuration
 
                   // First time for this service: its defaults become the saved entry, so all
                   // nullable fields must have values here.
-                  matchingCfg.References = new ReferencesCfg(refServiceCfg.Enabled.Value, refServiceCfg.CacheEnabled.Value, refServiceCfg.Priority.Value, refServiceCfg.ThreadSafe.Value, refServiceCfg.FilteredExtensions.Value.ToList(), propList);
+                  matchingCfg.References = new Serializer.ReferencesCfg(refServiceCfg.Enabled.Value, refServiceCfg.CacheEnabled.Value, refServiceCfg.Priority.Value, refServiceCfg.ThreadSafe.Value, refServiceCfg.FilteredExtensions.Value.ToList(), propList);
                }
                else
                {
@@ -564,7 +564,7 @@ namespace JALVIREX.Core.Configuration
                      }
                   }
 
-                  matchingCfg.FileProperties = new FilePropertiesCfg(propServiceCfg.Enabled.Value, propServiceCfg.CacheEnabled.Value, propServiceCfg.ThreadSafe.Value, propServiceCfg.Priority.Value, propServiceCfg.SupportCustomConfiguration.Value, propList);
+                  matchingCfg.FileProperties = new Serializer.FilePropertiesCfg(propServiceCfg.Enabled.Value, propServiceCfg.CacheEnabled.Value, propServiceCfg.ThreadSafe.Value, propServiceCfg.Priority.Value, propServiceCfg.SupportCustomConfiguration.Value, propList);
                }
                else
                {

@@ -92,7 +92,7 @@ namespace JALVIREX.Core.FileProperties
                                                 IGetFilePropertiesResult contractRes;
                                                 using (new StopwatchStartAndStop(watch))
                                                 {
-                                                    contractRes = CoreOperationsManager.RetryableServiceCall<IGetFilePropertiesResult, IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider,
+                                                    contractRes = CoreOperationsManager.RetryableServiceCall<IGetFilePropertiesResult, JALVIREX.AddIns.Contracts.IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider,
                                                                                                                               clonedInputProps, iFilePropService =>
                                                                                                                               {
                                                                                                                                   // A fresh contract source file is created on every
@@ -117,7 +117,7 @@ namespace JALVIREX.Core.FileProperties
                                                 // provider's result instead of stopping the loop;
                                                 // processedStatus keeps its previous value, so the
                                                 // next provider is still tried.
-                                                serviceResult = new GetFilePropertiesServiceResult(cfg.Id, cfg.Name, ex);
+                                                serviceResult = new GetFilePropertiesServiceResult(cfg.Id, cfg.Name, ex, null);
                                             }
 
                                             serviceResult.ElapsedTime = watch.Elapsed;
@@ -206,7 +206,7 @@ namespace JALVIREX.Core.FileProperties
             foreach (FileServiceConfiguration propertyServiceCfg in enabledCfgs)
             {
                 var cfg = (FilePropertyServiceConfiguration)propertyServiceCfg;
-                CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, cfg.Id, fileOperationProvider => { if (CoreOperationsManager.RetryableServiceCall<bool, IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider, null, iFilePropService => iFilePropService.SupportsUpdate,
+                CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, cfg.Id, fileOperationProvider => { if (CoreOperationsManager.RetryableServiceCall<bool, JALVIREX.AddIns.Contracts.IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider, null, iFilePropService => iFilePropService.SupportsUpdate,
                     "UpdateProviderPropertySupport failed.")) returnOperationProviderCfgs.Add(cfg.Convert(CoreOperationsManager.GetCustomConfiguration)); });
 
             }
@@ -280,7 +280,7 @@ namespace JALVIREX.Core.FileProperties
                                                 // provider that changes the array cannot affect
                                                 // retries or the next provider.
                                                 var updatePropsIn = updateProps.ToArray(); // clone array
-                                                result = CoreOperationsManager.RetryableServiceCall<IUpdateFilePropertiesResult, IFilePropertyService>(_providerTypes.FilePropertyServiceType,
+                                                result = CoreOperationsManager.RetryableServiceCall<IUpdateFilePropertiesResult, JALVIREX.AddIns.Contracts.IFilePropertyService>(_providerTypes.FilePropertyServiceType,
                                                                                                                         fileOperationProvider, clonedInputProps, iFilePropService =>
                                                                                                                         {
                                                                                                                             var sf = _addInFactory.CreateSourceFile(sourceFile.Name);
@@ -294,7 +294,7 @@ namespace JALVIREX.Core.FileProperties
                                         }
                                         catch (Exception ex)
                                         {                                            
-                                            serviceResult = new UpdateFilePropertiesServiceResult(propertyServiceCfg.Id, propertyServiceCfg.Name, ex);
+                                            serviceResult = new UpdateFilePropertiesServiceResult(propertyServiceCfg.Id, propertyServiceCfg.Name, ex, null);
                                         }
 
                                         serviceResult.ElapsedTime = watch.Elapsed;
@@ -381,7 +381,7 @@ namespace JALVIREX.Core.FileProperties
                     {
 
                         IFilePropertyDefinitionResult contractRes = null;                     
-                        CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, propertyServiceCfg.Id, fileOperationProvider => contractRes = CoreOperationsManager.RetryableServiceCall<IFilePropertyDefinitionResult, IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider,null,iFilePropService => iFilePropService.GetFilePropertyDefinition(propId, propSetId, dataType), "GetFilePropertyDefinition failed."));
+                        CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, propertyServiceCfg.Id, fileOperationProvider => contractRes = CoreOperationsManager.RetryableServiceCall<IFilePropertyDefinitionResult, JALVIREX.AddIns.Contracts.IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider,null,iFilePropService => iFilePropService.GetFilePropertyDefinition(propId, propSetId, dataType), "GetFilePropertyDefinition failed."));
 
 
                         // contractRes stays null if the callback was never invoked; this turns
@@ -448,7 +448,7 @@ namespace JALVIREX.Core.FileProperties
 
                         IFilePropertyDefinitionResult contractRes = null;
                         
-                        CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, propertyServiceCfg.Id, fileOperationProvider => contractRes = CoreOperationsManager.RetryableServiceCall<IFilePropertyDefinitionResult, IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider, null,iFilePropService => iFilePropService.CreateCustomPropertyDefinition(displayName, dataType), "CreateCustomPropertyDefinition failed."));
+                        CoreOperationsManager.ExecuteProviderServiceMethod(_providerTypes.FilePropertyServiceType, sourceFile, propertyServiceCfg.Id, fileOperationProvider => contractRes = CoreOperationsManager.RetryableServiceCall<IFilePropertyDefinitionResult, JALVIREX.AddIns.Contracts.IFilePropertyService>(_providerTypes.FilePropertyServiceType, fileOperationProvider, null,iFilePropService => iFilePropService.CreateCustomPropertyDefinition(displayName, dataType), "CreateCustomPropertyDefinition failed."));
 
                         // A null contract result becomes this provider's recorded exception rather
                         // than a null dereference below.

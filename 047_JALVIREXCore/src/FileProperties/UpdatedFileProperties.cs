@@ -283,7 +283,7 @@ namespace JALVIREX.Core.FileProperties
                         // description and exception, with only the property itself converted.
                         updatedFilePropertyList.Add(new UpdatedFileProperty(
                             FileProperty.Convert(updateFileProp.Property),
-                            updateFileProp.Status, updateFileProp.Description, updateFileProp.Exception
+                            (OperationStatus)updateFileProp.Status, updateFileProp.Description, updateFileProp.Exception
                         ));
                     }
                 }

@@ -180,7 +180,7 @@ namespace JALVIREX.Core.Internal
 
             // With null settings, the application root is used and there are no lookup paths and
             // no add-in restrictions.
-            _settings = settings ?? new InitializationSettings(ApplicationRoot, new List<string>(), addInsAreRestricted: false, initWarningLogMask: null);
+            _settings = settings ?? new InitializationSettings(ApplicationRoot, new List<string>(), forceInitialLoadOfAllProviders: false);
 
             // Convert pipeline directory into absolute path
 

@@ -8,6 +8,12 @@ using System.Linq;
 
 namespace JALVIREX.Core.Utils
 {
+    using BoolCfg = JALVIREX.Core.Configuration.Currencies.BoolCfg;
+    using EnabledStatusCfg = JALVIREX.Core.Configuration.Currencies.EnabledStatusCfg;
+    using IntegerCfg = JALVIREX.Core.Configuration.Currencies.IntegerCfg;
+    using ProcessesTypeCfg = JALVIREX.Core.Configuration.Currencies.ProcessesTypeCfg;
+    using StringsCfg = JALVIREX.Core.Configuration.Currencies.StringsCfg;
+
     #region Class
     /// <summary>
     /// Extension methods for JALVIREX provider configuration.
