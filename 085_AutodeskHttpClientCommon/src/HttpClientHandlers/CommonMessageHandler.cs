@@ -4,7 +4,6 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Serialization;
 
 namespace Autodesk.HttpClient.Common.HttpClientHandlers
 {

@@ -1,0 +1,9 @@
+using System.Net.Http.Headers;
+
+namespace Autodesk.FileTransfer.Client.Contracts
+{
+    public interface IFileTransferClientUploadResult
+    {
+        ContentDispositionHeaderValue Metadata { get; }
+    }
+}

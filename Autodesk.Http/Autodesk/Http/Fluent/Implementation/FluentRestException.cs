@@ -1,0 +1,46 @@
+using System;
+using System.Net.Http;
+using System.Runtime.Serialization;
+
+namespace Autodesk.Http.Fluent.Implementation
+{
+    /// <summary>
+    /// A failed response; <see cref="Response"/> holds it (status, headers, body).
+    /// </summary>
+    [Serializable]
+    public class FluentRestException : Exception
+    {
+        public FluentRestException(HttpResponseMessage response, string message)
+            : base(message)
+        {
+            Response = response;
+        }
+
+        /// <param name="summary">A short text of the service's error, for display.</param>
+        public FluentRestException(HttpResponseMessage response, string message, string summary)
+            : base(message)
+        {
+            Response = response;
+            Summary = summary;
+        }
+
+        public FluentRestException(HttpResponseMessage response, string message, Exception innerException)
+            : base(message, innerException)
+        {
+            Response = response;
+        }
+
+        protected FluentRestException(SerializationInfo info, StreamingContext context)
+            : base(info, context)
+        {
+        }
+
+        public string Summary { get; }
+
+        /// <summary>The HTTP status of the failed response, 0 when there was none.</summary>
+        public int ErrorCode => Response == null ? 0 : (int)Response.StatusCode;
+
+        [field: NonSerialized]
+        public HttpResponseMessage Response { get; }
+    }
+}

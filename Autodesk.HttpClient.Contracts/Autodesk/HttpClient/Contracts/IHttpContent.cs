@@ -1,0 +1,10 @@
+using System;
+using System.Threading.Tasks;
+
+namespace Autodesk.HttpClient.Contracts
+{
+    public interface IHttpContent : IDisposable
+    {
+        Task<string> ReadAsStringAsync();
+    }
+}

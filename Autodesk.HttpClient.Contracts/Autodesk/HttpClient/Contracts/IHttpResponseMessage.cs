@@ -1,0 +1,9 @@
+using System;
+
+namespace Autodesk.HttpClient.Contracts
+{
+    public interface IHttpResponseMessage : IDisposable
+    {
+        IHttpContent Content { get; }
+    }
+}

@@ -1,0 +1,216 @@
+// Stand-in for the cloud services: ACC Docs / Forma routes under projects/{p}/ (folders:batch-get, documents:batch-get,
+// documents:move, documents:rename, documents:process), answered from the folders and documents it holds.
+// plus naming standards and folder custom attribute definitions (paged) with their constraints.
+// Folders, documents, naming standards and attribute definitions are added with POST {acc|forma}/projects/{p}/folders,
+// .../documents, .../naming-standards and .../folders/{urn}/custom-attribute-definitions (the stand-in's own seeding routes).
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using Newtonsoft.Json.Linq;
+
+namespace CloudServices
+{
+    public sealed class DocsService
+    {
+        private readonly CloudServer _server;
+        private readonly Dictionary<string, JObject> _folders = new Dictionary<string, JObject>();
+        private readonly Dictionary<string, JObject> _documents = new Dictionary<string, JObject>();
+        private readonly HashSet<string> _processed = new HashSet<string>();
+        private readonly Dictionary<string, List<JObject>> _lists = new Dictionary<string, List<JObject>>();
+
+        public DocsService(CloudServer server)
+        {
+            _server = server;
+        }
+
+        public Response Handle(Request request)
+        {
+            var s = request.Segments;
+            if (s.Length < 4 || s[1] != "projects")
+            {
+                return Response.NotFound("Route");
+            }
+
+            var project = s[0] + "/" + s[2];
+            var rest = string.Join("/", s.Skip(3));
+            if (rest == "naming-standards" || (s.Length == 6 && s[3] == "folders" && s[5] == "custom-attribute-definitions"))
+            {
+                return request.Method == "POST" ? AddToList(project + "|" + rest, (JObject)request.Json) : Page(project + "|" + rest, request);
+            }
+
+            if (s.Length == 5 && s[3] == "naming-standards" && request.Method == "GET")
+            {
+                var standard = List(project + "|naming-standards").FirstOrDefault(n => (string)n["id"] == s[4]);
+                return standard == null ? Response.NotFound("Naming standard " + s[4]) : Response.Json(standard);
+            }
+
+            if (rest == "custom-attribute-definitions/constraints:batch-get" && request.Method == "POST")
+            {
+                var ids = new HashSet<int>(((JArray)request.Json["Ids"]).Select(i => (int)i));
+                var definitions = _lists.Where(l => l.Key.StartsWith(project + "|folders/", StringComparison.Ordinal)).SelectMany(l => l.Value).Where(d => ids.Contains((int)d["id"]));
+                return Response.Json(new JArray(definitions.GroupBy(d => (int)d["id"]).Select(g => new JObject
+                {
+                    ["id"] = g.Key,
+                    ["projectId"] = s[2],
+                    ["attributeId"] = g.Key,
+                    ["constraints"] = g.First()["constraints"] ?? new JArray(),
+                })));
+            }
+
+            if (s.Length != 4 || request.Method != "POST")
+            {
+                return Response.NotFound("Route");
+            }
+
+            switch (s[3])
+            {
+                case "folders":
+                    return Seed(project, _folders, (JObject)request.Json, "urn:adsk.wipprod:fs.folder:");
+                case "documents":
+                    var document = (JObject)request.Json;
+                    if (!_folders.ContainsKey(project + "|" + (string)document["parentFolderUrn"]))
+                    {
+                        return Response.NotFound("Folder " + (string)document["parentFolderUrn"]);
+                    }
+
+                    document["versionNumber"] ??= 1;
+                    return Seed(project, _documents, document, "urn:adsk.wipprod:dm.lineage:");
+                case "folders:batch-get":
+                    return BatchGet(project, _folders, request, folder => folder);
+                case "documents:batch-get":
+                    return BatchGet(project, _documents, request, doc => new JObject
+                    {
+                        ["urn"] = doc["urn"],
+                        ["includedVersion"] = new JObject { ["customAttributes"] = doc["customAttributes"] ?? new JArray() },
+                    });
+                case "documents:move":
+                    return Move(project, request);
+                case "documents:rename":
+                    return Rename(project, (JObject)request.Json);
+                case "documents:process":
+                    return Process(project, (JObject)request.Json);
+                default:
+                    return Response.NotFound("Route");
+            }
+        }
+
+        private List<JObject> List(string key) => _lists.TryGetValue(key, out var list) ? list : (_lists[key] = new List<JObject>());
+
+        private Response AddToList(string key, JObject entity)
+        {
+            var list = List(key);
+            entity["id"] ??= key.EndsWith("naming-standards", StringComparison.Ordinal) ? (JToken)Guid.NewGuid().ToString("N") : _lists.Values.Sum(l => l.Count) + 1;
+            list.Add(entity);
+            return Response.Json(entity, HttpStatusCode.Created);
+        }
+
+        private Response Page(string key, Request request)
+        {
+            var all = List(key);
+            int limit = Math.Min(int.TryParse(request.Query["limit"], out var l) ? l : 50, _server.MaxPageSize);
+            int offset = int.TryParse(request.Query["offset"], out var o) ? o : 0;
+            string Link(int at) => $"{request.Url.GetLeftPart(UriPartial.Path)}?limit={limit}&offset={at}";
+            return Response.Json(new JObject
+            {
+                ["results"] = new JArray(all.Skip(offset).Take(limit)),
+                ["pagination"] = new JObject
+                {
+                    ["offset"] = offset,
+                    ["limit"] = limit,
+                    ["totalResults"] = all.Count,
+                    ["nextUrl"] = offset + limit < all.Count ? Link(offset + limit) : null,
+                    ["prevUrl"] = offset > 0 ? Link(Math.Max(0, offset - limit)) : null,
+                },
+            });
+        }
+
+        private static Response Seed(string project, Dictionary<string, JObject> store, JObject entity, string urnPrefix)
+        {
+            entity["urn"] ??= urnPrefix + Guid.NewGuid().ToString("N");
+            store[project + "|" + (string)entity["urn"]] = entity;
+            return Response.Json(entity, HttpStatusCode.Created);
+        }
+
+        private static Response BatchGet(string project, Dictionary<string, JObject> store, Request request, Func<JObject, JObject> shape)
+        {
+            var urns = ((JArray)request.Json["urns"]).Select(u => (string)u).ToList();
+            var found = urns.Where(u => store.ContainsKey(project + "|" + u)).Select(u => shape(store[project + "|" + u]));
+            var missing = urns.Where(u => !store.ContainsKey(project + "|" + u)).Select(u => new JObject { ["urn"] = u, ["code"] = "NOT_FOUND", ["error"] = "Not found", ["detail"] = $"{u} does not exist" });
+            return Response.Json(new JObject { ["results"] = new JArray(found), ["errors"] = new JArray(missing) });
+        }
+
+        private Response Move(string project, Request request)
+        {
+            var target = request.Query["targetFolder"];
+            if (!_folders.ContainsKey(project + "|" + target))
+            {
+                return Response.NotFound("Folder " + target);
+            }
+
+            var results = new JArray();
+            var errors = new JArray();
+            foreach (JObject item in (JArray)request.Json)
+            {
+                if (!_documents.TryGetValue(project + "|" + (string)item["urn"], out var doc))
+                {
+                    errors.Add(new JObject { ["code"] = "NOT_FOUND", ["title"] = "Not found", ["detail"] = $"{item["urn"]} does not exist" });
+                    continue;
+                }
+
+                doc["parentFolderUrn"] = target;
+                doc["name"] = (string)item["name"] ?? (string)doc["name"];
+                Touch(doc);
+                results.Add(doc);
+            }
+
+            return Response.Json(new JObject { ["results"] = results, ["errors"] = errors });
+        }
+
+        private Response Rename(string project, JObject body)
+        {
+            var urn = ((string)body["versionedUrn"] ?? string.Empty).Split('?')[0];
+            if (!_documents.TryGetValue(project + "|" + urn, out var doc))
+            {
+                return Response.NotFound("Document " + urn);
+            }
+
+            doc["name"] = body["name"];
+            if (body["description"] != null)
+            {
+                doc["description"] = body["description"];
+            }
+
+            if (body["attributes"] is JArray attributes)
+            {
+                doc["customAttributes"] = new JArray(attributes.Select(a => new JObject { ["id"] = a["id"], ["value"] = a["value"] }));
+            }
+
+            Touch(doc);
+            return Response.Json(doc);
+        }
+
+        private Response Process(string project, JObject body)
+        {
+            var urns = (body["urns"] as JArray ?? new JArray()).Select(u => ((string)u).Split('?')[0]).ToList();
+            if (urns.Any(u => !_documents.ContainsKey(project + "|" + u)))
+            {
+                return Response.NotFound("Document");
+            }
+
+            if (urns.All(u => _processed.Contains(project + "|" + u)))
+            {
+                return Response.Error(HttpStatusCode.Conflict, "PROCESSING_COMPLETE", "PROCESSING_COMPLETE: the documents are already processed");
+            }
+
+            urns.ForEach(u => _processed.Add(project + "|" + u));
+            return Response.Empty();
+        }
+
+        private static void Touch(JObject doc)
+        {
+            doc["updatedAt"] = DateTimeOffset.UtcNow.ToString("O");
+            doc["versionNumber"] = (int)doc["versionNumber"] + 1;
+        }
+    }
+}

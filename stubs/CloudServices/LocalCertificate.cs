@@ -1,0 +1,46 @@
+// Stand-in for the cloud services: the TLS certificate of an https stand-in on 127.0.0.1. Mono's HttpListener
+// serves TLS with ~/.config/.mono/httplistener/{port}.cer/.pvk; the certificate is made with Mono's makecert
+// and added to the current user's Mono trust store with cert-sync, so clients accept it.
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+
+namespace CloudServices
+{
+    public static class LocalCertificate
+    {
+        private static readonly object Gate = new object();
+
+        public static void Ensure(int port)
+        {
+            lock (Gate)
+            {
+                var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
+                Directory.CreateDirectory(folder);
+                var cer = Path.Combine(folder, port + ".cer");
+                var pvk = Path.Combine(folder, port + ".pvk");
+                if (File.Exists(cer) && File.Exists(pvk))
+                {
+                    return;
+                }
+
+                Run("makecert", $"-r -n CN=127.0.0.1 -sv \"{pvk}\" \"{cer}\"");
+                var pem = Path.Combine(folder, port + ".pem");
+                File.WriteAllText(pem, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(File.ReadAllBytes(cer), Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n", Encoding.ASCII);
+                Run("cert-sync", $"--user \"{pem}\"");
+            }
+        }
+
+        private static void Run(string tool, string arguments)
+        {
+            using var process = Process.Start(new ProcessStartInfo(tool, arguments) { UseShellExecute = false, RedirectStandardOutput = true, RedirectStandardError = true });
+            process.StandardOutput.ReadToEnd();
+            process.WaitForExit();
+            if (process.ExitCode != 0)
+            {
+                throw new InvalidOperationException($"{tool} {arguments} failed: {process.StandardError.ReadToEnd()}");
+            }
+        }
+    }
+}
