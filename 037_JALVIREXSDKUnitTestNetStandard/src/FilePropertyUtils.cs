@@ -194,7 +194,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard
                 #region Check the Value
                 switch (actualResult.PropertyDataType)
                 {
-                    case DataTypeEnum.String:
+                    case DataTypeEnum.Bool:
                         Assert.AreEqual(expectedResult.Value, actualResult.Value);
                         break;
                     case DataTypeEnum.DateTime:

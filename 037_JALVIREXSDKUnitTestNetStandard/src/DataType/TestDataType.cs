@@ -1,6 +1,7 @@
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.Providers.Contracts;
 using JALVIREX.SDK.UnitTest.NetStandard.Utils;
+using JALVIREX.Service.Contracts;
 using System;
 using System.Collections.Generic;
 using System.Runtime.Serialization;

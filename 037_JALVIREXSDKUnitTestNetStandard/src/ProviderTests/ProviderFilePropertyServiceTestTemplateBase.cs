@@ -8,7 +8,7 @@ using JALVIREX.Providers.Contracts;
 using JALVIREX.SDK.UnitTest.NetStandard.DataType;
 using JALVIREX.SDK.UnitTest.NetStandard.Utils;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
-using FilePropertyUtils;
+using static JALVIREX.SDK.UnitTest.NetStandard.FilePropertyUtils;
 
 namespace JALVIREX.SDK.UnitTest.NetStandard.ProviderTests
 {

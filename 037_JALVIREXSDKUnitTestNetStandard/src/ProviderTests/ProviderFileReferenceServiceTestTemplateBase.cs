@@ -1,4 +1,4 @@
-using FilePropertyUtils;
+using static JALVIREX.SDK.UnitTest.NetStandard.FilePropertyUtils;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.Providers.Contracts;
 using JALVIREX.SDK.UnitTest.NetStandard.DataType;

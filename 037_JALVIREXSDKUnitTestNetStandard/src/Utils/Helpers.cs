@@ -474,7 +474,7 @@ namespace JALVIREX.SDK.UnitTest.NetStandard.Utils
         public static FilePropertyIn ChangePropertyId(FilePropertyIn property, string propertyId)
         {
             return new FilePropertyIn(
-                 propertyId: propertyId,
+                 propId: propertyId,
                  propSetId: property.PropSetId,
                  propertyDataType: property.PropertyDataType,
                  value: property.Value);

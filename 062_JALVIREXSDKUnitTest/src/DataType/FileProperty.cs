@@ -3,6 +3,7 @@ using System.Xml.Serialization;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.SDK.UnitTest.NetStandard.DataType;
 using JALVIREX.Service.Contracts;
+using ClassificationEnum = JALVIREX.AddIns.Contracts.ClassificationEnum;
 
 namespace JALVIREX.SDK.UnitTest.DataType
 {

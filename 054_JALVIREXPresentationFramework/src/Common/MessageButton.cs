@@ -1,0 +1,10 @@
+namespace JALVIREX.PresentationFramework.Common
+{
+    public enum MessageButton
+    {
+        OK,
+        OKCancel,
+        YesNoCancel,
+        YesNo
+    }
+}

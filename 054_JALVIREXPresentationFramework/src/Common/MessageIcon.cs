@@ -1,0 +1,11 @@
+namespace JALVIREX.PresentationFramework.Common
+{
+    public enum MessageIcon
+    {
+        None,
+        Error,
+        Question,
+        Exclamation,
+        Information
+    }
+}

@@ -1,0 +1,11 @@
+namespace JALVIREX.PresentationFramework.Common
+{
+    public enum MessageResult
+    {
+        None,
+        OK,
+        Cancel,
+        Yes,
+        No
+    }
+}
