@@ -1,0 +1,6 @@
+namespace Autodesk.Forge.Dm.Client.Entities.Generic
+{
+    public class Hub : ForgeNamedNodeEntity
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace Autodesk.Forge.Dm.Client.Entities.Requests
+{
+    public class ImmutableDeleteFolderRequest : ForgeDmRequest
+    {
+        public string Project { get; set; } = "";
+
+        public ForgeDmUrn FolderUrn { get; set; } = null!;
+    }
+}

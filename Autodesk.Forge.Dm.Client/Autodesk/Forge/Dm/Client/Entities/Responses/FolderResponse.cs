@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Autodesk.Forge.Dm.Client.Entities;
+using Autodesk.Forge.Dm.Client.Entities.Generic;
+
+namespace Autodesk.Forge.Dm.Client.Entities.Responses
+{
+    public class FolderResponse : ForgeDmResponse
+    {
+        public Folder Folder { get; set; } = null!;
+    }
+}

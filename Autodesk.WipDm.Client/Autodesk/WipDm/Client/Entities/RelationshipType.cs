@@ -1,0 +1,12 @@
+namespace Autodesk.WipDm.Client.Entities
+{
+    /// <summary>
+    /// What a relationship between versions means.
+    /// </summary>
+    public enum RelationshipType
+    {
+        Usage,
+        Attachment,
+        Xref,
+    }
+}

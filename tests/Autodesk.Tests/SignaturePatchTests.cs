@@ -1,0 +1,47 @@
+using System;
+using System.IO;
+using Xunit;
+
+namespace Autodesk.Tests
+{
+    public class SignaturePatchTests : IDisposable
+    {
+        private readonly string _dir = Path.Combine(Path.GetTempPath(), "sigpatch-" + Guid.NewGuid().ToString("N"));
+
+        public SignaturePatchTests() => Directory.CreateDirectory(_dir);
+
+        public void Dispose() => Directory.Delete(_dir, true);
+
+        private string PathOf(string name) => Path.Combine(_dir, name);
+
+        [Fact]
+        public void ChangedFileIsRebuiltFromSignatureAndPatch()
+        {
+            var original = new byte[64 * 1024];
+            new Random(7).NextBytes(original);
+            var changed = new byte[original.Length + 300];
+            Array.Copy(original, changed, 20000);
+            for (int i = 0; i < 300; i++) changed[20000 + i] = (byte)(i * 31);
+            Array.Copy(original, 20000, changed, 20300, original.Length - 20000);
+            File.WriteAllBytes(PathOf("v1.bin"), original);
+            File.WriteAllBytes(PathOf("v2.bin"), changed);
+
+            string error = null;
+            Assert.True(Wrapper.CreateSignature(PathOf("v1.bin"), PathOf("v1.sig"), 2048, ref error, _dir), error);
+            Assert.True(Wrapper.CreatePatch(PathOf("v2.bin"), PathOf("v1.sig"), PathOf("v2.patch"), 1, ref error, false, _dir), error);
+            Assert.True(Wrapper.ApplyPatch(PathOf("v1.bin"), PathOf("v2.patch"), PathOf("v2.rebuilt"), ref error, _dir), error);
+
+            Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
+            Assert.True(new FileInfo(PathOf("v2.patch")).Length < changed.Length / 4);
+        }
+
+        [Fact]
+        public void PatchAgainstMissingSignatureFails()
+        {
+            File.WriteAllBytes(PathOf("v2.bin"), new byte[] { 1, 2, 3 });
+            string error = null;
+            Assert.False(Wrapper.CreatePatch(PathOf("v2.bin"), PathOf("none.sig"), PathOf("v2.patch"), 1, ref error, false, _dir));
+            Assert.False(string.IsNullOrEmpty(error));
+        }
+    }
+}
