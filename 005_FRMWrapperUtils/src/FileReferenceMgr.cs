@@ -189,15 +189,15 @@ namespace FRMWrapperUtils
 
             // Files saved by a newer major version than the running software are refused.
             if (fileVersion > this.SoftwareVersion)
-                return FileOpenResult.NewerFileVersion;
+                return FileOpenResult.NewerVersionFile;
 
             m_openDoc = ReferenceManager.OpenDocument(docName);
             if (m_openDoc == null)
-                return FileOpenResult.OpenFailed;
+                return FileOpenResult.Failure;
 
             // Drops any cache left from an earlier document; it is rebuilt on demand.
             m_rfCache = null;
-            return FileOpenResult.Ok;
+            return FileOpenResult.Success;
         }
 
         // Closes the document

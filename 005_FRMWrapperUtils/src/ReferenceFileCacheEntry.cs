@@ -4,6 +4,22 @@ namespace FRMWrapperUtils
 
     internal sealed class ReferenceFileCacheEntry : IReferenceFileCacheEntry
     {
+        public ReferenceFileCacheEntry(string originalFullFileName, bool isDatabaseRedirection, string redirectionId, int redirectionIndex,
+            string originalLibraryName, string newLibraryName, string lastLocation, string resolvedPath, string storedPath, bool isCloudFile, string permanentDriveId)
+        {
+            OriginalFullFileName = originalFullFileName;
+            IsDatabaseRedirection = isDatabaseRedirection;
+            RedirectionId = redirectionId;
+            RedirectionIndex = redirectionIndex;
+            OriginalLibraryName = originalLibraryName;
+            NewLibraryName = newLibraryName;
+            LastLocation = lastLocation;
+            ResolvedPath = resolvedPath;
+            StoredPath = storedPath;
+            IsCloudFile = isCloudFile;
+            PermanentDriveId = permanentDriveId;
+        }
+
         /// <summary>
         /// Gives the new name once one is set, otherwise the original name.
         /// </summary>

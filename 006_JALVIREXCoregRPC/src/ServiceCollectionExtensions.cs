@@ -1,3 +1,4 @@
+using JALVIREX.Common.Utils;
 using JALVIREX.AddIns.Protobufs;
 using JALVIREX.Common.Contracts.AddIns;
 using JALVIREX.Core.Contracts;

@@ -13,6 +13,9 @@ using FRMWrapperUtils.Contracts;
 using FBPWrapper.Contracts;
 using System.Reflection;
 using JALVIREX.Common.Contracts;
+using FileState = JALVIREX.AddIns.Contracts.FileState;
+using IUpdatedFileProperty = JALVIREX.AddIns.Contracts.IUpdatedFileProperty;
+using IBlockFilter = DBXEngineWrapper.IBlockFilter;
 
 namespace JALVIREX.AddIns.FileServices.Inventor
 {
@@ -130,7 +133,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                         {
                             // When a block definition matches, it replaces the configured
                             // definition so the value is reported against the block attribute.
-                            if (blockPropertyUtils.TryGetBlockPropertyDef(celProp, blockFilterCfgMgr, providerId, ref blockProp))
+                            if (blockPropertyUtils.TryGetBlockPropertyDef(celProp, blockFilterCfgMgr, providerId, out blockProp))
                             {
                                 celProp = blockProp;
                             }
@@ -270,7 +273,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 foreach (var prop in fileProperties)
                 {
                     var updatedProp = prop;
-                    if (bIsDwg && blockPropertyUtils.TryGetBlockPropertyDef(updatedProp, blockFilterCfgMgr, providerId, ref blockProp))
+                    if (bIsDwg && blockPropertyUtils.TryGetBlockPropertyDef(updatedProp, blockFilterCfgMgr, providerId, out blockProp))
                     {
                         updatedProp = blockProp;
                         // The block definition takes the caller's value but keeps its own
@@ -281,7 +284,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                     // Read-only properties get a failure entry and are never written.
                     if (updatedProp.ReadWrite == ReadWriteEnum.Read)
                     {
-                        updatedProperties.Add(fileOperationProviderTypesFactory.CreateUpdatedFileProperty(updatedProp, FileState.FailedToProcessByProvider, string.Empty,
+                        updatedProperties.Add(fileOperationProviderTypesFactory.CreateUpdatedFileProperty(updatedProp, FileState.Failed, string.Empty,
                             new Exception(Resource.UpdatePropertyFailed_ReadOnly)));
                     }
                     else
@@ -307,14 +310,14 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                         // Each result is matched back by set, id, type and value; First throws if
                         // none matches, failing the whole update through the outer catch.
                         var currentProp = updateableProps.First(item => item.PropSetId == InventorUtils.InventorSetIdToPropSetId(prop.GetPropSetId())
-                                                               && item.PropId == prop.GetPropId() && item.PropertyDataType == prop.GetDataType()
+                                                               && item.PropId == prop.GetPropId() && item.PropertyDataType == (DataTypeEnum)prop.GetDataType()
                                                                && ((item.Value == null && prop.GetData() == null) || (item.Value != null && item.Value.Equals(prop.GetData()))));
 
-                        var result = prop.GetStatus();
+                        var result = (FileState)prop.GetStatus();
 
                         // Failed block updates are not reported here; they are retried by the
                         // generic writer below, which sets their final status.
-                        if (result != FileState.Success)
+                        if (result != FileState.Updated)
                         {
                             tmpUpdateableProps.Add(currentProp);
                         }
@@ -369,7 +372,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                             else if (prop.PropertyDataType == DataTypeEnum.DateTime)
                             {
                                 //not supported.
-                                status = FileState.FailedToProcessByProvider;
+                                status = FileState.Failed;
                             }
                             else
                             {
@@ -381,20 +384,20 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                  !isCustomPropertySetId) // verify property value cannot be null.
                         {
                             tmpException = new Exception(Resource.UpdatePropertyFailed_InputNullValue);
-                            status = FileState.FailedToProcessByProvider;
+                            status = FileState.Failed;
                         }
 
-                        if (status != FileState.FailedToProcessByProvider &&
-                            status != FileState.Unsupported)
+                        if (status != FileState.Failed &&
+                            status != FileState.NotProcessed)
                         {
                             var fileProp = new FilePropertyData(InventorUtils.PropSetIdToInventorSetId(prop.PropSetId), prop.PropId, prop.Name, type, newValue);
 
                             // The second argument is false only for the custom set.
                             bool bStatus = propMgr.WriteBack(fileProp, !isCustomPropertySetId);
-                            status = bStatus ? FileState.Success : FileState.FailedToProcessByProvider;
+                            status = bStatus ? FileState.Updated : FileState.Failed;
                         }
 
-                        if (status == FileState.FailedToProcessByProvider &&
+                        if (status == FileState.Failed &&
                             tmpException == null)
                         {
                             tmpException = new Exception(Resource.UpdatePropertyFailed_UpdateNotSupported);
@@ -403,7 +406,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                     catch (Exception ex)
                     {
                         tmpException = ex;
-                        status = FileState.FailedToProcessByProvider;
+                        status = FileState.Failed;
                     }
                     finally
                     {
@@ -443,7 +446,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
 
             if (!string.IsNullOrWhiteSpace(pathDir))
             {
-                string absolutePath = pathUtilities.GetAbsolutePath(assemblyDirectory, pathDir, false);
+                string absolutePath = pathUtilities.GetAbsolutePath(assemblyDirectory, pathDir);
                 if (Directory.Exists(absolutePath))
                 {
                     pathUtilities.SetEnvironmentPath(absolutePath);

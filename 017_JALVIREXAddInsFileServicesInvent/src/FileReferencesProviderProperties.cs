@@ -31,12 +31,12 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 new Guid("{36E716D0-6FAA-4105-8E21-8C3184BC6A52}"),
                 PropertyDataType.String,
                 Resource.InvPropDesc_ProjectFile,
-                requestResult: true,
-                requestDependentProperties: false,
-                setResultDefaultValue: string.Empty,
+                isPublic: true,
+                readOnly: false,
+                defaultValue: string.Empty,
                 ProviderPropertyNames.InventorProjectFileUsed, // Dependent property name as result of operation on instance
                 PropertyDataType.String,
-                isCacheable: false);
+                resultIsGlobal: false);
 
             // Defaults to false, so the project file is added as a reference only when a caller
             // requests it.
@@ -45,12 +45,12 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 new Guid("{41F571CC-B639-4130-A4E6-0316C30BA037}"), // Guid of property Inventor.Project.File.AsRef
                 PropertyDataType.Bool,
                 Resource.InvPropDesc_ProjectFileAsRef,
-                requestResult: true,
-                requestDependentProperties: false,
-                setResultDefaultValue: bool.FalseString,
-                dependentPropertyName: string.Empty,
-                dependentPropertyDataType: PropertyDataType.String,
-                isCacheable: false);
+                isPublic: true,
+                readOnly: false,
+                defaultValue: bool.FalseString,
+                resultPropertyName: string.Empty,
+                resultDataType: PropertyDataType.String,
+                resultIsGlobal: false);
 
             // Defaults to true, so each reference reports whether its path resolved unless the
             // caller turns this off.
@@ -59,12 +59,12 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 new Guid("{4C1372E8-DDCF-41E9-8ABB-0B8EA3DD9705}"), // Guid of property Inventor.Project.File.WithReturn
                 PropertyDataType.Bool,
                 Resource.InvPropDesc_ProjectFileResolvedWithReturn,
-                requestResult: true,
-                requestDependentProperties: false,
-                setResultDefaultValue: bool.TrueString,
-                dependentPropertyName: ProviderPropertyNames.InventorProjectFileResolvedWithResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.Bool,
-                isCacheable: false);
+                isPublic: true,
+                readOnly: false,
+                defaultValue: bool.TrueString,
+                resultPropertyName: ProviderPropertyNames.InventorProjectFileResolvedWithResult, // Return value for property of operation on instance
+                resultDataType: PropertyDataType.Bool,
+                resultIsGlobal: false);
 
             // Cloud and drive-id flags are cacheable and request dependent properties.
             // GetReferences writes them per reference only when they are true and are provider
@@ -74,24 +74,24 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                 new Guid("{3B154931-AC46-4334-B868-B4766799EA3E}"), // Guid of property Inventor.Reference.IsCloudFile.WithReturn
                 PropertyDataType.Bool,
                 Resource.InvPropDesc_ReferenceIsCloudFileReturn,
-                requestResult: true,
-                requestDependentProperties: true,
-                setResultDefaultValue: bool.TrueString,
-                dependentPropertyName: ProviderPropertyNames.InventorReferenceIsCloudFileResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.Bool,
-                isCacheable: true);
+                isPublic: true,
+                readOnly: true,
+                defaultValue: bool.TrueString,
+                resultPropertyName: ProviderPropertyNames.InventorReferenceIsCloudFileResult, // Return value for property of operation on instance
+                resultDataType: PropertyDataType.Bool,
+                resultIsGlobal: true);
 
             IProviderProperty referenceFileIdReturn = typesFactory.CreateProviderProperty(
                 ProviderPropertyNames.InventorReferencePermanentDriveIdReturn,
                 new Guid("{A5E29934-E916-40BB-9ABE-9808C5BCFA9A}"), // Guid of property Inventor.Reference.PermanentDriveId.WithReturn
                 PropertyDataType.Bool,
                 Resource.InvPropDesc_ReferencePermanentDriveIdReturn,
-                requestResult: true,
-                requestDependentProperties: true,
-                setResultDefaultValue: bool.TrueString,
-                dependentPropertyName: ProviderPropertyNames.InventorReferencePermanentDriveIdResult, // Return value for property of operation on instance
-                dependentPropertyDataType: PropertyDataType.String,
-                isCacheable: true);
+                isPublic: true,
+                readOnly: true,
+                defaultValue: bool.TrueString,
+                resultPropertyName: ProviderPropertyNames.InventorReferencePermanentDriveIdResult, // Return value for property of operation on instance
+                resultDataType: PropertyDataType.String,
+                resultIsGlobal: true);
 
             // Supported provider's file property sets
             _providerProperties.Add(projFileProp);

@@ -79,13 +79,13 @@ namespace JALVIREX.AddIns.FileServices.Inventor
 
             switch (retVal)
             {
-                case FileOpenResult.OpenedNewerVer:
+                case FileOpenResult.NewerVersionFile:
                     failedMsg = string.Format(Resource.OpenFileMsg_NewVersion, fileName);
                     break;
                 case FileOpenResult.InvalidFile:
                     failedMsg = string.Format(Resource.OpenFileMsg_InvalidFile, fileName);
                     break;
-                case FileOpenResult.FailedToOpen:
+                case FileOpenResult.Failure:
                     failedMsg = string.Format(Resource.OpenFileMsg_Failed, fileName);
                     break;
             }

@@ -29,7 +29,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             // A failed open throws with a localized message chosen from the error code, so callers
             // never get a helper for an unopened file.
             var openError = m_document.Open(fileName, openAsReadOnly);
-            _docOpenedSuccessfully = openError == DocumentOpenError.NoError;
+            _docOpenedSuccessfully = openError == DocumentOpenError.None;
             if (!_docOpenedSuccessfully)
             {
                 throw new Exception(GetErrorString(openError, fileName));
@@ -42,7 +42,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
         public void Save()
         {
             var error = m_document.Save();
-            if (error != DocumentSaveError.NoError)
+            if (error != DocumentSaveError.None)
             {
                 throw new Exception(GetErrorString(error, m_document.FullName));
             }
@@ -64,13 +64,13 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                     return Resource.FailedToOpenDocument_FutureVersionDocument;
                 case DocumentOpenError.NoLicense:
                     return Resource.FailedToOpenDocument_NoSWDmApiLicense;
-                case DocumentOpenError.NonSolidworksFile:
+                case DocumentOpenError.NonSW:
                     return string.Format(Resource.FailedToOpenDocument_NonSolidWorks, fileName);
                 case DocumentOpenError.NotFound:
                     return Resource.FailedToOpenDocument_NotFound;
                 case DocumentOpenError.ReadOnly:
                     return string.Format(Resource.FailedToOpenDocument_ReadOnly, fileName);
-                case DocumentOpenError.FileOpenError:
+                case DocumentOpenError.Fail:
                     return string.Format(Resource.FailedToOpenDocument, fileName);
                 default:
                     _logging.LogWarning("Unknown document open error code");
@@ -84,7 +84,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             {
                 case DocumentSaveError.ReadOnly:
                     return string.Format(Resource.FailedToSaveDocument_IsReadOnly, fileName);
-                case DocumentSaveError.SaveFailed:
+                case DocumentSaveError.Fail:
                     return string.Format(Resource.FailedToSaveDocument, fileName);
                 default:
                     _logging.LogWarning("Unknown document save error code");

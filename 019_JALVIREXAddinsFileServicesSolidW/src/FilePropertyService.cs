@@ -293,7 +293,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                 CustomInfoType customInfoTypeEnumVal = getCustomInfoTypeEnum(fileSourceProperty.PropertyDataType);
                 // CustomInfoBuffer is the mapping's marker for an unsupported data type, so such
                 // properties fail before the document is changed.
-                if (customInfoTypeEnumVal == CustomInfoType.CustomInfoBuffer)
+                if (customInfoTypeEnumVal == CustomInfoType.Unknown)
                 {
                     fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Failed, Resource.FilePropertyUnknownDatatype, null));
                     return;
@@ -301,7 +301,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
 
                 // A Yes/No value must parse as a boolean: "true" or "false" in any case. Values
                 // such as "yes" or "1" fail.
-                if (customInfoTypeEnumVal == CustomInfoType.CustomInfoYesNo && !Boolean.TryParse(newPropValue.ToLower(), out var b))
+                if (customInfoTypeEnumVal == CustomInfoType.YesOrNo && !Boolean.TryParse(newPropValue.ToLower(), out var b))
                 {
                     fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Failed, Resource.FilePropertyInvalidBooleanValue, null));
                     return;
@@ -583,13 +583,13 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
         {
             switch (dataTypeEnum)
             {
-                case CustomInfoType.CustomInfoYesNo:
+                case CustomInfoType.YesOrNo:
                     return DataTypeEnum.Bool;
-                case CustomInfoType.CustomInfoDate:
+                case CustomInfoType.Date:
                     return DataTypeEnum.DateTime;
-                case CustomInfoType.CustomInfoNumber:
+                case CustomInfoType.Number:
                     return DataTypeEnum.Numeric;
-                case CustomInfoType.CustomInfoText:
+                case CustomInfoType.Text:
                     return DataTypeEnum.String;
                 default:
                     throw new InvalidCastException(Resource.FilePropertyUnknownDatatype);
@@ -606,19 +606,19 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             switch (dataTypeEnum)
             {
                 case DataTypeEnum.Bool:
-                    customDataTypeEnum = CustomInfoType.CustomInfoYesNo;
+                    customDataTypeEnum = CustomInfoType.YesOrNo;
                     break;
                 case DataTypeEnum.DateTime:
-                    customDataTypeEnum = CustomInfoType.CustomInfoDate;
+                    customDataTypeEnum = CustomInfoType.Date;
                     break;
                 case DataTypeEnum.Numeric:
-                    customDataTypeEnum = CustomInfoType.CustomInfoNumber;
+                    customDataTypeEnum = CustomInfoType.Number;
                     break;
                 case DataTypeEnum.String:
-                    customDataTypeEnum = CustomInfoType.CustomInfoText;
+                    customDataTypeEnum = CustomInfoType.Text;
                     break;
                 default:
-                    customDataTypeEnum = CustomInfoType.CustomInfoBuffer;
+                    customDataTypeEnum = CustomInfoType.Unknown;
                     break;
             }
 

@@ -10,7 +10,6 @@ using JALVIREX.Addins.Common.Utils;
 using JALVIREX.Providers;
 using JALVIREX.Providers.ExtensionMethods;
 using JALVIREX.Providers.Contracts.SDK;
-using ProviderUtilities;
 
 namespace JALVIREX.Addins.FileServices.SolidWorks
 {
@@ -60,7 +59,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
 
             try
             {
-                using (var doc = new DocumentHelper(_logging, file.FileName))
+                using (var doc = new DocumentHelper(_logging, file.FileName, true))
                 {
                     foreach (var refItem in doc.m_document.GetDistinctExternalReferences())
                     {
@@ -74,8 +73,8 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                         // callers get it without a provider-specific type.
                         var _dicCustomIdentifiers = new Dictionary<string, string> { { _strReferenceStatus, refItem.Status.ToString() } };
                         lsFileReferences.Add(_fileOperationProviderTypesFactory.CreateFileReference(
-                            refId: strRefId, path: refItem.Reference, refNameInFile: refItem.StoredPath, canWrite: UpdateSupport.True,
-                            customIdentifiers: _dicCustomIdentifiers));
+                            refId: strRefId, path: refItem.Reference, storedPath: refItem.StoredPath, updateSupportType: UpdateSupport.True,
+                            metadata: _dicCustomIdentifiers));
                     }
                 }
             }
@@ -83,7 +82,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             {
                 // An open or read failure returns no partial list: references and results are both
                 // null and only the exception is set.
-                return _fileOperationProviderTypesFactory.CreateGetReferencesResult(references: null, results: null, exception: ex);
+                return _fileOperationProviderTypesFactory.CreateGetReferencesResult(references: null, resultProperties: null, exception: ex);
             }
 
             // Cacheability is best effort; if the check throws, the file is reported as not
@@ -93,7 +92,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             try
             {
                 var allReferences = lsFileReferences as IEnumerable<IFileReference>;
-                isCacheable = file.IsAllReferencesExistsUnderRoot(allReferences);
+                isCacheable = ProviderLoaderExtension.IsAllReferencesExistsUnderRoot(file, allReferences);
             }
             catch(Exception ex)
             {
@@ -101,9 +100,9 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             }
             return _fileOperationProviderTypesFactory.CreateGetReferencesResult(
                 references: new SimpleEnumerable<IFileReference>(lsFileReferences.ToArray()), 
-                results: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), 
+                resultProperties: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), 
                 exception: null,
-                isCacheableFile: isCacheable);
+                isCacheable: isCacheable);
         }
 
         /// <summary>
@@ -114,24 +113,24 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
         {
             switch (replaceError)
             {
-                case ReplaceReferenceError.NO_ERROR:
+                case ReplaceReferenceError.None:
                     status = FileState.Updated;
                     description = string.Empty;
                     break;
-                case ReplaceReferenceError.E_REF_NOT_FOUND:
+                case ReplaceReferenceError.OriginalReferenceNotFound:
                     status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_OriginalRefNotFound;
                     break;
-                case ReplaceReferenceError.E_PARAM_EMPTY:
+                case ReplaceReferenceError.ParameterIsEmpty:
                     status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_ParameterIsEmpty;
                     break;
-                case ReplaceReferenceError.E_DOCUMENT_NULL:
+                case ReplaceReferenceError.DocumentIsNull:
                     status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_DocumentIsNull;
                     break;
 
-                case ReplaceReferenceError.E_GENERAL_ERROR:
+                case ReplaceReferenceError.UnknownError:
                     status = FileState.Failed;
                     description = Resource.UpdateReferenceFailed_UnknownError;
                     break;
@@ -156,8 +155,8 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
             // file is never touched.
             if (references == null || references.Count() < 1)
                 return _fileOperationProviderTypesFactory.CreateUpdateReferencesResult(
-                    references: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()),
-                    results: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: null);
+                    updatedReferences: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()),
+                    resultProperties: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: null);
 
             try
             {
@@ -228,13 +227,13 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                 // On an exception the results gathered so far are still returned with it, but
                 // nothing is saved if the failure came before Save.
                 return _fileOperationProviderTypesFactory.CreateUpdateReferencesResult(
-                    references: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()), 
-                    results: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: ex);
+                    updatedReferences: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()), 
+                    resultProperties: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: ex);
             }
 
             return _fileOperationProviderTypesFactory.CreateUpdateReferencesResult(
-                references: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()), 
-                results: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: null);
+                updatedReferences: new SimpleEnumerable<IUpdatedFileReference>(lstUpdateReferenceResult.ToArray()), 
+                resultProperties: new SimpleEnumerable<IProviderPropertyResult>(lstReferenceResult.ToArray()), exception: null);
         }
 
         #endregion

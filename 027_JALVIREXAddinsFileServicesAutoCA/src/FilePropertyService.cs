@@ -9,6 +9,8 @@ using JALVIREX.AddIns.Contracts;
 using JALVIREX.Addins.FileServices.Common.DbxUtils;
 using JALVIREX.Providers.Contracts;
 using JALVIREX.Providers.Contracts.SDK;
+using FileState = JALVIREX.AddIns.Contracts.FileState;
+using IUpdatedFileProperty = JALVIREX.AddIns.Contracts.IUpdatedFileProperty;
 
 namespace JALVIREX.Addins.FileServices.AutoCAD;
 
@@ -54,7 +56,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         {
             // Block filters are rebuilt from the filter configuration on every call, so
             // configuration changes apply to the next read without recreating the service.
-            foreach (var prop in _filePropertyManager.GetFileProperties(file.FileName, _blockPropertyUtils.GetBlockFilters(_blockFilterCfgMgr)))
+            foreach (var prop in _filePropertyManager.GetFileProperties(file.FileName, _blockPropertyUtils.GetBlockFilters(_blockFilterCfgMgr), FilePropertiesSet.All))
             {
                 var setName = prop.PropertySetId;
                 var propName = prop.PropertyId;
@@ -90,7 +92,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         }
 
         return _fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(properties, providerPropertyResults,
-            ProcessedStatus.Processed);
+            ProcessedStatus.Processed, null);
     }
 
     public IUpdateFilePropertiesResult UpdateFileProperties(ISourceFile file, IEnumerable<IFileProperty> fileProperties,
@@ -103,7 +105,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         // touches the file. Count() may enumerate a lazy sequence once here and again in the loop.
         if (fileProperties == null || fileProperties.Count() < 1)
             return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedFileProperties,
-                providerPropertyResults, ProcessedStatus.Processed);
+                providerPropertyResults, ProcessedStatus.Processed, null);
 
         try
         {
@@ -125,7 +127,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
                 if (prop.ReadWrite == ReadWriteEnum.Read)
                 {
                     var readOnlyRes = _fileOperationProviderTypesFactory.CreateUpdatedFileProperty(prop,
-                        FileState.Unchanged, "", new Exception(Resource.UpdatePropertyFailed_ReadOnly));
+                        FileState.NoUpdateNeeded, "", new Exception(Resource.UpdatePropertyFailed_ReadOnly));
                     updatedFileProperties.Add(readOnlyRes);
                     continue;
                 }
@@ -139,7 +141,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
                 var managedPropertyData = propertiesToUpdate.Select(x =>
                     new FilePropertyData(x.PropSetId, x.PropId, x.Name, x.PropertyDataType, x.Value)).ToArray();
                 var pmUpdateStatus =
-                    _filePropertyManager.UpdateFileProperties(file.FileName, managedPropertyData, _blockPropertyUtils.GetBlockFilters(_blockFilterCfgMgr));
+                    _filePropertyManager.UpdateFileProperties(file.FileName, managedPropertyData, _blockPropertyUtils.GetBlockFilters(_blockFilterCfgMgr), FilePropertiesSet.All);
 
                 foreach (var prop in pmUpdateStatus)
                 {
@@ -157,7 +159,7 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
 
                     var message = prop.GetMessage();
                     var updateStatus = _fileOperationProviderTypesFactory.CreateUpdatedFileProperty(propRes,
-                        prop.GetStatus(), error: string.IsNullOrWhiteSpace(message) ? null : new Exception(message));
+                        (FileState)prop.GetStatus(), null, string.IsNullOrWhiteSpace(message) ? null : new Exception(message));
                     updatedFileProperties.Add(updateStatus);
                 }
             }
@@ -169,6 +171,6 @@ internal class FilePropertyService : DbxServiceBase, IFilePropertyService
         }
 
         return _fileOperationProviderTypesFactory.CreateUpdateFilePropertiesResult(updatedFileProperties, providerPropertyResults,
-            ProcessedStatus.Processed);
+            ProcessedStatus.Processed, null);
     }
 }

@@ -24,6 +24,7 @@ using JALVIREX.Providers.Contracts;
 using JALVIREX.Providers.Contracts.SDK;
 using JALVIREX.Providers.ExtensionMethods;
 using JALVIREX.SDK.Common;
+using FileState = JALVIREX.AddIns.Contracts.FileState;
 
 namespace JALVIREX.Addins.FileServices.AutoCAD
 {
@@ -66,7 +67,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
         readonly IProviderContext providerContext;
         readonly IPathUtilities pathUtilities;
         readonly ILogging logging;
-        readonly IFileReferenceServiceSingleton fileReferenceServiceSingleton;
+        readonly JALVIREX.AddIns.FileServices.Inventor.IFileReferenceServiceSingleton fileReferenceServiceSingleton;
         readonly IFileReferenceManager fileReferenceManager;
         readonly IAppSettings appSettings;
 
@@ -84,7 +85,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                     IProviderContext providerContext,
                                     IPathUtilities pathUtilities,
                                     ILogging logging,
-                                    IFileReferenceServiceSingleton fileReferenceServiceSingleton,
+                                    JALVIREX.AddIns.FileServices.Inventor.IFileReferenceServiceSingleton fileReferenceServiceSingleton,
                                     IProviderPropertyManager providerPropertyManager,
                                     IDbxEngineImpl dbxEngineImpl,
                                     IFileReferenceManager fileReferenceManager,
@@ -181,7 +182,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
             var hasLockedReferences = false; // Value returned by the call, but not used
 
             return fileReferenceManager.GetAutoCADFileDependencies(file.FileName, GetDependencySettings(),
-                ref hasLockedReferences, ref parentFile, ref dwgFileType, recursive, GetFileReferenceServiceConfig());
+                ref hasLockedReferences, ref parentFile, ref dwgFileType, recursive, false, GetFileReferenceServiceConfig());
         }
 
         // This needs the actual name of the inventor idw file. Since external users often will not
@@ -307,7 +308,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                 else
                 {
                     IDependentFile parentFile = null;
-                    var parentFileType = DwgFileType.Unknown;
+                    var parentFileType = DwgFileType.Unrecognized;
                     // Passing false reads only the direct references of the drawing, not theirs in
                     // turn.
                     var children = GetAutoCADChildren(file, ref parentFile, ref parentFileType, false);
@@ -315,7 +316,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                     // if we're looking at civil drawings, we need to check if we should allow for updating support...
                     var updateSupport = true;
 
-                    if (parentFileType == DwgFileType.Civil3D)
+                    if (parentFileType == DwgFileType.Civil3d)
                     {
                         // Civil 3D drawings are marked updatable only when the version they were
                         // saved with equals the current version. Otherwise every reference is
@@ -363,7 +364,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                     // provider property.
                     if (pVal.GetValueAsBool() && pVal.IsProviderProperty)
                     {
-                        IProviderProperty pProperty = ExceptionUtils.GetNonNullOrThrow(pVal.Property, nameof(pVal.Property), nameof(GetReferences));
+                        ISdkProviderProperty pProperty = ExceptionUtils.GetNonNullOrThrow(pVal.Property, nameof(pVal.Property), nameof(GetReferences));
                         IProviderPropertyResult prop = fileOperationProviderTypesFactory.CreateProviderPropertyResult(pProperty.PropertyResult.Name, parentFileType.ToString(), true, TraceEventType.Information, string.Empty); // The information trace is severity type
                         resultProperties.Add(prop);
                     }
@@ -399,7 +400,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
             catch (Exception ex)
             {
                 // A failure here still reports the result as cacheable.
-                return fileOperationProviderTypesFactory.CreateGetReferencesResult(exception: ex, isCacheable: true);
+                return fileOperationProviderTypesFactory.CreateGetReferencesResult(null, null, exception: ex, isCacheable: true);
             }
 
             bool isCacheable = GetIsCachableFlagForResult(file, references);
@@ -459,7 +460,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                     .Where(reference => Path.HasExtension(reference.Path))
                     .ToList();
                 var areRefsCached = refsCached.Any();
-                var isAllReferencesExistsUnderRoot = file.IsAllReferencesExistsUnderRoot(refsCached);
+                var isAllReferencesExistsUnderRoot = ProviderLoaderExtension.IsAllReferencesExistsUnderRoot(file, refsCached);
                 // If nothing passes the filter, there is nothing to verify, so the result is
                 // cacheable.
                 var isCacheable = !areRefsCached || isAllReferencesExistsUnderRoot;
@@ -514,7 +515,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                 i.Path,
                                 UpdateSupport.True
                             ),
-                            FileState.success
+                            FileState.Updated, string.Empty, null
                         )
                     )
                     .ToList();
@@ -541,12 +542,12 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                     ExceptionUtils.GetNonNullOrThrow(tempFileInfo, "tempLocParentFileInfo", nameof(UpdateReferences));
                     // Load the copy of the original parent dwg file into ACAD and get the dependencies
                     dependents = fileReferenceManager.GetAutoCADFileDependencies(tempFileInfo.FullName, GetDependencySettings(),
-                        ref hasLockedReferences, ref parentFile, ref parentType, false, GetFileReferenceServiceConfig());
+                        ref hasLockedReferences, ref parentFile, ref parentType, false, false, GetFileReferenceServiceConfig());
 
                     // if we're looking at civil drawings, we need to check if we should allow for updating support...
                     var updateSupport = true;
 
-                    if (parentType == DwgFileType.Civil3D)
+                    if (parentType == DwgFileType.Civil3d)
                     {
                         updateSupport = GetCivil3DVersion(file.FileName).Equals(GetCurrentVersion());
                     }
@@ -590,7 +591,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                 // If plugin path is the same as cloud path, we need to pull it back and count it as a success even through the plugin cant really change it.
                                 if (depeninted.GetSourcePath().Equals(refRef.Path, StringComparison.InvariantCultureIgnoreCase))
                                 {
-                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(refRef, FileState.unchanged, Resource.AcadFileRefSvc_EquivalentUpdatePath));
+                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(refRef, FileState.NoUpdateNeeded, Resource.AcadFileRefSvc_EquivalentUpdatePath, null));
                                 } 
                                 else
                                 {
@@ -608,7 +609,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                         {
                             Autodesk.Common.Exceptions.ExceptionUtils.GetNonNullOrThrow(tempFileInfo, "tempLocParentFileInfo", nameof(UpdateReferences));
                             parentFile.SetDestinationPath(tempFileInfo.FullName);
-                            var updateValuesDict = fileReferenceManager.UpdateAutoCADFileDependencies(ref parentFile, options.ToArray(), GetFileReferenceServiceConfig())
+                            var updateValuesDict = fileReferenceManager.UpdateAutoCADFileDependencies(ref parentFile, options.ToArray(), false, GetFileReferenceServiceConfig())
                                 .ToDictionary(x => x.GetRefId());
                             // A reference with no matching response from the engine is counted as
                             // success.
@@ -616,11 +617,11 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                             {
                                 if (updateValuesDict.TryGetValue(pair.Key, out var response) && response != null)
                                 {
-                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(pair.Value, response.GetFileState(), response.GetErrorMsg()));
+                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(pair.Value, (FileState)response.GetFileState(), response.GetErrorMsg(), null));
                                 }
                                 else
                                 {
-                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(pair.Value, FileState.success, string.Empty));
+                                    updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(pair.Value, FileState.Updated, string.Empty, null));
                                 }
                             }
                         }
@@ -683,7 +684,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                                     var invFileState = invUpdate.Status;
                                     // Notes whether at least one Inventor reference was updated
                                     // successfully.
-                                    if (!someFilesUpdated && invFileState == FileState.success)
+                                    if (!someFilesUpdated && invFileState == FileState.Updated)
                                     {
                                         someFilesUpdated = true;
                                     }

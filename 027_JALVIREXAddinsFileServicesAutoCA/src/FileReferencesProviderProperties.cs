@@ -42,7 +42,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                 throw new ArgumentNullException("typesFactory");
                 
             IProviderProperty providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.SearchPaths, new Guid("{2FD94B7B-0932-4F7A-8E41-D46FE1E0E1FE}"),
-                PropertyDataType.String, Resource.AcadPropDesc_SearchPaths, true, false);
+                PropertyDataType.String, Resource.AcadPropDesc_SearchPaths, true, false, string.Empty, string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             // The only option whose default comes from configuration, read once here when the
@@ -52,29 +52,29 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.UserRegistryProductKey, new Guid("{54197333-5287-48DB-A6E7-54B9069D710D}"),
-                PropertyDataType.String, Resource.AcadPropDesc_UserRegistryProductKey, true, false);
+                PropertyDataType.String, Resource.AcadPropDesc_UserRegistryProductKey, true, false, string.Empty, string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             // Combobox options default to the text "False" and must stay parseable as booleans by
             // whoever reads them.
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.IncludeFontFiles, new Guid("{F9633EA0-C186-443A-91B9-BA14D3AC9305}"),
-                PropertyDataType.String, Resource.AcadPropDesc_IncludeFontFiles, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_IncludeFontFiles, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.IncludePlotFiles, new Guid("{7E0D8C17-8498-4288-9010-FB122FE2BDA9}"),
-                PropertyDataType.String, Resource.AcadPropDesc_IncludePlotFiles, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_IncludePlotFiles, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.IncludePhotoMetricFiles, new Guid("{22E805D8-9BCE-4CB9-938F-A664075B6A0F}"),
-                PropertyDataType.String, Resource.AcadPropDesc_IncludePhotometricFiles, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_IncludePhotometricFiles, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.IncludeMaterialTextureFiles, new Guid("{04BFCA56-16FE-4E8C-ACCB-5E907877ED82}"),
-                PropertyDataType.String, Resource.AcadPropDesc_IncludeMaterialTextureFiles, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_IncludeMaterialTextureFiles, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.IncludeReferenceMetadata, new Guid("{01437F38-EC37-4EFC-8D8A-17C53AEDF76A}"),
-                PropertyDataType.String, Resource.AcadPropDesc_IncludeReferenceMetadata, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_IncludeReferenceMetadata, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             // Unlike the others, this passes true for the second flag and defaults to "True", and
@@ -85,11 +85,11 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.UseStoredPaths, new Guid("{DEB20C6A-4559-4258-A2A6-23DFBE1B8C7A}"),
-                PropertyDataType.String, Resource.AcadPropDesc_UseStoredPaths, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_UseStoredPaths, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
             providerProperty = typesFactory.CreateProviderProperty(DbxPropertyNames.EnableXrefDumper, new Guid("{AF72F871-F959-4140-B6DA-F3429E4F6F95}"),
-                PropertyDataType.String, Resource.AcadPropDesc_EnableXrefDumper, true, false, "False");
+                PropertyDataType.String, Resource.AcadPropDesc_EnableXrefDumper, true, false, "False", string.Empty, PropertyDataType.String, false);
             _providerProperties.Add(providerProperty);
 
         }

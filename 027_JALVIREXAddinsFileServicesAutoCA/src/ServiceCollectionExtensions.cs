@@ -1,4 +1,5 @@
 using JALVIREX.Addins.FileServices.AutoCAD.Util;
+using JALVIREX.Providers.Contracts;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace JALVIREX.Addins.FileServices.AutoCAD

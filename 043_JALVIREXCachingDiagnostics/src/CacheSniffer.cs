@@ -90,7 +90,7 @@ namespace JALVIREX.Caching.Diagnostics
                 {
                     var metadata = ((GetReferencesResultCacheItem)item.Value).CopyToMetadata(item.Key);
                     // A listed entry has no recorded last action, so it is reported as added.
-                    metadata.LastCacheAction = CacheActions.AddItem;
+                    metadata.LastCacheAction = CacheActions.Added;
                     list.Add(metadata);
                 }
 
@@ -180,7 +180,7 @@ namespace JALVIREX.Caching.Diagnostics
             switch (cacheName)
             {
                 case FrameworkCacheNames.CodeReference:
-                    return FrameworkCacheTypes.MemoryCache;
+                    return FrameworkCacheTypes.FileReferencesCache;
                 default:
                     throw new InvalidOperationException(Resource.InvalidCacheName);
             }

@@ -96,7 +96,7 @@ namespace JALVIREX.Caching.Diagnostics
                     // Metadata is built per listener so one listener changing it cannot affect
                     // what the next receives.
                     var metadata = e.Data.CopyToMetadata(e.CacheyKey);
-                    metadata.LastCacheAction = CacheActions.Fetch;
+                    metadata.LastCacheAction = CacheActions.Fetched;
 
                     listener.OnItemFetched(metadata);
                 }
@@ -112,7 +112,7 @@ namespace JALVIREX.Caching.Diagnostics
                 foreach (var listener in listeners)
                 {
                     var metadata = e.Data.CopyToMetadata(e.CacheyKey);
-                    metadata.LastCacheAction = CacheActions.AddItem;
+                    metadata.LastCacheAction = CacheActions.Added;
 
                     listener.OnItemAdded(metadata);
                 }

@@ -43,7 +43,6 @@ using Melvitia.RemoteFileSystem.Contracts.Currency;
 using Melvitia.RemoteFileSystem.Contracts.Properties.Metadata;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using Melvitia.RemoteFileSystem.Forma.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.RemoteFileSystem.Contracts.Exceptions;
 
 using Newtonsoft.Json.Linq;
@@ -59,6 +58,7 @@ using NamingStandardRuleConfiguration = Melvitia.Common.Contracts.FileSystem.Com
 using Newtonsoft.Json;
 using Melvitia.RemoteFileSystem.Forma.ActivityService;
 using Melvitia.RemoteFileSystem.Forma.Configuration;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 namespace Melvitia.RemoteFileSystem.Forma
 {
     internal sealed class RemoteFileSystem : IRemoteFileSystem, ILargeListItemSearch

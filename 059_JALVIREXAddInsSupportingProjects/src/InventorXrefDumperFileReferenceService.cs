@@ -42,7 +42,7 @@ internal sealed class InventorXrefDumperFileReferenceService : IInventorXrefDump
                 refId: $"SYN_INV:IDW:{reference.RefId}",
                 path: reference.Path,
                 storedPath: reference.StoredPath,
-                updateSupport: JALVIREX.AddIns.Contracts.UpdateSupport.True,
+                updateSupportType: JALVIREX.AddIns.Contracts.UpdateSupport.True,
                 metadata: reference.Metadata)), result.ResultProperties);
             return referencesAndProperties;
         }

@@ -27,6 +27,7 @@ public static class ServiceCollectionExtensions
 
         services.AddSingleton<IXrefTypeFilter, CompositeXrefTypeFilter>();
         services.AddSingleton<IXrefFileReferenceFactory, XrefFileReferenceFactory>();
+        services.AddSingleton<JALVIREX.DbxUtils.Contracts.IPathEnvironmentScope, PathEnvironmentScope>();
         services.AddSingleton<IInventorXrefDumperFileReferenceService, InventorXrefDumperFileReferenceService>();
         services.AddSingleton<IXrefDumperFileReferenceProvider, AutoCADXrefDumperFileReferenceProvider>();
 

@@ -52,7 +52,7 @@ internal sealed class XrefFileReferenceFactory : IXrefFileReferenceFactory
         return _typesFactory.CreateFileReference(refId: refId,
             path: path,
             storedPath: path,
-            updateSupport: updateSupport ? JALVIREX.AddIns.Contracts.UpdateSupport.True : JALVIREX.AddIns.Contracts.UpdateSupport.False,
+            updateSupportType: updateSupport ? JALVIREX.AddIns.Contracts.UpdateSupport.True : JALVIREX.AddIns.Contracts.UpdateSupport.False,
             metadata: metadata);
     }
 }

@@ -10,7 +10,6 @@ namespace Melvitia.VirtualFileSystem.Shell
     using callback.ZenteVan;
     using callback.ShellBoost.Core;
 
-    using Melvitia.Common.Shell;
     using Melvitia.Common.Utilities;
     using Melvitia.NamespaceExtension.Contracts;
 

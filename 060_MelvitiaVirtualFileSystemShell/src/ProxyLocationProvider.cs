@@ -5,7 +5,6 @@ namespace Melvitia.VirtualFileSystem.Shell
     using Autodesk.Common.Logging;
     using Autodesk.Extensions;
 
-    using Melvitia.Common.Shell;
     using Melvitia.NamespaceExtension.Contracts;
 
     /// <summary>

@@ -5,6 +5,7 @@ using Melvitia.VirtualFileSystem.Shell.ShellProperties;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using callback.ShellBoost.Core.WindowsPropertySystem;
 using System.IO;
+using Autodesk.Common.IO;
 
 namespace Melvitia.VirtualFileSystem.Shell
 {

@@ -4,7 +4,6 @@ using callback.ShellBoost.Core;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Shell;
 using Melvitia.Common.Utilities;
 using Melvitia.NamespaceExtension.Contracts;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;

@@ -1,4 +1,5 @@
 using System;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.RemoteFileSystem.AccDocs
 {

@@ -40,6 +40,7 @@ using Newtonsoft.Json.Linq;
 using Forge_Dm_Client = Autodesk.Forge.Dm.Client;
 using FolderNamingStandardLocal = Melvitia.Common.Contracts.FileSystem.Common.FolderNamingStandard;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.RemoteFileSystem.AccDocs
 {

@@ -1,5 +1,4 @@
 using System;
-using SolidWorks.Interop.swconst;
 using CaldeLio.SWDMProvider.Enums;
 using SolidWorks.Interop.swdocumentmgr;
 using System.Collections.Generic;

@@ -22,6 +22,7 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using Melvitia.VirtualFileSystem.Contracts.Notifications;
 using Nito.AsyncEx;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
+using IFileSystemUtils = Melvitia.Common.Utilities.Interfaces.IFileSystemUtils;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

@@ -1,6 +1,7 @@
 using System.Diagnostics.CodeAnalysis;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
+using Melvitia.Common.Contracts.FileSystem.Common;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi;
 

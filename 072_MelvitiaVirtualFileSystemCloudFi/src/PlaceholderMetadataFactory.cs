@@ -3,6 +3,7 @@ using CloudFileApi;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.RemoteFileSystem.Contracts;
 using System;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi
 {

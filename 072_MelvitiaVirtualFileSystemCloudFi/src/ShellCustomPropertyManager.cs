@@ -7,7 +7,6 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
     using CloudFileApi;
     using Melvitia.Common.Contracts.FileSystem.Common;
     using Melvitia.Common.Contracts.Interfaces;
-    using Melvitia.Common.Interfaces;
     using Melvitia.Common.Utilities.ExtensionMethods;
     using Melvitia.Common.Windows;
     using Melvitia.Contracts.FileSystem.Common;

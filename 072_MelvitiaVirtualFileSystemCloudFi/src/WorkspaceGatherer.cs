@@ -18,6 +18,7 @@ using Vanara.Extensions;
 using Vanara.PInvoke;
 using static Vanara.PInvoke.CldApi;
 using static Vanara.PInvoke.Kernel32;
+using ExpectedException = Melvitia.Common.Contracts.Interfaces.ExpectedException;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi;
 

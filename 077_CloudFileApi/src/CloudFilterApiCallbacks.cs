@@ -10,8 +10,6 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Windows;
-using Melvitia.Common.Windows.ExtensionMethods;
-using Melvitia.Automation.Notifications.Utils;
 using System.Reflection;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.VirtualFileSystem.Contracts;

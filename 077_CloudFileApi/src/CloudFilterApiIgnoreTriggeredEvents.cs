@@ -11,6 +11,7 @@ namespace CloudFileApi
     using Vanara.PInvoke;
     using VanaraCldApi = Vanara.PInvoke.CldApi;
     using VanaraKernel32 = Vanara.PInvoke.Kernel32;
+    using Autodesk.Common.IO;
 
     /// <summary>
     /// Forwards every call to the wrapped API. Calls that change a file first register skip events,

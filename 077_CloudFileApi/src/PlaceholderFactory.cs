@@ -4,7 +4,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Automation.Notifications;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Tasks;

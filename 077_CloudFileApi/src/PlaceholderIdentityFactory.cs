@@ -1,3 +1,5 @@
+using Melvitia.Common.Contracts.FileSystem.Common;
+
 namespace CloudFileApi
 {
     /// <summary>

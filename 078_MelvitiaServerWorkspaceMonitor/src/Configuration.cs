@@ -1,4 +1,3 @@
-using CASUtilities = Melvitia.Common.Utilities.CoreFramework.Utilities;
 using ConfigurationExeConfigurationManager = Melvitia.Common.Utilities.Configuration.ExeConfigurationManager;
 using Win32RegistryUtils = Melvitia.Common.Utilities.Win32.RegistryUtils;
 using System;

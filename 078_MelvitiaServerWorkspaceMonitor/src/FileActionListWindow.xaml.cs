@@ -1,4 +1,3 @@
-using CASUtilities = Melvitia.Common.Utilities.CoreFramework.Utilities;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

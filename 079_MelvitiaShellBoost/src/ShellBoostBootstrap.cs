@@ -5,13 +5,12 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using Melvitia.Common.Shell;
-using Melvitia.Common.Shell.Interfaces;
 using Melvitia.Common.Utilities.Interfaces;
 using Autodesk.Extensions;
 using ShellBoost.Core;
 using ShellBoost.Core.Utilities;
 using ShellBoost.Core.WindowsShell;
+using IDriveMounter = Melvitia.Common.Contracts.Shell.Interfaces.IDriveMounter;
 
 namespace Melvitia.ShellBoost
 {

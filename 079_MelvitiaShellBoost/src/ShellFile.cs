@@ -7,6 +7,7 @@ using Melvitia.Common.Contracts.Shell.Interfaces;
 using Melvitia.ShellBoost.Utilities;
 using ShellBoost.Core;
 using ShellBoost.Core.WindowsPropertySystem;
+using Autodesk.Common.IO;
 
 namespace Melvitia.ShellBoost
 {

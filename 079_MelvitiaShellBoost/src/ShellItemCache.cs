@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.InteropServices.ComTypes;
 using Autodesk.Common;
 using Autodesk.Common.Collections;
-using Autodesk.Common.Collections.Concurrent;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 

@@ -7,7 +7,6 @@ using Autodesk.Common.Collections;
 using Autodesk.Common.Logging;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using Melvitia.Common.Files;
 using Melvitia.Common.Utilities.Shell;
 
 using ShellBoost.Core;

@@ -9,8 +9,6 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 
-using Melvitia.Common.Shell;
-using Melvitia.Common.Shell.Interfaces;
 
 using ShellBoost.Core;
 using ShellBoost.Core.Client;

@@ -4,8 +4,6 @@ using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
-using Melvitia.Common.Shell;
-using Melvitia.Common.Shell.Interfaces;
 
 namespace Melvitia.ShellBoost
 {

@@ -10,13 +10,11 @@ using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Common.Windows.Security;
-using Autodesk.Common.Windows.Shell;
 using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Shell;
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using Melvitia.Common.Shell;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.Interfaces;
 using Melvitia.ShellBoost.Interfaces;

@@ -1,6 +1,7 @@
 using Autodesk.Extensions;
 using Melvitia.RemoteFileSystem.Contracts;
 using System;
+using Melvitia.Common.Utilities.DependencyInjection;
 
 namespace Melvitia.Core
 {

@@ -47,6 +47,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Microsoft.Extensions.DependencyInjection;
 using SyncEngine;
 using SyncEngine.Model;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Core
 {

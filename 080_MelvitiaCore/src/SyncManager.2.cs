@@ -14,7 +14,6 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Storage;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.FileSystemProperties;

@@ -26,6 +26,7 @@ using MediatR;
 using SyncEngine;
 using SyncEngine.Exceptions;
 using SyncEngine.Model;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.Core
 {

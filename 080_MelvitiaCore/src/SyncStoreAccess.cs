@@ -14,7 +14,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Core.Exceptions;
 using Melvitia.Core.Utils;
 using Melvitia.FileSystem.Common.Contracts;

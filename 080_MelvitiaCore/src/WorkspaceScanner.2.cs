@@ -1,4 +1,3 @@
-using Autodesk.Common.Caching;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
@@ -14,10 +13,8 @@ using Melvitia.Core.Contracts.EventArgs;
 using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.Utilities;
 using Melvitia.FileSystem.Common.Contracts;
-using Melvitia.FileSystem.Common.Contracts.Diagnostics;
 using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using Melvitia.VirtualFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.Contracts.WorkspaceScans;
 using System;
 using System.Collections.Generic;
 using System.Collections.Immutable;

@@ -1,6 +1,5 @@
 using System.Security.Cryptography;
 using Autodesk.Algorithms.Graphs;
-using Autodesk.Common.Data;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;

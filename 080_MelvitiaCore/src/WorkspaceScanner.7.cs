@@ -15,8 +15,6 @@ using Autodesk.Extensions;
 using Melvitia.Backup.Contracts;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Exceptions;
-using Melvitia.Common.Utilities.Crypto;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.Common.Utilities.Security;
 using Melvitia.Core.FileWatcher;

@@ -7,7 +7,6 @@ using Autodesk.Common;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Extensions.Collections;
-using Melvitia.Common.Utilities.Stopwatches;
 using Melvitia.FileSystem.Common.Contracts;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Common.Exceptions;
-using Autodesk.Common.Textual;
-using Autodesk.Common.Utils.Objects;
 using Autodesk.Extensions;
 using Autodesk.Algorithms.Graphs;
 using Melvitia.Common.Utilities;

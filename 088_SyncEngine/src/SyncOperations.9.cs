@@ -1,5 +1,4 @@
 using Melvitia.Common.Contracts;
-using Melvitia.Common.Utilities.NetStandard;
 using Melvitia.FileSystem.Common.Contracts;
 using Newtonsoft.Json.Linq;
 using SyncEngine.Model;

@@ -1074,7 +1074,7 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
             Trace.WriteLine(status.Status + " = " + status.Information);
 
             var sb = new System.Text.StringBuilder();
-            if (status.Status == InitializationStatus.Completed)
+            if (status.Status == InitializationStatus.Warning)
             {
                 if (status.WarningExceptions != null)
                 {

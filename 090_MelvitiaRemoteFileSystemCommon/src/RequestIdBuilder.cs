@@ -3,6 +3,7 @@ using System.Diagnostics.CodeAnalysis;
 using System.Text.RegularExpressions;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Autodesk.Extensions;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.RemoteFileSystem.Common
 {

@@ -1,6 +1,8 @@
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.Common.Contracts.Storage;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.RemoteFileSystem.Common
 {

@@ -1,6 +1,7 @@
 using System;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.RemoteFileSystem.Contracts;
+using Melvitia.Common.Contracts.Storage;
 
 namespace Melvitia.RemoteFileSystem.Common
 {

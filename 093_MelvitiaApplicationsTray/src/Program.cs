@@ -20,6 +20,7 @@ using Microsoft.Extensions.DependencyInjection;
 using OpenTelemetry;
 using OpenTelemetry.Metrics;
 using OpenTelemetry.Trace;
+using Melvitia.Common.Utilities.DependencyInjection;
 
 namespace Melvitia.Applications.Tray;
 

@@ -8,7 +8,6 @@ using System.ServiceModel.Description;
 using System.Threading;
 using System.Threading.Tasks;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Diagnostics;
 using Melvitia.Server.Core.Utils;
 using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Server.Services.DesktopConnectorService;

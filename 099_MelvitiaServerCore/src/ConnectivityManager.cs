@@ -23,6 +23,8 @@ using Melvitia.Server.Core.Utils;
 using Melvitia.Server.WorkspaceMonitor;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 
 namespace Melvitia.Server.Core {
 

@@ -11,6 +11,7 @@ using Melvitia.Common.Utilities.Process;
 using Melvitia.Server.Core.Caches;
 using Melvitia.Server.Core.Utils;
 using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ExecutionContext;
+using ILogger = Autodesk.Common.Logging.ILogger;
 
 namespace Melvitia.Server.Core
 {

@@ -14,6 +14,7 @@ using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
+using ILogger = Autodesk.Common.Logging.ILogger;
 
 
 namespace Melvitia.Server.Core

@@ -10,5 +10,11 @@ namespace DBXEngineWrapper
             NativeModule.TerminateHostApp();
             NativeModule.UninitializeHostApp();
         }
+
+        public void InitializeHostApp(string searchPaths, string machineRegistryProductKey, string userRegistryProductKey) =>
+            NativeModule.InitializeHostApp(searchPaths, machineRegistryProductKey, userRegistryProductKey);
+
+        public void UpdateHostAppParam(string searchPaths, string machineRegistryProductKey, string userRegistryProductKey) =>
+            NativeModule.UpdateHostAppParam(searchPaths, machineRegistryProductKey, userRegistryProductKey);
     }
 }

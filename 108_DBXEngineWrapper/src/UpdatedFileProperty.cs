@@ -1,4 +1,4 @@
-using Common.ManagedUtils;
+using PropertyUtil = Common.ManagedUtils.PropertyUtil;
 using DBXEngineWrapper;
 
 #nullable disable

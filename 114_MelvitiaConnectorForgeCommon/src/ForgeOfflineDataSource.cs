@@ -1,6 +1,5 @@
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
-using Autodesk.Common.Views.Strings;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;

@@ -27,6 +27,7 @@ using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.Execut
 // Ensure internal Forge code cannot create DesktopConnector (CoreDesktopConnector) items.
 // We should only create DataSourceApi items here for consistency and understandability of our code.
 using Item = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Item;
+using Melvitia.Common.Utilities.Win32;
 namespace Melvitia.Connector.Forge.Common
 {
     public static class ItemFactory

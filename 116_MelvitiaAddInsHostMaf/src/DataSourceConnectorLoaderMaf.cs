@@ -4,7 +4,6 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using Autodesk.Common.AddIns;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;

@@ -3,7 +3,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Net;
-using Melvitia.Common.Utilities.NetStandard;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -82,10 +81,10 @@ namespace Melvitia.AddIns.Host.Maf
         /// Only Offline maps to Offline; every other state, including values added later, is
         /// reported as Online.
         /// </summary>
-        internal static Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState ToHostViews(this Melvitia.Common.Contracts.Currency.ConnectivityState connectivityState)
+        internal static Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState ToHostViews(this Melvitia.Common.Utilities.Net.ConnectivityState connectivityState)
         {
             var result = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Online;
-            if (connectivityState == Melvitia.Common.Contracts.Currency.ConnectivityState.Offline)
+            if (connectivityState == Melvitia.Common.Utilities.Net.ConnectivityState.Offline)
             {
                 result = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Offline;
             }

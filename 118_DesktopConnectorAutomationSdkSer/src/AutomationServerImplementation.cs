@@ -15,7 +15,6 @@ using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.FeatureFlags;
 using Melvitia.Core;

@@ -1,5 +1,6 @@
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Autodesk.Extensions;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.RemoteFileSystem.L2FS
 {

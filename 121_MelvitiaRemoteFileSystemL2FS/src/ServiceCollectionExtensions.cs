@@ -13,6 +13,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
     using Microsoft.Extensions.Options;
     using System;
     using System.Linq;
+    using Melvitia.Common.Contracts.FileSystem.Common;
 
     /// <summary>
     /// ServiceCollection extensions.

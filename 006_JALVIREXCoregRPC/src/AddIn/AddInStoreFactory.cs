@@ -1,3 +1,4 @@
+using Autodesk.Common.IO;
 using JALVIREX.Common.Contracts.AddIns;
 using JALVIREX.Common.Contracts.DotNetSystem;
 using gRPCDotNetNamedPipes.Contracts;

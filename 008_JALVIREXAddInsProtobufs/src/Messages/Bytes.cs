@@ -12,5 +12,6 @@ namespace JALVIREX.AddIns.Protobufs
     public sealed partial class Bytes
     {
         public Bytes(byte[] value) : this() { Value = value == null ? ByteString.Empty : ByteString.CopyFrom(value); }
+        public byte[] ToByteArray() => Value.ToByteArray();
     }
 }

@@ -28,7 +28,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD.Util
             if (!File.Exists(filePath))
             {
                 _logging.LogMessage($"Trying to check non-existent file {filePath} in PostFileOpConditionChecker",
-                                              methodName: nameof(FileExists));
+                                              memberName: nameof(FileExists));
                 return false;
             }
             return true;
@@ -66,8 +66,8 @@ namespace JALVIREX.Addins.FileServices.AutoCAD.Util
                             }
                         };
                         _logging.LogWarning($"The file {filePath} is currently in-use by {process.ProcessName} (PID {process.Id})",
-                            methodName: nameof(LogProcessesUsingFile),
-                            callingContextParameterDefinitions: parameters);
+                            memberName: nameof(LogProcessesUsingFile),
+                            properties: parameters);
                     }
                 }
                 catch (Exception e)
@@ -78,7 +78,7 @@ namespace JALVIREX.Addins.FileServices.AutoCAD.Util
                         {"File", filePath }
                     };
                     _logging.LogException(e,
-                        callingContextParameterDefinitions: parameters, methodName: nameof(LogProcessesUsingFile));
+                        properties: parameters, memberName: nameof(LogProcessesUsingFile));
                 }
             }
         }

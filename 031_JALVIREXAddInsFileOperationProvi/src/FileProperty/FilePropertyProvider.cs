@@ -49,7 +49,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileProperty
         var providerPropertyResults = new List<IProviderPropertyResult>();
         
         return this._fileOperationProviderTypesFactory.CreateGetFilePropertiesResult(fileProperties.ToArray(),
-          providerPropertyResults.ToArray(), ProcessedStatus.Processed);
+          providerPropertyResults.ToArray(), ProcessedStatus.Processed, null);
       }
       catch (Exception e)
       {

@@ -1,6 +1,7 @@
 namespace InformationService {
     using System.Diagnostics;
     using System.Runtime.Serialization;
+    using Melvitia.Common.Contracts.Interfaces;
     
     /// <summary>
     /// AutodeskDriveServiceInformation Data Structure

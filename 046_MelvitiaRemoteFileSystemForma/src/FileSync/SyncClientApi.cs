@@ -17,6 +17,7 @@ using System.Net.Http;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
+using Melvitia.Common.Contracts.Interfaces;
 
 namespace Melvitia.RemoteFileSystem.Forma.FileSync
 {

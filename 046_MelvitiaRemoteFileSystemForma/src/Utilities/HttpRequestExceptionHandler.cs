@@ -16,6 +16,7 @@ using Melvitia.Common.Utilities.Resource;
 using Melvitia.Http;
 using Polly.CircuitBreaker;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
+using Melvitia.Common.Contracts.Interfaces;
 
 namespace Melvitia.RemoteFileSystem.Forma.Utilities
 {

@@ -1641,7 +1641,7 @@ namespace JALVIREX.Core.Internal
         {
             // The timer is started in the constructor, so ticks before initialization finishes are
             // ignored.
-            if ((InitializationStatus != InitializationStatus.Initialized) && (InitializationStatus != InitializationStatus.InitializedWithWarning))
+            if ((InitializationStatus != InitializationStatus.Success) && (InitializationStatus != InitializationStatus.Warning))
             {
                 return;
             }

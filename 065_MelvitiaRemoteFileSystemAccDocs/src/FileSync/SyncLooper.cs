@@ -10,6 +10,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.Exceptions;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.RemoteFileSystem.AccDocs.FileSync
 {

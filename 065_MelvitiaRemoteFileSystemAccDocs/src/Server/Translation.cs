@@ -10,6 +10,7 @@ using Autodesk.Forge.Model.Derivative.Client.Bubble;
 using Autodesk.Http;
 using Melvitia.Common.Contracts.Currency;
 using Autodesk.Extensions.Conversion;
+using Melvitia.FileSystem.Common.Contracts.Currency;
 
 namespace Melvitia.RemoteFileSystem.AccDocs.Server
 {

@@ -10,7 +10,6 @@ using Autodesk.Common;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.Logging;
 using Autodesk.Common.IO;
-using Autodesk.Common.Runtime.Serialization;
 using Autodesk.Common.Windows.Utils;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Properties;

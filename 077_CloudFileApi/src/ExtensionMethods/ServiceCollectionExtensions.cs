@@ -8,6 +8,8 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Windows;
 using Melvitia.VirtualFileSystem.Contracts;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.Automation.Notifications;
+using Melvitia.Common.Contracts.Currency;
 
 namespace CloudFileApi.ExtensionMethods
 {

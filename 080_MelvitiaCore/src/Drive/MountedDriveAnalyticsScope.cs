@@ -5,6 +5,7 @@ using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Core.Drive.Menus;
 using Melvitia.Core.SubscriptionManager.Analytics;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.VirtualFileSystem.Contracts;
 
 namespace Melvitia.Core.Drive
 {

@@ -4,6 +4,7 @@ using Autodesk.Common.Exceptions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Core.Migrations;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.VirtualFileSystem.Contracts;
 
 namespace Melvitia.Core.Drive
 {

@@ -16,7 +16,6 @@ using System.Globalization;
 using System.Collections;
 using System.IO;
 using System.Runtime.CompilerServices;
-using Melvitia.Common.Utilities.Concurrent;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.ExtensionMethods;
 

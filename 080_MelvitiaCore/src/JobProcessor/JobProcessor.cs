@@ -1,7 +1,6 @@
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.Exceptions;

@@ -1,5 +1,4 @@
 using Autodesk.Common.Logging;
-using Autodesk.Common.Logging.Primitives;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Contracts.Storage;

@@ -12,7 +12,6 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Core.Drive;
 using Melvitia.Core.JobCommands;

@@ -10,7 +10,6 @@ using System.Threading.Tasks;
 
 using Autodesk.Algorithms.Graphs;
 using Autodesk.Common;
-using Autodesk.Common.Diagnostics;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
@@ -21,7 +20,6 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.ConflictManagement.ConflictResolutions;
 using Melvitia.Core.ExtensionMethods;

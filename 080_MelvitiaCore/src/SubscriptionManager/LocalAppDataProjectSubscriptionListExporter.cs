@@ -5,7 +5,6 @@ namespace Melvitia.Core.SubscriptionManager
     using System.Threading.Tasks;
     using Autodesk.Common.Logging;
     using Melvitia.Common.Contracts.Interfaces;
-    using Melvitia.Common.Utilities.Helpers;
     using Melvitia.Core.ExtensionMethods;
     using Melvitia.Core.ProjectManager;
     using Melvitia.RemoteFileSystem.Contracts;

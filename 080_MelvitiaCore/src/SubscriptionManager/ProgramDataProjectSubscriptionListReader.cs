@@ -4,7 +4,6 @@ namespace Melvitia.Core.SubscriptionManager
     using System.IO;
     using Autodesk.Common.Logging;
     using Melvitia.Common.Contracts.Interfaces;
-    using Melvitia.Common.Utilities.Helpers;
     using Melvitia.RemoteFileSystem.Contracts;
     using Newtonsoft.Json;
 

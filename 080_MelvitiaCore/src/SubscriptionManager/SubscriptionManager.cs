@@ -1,3 +1,9 @@
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.FileSystem.Virtual;
+using Melvitia.Common.Contracts.Storage;
+using Melvitia.Common.Utilities.Synchronization;
+using Melvitia.Common.Utilities.Exceptions;
+
 namespace Melvitia.Core.SubscriptionManager;
 
 internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISubscriptionManager, IReadOnlySubscriptionManager, IRemoteSubscriptionActions

@@ -15,6 +15,7 @@ using Melvitia.Common.Utilities.Controls;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Server.Core.Utils;
 using DesktopConnector.Applications.Tray.Utilities;
+using Melvitia.Common.Utilities;
 
 namespace Melvitia.Applications.Tray.Dialogs
 {

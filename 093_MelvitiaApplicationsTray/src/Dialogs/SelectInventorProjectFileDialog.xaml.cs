@@ -2,7 +2,6 @@ using System;
 using System.ComponentModel;
 using System.IO;
 using System.Windows;
-using Autodesk.Common.ExtensionMethods;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Utilities;
 using Microsoft.Win32;

@@ -2,6 +2,7 @@ using System;
 using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Server.Core;
+using IInteractive = Melvitia.Common.Contracts.Interfaces.IInteractive;
 
 namespace Melvitia.Applications.Tray.Implementations
 {

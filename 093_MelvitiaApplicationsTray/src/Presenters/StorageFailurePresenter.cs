@@ -8,7 +8,6 @@ using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Branding.Properties;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Contracts.Storage;
-using Melvitia.Common.Logging.DiagnosticLogs;
 using Melvitia.Common.Utilities;
 
 namespace Melvitia.Applications.Tray.Presenters

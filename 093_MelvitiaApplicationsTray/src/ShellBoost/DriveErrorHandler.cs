@@ -4,7 +4,6 @@ using System.IO;
 using System.Runtime.InteropServices;
 using System.Text;
 using System.Windows;
-using Autodesk.Common.Win32;
 using Autodesk.Common.Windows;
 using Autodesk.Common.Windows.Win32;
 using Autodesk.Common.Windows.Win32.NativeMethods;
@@ -18,6 +17,7 @@ using Autodesk.Extensions;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Utilities;
 using Melvitia.FileSystem.Common.Contracts.Notifications;
+using IInteractive = Melvitia.Common.Contracts.Interfaces.IInteractive;
 
 namespace Melvitia.Applications.Tray.ShellBoost
 {

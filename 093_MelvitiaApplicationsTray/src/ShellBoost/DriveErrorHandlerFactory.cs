@@ -6,6 +6,7 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Server.Core;
 using Melvitia.VirtualFileSystem.Contracts;
+using IInteractive = Melvitia.Common.Contracts.Interfaces.IInteractive;
 
 namespace Melvitia.Applications.Tray.ShellBoost
 {

@@ -10,7 +10,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Autodesk.Common.Exceptions;
 
-using Melvitia.Common.Analytics;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;

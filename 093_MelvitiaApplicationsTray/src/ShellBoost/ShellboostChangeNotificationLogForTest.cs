@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Win32;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.FileSystem.Common.Contracts;

@@ -3,7 +3,6 @@ namespace Melvitia.Applications.Tray.Utilities
     using System;
     using Autodesk.Extensions;
     using Melvitia.Applications.Tray.Updates;
-    using Melvitia.Common.Analytics.ADP;
     using Melvitia.Common.Contracts.Interfaces;
     using Melvitia.Common.Utilities.Interfaces;
     using Melvitia.Server.Core;

@@ -1,5 +1,6 @@
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
+using Melvitia.Common.Utilities.Net;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Server.Core.Service;
 

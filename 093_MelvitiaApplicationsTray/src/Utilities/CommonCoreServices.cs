@@ -50,7 +50,7 @@ namespace Melvitia.Applications.Tray.Utilities
                 case NotificationIcon.Warning:
                     iconTypeMapped = ToolTipIcon.Warning;
                     break;
-                case NotificationIcon.Information:
+                case NotificationIcon.Info:
                     iconTypeMapped = ToolTipIcon.Information;
                     break;
                 default:

@@ -1,6 +1,5 @@
 using Melvitia.Common.Contracts.Interfaces;
 using static Melvitia.Applications.Tray.Properties.Resources;
-using Melvitia.Common.Windows.DotNetFramework;
 
 namespace Melvitia.Applications.Tray.Utilities
 {

@@ -3,7 +3,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.Help;
 using Melvitia.Server.Core.Messaging;
-using Autodesk.Common.Windows.Input;
 using Melvitia.Applications.Tray.Commands;
 using System;
 using System.ComponentModel;

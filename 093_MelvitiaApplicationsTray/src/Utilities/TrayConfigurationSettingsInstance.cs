@@ -1,5 +1,4 @@
 using System;
-using Autodesk.Common.Parameters;
 using Autodesk.Extensions;
 using Autodesk.Common;
 using Melvitia.Applications.Tray;

@@ -6,7 +6,6 @@ using Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Applications.Tray.Updates;
 using Melvitia.Applications.Tray.Utilities.Logging;
-using Melvitia.Common.Analytics.ADP;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core.Jalvirex;
 using Melvitia.Server.Core.Utils;

@@ -1,5 +1,4 @@
 using Autodesk.Common;
-using Autodesk.Common.ExtensionMethods;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Wpf;
 using System;

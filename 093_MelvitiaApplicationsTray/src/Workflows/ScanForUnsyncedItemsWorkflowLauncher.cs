@@ -16,7 +16,6 @@ using Melvitia.DiagnosticLogs;
 using Melvitia.Server.Core.Interfaces;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.VirtualFileSystem.Contracts;
-using Melvitia.Common.Analytics;
 
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;

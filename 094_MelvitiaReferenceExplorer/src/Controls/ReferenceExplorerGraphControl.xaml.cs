@@ -10,6 +10,7 @@ namespace Melvitia.ReferenceExplorer.Controls
     using System.Windows.Controls;
     using System.Windows.Media;
     using System.Security;
+    using Melvitia.Common.Contracts.Interfaces;
 
     /// <summary>
     /// A visualization of a graph that the ReferenceExplorer uses to represent referenced files.

@@ -3,7 +3,6 @@ using System.Windows;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Wpf.Core;
 using Autodesk.Common.Exceptions;
 using Melvitia.ReferenceExplorer.Currency;
 using Melvitia.ReferenceExplorer.Interfaces;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Utilities.Algorithms;
 using yWorks.Graph.Styles;
 
 namespace Melvitia.ReferenceExplorer.yWorksGraph

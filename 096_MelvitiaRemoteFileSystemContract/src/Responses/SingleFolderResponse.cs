@@ -1,3 +1,5 @@
+using Melvitia.FileSystem.Common.Contracts;
+
 namespace Melvitia.RemoteFileSystem.Contracts.Responses
 {
     /// <summary>

@@ -18,7 +18,6 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common;
-using Autodesk.Common.AddIns;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
@@ -50,7 +49,6 @@ using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
 using static Melvitia.Server.Core.Utils.Logging;
-using Melvitia.VirtualFileSystem.Contracts.Facilities.CoreData;
 using DataSourceInstance = Melvitia.Server.Core.Configuration.DataSourceInstance;
 using IDataSourceInstance = Melvitia.Server.Core.Configuration.IDataSourceInstance;
 using DataSourceBridge = Melvitia.Server.Core.Configuration.DataSourceBridge;
@@ -62,6 +60,8 @@ using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.HostViews.V
 using FolderPath = Autodesk.Common.IO.FolderPath;
 using FilePath = Autodesk.Common.IO.FilePath;
 using File = System.IO.File;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.DataSourceHost
 {

@@ -7,10 +7,10 @@ namespace Melvitia.Server.Core.Drive
     using Autodesk.Common.IO;
     using Autodesk.Extensions;
     using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
-    using Melvitia.Common.ServiceLocator;
     using Melvitia.Server.Core.Drive.Interfaces;
     using Melvitia.Server.Core.Providers;
     using File = System.IO.File;
+    using RelativePath = Autodesk.Common.IO.RelativePath;
 
     /// <summary>
     /// Thin wrapper over one core provider that exposes it as a drive and raises an event after

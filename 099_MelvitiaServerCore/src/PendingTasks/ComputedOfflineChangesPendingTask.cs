@@ -1,6 +1,5 @@
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Melvitia.CommonPlatform.Utils.Logging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.PendingTasks.Util;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;

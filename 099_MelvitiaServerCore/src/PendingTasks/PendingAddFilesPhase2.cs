@@ -1,5 +1,4 @@
 using Autodesk.Common.IO;
-using Melvitia.CommonPlatform.Utils.Logging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.PendingTasks.Util;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;

@@ -27,6 +27,8 @@ using System.Threading.Tasks;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 using Melvitia.Common.Utilities;
 using System.Collections.Immutable;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

@@ -1,4 +1,3 @@
-using Autodesk.Common.ComponentModel;
 using Autodesk.Common.IO;
 
 using Melvitia.Server.Core.Providers;

@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Linq;
 using System.Runtime.Serialization;
 using Vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

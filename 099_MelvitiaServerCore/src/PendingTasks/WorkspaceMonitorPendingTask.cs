@@ -17,6 +17,7 @@ namespace Melvitia.Server.Core.PendingTasks
   using System.Linq;
   using System.Runtime.Serialization;
   using Vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
+  using RelativePath = Autodesk.Common.IO.RelativePath;
 
   /// <summary>
   /// The pending task used for files sync from the Workspace Monitor.

@@ -28,6 +28,7 @@ using System.Runtime.Serialization;
 using System.Threading.Tasks;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 using ProgressStyle = Melvitia.Server.Core.Providers.ProgressStyle;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

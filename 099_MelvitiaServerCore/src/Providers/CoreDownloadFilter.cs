@@ -1,7 +1,6 @@
 using Autodesk.AutoDeskConnect.PendingTasksManager;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Services;
 using AddInHost = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using System;
 using System.Linq;

@@ -14,7 +14,6 @@ namespace Melvitia.Server.Core.Providers
     using Autodesk.Common.Exceptions;
     using Autodesk.Common.IO;
     using Autodesk.Common.Logging;
-    using Autodesk.Common.Security.Cryptography;
     using Autodesk.DataSourceServices;
     using Autodesk.Extensions.OpenTracing;
     using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
@@ -22,7 +21,6 @@ namespace Melvitia.Server.Core.Providers
     using Melvitia.Branding;
     using Melvitia.Common.Utilities;
     using Melvitia.Common.Utilities.Collections;
-    using Melvitia.Common.Utilities.Tagging;
     using Melvitia.Common.Utilities.Threading;
     using Melvitia.FileSystem.Common.Contracts;
     using Melvitia.RemoteFileSystem.Contracts;
@@ -45,7 +43,6 @@ namespace Melvitia.Server.Core.Providers
     using ReferencedItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem;
     using Security = Melvitia.Server.Core.Security.Cryptography;
     using UploadSettings = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.UploadSettings;
-    using Version = Autodesk.Common.Version;
     using File = System.IO.File;
 
     /// <summary>

@@ -30,6 +30,9 @@ using Melvitia.Common.Utilities.Exceptions;
 using PropertyDefinition = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition;
 using static Melvitia.Server.Core.Utils.TaskUtilities;
 using static Melvitia.Server.Core.Service.CoreItemCache;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using LogType = Autodesk.Common.Logging.LogType;
+using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -15,8 +15,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
-using Melvitia.Common.Utilities.Streams;
-using Melvitia.CommonPlatform.Utils;
 using Melvitia.Server.Core.AddInFramework;
 using Melvitia.Server.Core.Bridges;
 using Melvitia.Server.Core.Configuration;
@@ -35,6 +33,8 @@ using CoreStrings = Melvitia.Server.Core.Resources.Strings;
 using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.RemoteFileSystem.Contracts;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -11,7 +11,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Branding;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
-using Melvitia.Common.Utilities.Log;
 using Melvitia.Common.Utilities.Net;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.Server.Core.Handlers;

@@ -6,7 +6,6 @@ using Autodesk.Common;
 using System.Linq;
 using Autodesk.Common.IO;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
-using Melvitia.Common.Branding;
 using Melvitia.Common.Utilities.Logging;
 using Melvitia.Server.Core.Constants;
 using Melvitia.Server.Core.Exceptions;

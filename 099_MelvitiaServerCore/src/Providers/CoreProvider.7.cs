@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Runtime.Serialization;
 using Autodesk.Extensions.Collections;
 using Autodesk.Extensions.OpenTracing;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
@@ -20,6 +19,7 @@ using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.VirtualFileSystem.Contracts;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 using Reference = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Reference;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -15,6 +15,7 @@ namespace Melvitia.Server.Core.Providers
     using System.Collections.Generic;
     using System.Linq;
     using RelativePath = Autodesk.Common.IO.RelativePath;
+    using ILogger = Autodesk.Common.Logging.ILogger;
 
     internal sealed partial class CoreProvider : ICoreProvider, IDisposable
     {

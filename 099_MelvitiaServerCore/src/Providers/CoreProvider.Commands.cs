@@ -1,6 +1,5 @@
 using Autodesk.Common;
 using Autodesk.Common.Logging;
-using Autodesk.Common.VirtualPath;
 using Autodesk.Extensions.Collections;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts.Currency;
@@ -13,7 +12,6 @@ using Melvitia.Server.Core.Providers.Commands;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Server.Core.Utils.Metrics;
-using Melvitia.VirtualFileSystem.Contracts.Providers;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;

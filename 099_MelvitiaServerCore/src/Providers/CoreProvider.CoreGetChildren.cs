@@ -17,6 +17,7 @@ using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -9,7 +9,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
-using Melvitia.CommonPlatform.Utils;
 using Melvitia.Server.Core.Configuration;
 using Melvitia.Server.Core.ExceptionExtenders;
 using Melvitia.Server.Core.Messaging;

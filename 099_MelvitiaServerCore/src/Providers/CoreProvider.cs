@@ -10,8 +10,6 @@ using System.Linq;
 using System.ServiceModel;
 using Autodesk.Common;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Logging.Traces;
-using Autodesk.Common.Windows.Extensions.VaultPathExtensionsV170;
 using Autodesk.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
@@ -32,6 +30,7 @@ using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.WorkspaceMonitor;
 
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using ILogger = Autodesk.Common.Logging.ILogger;
 
 namespace Melvitia.Server.Core.Providers
 {

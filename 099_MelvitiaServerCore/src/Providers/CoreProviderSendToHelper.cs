@@ -14,7 +14,6 @@ using Melvitia.Common.Utilities.Collections;
 using Autodesk.Common.Logging;
 using Melvitia.Server.Core.Utils;
 using Autodesk.Extensions.OpenTracing;
-using Melvitia.CommonPlatform.Utils;
 using Melvitia.Server.Core.Properties;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Path = System.IO.Path;

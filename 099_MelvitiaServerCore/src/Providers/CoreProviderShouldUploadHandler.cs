@@ -5,7 +5,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Autodesk.Common.IO;
 using Autodesk.Extensions.OpenTracing;
-using Melvitia.CommonPlatform.Utils;
 using Melvitia.Server.Core.Utils;
 using RelativePath = Autodesk.Common.IO.RelativePath;
 

@@ -5,6 +5,7 @@ using Autodesk.Common.IO;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using Autodesk.Extensions;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Autodesk.Common.IO;
-using Autodesk.Common.Services;
 using Autodesk.Extensions;
 
 namespace Melvitia.Server.Core.Providers

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Linq;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Runtime.Serialization;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;

@@ -14,7 +14,6 @@ using Autodesk.Algorithms.Graphs;
 using Autodesk.Common;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Windows.Logging;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddIns.Host.Maf;
 using Melvitia.Branding;
@@ -65,18 +64,12 @@ using Melvitia.Server.WorkspaceMonitor.Exceptions;
 using Melvitia.Server.WorkspaceMonitor.PendingTasks;
 using Melvitia.Server.WorkspaceMonitor.Utils;
 using Melvitia.VirtualFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations.FileStatuses.Attributions.ExternalInformationChanged;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations.FileStatuses.Attributions.UploadFailed;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations.FileStatuses.ConflictResolutionFailed;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations.TransactionalOperations.DataSource.FileSystemItemOperation;
-using Melvitia.VirtualFileSystem.Contracts.FileSystemOperations.TransactionalOperations.DataSource.FileSystemOperationGroups.FileAttribution;
-using Melvitia.VirtualFileSystem.Contracts.Naming;
 using Newtonsoft.Json.Linq;
 using Environment = System.Environment;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
-using IDataSource = Melvitia.VirtualFileSystem.Contracts.IDataSource;
 using IPendingTasksManager = Melvitia.Server.Core.PendingTasks.IPendingTasksManager;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 
 namespace Melvitia.Server.Core.Service
 {

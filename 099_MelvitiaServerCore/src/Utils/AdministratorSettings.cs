@@ -4,7 +4,6 @@ using Autodesk.Extensions;
 using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Microsoft.Win32;
 
-using Melvitia.Common.Utilities.FileSystem;
 using Melvitia.Common.Utilities;
 
 namespace Melvitia.Server.Core.Utils

@@ -10,7 +10,6 @@ using Autodesk.Extensions;
 using Melvitia.Common.Utils;
 using Melvitia.Common.Utilities.Configuration;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.FileSystem;
 using Melvitia.Common.Utilities.Parsers;
 using Microsoft.Win32;
 

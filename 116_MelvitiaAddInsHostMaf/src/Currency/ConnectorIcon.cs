@@ -1,7 +1,6 @@
 using Autodesk.Common.IO;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Utilities.NetStandard;
 using System.IO;
 
 namespace Melvitia.AddIns.Host.Maf.Currency

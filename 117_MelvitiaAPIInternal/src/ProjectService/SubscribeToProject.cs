@@ -1,4 +1,3 @@
-using Autodesk.Common.Events;
 using Autodesk.Extensions;
 using Melvitia.API.Internal.Contracts.ProjectService;
 using Melvitia.API.Internal.Contracts.ProjectService.Request;

@@ -5,7 +5,6 @@ using Autodesk.Common.Logging;
 using Autodesk.HttpClient.CommonWorkspace;
 using Autodesk.HttpClient.CommonWorkspace.Requests;
 using Autodesk.HttpClient.CommonWorkspace.Responses;
-using Melvitia.Common.Utilities.RequestIds;
 using Melvitia.RemoteFileSystem.Common;
 using Melvitia.RemoteFileSystem.Contracts;
 

@@ -1,7 +1,6 @@
 namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 {
     using Autodesk.Common.Exceptions;
-    using Autodesk.Common.Log;
     using Autodesk.Extensions;
     using Autodesk.HttpClient.L2FS.Requests;
     using Autodesk.HttpClient.L2FS.Responses.Entities;
@@ -15,6 +14,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     using System.Threading;
     using System.Threading.Tasks;
     using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
+    using Melvitia.Common.Contracts.Interfaces;
 
     internal class MoveOrRenameFileImplementation : IMoveOrRenameFileImplementation
     {

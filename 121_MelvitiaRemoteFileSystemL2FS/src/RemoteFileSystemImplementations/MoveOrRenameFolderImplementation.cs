@@ -9,6 +9,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     using System;
     using System.Threading;
     using System.Threading.Tasks;
+    using Melvitia.Common.Contracts.Interfaces;
 
     internal sealed class MoveOrRenameFolderImplementation : IMoveOrRenameFolderImplementation
     {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using Melvitia.Derivative;
 using Melvitia.Derivative.Workflows.Models;
 using Melvitia.FileSystem.Common.Contracts.Currency;
+using TranslationResult = Melvitia.FileSystem.Common.Contracts.Currency.TranslationResult;
 
 
 namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations

@@ -7,7 +7,6 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Common.Utilities.Analytics;
 using JALVIREX.Client.SDK;
 using JALVIREX.Service.Contracts;
 using System;

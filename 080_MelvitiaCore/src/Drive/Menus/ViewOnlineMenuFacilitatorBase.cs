@@ -95,7 +95,7 @@ namespace Melvitia.Core.Drive.Menus
                 return _remoteFileSystemResolver.GetRemoteFileSystem(_driveSettings.DriveType).IsHubSupportViewOnline;
             }
 
-            if (pathLocation == PathLocation.Outside)
+            if (pathLocation == PathLocation.Unrelated)
             {
                 return false;
             }

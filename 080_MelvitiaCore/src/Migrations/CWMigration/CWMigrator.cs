@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.Currency;
+using Melvitia.Common.Utilities.Net;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Core.SubscriptionManager;

@@ -107,9 +107,9 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
             {
                 case PathLocation.DriveRoot:
                     return resultFactory.ErrorWhenUploadToDriveRoot(cloudDestination.Value);
-                case PathLocation.SubscriptionAboveRootFolder:
+                case PathLocation.SubscriptionParent:
                     return resultFactory.ErrorWhenUploadToSubscriptionParent(cloudDestination.Value);
-                case PathLocation.SubscriptionRootFolder:
+                case PathLocation.SubscriptionRoot:
                 {
                     return resultFactory.ErrorWhenUploadToSubscriptionRoot(drive.Settings.Name, drive.Settings, _remoteFileSystemResolver);
                 }
@@ -172,7 +172,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
                 drive.Settings.DriveType, relativePath);
             // A tracked result is final; only untracked, not-yet-existing paths fall back to their
             // ancestors.
-            if (pathLocation != PathLocation.NotTraked)
+            if (pathLocation != PathLocation.Unrelated)
             {
                 return pathLocation;
             }
@@ -201,7 +201,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
             // The ancestor's result is used only if this path is untracked.
             var ancestoryPathLocation = GetNearestDestinationPathLocation(ancestoryRelativePath, drive);
             var pathLocation = _subscriptionManager.ValidatePath(drive.Settings.DriveType, relativePath);
-            if (pathLocation != PathLocation.NotTraked)
+            if (pathLocation != PathLocation.Unrelated)
             {
                 return pathLocation;
             }

@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Windows.Input;
 using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Interfaces;
-using Melvitia.Common.Infrastructure.Interfaces;
 
 namespace Melvitia.Applications.Tray.Dialogs.HomeScreen
 {

@@ -27,6 +27,7 @@ using Melvitia.Core.JobProcessor;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.VirtualFileSystem.Contracts;
 using Microsoft.Extensions.Options;
+using Melvitia.Common.Utilities.DependencyInjection;
 
 namespace Melvitia.Applications.Tray.Dialogs.HomeScreen;
 

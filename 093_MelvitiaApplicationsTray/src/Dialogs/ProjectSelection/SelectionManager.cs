@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.Common.Exceptions;
 using Autodesk.Extensions;
 using Melvitia.Core.SubscriptionManager;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection
 {

@@ -29,6 +29,7 @@ using System.Threading.Tasks;
 using System.Windows;
 using System.Windows.Input;
 using System.Windows.Media;
+using Melvitia.Common.Contracts.FileSystem.Common;
 
 namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 {

@@ -1,6 +1,7 @@
 using System;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma.FileSync;
+using Melvitia.Common.Contracts.Storage;
 
 namespace Melvitia.Applications.Tray.Implementations.ServiceConfigurations
 {

@@ -8,6 +8,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 
 namespace Melvitia.Server.Core.Providers.Commands
 {

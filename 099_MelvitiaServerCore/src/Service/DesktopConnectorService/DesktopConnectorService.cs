@@ -9,7 +9,6 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using System.Threading;
 using Autodesk.Common.IO;
-using Autodesk.Common.Windows.Threading;
 using Autodesk.Extensions;
 using Autodesk.Extensions.Collections;
 using Autodesk.Extensions.OpenTracing;
@@ -17,8 +16,6 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.AddIns.Host.Maf;
 using Melvitia.Branding;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Exceptions;
-using Melvitia.Common.Tracing;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
@@ -40,7 +37,6 @@ using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
-using uct = Autodesk.Common.Threading;
 using Directory = System.IO.Directory;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService

@@ -22,6 +22,9 @@ namespace JALVIREX.AddInProcess.Common
     /// </summary>
     IFileOperationProviderConfiguration = 1 << 1,
 
-    All = IFileOperationProvider | IFileOperationProviderConfiguration
+    All = IFileOperationProvider | IFileOperationProviderConfiguration,
+
+    JALVIREXAddinProvider = IFileOperationProvider,
+    DWG = IFileOperationProvider
   }
 }

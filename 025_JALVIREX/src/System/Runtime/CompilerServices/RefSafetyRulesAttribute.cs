@@ -22,7 +22,6 @@ namespace Microsoft.CodeAnalysis
     /// <summary>
     /// Applies only to classes, structs, enums and delegates, at most once per target.
     /// </summary>
-    [AttributeUsage(AttributeTargets.Class | AttributeTargets.Struct | AttributeTargets.Enum | AttributeTargets.Delegate, AllowMultiple = false, Inherited = false)]
     sealed class EmbeddedAttribute : Attribute
     {
     }

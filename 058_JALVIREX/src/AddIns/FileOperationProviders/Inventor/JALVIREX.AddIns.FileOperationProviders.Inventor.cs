@@ -173,7 +173,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.Inventor
         /// Resolves the native library at once, not through the container, then registers the
         /// reference and property providers as singletons.
         /// </summary>
-        public static void AddInventorFileOperationProvider(this IServiceCollection sc, IAppSettings appSettings, ILogger logger)
+        public static void AddInventorFileOperationProvider(this IServiceCollection sc, IAppSettings appSettings, Autodesk.Common.Logging.ILogger logger)
         {
             // We need the Dbx native library to be part of this Add-in assembly, not just the services assembly.
             // This is a poor man's workaround because currently we can't acquire our Assembly info of this add-in

@@ -45,7 +45,7 @@ internal static class Program
 		// Registered before anything else can fail, so later startup errors reach the crash
 		// handlers.
 		AddInProcessLoggerFactory.RegisterCrashHandlers(logger, serilogInstance,
-			onOwnershipTransferred: () => Interlocked.Exchange(ref _serilogDisposed, 1));
+			onSerilogDisposed: () => Interlocked.Exchange(ref _serilogDisposed, 1));
 
 		logger.Log(LogType.Information, "AddInProcess starting. Args: {Args}", string.Join(" ", args));
 
@@ -96,7 +96,7 @@ internal static class Program
 	internal static IServiceProvider BuildServiceProvider(string[] args, ILogger logger) =>
 		ProviderStartup.BuildServiceProvider(args, sc =>
 		{
-			var type           = args.GetActivatedTypeOrDefault();
+			var type           = CommandLineArgumentsInfo.GetActivatedTypeOrDefault(args);
 			var addInAssembly  = Assembly.GetExecutingAssembly();
 
 			var settings = sc.AddAutoCADProviderCommon(addInAssembly);

@@ -1,4 +1,3 @@
-using Autodesk.Common.Contract;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;

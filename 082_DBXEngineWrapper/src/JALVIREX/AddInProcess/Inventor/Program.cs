@@ -38,7 +38,7 @@ internal static class Program
         }
         // The callback sets the same flag the exit handler checks, so the Serilog instance is
         // disposed at most once whichever path runs first.
-        AddInProcessLoggerFactory.RegisterCrashHandlers(logger, serilogInstance, onDisposed: () => Interlocked.Exchange(ref _serilogDisposed, 1));
+        AddInProcessLoggerFactory.RegisterCrashHandlers(logger, serilogInstance, onSerilogDisposed: () => Interlocked.Exchange(ref _serilogDisposed, 1));
 
         logger.Log(LogType.Info, "AddInProcess starting. Args: {Args}", string.Join(" ", args));
 

@@ -9,7 +9,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
 
     using vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 
-    using CasInventorKeys = Melvitia.Common.Utilities.NetStandard.CasInventorKeys;
 
     /// <summary>
     /// Exists only for backwards compatibility with <c>DesktopConnectorService.v7.asmx</c>.

@@ -7,7 +7,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
 
     using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 
-    using CasInventorKeys = Melvitia.Common.Utilities.NetStandard.CasInventorKeys;
 
     /// <summary>
     /// Holds only the parent window handle. The serializer sets it and nothing is converted here.

@@ -6,7 +6,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
 
     using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 
-    using CasInventorKeys = Melvitia.Common.Utilities.NetStandard.CasInventorKeys;
 
     [DataContract(Namespace = "http://schemas.autodesk.com/ws/DesktopConnectorService/v7")]
     public class Hub

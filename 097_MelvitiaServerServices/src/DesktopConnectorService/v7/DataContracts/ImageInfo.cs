@@ -6,7 +6,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
 
     using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 
-    using CasInventorKeys = Melvitia.Common.Utilities.NetStandard.CasInventorKeys;
 
     /// <summary>
     /// Defines an image with formatting information and a tag used to identify the image in the plugin.

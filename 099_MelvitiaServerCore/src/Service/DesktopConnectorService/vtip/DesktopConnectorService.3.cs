@@ -10,8 +10,6 @@ using Autodesk.Common;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Autodesk.Common.Messaging;
-using Autodesk.Common.Runtime.Serialization;
 using Autodesk.Common.Windows;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
@@ -49,13 +47,12 @@ using Melvitia.VirtualFileSystem.Common.Contracts;
 using Melvitia.VirtualFileSystem.Common.Contracts.Currency;
 using Melvitia.VirtualFileSystem.Common.Contracts.FileResolveLogger.ProfessionalServices;
 using Melvitia.VirtualFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.Contracts.AuditLog;
-using Melvitia.VirtualFileSystem.Contracts.HelperExtensions;
 using Melvitia.VirtualFileSystem.Proxy.DriveSelector;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
 using WorkspaceItem = Melvitia.Server.Core.Providers.WorkspaceItem;
 using File = System.IO.File;
+using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
@@ -433,7 +430,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             {
                 throw HandleProviderExceptions(ex, nameof(GetLocalFileReferences));
             }
-            catch (Melvitia.Common.Utilities.Exceptions.ExpectedException ex)
+            catch (Melvitia.Common.Contracts.Interfaces.ExpectedException ex)
             {
                 throw HandleExpectedException(ex);
             }
@@ -505,7 +502,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             {
                 throw HandleProviderExceptions(ex, nameof(GetCloudReferences));
             }
-            catch (Melvitia.Common.Utilities.Exceptions.ExpectedException ex)
+            catch (Melvitia.Common.Contracts.Interfaces.ExpectedException ex)
             {
                 throw HandleExpectedException(ex);
             }

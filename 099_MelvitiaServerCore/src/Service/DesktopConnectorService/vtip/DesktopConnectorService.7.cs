@@ -17,7 +17,6 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
-using Melvitia.Common.Utilities.Linq;
 using Melvitia.Core;
 using Melvitia.Core.Drive;
 using Melvitia.Server.Core.Exceptions;

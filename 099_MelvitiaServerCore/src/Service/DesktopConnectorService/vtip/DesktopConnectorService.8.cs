@@ -26,21 +26,17 @@ using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.Validators;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.Contracts.FileMapping;
 using TranslationStatus = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.TranslationStatus;
-using VirtualFileSystemExtensionMethods = Melvitia.VirtualFileSystem.Contracts.ExtensionMethods.VirtualFileSystemExtensionMethods;
 using Autodesk.Common.IO;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Server.Core.Utils.Logging;
-using Melvitia.CommonPlatform.Utils;
-using ItemId = Melvitia.FileSystem.Common.Contracts.ItemId;
 using Autodesk.Common;
-using Autodesk.Common.IO.CopyOption;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip

@@ -12,6 +12,7 @@ using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.Utils;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -13,11 +13,9 @@ using Autodesk.Common;
 using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using Autodesk.Common.ServiceModel;
 using Autodesk.Extensions;
 using Autodesk.Extensions.Collections;
 using Melvitia.Branding;
-using Melvitia.CommonPlatform.Utils;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
@@ -45,7 +43,6 @@ using Melvitia.VirtualFileSystem.Contracts;
 using JetBrains.Annotations;
 using Microsoft.Extensions.Options;
 using Newtonsoft.Json;
-using Decorators = Autodesk.Common.ServiceModel.Decorators;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

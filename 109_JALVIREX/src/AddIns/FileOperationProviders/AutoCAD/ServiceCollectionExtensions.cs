@@ -29,7 +29,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD
             AddAutoCADFileOperationProvider(
                 sc,
                 appSettings,
-                NoOpLogger.Instance);
+                Autodesk.Common.Logging.NoOpLogger.Instance);
 
             AddAutoCADFileOperationProviderConfiguration(sc);
         }
@@ -51,7 +51,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD
 
             sc.AddProvidersCommon();
 
-            return JALVIREX.Common.Utils.ServiceCollectionExtensions.GetAndAddConfigurationBasedAppSettings(sc, configurationAssembly);
+            return JALVIREX.Common.Utils.AppSettingsServiceCollectionExtensions.GetAndAddConfigurationBasedAppSettings(sc, configurationAssembly);
         }
 
         public static void AddAutoCADFileOperationProviderConfiguration(this IServiceCollection sc)

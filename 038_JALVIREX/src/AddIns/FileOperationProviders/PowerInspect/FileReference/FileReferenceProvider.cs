@@ -74,7 +74,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerInspect.FileReference
 				references,
 				Array.Empty<IProviderPropertyResult>(),
 				exception,
-				isSingleFileOnly: false);
+				isCacheable: false);
 		}
 
 		private IEnumerable<IFileReference> TryGetReferences(

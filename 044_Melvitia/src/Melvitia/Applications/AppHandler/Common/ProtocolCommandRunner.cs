@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Windows.Forms;
 
 using Melvitia.Applications.AppHandler.Common.Properties;
+using Autodesk.Common.Windows.Win32;
 
 namespace Melvitia.Applications.AppHandler.Common
 {

@@ -3,6 +3,8 @@ using System.Collections.Generic;
 using System.Resources;
 
 using Common.ManagedUtils;
+using DwgFileType = DBXEngineWrapper.DwgFileType;
+using IFilePropertyService = JALVIREX.Addins.FileServices.AutoCAD.IFilePropertyService;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.Addins.FileServices.AutoCAD;
 using JALVIREX.Providers.Contracts;
@@ -97,8 +99,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.AutoCAD.FileProperty
         {
             switch (fileType)
             {
-                case DwgFileType.NotDefined:
-                case DwgFileType.Corrupted:
+                case DwgFileType.Unrecognized:
                     return true;
 
                 default:

@@ -114,7 +114,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.PowerMill.FileReference
             var refId = GetRefId(filePath);
             var r = _typesFactory.CreateFileReference(refId, filePath, string.Empty, UpdateSupport.True);
             var state = FileState.Updated;
-            return _typesFactory.CreateUpdatedFileReference(r, state, "update reference");
+            return _typesFactory.CreateUpdatedFileReference(r, state, "update reference", null);
         }
 
         private IEnumerable<string> GetFiles(string dir, bool ignorePmlprjFile)

@@ -31,7 +31,7 @@ namespace JALVIREX.Addins.FileServices.Common.DbxUtils
                 for (var index = 0; index < blockFilters.Length; index++)
                 {
                     var blockFilter = blockFilterCfgMgr.BlockFilterConfig.DwgBlockFilters.ElementAt(index);
-                    blockFilters[index] = _dbxEngineWrapperFactory.CreateBlockFilter(blockFilter.BlockName, blockFilter.GUID, blockFilter.ExtractAttributePrompt);
+                    blockFilters[index] = _dbxEngineWrapperFactory.CreateBlockFilter(blockFilter.BlockName, blockFilter.GUID, ((JALVIREX.Providers.BlockFilter)blockFilter).ExtractAttributePrompt);
                 }
             }
             return blockFilters;

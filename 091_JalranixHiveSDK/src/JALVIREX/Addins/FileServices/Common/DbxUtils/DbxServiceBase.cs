@@ -19,7 +19,7 @@ namespace JALVIREX.Addins.FileServices.Common.DbxUtils
         {
             // Reads the shared static impl, so every service instance sees the same property
             // manager.
-            get { return DbxEngineImpl.PropertyManagerInstance; }
+            get { return ((Common.DbxUtils.DbxEngineImpl)DbxEngineImpl).PropertyManagerInstance; }
         }
 
         /// <summary>

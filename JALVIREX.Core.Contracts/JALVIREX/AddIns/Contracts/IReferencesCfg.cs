@@ -1,6 +1,8 @@
+using JALVIREX.Core.Contracts;
+
 namespace JALVIREX.AddIns.Contracts
 {
-    public interface IReferencesCfg
+    public interface IReferencesCfg : ICfgBase
     {
         IStringsCfg FilteredExtensions { get; }
     }

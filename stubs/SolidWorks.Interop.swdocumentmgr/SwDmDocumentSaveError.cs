@@ -1,0 +1,9 @@
+// Stand-in for the document manager interop enum SwDmDocumentSaveError.
+namespace SolidWorks.Interop.swdocumentmgr
+{
+    public enum SwDmDocumentSaveError
+    {
+        swDmDocumentSaveErrorNone,
+        swDmDocumentSaveErrorFail
+    }
+}

@@ -1,0 +1,23 @@
+using System;
+using System.Reflection;
+using JALVIREX.AddIns.Contracts;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace JALVIREX.AddInProcess.AutoCAD.Tests
+{
+    public class AutoCADConfigurationTests
+    {
+        [Fact]
+        public void Configuration_OffersTheReferenceServiceForTheAddInsFiles()
+        {
+            var program = Assembly.Load("JALVIREX.AddInProcess.AutoCAD").GetType("JALVIREX.AddInProcess.AutoCAD.Program");
+            var build = program.GetMethod("BuildServiceProvider", BindingFlags.NonPublic | BindingFlags.Static, null, new[] { typeof(string[]) }, null);
+            var services = (IServiceProvider)build.Invoke(null, new object[] { new[] { "callback", "server", "IFileOperationProviderConfiguration" } });
+
+            var configuration = services.GetRequiredService<IFileOperationProviderConfiguration>();
+
+            Assert.Equal(new[] { ".dwg", ".dst" }, configuration.FileReferenceServiceConfiguration.SupportedExtensions.Value);
+        }
+    }
+}
