@@ -1,5 +1,7 @@
 // Stand-in for the GrpcDotNetNamedPipes package (not served here): serves the bound gRPC methods on
 // 127.0.0.1 with Grpc.Core, on a free port published under the pipe's name (see PipeEndpoint).
+// As with the real package, services may be bound after Start: the server then serves again, with
+// all bound methods, on a new port that it publishes, and the old server ends once its calls are done.
 using System;
 using System.IO;
 using System.Linq;
@@ -10,12 +12,13 @@ namespace GrpcDotNetNamedPipes
     public class NamedPipeServer : IDisposable
     {
         private readonly string _pipeName;
-        private readonly Binder _binder = new Binder();
+        private readonly Binder _binder;
         private Server _server;
 
         public NamedPipeServer(string pipeName)
         {
             _pipeName = pipeName;
+            _binder = new Binder(this);
         }
 
         public event EventHandler<NamedPipeErrorEventArgs> Error;
@@ -26,15 +29,25 @@ namespace GrpcDotNetNamedPipes
         {
             try
             {
-                _server = new Server { Services = { _binder.Builder.Build() } };
-                _server.Ports.Add(new ServerPort("127.0.0.1", ServerPort.PickUnused, ServerCredentials.Insecure));
-                _server.Start();
-                File.WriteAllText(PipeEndpoint.PortFile(_pipeName), _server.Ports.First().BoundPort.ToString());
+                Serve();
             }
             catch (Exception ex)
             {
                 Error?.Invoke(this, new NamedPipeErrorEventArgs(ex));
                 throw;
+            }
+        }
+
+        private void Serve()
+        {
+            lock (_binder)
+            {
+                var previous = _server;
+                _server = new Server { Services = { _binder.Builder.Build() } };
+                _server.Ports.Add(new ServerPort("127.0.0.1", ServerPort.PickUnused, ServerCredentials.Insecure));
+                _server.Start();
+                File.WriteAllText(PipeEndpoint.PortFile(_pipeName), _server.Ports.First().BoundPort.ToString());
+                previous?.ShutdownAsync();
             }
         }
 
@@ -51,15 +64,27 @@ namespace GrpcDotNetNamedPipes
 
         private sealed class Binder : ServiceBinderBase
         {
+            private readonly NamedPipeServer _owner;
+
+            public Binder(NamedPipeServer owner) => _owner = owner;
+
             public ServerServiceDefinition.Builder Builder { get; } = ServerServiceDefinition.CreateBuilder();
 
-            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, UnaryServerMethod<TRequest, TResponse> handler) => Builder.AddMethod(method, handler);
+            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, UnaryServerMethod<TRequest, TResponse> handler) => Added(Builder.AddMethod(method, handler));
 
-            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, ClientStreamingServerMethod<TRequest, TResponse> handler) => Builder.AddMethod(method, handler);
+            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, ClientStreamingServerMethod<TRequest, TResponse> handler) => Added(Builder.AddMethod(method, handler));
 
-            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, ServerStreamingServerMethod<TRequest, TResponse> handler) => Builder.AddMethod(method, handler);
+            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, ServerStreamingServerMethod<TRequest, TResponse> handler) => Added(Builder.AddMethod(method, handler));
 
-            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, DuplexStreamingServerMethod<TRequest, TResponse> handler) => Builder.AddMethod(method, handler);
+            public override void AddMethod<TRequest, TResponse>(Method<TRequest, TResponse> method, DuplexStreamingServerMethod<TRequest, TResponse> handler) => Added(Builder.AddMethod(method, handler));
+
+            private void Added(ServerServiceDefinition.Builder builder)
+            {
+                if (_owner._server != null)
+                {
+                    _owner.Serve();
+                }
+            }
         }
     }
 }

@@ -1,0 +1,53 @@
+using System;
+using System.Threading.Tasks;
+using Autodesk.Common.IO;
+using Autodesk.Common.IO.Implementation;
+using gRPCDotNetNamedPipesWrapper;
+using JALVIREX.Client.SDK.Common;
+using JALVIREX.Common.Contracts.DotNetSystem;
+using JALVIREX.Common.Utils;
+using JALVIREX.Core;
+using JALVIREX.Core.Contracts;
+using JALVIREX.Core.gRPC;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace JALVIREX.Client.SDK
+{
+    /// <summary>
+    /// The core run inside the client's own process ("direct" mode): this is where the core's
+    /// services are composed, and the add-in processes are started from here.
+    /// </summary>
+    public class JalvirexCoreApi : IDisposable
+    {
+        private ServiceProvider _serviceProvider;
+
+        /// <summary>
+        /// Composes the core's services and initializes the file operation manager, which starts
+        /// the add-in processes found under the pipeline directory.
+        /// </summary>
+        public async Task InitializeAsync(CoreInitSettings coreInitSettings)
+        {
+            var services = new ServiceCollection();
+            services.AddCore();
+            services.AddGRPCAddIn();
+            services.AddGRPCDotNetNamedPipesWrapper();
+            services.AddSingleton<IProcessMethods, ProcessMethods>();
+            services.AddSingleton<IProcessParenter, ProcessParenter>();
+            services.AddSingleton<IFileSystem, FileSystem>();
+            services.AddSingleton<ICoreDependencies, CoreDependencies>();
+            _serviceProvider = services.BuildServiceProvider();
+            CoreDependenciesStatic.InitializeDependencies(_serviceProvider);
+
+            var settings = new InitializationSettings(coreInitSettings.PipelineDirectory, coreInitSettings.ProviderLookupPaths, false,
+                coreInitSettings.RollingLogConfiguration, coreInitSettings.JalvirexCoreCfgFileLocation);
+            await FileOperationManager.Initialize(settings, coreInitSettings.Callback).ConfigureAwait(false);
+        }
+
+        /// <summary>Disposing the services stops the add-in processes the core started.</summary>
+        public virtual void Dispose()
+        {
+            _serviceProvider?.Dispose();
+            _serviceProvider = null;
+        }
+    }
+}
