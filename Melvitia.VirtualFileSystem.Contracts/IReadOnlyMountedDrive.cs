@@ -21,6 +21,9 @@ namespace Melvitia.VirtualFileSystem.Contracts
 
         IDictionary<FileSystemPath, IFileSystemObjectExtendedInformation> GetFileSystemExtendedInfos(IEnumerable<FileSystemPath> paths);
 
+        /// <summary>The requested properties of the items at the paths, with their shown values.</summary>
+        IEnumerable<PropertyValue> GetProperties(IEnumerable<FileSystemPath> paths, IEnumerable<string> propertyDefinitionIds);
+
         IEnumerable<IFileSystemObjectExtendedInformation> GetChildren(FolderPath path, bool containersOnly);
 
         IEnumerable<IFileSystemItemStatus> GetSyncStatuses(IEnumerable<FileSystemPath> paths);

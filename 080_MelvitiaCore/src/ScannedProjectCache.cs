@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Autodesk.Common.IO;
 using Melvitia.Common.Contracts.Interfaces;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core
 {

@@ -7,6 +7,7 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.RemoteFileSystem.Contracts;
 using SyncEngine;
 using SyncEngine.Model;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core;
 

@@ -10,6 +10,7 @@ using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Tasks;
 using Nito.AsyncEx;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core
 {

@@ -5,6 +5,7 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Contracts.Storage;
 using Melvitia.Core.JobProcessor;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core
 {

@@ -6,6 +6,7 @@ using Autodesk.Common.Logging;
 using Autodesk.HttpClient.Common.Exceptions;
 using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.Extensions;
+using Microsoft.Extensions.Options;
 
 namespace Autodesk.HttpClient.Common
 {
@@ -28,6 +29,14 @@ namespace Autodesk.HttpClient.Common
             // The logger is checked first because the context logger is built from it; a null
             // logger throws instead of failing later.
             Logger = logger?.CreateContextLogger(new[] {_clientName}) ?? throw new ArgumentNullException(nameof(logger));
+        }
+
+        /// <summary>
+        /// Reads the configuration named after the client once; with no logger given, nothing is logged.
+        /// </summary>
+        protected ClientBase(IOptionsMonitor<BaseServiceConfiguration> optionsMonitor, string clientName)
+            : this(optionsMonitor.Get(clientName), NoOpLogger.Instance, clientName)
+        {
         }
 
         protected ILogger Logger { get; }

@@ -4,8 +4,10 @@ using System.Runtime.CompilerServices;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
+using Autodesk.HttpClient.Common.Exceptions;
 using Autodesk.HttpClient.Common.HttpClientHandlers;
 using FluentHttpClient;
+using Newtonsoft.Json;
 
 namespace Autodesk.HttpClient.Common
 {
@@ -17,6 +19,26 @@ namespace Autodesk.HttpClient.Common
         public static async Task<HttpResponseMessage> PatchAsync(this RestRequestBuilder builder, CancellationToken? token = null) =>
             await builder.SendAsync(new HttpMethod("PATCH"), token)
                 .ConfigureAwait(false);
+
+        /// <summary>
+        /// Reads the body as JSON; a body that can't be read, or "null", becomes a response exception
+        /// named after the request's caller context.
+        /// </summary>
+        public static async Task<T> DeserializeJsonAndWrapExceptionsAsync<T>(this Task<HttpResponseMessage> responseTask)
+        {
+            var responseMessage = await responseTask.ConfigureAwait(false);
+            var responsePayload = await responseMessage.Content.ReadAsStringAsync().ConfigureAwait(false);
+            try
+            {
+                return JsonConvert.DeserializeObject<T>(responsePayload) ?? throw new JsonException("Deserialization returned null unexpectedly");
+            }
+            catch (JsonException ex)
+            {
+                object? requestName = null;
+                responseMessage.RequestMessage?.Properties.TryGetValue(CommonMessageHandler.RequestNameProperty, out requestName);
+                throw AutodeskExceptionBuilder.CreateResponseExceptionForInvalidResponse(requestName as string ?? string.Empty, responseMessage, responsePayload, ex);
+            }
+        }
 
         public static RestRequestBuilder UsingRoute(this System.Net.Http.HttpClient client, Uri routeUrl)
         {

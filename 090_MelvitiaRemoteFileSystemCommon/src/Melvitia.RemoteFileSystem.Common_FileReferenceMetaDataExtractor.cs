@@ -2,6 +2,7 @@ using Autodesk.Common.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.RemoteFileSystem.Common
 {

@@ -2,6 +2,7 @@ using System.Diagnostics.CodeAnalysis;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Autodesk.HttpClient.Common.HttpClientHandlers;
 using Autodesk.Common.MethodSpecification;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.RemoteFileSystem.Common
 {

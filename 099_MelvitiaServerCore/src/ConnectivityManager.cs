@@ -25,6 +25,7 @@ using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vt
 using RelativePath = Autodesk.Common.IO.RelativePath;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core {
 

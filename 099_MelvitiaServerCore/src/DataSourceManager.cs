@@ -11,6 +11,7 @@ using Melvitia.Common.Utilities;
 using Melvitia.Server.Core.Configuration;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Server.Core
 {

@@ -1,5 +1,6 @@
 using System.Globalization;
 using Autodesk.Common.IO;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Server.Core
 {

@@ -10,6 +10,7 @@ using System.Diagnostics;
 using System.Linq;
 using Autodesk.DM.Wip.Operations;
 using Logger = Autodesk.DM.Wip.Logger;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Connector.Forge.Common
 {

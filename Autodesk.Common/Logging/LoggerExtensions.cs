@@ -44,6 +44,8 @@ public static class LoggerExtensions
 
     public static void Information(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Info, messageTemplate, propertyValues);
 
+    public static void LogInformation(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Info, messageTemplate, propertyValues);
+
     public static void Information(this ILogger logger, IEnumerable<string> tags, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Info, tags, null, messageTemplate, propertyValues);
 
     public static void Warn(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Warn, messageTemplate, propertyValues);

@@ -8,4 +8,7 @@ public enum PropertyDataType
     Boolean,
     DateTime,
     DateTimeOffset,
+    Long,
+    Decimal,
+    ImageInfo,
 }

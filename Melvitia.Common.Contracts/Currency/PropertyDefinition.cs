@@ -13,6 +13,9 @@ public sealed class PropertyDefinition
 
     public string Key { get; }
 
+    /// <summary>The key by which drives and viewers name the property.</summary>
+    public string Id => Key;
+
     public string DisplayName { get; }
 
     public PropertyDataType DataType { get; }

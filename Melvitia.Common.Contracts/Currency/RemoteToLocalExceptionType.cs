@@ -15,4 +15,7 @@ public enum RemoteToLocalExceptionType
     NotAVirtualFile,
     Busy,
     IllegalName,
+    SharingViolation,
+    FileConvention,
+    LocalChanges,
 }

@@ -1,4 +1,4 @@
-using Melvitia.Common.Contracts.Currency;
+using Melvitia.Common.Utilities.Net;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 

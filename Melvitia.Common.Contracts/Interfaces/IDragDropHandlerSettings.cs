@@ -5,4 +5,6 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface IDragDropHandlerSettings
 {
     ushort AlwaysAskToIncludeReferencesNotificationCountRemaining { get; set; }
+
+    bool DragDropCommandsEnabled { get; }
 }

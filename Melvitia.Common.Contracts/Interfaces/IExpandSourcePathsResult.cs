@@ -2,5 +2,5 @@ namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IExpandSourcePathsResult
 {
-
+    bool ContainsReferenceSupportedFiles { get; }
 }

@@ -5,4 +5,6 @@ public interface IExpectedException
     string ErrorSource { get; }
 
     string ErrorCode { get; }
+
+    string Message { get; }
 }

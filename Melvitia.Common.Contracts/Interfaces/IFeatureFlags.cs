@@ -9,6 +9,12 @@ public interface IFeatureFlags
 
     int? S3ConfiguredDownloadChunkSize { get; }
 
+    int? S3ConfiguredUploadTimeout { get; }
+
+    int? S3ConfiguredDownloadTimeout { get; }
+
+    int? S3ConfiguredRetries { get; }
+
     int? SyncApiHighPriorityPollingInterval { get; }
 
     int? SyncApiIdlePollingInterval { get; }

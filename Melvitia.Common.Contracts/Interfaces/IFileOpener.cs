@@ -11,4 +11,7 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface IFileOpener
 {
     bool OpenFileNew(IntPtr parentWindowHandle, string fullPath, string ipjFilePath);
+
+    /// <summary>Hands the uri to the application registered for its scheme.</summary>
+    void OpenAppHandlerUri(string appHandlerUri);
 }

@@ -18,4 +18,6 @@ public interface IFileSystemOutOfProcess
     void MoveFileOrDirectory(FileSystemPath sourcePath, FileSystemPath destinationPath);
 
     Task MoveFileOrDirectoryAsync(FileSystemPath sourcePath, FileSystemPath destinationPath);
+
+    Task DeleteDirectoryAsync(FolderPath path);
 }

@@ -7,4 +7,8 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface ILegacyDataSourceInstance
 {
     Guid Id { get; }
+
+    string DataSourceType { get; }
+
+    string Name { get; }
 }

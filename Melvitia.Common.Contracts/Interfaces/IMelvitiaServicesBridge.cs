@@ -1,3 +1,4 @@
+using Autodesk.Common.IO;
 using System.Collections.Generic;
 using Autodesk.Common.Exceptions;
 using Autodesk.Extensions;
@@ -7,4 +8,6 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface IMelvitiaServicesBridge
 {
     IEnumerable<ILegacyDataSourceInstance> GetLegacyDataSourceInstances();
+
+    FilePath GetInventorProjectFromWorkspacePaths(FilePath sourceFile);
 }

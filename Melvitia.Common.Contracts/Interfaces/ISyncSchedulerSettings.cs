@@ -12,4 +12,6 @@ public interface ISyncSchedulerSettings
     TimeSpan GetHighPriorityPollingInterval();
 
     TimeSpan GetIdlePollingInterval();
+
+    int GetMaxNumHighPriority();
 }

@@ -2,5 +2,7 @@ namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface ISystemStatusMessageChangedArgs
 {
+    string DriveType { get; }
 
+    string Message { get; }
 }

@@ -1,3 +1,5 @@
+using Autodesk.Common.IO;
+
 namespace Melvitia.FileSystem.Common.Contracts.Currency
 {
     /// <summary>The outcome of one translation, with where its output was written.</summary>
@@ -8,6 +10,11 @@ namespace Melvitia.FileSystem.Common.Contracts.Currency
             ItemID = itemId;
             ResultPath = resultPath;
             ItemResult = itemResult;
+        }
+
+        public TranslationResult(FileSystemId itemId, FilePath? resultPath, TranslateItemResult? itemResult)
+            : this(itemId, resultPath?.Value, itemResult)
+        {
         }
 
         public FileSystemId ItemID { get; }

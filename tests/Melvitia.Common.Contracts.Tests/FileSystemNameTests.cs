@@ -25,4 +25,13 @@ public class FileSystemNameTests
     {
         Assert.Throws<ArgumentException>(() => new FileSystemName(value));
     }
+
+    [Theory]
+    [InlineData(@"C:\work\Plan.dwg", "Plan.dwg")]
+    [InlineData(@"C:\work\Sub\", "Sub")]
+    [InlineData(@"C:\", "")]
+    public void GetFileNameGivesTheLastNameOfThePath(string path, string expected)
+    {
+        Assert.Equal(expected, new Autodesk.Common.IO.FolderPath(path).GetFileName().Value);
+    }
 }

@@ -52,4 +52,11 @@ public class ExtensionMethodsTests
         var outer = new InvalidOperationException("o", new AggregateException(new ArgumentException(), new Exception("w", target)));
         Assert.Same(target, outer.FindExceptionOfTypeRecursive<TimeoutException>());
     }
+
+    [Fact]
+    public void Yield_WrapsTheItemInAOneElementSequence()
+    {
+        Assert.Equal(new[] { "a" }, "a".Yield());
+        Assert.Equal(new string?[] { null }, ((string?)null).Yield());
+    }
 }

@@ -12,6 +12,7 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -62,6 +62,7 @@ using FilePath = Autodesk.Common.IO.FilePath;
 using File = System.IO.File;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.DataSourceHost
 {

@@ -29,6 +29,7 @@ using Melvitia.Common.Utilities;
 using System.Collections.Immutable;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

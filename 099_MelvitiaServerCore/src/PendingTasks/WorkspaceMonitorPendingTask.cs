@@ -18,6 +18,7 @@ namespace Melvitia.Server.Core.PendingTasks
   using System.Runtime.Serialization;
   using Vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
   using RelativePath = Autodesk.Common.IO.RelativePath;
+  using LogType = Autodesk.Common.Logging.LogType;
 
   /// <summary>
   /// The pending task used for files sync from the Workspace Monitor.

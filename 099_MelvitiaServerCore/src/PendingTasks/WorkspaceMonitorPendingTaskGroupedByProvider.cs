@@ -29,6 +29,7 @@ using System.Threading.Tasks;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 using ProgressStyle = Melvitia.Server.Core.Providers.ProgressStyle;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

@@ -44,6 +44,9 @@ namespace Melvitia.Server.Core.Providers
     using Security = Melvitia.Server.Core.Security.Cryptography;
     using UploadSettings = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.UploadSettings;
     using File = System.IO.File;
+    using ILogger = Autodesk.Common.Logging.ILogger;
+    using LogType = Autodesk.Common.Logging.LogType;
+    using RelativePath = Autodesk.Common.IO.RelativePath;
 
     /// <summary>
     ///     Defines the <see cref="CoreProvider" />

@@ -30,6 +30,7 @@ using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.Core.Diagnostics;
 using Melvitia.Server.Core.Transients.Items;
 using Melvitia.Server.Core.Tasks;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -35,6 +35,7 @@ using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.RemoteFileSystem.Contracts;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -23,6 +23,8 @@ using Melvitia.Server.WorkspaceMonitor;
 using Newtonsoft.Json;
 using ErrorHelper = Melvitia.Server.Core.Utils.ErrorHelper;
 using Path = Melvitia.Server.Core.Utils.Path;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

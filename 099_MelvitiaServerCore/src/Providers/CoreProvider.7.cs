@@ -20,6 +20,8 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 using Reference = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Reference;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

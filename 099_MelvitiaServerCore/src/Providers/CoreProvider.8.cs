@@ -16,6 +16,7 @@ namespace Melvitia.Server.Core.Providers
     using System.Linq;
     using RelativePath = Autodesk.Common.IO.RelativePath;
     using ILogger = Autodesk.Common.Logging.ILogger;
+    using LogType = Autodesk.Common.Logging.LogType;
 
     internal sealed partial class CoreProvider : ICoreProvider, IDisposable
     {

@@ -29,6 +29,7 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Directory = Autodesk.Common.IO.Directory;
 using Path = System.IO.Path;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

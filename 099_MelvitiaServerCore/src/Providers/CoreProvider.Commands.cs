@@ -19,6 +19,7 @@ using System.Globalization;
 using System.IO;
 using System.Linq;
 using System.Runtime.Caching;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

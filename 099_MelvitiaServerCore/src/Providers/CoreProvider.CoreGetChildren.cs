@@ -18,6 +18,8 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using ILogger = Autodesk.Common.Logging.ILogger;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -11,6 +11,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

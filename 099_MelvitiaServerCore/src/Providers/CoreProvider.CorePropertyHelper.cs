@@ -24,6 +24,7 @@ using HostViewDataType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V
 using DataType = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataType;
 using PropertyDefinition = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

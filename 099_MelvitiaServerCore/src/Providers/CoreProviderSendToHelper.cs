@@ -18,6 +18,7 @@ using Melvitia.Server.Core.Properties;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Path = System.IO.Path;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -70,6 +70,7 @@ using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vt
 using IPendingTasksManager = Melvitia.Server.Core.PendingTasks.IPendingTasksManager;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Service
 {

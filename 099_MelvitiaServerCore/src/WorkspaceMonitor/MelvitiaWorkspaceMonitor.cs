@@ -20,6 +20,7 @@ using Melvitia.Server.WorkspaceMonitor;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 using HostRelativePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath;
 using Melvitia.Common.Contracts.FileSystem.Common;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Server.Core.WorkspaceMonitor
 {

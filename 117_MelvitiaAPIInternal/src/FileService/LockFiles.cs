@@ -9,6 +9,7 @@ using Melvitia.Core;
 using Melvitia.Core.Drive;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using FileInfo = System.IO.FileInfo;
+using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
 namespace Melvitia.API.Internal.FileService
 {

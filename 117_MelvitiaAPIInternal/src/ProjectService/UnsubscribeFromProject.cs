@@ -6,7 +6,6 @@ using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.ProjectManager;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.Common.Contracts.Interfaces;
 
 
 namespace Melvitia.API.Internal.ProjectService

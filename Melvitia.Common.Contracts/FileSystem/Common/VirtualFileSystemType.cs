@@ -5,4 +5,5 @@ public enum VirtualFileSystemType
     None,
     Shell,
     FileServer,
+    Simple,
 }

@@ -13,4 +13,10 @@ public interface IDriveSettings
     string Name { get; }
 
     FolderPath WorkspaceLocation { get; }
+
+    string ImmutableUniqueId { get; }
+
+    FilePath IconPath { get; }
+
+    IDrivePropertySettings PropertySettings { get; }
 }

@@ -15,4 +15,8 @@ public interface IShellMenuItem
     bool IsChecked { get; }
 
     bool IsEnabled { get; }
+
+    bool IsBeginningOfGroup { get; }
+
+    IShellMenuItem[] ChildMenus { get; }
 }

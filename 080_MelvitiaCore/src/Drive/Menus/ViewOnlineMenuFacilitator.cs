@@ -16,6 +16,7 @@ using static Melvitia.Common.Utilities.Tags;
 using FileSystemObjectExtendedInformationDictionary = System.Collections.Generic.IDictionary<Autodesk.Common.IO.FileSystemPath, Melvitia.FileSystem.Common.Contracts.IFileSystemObjectExtendedInformation>;
 using ISubscriptionManager = Melvitia.Core.SubscriptionManager.ISubscriptionManager;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
+using Melvitia.Core.SubscriptionManager;
 
 namespace Melvitia.Core.Drive.Menus;
 

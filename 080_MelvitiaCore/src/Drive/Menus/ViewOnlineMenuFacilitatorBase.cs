@@ -13,6 +13,7 @@ using System.Threading.Tasks;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Core.Drive.Menus
 {

@@ -4,6 +4,7 @@ using System.Linq;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.ExtensionMethods;
+using Directory = Autodesk.Common.IO.Directory;
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 {
     /// <summary>

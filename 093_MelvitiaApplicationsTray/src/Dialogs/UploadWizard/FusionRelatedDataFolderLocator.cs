@@ -7,6 +7,7 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.VirtualFileSystem.Contracts;
 using static Melvitia.VirtualFileSystem.Contracts.ExtensionMethods.MountedDriveExtensionMethods;
 using Path = System.IO.Path;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 {

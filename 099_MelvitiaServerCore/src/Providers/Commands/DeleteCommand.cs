@@ -9,6 +9,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.Providers.Commands
 {

@@ -2,6 +2,7 @@ using Autodesk.Common.IO;
 using Melvitia.Core.Troubleshooting.LocalScan;
 using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using System;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Dialogs.Troubleshooting.LocalScan
 {

@@ -3,6 +3,7 @@ using Melvitia.Common.Utilities.IO;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Directory = Autodesk.Common.IO.Directory;
 
 namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
 {

@@ -53,6 +53,8 @@ using Newtonsoft.Json;
 using WorkspaceItem = Melvitia.Server.Core.Providers.WorkspaceItem;
 using File = System.IO.File;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -36,6 +36,7 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using Melvitia.VirtualFileSystem.DataSourceProviders;
 using CoreCommandContext = Melvitia.Server.Core.Providers.CoreCommandContext;
 using ShellItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ShellItem;
+using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -18,6 +18,8 @@ using Melvitia.Server.Core.Service.Interfaces;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using File = System.IO.File;
+using LogType = Autodesk.Common.Logging.LogType;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

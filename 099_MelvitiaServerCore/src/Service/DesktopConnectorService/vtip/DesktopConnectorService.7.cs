@@ -27,6 +27,8 @@ using Melvitia.Server.Core.Utils;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using V1500 = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
+using LogType = Autodesk.Common.Logging.LogType;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

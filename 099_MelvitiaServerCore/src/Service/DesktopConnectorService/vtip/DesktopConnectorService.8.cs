@@ -37,6 +37,9 @@ using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
 using Microsoft.Extensions.DependencyInjection;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
+using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
+using LogType = Autodesk.Common.Logging.LogType;
+using RelativePath = Autodesk.Common.IO.RelativePath;
 
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip

@@ -11,7 +11,7 @@ public static class ExceptionUtils
     /// <summary>
     /// True for exceptions that only a bug raises; callers let these through their catch-alls.
     /// </summary>
-    public static bool IsKnownProgrammingException(Exception exception)
+    public static bool IsKnownProgrammingException(this Exception exception)
     {
         return exception is NullReferenceException
             || exception is ArgumentException
@@ -59,7 +59,7 @@ public static class ExceptionUtils
     }
 
     /// <summary>Returns the default value when the work throws an exception the predicate picks.</summary>
-    public static TResult IgnoreExceptions<TResult>(Func<TResult> work, Func<Exception, bool> isIgnored, TResult defaultValue)
+    public static TResult IgnoreExceptions<TResult>(this Func<TResult> work, Func<Exception, bool> isIgnored, TResult defaultValue)
     {
         try
         {
@@ -68,6 +68,18 @@ public static class ExceptionUtils
         catch (Exception ex) when (isIgnored(ex))
         {
             return defaultValue;
+        }
+    }
+
+    /// <summary>Runs the work; an exception the predicate picks is swallowed, any other passes through.</summary>
+    public static void IgnoreExceptions(this Action work, Func<Exception, bool> isIgnored)
+    {
+        try
+        {
+            work();
+        }
+        catch (Exception ex) when (isIgnored(ex))
+        {
         }
     }
 

@@ -25,4 +25,7 @@ public static class EnumerableExtensions
             yield return item;
         }
     }
+
+    /// <summary>The item as a one-element sequence (a null item included).</summary>
+    public static IEnumerable<T> Yield<T>(this T item) => new[] { item };
 }

@@ -5,9 +5,6 @@ namespace Melvitia.Common.Utilities.ExtensionMethods;
 
 public static class ExceptionExtensions
 {
-    public static bool IsKnownProgrammingException(this Exception exception)
-        => ExceptionUtils.IsKnownProgrammingException(exception);
-
     /// <summary>
     /// Searches the exception, its inner exceptions and those of an AggregateException, depth first.
     /// </summary>
