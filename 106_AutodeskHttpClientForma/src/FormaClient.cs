@@ -12,7 +12,7 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions.DependencyInjection;
 using Autodesk.HttpClient.Common;
 using Autodesk.HttpClient.Common.Exceptions;
-using Autodesk.HttpClient.Forma.Entities.API;
+using Autodesk.Extensions;
 using Autodesk.HttpClient.Forma.Requests;
 using Autodesk.HttpClient.Forma.Responses;
 using Melvitia.Common.Contracts.FileSystem.Common;

@@ -94,26 +94,31 @@ namespace CloudServices
                     return S3Error(HttpStatusCode.NotFound, "NoSuchKey", "The specified key does not exist.");
                 }
 
-                var range = request.Headers["Range"];
-                if (range != null && range.StartsWith("bytes=", StringComparison.Ordinal))
-                {
-                    var bounds = range.Substring(6).Split('-');
-                    long from = long.Parse(bounds[0], CultureInfo.InvariantCulture);
-                    long to = bounds[1].Length == 0 ? blob.Length - 1 : Math.Min(long.Parse(bounds[1], CultureInfo.InvariantCulture), blob.Length - 1);
-                    var slice = new byte[Math.Max(0, to - from + 1)];
-                    Array.Copy(blob, from, slice, 0, slice.Length);
-                    var partial = new Response(HttpStatusCode.PartialContent, slice, "application/octet-stream");
-                    partial.Headers["Content-Range"] = $"bytes {from}-{to}/{blob.Length}";
-                    partial.Headers["ETag"] = "\"" + Sha1(blob) + "\"";
-                    return partial;
-                }
-
-                var whole = new Response(HttpStatusCode.OK, blob, "application/octet-stream");
-                whole.Headers["ETag"] = "\"" + Sha1(blob) + "\"";
-                return whole;
+                return Content(blob, request.Headers["Range"]);
             }
 
             return S3Error(HttpStatusCode.NotFound, "NoSuchKey", "No such route.");
+        }
+
+        /// <summary>A blob's bytes: all of them, or with a "bytes=from-[to]" range the slice as 206 with its Content-Range.</summary>
+        public static Response Content(byte[] blob, string range)
+        {
+            if (range != null && range.StartsWith("bytes=", StringComparison.Ordinal))
+            {
+                var bounds = range.Substring(6).Split('-');
+                long from = long.Parse(bounds[0], CultureInfo.InvariantCulture);
+                long to = bounds[1].Length == 0 ? blob.Length - 1 : Math.Min(long.Parse(bounds[1], CultureInfo.InvariantCulture), blob.Length - 1);
+                var slice = new byte[Math.Max(0, to - from + 1)];
+                Array.Copy(blob, from, slice, 0, slice.Length);
+                var partial = new Response(HttpStatusCode.PartialContent, slice, "application/octet-stream");
+                partial.Headers["Content-Range"] = $"bytes {from}-{to}/{blob.Length}";
+                partial.Headers["ETag"] = "\"" + Sha1(blob) + "\"";
+                return partial;
+            }
+
+            var whole = new Response(HttpStatusCode.OK, blob, "application/octet-stream");
+            whole.Headers["ETag"] = "\"" + Sha1(blob) + "\"";
+            return whole;
         }
 
         private static string Sha1(byte[] content)

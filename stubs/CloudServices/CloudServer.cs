@@ -1,4 +1,5 @@
-// Stand-in for the cloud services (L2FS, CommonWorkspace, OSS and its presigned storage, ACC Docs/Forma):
+// Stand-in for the cloud services (L2FS, CommonWorkspace, OSS and its presigned storage, ACC Docs/Forma, data management,
+// its A360 JSON:API view, WIP data management, derivatives and model derivative):
 // one HttpListener on 127.0.0.1 that keeps everything it is sent in memory and answers from that.
 using System;
 using System.Collections.Generic;
@@ -17,8 +18,11 @@ namespace CloudServices
         private readonly List<Fault> _faults = new List<Fault>();
         private readonly L2fsService _l2fs;
         private readonly CommonWorkspaceService _cw;
-        private readonly OssService _oss;
         private readonly DocsService _docs;
+        private readonly DmService _dm;
+        private readonly A360Service _a360;
+        private readonly WipService _wip;
+        private readonly DerivativeService _derivatives;
 
         /// <param name="https">Serve TLS (needed where a client's addresses are https-only); the certificate is
         /// made and trusted for the current user by <see cref="LocalCertificate"/>.</param>
@@ -34,13 +38,19 @@ namespace CloudServices
             Blobs = new BlobStore(this);
             _l2fs = new L2fsService(this);
             _cw = new CommonWorkspaceService(this);
-            _oss = new OssService(this);
             _docs = new DocsService(this);
+            Oss = new OssService(this);
+            _dm = new DmService(this);
+            _a360 = new A360Service(this, _dm);
+            _wip = new WipService(this);
+            _derivatives = new DerivativeService();
         }
 
         public Uri BaseAddress { get; }
 
         public BlobStore Blobs { get; }
+
+        public OssService Oss { get; }
 
         /// <summary>Largest page a list route answers, whatever limit is asked for.</summary>
         public int MaxPageSize { get; set; } = 200;
@@ -174,7 +184,12 @@ namespace CloudServices
             {
                 case "l2fs": return _l2fs.Handle(request);
                 case "cw": return _cw.Handle(request);
-                case "oss": return _oss.Handle(request);
+                case "oss": return Oss.Handle(request);
+                case "dm": return _dm.Handle(request);
+                case "a360": return _a360.Handle(request);
+                case "wip": return _wip.Handle(request);
+                case "derivatives": return _derivatives.Handle(request);
+                case "md": return _derivatives.HandleDesignData(request);
                 case "s3": return Blobs.Handle(request);
                 case "acc":
                 case "forma": return _docs.Handle(request);

@@ -1,6 +1,7 @@
 // Stand-in for the cloud services: ACC Docs / Forma routes under projects/{p}/ (folders:batch-get, documents:batch-get,
 // documents:move, documents:rename, documents:process), answered from the folders and documents it holds.
-// plus naming standards and folder custom attribute definitions (paged) with their constraints.
+// plus naming standards (v1 and cde-naming-standards), folder custom attribute definitions (paged) with their constraints,
+// definitions by id (custom-attribute-definitions:batch-get) and the list values of one (.../{id}/items, searched and sorted).
 // Folders, documents, naming standards and attribute definitions are added with POST {acc|forma}/projects/{p}/folders,
 // .../documents, .../naming-standards and .../folders/{urn}/custom-attribute-definitions (the stand-in's own seeding routes).
 using System;
@@ -34,21 +35,21 @@ namespace CloudServices
 
             var project = s[0] + "/" + s[2];
             var rest = string.Join("/", s.Skip(3));
-            if (rest == "naming-standards" || (s.Length == 6 && s[3] == "folders" && s[5] == "custom-attribute-definitions"))
+            if (rest == "naming-standards" || rest == "cde-naming-standards" || (s.Length == 6 && s[3] == "folders" && s[5] == "custom-attribute-definitions"))
             {
-                return request.Method == "POST" ? AddToList(project + "|" + rest, (JObject)request.Json) : Page(project + "|" + rest, request);
+                return request.Method == "POST" ? AddToList(project + "|" + rest, (JObject)request.Json) : Page(List(project + "|" + rest), request);
             }
 
-            if (s.Length == 5 && s[3] == "naming-standards" && request.Method == "GET")
+            if (s.Length == 5 && (s[3] == "naming-standards" || s[3] == "cde-naming-standards") && request.Method == "GET")
             {
-                var standard = List(project + "|naming-standards").FirstOrDefault(n => (string)n["id"] == s[4]);
+                var standard = List(project + "|" + s[3]).FirstOrDefault(n => (string)n["id"] == s[4]);
                 return standard == null ? Response.NotFound("Naming standard " + s[4]) : Response.Json(standard);
             }
 
             if (rest == "custom-attribute-definitions/constraints:batch-get" && request.Method == "POST")
             {
-                var ids = new HashSet<int>(((JArray)request.Json["Ids"]).Select(i => (int)i));
-                var definitions = _lists.Where(l => l.Key.StartsWith(project + "|folders/", StringComparison.Ordinal)).SelectMany(l => l.Value).Where(d => ids.Contains((int)d["id"]));
+                var ids = new HashSet<int>(((JArray)(request.Json["Ids"] ?? request.Json["attributeIds"])).Select(i => (int)i));
+                var definitions = Definitions(project).Where(d => ids.Contains((int)d["id"]));
                 return Response.Json(new JArray(definitions.GroupBy(d => (int)d["id"]).Select(g => new JObject
                 {
                     ["id"] = g.Key,
@@ -56,6 +57,41 @@ namespace CloudServices
                     ["attributeId"] = g.Key,
                     ["constraints"] = g.First()["constraints"] ?? new JArray(),
                 })));
+            }
+
+            if (rest == "custom-attribute-definitions:batch-get" && request.Method == "POST")
+            {
+                var ids = ((JArray)request.Json["attributeIds"]).Select(i => (int)i).ToList();
+                var found = Definitions(project).Where(d => ids.Contains((int)d["id"])).GroupBy(d => (int)d["id"]).Select(g => g.First()).ToList();
+                var missing = ids.Except(found.Select(d => (int)d["id"])).ToList();
+                var errors = missing.Count == 0 ? new JArray() : new JArray(new JObject { ["code"] = "NOT_FOUND", ["title"] = "Not found", ["detail"] = "Attributes were not found", ["items"] = new JArray(missing) });
+                return Response.Json(new JObject { ["results"] = new JArray(found), ["errors"] = errors });
+            }
+
+            if (s.Length == 6 && s[3] == "custom-attribute-definitions" && s[5] == "items" && request.Method == "GET")
+            {
+                var definition = Definitions(project).FirstOrDefault(d => (string)d["id"] == s[4]);
+                if (definition == null)
+                {
+                    return Response.NotFound("Attribute " + s[4]);
+                }
+
+                var search = request.Query["searchText"];
+                var sort = request.Query["sort"] ?? string.Empty;
+                var items = (definition["options"] as JArray ?? new JArray()).Cast<JObject>()
+                    .Where(o => string.IsNullOrEmpty(search) || ((string)o["value"]).IndexOf(search, StringComparison.OrdinalIgnoreCase) >= 0)
+                    .Select(o => new JObject { ["value"] = o["value"], ["description"] = o["description"] }).ToList();
+                if (sort.TrimStart('-') == "linkedListsValue")
+                {
+                    items = items.OrderBy(o => (string)o["value"], StringComparer.OrdinalIgnoreCase).ToList();
+                }
+
+                if (sort.StartsWith("-", StringComparison.Ordinal))
+                {
+                    items.Reverse();
+                }
+
+                return Page(items, request);
             }
 
             if (s.Length != 4 || request.Method != "POST")
@@ -97,6 +133,8 @@ namespace CloudServices
 
         private List<JObject> List(string key) => _lists.TryGetValue(key, out var list) ? list : (_lists[key] = new List<JObject>());
 
+        private IEnumerable<JObject> Definitions(string project) => _lists.Where(l => l.Key.StartsWith(project + "|folders/", StringComparison.Ordinal)).SelectMany(l => l.Value);
+
         private Response AddToList(string key, JObject entity)
         {
             var list = List(key);
@@ -105,12 +143,12 @@ namespace CloudServices
             return Response.Json(entity, HttpStatusCode.Created);
         }
 
-        private Response Page(string key, Request request)
+        private Response Page(List<JObject> all, Request request)
         {
-            var all = List(key);
             int limit = Math.Min(int.TryParse(request.Query["limit"], out var l) ? l : 50, _server.MaxPageSize);
             int offset = int.TryParse(request.Query["offset"], out var o) ? o : 0;
-            string Link(int at) => $"{request.Url.GetLeftPart(UriPartial.Path)}?limit={limit}&offset={at}";
+            string Link(int at) => $"{request.Url.GetLeftPart(UriPartial.Path)}?" + string.Join("&", request.Query.AllKeys.Where(k => k != null && k != "limit" && k != "offset")
+                .Select(k => k + "=" + Uri.EscapeDataString(request.Query[k])).Concat(new[] { $"limit={limit}", $"offset={at}" }));
             return Response.Json(new JObject
             {
                 ["results"] = new JArray(all.Skip(offset).Take(limit)),

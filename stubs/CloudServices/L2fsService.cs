@@ -104,11 +104,7 @@ namespace CloudServices
             }
         }
 
-        private static string User(Request request)
-        {
-            var auth = request.Headers["Authorization"];
-            return auth != null && auth.StartsWith("Bearer ", StringComparison.Ordinal) ? auth.Substring(7) : "anonymous";
-        }
+        private static string User(Request request) => request.User;
 
         private static L2fsItem Live(L2fsFileSystem fs, string id, string type)
             => fs.Items.TryGetValue(id, out var item) && !item.Deleted && (type == null || item.Type == type) ? item : null;

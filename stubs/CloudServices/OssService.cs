@@ -1,5 +1,6 @@
-// Stand-in for the cloud services: OSS routes buckets/{b}/objects/{o}/signeds3upload|signeds3download|details,
-// with the objects' content kept in the blob store.
+// Stand-in for the cloud services: OSS routes buckets/{b}/objects/{o}/signeds3upload|signeds3download|details, and the
+// object itself: PUT (whole), PUT .../resumable (ranges by Content-Range and Session-Id: 202 until every byte is in, then
+// 200 with the details), GET (with Range: 206), DELETE; with the objects' content kept in the blob store.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -14,6 +15,7 @@ namespace CloudServices
         private readonly CloudServer _server;
         private readonly Dictionary<string, string> _objects = new Dictionary<string, string>();
         private readonly Dictionary<string, string> _uploadKeys = new Dictionary<string, string>();
+        private readonly Dictionary<string, SortedDictionary<long, byte[]>> _sessions = new Dictionary<string, SortedDictionary<long, byte[]>>();
 
         public OssService(CloudServer server)
         {
@@ -24,6 +26,11 @@ namespace CloudServices
         {
             var s = request.Segments;
             int b = Array.IndexOf(s, "buckets");
+            if (b >= 0 && s.Length == b + 4 && s[b + 2] == "objects")
+            {
+                return Object(request, s[b + 1], s[b + 3]);
+            }
+
             if (b < 0 || s.Length != b + 5 || s[b + 2] != "objects")
             {
                 return Response.NotFound("Route");
@@ -103,12 +110,75 @@ namespace CloudServices
                     });
                 }
 
+                case "resumable" when request.Method == "PUT":
+                    return Resumable(request, bucket, objectKey);
+
                 case "details" when request.Method == "GET":
                     return _objects.ContainsKey(key) ? Response.Json(Details(bucket, objectKey, key)) : Response.Error(HttpStatusCode.NotFound, "NOT_FOUND", "Object not found");
 
                 default:
                     return Response.NotFound("Route");
             }
+        }
+
+        private Response Object(Request request, string bucket, string objectKey)
+        {
+            var key = bucket + "/" + objectKey;
+            switch (request.Method)
+            {
+                case "PUT":
+                    _objects[key] = _server.Blobs.Put(request.Body);
+                    return Response.Json(Details(bucket, objectKey, key));
+                case "GET":
+                    return _objects.TryGetValue(key, out var blobId) ? BlobStore.Content(_server.Blobs.Get(blobId), request.Headers["Range"]) : Response.Error(HttpStatusCode.NotFound, "NOT_FOUND", "Object not found");
+                case "DELETE":
+                    return _objects.Remove(key) ? Response.Empty(HttpStatusCode.OK) : Response.Error(HttpStatusCode.NotFound, "NOT_FOUND", "Object not found");
+                default:
+                    return Response.NotFound("Route");
+            }
+        }
+
+        /// <summary>One range "bytes from-to/total" of a session; the object is made when the ranges cover every byte.</summary>
+        private Response Resumable(Request request, string bucket, string objectKey)
+        {
+            var range = System.Text.RegularExpressions.Regex.Match(request.Headers["Content-Range"] ?? "", @"^bytes (\d+)-(\d+)/(\d+)$");
+            var session = request.Headers["Session-Id"];
+            if (!range.Success || string.IsNullOrEmpty(session))
+            {
+                return Response.Error(HttpStatusCode.BadRequest, "BAD_INPUT", "Content-Range and Session-Id are needed");
+            }
+
+            long from = long.Parse(range.Groups[1].Value), to = long.Parse(range.Groups[2].Value), total = long.Parse(range.Groups[3].Value);
+            if (to - from + 1 != request.Body.LongLength || to >= total)
+            {
+                return Response.Error(HttpStatusCode.RequestedRangeNotSatisfiable, "WRONG_BYTE_RANGE", "The body does not match the Content-Range");
+            }
+
+            var id = bucket + "/" + objectKey + "|" + session;
+            if (!_sessions.TryGetValue(id, out var ranges))
+            {
+                _sessions[id] = ranges = new SortedDictionary<long, byte[]>();
+            }
+
+            ranges[from] = request.Body;
+            if (ranges.Values.Sum(r => r.LongLength) < total)
+            {
+                var accepted = Response.Empty(HttpStatusCode.Accepted);
+                accepted.Headers["Range"] = $"bytes=0-{ranges.Values.Sum(r => r.LongLength) - 1}";
+                return accepted;
+            }
+
+            _sessions.Remove(id);
+            var key = bucket + "/" + objectKey;
+            _objects[key] = _server.Blobs.Put(ranges.Values.SelectMany(r => r).ToArray());
+            return Response.Json(Details(bucket, objectKey, key));
+        }
+
+        /// <summary>The content of the object a storage URN "urn:adsk.objects:os.object:{bucket}/{key}" names, or null.</summary>
+        public byte[] Content(string storageUrn)
+        {
+            var key = storageUrn?.Substring(storageUrn.LastIndexOf(':') + 1);
+            return key != null && _objects.TryGetValue(key, out var blobId) ? _server.Blobs.Get(blobId) : null;
         }
 
         private JObject Details(string bucket, string objectKey, string key)

@@ -29,6 +29,7 @@ namespace CloudServices
             server.Start();
             Console.WriteLine($"Cloud services stand-in listening on {server.BaseAddress}");
             Console.WriteLine($"  L2FS {server.BaseAddress}l2fs/  CommonWorkspace {server.BaseAddress}cw/  OSS {server.BaseAddress}oss/  ACC Docs {server.BaseAddress}acc/  Forma {server.BaseAddress}forma/");
+            Console.WriteLine($"  DM {server.BaseAddress}dm/  A360 {server.BaseAddress}a360/  WIP DM {server.BaseAddress}wip/  Derivatives {server.BaseAddress}derivatives/  Model derivative {server.BaseAddress}md/  OSS SDK host {server.BaseAddress}");
             if (Console.ReadLine() == null)
             {
                 Thread.Sleep(Timeout.Infinite);

@@ -37,6 +37,9 @@ namespace CloudServices
 
         public JToken Json => Body.Length == 0 ? new JObject() : JToken.Parse(System.Text.Encoding.UTF8.GetString(Body));
 
+        /// <summary>Who calls: the bearer token, or "anonymous".</summary>
+        public string User => Headers["Authorization"] is string auth && auth.StartsWith("Bearer ", StringComparison.Ordinal) ? auth.Substring(7) : "anonymous";
+
         public bool Is(string method, int segmentCount) => Method == method && Segments.Length == segmentCount;
     }
 }

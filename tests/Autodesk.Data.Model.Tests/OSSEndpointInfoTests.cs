@@ -4,6 +4,7 @@ using Xunit;
 
 namespace Autodesk.Data.Model.Tests
 {
+    [Collection("OSS_SDK_HOST")]
     public class OSSEndpointInfoTests
     {
         [Fact]

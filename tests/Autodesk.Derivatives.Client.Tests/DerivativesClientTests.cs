@@ -2,63 +2,62 @@ using System;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Derivatives.Client;
 using Autodesk.Derivatives.Client.Entities;
+using CloudServices;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Autodesk.Derivatives.Client.Tests
 {
-    public class DerivativesClientTests
+    /// <summary>
+    /// The derivatives client against the stand-in server on 127.0.0.1.
+    /// </summary>
+    public sealed class DerivativesClientTests : IDisposable
     {
-        private sealed class FixedAnswer : HttpMessageHandler
+        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+        private readonly DerivativesClient _client;
+
+        public DerivativesClientTests()
         {
-            private readonly HttpStatusCode _status;
-            private readonly string _body;
-            public int Calls;
-
-            public FixedAnswer(HttpStatusCode status, string body)
-            {
-                _status = status;
-                _body = body;
-            }
-
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                Calls++;
-                return Task.FromResult(new HttpResponseMessage(_status) { Content = new StringContent(_body) });
-            }
+            _client = new DerivativesClient(new HttpClient { BaseAddress = new Uri(_server.BaseAddress, "derivatives/") }, new DerivativesThreeLeggedOptions());
         }
 
-        private static DerivativesClient Client(FixedAnswer answer) =>
-            new DerivativesClient(new HttpClient(answer) { BaseAddress = new Uri("http://127.0.0.1:1/derivatives/") }, new DerivativesThreeLeggedOptions());
+        public void Dispose() => _server.Dispose();
 
         [Fact]
         public async Task MissingRequestIsRefusedAndFailureStatusThrows()
         {
-            var answer = new FixedAnswer(HttpStatusCode.Forbidden, "{\"reason\":\"no access\"}");
-            await Assert.ThrowsAsync<ArgumentNullException>(() => Client(answer).GetManifest(null!));
-            Assert.Equal(0, answer.Calls);
-            var ex = await Assert.ThrowsAsync<DerivativesClientException>(() => Client(answer).RegisterDesign(new RegisterDesignRequest()));
-            Assert.Equal(HttpStatusCode.Forbidden, ex.StatusCode);
+            await Assert.ThrowsAsync<ArgumentNullException>(() => _client.GetManifest(null!));
+            Assert.Empty(_server.Log);
+            var ex = await Assert.ThrowsAsync<DerivativesClientException>(() => _client.RegisterDesign(new RegisterDesignRequest()));
+            Assert.Equal(HttpStatusCode.BadRequest, ex.StatusCode);
+        }
+
+        [Fact]
+        public async Task ManifestOfARegisteredDesignHoldsItsExportAsAResource()
+        {
+            var registered = await _client.RegisterDesign(new RegisterDesignRequest
+            {
+                Body = new RegisterDesignBody { Design = "urn:design:1", RegisterType = new RegisterType { Export = new JObject { ["svf"] = new JObject() } } },
+            });
+
+            var manifest = (await _client.GetManifest(new GetManifestRequest { Urn = "urn:design:1" })).Body;
+
+            Assert.Equal("created", registered.Body!.Result);
+            var node = manifest.Children.Single();
+            Assert.IsNotType<DesignTreeResourceNode>(node);
+            var leaf = Assert.IsType<DesignTreeResourceNode>(node.Children.Single());
+            Assert.Equal("svf", leaf.Role);
+            Assert.StartsWith("urn:design:1", leaf.Urn);
         }
 
         [Fact]
         public async Task MissingThumbnailGivesNoContent()
         {
-            var thumbnail = await Client(new FixedAnswer(HttpStatusCode.NotFound, "")).GetThumbnail(new GetThumbnailRequest { Urn = "urn:d:1" });
+            var thumbnail = await _client.GetThumbnail(new GetThumbnailRequest { Urn = "urn:design:none" });
             Assert.Null(thumbnail.Body);
-        }
-
-        [Fact]
-        public async Task ManifestNodesWithUrnAreResources()
-        {
-            var manifest = "{\"status\":\"success\",\"children\":[{\"role\":\"graphics\",\"children\":[{\"role\":\"graphics\",\"urn\":\"urn:r:1\",\"status\":\"success\"}]}]}";
-            var response = await Client(new FixedAnswer(HttpStatusCode.OK, manifest)).GetManifest(new GetManifestRequest { Urn = "urn:d:1" });
-            var leaf = Assert.IsType<DesignTreeResourceNode>(response.Body.Children.Single().Children.Single());
-            Assert.Equal("urn:r:1", leaf.Urn);
-            Assert.IsNotType<DesignTreeResourceNode>(response.Body.Children.Single());
         }
     }
 }

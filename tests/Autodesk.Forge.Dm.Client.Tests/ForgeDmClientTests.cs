@@ -1,42 +1,60 @@
 using System;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
 using System.Text;
-using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Forge.Dm.Client;
-using Autodesk.Forge.Dm.Client.Entities.Bim360;
+using Autodesk.Forge.Dm.Client.Entities;
 using Autodesk.Forge.Dm.Client.Entities.Requests;
+using CloudServices;
+using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Autodesk.Forge.Dm.Client.Tests
 {
-    public class ForgeDmClientTests
+    /// <summary>
+    /// The data-management client against the stand-in server on 127.0.0.1.
+    /// </summary>
+    public sealed class ForgeDmClientTests : IDisposable
     {
-        /// <summary>Answers every request with one fixed status and body, counting the calls.</summary>
-        private sealed class FixedAnswer : HttpMessageHandler
+        private static readonly RequestExtension FileType = new RequestExtension("items:autodesk.core:File", "1.0");
+        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+
+        public void Dispose() => _server.Dispose();
+
+        private ForgeDmClient Client(string user = "alice", ForgeDmThreeLeggedOptions? options = null)
         {
-            private readonly HttpStatusCode _status;
-            private readonly string _body;
-            public int Calls;
-            public HttpRequestMessage? Last;
-
-            public FixedAnswer(HttpStatusCode status, string body)
-            {
-                _status = status;
-                _body = body;
-            }
-
-            protected override Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                Calls++;
-                Last = request;
-                return Task.FromResult(new HttpResponseMessage(_status) { Content = new StringContent(_body, Encoding.UTF8, "application/vnd.api+json") });
-            }
+            options ??= new ForgeDmThreeLeggedOptions();
+            options.DesktopTokenProvider = _ => Task.FromResult(user);
+            return new ForgeDmClient(new HttpClient { BaseAddress = new Uri(_server.BaseAddress, "dm/") }, options);
         }
 
-        private static ForgeDmClient Client(FixedAnswer answer, ForgeDmThreeLeggedOptions? options = null) =>
-            new ForgeDmClient(new HttpClient(answer) { BaseAddress = new Uri("http://127.0.0.1:1/dm/") }, options ?? new ForgeDmThreeLeggedOptions());
+        private async Task<string> SeedAsync(string operation, object body)
+        {
+            using var http = new HttpClient();
+            var answer = await http.PostAsync(new Uri(_server.BaseAddress, "dm/" + operation), new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json"));
+            return (string)JObject.Parse(await answer.Content.ReadAsStringAsync())["data"]!["id"]!;
+        }
+
+        /// <summary>A hub with one project; answers the project and its "Project Files" folder.</summary>
+        private async Task<(string Project, ForgeDmUrn Folder)> ProjectAsync()
+        {
+            var hub = await SeedAsync("_hubs", new { name = "Hub" });
+            var project = await SeedAsync("_projects", new { hubId = hub, name = "Tower" });
+            var top = await Client().GetHubProjectTopFolders(new GetHubProjectTopFoldersRequest { HubId = hub, ProjectId = project });
+            return (project, top.Folders.Single().Urn);
+        }
+
+        private async Task<ForgeDmUrn> ItemAsync(string project, ForgeDmUrn folder, string name, CreateVersionRef[]? refs = null)
+        {
+            var storage = await Client().CreateStorage(new CreateStorageRequest { Project = project, FileName = name, FolderUrn = folder });
+            var item = await Client().CreateItem(new CreateItemRequest
+            {
+                Project = project, ParentFolderUrn = folder, ItemExtension = FileType, VersionExtension = FileType, VersionName = name, StorageUrn = storage.Id, Refs = refs,
+            });
+            return item.Item.Urn;
+        }
 
         [Fact]
         public void UrnMustStartWithUrn()
@@ -49,47 +67,86 @@ namespace Autodesk.Forge.Dm.Client.Tests
         [Fact]
         public async Task MissingRequestIsRefusedBeforeAnyCall()
         {
-            var answer = new FixedAnswer(HttpStatusCode.OK, "{}");
-            await Assert.ThrowsAsync<ArgumentNullException>(() => Client(answer).GetItem(null!));
-            Assert.Equal(0, answer.Calls);
+            await Assert.ThrowsAsync<ArgumentNullException>(() => Client().GetItem(null!));
+            Assert.Empty(_server.Log);
         }
 
         [Fact]
-        public async Task FailureStatusThrowsWithTheErrorDocumentAndUnauthorizedInvalidatesToken()
+        public async Task FailureThrowsWithTheErrorDocumentAndUnauthorizedInvalidatesToken()
         {
-            var answer = new FixedAnswer(HttpStatusCode.Unauthorized, "{\"errors\":[{\"code\":\"AUTH-001\",\"title\":\"expired\"}]}");
+            var (project, _) = await ProjectAsync();
+            var missing = await Assert.ThrowsAsync<ForgeDmClientException>(() => Client().GetFolder(new GetFolderRequest { Project = project, FolderUrn = ForgeDmUrn.FromString("urn:f:none") }));
+            Assert.Equal(HttpStatusCode.NotFound, missing.StatusCode);
+            Assert.Equal("NOT_FOUND", missing.Document!.Errors[0].ErrorCode);
+
             bool invalidated = false;
-            var options = new ForgeDmThreeLeggedOptions { Retries = 3, DesktopTokenInvalidate = () => invalidated = true };
-            var ex = await Assert.ThrowsAsync<ForgeDmClientException>(() => Client(answer, options).GetFolder(new GetFolderRequest { Project = "b.1", FolderUrn = ForgeDmUrn.FromString("urn:f:1") }));
+            _server.InjectFault("GetHubs", HttpStatusCode.Unauthorized, 1);
+            var ex = await Assert.ThrowsAsync<ForgeDmClientException>(() => Client(options: new ForgeDmThreeLeggedOptions { Retries = 3, DesktopTokenInvalidate = () => invalidated = true }).GetHubs(new GetHubsRequest()));
             Assert.Equal(HttpStatusCode.Unauthorized, ex.StatusCode);
-            Assert.Equal("AUTH-001", ex.Document!.Errors[0].ErrorCode);
             Assert.True(invalidated);
-            Assert.Equal(1, answer.Calls);
         }
 
         [Fact]
-        public async Task ServerErrorIsRetriedThenThrown()
+        public async Task ServerErrorIsRetried()
         {
-            var answer = new FixedAnswer(HttpStatusCode.ServiceUnavailable, "");
-            await Assert.ThrowsAsync<ForgeDmClientException>(() => Client(answer, new ForgeDmThreeLeggedOptions { Retries = 2 }).GetHubs(new GetHubsRequest()));
-            Assert.Equal(3, answer.Calls);
+            await SeedAsync("_hubs", new { name = "Hub" });
+            _server.InjectFault("GetHubs", HttpStatusCode.ServiceUnavailable, 2);
+
+            var hubs = await Client(options: new ForgeDmThreeLeggedOptions { Retries = 2 }).GetHubs(new GetHubsRequest());
+
+            Assert.Equal("Hub", hubs.Hubs.Single().Name);
+            Assert.Equal(3, _server.Log.Count(l => l.EndsWith("/GetHubs", StringComparison.Ordinal)));
         }
 
         [Fact]
-        public async Task ItemIsReadFromTheDocumentWithItsBim360TipVersion()
+        public async Task ProjectsArePagedByTheNextLink()
         {
-            var body = "{\"data\":{\"type\":\"items\",\"id\":\"urn:item:1\",\"attributes\":{\"parentFolderUrn\":\"urn:folder:1\",\"reserved\":true,\"reservedUserId\":\"u1\"," +
-                       "\"tipVersion\":{\"type\":\"versions\",\"id\":\"urn:version:1\",\"extensionType\":\"versions:autodesk.bim360:File\",\"name\":\"a.dwg\",\"versionNumber\":3,\"storageSize\":12,\"conformingStatus\":\"CONFORMING\"}}}}";
-            var answer = new FixedAnswer(HttpStatusCode.OK, body);
-            var response = await Client(answer).GetItem(new GetItemRequest { Project = "b.1", ItemUrn = ForgeDmUrn.FromString("urn:item:1"), RequestId = "r-1" });
+            var hub = await SeedAsync("_hubs", new { name = "Hub" });
+            await SeedAsync("_projects", new { hubId = hub, name = "One" });
+            await SeedAsync("_projects", new { hubId = hub, name = "Two" });
+            _server.MaxPageSize = 1;
 
-            Assert.Equal("http://127.0.0.1:1/dm/GetItem", answer.Last!.RequestUri!.ToString());
-            Assert.Equal("r-1", string.Join("", answer.Last.Headers.GetValues("x-request-id")));
-            Assert.Equal(ForgeDmUrn.FromString("urn:folder:1"), response.Item.ParentFolderUrn);
-            Assert.True(response.Item.Reserved);
-            var tip = Assert.IsType<Bim360FileVersion>(response.Item.TipVersion);
-            Assert.Equal(3, tip.VersionNumber);
-            Assert.Equal("CONFORMING", tip.ConformingStatus);
+            var first = await Client().GetHubProjects(new GetHubProjectsRequest { HubId = hub });
+            var second = await Client().GetHubProjects(new GetHubProjectsRequest { HubId = hub, PageNumber = first.NextPage!.Number });
+
+            Assert.Equal(new[] { "One", "Two" }, first.Projects.Concat(second.Projects).Select(p => p.Name));
+            Assert.Null(second.NextPage);
+        }
+
+        [Fact]
+        public async Task VersionWithAReferenceIsListedWithTheReferencedItem()
+        {
+            var (project, folder) = await ProjectAsync();
+            var drawings = (await Client().CreateFolder(new CreateFolderRequest { Project = project, ParentFolderUrn = folder, Name = "Drawings", Extension = FileType })).Folder;
+            var xref = await ItemAsync(project, drawings.Urn, "xref.dwg");
+            var xrefVersion = (await Client().GetItem(new GetItemRequest { Project = project, ItemUrn = xref })).Item.TipVersion.Urn;
+            var plan = await ItemAsync(project, drawings.Urn, "plan.dwg");
+
+            var version = (await Client().CreateAnyVersion(new CreateAnyVersionRequest
+            {
+                Project = project, ParentItemUrn = plan, Name = "plan.dwg", Extension = FileType, StorageUrn = "urn:adsk.objects:os.object:wip.dm.prod/v2",
+                Refs = new[] { new CreateVersionRef { ResourceUrn = xrefVersion, Extension = new RequestExtension("xrefs:autodesk.core:Xref", "1.0") } },
+            })).Version;
+            var refs = await Client().ListRefs(new ListRefsRequest { Project = project, VersionIds = new[] { version.Id } });
+
+            Assert.Equal(2, version.VersionNumber);
+            Assert.Equal(version.Id, refs.References.Single().Meta.FromId);
+            Assert.Equal(xref, refs.IncludedItems.Single().Urn);
+            Assert.Equal(drawings.Urn, refs.IncludedItems.Single().ParentFolderUrn);
+        }
+
+        [Fact]
+        public async Task ItemReservedByAnotherUserIsAConflict()
+        {
+            var (project, folder) = await ProjectAsync();
+            var item = await ItemAsync(project, folder, "plan.dwg");
+            var reserved = (await Client("alice").ReserveItem(new ReserveItemRequest { Project = project, ItemUrn = item })).Item;
+
+            var ex = await Assert.ThrowsAsync<ForgeDmClientException>(() => Client("bob").ReserveItem(new ReserveItemRequest { Project = project, ItemUrn = item }));
+
+            Assert.Equal("alice", reserved.ReservedUserId);
+            Assert.Equal(HttpStatusCode.Conflict, ex.StatusCode);
+            Assert.False((await Client("alice").UnreserveItem(new UnreserveItemRequest { Project = project, ItemUrn = item })).Item.Reserved);
         }
     }
 }

@@ -1,23 +1,68 @@
 using System;
+using System.Linq;
+using System.Net.Http;
+using System.Text;
 using System.Threading.Tasks;
+using Autodesk.Extensions;
+using Autodesk.Forge.Model.Derivative.Client.Bubble;
 using Autodesk.Forge.Model.Derivative.Client.Entities;
 using Autodesk.Http;
 using Autodesk.Http.Fluent;
 using Autodesk.Http.Pipeline;
+using CloudServices;
 using Microsoft.Extensions.Logging.Abstractions;
 using Xunit;
 
 namespace Autodesk.Forge.Model.Derivative.Client.Tests
 {
-    public class ModelDerivativeClientTests
+    /// <summary>
+    /// The model derivative client against the stand-in server on 127.0.0.1.
+    /// </summary>
+    public sealed class ModelDerivativeClientTests : IDisposable
     {
+        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+        private readonly ModelDerivativeClient _client;
+
+        public ModelDerivativeClientTests()
+        {
+            _client = new ModelDerivativeClient(NullLogger<ModelDerivativeClient>.Instance, new FluentRestClientFactory().Create(new RestClientPipelineBuilder(),
+                new RestClientOptions { Host = new UriFragment { Scheme = "http", Host = _server.BaseAddress.Authority, Path = "md" } }));
+        }
+
+        public void Dispose() => _server.Dispose();
+
         [Fact]
         public async Task ThumbnailWithoutDesignIsRefusedBeforeAnyCall()
         {
-            var client = new ModelDerivativeClient(NullLogger<ModelDerivativeClient>.Instance, new FluentRestClientFactory().Create(new RestClientPipelineBuilder(),
-                new RestClientOptions { Host = new UriFragment { Scheme = "http", Host = "127.0.0.1:1", Path = "md" } }));
-            await Assert.ThrowsAsync<ArgumentNullException>(() => client.GetThumbnail(null!));
-            await Assert.ThrowsAsync<ArgumentNullException>(() => client.GetThumbnail(new GetThumbnailRequest()));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => _client.GetThumbnail(null!));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => _client.GetThumbnail(new GetThumbnailRequest()));
+            Assert.Empty(_server.Log);
+        }
+
+        [Fact]
+        public async Task ManifestOfARegisteredDesignHoldsItsSvfResource()
+        {
+            using (var http = new HttpClient())
+            {
+                var registration = "{\"body\":{\"design\":\"urn:design:1\",\"registerType\":{\"export\":{\"svf\":{}}}}}";
+                (await http.PostAsync(new Uri(_server.BaseAddress, "derivatives/RegisterDesign"), new StringContent(registration, Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
+            }
+
+            var formats = (await _client.GetFormats()).Body;
+            var manifest = (await _client.GetManifest(new GetManifestRequest { Urn = Urn.FromString("urn:design:1") })).Body;
+
+            Assert.Contains("dwg", formats.Formats["svf"]);
+            Assert.Equal(Urn.FromString("urn:design:1"), manifest.Urn);
+            Assert.Equal(Status.SUCCESS, manifest.Status);
+            var resource = Assert.IsType<ResourceManifestItem>(manifest.GetAllChildrenByType(ManifestItemType.RESOURCE).Single());
+            Assert.Equal(Urn.FromString("urn:design:1/output/svf"), resource.ResourceURN);
+        }
+
+        [Fact]
+        public async Task ThumbnailOfAnUnknownDesignThrows()
+        {
+            var ex = await Assert.ThrowsAsync<ModelDerivativeException>(() => _client.GetThumbnail(new GetThumbnailRequest { Urn = Urn.FromString("urn:design:none") }));
+            Assert.Equal(404, ex.ErrorCode);
         }
     }
 }

@@ -1,61 +1,79 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Http;
-using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Extensions;
 using Autodesk.WipDm.Client;
 using Autodesk.WipDm.Client.Entities;
+using CloudServices;
 using Xunit;
 
 namespace Autodesk.WipDm.Client.Tests
 {
-    public class WipDmClientTests
+    /// <summary>
+    /// The WIP data-management client against the stand-in server on 127.0.0.1.
+    /// </summary>
+    public sealed class WipDmClientTests : IDisposable
     {
-        /// <summary>Answers the requests in turn with the given statuses and bodies, keeping what was sent.</summary>
-        private sealed class Answers : HttpMessageHandler
+        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+        private readonly WipDmClient _client;
+
+        public WipDmClientTests()
         {
-            private readonly Queue<(HttpStatusCode, string)> _answers;
-            public readonly List<string> Sent = new List<string>();
-
-            public Answers(params (HttpStatusCode, string)[] answers) => _answers = new Queue<(HttpStatusCode, string)>(answers);
-
-            protected override async Task<HttpResponseMessage> SendAsync(HttpRequestMessage request, CancellationToken cancellationToken)
-            {
-                Sent.Add(await request.Content.ReadAsStringAsync());
-                var (status, body) = _answers.Dequeue();
-                return new HttpResponseMessage(status) { Content = new StringContent(body) };
-            }
+            _client = new WipDmClient(new HttpClient { BaseAddress = new Uri(_server.BaseAddress, "wip/") }, new WipDmThreeLeggedOptions());
         }
 
-        private static WipDmClient Client(Answers answers) =>
-            new WipDmClient(new HttpClient(answers) { BaseAddress = new Uri("http://127.0.0.1:1/wip/") }, new WipDmThreeLeggedOptions());
+        public void Dispose() => _server.Dispose();
+
+        private async Task<Folder> FolderAsync(Urn? parent, string name)
+            => (await _client.CreateFolders(new CreateFoldersRequest { Folders = new[] { new Folder { ParentFolderUrn = parent!, Name = name } } })).Body.Single();
+
+        private async Task<VersionAndLineage> FileAsync(Urn folder, string name)
+        {
+            var file = new VersionAndLineage { Lineage = new Lineage { ParentFolderUrn = folder, Title = name }, VersionedFile = new VersionedFile { Name = name, StorageType = StorageType.Oss } };
+            return (await _client.CreateVersionedFiles(new CreateVersionedFilesRequest { VersionsAndLineages = { file } })).Body.LineageAndVersions.Single();
+        }
 
         [Fact]
         public async Task MissingRequestIsRefusedAndFailureStatusThrows()
         {
-            var answers = new Answers((HttpStatusCode.NotFound, "{\"message\":\"no such folder\"}"));
-            await Assert.ThrowsAsync<ArgumentNullException>(() => Client(answers).GetFolder(null!));
-            Assert.Empty(answers.Sent);
-            var ex = await Assert.ThrowsAsync<WipDmClientException>(() => Client(answers).GetFolder(new GetFolderRequest { Urn = Urn.FromString("urn:f:1") }));
+            await Assert.ThrowsAsync<ArgumentNullException>(() => _client.GetFolder(null!));
+            Assert.Empty(_server.Log);
+            var ex = await Assert.ThrowsAsync<WipDmClientException>(() => _client.GetFolder(new GetFolderRequest { Urn = Urn.FromString("urn:f:none") }));
             Assert.Equal(HttpStatusCode.NotFound, ex.StatusCode);
-            Assert.Contains("no such folder", ex.ResponseBody);
+            Assert.Contains("urn:f:none", ex.ResponseBody);
         }
 
         [Fact]
         public async Task PagedContentsAreJoinedAcrossPages()
         {
-            var answers = new Answers(
-                (HttpStatusCode.OK, "{\"folders\":[{\"urn\":\"urn:f:a\",\"name\":\"a\"}],\"versionedFiles\":[],\"nextPageToken\":\"p2\"}"),
-                (HttpStatusCode.OK, "{\"folders\":[{\"urn\":\"urn:f:b\",\"name\":\"b\"}],\"versionedFiles\":[]}"));
-            IWipDmPagingClient client = Client(answers);
+            var root = await FolderAsync(null, "root");
+            await FolderAsync(root.Urn, "b");
+            await FolderAsync(root.Urn, "a");
+            await FileAsync(root.Urn, "plan.dwg");
+            _server.MaxPageSize = 2;
 
-            var contents = await client.GetFolderContents(new GetFolderContentsRequest { Urn = Urn.FromString("urn:f:root") });
+            var contents = await ((IWipDmPagingClient)_client).GetFolderContents(new GetFolderContentsRequest { Urn = root.Urn });
 
-            Assert.Equal(new[] { "a", "b" }, new[] { contents.Folders[0].Name, contents.Folders[1].Name });
-            Assert.Contains("\"pageToken\":\"p2\"", answers.Sent[1]);
-            Assert.Contains("\"urn\":\"urn:f:root\"", answers.Sent[0]);
+            Assert.Equal(new[] { "a", "b" }, contents.Folders.Select(f => f.Name));
+            Assert.Equal("plan.dwg", contents.VersionedFiles.Single().VersionedFile.Name);
+            Assert.Equal(2, _server.Log.Count(l => l.EndsWith("/GetFolderContents", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public async Task RenamedFileKeepsItsLineageAndDeletedLineageLeavesTheFolder()
+        {
+            var root = await FolderAsync(null, "root");
+            var file = await FileAsync(root.Urn, "plan.dwg");
+
+            var renamed = (await _client.RenameEntity(new RenameEntityRequest { Urn = file.Lineage.Urn, NewName = "site.dwg" })).Body.VersionedFile;
+            await ((IWipDmPagingClient)_client).DeleteLineages(new DeleteLineagesRequest { LineageUrns = new HashSet<Urn> { file.Lineage.Urn } });
+
+            Assert.Equal("site.dwg", renamed.VersionedFile.Name);
+            Assert.Equal(file.Lineage.Urn, renamed.Lineage.Urn);
+            Assert.Empty((await ((IWipDmPagingClient)_client).GetFolderContents(new GetFolderContentsRequest { Urn = root.Urn })).VersionedFiles);
         }
     }
 }
