@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.SDK.Common;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
 using System.IO;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 using System.Xml.Linq;
@@ -243,7 +244,7 @@ namespace VREDProvider
             Logger.Log($"storedPath:  {storedPath}");
             Logger.Log($"===========================================================");
 
-            FileReference r = new FileReference(refId, path, storedPath, UpdateSupport.Original);
+            FileReference r = new FileReference(refId, path, storedPath, UpdateSupport.True, null);
 
             references.Add(r);
         }

@@ -20,7 +20,7 @@ namespace JALVIREX.Addins.FileServices.IFilter
 			// Hidden, optional boolean defaulting to "True", so basic properties are returned by
 			// default when no filter exists; its result is published under the not-found result
 			// name.
-			ProviderProperty item = new ProviderProperty(ProviderPropertyNames.ReturnBasicPropertiesIfIFilterNotFound, new Guid("{B1F3A244-CB3D-432C-9260-2A16B0F9DB7D}"), PropertyDataType.Bool, Resource.IFilterPropDesc_ReturnBasicPropertiesIfIFilterNotFound, isHidden: true, isRequired: false, "True", ProviderPropertyNames.IFilterNotFoundResult, PropertyDataType.Bool, isProviderDefined: false);
+			ProviderProperty item = new ProviderProperty(ProviderPropertyNames.ReturnBasicPropertiesIfIFilterNotFound, new Guid("{B1F3A244-CB3D-432C-9260-2A16B0F9DB7D}"), PropertyDataType.Bool, Resource.IFilterPropDesc_ReturnBasicPropertiesIfIFilterNotFound, true, false, "True", ProviderPropertyNames.IFilterNotFoundResult, PropertyDataType.Bool, false);
 			_providerProperties.Add(item);
 		}
 	}

@@ -10,6 +10,9 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversion;
 using JALVIREX.AddIns.Contracts;
 using System.Runtime.Remoting.Messaging;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FilePropertyUtils;
+using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
+using ProcessedStatus = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProcessedStatus;
 
 namespace JALVIREX.Addins.FileServices.IFilter
 {
@@ -42,9 +45,9 @@ namespace JALVIREX.Addins.FileServices.IFilter
 				throw new ArgumentNullException(nameof(propertyCfg));
 			}
 			// A new wrapper is built per call, so no filter state is shared between files.
-			IFilterWrapper.IFilterWrapper iFilterWrapper = new IFilterWrapper.IFilterWrapper(new Common.ManagedUtils.CommonManagedUtilsFactory());
+			IFilterWrapper.IFilterWrapper iFilterWrapper = new IFilterWrapper.IFilterWrapper(new global::Common.ManagedUtils.CommonManagedUtilsFactory());
 			int outErrorCode;
-			Common.ManagedUtils.PropertyUtil.IFilePropertyData[] filePropertyData;
+			global::Common.ManagedUtils.PropertyUtil.IFilePropertyData[] filePropertyData;
 			try
 			{
 				filePropertyData = iFilterWrapper.GetFileProperties(file.FileName, out outErrorCode);
@@ -105,7 +108,7 @@ namespace JALVIREX.Addins.FileServices.IFilter
 				// properties.
 				if (filePropertyData != null)
 				{
-					foreach (Common.ManagedUtils.PropertyUtil.IFilePropertyData propertyData in filePropertyData)
+					foreach (global::Common.ManagedUtils.PropertyUtil.IFilePropertyData propertyData in filePropertyData)
 					{
 						IFilePropertyDefinitionResult filePropertyDefinition = propertyCfg.GetFilePropertyDefinition(propertyData.PropertyId, propertyData.PropertySetId, propertyData.DataType, providerId);
 						if (filePropertyDefinition.Success)
@@ -122,7 +125,7 @@ namespace JALVIREX.Addins.FileServices.IFilter
 							// Unmapped properties are handed to the shared handler and never added
 							// to the result.
 							FileProperty filePropDef = filePropertyDefinition.FilePropertyDefinition.ConvertFilePropertyToMaf();
-							FilePropertyUtilily.HandleFilePropertyDefinitionResultException(filePropertyDefinition.Exception, (IFileProperty)filePropDef);
+							FilePropertyUtilily.HandleFilePropertyDefinitionResultException(filePropertyDefinition.Exception, filePropDef);
 						}
 					}
 				}

@@ -43,10 +43,10 @@ namespace OMVProvider
                     // entry is skipped without an error.
                     if(File.Exists(filepath))
                     {
-                        r.FileReference reference = new r.FileReference(data.Key, filepath, string.Empty, JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.UpdateSupport.Single, null);
+                        r.FileReference reference = new r.FileReference(data.Key, filepath, string.Empty, JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.UpdateSupport.True, null);
                         // Updates are switched off per reference to agree with
                         // SupportsReferenceUpdates.
-                        reference.UpdateSupportType = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.UpdateSupport.None;
+                        reference.UpdateSupportType = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.UpdateSupport.False;
 
                         result.Add(reference);
                     }

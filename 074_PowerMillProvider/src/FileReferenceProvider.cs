@@ -42,7 +42,7 @@ namespace PowerMillProvider
                 {
                     string ext = Path.GetExtension(path);
                     var ref_id = get_ref_id(path);
-                    var reference = new FileOperationProviders.ProviderViews.References.FileReference(ref_id, path, String.Empty, UpdateSupport.None, null);
+                    var reference = new FileOperationProviders.ProviderViews.References.FileReference(ref_id, path, String.Empty, UpdateSupport.False, null);
        
                     references.Add(reference);
                 }
@@ -75,10 +75,10 @@ namespace PowerMillProvider
                 foreach (string path in files)
                 {
                     var ref_id = get_ref_id(path);
-                    var reference = new FileOperationProviders.ProviderViews.References.FileReference(ref_id, path, String.Empty, UpdateSupport.None, null);
+                    var reference = new FileOperationProviders.ProviderViews.References.FileReference(ref_id, path, String.Empty, UpdateSupport.False, null);
                     // Every listed file is reported as pending check-in; nothing on disk is
                     // changed here.
-                    var file_state = FileState.PendingCheckin;
+                    var file_state = FileState.NoUpdateNeeded;
                     var updated_reference = new FileOperationProviders.ProviderViews.References.UpdatedFileReference(reference, file_state, "update reference", null);
 
                     updated_references.Add(updated_reference);

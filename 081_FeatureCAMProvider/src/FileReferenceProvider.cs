@@ -8,6 +8,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ReferenceUtils;
 using JALVIREX.SDK.Common;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
 
 namespace FeatureCAMProvider
 {
@@ -38,7 +39,7 @@ namespace FeatureCAMProvider
         if (File.Exists(referenceFile))
         {
           // Create a file reference for this file
-          var reference = new FileReference("TOOLPATH", referenceFile, string.Empty, UpdateSupport.Supported, null);
+          var reference = new FileReference("TOOLPATH", referenceFile, string.Empty, UpdateSupport.True, null);
           refs.Add(reference);
         }
 
@@ -81,8 +82,8 @@ namespace FeatureCAMProvider
           string refId = references.ElementAt(0).RefId;
           string newPath = references.ElementAt(0).Path;
           {
-            var reference = new FileReference(refId, newPath, newPath, UpdateSupport.Supported, null);
-            FileState state = FileState.DependenciesUpdated;
+            var reference = new FileReference(refId, newPath, newPath, UpdateSupport.True, null);
+            FileState state = FileState.Updated;
 
             // References with any other id keep DependenciesUpdated and are never checked against
             // disk.
@@ -106,7 +107,7 @@ namespace FeatureCAMProvider
               {
                 // Only a companion toolpath that matches the project and exists on disk is marked
                 // as a data-only change.
-                state = FileState.DependenciesDataOnly;
+                state = FileState.NoUpdateNeeded;
               }
             }
 

@@ -10,6 +10,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 
 using JALVIREX.SDK.Common;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
 
 namespace PowerInspectProvider
 {
@@ -103,7 +104,7 @@ namespace PowerInspectProvider
 
             // The same path is passed as both the original and the resolved path, since the
             // project file stores only one path per reference.
-            var new_ref = new FileReference(id, path, path, UpdateSupport.Both);
+            var new_ref = new FileReference(id, path, path, UpdateSupport.True, null);
 
             refs.Add(new_ref);
           }
@@ -113,11 +114,11 @@ namespace PowerInspectProvider
         // reader.
         pif_destroy_reader(reader);
 
-        return new GetReferencesResult(refs.ToArray(), props.ToArray());
+        return new GetReferencesResult(refs.ToArray(), props.ToArray(), null, true);
       }
       catch (Exception ex)
       {
-        return new GetReferencesResult(Array.Empty<FileReference>(), Array.Empty<ProviderPropertyResult>(), ex);
+        return new GetReferencesResult(Array.Empty<FileReference>(), Array.Empty<ProviderPropertyResult>(), ex, false);
       }
     }
 
@@ -148,18 +149,18 @@ namespace PowerInspectProvider
 
           string path = _ref.Path;
           
-          var new_ref = new FileReference(id, path, path, UpdateSupport.Both);
+          var new_ref = new FileReference(id, path, path, UpdateSupport.True, null);
 
           if (pif_add_reference_data(updater, id, path))
           {
             // "Modified" means only that the helper accepted the staged data; the file is not
             // rewritten until the update call succeeds.
-            var res = new UpdatedFileReference(new_ref, FileState.Modified, "reference updated", null);
+            var res = new UpdatedFileReference(new_ref, FileState.Updated, "reference updated", null);
             results.Add(res);
           }
           else
           {
-            var res = new UpdatedFileReference(new_ref, FileState.UpdateFailed, "update failed", null);
+            var res = new UpdatedFileReference(new_ref, FileState.Failed, "update failed", null);
             results.Add(res);
           }
         }
@@ -177,7 +178,7 @@ namespace PowerInspectProvider
           throw new InvalidOperationException("Updating the references failed with error code " + err_code + ".");
         }
 
-        return new UpdateReferencesResult(results.ToArray(), props.ToArray());
+        return new UpdateReferencesResult(results.ToArray(), props.ToArray(), null);
       }
       catch (Exception ex)
       {

@@ -12,7 +12,7 @@ namespace PowerInspectProvider
   /// </summary>
   public class FileReferenceServiceConfig : FileReferenceServiceConfigurationBase, IFileReferenceServiceConfiguration
   {
-    protected override FileReferenceServiceConfig GetFileReferenceServiceConfiguration()
+    protected override JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ReferenceUtils.FileReferenceServiceConfig GetFileReferenceServiceConfiguration()
     {
       // Returns the reference-service part of the single shared configuration instance, not a
       // fresh copy.

@@ -5,7 +5,6 @@ using System.AddIn;
 using System.AddIn.Pipeline;
 
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
-using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.InventorServices;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 

@@ -4,7 +4,6 @@ using System.AddIn;
 
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
-using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.InventorServices;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 
 using Autodesk.Common.Windows.Extensions;

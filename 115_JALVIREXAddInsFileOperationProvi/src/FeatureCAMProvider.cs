@@ -1,7 +1,6 @@
 using Autodesk.Common.Globalize;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
-using JALVIREX.AddIns.Contracts;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 using IFileOperationProvider = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.IFileOperationProvider;
 

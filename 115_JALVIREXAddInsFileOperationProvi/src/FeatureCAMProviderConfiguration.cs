@@ -1,6 +1,5 @@
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
-using JALVIREX.AddIns.Contracts;
 using System;
 using Autodesk.Common.Windows.Extensions;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using JALVIREX.AddIns.Contracts;
-using JALVIREX.Common.Contracts.Exceptions.RunTime;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 
 namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversion
@@ -70,19 +69,19 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversio
 
 
         //Specific converters from MAF Enum Types to Contract Types
-        public static JALVIREX.AddIns.Contracts.ProcessesType ConvertProcessesTypeToContract(this ProcessesType e) => e;
+        public static JALVIREX.AddIns.Contracts.ProcessesType ConvertProcessesTypeToContract(this ProcessesType e) => (JALVIREX.AddIns.Contracts.ProcessesType)e;
         /// <summary>
         /// Each of these enum converters returns its argument unchanged, so the view enum and the
         /// contract enum must stay convertible value for value.
         /// </summary>
-        public static JALVIREX.AddIns.Contracts.EnabledStatus ConvertEnabledStatusToContract(this EnabledStatus e) => e;
-        public static JALVIREX.AddIns.Contracts.DataTypeEnum ConvertDataTypeEnumToContract(this FileProperties.DataTypeEnum e) => e;
-        public static JALVIREX.AddIns.Contracts.ReadWriteEnum ConvertReadWriteEnumToContract(this FileProperties.ReadWriteEnum e) => e;
-        public static JALVIREX.AddIns.Contracts.ClassificationEnum ConvertClassificationEnumToContract(this FileProperties.ClassificationEnum e) => e;
-        public static JALVIREX.AddIns.Contracts.UpdateSupport ConvertUpdateSupportToContract(this UpdateSupport e) => e;
-        public static JALVIREX.AddIns.Contracts.ProcessedStatus ConvertProcessedStatusToContract(this ProcessedStatus e) => e;
-        public static JALVIREX.AddIns.Contracts.PropertyDataType ConvertPropertyDataTypeToContract(this PropertyDataType e) => e;
-        public static JALVIREX.AddIns.Contracts.FileState ConvertFileStateToContract(this FileState e) => e;
+        public static JALVIREX.AddIns.Contracts.EnabledStatus ConvertEnabledStatusToContract(this EnabledStatus e) => (JALVIREX.AddIns.Contracts.EnabledStatus)e;
+        public static JALVIREX.AddIns.Contracts.DataTypeEnum ConvertDataTypeEnumToContract(this FileProperties.DataTypeEnum e) => (JALVIREX.AddIns.Contracts.DataTypeEnum)e;
+        public static JALVIREX.AddIns.Contracts.ReadWriteEnum ConvertReadWriteEnumToContract(this FileProperties.ReadWriteEnum e) => (JALVIREX.AddIns.Contracts.ReadWriteEnum)e;
+        public static JALVIREX.AddIns.Contracts.ClassificationEnum ConvertClassificationEnumToContract(this FileProperties.ClassificationEnum e) => (JALVIREX.AddIns.Contracts.ClassificationEnum)e;
+        public static JALVIREX.AddIns.Contracts.UpdateSupport ConvertUpdateSupportToContract(this UpdateSupport e) => (JALVIREX.AddIns.Contracts.UpdateSupport)e;
+        public static JALVIREX.AddIns.Contracts.ProcessedStatus ConvertProcessedStatusToContract(this ProcessedStatus e) => (JALVIREX.AddIns.Contracts.ProcessedStatus)e;
+        public static JALVIREX.AddIns.Contracts.PropertyDataType ConvertPropertyDataTypeToContract(this PropertyDataType e) => (JALVIREX.AddIns.Contracts.PropertyDataType)e;
+        public static JALVIREX.AddIns.Contracts.FileState ConvertFileStateToContract(this FileState e) => (JALVIREX.AddIns.Contracts.FileState)e;
     }
 
 }

@@ -3,6 +3,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
     using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversion;
     using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
     using JALVIREX.Common.Utils;
+    using JALVIREX.SDK.Common;
     using System;
     using System.Collections.Generic;
     using System.IO;

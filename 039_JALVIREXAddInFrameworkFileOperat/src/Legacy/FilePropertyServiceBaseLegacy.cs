@@ -1,6 +1,7 @@
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FilePropertyUtils;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Log;
+using Logging = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Log.Logging;
 using JALVIREX.Common.Utils;
 using JALVIREX.Providers;
 using JALVIREX.Providers.Contracts;
@@ -21,7 +22,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
     /// which should and will be changed or removed completely.
     /// Further, it provides legacy fall back for any provider, which derived from the old FilePropertyServiceBase.
     /// </summary>
-    public sealed class FilePropertyServiceBaseLegacy : FileServiceBase, IFilePropertyServiceBaseInternal
+    public sealed partial class FilePropertyServiceBaseLegacy : FileServiceBase, IFilePropertyServiceBaseInternal
     {
         private FilePropertyServiceBase m_filePropertyServiceBase;
 

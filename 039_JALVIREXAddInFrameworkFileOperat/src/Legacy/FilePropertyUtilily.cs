@@ -5,7 +5,6 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FilePropertie
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Log;
 using JALVIREX.Providers.Contracts;
 using JALVIREX.SDK.Common;
-using FileProperty = JALVIREX.Providers.Contracts.FileProperty;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversion;
 

@@ -5,10 +5,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ReferenceUtil
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Log;
 using JALVIREX.Common.Contracts;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
-using Autodesk.Connectivity.WebServicesTools;
 using JALVIREX.AddIns.Contracts;
-using JALVIREX.ProviderUtils;
-using JALVIREX.Common.Utilities;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 
 namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
@@ -101,12 +98,12 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
 
                 foreach (FileReferenceIn refIn in references)
                 {
-                    string exception;
+                    Exception exception;
                     if (!_pathUtilities.IsValidFilePath(refIn.Path, out exception))
                     {
                         // the reference path is bad, mark as error
                         invalidReferences.Add(new UpdatedFileReference(new FileReference(refIn.RefId, refIn.Path, refIn.Path, UpdateSupport.True, new Dictionary<string, string>(StringComparer.InvariantCultureIgnoreCase)),
-                            FileState.NotProcessed, exception));
+                            FileState.NotProcessed, exception.Message, exception));
                     }
                     else
                     {

@@ -57,10 +57,10 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
                     foreach (var property in properties)
                     {
                         propList.Add(new JALVIREX.SDK.Common.ProviderProperty(property.Name, property.Id,
-                          property.DataType, property.Description,
+                          (JALVIREX.AddIns.Contracts.PropertyDataType)property.DataType, property.Description,
                           property.IsPublic, property.ReadOnly, property.DefaultValue,
                           new JALVIREX.SDK.Common.ProviderPropertyResult(property.ResultPropertyName,
-                          property.ResultDataType, property.ResultIsGlobal)));
+                          (JALVIREX.AddIns.Contracts.PropertyDataType)property.ResultDataType, property.ResultIsGlobal)));
                     }
                 }
 
@@ -93,10 +93,10 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
                 foreach (var property in properties)
                 {
                     propList.Add(new JALVIREX.SDK.Common.ProviderProperty(property.Name, property.Id,
-                      property.DataType, property.Description,
+                      (JALVIREX.AddIns.Contracts.PropertyDataType)property.DataType, property.Description,
                       property.IsPublic, property.ReadOnly, property.DefaultValue,
                       new JALVIREX.SDK.Common.ProviderPropertyResult(property.ResultPropertyName,
-                      property.ResultDataType, property.ResultIsGlobal)));
+                      (JALVIREX.AddIns.Contracts.PropertyDataType)property.ResultDataType, property.ResultIsGlobal)));
                 }
             }
 

@@ -6,6 +6,7 @@ using JALVIREX.AddIns.Contracts;
 using JALVIREX.Common.Utils;
 using JALVIREX.Providers;
 using JALVIREX.Providers.Contracts;
+using JALVIREX.Providers.Contracts.SDK;
 using JALVIREX.Providers.Log;
 using JALVIREX.SDK.Common;
 using System.Collections.Generic;

@@ -72,7 +72,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.New
         #region Fields
 
         private readonly FileReferenceServiceBase _fileReferenceServiceBase;
-        private readonly IFileReferenceService _fileReferenceService;
+        private readonly JALVIREX.AddIns.Contracts.IFileReferenceService _fileReferenceService;
 
         #endregion
 

@@ -1,7 +1,6 @@
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ReferenceUtils;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
-using JALVIREX.AddIns.Contracts;
 
 namespace JALVIREX.AddIns.FileOperationProviders.FeatureCAM.FileReference
 {

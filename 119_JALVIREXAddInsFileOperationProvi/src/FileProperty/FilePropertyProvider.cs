@@ -2,6 +2,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FilePropertyUtils;
 using JALVIREX.SDK.Common;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -31,11 +32,11 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileProperty
                 List<FileProperty> properties = new List<FileProperty>();
                 List<ProviderPropertyResult> providerPropertiesResult = new List<ProviderPropertyResult>();
 
-                return new GetFilePropertiesResult(properties.ToArray(), providerPropertiesResult.ToArray(), ProcessedStatus.Complete);
+                return new GetFilePropertiesResult(properties.ToArray(), providerPropertiesResult.ToArray(), ProcessedStatus.Processed, null);
             }
             catch (Exception ex)
             {
-                return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.Error, ex);
+                return new GetFilePropertiesResult(Array.Empty<FileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, ex);
             }
         }
 
@@ -43,7 +44,7 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileProperty
         {
             // Updates are refused with an Error status rather than an exception, which matches
             // SupportsFilePropertiesUpdates being false.
-            return new UpdateFilePropertiesResult(Array.Empty<UpdatedFileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.Error, new NotSupportedException("File properties updates are not supported"));
+            return new UpdateFilePropertiesResult(Array.Empty<UpdatedFileProperty>(), Array.Empty<ProviderPropertyResult>(), ProcessedStatus.ProcessedWithErrors, new NotSupportedException("File properties updates are not supported"));
         }
     }
 }

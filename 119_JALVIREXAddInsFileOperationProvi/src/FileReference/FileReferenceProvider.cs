@@ -2,6 +2,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ReferenceUtils;
 using JALVIREX.SDK.Common;
+using ProviderPropertyResult = JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.ProviderPropertyResult;
 using IniParser;
 using MaxFileUtilities;
 using MaxFileUtilities.DataModel;
@@ -98,14 +99,14 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference
                     Logger.Log($"WriteDataToStream {stt} { nFileName} | {DuplicatedRefStreamName}: {json}");
                 }
 
-                return new GetReferencesResult(nMaps.Values.ToArray(), providerPropertiesResult.ToArray());
+                return new GetReferencesResult(nMaps.Values.ToArray(), providerPropertiesResult.ToArray(), null, true);
             }
             catch (Exception ex)
             {
                 Logger.Log($"ReferenceProvider.GetReferences e={ex}");
                 // Failures yield an empty result carrying a generic exception instead of
                 // propagating.
-                return new GetReferencesResult(Array.Empty<FileReference>(), Array.Empty<ProviderPropertyResult>(), ConvertException(ex));
+                return new GetReferencesResult(Array.Empty<FileReference>(), Array.Empty<ProviderPropertyResult>(), ConvertException(ex), false);
             }
         }
 
@@ -184,7 +185,7 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference
                             dependencyDuplicated.resolvedFileName = reference.Path;
                             dependenciesToUpdateOnFile.Add(dependencyDuplicated);
 
-                            nReferenceMaps.Add(dependencyDuplicated.assetId.ToString(), new FileReferenceIn(dependencyDuplicated.assetId.ToString(), dependencyDuplicated.fileName));
+                            nReferenceMaps.Add(dependencyDuplicated.assetId.ToString(), new FileReferenceIn(dependencyDuplicated.assetId.ToString(), dependencyDuplicated.fileName, null));
                         }
                     }
                 }
@@ -205,7 +206,7 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference
                 Logger.Log($"ReferenceProvider.UpdateReferences file={nFileName} references updated to={ToString(dependenciesToUpdateOnFile.ToArray())}");
                 // Only the explicitly requested references are reported as updated; duplicates are
                 // written silently.
-                return new UpdateReferencesResult(updatedReferences.ToArray());
+                return new UpdateReferencesResult(updatedReferences.ToArray(), Array.Empty<ProviderPropertyResult>(), null);
             }
             catch (Exception ex)
             {
@@ -259,7 +260,7 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference
 
         private FileReference GetFileReference(string refId, string path, string StoredPath)
         {
-            return new FileReference(refId, path, StoredPath, UpdateSupport.Complete, null);
+            return new FileReference(refId, path, StoredPath, UpdateSupport.True, null);
         }
 
         private static String ToString(ExternalDependency[] externalDependencies)

@@ -13,7 +13,7 @@ namespace JALVIREX.Providers.MAF
     /// Provides factory methods for creating instances of various externally visible
     /// value types used for building provider configurations.
     /// </summary>
-    public sealed class FileOperationProviderTypesFactory : IFileOperationProviderTypesFactory, JALVIREX.AddIns.Contracts.IAddInFactory
+    public sealed partial class FileOperationProviderTypesFactory : IFileOperationProviderTypesFactory, JALVIREX.AddIns.Contracts.IAddInFactory
     {
         /// <summary>
         /// Initializes a new instance of the JALVIREX.Providers.MAF.FileOperationProviderTypesFactory
