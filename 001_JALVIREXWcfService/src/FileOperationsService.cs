@@ -4,6 +4,7 @@ using System.ServiceModel;
 using System.Linq;
 using JALVIREX.Service.Contracts;
 using JALVIREX.Core.Extensions.Services;
+using DataTypeEnum = JALVIREX.AddIns.Contracts.DataTypeEnum;
 
 namespace JALVIREX.WcfService
 {

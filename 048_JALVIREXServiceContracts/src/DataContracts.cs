@@ -182,10 +182,10 @@ namespace JALVIREX.Service.Contracts
     [DataContract(Namespace = Constants.FileOperationsServiceNamespace)]
     public class CancellationStatus : ModelBase
     {
-        private CancellationStatusEnum _code;
+        private StatusCode _code;
 
         [DataMember]
-        public CancellationStatusEnum Code
+        public StatusCode Code
         {
             get => _code;
             set

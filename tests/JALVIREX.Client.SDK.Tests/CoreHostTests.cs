@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using JALVIREX.Core;
 using JALVIREX.Core.Common;
+using JALVIREX.Service.Contracts;
 using Xunit;
 
 namespace JALVIREX.Client.SDK.Tests
@@ -71,6 +72,26 @@ namespace JALVIREX.Client.SDK.Tests
 
             Assert.False(result.Success);
             Assert.Equal(missing, Assert.IsType<FileNotFoundException>(result.Exception).FileName);
+        }
+
+        [Fact]
+        public void JalvirexApi_GivesProvidersAndReferencesAsServiceContracts()
+        {
+            Write("part.stl", "solid");
+            var job = Write("job.omv", "HEADER", "CADFILENAME part.stl");
+            IJalvirexApi api = _host.Api;
+
+            var providers = api.ConfigurationApi.GetAllProviders().Select(p => p.DisplayName).OrderBy(n => n);
+            var result = api.FileReferenceApi.GetReferences(job, new Dictionary<string, string>(), new OperationCancellationToken { Id = "job" });
+            var unknown = api.FilePropertyApi.GetFileProperties(Write("api.unknown", "x"), new Dictionary<string, string>());
+
+            Assert.Equal(new[] { "Autodesk VRED\u00ae plugin for JALVIREX", "OMVProvider" }, providers);
+            Assert.Equal(StatusCode.Ok, result.Status.Code);
+            var map = Assert.Single(result.GetFileReferencesMap);
+            Assert.Equal(job, map.FileName);
+            Assert.Equal(Path.Combine(_host.Root, "part.stl"), Assert.Single(map.ReferenceResult.FileReferences).FullPath);
+            Assert.False(unknown.Success);
+            Assert.Contains(nameof(NoAvailableProviderException), unknown.Exception);
         }
     }
 }

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using JALVIREX.Service.Contracts;
+
+namespace JALVIREX.Client.SDK
+{
+    /// <summary>References of a file (and, going deep, of the files it references).</summary>
+    public interface IJalvirexFileReferenceApi
+    {
+        GetReferencesResults GetReferences(string file, IDictionary<string, string> properties, OperationCancellationToken cancellationToken = null, bool goDeep = false);
+    }
+}
