@@ -111,7 +111,7 @@ namespace Melvitia.DiagnosticLogs
             td.MainInstruction = mainText;
             td.MainIcon = mainIcon;
             td.CommonButtons = TaskDialogCommonButtons.Close;
-            td.Width = width;
+            td.Width = (uint)width;
             td.Footer = Properties.Resources.CtrlCToCopyDialogText;
             td.ExpandedByDefault = false;
             td.CollapsedControlText = Properties.Resources.ShowDetails;

@@ -4,7 +4,6 @@
 /// 
 namespace Melvitia.Applications.AppHandler.AutomationService {
 
-    [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
     [System.ServiceModel.ServiceContractAttribute(ConfigurationName="AutomationService.IAutomationService")]
     internal interface IAutomationService {
