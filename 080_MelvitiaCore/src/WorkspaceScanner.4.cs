@@ -9,7 +9,6 @@ using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.FileSystem.Common.Contracts;
-using Melvitia.LongPathHelper;
 using SyncEngine;
 using SyncEngine.Exceptions;
 using SyncEngine.ExceptionTypes;

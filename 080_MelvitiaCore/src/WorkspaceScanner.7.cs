@@ -25,7 +25,6 @@ using Melvitia.Core.Scanning;
 using Melvitia.Core.Scanning.Enums;
 using Melvitia.Core.Stats;
 using Melvitia.FileSystem.Common.Contracts;
-using Melvitia.LongPathHelper;
 using Melvitia.RemoteFileSystem.Contracts.Core;
 using Melvitia.RemoteFileSystem.Contracts.DataModel;
 using Melvitia.RemoteFileSystem.Contracts.DataModel.Requests;

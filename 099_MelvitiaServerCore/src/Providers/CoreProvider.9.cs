@@ -16,7 +16,6 @@ using Melvitia.Common.Utilities.Net;
 using Melvitia.Core;
 using Melvitia.Core.FileSystem;
 using Melvitia.Core.FileSystem.Common;
-using Melvitia.FileSystem.Contracts;
 using Melvitia.Server.Core.Authentication;
 using Melvitia.Server.Core.Facilities;
 using Melvitia.Server.Core.Messaging;

@@ -12,7 +12,6 @@ using Autodesk.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Core.WorkspaceCore;
 using Melvitia.Server.Core.WorkspaceMonitor;
-using Melvitia.Utilities.Tracing;
 using Comets = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using H = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using RelativePath = Autodesk.Common.IO.RelativePath;

@@ -10,7 +10,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Common.Utilities;
-using Melvitia.Utilities;
 using Serilog;
 using Serilog.Configuration;
 using Serilog.Core;

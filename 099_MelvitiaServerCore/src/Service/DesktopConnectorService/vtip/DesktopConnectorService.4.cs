@@ -17,7 +17,6 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core;
 using Melvitia.FileSystem.Common.Contracts;
-using Melvitia.FileSystem.Conversions;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.Server.Core.Contracts.Monitor;
 using Melvitia.Server.Core.Contracts.Monitor.Rpc;
