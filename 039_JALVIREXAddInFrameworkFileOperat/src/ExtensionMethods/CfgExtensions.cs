@@ -94,7 +94,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Extension
             }
 
             var options = new List<EnabledStatus>();
-            if (pCfg.GetAppSettingValue($"{settingName}.Options") is string optionsSource)
+            if (pCfg.GetAppSettingValue($"{settingName}.Options") is string { Length: > 0 } optionsSource)
             {
                 foreach (var item in optionsSource.Split(','))
                 {

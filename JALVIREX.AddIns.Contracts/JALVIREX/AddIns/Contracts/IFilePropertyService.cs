@@ -4,6 +4,7 @@ using System.Diagnostics;
 
 namespace JALVIREX.AddIns.Contracts
 {
+    [System.Runtime.InteropServices.Guid("d135b85d-15ea-52ca-9500-8488e338ad74")]
     public interface IFilePropertyService
     {
         bool SupportsUpdate { get; }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 
 namespace JALVIREX.AddIns.Contracts
 {
+    [System.Runtime.InteropServices.Guid("1731a058-bf61-5f6a-b24a-4ee9f076d0e3")]
     public interface IFilePropertyServiceConfiguration
     {
         IBoolCfg SupportCustomConfiguration { get; }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 
 namespace JALVIREX.AddIns.Contracts
 {
+    [System.Runtime.InteropServices.Guid("c07ad381-b48d-57a1-94db-c14e9c964877")]
     public interface IFileReferenceService
     {
         bool SupportsUpdate { get; }

@@ -4,6 +4,7 @@ using System.Diagnostics;
 
 namespace JALVIREX.AddIns.Contracts
 {
+    [System.Runtime.InteropServices.Guid("12084b4b-40c4-5503-8fcc-f46c293cb642")]
     public interface IFileReferenceServiceConfiguration
     {
         IStringsCfg FilteredExtensions { get; }

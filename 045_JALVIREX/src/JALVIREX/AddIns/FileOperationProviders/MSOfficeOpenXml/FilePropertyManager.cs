@@ -9,6 +9,7 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Conversion;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FilePropertyUtils;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.FileProperties;
+using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy;
 using Contracts = JALVIREX.AddIns.Contracts;
 using JALVIREX.Providers.Contracts;
 
@@ -175,7 +176,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
             //We are interested only on files that are writable.
             //Preparing return result collection
             var updatedFileProps = new List<UpdatedFileProperty>();
-            var processedResult = ProcessedStatus.Successful;
+            var processedResult = ProcessedStatus.Processed;
             var updateResults = new List<ProviderPropertyResult>();
             System.Exception generalError = null;
 
@@ -196,10 +197,10 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                 {
                     // Read-only properties are reported as failed straight away and never reach a
                     // section.
-                    if (x.ReadWrite == ReadWriteEnum.ReadOnly)
+                    if (x.ReadWrite == ReadWriteEnum.Read)
                     {
                         //Just return back the results that this is read only result
-                        updatedFileProps.Add(new UpdatedFileProperty(x, FileState.ResultError, Resource.UpdatePropertyFailed_ReadOnlyProperty, null));
+                        updatedFileProps.Add(new UpdatedFileProperty(x, FileState.Failed, Resource.UpdatePropertyFailed_ReadOnlyProperty, null));
                     }
                     else
                     {
@@ -242,7 +243,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                     // result.
                     foreach (var item in stillPendingListForUpdate)
                     {
-                        updatedFileProps.Add(new UpdatedFileProperty(item, FileState.ResultError, Resource.UpdatePropertyFailed_UpdateNotSupported, null));
+                        updatedFileProps.Add(new UpdatedFileProperty(item, FileState.Failed, Resource.UpdatePropertyFailed_UpdateNotSupported, null));
                     }
 
                     return new UpdateFilePropertiesResult(updatedFileProps.ToArray(), updateResults.ToArray(), processedResult, generalError);
@@ -251,7 +252,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
             catch (System.Exception ex)
             {
                 // Any failure drops all per-property results and reports one general error.
-                return new UpdateFilePropertiesResult(new UpdatedFileProperty[] { }, new ProviderPropertyResult[] { }, ProcessedStatus.GeneralError, ex);
+                return new UpdateFilePropertiesResult(new UpdatedFileProperty[] { }, new ProviderPropertyResult[] { }, ProcessedStatus.ProcessedWithErrors, ex);
             }
         }
 
@@ -363,7 +364,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                     //Custom Properties may not be findable in the dictionary so we create a property on the fly for it.
                     propDef = new PropertyDefinition(item.Attributes["fmtid"].Value
                                 , item.Attributes["name"].Value, nativeDBType
-                                , string.Empty, DataTypeEnum.Text);
+                                , string.Empty, DataTypeEnum.String);
                 }
                 catch (Exception exp)
                 {
@@ -423,7 +424,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
             {
                 //Just return back the results of the errors..
                 var r = result.FilePropertyDefinition.ConvertFilePropertyToMaf();
-                FilePropertyUtilily.HandleFilePropertyDefinitionResultException(result.Exception, (Contracts.IFileProperty)r);
+                FilePropertyUtilily.HandleFilePropertyDefinitionResultException(result.Exception, r);
             }
         }
 

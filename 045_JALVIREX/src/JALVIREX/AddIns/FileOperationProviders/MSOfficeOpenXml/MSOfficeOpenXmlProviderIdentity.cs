@@ -26,7 +26,7 @@ internal sealed class MSOfficeOpenXmlProviderIdentity : IProviderIdentity
     /// <summary>
     /// Gets the BIM file operation provider ID
     /// </summary>
-    public Guid ProviderId => IdentityStatic.ProviderId;
+    public Guid ProviderId => Identity.ProviderId;
 
     /// <summary>
     /// Gets the display name of this provider
