@@ -1,5 +1,6 @@
 using JALVIREX.PresentationFramework;
 using JALVIREX.PresentationFramework.Services;
+using JALVIREX.PresentationFramework.Common;
 using JALVIREX.Service.Contracts;
 using JALVIREX.Testing.TestHarness.Models;
 using JALVIREX.Testing.TestHarness.Views;

@@ -10,6 +10,7 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
     using JALVIREX.Logger.Logging;
     using JALVIREX.PresentationFramework;
     using JALVIREX.PresentationFramework.Services;
+    using JALVIREX.PresentationFramework.Common;
     using JALVIREX.Service.Contracts;
     using JALVIREX.Service.Contracts.Interfaces;
     using JALVIREX.Service.Initializer;
@@ -18,6 +19,7 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
     using JALVIREX.Testing.TestHarness.Models;
     using JALVIREX.Testing.TestHarness.Views;
     using JALVIREX.Testing.TestPlugins.Core;
+    using OperationStatus = JALVIREX.Testing.TestPlugins.Core.OperationStatus;
     using System;
     using System.Collections.Generic;
     using System.Collections.ObjectModel;

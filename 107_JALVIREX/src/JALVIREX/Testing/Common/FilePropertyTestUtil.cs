@@ -8,6 +8,7 @@ using JALVIREX.SDK.UnitTest.DataType;
 using JALVIREX.SDK.UnitTest.Utils;
 using JALVIREX.AddIns.Contracts;
 using JALVIREX.Client.SDK.Common;
+using JALVIREX.Common.Utils;
 using JALVIREX.Service.Contracts;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using DataOpsUtility = JALVIREX.SDK.UnitTest.Utils.Helper;

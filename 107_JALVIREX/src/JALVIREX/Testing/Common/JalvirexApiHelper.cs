@@ -5,6 +5,7 @@ using JALVIREX.Core.Contracts;
 using JALVIREX.Logger;
 using JALVIREX.Service.Contracts;
 using JALVIREX.Service.Initializer;
+using Utils = JALVIREX.Service.Initializer.Utils;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System;
 using System.Configuration;

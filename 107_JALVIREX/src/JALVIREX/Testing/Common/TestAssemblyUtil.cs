@@ -1,4 +1,5 @@
 using JALVIREX.Client.SDK.Common;
+using JALVIREX.Common.Utils;
 using Microsoft.VisualStudio.TestTools.UnitTesting;
 using System;
 

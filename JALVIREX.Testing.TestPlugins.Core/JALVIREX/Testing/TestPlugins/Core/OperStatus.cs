@@ -1,0 +1,11 @@
+namespace JALVIREX.Testing.TestPlugins.Core
+{
+    /// <summary>
+    /// The state of an operation requested through IOperListener.
+    /// </summary>
+    public enum OperStatus
+    {
+        Processing,
+        Completed
+    }
+}
