@@ -58,7 +58,12 @@ namespace GrpcDotNetNamedPipes
                 return;
             }
             File.Delete(PipeEndpoint.PortFile(_pipeName));
-            _server.KillAsync().Wait();
+            // Calls in flight (such as the reply to a shut-down request) finish first; a call that
+            // doesn't end within a few seconds is cancelled.
+            if (!_server.ShutdownAsync().Wait(TimeSpan.FromSeconds(5)))
+            {
+                _server.KillAsync().Wait();
+            }
             _server = null;
         }
 

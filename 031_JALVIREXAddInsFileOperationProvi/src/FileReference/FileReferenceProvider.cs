@@ -117,9 +117,9 @@ namespace JALVIREX.AddIns.FileOperationProviders.Alias.FileReference
         var newRefs = update_FileRefs(f, uuids, paths);
         var newRefsList = newRefs.Split(',');
 
-        // A reply with an even number of fields returns an empty result, and nothing gets marked
-        // as failed.
-        if (newRefsList.Length % 2 == 0)
+        // A reply with an odd number of fields can't be paired: it returns an empty result, and
+        // nothing gets marked as failed.
+        if (newRefsList.Length % 2 != 0)
         {
           return this._fileOperationProviderTypesFactory.CreateUpdateReferencesResult(Array.Empty<IUpdatedFileReference>(),
             Array.Empty<IProviderPropertyResult>());
