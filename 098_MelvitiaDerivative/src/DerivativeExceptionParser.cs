@@ -21,7 +21,7 @@ namespace Melvitia.Derivative
  
             // Derivative feels free to throw a general HttpResponseException without our generated
             // exception subclass so we need to check for that and return an error message
-            var exception = httpResponseException as DerivativesException;
+            var exception = httpResponseException as DerivativesClientException;
             // Null for any exception that is not a DerivativesException, which lets callers fall
             // back.
             return exception?.Message;

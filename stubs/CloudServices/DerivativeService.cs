@@ -1,13 +1,20 @@
 // Stand-in for the cloud services: derivatives of registered designs. Under derivatives/, POST derivatives/{Operation}
-// (RegisterDesign, GetManifest, GetThumbnail); under md/, GET md/designdata/formats, md/designdata/{base64url urn}/manifest
+// (RegisterDesign, GetManifest, GetThumbnail, GetEndpoints, GetDerivativeContent, CheckDerivativeContent,
+// GetViewingDerivative); under md/, GET md/designdata/formats, md/designdata/{base64url urn}/manifest
 // and .../thumbnail. A design's manifest has one successful node per export asked for ("svf" when none), each with one
 // resource; an export must be one of the formats served. Thumbnails are not made: a registered design answers 204, an
-// unknown one 404.
+// unknown one 404. An export is named as a property of "export" or as {"to":[{"type","advanced"}]}, whose
+// advanced_options_id the resource carries. A design lives in the region its registration's "region" header names
+// (US when none); its content is served only to requests whose "region" header (US when none) names that region.
+// A resource's content is a short text naming it; a package is a zip of that content and a file list.
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net;
 using System.Text;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 
 namespace CloudServices
@@ -20,9 +27,15 @@ namespace CloudServices
             ["svf"] = new[] { "dwg", "dwf", "ipt", "iam", "rvt", "nwd", "sldprt", "sldasm", "step", "stp" },
             ["obj"] = new[] { "ipt", "iam", "step", "stp" },
             ["thumbnail"] = new[] { "dwg", "ipt", "iam", "rvt" },
+            ["atfx"] = new[] { "ipt", "iam", "step", "stp", "sldprt", "sldasm" },
         };
 
         private readonly Dictionary<string, List<string>> _designs = new Dictionary<string, List<string>>(StringComparer.Ordinal);
+
+        /// <summary>The advanced options id of each export, by "{design}/output/{role}".</summary>
+        private readonly Dictionary<string, string> _optionsIds = new Dictionary<string, string>(StringComparer.Ordinal);
+
+        private readonly Dictionary<string, string> _regions = new Dictionary<string, string>(StringComparer.Ordinal);
 
         public Response Handle(Request request)
         {
@@ -36,11 +49,21 @@ namespace CloudServices
             switch (request.Segments[1])
             {
                 case "RegisterDesign":
-                    return Register(body);
+                    return Register(body, request.Headers["region"] ?? "US");
                 case "GetManifest":
                     return _designs.TryGetValue(design, out var roles) ? Response.Json(Manifest(design, roles, "children")) : Response.NotFound("Design " + design);
                 case "GetThumbnail":
                     return _designs.ContainsKey(design) ? Response.Empty() : Response.NotFound("Design " + design);
+                case "GetEndpoints":
+                    return _regions.TryGetValue(design, out var region)
+                        ? Response.Json(new JObject { ["apigee"] = new JObject { ["headers"] = new JObject { ["region"] = region } } })
+                        : Response.NotFound("Design " + design);
+                case "CheckDerivativeContent":
+                    return FindResource(Uri.UnescapeDataString(design), out _, out _) ? Response.Empty(HttpStatusCode.OK) : Response.NotFound("Derivative " + design);
+                case "GetDerivativeContent":
+                    return Content(Uri.UnescapeDataString(design), request.Headers["region"] ?? "US");
+                case "GetViewingDerivative":
+                    return Viewing((string)body["derivativeUrn"] ?? "", (bool?)body["package"] == true);
                 default:
                     return Response.NotFound("Route");
             }
@@ -79,7 +102,7 @@ namespace CloudServices
             }
         }
 
-        private Response Register(JObject body)
+        private Response Register(JObject body, string region)
         {
             var design = (string)body["body"]?["design"];
             if (string.IsNullOrEmpty(design))
@@ -87,7 +110,11 @@ namespace CloudServices
                 return Response.Error(HttpStatusCode.BadRequest, "BAD_INPUT", "The registration names no design");
             }
 
-            var exports = (body["body"]["registerType"]?["export"] as JObject)?.Properties().Select(p => p.Name).ToList();
+            var export = body["body"]["registerType"]?["export"] as JObject;
+            var targets = export?["to"] is JArray to
+                ? to.OfType<JObject>().Select(t => (Role: ((string)t["type"] ?? "").ToLowerInvariant(), OptionsId: (string)(t["advanced"] as JObject)?["advanced_options_id"])).ToList()
+                : export?.Properties().Select(p => (Role: p.Name, OptionsId: (string)null)).ToList();
+            var exports = targets?.Select(t => t.Role).ToList();
             var unknown = exports?.FirstOrDefault(e => !Formats.ContainsKey(e));
             if (unknown != null)
             {
@@ -100,10 +127,16 @@ namespace CloudServices
             }
 
             _designs[design] = exports?.Count > 0 ? exports : new List<string> { "svf" };
+            _regions[design] = region;
+            foreach (var target in targets ?? new List<(string Role, string OptionsId)>())
+            {
+                _optionsIds[$"{design}/output/{target.Role}"] = target.OptionsId;
+            }
+
             return Response.Json(new JObject { ["result"] = "created" }, HttpStatusCode.Created);
         }
 
-        private static JObject Manifest(string design, List<string> roles, string childrenName) => new JObject
+        private JObject Manifest(string design, List<string> roles, string childrenName) => new JObject
         {
             ["type"] = "manifest",
             ["status"] = "success",
@@ -122,10 +155,68 @@ namespace CloudServices
                     ["role"] = role,
                     ["status"] = "success",
                     ["urn"] = $"{design}/output/{role}",
-                    ["mime"] = "application/octet-stream",
+                    ["mime"] = role == "svf" ? "application/autodesk-svf" : "application/octet-stream",
+                    ["advanced_options_id"] = _optionsIds.TryGetValue($"{design}/output/{role}", out var optionsId) ? optionsId : null,
                 }),
             })),
         };
+
+        /// <summary>Splits "{design}/output/{role}" and tells whether that design has that export.</summary>
+        private bool FindResource(string urn, out string design, out string role)
+        {
+            var at = urn.LastIndexOf("/output/", StringComparison.Ordinal);
+            design = at < 0 ? "" : urn.Substring(0, at);
+            role = at < 0 ? "" : urn.Substring(at + "/output/".Length);
+            return _designs.TryGetValue(design, out var roles) && roles.Contains(role);
+        }
+
+        private static byte[] ContentOf(string design, string role) => Encoding.UTF8.GetBytes($"{role} derivative of {design}");
+
+        private Response Content(string urn, string region)
+        {
+            if (!FindResource(urn, out var design, out var role))
+            {
+                return Response.NotFound("Derivative " + urn);
+            }
+
+            if (!string.Equals(_regions[design], region, StringComparison.OrdinalIgnoreCase))
+            {
+                return Response.NotFound($"Derivative {urn} in region {region}");
+            }
+
+            return new Response(HttpStatusCode.OK, ContentOf(design, role), "application/octet-stream");
+        }
+
+        private Response Viewing(string urn, bool package)
+        {
+            if (!FindResource(urn, out var design, out var role))
+            {
+                return Response.NotFound("Derivative " + urn);
+            }
+
+            if (!package)
+            {
+                return new Response(HttpStatusCode.OK, ContentOf(design, role), "application/octet-stream");
+            }
+
+            using var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            {
+                var name = urn.Substring(urn.LastIndexOf('/') + 1);
+                using (var entry = archive.CreateEntry($"{role}/{name}").Open())
+                {
+                    var content = ContentOf(design, role);
+                    entry.Write(content, 0, content.Length);
+                }
+
+                using (var writer = new StreamWriter(archive.CreateEntry($"{role}/files.json").Open()))
+                {
+                    writer.Write(new JArray(name).ToString(Formatting.None));
+                }
+            }
+
+            return new Response(HttpStatusCode.OK, zip.ToArray(), "application/zip");
+        }
 
         /// <summary>URL-safe base64 without padding, back to the text it encodes; null when it is not base64.</summary>
         private static string Decode(string encoded)

@@ -8,7 +8,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
 using Autodesk.Derivatives.Client;
-using Autodesk.Derivatives.Client.Bubble;
 using Autodesk.Derivatives.Client.Entities;
 using Autodesk.Http.DevPortal;
 using Autodesk.Http.Fluent;

@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Derivatives.Client.Entities;
 using Autodesk.Http.Fluent;
+using Autodesk.Http.Pipeline;
 using Newtonsoft.Json;
 
 namespace Autodesk.Derivatives.Client
@@ -47,6 +48,14 @@ namespace Autodesk.Derivatives.Client
 
         public Task<StreamResponse> GetDerivativeContent(GetDerivativeContentRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default) =>
             StreamAsync(nameof(GetDerivativeContent), request, properties, cancellationToken);
+
+        public async Task<HttpStatusCode> CheckDerivativeContent(GetDerivativeContentRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default)
+        {
+            using (var response = await SendAsync(nameof(CheckDerivativeContent), request, properties, true, cancellationToken).ConfigureAwait(false))
+            {
+                return response.StatusCode;
+            }
+        }
 
         public Task<StreamResponse> GetViewingDerivative(GetViewingDerivativeRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default) =>
             StreamAsync(nameof(GetViewingDerivative), request, properties, cancellationToken);
@@ -107,6 +116,7 @@ namespace Autodesk.Derivatives.Client
                 {
                     message.Properties[property.Key] = property.Value;
                 }
+                message.Properties[RestClientContext.RequestNameProperty] = operation;
                 var token = await _options.DesktopTokenProvider(ct).ConfigureAwait(false);
                 if (!string.IsNullOrEmpty(token))
                 {
@@ -127,7 +137,7 @@ namespace Autodesk.Derivatives.Client
                     bool retriable = (int)response.StatusCode >= 500 || (int)response.StatusCode == 429;
                     if (!retriable || attempt >= _options.Retries)
                     {
-                        throw new DerivativesClientException(operation, response.StatusCode, text);
+                        throw new DerivativesClientException(operation, response, text);
                     }
                     var delay = _options.RetryAfter ? response.Headers.RetryAfter?.Delta : null;
                     if (delay.HasValue)

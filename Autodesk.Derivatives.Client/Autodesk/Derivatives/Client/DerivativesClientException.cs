@@ -1,18 +1,19 @@
-using System;
 using System.Net;
+using System.Net.Http;
+using Autodesk.Http;
 
 namespace Autodesk.Derivatives.Client
 {
     /// <summary>
     /// A derivatives call that the service answered with a failure status.
     /// </summary>
-    public class DerivativesClientException : Exception
+    public class DerivativesClientException : HttpResponseException
     {
-        public DerivativesClientException(string operation, HttpStatusCode statusCode, string? responseBody)
-            : base($"{operation} failed with {(int)statusCode} {statusCode}.")
+        public DerivativesClientException(string operation, HttpResponseMessage response, string? responseBody)
+            : base(response, $"{operation} failed with {(int)response.StatusCode} {response.StatusCode}.")
         {
             Operation = operation;
-            StatusCode = statusCode;
+            StatusCode = response.StatusCode;
             ResponseBody = responseBody;
         }
 

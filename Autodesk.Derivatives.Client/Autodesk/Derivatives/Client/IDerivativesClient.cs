@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Net;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Derivatives.Client.Entities;
@@ -23,6 +24,9 @@ namespace Autodesk.Derivatives.Client
         Task<JsonResponse<string>> GetManifestRaw(GetManifestRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default);
 
         Task<StreamResponse> GetDerivativeContent(GetDerivativeContentRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default);
+
+        /// <summary>Whether a derivative's content can be fetched now: 200 when it can, 202 while it is still being made, 404 when there is none.</summary>
+        Task<HttpStatusCode> CheckDerivativeContent(GetDerivativeContentRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default);
 
         Task<StreamResponse> GetViewingDerivative(GetViewingDerivativeRequest request, IDictionary<string, object>? properties = null, CancellationToken cancellationToken = default);
 

@@ -8,26 +8,23 @@ namespace Autodesk.Http.Fluent.Implementation
     /// A failed response; <see cref="Response"/> holds it (status, headers, body).
     /// </summary>
     [Serializable]
-    public class FluentRestException : Exception
+    public class FluentRestException : HttpResponseException
     {
         public FluentRestException(HttpResponseMessage response, string message)
-            : base(message)
+            : base(response, message)
         {
-            Response = response;
         }
 
         /// <param name="summary">A short text of the service's error, for display.</param>
         public FluentRestException(HttpResponseMessage response, string message, string summary)
-            : base(message)
+            : base(response, message)
         {
-            Response = response;
             Summary = summary;
         }
 
         public FluentRestException(HttpResponseMessage response, string message, Exception innerException)
-            : base(message, innerException)
+            : base(response, message, innerException)
         {
-            Response = response;
         }
 
         protected FluentRestException(SerializationInfo info, StreamingContext context)
@@ -39,8 +36,5 @@ namespace Autodesk.Http.Fluent.Implementation
 
         /// <summary>The HTTP status of the failed response, 0 when there was none.</summary>
         public int ErrorCode => Response == null ? 0 : (int)Response.StatusCode;
-
-        [field: NonSerialized]
-        public HttpResponseMessage Response { get; }
     }
 }

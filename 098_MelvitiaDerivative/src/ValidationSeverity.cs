@@ -1,0 +1,7 @@
+namespace Melvitia.Derivative
+{
+    public enum ValidationSeverity
+    {
+        Error,
+    }
+}

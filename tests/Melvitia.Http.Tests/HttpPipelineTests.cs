@@ -1,0 +1,146 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Text;
+using System.Threading;
+using System.Threading.Tasks;
+using Autodesk.Common.Logging;
+using Autodesk.Http;
+using Autodesk.Http.Fluent.Implementation;
+using Autodesk.Http.Pipeline;
+using CloudServices;
+using Melvitia.Http;
+using Xunit;
+
+namespace Melvitia.Http.Tests
+{
+    /// <summary>
+    /// The context pipeline, the common handler and the default exception parser, on calls to the
+    /// stand-in server on 127.0.0.1.
+    /// </summary>
+    public sealed class HttpPipelineTests : IDisposable
+    {
+        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+        private readonly RecordingLogger _logger = new RecordingLogger();
+
+        public void Dispose() => _server.Dispose();
+
+        /// <summary>A handler that keeps the default step: pass the call on, throw a failure status.</summary>
+        private sealed class ThrowingHandler : RestClientPipelineDelegatingHandler
+        {
+            public IRestClientContext? Seen { get; private set; }
+
+            public override Task InvokeAsync(IRestClientContext context, CancellationToken cancellationToken)
+            {
+                Seen = context;
+                return base.InvokeAsync(context, cancellationToken);
+            }
+        }
+
+        private sealed class RecordingLogger : ILogger
+        {
+            public List<(LogType Type, string Text)> Entries { get; } = new List<(LogType, string)>();
+
+            public void Log(LogType logType, string messageTemplate, params object[] propertyValues) => Log(logType, null, null, null, messageTemplate, propertyValues);
+
+            public void Log(LogType logType, IEnumerable<KeyValuePair<string, string>> customProperties, string messageTemplate, params object[] propertyValues) => Log(logType, null, null, null, messageTemplate, propertyValues);
+
+            public void Log(LogType logType, IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>> customProperties, string messageTemplate, params object[] propertyValues) => Log(logType, tags, customProperties, null, messageTemplate, propertyValues);
+
+            public void Log(LogType logType, IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>> customProperties, Exception ex, string messageTemplate, params object[] propertyValues)
+            {
+                lock (Entries)
+                {
+                    Entries.Add((logType, string.Format(messageTemplate, propertyValues)));
+                }
+            }
+
+            public IPerformanceLog CreatePerformanceLog(LogType logType, IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>> customProperties, string messageTemplate, params object[] propertyValues) => NoOpLogger.Instance;
+
+            public ILogger CreateContextLogger(IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>>? contextProperties = null) => this;
+
+            public ILogger MergeLoggers(ILogger sourceLogger) => this;
+        }
+
+        private (HttpClient Client, ThrowingHandler Outer) CreateClient(string? userId = null)
+        {
+            var builder = new RestClientPipelineBuilder();
+            var outer = new ThrowingHandler();
+            builder.Pipeline.AddHandlerLast(outer);
+            builder.Pipeline.AddHandlerLast(new CommonHttpPipelineHandler("Derivative", "Test_", _logger, userId, "x-request-id", "x-user-id"));
+            return (new HttpClient(builder.BuildHandler()) { BaseAddress = _server.BaseAddress, Timeout = TimeSpan.FromSeconds(30) }, outer);
+        }
+
+        private static HttpRequestMessage Post(string path, string body, string? name = null)
+        {
+            var request = new HttpRequestMessage(HttpMethod.Post, path) { Content = new StringContent(body, Encoding.UTF8, "application/json") };
+            if (name != null)
+            {
+                request.Properties[RestClientContext.RequestNameProperty] = name;
+            }
+            return request;
+        }
+
+        [Fact]
+        public async Task ErrorResponseBecomesAnHttpResponseExceptionWithTheAnswer()
+        {
+            var (client, _) = CreateClient();
+            using (client)
+            {
+                var ex = await Assert.ThrowsAsync<HttpResponseException>(() => client.SendAsync(Post("derivatives/GetManifest", "{\"urn\":\"urn:none\"}", "GetManifest")));
+
+                Assert.Equal(HttpStatusCode.NotFound, ex.Response.StatusCode);
+                Assert.Contains("Design urn:none was not found", await ex.Response.Content.ReadAsStringAsync());
+                Assert.Equal("404 Not Found", new DefaultResponseExceptionParser().GetErrorSummary(ex));
+                Assert.False(new DefaultResponseExceptionParser().HasMatchingInternalErrorCode(ex, "NOT_FOUND"));
+                Assert.Contains(_logger.Entries, e => e.Type == LogType.Warning && e.Text.StartsWith("Derivative GetManifest ") && e.Text.Contains("answered 404"));
+            }
+        }
+
+        [Fact]
+        public async Task SuccessPassesThroughWithRequestAndUserIdsStamped()
+        {
+            var (client, outer) = CreateClient("user-7");
+            using (client)
+            {
+                var request = Post("derivatives/RegisterDesign", "{\"body\":{\"design\":\"urn:d\"}}", "RegisterDesign");
+                var response = await client.SendAsync(request);
+
+                Assert.Equal(HttpStatusCode.Created, response.StatusCode);
+                Assert.StartsWith("Test_", request.Headers.GetValues("x-request-id").Single());
+                Assert.Equal("user-7", request.Headers.GetValues("x-user-id").Single());
+                Assert.Same(response, outer.Seen!.ResponseContext.HttpResponse);
+                Assert.Equal("RegisterDesign", outer.Seen.RequestContext.RequestName);
+                Assert.Contains(_logger.Entries, e => e.Type == LogType.Info && e.Text.Contains("answered 201"));
+            }
+        }
+
+        [Fact]
+        public async Task CallersOwnRequestIdIsKept()
+        {
+            var (client, _) = CreateClient();
+            using (client)
+            {
+                var request = Post("derivatives/RegisterDesign", "{\"body\":{\"design\":\"urn:e\"}}");
+                request.Headers.Add("x-request-id", "mine-1");
+                await client.SendAsync(request);
+
+                Assert.Equal("mine-1", request.Headers.GetValues("x-request-id").Single());
+                Assert.False(request.Headers.Contains("x-user-id"));
+                Assert.Contains(_logger.Entries, e => e.Text.Contains("POST") && e.Text.Contains("(request id mine-1)"));
+            }
+        }
+
+        [Fact]
+        public void SummaryOfTheServiceIsPreferredToTheStatus()
+        {
+            var response = new HttpResponseMessage(HttpStatusCode.Conflict);
+            var parser = new DefaultResponseExceptionParser();
+
+            Assert.Equal("Item is locked", parser.GetErrorSummary(new FluentRestException(response, "Conflict", "Item is locked")));
+            Assert.Equal("409 Conflict", parser.GetErrorSummary(new FluentRestException(response, "Conflict", "")));
+        }
+    }
+}
