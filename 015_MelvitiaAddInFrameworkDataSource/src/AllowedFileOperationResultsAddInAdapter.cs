@@ -8,12 +8,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	public class AllowedFileOperationResultsAddInAdapter
 	{
 		
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults contract)
 		{
-			return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults(FileOperationsAddInAdapter.ContractToViewAdapter(contract.AcceptedOperation), contract.ReasonForDenial);
+			return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults(FileOperationsAddInAdapter.ContractToViewAdapter(contract.AcceptedOperation), contract.ReasonForDenial);
 		}
 
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults view)
 		{
 			return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults(FileOperationsAddInAdapter.ViewToContractAdapter(view.AcceptedOperation), view.ReasonForDenial);
 		}

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
     public class AllowedFileOperationResultsArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.AllowedFileOperationResultsAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.AllowedFileOperationResults[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.AllowedFileOperationResults[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.AllowedFileOperationResults[] view)
         {
             if ((view == null))
             {

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
     public class CommandArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Command[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.Command[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Command[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.Command[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Command[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Command[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Command[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Command[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.CommandAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.Command[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Command[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.Command[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Command[] view)
         {
             if ((view == null))
             {

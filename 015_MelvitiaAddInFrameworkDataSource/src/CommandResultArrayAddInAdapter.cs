@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
     public class CommandResultArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandResult[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandResult[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandResult[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandResult[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandResult[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandResult[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandResult[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandResult[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.CommandResultAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandResult[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandResult[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandResult[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandResult[] view)
         {
             if ((view == null))
             {

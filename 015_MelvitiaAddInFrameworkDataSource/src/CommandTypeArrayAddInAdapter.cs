@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
     public class CommandTypeArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandType[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandType[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandType[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandType[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandType[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandType[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.CommandTypeAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandType[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.CommandType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandType[] view)
         {
             if ((view == null))
             {

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
     public class DataTypeArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.DataType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.DataType[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DataType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.DataType[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.DataType[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.DataType[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DataType[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DataType[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.DataType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.DataType[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.DataType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DataType[] view)
         {
             if ((view == null))
             {

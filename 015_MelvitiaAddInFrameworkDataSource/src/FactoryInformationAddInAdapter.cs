@@ -1,6 +1,6 @@
 using System.CodeDom.Compiler;
 using Contracts = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class FilePathArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FilePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FilePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FilePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FilePath[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FilePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FilePath[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = FilePathAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FilePath[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FilePath[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FilePath[view.Length];

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class FolderRelativePathArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderRelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderRelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderRelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderRelativePath[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderRelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderRelativePath[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = FolderRelativePathAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderRelativePath[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderRelativePath[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.FolderRelativePath[view.Length];

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class GetPropertyResponseArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertyResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertyResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertyResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertyResponse[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertyResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertyResponse[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = GetPropertyResponseAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertyResponse[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertyResponse[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertyResponse[view.Length];

@@ -9,12 +9,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class GetPropertySettingsAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings(contract.ThumbnailSize);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings(contract.ThumbnailSize);
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings(view.ThumbnailSize);
         }

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class GetPropertySettingsArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = GetPropertySettingsAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetPropertySettings[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetPropertySettings[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetPropertySettings[view.Length];

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class GetReferenceErrorArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceError[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceError[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceError[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceError[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceError[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceError[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = GetReferenceErrorAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceError[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceError[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceError[view.Length];

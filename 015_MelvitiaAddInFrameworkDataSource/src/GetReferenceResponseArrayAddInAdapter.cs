@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,10 +9,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class GetReferenceResponseArrayAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[] contract)
         {
             if (contract == null) { return null; }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceResponse[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceResponse[contract.Length];
             for (int i = 0; i < result.Length; i++)
             {
                 result[i] = GetReferenceResponseAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -20,7 +20,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return result;
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceResponse[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceResponse[] view)
         {
             if (view == null) { return null; }
             Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[] result = new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.GetReferenceResponse[view.Length];

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -9,12 +9,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class HostInformationAddInAdapter
     {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.HostInformation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.HostInformation contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.HostInformation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.HostInformation contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.HostInformation(contract.VersionNumber, contract.Ring, contract.Bitness, SingleSignOnEnvironmentAddInAdapter.ContractToViewAdapter(contract.SingleSignOnEnvironment));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.HostInformation(contract.VersionNumber, contract.Ring, contract.Bitness, SingleSignOnEnvironmentAddInAdapter.ContractToViewAdapter(contract.SingleSignOnEnvironment));
         }
 
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.HostInformation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.HostInformation view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.HostInformation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.HostInformation view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.HostInformation(view.VersionNumber, view.Ring, view.Bitness, SingleSignOnEnvironmentAddInAdapter.ViewToContractAdapter(view.SingleSignOnEnvironment));
         }

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 using System;
 
@@ -10,7 +10,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ICoreServicesAddInAdapter
     {
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices contract)
         {
             if (contract == null) { return null; }
             if ((System.Runtime.Remoting.RemotingServices.IsObjectOutOfAppDomain(contract)) == false)
@@ -23,7 +23,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return new ICoreServicesContractToViewAddInAdapter(contract);
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices view)
         {
             if (view == null) { return null; }
             if (view.GetType().Equals(typeof(ICoreServicesContractToViewAddInAdapter)))

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 
 using System.AddIn;
@@ -7,7 +7,7 @@ using System.AddIn.Pipeline;
 namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-    public class ICoreServicesContractToViewAddInAdapter : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices
+    public class ICoreServicesContractToViewAddInAdapter : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices
     {
         Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices _contract;
         System.AddIn.Pipeline.ContractHandle _handle;
@@ -22,7 +22,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             _handle = new System.AddIn.Pipeline.ContractHandle(contract);
         }
         
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ILogger Logger
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ILogger Logger
         {
             get
             {
@@ -34,7 +34,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             }
         }
         
-        public void ShowBalloonNotification(string title, string message, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon iconType)
+        public void ShowBalloonNotification(string title, string message, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon iconType)
         {
             _contract.ShowBalloonNotification(title, message, NotificationIconAddInAdapter.ViewToContractAdapter(iconType));
         }

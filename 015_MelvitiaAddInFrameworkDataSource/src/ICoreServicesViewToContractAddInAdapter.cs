@@ -7,7 +7,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
-    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
     
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
@@ -15,9 +15,9 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class ICoreServicesViewToContractAddInAdapter : System.AddIn.Pipeline.ContractBase, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.ICoreServices
     {
         
-        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices _view;
+        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices _view;
         
-        public ICoreServicesViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices view)
+        public ICoreServicesViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices view)
         {
             this._view = view;
         }
@@ -39,7 +39,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             this._view.ShowBalloonNotification(title, message, NotificationIconAddInAdapter.ContractToViewAdapter(iconType));
         }
         
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices GetSourceView()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices GetSourceView()
         {
             return this._view;
         }

@@ -9,14 +9,14 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
-    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
     
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class IDriveDataSourceAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IDriveDataSourceContract contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IDriveDataSourceContract contract)
         {
             if ((contract == null))
             {
@@ -34,7 +34,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             }
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IDriveDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSource view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IDriveDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSource view)
         {
             if ((view == null))
             {

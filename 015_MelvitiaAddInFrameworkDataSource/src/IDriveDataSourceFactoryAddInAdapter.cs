@@ -10,14 +10,14 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
     using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory;
-    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
     
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class IDriveDataSourceFactoryAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.IDriveDataSourceFactoryContract contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.IDriveDataSourceFactoryContract contract)
         {
             if ((contract == null))
             {
@@ -35,7 +35,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             }
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.IDriveDataSourceFactoryContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.IDriveDataSourceFactoryContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory view)
         {
             if ((view == null))
             {

@@ -13,14 +13,14 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	public class IDriveDataSourceViewToContractAddInAdapter : ContractBase, IDriveDataSourceContract, IContract
 	{
 		public void Initialize (Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation information) {
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation information2 = ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext2 = ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation information2 = ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext2 = ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
 			this._view.Initialize(executionContext2, information2);
 		}
 		
-		Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSource _view;
+		Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSource _view;
 		
-		public IDriveDataSourceViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSource view)
+		public IDriveDataSourceViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSource view)
 		{
 			this._view = view;
 		}
@@ -199,7 +199,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return LockStatusResponseAddInAdapter.ViewToContractAdapter(this._view.GetLockStatus(ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext), ItemArrayAddInAdapter.ContractToViewAdapter(items)));
 		}
 
-		internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSource GetSourceView()
+		internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSource GetSourceView()
 		{
 			return this._view;
 		}

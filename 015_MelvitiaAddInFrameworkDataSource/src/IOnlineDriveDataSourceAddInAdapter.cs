@@ -4,7 +4,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class IOnlineDriveDataSourceAddInAdapter {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOnlineDriveDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IOnlineDriveDataSourceContract contract) {
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOnlineDriveDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IOnlineDriveDataSourceContract contract) {
             if ((contract == null)) {
                 return null;
             }
@@ -15,7 +15,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             return new IOnlineDriveDataSourceContractToViewAddInAdapter(contract);
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IOnlineDriveDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOnlineDriveDataSource view) {
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IOnlineDriveDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOnlineDriveDataSource view) {
             if ((view == null)) {
                 return null;
             }

@@ -5,16 +5,16 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class IOnlineDriveDataSourceViewToContractAddInAdapter : System.AddIn.Pipeline.ContractBase, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IOnlineDriveDataSourceContract
     {
         
-        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOnlineDriveDataSource _view;
+        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOnlineDriveDataSource _view;
         
         public void Initialize(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation information)
         {
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation ProviderInitializationInformation = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation ProviderInitializationInformation = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
             this._view.Initialize(ExecutionContext, ProviderInitializationInformation);
         }
         
-        public IOnlineDriveDataSourceViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOnlineDriveDataSource view)
+        public IOnlineDriveDataSourceViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOnlineDriveDataSource view)
         {
             this._view = view;
         }
@@ -194,7 +194,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusResponseAddInAdapter.ViewToContractAdapter(this._view.GetLockStatus(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ItemArrayAddInAdapter.ContractToViewAdapter(items)));
         }
         
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOnlineDriveDataSource GetSourceView()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOnlineDriveDataSource GetSourceView()
         {
             return this._view;
         }

@@ -7,7 +7,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ISecureSettingsProviderAddInAdapter {
         
-        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider ContractToViewAdapter(ISecureSettingsProvider contract) {
+        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider ContractToViewAdapter(ISecureSettingsProvider contract) {
             if ((contract == null)) {
                 return null;
             }
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             return new ISecureSettingsProviderContractToViewAddInAdapter(contract);
         }
 
-        internal static ISecureSettingsProvider ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider view) {
+        internal static ISecureSettingsProvider ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider view) {
             if ((view == null)) {
                 return null;
             }

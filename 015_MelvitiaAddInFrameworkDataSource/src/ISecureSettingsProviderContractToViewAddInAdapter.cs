@@ -9,7 +9,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     using System.CodeDom.Compiler;
 
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-    public class ISecureSettingsProviderContractToViewAddInAdapter : global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider
+    public class ISecureSettingsProviderContractToViewAddInAdapter : global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider
     {
 
         private ISecureSettingsProvider _contract;

@@ -1,6 +1,6 @@
 namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 {
-	using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+	using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 	using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
 	using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
 	using System;
@@ -17,8 +17,8 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 		
 		public void Initialize(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation information)
 		{
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation viewInformation = ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext viewExecutionContext = ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation viewInformation = ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(information);
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext viewExecutionContext = ExecutionContextAddInAdapter.ContractToViewAdapter(executionContext);
 			((IDriveDataSource)_view).Initialize(viewExecutionContext, viewInformation);
 		}
 		public IWorkspaceDataSourceViewToContractAddInAdapter(IWorkspaceDataSource view)

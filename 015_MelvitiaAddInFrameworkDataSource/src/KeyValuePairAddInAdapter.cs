@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class KeyValuePairAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair(contract.Key, contract.Value);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair(contract.Key, contract.Value);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair(view.Key, view.Value);
         }

@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class KeyValuePairArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] toReturn = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] toReturn = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 toReturn[i] = KeyValuePairAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return toReturn;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] view)
         {
             if ((view == null))
             {

@@ -5,13 +5,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     [System.AddIn.Pipeline.AddInAdapter()]
     public class ISecureSettingsProviderViewToContractAddInAdapter : System.AddIn.Pipeline.ContractBase, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISecureSettingsProvider {
         
-        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider _view;
+        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider _view;
         
-        public ISecureSettingsProviderViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider view) {
+        public ISecureSettingsProviderViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider view) {
             this._view = view;
         }
         
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider GetSourceView() {
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider GetSourceView() {
             return this._view;
         }
         
@@ -25,7 +25,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ISettingsProviderAddInAdapter {
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider contract) {
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider contract) {
             if ((contract == null)) {
                 return null;
             }
@@ -40,7 +40,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             }
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider view) {
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider view) {
             if ((view == null)) {
                 return null;
             }
@@ -56,7 +56,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-    public class ISettingsProviderContractToViewAddInAdapter : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider {
+    public class ISettingsProviderContractToViewAddInAdapter : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider {
         
         private Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider _contract;
         
@@ -87,9 +87,9 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     [System.AddIn.Pipeline.AddInAdapter()]
     public class ISettingsProviderViewToContractAddInAdapter : System.AddIn.Pipeline.ContractBase, Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Settings.ISettingsProvider {
         
-        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider _view;
+        private Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider _view;
         
-        public ISettingsProviderViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider view) {
+        public ISettingsProviderViewToContractAddInAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider view) {
             this._view = view;
         }
         
@@ -101,30 +101,30 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             return this._view.GetValue(key);
         }
         
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider GetSourceView() {
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider GetSourceView() {
             return this._view;
         }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemAddInAdapter {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract contract) {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item(contract.Id, contract.Name, contract.ToolTip, ProviderAdapters.RelativePathAddInAdapter.ContractToViewAdapter(contract.RelativePath), contract.LastModifiedTime, contract.CreateTime, contract.IsContainer, contract.IsAddressable, contract.IsDownloadable, contract.CanRename, contract.CanDelete, contract.CanMove, contract.CanCreate, ProviderAdapters.IconFileAddInAdapter.ContractToViewAdapter(contract.IconFile), ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.State), ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.Properties));
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract contract) {
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item(contract.Id, contract.Name, contract.ToolTip, ProviderAdapters.RelativePathAddInAdapter.ContractToViewAdapter(contract.RelativePath), contract.LastModifiedTime, contract.CreateTime, contract.IsContainer, contract.IsAddressable, contract.IsDownloadable, contract.CanRename, contract.CanDelete, contract.CanMove, contract.CanCreate, ProviderAdapters.IconFileAddInAdapter.ContractToViewAdapter(contract.IconFile), ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.State), ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.Properties));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item view) {
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item view) {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract(view.Id, view.Name, view.ToolTip, ProviderAdapters.RelativePathAddInAdapter.ViewToContractAdapter(view.RelativePath), view.LastModifiedTime, view.CreateTime, view.IsContainer, view.IsAddressable, view.IsDownloadable, view.CanRename, view.CanDelete, view.CanMove, view.CanCreate, ProviderAdapters.IconFileAddInAdapter.ViewToContractAdapter(view.IconFile), ProviderAdapters.KeyValuePairArrayAddInAdapter.ViewToContractAdapter(view.State), ProviderAdapters.KeyValuePairArrayAddInAdapter.ViewToContractAdapter(view.Properties));
         }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemArrayAddInAdapter {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract[] contract) {
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract[] contract) {
             if ((contract == null)) {
                 return null;
             }
             else {
-                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[contract.Length];
+                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item[contract.Length];
                 for (int i = 0; (i < contract.Length); i = (i + 1)) {
                     result[i] = ProviderAdapters.ItemAddInAdapter.ContractToViewAdapter(contract[i]);
                 }
@@ -132,7 +132,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             }
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[] view) {
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemContract[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item[] view) {
             if ((view == null)) {
                 return null;
             }
@@ -148,23 +148,23 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemDataResponseAddInAdapter {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse contract) {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse(ProviderAdapters.DataFormatStatusAddInAdapter.ContractToViewAdapter(contract.DataFormat), ProviderAdapters.ItemAddInAdapter.ContractToViewAdapter(contract.Item));
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse contract) {
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse(ProviderAdapters.DataFormatStatusAddInAdapter.ContractToViewAdapter(contract.DataFormat), ProviderAdapters.ItemAddInAdapter.ContractToViewAdapter(contract.Item));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse view) {
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse view) {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse(ProviderAdapters.DataFormatStatusAddInAdapter.ViewToContractAdapter(view.DataFormat), ProviderAdapters.ItemAddInAdapter.ViewToContractAdapter(view.Item));
         }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemDataResponseArrayAddInAdapter {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse[] contract) {
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse[] contract) {
             if ((contract == null)) {
                 return null;
             }
             else {
-                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse[contract.Length];
+                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse[contract.Length];
                 for (int i = 0; (i < contract.Length); i = (i + 1)) {
                     result[i] = ProviderAdapters.ItemDataResponseAddInAdapter.ContractToViewAdapter(contract[i]);
                 }
@@ -172,7 +172,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             }
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemDataResponse[] view) {
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemDataResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemDataResponse[] view) {
             if ((view == null)) {
                 return null;
             }
@@ -188,23 +188,23 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemExistenceAddInAdapter {
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence contract) {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence)(contract));
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence contract) {
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence view) {
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence view) {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence)(view));
         }
     }
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class ItemExistenceArrayAddInAdapter {
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence[] contract) {
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence[] contract) {
             if ((contract == null)) {
                 return null;
             }
             else {
-                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence[contract.Length];
+                Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence[contract.Length];
                 for (int i = 0; (i < contract.Length); i = (i + 1)) {
                     result[i] = ProviderAdapters.ItemExistenceAddInAdapter.ContractToViewAdapter(contract[i]);
                 }
@@ -212,7 +212,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             }
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ItemExistence[] view) {
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ItemExistence[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ItemExistence[] view) {
             if ((view == null)) {
                 return null;
             }
@@ -228,7 +228,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
     
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class IWorkspaceDataSourceAddInAdapter {
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IWorkspaceDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IWorkspaceDataSourceContract contract) {
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IWorkspaceDataSource ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IWorkspaceDataSourceContract contract) {
             if ((contract == null)) {
                 return null;
             }
@@ -243,7 +243,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters {
             }
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IWorkspaceDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IWorkspaceDataSource view) {
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.IWorkspaceDataSourceContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IWorkspaceDataSource view) {
             if ((view == null)) {
                 return null;
             }

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	[System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
 	public class PropertyValueArrayAddInAdapter
 	{
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyValue[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.PropertyValue[] contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyValue[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.PropertyValue[] contract)
 		{
 			if ((contract == null))
 			{
 				return null;
 			}
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyValue[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyValue[contract.Length];
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyValue[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyValue[contract.Length];
 			for (int i = 0; (i < contract.Length); i = (i + 1))
 			{
 				result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.PropertyValueAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return result;
 		}
 		
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.PropertyValue[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyValue[] view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.PropertyValue[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyValue[] view)
 		{
 			if ((view == null))
 			{

@@ -12,12 +12,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockResponseAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse(contract.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockResultAddInAdapter.ContractToViewAdapter(contract.Result), contract.Message);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse(contract.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockResultAddInAdapter.ContractToViewAdapter(contract.Result), contract.Message);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse(view.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockResultAddInAdapter.ViewToContractAdapter(view.Result), view.Message);
         }
@@ -27,13 +27,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockResponseArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockResponseAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -41,7 +41,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResponse[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResponse[] view)
         {
             if ((view == null))
             {
@@ -60,12 +60,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockResultAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult)(view));
         }
@@ -75,13 +75,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockResultArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockResultAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -89,7 +89,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockResult[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockResult[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockResult[] view)
         {
             if ((view == null))
             {
@@ -108,12 +108,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStateAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState)(view));
         }
@@ -123,13 +123,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStateArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStateAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -137,7 +137,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockState[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockState[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockState[] view)
         {
             if ((view == null))
             {
@@ -156,12 +156,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStatusAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus(contract.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStateAddInAdapter.ContractToViewAdapter(contract.State), contract.LockOwner, contract.LockTime, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ContractToViewAdapter(contract.CanLock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ContractToViewAdapter(contract.CanUnlock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.ExceptionProperties));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus(contract.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStateAddInAdapter.ContractToViewAdapter(contract.State), contract.LockOwner, contract.LockTime, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ContractToViewAdapter(contract.CanLock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ContractToViewAdapter(contract.CanUnlock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.KeyValuePairArrayAddInAdapter.ContractToViewAdapter(contract.ExceptionProperties));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus(view.ItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStateAddInAdapter.ViewToContractAdapter(view.State), view.LockOwner, view.LockTime, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ViewToContractAdapter(view.CanLock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FeatureAvailabilityAddInAdapter.ViewToContractAdapter(view.CanUnlock), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.KeyValuePairArrayAddInAdapter.ViewToContractAdapter(view.ExceptionProperties));
         }
@@ -171,13 +171,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStatusArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -185,7 +185,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatus[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatus[] view)
         {
             if ((view == null))
             {
@@ -204,12 +204,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStatusResponseAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusArrayAddInAdapter.ContractToViewAdapter(contract.Status));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusArrayAddInAdapter.ContractToViewAdapter(contract.Status));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusArrayAddInAdapter.ViewToContractAdapter(view.Status));
         }
@@ -219,13 +219,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LockStatusResponseArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LockStatusResponseAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -233,7 +233,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.LockStatusResponse[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse[] view)
         {
             if ((view == null))
             {
@@ -252,12 +252,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LogTypeAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType)(view));
         }
@@ -267,13 +267,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class LogTypeArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.LogTypeAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -281,7 +281,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.LogType[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType[] view)
         {
             if ((view == null))
             {
@@ -300,12 +300,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class MissingReferenceAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference(contract.ParentItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FilePathAddInAdapter.ContractToViewAdapter(contract.MissingChildPath), contract.ReferenceId);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference(contract.ParentItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FilePathAddInAdapter.ContractToViewAdapter(contract.MissingChildPath), contract.ReferenceId);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference(view.ParentItemId, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.FilePathAddInAdapter.ViewToContractAdapter(view.MissingChildPath), view.ReferenceId);
         }
@@ -315,13 +315,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class MissingReferenceArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.MissingReferenceAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -329,7 +329,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.MissingReference[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.MissingReference[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.MissingReference[] view)
         {
             if ((view == null))
             {
@@ -348,12 +348,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class NotificationIconAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon)(view));
         }
@@ -363,13 +363,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class NotificationIconArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.NotificationIconAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -377,7 +377,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.NotificationIcon[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.CoreServices.NotificationIcon[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.NotificationIcon[] view)
         {
             if ((view == null))
             {
@@ -396,12 +396,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class OfflineComputedChangeErrorAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathAddInAdapter.ContractToViewAdapter(contract.RelativePath), contract.Exception);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathAddInAdapter.ContractToViewAdapter(contract.RelativePath), contract.Exception);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathAddInAdapter.ViewToContractAdapter(view.RelativePath), view.Exception);
         }
@@ -411,13 +411,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class OfflineComputedChangeErrorArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.OfflineComputedChangeErrorAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -425,7 +425,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChangeError[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError[] view)
         {
             if ((view == null))
             {
@@ -444,12 +444,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class OfflineComputedChangesAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ContractToViewAdapter(contract.RelativePaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ContractToViewAdapter(contract.RelativeFoldersPaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.OfflineComputedChangeErrorArrayAddInAdapter.ContractToViewAdapter(contract.Exceptions));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ContractToViewAdapter(contract.RelativePaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ContractToViewAdapter(contract.RelativeFoldersPaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.OfflineComputedChangeErrorArrayAddInAdapter.ContractToViewAdapter(contract.Exceptions));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges(Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ViewToContractAdapter(view.RelativePaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathArrayAddInAdapter.ViewToContractAdapter(view.RelativeFoldersPaths), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.OfflineComputedChangeErrorArrayAddInAdapter.ViewToContractAdapter(view.Exceptions));
         }
@@ -459,13 +459,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class OfflineComputedChangesArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges[] temp = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 temp[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.OfflineComputedChangesAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -473,7 +473,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return temp;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider.OfflineComputedChanges[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges[] view)
         {
             if ((view == null))
             {
@@ -492,12 +492,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class PropertyDefinitionAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyDefinition ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.PropertyDefinitionContract contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyDefinition ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.PropertyDefinitionContract contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyDefinition(contract.Id, contract.FormatString, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ContractToViewAdapter(contract.ValueDataType), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ContractToViewAdapter(contract.DisplayDataType), contract.IsVisible, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DerivedPropertyIdArrayAddInAdapter.ContractToViewAdapter(contract.DerivedPropertyIds));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyDefinition(contract.Id, contract.FormatString, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ContractToViewAdapter(contract.ValueDataType), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ContractToViewAdapter(contract.DisplayDataType), contract.IsVisible, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DerivedPropertyIdArrayAddInAdapter.ContractToViewAdapter(contract.DerivedPropertyIds));
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.PropertyDefinitionContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyDefinition view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.PropertyDefinitionContract ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyDefinition view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.PropertyDefinitionContract(view.Id, view.FormatString, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ViewToContractAdapter(view.ValueDataType), Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DataTypeAddInAdapter.ViewToContractAdapter(view.DisplayDataType), view.IsVisible, Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.DerivedPropertyIdArrayAddInAdapter.ViewToContractAdapter(view.DerivedPropertyIds));
         }

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	[System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
 	public class ProviderInitializationInformationArrayAddInAdapter
 	{
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation[] contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation[] contract)
 		{
 			if ((contract == null))
 			{
 				return null;
 			}
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation[contract.Length];
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation[contract.Length];
 			for (int i = 0; (i < contract.Length); i = (i + 1))
 			{
 				result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.ProviderInitializationInformationAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return result;
 		}
 		
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProviderInitializationInformation[] view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.ProviderInitializationInformation[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProviderInitializationInformation[] view)
 		{
 			if ((view == null))
 			{

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	[System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
 	public class RelativePathArrayAddInAdapter
 	{
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePath[] contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePath[] contract)
 		{
 			if ((contract == null))
 			{
 				return null;
 			}
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[contract.Length];
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[contract.Length];
 			for (int i = 0; (i < contract.Length); i = (i + 1))
 			{
 				result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return result;
 		}
 		
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[] view)
 		{
 			if ((view == null))
 			{

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	[System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
 	public class RelativePathToRelativePathArrayAddInAdapter
 	{
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePathToRelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePathToRelativePath[] contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePathToRelativePath[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePathToRelativePath[] contract)
 		{
 			if ((contract == null))
 			{
 				return null;
 			}
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePathToRelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePathToRelativePath[contract.Length];
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePathToRelativePath[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePathToRelativePath[contract.Length];
 			for (int i = 0; (i < contract.Length); i = (i + 1))
 			{
 				result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.RelativePathToRelativePathAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return result;
 		}
 		
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePathToRelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePathToRelativePath[] view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.RelativePathToRelativePath[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePathToRelativePath[] view)
 		{
 			if ((view == null))
 			{

@@ -3,13 +3,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 	[System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
 	public class SingleSignOnEnvironmentArrayAddInAdapter
 	{
-		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.SingleSignOnEnvironment[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.SingleSignOnEnvironment[] contract)
+		public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.SingleSignOnEnvironment[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.SingleSignOnEnvironment[] contract)
 		{
 			if ((contract == null))
 			{
 				return null;
 			}
-			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.SingleSignOnEnvironment[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.SingleSignOnEnvironment[contract.Length];
+			Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.SingleSignOnEnvironment[] result = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.SingleSignOnEnvironment[contract.Length];
 			for (int i = 0; (i < contract.Length); i = (i + 1))
 			{
 				result[i] = Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.SingleSignOnEnvironmentAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -17,7 +17,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
 			return result;
 		}
 		
-		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.SingleSignOnEnvironment[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.SingleSignOnEnvironment[] view)
+		public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.SingleSignOnEnvironment[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.SingleSignOnEnvironment[] view)
 		{
 			if ((view == null))
 			{

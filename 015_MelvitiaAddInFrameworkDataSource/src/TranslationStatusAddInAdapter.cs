@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class TranslationStatusAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus)(view));
         }

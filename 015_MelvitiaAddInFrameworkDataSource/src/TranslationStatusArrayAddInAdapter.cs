@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class TranslationStatusArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 viewArray[i] = TranslationStatusAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return viewArray;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TranslationStatus[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.TranslationStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TranslationStatus[] view)
         {
             if ((view == null))
             {

@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class TrayMenuItemArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.TrayMenuItem[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.TrayMenuItem[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 viewArray[i] = TrayMenuItemAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return viewArray;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.TrayMenuItem[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSourceFactory.TrayMenuItem[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem[] view)
         {
             if ((view == null))
             {

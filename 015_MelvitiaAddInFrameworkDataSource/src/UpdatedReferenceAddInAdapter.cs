@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class UpdatedReferenceAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference(contract.Id, contract.Path);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference(contract.Id, contract.Path);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference(view.Id, view.Path);
         }

@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class UpdatedReferenceArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 viewArray[i] = UpdatedReferenceAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return viewArray;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UpdatedReference[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UpdatedReference[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UpdatedReference[] view)
         {
             if ((view == null))
             {

@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class UploadSettingsAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings contract)
         {
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings(contract.NumberOfThreadsToUse, contract.MessageToUserForZeroThreads);
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings(contract.NumberOfThreadsToUse, contract.MessageToUserForZeroThreads);
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings view)
         {
             return new Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings(view.NumberOfThreadsToUse, view.MessageToUserForZeroThreads);
         }

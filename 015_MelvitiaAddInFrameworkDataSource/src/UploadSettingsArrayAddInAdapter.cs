@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class UploadSettingsArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 viewArray[i] = UploadSettingsAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return viewArray;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadSettings[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadSettings[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadSettings[] view)
         {
             if ((view == null))
             {

@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class UploadedItemStatusArrayAddInAdapter
     {
         
-        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus[] contract)
+        public static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItemStatus[] ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus[contract.Length];
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItemStatus[] viewArray = new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItemStatus[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 viewArray[i] = UploadedItemStatusAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
             return viewArray;
         }
         
-        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadedItemStatus[] view)
+        public static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.UploadedItemStatus[] ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItemStatus[] view)
         {
             if ((view == null))
             {

@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters
     public class VersionInformationAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VersionInformation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VersionInformation)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VersionInformation view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource.VersionInformation)(view));
         }

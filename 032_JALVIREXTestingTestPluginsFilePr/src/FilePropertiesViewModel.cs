@@ -1,5 +1,6 @@
 namespace JALVIREX.Testing.TestPlugins.FileProperties.ViewModels
 {
+    using JALVIREX.AddIns.Contracts;
     using JALVIREX.Client.SDK;
     using JALVIREX.Common.Utils;
     using JALVIREX.Logger;
@@ -78,9 +79,9 @@ namespace JALVIREX.Testing.TestPlugins.FileProperties.ViewModels
             get { return m_fileProperties; }
             private set
             {
-                this.ChangeProperty(lpoInspectablePropertyName: "FileProperties",
-                                        lpoUnderlingProperty: ref m_fileProperties,
-                                        lpoNewValue: ref value);
+                this.ChangeProperty("FileProperties",
+                                        ref m_fileProperties,
+                                        ref value);
             }
         }
         #endregion

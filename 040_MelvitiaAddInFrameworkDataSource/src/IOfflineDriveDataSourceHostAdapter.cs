@@ -4,6 +4,28 @@ using System.Runtime.Remoting;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.OfflineProvider;
+using ExistingItemInformation = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ExistingItemInformation;
+using ReferencedItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem;
+using UploadResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.UploadResponse;
+using CommandResult = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandResult;
+using GetReferenceResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.GetReferenceResponse;
+using VersionInformation = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.VersionInformation;
+using AllowedFileOperationResults = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.AllowedFileOperationResults;
+using FileOperations = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.FileOperations;
+using TranslationResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.TranslationResponse;
+using UploadSettings = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.UploadSettings;
+using LockResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LockResponse;
+using LockStatusResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LockStatusResponse;
+using OfflineComputedChanges = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.OfflineComputedChanges;
+using DataSourceInformation = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.DataSourceInformation;
+using ProviderInitializationInformation = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProviderInitializationInformation;
+using GetPropertySettings = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.GetPropertySettings;
+using GetPropertyResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.GetPropertyResponse;
+using ItemDataResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ItemDataResponse;
+using Command = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Command;
+using CommandContext = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandContext;
+using IdentifierAndItemKeyValuePair = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IdentifierAndItemKeyValuePair;
+using DownloadResponse = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.DownloadResponse;
 
 namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters
 {

@@ -252,7 +252,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
         public interface IVelvaNix
         {
 
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VelvaNixInformation ProviderInformation
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation ProviderInformation
             {
                 get;
             }
@@ -271,11 +271,11 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
 
             void InitializeBridge(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ILogger logger);
 
-            bool SupportsProviders(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VelvaNixInformation source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VelvaNixInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation);
+            bool SupportsProviders(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation);
 
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ShouldUploadItemsResponse ShouldUploadItems(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadableItem[] items);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items);
 
-            void UploadCompleted(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItem[] items);
+            void UploadCompleted(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items);
 
             /// <summary>
             /// Gets the local state of the item.

@@ -9,6 +9,8 @@ private String _displayName;
 private String _userId;
 private PropertyDefinition[] _availableProperties;
 private PropertyDefinition[] _defaultActiveProperties;
+private PropertyDefinition[] _tooltipProperties;
+private PropertyDefinition[] _detailsPanelProperties;
 private KeyValuePair[] _settings;
 private ExternalMapping[] _workspaceExternalMappings;
 private ExternalMapping[] _workspaceProviderMappings;
@@ -85,6 +87,24 @@ _hidden = hidden;
 _workspaceLocation = workspaceLocation;
 _rootId = rootId;
 }
+public Drive(
+      String displayName,
+      String userId,
+      PropertyDefinition[] availableProperties,
+      PropertyDefinition[] defaultActiveProperties,
+      PropertyDefinition[] tooltipProperties,
+      PropertyDefinition[] detailsPanelProperties,
+      KeyValuePair[] settings,
+      ExternalMapping[] workspaceExternalMappings,
+      ExternalMapping[] workspaceProviderMappings,
+      Boolean hidden,
+      FolderPath workspaceLocation,
+      String rootId)
+   : this(displayName, userId, availableProperties, defaultActiveProperties, settings, workspaceExternalMappings, workspaceProviderMappings, hidden, workspaceLocation, rootId)
+{
+_tooltipProperties = tooltipProperties;
+_detailsPanelProperties = detailsPanelProperties;
+}
 public String DisplayName {
    get {
       return _displayName;
@@ -118,6 +138,22 @@ public PropertyDefinition[] DefaultActiveProperties {
    }
    set {
       _defaultActiveProperties = value;
+   }
+}
+public PropertyDefinition[] TooltipProperties {
+   get {
+      return _tooltipProperties;
+   }
+   set {
+      _tooltipProperties = value;
+   }
+}
+public PropertyDefinition[] DetailsPanelProperties {
+   get {
+      return _detailsPanelProperties;
+   }
+   set {
+      _detailsPanelProperties = value;
    }
 }
 public KeyValuePair[] Settings {

@@ -11,6 +11,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
         private DataType _valueDataType;
         private DataType _displayDataType;
         private bool _isVisible;
+        private DerivedPropertyId[] _derivedPropertyIds;
 
         public PropertyDefinition(string id, string formatString, DataType valueDataType, DataType displayDataType, bool isVisible)
         {
@@ -19,6 +20,24 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
             _valueDataType = valueDataType;
             _displayDataType = displayDataType;
             _isVisible = isVisible;
+        }
+
+        public PropertyDefinition(string id, string formatString, DataType valueDataType, DataType displayDataType, bool isVisible, DerivedPropertyId[] derivedPropertyIds)
+            : this(id, formatString, valueDataType, displayDataType, isVisible)
+        {
+            _derivedPropertyIds = derivedPropertyIds;
+        }
+
+        public DerivedPropertyId[] DerivedPropertyIds
+        {
+            get
+            {
+                return _derivedPropertyIds;
+            }
+            set
+            {
+                _derivedPropertyIds = value;
+            }
         }
 
         public string Id

@@ -60,7 +60,7 @@ namespace Melvitia.AddIns.Host.Maf {
                     return Common.Contracts.Currency.NotificationIcon.Info;
                 case NotificationIcon.None:
                     return Common.Contracts.Currency.NotificationIcon.None;
-                case NotificationIcon.Warn:
+                case NotificationIcon.Warning:
                     return Common.Contracts.Currency.NotificationIcon.Warn;
                 case NotificationIcon.Error:
                     return Common.Contracts.Currency.NotificationIcon.Error;

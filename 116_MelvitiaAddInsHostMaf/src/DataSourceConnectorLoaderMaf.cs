@@ -57,7 +57,7 @@ namespace Melvitia.AddIns.Host.Maf
             var startupException = await _startupProbe.GetStartupExceptionAsync().ConfigureAwait(false);
             if (startupException != null)
             {
-                _logger?.Log(LogType.Error, exception: startupException, message: "Add-in process startup probe failed. Some drive connectors will not be loaded.");
+                _logger?.Log(LogType.Error, ex: startupException, messageTemplate: "Add-in process startup probe failed. Some drive connectors will not be loaded.");
                 return Array.Empty<IDataSourceConnectorFactory>();
             }
 
@@ -115,7 +115,7 @@ namespace Melvitia.AddIns.Host.Maf
                     }
                     catch (Exception ex)
                     {
-                        _logger?.Log(LogType.Error, exception: ex, message: "Unable to load factory instance for {DataSource}", dataSourceFactory.Token.Name);
+                        _logger?.Log(LogType.Error, ex: ex, messageTemplate: "Unable to load factory instance for {DataSource}", dataSourceFactory.Token.Name);
                         // The disk factory is required: any failure to wrap it aborts the whole
                         // load, while every other failing connector is logged and dropped.
                         if (dataSourceFactory.Token.Name.Equals("Disk Factory", StringComparison.InvariantCulture))

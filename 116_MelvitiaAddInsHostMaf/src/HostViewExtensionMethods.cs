@@ -23,15 +23,15 @@ namespace Melvitia.AddIns.Host.Maf
         {
             if (proxy is null)
             {
-                return new ProxySettings(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.SystemDefault, string.Empty, 0);
+                return new ProxySettings(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.Windows, string.Empty, 0);
             }
 
             Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType? proxyType = null;
             switch (proxy.ProxyType)
             {
-                case global::Melvitia.Common.Utilities.Net.ProxyType.NameValue:
+                case global::Melvitia.Common.Utilities.Net.ProxyType.Custom:
                     {
-                        proxyType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.NameValue;
+                        proxyType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.Manual;
                         break;
                     }
 
@@ -41,9 +41,9 @@ namespace Melvitia.AddIns.Host.Maf
                         break;
                     }
 
-                case global::Melvitia.Common.Utilities.Net.ProxyType.SystemDefault:
+                case global::Melvitia.Common.Utilities.Net.ProxyType.System:
                     {
-                        proxyType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.SystemDefault;
+                        proxyType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ProxyType.Windows;
                         break;
                     }
 
@@ -71,7 +71,7 @@ namespace Melvitia.AddIns.Host.Maf
                 case Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment.Staging:
                     return Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.SingleSignOnEnvironment.Staging;
                 case Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment.Test:
-                    return Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.SingleSignOnEnvironment.Test;
+                    return Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.SingleSignOnEnvironment.Development;
                 default:
                     throw new System.ComponentModel.InvalidEnumArgumentException(nameof(environment));
             }
@@ -173,11 +173,11 @@ namespace Melvitia.AddIns.Host.Maf
             switch (type)
             {
                 case DataType.Boolean: return PropertyDataType.Boolean;
-                case DataType.Float: return PropertyDataType.Float;
-                case DataType.Integer: return PropertyDataType.Integer;
+                case DataType.DateTime: return PropertyDataType.DateTime;
+                case DataType.Decimal: return PropertyDataType.Decimal;
                 case DataType.String: return PropertyDataType.String;
-                case DataType.Buffer: return PropertyDataType.Buffer;
-                case DataType.Null: return PropertyDataType.Null;
+                case DataType.ImageInfo: return PropertyDataType.ImageInfo;
+                case DataType.Long: return PropertyDataType.Long;
                 default: throw new ArgumentOutOfRangeException(nameof(type));
             }
         }
@@ -194,8 +194,8 @@ namespace Melvitia.AddIns.Host.Maf
                     return Autodesk.Common.Logging.LogType.Information;
                 case global::Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Debug:
                     return Autodesk.Common.Logging.LogType.Debug;
-                case global::Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Trace:
-                    return Autodesk.Common.Logging.LogType.Trace;
+                case global::Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Fatal:
+                    return Autodesk.Common.Logging.LogType.Fatal;
                 case global::Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Verbose:
                     return Autodesk.Common.Logging.LogType.Verbose;
                 case global::Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Error:

@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     public class BridgeOperationAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation contract)
         {
-            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation)(contract));
+            return ((Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation)(contract));
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation view)
         {
             return ((Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.BridgeOperation)(view));
         }

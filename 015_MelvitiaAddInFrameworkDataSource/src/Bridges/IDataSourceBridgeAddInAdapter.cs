@@ -5,13 +5,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     using System.CodeDom.Compiler;
     using System.Runtime.Remoting;
 
-    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IDataSourceBridge;
+    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IDataSourceBridge;
     using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.IDataSourceBridge;
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class IDataSourceBridgeAddInAdapter
     {
-        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IDataSourceBridge ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.IDataSourceBridge contract)
+        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IDataSourceBridge ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.IDataSourceBridge contract)
         {
             if ((contract == null))
             {
@@ -24,7 +24,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             return new IDataSourceBridgeContractToViewAddInAdapter(contract);
         }
         
-        internal static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.IDataSourceBridge ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IDataSourceBridge view)
+        internal static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.IDataSourceBridge ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IDataSourceBridge view)
         {
             if ((view == null))
             {
@@ -76,7 +76,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
 
         public void InitializeBridge(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger.ILogger logger)
         {
-            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ILogger loggerAdapter = null;
+            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ILogger loggerAdapter = null;
             if (logger != null)
             {
                 loggerAdapter = new ILoggerContractToViewAddInAdapter(logger);
@@ -98,27 +98,27 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             this._handle = new ContractHandle(contract);
         }
         
-        public void InitializeBridge(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ILogger logger)
+        public void InitializeBridge(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ILogger logger)
         {
             this._contract.InitializeBridge(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), ILoggerAddInAdapter.ViewToContractAdapter(logger));
         }
         
-        public bool SupportsProviders(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.VelvaNixInformation source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.VelvaNixInformation destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.BridgeOperation bridgeOperation)
+        public bool SupportsProviders(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation)
         {
             return this._contract.SupportsProviders(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), VelvaNixInformationAddInAdapter.ViewToContractAdapter(source), VelvaNixInformationAddInAdapter.ViewToContractAdapter(destination), BridgeOperationAddInAdapter.ViewToContractAdapter(bridgeOperation));
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse ShouldUploadItems(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship relationship, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.UploadableItem[] items)
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items)
         {
             return ShouldUploadItemsResponseAddInAdapter.ContractToViewAdapter(this._contract.ShouldUploadItems(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), IVelvaNixAddInAdapter.ViewToContractAdapter(source), IVelvaNixAddInAdapter.ViewToContractAdapter(destination), ProviderRelationshipAddInAdapter.ViewToContractAdapter(relationship), UploadableItemArrayAddInAdapter.ViewToContractAdapter(items)));
         }
         
-        public void UploadCompleted(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship relationship, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.UploadedItem[] items)
+        public void UploadCompleted(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items)
         {
             this._contract.UploadCompleted(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), IVelvaNixAddInAdapter.ViewToContractAdapter(source), IVelvaNixAddInAdapter.ViewToContractAdapter(destination), ProviderRelationshipAddInAdapter.ViewToContractAdapter(relationship), UploadedItemArrayAddInAdapter.ViewToContractAdapter(items));
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState GetLocalState(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix primaryProvider, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item primaryItem, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix workspaceProvider, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item workspaceItem)
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix primaryProvider, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix workspaceProvider, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem)
         {
             return LocalStateAddInAdapter.ContractToViewAdapter(this._contract.GetLocalState(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), IVelvaNixAddInAdapter.ViewToContractAdapter(primaryProvider), ItemAddInAdapter.ViewToContractAdapter(primaryItem), IVelvaNixAddInAdapter.ViewToContractAdapter(workspaceProvider), ItemAddInAdapter.ViewToContractAdapter(workspaceItem)));
         }

@@ -7,7 +7,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     public class IVelvaNixAddInAdapter
     {
         
-        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix contract)
+        internal static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix ContractToViewAdapter(Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix contract)
         {
             if ((contract == null))
             {
@@ -23,7 +23,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             }
         }
         
-        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix view)
+        internal static Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix ViewToContractAdapter(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix view)
         {
             if ((view == null))
             {

@@ -5,7 +5,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     using System.CodeDom.Compiler;
     
     using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
-    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix;
+    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix;
     
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             this._handle = new ContractHandle(contract);
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.VelvaNixInformation ProviderInformation
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation ProviderInformation
         {
             get
             {
@@ -29,17 +29,17 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             }
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] ExecuteMethod(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, string method, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] parameters)
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] ExecuteMethod(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, string method, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] parameters)
         {
             return KeyValuePairArrayAddInAdapter.ContractToViewAdapter(this._contract.ExecuteMethod(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), method, KeyValuePairArrayAddInAdapter.ViewToContractAdapter(parameters)));
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item[] GetItemsByPaths(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] paths)
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item[] GetItemsByPaths(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[] paths)
         {
             return ItemArrayAddInAdapter.ContractToViewAdapter(this._contract.GetItemsByPaths(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), RelativePathArrayAddInAdapter.ViewToContractAdapter(paths)));
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.VersionInformation GetVersionInformation(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item item, string localFileName, System.DateTime createDate, System.DateTime originalLastModifiedDate, System.DateTime currentLastModifiedDate, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] propertiesFromDownload)
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.VersionInformation GetVersionInformation(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item item, string localFileName, System.DateTime createDate, System.DateTime originalLastModifiedDate, System.DateTime currentLastModifiedDate, global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] propertiesFromDownload)
         {
             return VersionInformationAddInAdapter.ContractToViewAdapter(this._contract.GetVersionInformation(ExecutionContextAddInAdapter.ViewToContractAdapter(executionContext), ItemAddInAdapter.ViewToContractAdapter(item), localFileName, createDate, originalLastModifiedDate, currentLastModifiedDate, KeyValuePairArrayAddInAdapter.ViewToContractAdapter(propertiesFromDownload)));
         }

@@ -5,7 +5,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
 	using System.CodeDom.Compiler;
 
 	using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
-	using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix;
+	using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix;
 
 	[GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
 	public class IVelvaNixViewToContractAddInAdapter : ContractBase, ContractType

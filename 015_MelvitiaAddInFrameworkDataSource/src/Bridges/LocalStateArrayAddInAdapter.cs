@@ -7,13 +7,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
     public class LocalStateArrayAddInAdapter
     {
-        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.LocalState[] contract)
+        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.LocalState[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState[contract.Length];
+            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 view[i] = LocalStateAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -21,7 +21,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             return view;
         }
         
-        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.LocalState[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState[] view)
+        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.LocalState[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState[] view)
         {
             if ((view == null))
             {

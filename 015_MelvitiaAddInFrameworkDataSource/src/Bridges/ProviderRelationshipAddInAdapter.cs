@@ -8,12 +8,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     public class ProviderRelationshipAddInAdapter
     {
         
-        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship contract)
+        internal static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship contract)
         {
-            return ((global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship)(contract));
+            return ((global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship)(contract));
         }
         
-        internal static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship view)
+        internal static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship view)
         {
             return ((global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship)(view));
         }

@@ -8,13 +8,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     public class ProviderRelationshipArrayAddInAdapter
     {
         
-        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship[] contract)
+        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship[contract.Length];
+            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 view[i] = ProviderRelationshipAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -22,7 +22,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             return view;
         }
         
-        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ProviderRelationship[] view)
+        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ProviderRelationship[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship[] view)
         {
             if ((view == null))
             {

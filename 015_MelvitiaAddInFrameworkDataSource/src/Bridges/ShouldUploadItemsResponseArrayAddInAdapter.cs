@@ -8,13 +8,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     public class ShouldUploadItemsResponseArrayAddInAdapter
     {
         
-        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ShouldUploadItemsResponse[] contract)
+        public static global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse[] ContractToViewAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ShouldUploadItemsResponse[] contract)
         {
             if ((contract == null))
             {
                 return null;
             }
-            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse[contract.Length];
+            global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse[] view = new global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse[contract.Length];
             for (int i = 0; (i < contract.Length); i = (i + 1))
             {
                 view[i] = ShouldUploadItemsResponseAddInAdapter.ContractToViewAdapter(contract[i]);
@@ -22,7 +22,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
             return view;
         }
         
-        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ShouldUploadItemsResponse[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse[] view)
+        public static global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge.ShouldUploadItemsResponse[] ViewToContractAdapter(global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse[] view)
         {
             if ((view == null))
             {

@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Runtime.Serialization;
 
 namespace JALVIREX.Service.Contracts
@@ -32,5 +33,10 @@ namespace JALVIREX.Service.Contracts
 
         [DataMember]
         public long ElapsedProviderServiceExecutionTime { get; set; }
+
+        /// <summary>Set when a property that a provider returned carries an error.</summary>
+        public bool HasInvalidProperties => (FileProperties ?? new FileProperty[0])
+            .Concat((FilePropertyProviderResults ?? new GetFilePropertiesServiceResult[0]).SelectMany(r => r.FileProperties ?? new FileProperty[0]))
+            .Any(p => !string.IsNullOrEmpty(p.Exception));
     }
 }

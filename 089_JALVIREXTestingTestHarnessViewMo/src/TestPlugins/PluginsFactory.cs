@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using JALVIREX.Client.SDK;
 using JALVIREX.Testing.TestPlugins.Core;
 using JALVIREX.Testing.TestPlugins.Core.Data;
+using JALVIREX.Testing.TestPlugins.FileProperties;
 using JALVIREX.Testing.TestPlugins.References;
 using JALVIREX.Testing.TestPlugins.References.ViewModels;
 
@@ -56,6 +57,9 @@ namespace JALVIREX.Testing.TestPlugins
                 case FileOperationTypes.FileReferences:
                 case FileOperationTypes.ComposedFileReferences:
                     return new ReferencesPlugin(host, jalvirexApi);
+
+                case FileOperationTypes.FileProperties:
+                    return new FilePropertiesPlugin(host, jalvirexApi);
 
                 default:
                     throw new NotSupportedException($"No plugin for the file operation '{operation}'.");

@@ -1,6 +1,7 @@
 using Autodesk.Common.IO;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts.Interfaces;
+using FilePath = Autodesk.Common.IO.FilePath;
 
 namespace Melvitia.AddIns.Host.Maf.Currency
 {

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The tests run the add-in utilities and the host-view conversions, which are internal.
+[assembly: InternalsVisibleTo("Melvitia.AddIns.Host.Maf.Tests")]

@@ -1,7 +1,0 @@
-using System.Diagnostics;
-
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface IAddInProcessStartupProbe
-{
-}
