@@ -6,7 +6,7 @@ namespace Autodesk.DesktopConnector.DataSources.API
     using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFactory;
     using System.Collections.Generic;
     using System.Linq;
-    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
     using Mapping = Autodesk.Common.IO.Mapping<string , string>;
 
     /// <summary>

@@ -18,7 +18,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Threading;
 using Vanara.PInvoke;
-using Vanara.PInvoke.CldApi;
+using static Vanara.PInvoke.CldApi;
 using System.Linq;
 using System.Runtime.InteropServices;
 using System.Runtime.CompilerServices;

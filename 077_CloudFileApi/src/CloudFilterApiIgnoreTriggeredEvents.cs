@@ -10,7 +10,7 @@ namespace CloudFileApi
     using CloudFileApi.Utilities;
     using Vanara.PInvoke;
     using VanaraCldApi = Vanara.PInvoke.CldApi;
-    using VanaraKernel32 = Vanara.PInvoke.Kernel32;
+    using Kernel32Api = Vanara.PInvoke.Kernel32;
     using Autodesk.Common.IO;
 
     /// <summary>
@@ -107,7 +107,7 @@ namespace CloudFileApi
             return _impl.GetPlaceholderInfo<T>(fileHandle);
         }
 
-        public VanaraCldApi.CF_PLACEHOLDER_STATE GetPlaceholderStateFromFileInfo(IntPtr infoBuffer, VanaraKernel32.FILE_INFO_BY_HANDLE_CLASS infoClass)
+        public VanaraCldApi.CF_PLACEHOLDER_STATE GetPlaceholderStateFromFileInfo(IntPtr infoBuffer, Kernel32Api.FILE_INFO_BY_HANDLE_CLASS infoClass)
         {
             return _impl.GetPlaceholderStateFromFileInfo(infoBuffer, infoClass);
         }

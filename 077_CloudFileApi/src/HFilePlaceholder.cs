@@ -2,7 +2,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
-using Vanara.PInvoke.CldApi;
+using static Vanara.PInvoke.CldApi;
 using Kernel32HFile = Vanara.PInvoke.Kernel32.SafeHFILE;
 using HFILE = Vanara.PInvoke.HFILE;
 

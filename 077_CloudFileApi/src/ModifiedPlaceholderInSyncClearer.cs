@@ -94,7 +94,7 @@ namespace CloudFileApi
 
 			var matchResult = _trackedTimestampComparer.CompareToTrackedState(placeholder, path, _fileSystem);
 			// An unknown or matching timestamp keeps the mark; only a definite mismatch clears it.
-			if (matchResult != TrackedTimestampMatchResult.Mismatch)
+			if (matchResult != TrackedTimestampMatchResult.TimestampMismatch)
 				return false;
 
 			_logger.Log(LogType.Info, null, null, null, "Clearing InSync on modified placeholder at {Path}", path);

@@ -4,7 +4,7 @@ using System.Threading.Tasks;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Vanara.PInvoke;
-using Vanara.PInvoke.CldApi;
+using static Vanara.PInvoke.CldApi;
 
 namespace CloudFileApi
 {

@@ -556,7 +556,7 @@ namespace CloudFileApi
                     placeholder.FileId,
                     placeholder.ModifiedDataSize,
                     placeholder.OnDiskDataSize,
-                    placeholder.PinState,
+                    (PinState)placeholder.PinState,
                     placeholder.PropertiesSize,
                     placeholder.SyncRootFileId,
                     placeholder.ValidatedDataSize);

@@ -209,7 +209,7 @@ namespace CloudFileApi
 
       private bool IsFileInSyncWithTrackedState(IPlaceholder placeholder, FileSystemPath filePath)
       {
-         return _trackedSizeComparer.CompareSizeToTrackedState(placeholder, filePath, _fileSystem) == TrackedSizeMatchResult.MatchesTracked;
+         return _trackedSizeComparer.CompareSizeToTrackedState(placeholder, filePath, _fileSystem) == TrackedSizeMatchResult.Match;
       }
 
       private readonly IScanningSettings _scanningSettings;

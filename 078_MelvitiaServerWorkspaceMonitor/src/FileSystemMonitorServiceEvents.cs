@@ -1,5 +1,6 @@
 using System;
 using FileSystemMonitor.Service.Sdk;
+using FileSystemMonitorService = FileSystemMonitor.Service.Sdk.FileSystemMonitorService;
 
 namespace Melvitia.Server.WorkspaceMonitor
 {

@@ -1,6 +1,7 @@
 namespace Melvitia.Server.WorkspaceMonitor
 {
     using System;
+    using FileSystemMonitor.Service.Sdk;
 
     public class FileSystemMonitorServiceStatusEventArgs : EventArgs
     {

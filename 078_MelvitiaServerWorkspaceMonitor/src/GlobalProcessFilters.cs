@@ -1,4 +1,5 @@
 using FileSystemMonitor.Service.Sdk;
+using FileSystemMonitorService = FileSystemMonitor.Service.Sdk.FileSystemMonitorService;
 using System.Collections.Generic;
 
 namespace Melvitia.Server.WorkspaceMonitor

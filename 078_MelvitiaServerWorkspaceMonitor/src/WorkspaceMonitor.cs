@@ -17,6 +17,7 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Controls;
 using Melvitia.Common.Utilities.Interfaces;
 using Melvitia.Common.Utilities.Process;
+using Melvitia.Common.Utilities.General;
 using Melvitia.Server.WorkspaceMonitor.Exceptions;
 using FileSystemMonitor.Service.Sdk;
 using FileSystemMonitor.Service.Sdk.FileSystemMonitorService;
@@ -478,7 +479,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                 ex.AddProperty("Detected", fe.DetectedAsString);
                 ex.AddProperty("FsmInstalledFileCount", fe.FsmInstalledFileCount.ToString());
                 ex.AddProperties(fe.GetFsmStatusProperties);
-                _logger?.Log(LogType.Error, exception: ex, message: "Unable to start Workspace Monitor");
+                _logger?.Log(LogType.Error, ex, "Unable to start Workspace Monitor");
                 throw ex;
             }
             catch (Exception e)
@@ -1235,14 +1236,14 @@ namespace Melvitia.Server.WorkspaceMonitor
                 using (sw)
                 {
                     success = _FSMServiceClient.IsServiceAvailable(
-                    dontWaitToStartIfNotRunning: true,
-                    waitToStartMillisecondsTimeout: WaitForFileSystemMonitorToStartMilliseconds,
-                    waitToStartIfServiceIsStartingMillisecondsTimeout: WaitForFileSystemMonitorToStartIfServiceIsStartingMilliseconds);
+                    throwOnError: true,
+                    msTimeoutIfServiceNotStarting: WaitForFileSystemMonitorToStartMilliseconds,
+                    msTimeoutIfServiceIsStarting: WaitForFileSystemMonitorToStartIfServiceIsStartingMilliseconds);
                 }
             }
             catch (FileSystemMonitorServiceNotRunningException serviceEx)
             {
-                _logger?.Log(LogType.Error, exception: serviceEx, message: "The File System Monitor service is not running");
+                _logger?.Log(LogType.Error, serviceEx, "The File System Monitor service is not running");
                 throw;
             }
             catch (Exception e)
@@ -1494,8 +1495,8 @@ namespace Melvitia.Server.WorkspaceMonitor
                         isOpened: false,
                         processId: processInfo.Id,
                         processName: processInfo.Name,
-                        containsOutOfConeReferences: existingEntry.OutOfConeRefs,
-                        lastUsedProcessId: processInfo.Id,
+                        outsideOfConeRefs: existingEntry.OutOfConeRefs,
+                        adpProcessId: processInfo.Id,
                         suppressLockNotifications: processInfo.SuppressLockNotifications,
                         silentSync: processInfo.SilentSync);
         }
@@ -1539,7 +1540,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                             folderPath: folderPath,
                             processId: processInfo.Id,
                             processName: processInfo.Name,
-                            lastUsedProcessId: processInfo.Id);
+                            adpProcessId: processInfo.Id);
                         var folderEventList = new List<FolderEventInfo> { folderEvent };
                         using (_logger?.CreatePerformanceLog(LogType.Information, null, null, "Folder opened: {FolderPath}", folderPath))
                         {
@@ -1852,7 +1853,7 @@ namespace Melvitia.Server.WorkspaceMonitor
 
             // The processor sees the instance that actually ended up in the map. That is the
             // existing one on update, so the caller's entry object may be discarded.
-            _fileActionsEntryProcessor.ProcessFileActionsEntry(fae);
+            _fileActionsEntryProcessor.ProcessFileActionsEntry(fae, false);
 
             _AddProcessIdToStorage(fae, processInfo);
         }
@@ -2267,8 +2268,8 @@ namespace Melvitia.Server.WorkspaceMonitor
                 isOpened: fileActEntry.IsOpened,
                 processId: 0,
                 processName: String.Empty,
-                containsOutOfConeReferences: fileActEntry.OutOfConeRefs,
-                lastUsedProcessId: processId,
+                outsideOfConeRefs: fileActEntry.OutOfConeRefs,
+                adpProcessId: processId,
                 suppressLockNotifications: suppressLockNotifications,
                 silentSync: silentSync);
 

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using ShellBoost.Core;
+using callback.ShellBoost.Core;
 
 namespace Melvitia.ShellBoost
 {

@@ -3,13 +3,14 @@ using System.Collections.Generic;
 using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
+using ILogger = Autodesk.Common.Logging.ILogger;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using Melvitia.Common.Utilities.Interfaces;
 using Autodesk.Extensions;
-using ShellBoost.Core;
-using ShellBoost.Core.Utilities;
-using ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Utilities;
+using callback.ShellBoost.Core.WindowsShell;
 using IDriveMounter = Melvitia.Common.Contracts.Shell.Interfaces.IDriveMounter;
 
 namespace Melvitia.ShellBoost

@@ -3,8 +3,8 @@ using System.Diagnostics.CodeAnalysis;
 using Melvitia.Common.Contracts.Shell;
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using Autodesk.Extensions;
-using ShellBoost.Core;
-using ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace Melvitia.ShellBoost
 {

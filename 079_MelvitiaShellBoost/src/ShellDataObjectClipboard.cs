@@ -6,7 +6,7 @@ using Melvitia.Common.Contracts.Shell;
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
-using ShellBoost.Core;
+using callback.ShellBoost.Core;
 
 #pragma warning disable BASICLOGGER001
 

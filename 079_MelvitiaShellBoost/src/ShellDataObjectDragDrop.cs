@@ -7,8 +7,8 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Autodesk.Extensions;
-using ShellBoost.Core;
-using ShellBoost.Core.Utilities;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Utilities;
 
 namespace Melvitia.ShellBoost
 {

@@ -4,9 +4,8 @@ using System.IO;
 using System.Reflection;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Shell.Interfaces;
-using Melvitia.ShellBoost.Utilities;
-using ShellBoost.Core;
-using ShellBoost.Core.WindowsPropertySystem;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 using Autodesk.Common.IO;
 
 namespace Melvitia.ShellBoost
@@ -55,7 +54,7 @@ namespace Melvitia.ShellBoost
             DateCreated = item.DateCreated;
             DateModified = item.DateModified;
             // Both permanent and temporary items are flagged as file system items.
-            Attributes |= WindowsShell.SFGAO.SFGAO_FILESYSTEM;  // Common attribute
+            Attributes |= callback.ShellBoost.Core.WindowsShell.SFGAO.SFGAO_FILESYSTEM;  // Common attribute
 
             if (isPermanentFile)
             {
@@ -65,7 +64,7 @@ namespace Melvitia.ShellBoost
             else
             {
                 // Temporary files are shown as links instead of carrying a file system path.
-                Attributes |= WindowsShell.SFGAO.SFGAO_LINK;  // temporary file only
+                Attributes |= callback.ShellBoost.Core.WindowsShell.SFGAO.SFGAO_LINK;  // temporary file only
             }
 
             // This runs last, so the mapped properties are set after all the attributes above.
@@ -145,7 +144,7 @@ namespace Melvitia.ShellBoost
 
             // The thumbnail cache ID is computed locally and does not go through the property
             // mapper.
-            if (propKey == global::ShellBoost.Core.WindowsPropertySystem.System.ThumbnailCacheId)
+            if (propKey == global::callback.ShellBoost.Core.WindowsPropertySystem.System.ThumbnailCacheId)
             {
                 value = CalculateThumbnailCacheId();
                 return true;

@@ -1,15 +1,17 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using ShellBoost.Core;
-using ShellBoost.Core.Utilities;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Utilities;
 using System.IO;
 using  System.Windows.Forms;    //add System.Windows.Forms to the References.
-using ShellBoost.Core.WindowsShell;
-using ShellBoost.Core.WindowsPropertySystem;
+using callback.ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 using Autodesk.Common;
 using Autodesk.Common.Logging;
+using ILogger = Autodesk.Common.Logging.ILogger;
 using Autodesk.Common.IO;
+using Melvitia.Common.Contracts.Shell;
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using System.Collections.Generic;
 using System.Linq;
@@ -29,7 +31,7 @@ namespace Melvitia.ShellBoost
     /// <summary>
     /// Implements shell functionality built into file and folder structures
     /// </summary>
-    internal class ShellFolder : global::ShellBoost.Core.ShellFolder, IMelvitiaShellItem, IShellItemEnumerator
+    internal class ShellFolder : global::callback.ShellBoost.Core.ShellFolder, IMelvitiaShellItem, IShellItemEnumerator
     {
         private const int S_OK = 0;
         private const int E_FAIL = unchecked((int)0x80004005);
@@ -92,7 +94,7 @@ namespace Melvitia.ShellBoost
 
         public ShellFolder(
             ShellServerApplicationContext serverContext,
-            global::ShellBoost.Core.ShellFolder shellParent, 
+            global::callback.ShellBoost.Core.ShellFolder shellParent, 
             IShellItem item) :
                 base(shellParent, ShellItemCommon.ToShellItemId(item))
         {
@@ -186,7 +188,7 @@ namespace Melvitia.ShellBoost
 
         public override string FullDisplayName { get; }
 
-        public IEnumerable<global::ShellBoost.Core.ShellItem> EnumItems(ShellItemEnumerationOptions options)
+        public IEnumerable<global::callback.ShellBoost.Core.ShellItem> EnumItems(ShellItemEnumerationOptions options)
         {
             // Explorer asks for non-folders only when it fills the content view. Tree expansion
             // asks for folders alone.
@@ -203,7 +205,7 @@ namespace Melvitia.ShellBoost
             // Where below still drops non-folders in case it returns them anyway.
             GetChildrenResponse response = _serverContext.HostApplication.GetChildren(ShellItemCommon.CreateExecutionContext(_serverContext, options.Hwnd), _item, shellItemsOnly: !filesRequested);
 
-            global::ShellBoost.Core.ShellItem[] items = response.IShellItems.Where(item => filesRequested || item.IsFolder).Select(c => ShellItemCommon.ToShellBoostItem(c, _serverContext, this)).ToArray();
+            global::callback.ShellBoost.Core.ShellItem[] items = response.IShellItems.Where(item => filesRequested || item.IsFolder).Select(c => ShellItemCommon.ToShellBoostItem(c, _serverContext, this)).ToArray();
 
             // The host's empty-folder message is shown only when nothing came back. A null
             // response message becomes empty text.
@@ -226,7 +228,7 @@ namespace Melvitia.ShellBoost
             return false;
         }
 
-        public override global::ShellBoost.Core.ShellItem ParseItem(string displayName, out ShellItemIdList relativeIdList)
+        public override global::callback.ShellBoost.Core.ShellItem ParseItem(string displayName, out ShellItemIdList relativeIdList)
         {
             relativeIdList = null;
 
@@ -239,7 +241,7 @@ namespace Melvitia.ShellBoost
 
             RelativePath relativePath = DisplayNameToRelativePath(displayName);
 
-            global::ShellBoost.Core.ShellItem item = GetItemUsingCache(relativePath);
+            global::callback.ShellBoost.Core.ShellItem item = GetItemUsingCache(relativePath);
             // The id list is built without asking the host, and only when the item exists. A miss
             // returns null for both the item and the id list.
             relativeIdList = item is not null ? ShellUtilities.GetRelativeIdListWithoutParsing(relativePath) : null;
@@ -247,7 +249,7 @@ namespace Melvitia.ShellBoost
             return item;
         }
 
-        public override global::ShellBoost.Core.ShellItem GetItem(ShellItemId id)
+        public override global::callback.ShellBoost.Core.ShellItem GetItem(ShellItemId id)
         {
             string itemName = ShellItemCommon.ItemNameForShellItemId(id);
 
@@ -263,7 +265,7 @@ namespace Melvitia.ShellBoost
             return GetItemUsingCache(relativePath);
         }
 
-        protected override global::ShellBoost.Core.ShellItem GetItem(string displayName)
+        protected override global::callback.ShellBoost.Core.ShellItem GetItem(string displayName)
         {
             RelativePath relativePath = DisplayNameToRelativePath(displayName);
 
@@ -272,7 +274,7 @@ namespace Melvitia.ShellBoost
 
         public override bool AddNewMenuToMenu(ShellMenu menu) => false;
 
-        protected override bool ShowDefaultContextMenu(IntPtr hwndOwner, IReadOnlyList<global::ShellBoost.Core.ShellItem> items)
+        protected override bool ShowDefaultContextMenu(IntPtr hwndOwner, IReadOnlyList<global::callback.ShellBoost.Core.ShellItem> items)
         {
             string windowClass = WindowsUtilities.GetWindowClass(hwndOwner);
             // The tree-view flag is recorded here because the menu merge and the invoke handlers
@@ -282,12 +284,12 @@ namespace Melvitia.ShellBoost
             return base.ShowDefaultContextMenu(hwndOwner, items);
         }
 
-        protected override void MergeContextMenuTop(global::ShellBoost.Core.ShellFolder folder, IReadOnlyList<global::ShellBoost.Core.ShellItem> items, ShellMenu existingMenu, ShellMenu appendMenu)
+        protected override void MergeContextMenuTop(global::callback.ShellBoost.Core.ShellFolder folder, IReadOnlyList<global::callback.ShellBoost.Core.ShellItem> items, ShellMenu existingMenu, ShellMenu appendMenu)
         {
             MergeContextMenuTop(folder, items, existingMenu, appendMenu, existingMenu.Flags);
         }
 
-        internal void MergeContextMenuTop(global::ShellBoost.Core.ShellFolder folder, IReadOnlyList<global::ShellBoost.Core.ShellItem> items, ShellMenu existingMenu, ShellMenu appendMenu, CMF menuFlags)
+        internal void MergeContextMenuTop(global::callback.ShellBoost.Core.ShellFolder folder, IReadOnlyList<global::callback.ShellBoost.Core.ShellItem> items, ShellMenu existingMenu, ShellMenu appendMenu, CMF menuFlags)
         {
             if (!ShouldRetrieveMenus(menuFlags, items))
             {
@@ -310,15 +312,15 @@ namespace Melvitia.ShellBoost
                 appendMenu.RemovedIds.Add(item.Id);
             }
 
-            global::ShellBoost.Core.ShellFolder focusedFolder;
-            IEnumerable<global::ShellBoost.Core.ShellItem> focusedFolders;
+            global::callback.ShellBoost.Core.ShellFolder focusedFolder;
+            IEnumerable<global::callback.ShellBoost.Core.ShellItem> focusedFolders;
 
             // A right-click in the tree has no selection. The folder that was clicked is then
             // treated as the selected item, and its parent as the folder.
             if (_inTreeView && items?.Any() == false)
             {
                 focusedFolder= folder.Parent;
-                focusedFolders = new global::ShellBoost.Core.ShellFolder[] { folder };
+                focusedFolders = new global::callback.ShellBoost.Core.ShellFolder[] { folder };
 
             }
             else
@@ -375,7 +377,7 @@ namespace Melvitia.ShellBoost
         /// <param name="command">The command.</param>
         /// <param name="inputId">The identifier.</param>
         /// <returns></returns>
-        protected override bool MapContextMenuCommand(global::ShellBoost.Core.ShellFolder folder, nint hwndOwner, string command, ref int inputId)
+        protected override bool MapContextMenuCommand(global::callback.ShellBoost.Core.ShellFolder folder, nint hwndOwner, string command, ref int inputId)
         {
             // The "newfolder" verb is matched without regard to case and mapped to the known New
             // Folder id. Other verbs go to the base mapping.
@@ -468,7 +470,7 @@ namespace Melvitia.ShellBoost
         /// <returns>true if handled</returns>
         public override bool TryGetPropertyValue(ShellItemIdList relativeIdl, PropertyKey key, out object value) => _nonExistantItemParser.TryGetPropertyValue(relativeIdl, key, out value);
 
-        protected override bool TryCompare(global::ShellBoost.Core.ShellItem other, ShellFolderColumn column, out CompareIdReturnValue value)
+        protected override bool TryCompare(global::callback.ShellBoost.Core.ShellItem other, ShellFolderColumn column, out CompareIdReturnValue value)
         {
             // The project's comparer is tried first, with logical ordering of names. The base
             // comparison is used only when it does not handle the column.
@@ -487,7 +489,7 @@ namespace Melvitia.ShellBoost
             }
         }
 
-        protected override void OnFileDialogEvent(object sender, global::ShellBoost.Core.FileDialogEventArgs e)
+        protected override void OnFileDialogEvent(object sender, global::callback.ShellBoost.Core.FileDialogEventArgs e)
         {
             // The wrapped event is handled before the base runs, so the host prepares the files
             // before ShellBoost finishes the dialog.
@@ -566,7 +568,7 @@ namespace Melvitia.ShellBoost
             Thread thread;
             if (isCopyOrMove)
             {
-                IEnumerable<global::ShellBoost.Core.ShellItem> items = e.Items;
+                IEnumerable<global::callback.ShellBoost.Core.ShellItem> items = e.Items;
                 IEnumerable<IShellItem> shellItems = items.ToIShellItems();
 
                 thread = new Thread(() =>
@@ -606,7 +608,7 @@ namespace Melvitia.ShellBoost
             return (flag & test) == test;
         }
 
-        private bool ShouldRetrieveMenus(CMF flags, IReadOnlyList<global::ShellBoost.Core.ShellItem> selectionSet)
+        private bool ShouldRetrieveMenus(CMF flags, IReadOnlyList<global::callback.ShellBoost.Core.ShellItem> selectionSet)
         {
             // With an empty or missing selection, for example a background or tree right-click,
             // menus are always retrieved.
@@ -682,7 +684,7 @@ namespace Melvitia.ShellBoost
                 {
                     void action(ShellBoostView view)
                     {
-                        view?.Browser.BrowseTo(global::ShellBoost.Core.WindowsShell.Item.FromIDList(e.Items[0].IdList), SBSP.SBSP_DEFAULT);
+                        view?.Browser.BrowseTo(global::callback.ShellBoost.Core.WindowsShell.Item.FromIDList(e.Items[0].IdList), SBSP.SBSP_DEFAULT);
                     }
 
                     await ShellUtilities.DoWithShellView(this, action, Logger).ConfigureAwait(false);
@@ -773,9 +775,9 @@ namespace Melvitia.ShellBoost
             return ShellUtilities.DoWithShellView(this, action, Logger);
         }
 
-        private global::ShellBoost.Core.ShellItem GetItemFromCacheUsingPidlFirstThanRelativePath(ShellItemIdList idList)
+        private global::callback.ShellBoost.Core.ShellItem GetItemFromCacheUsingPidlFirstThanRelativePath(ShellItemIdList idList)
         {
-            if (ItemCache.TryGetItemFromCache(idList, out global::ShellBoost.Core.ShellItem cachedItem))
+            if (ItemCache.TryGetItemFromCache(idList, out global::callback.ShellBoost.Core.ShellItem cachedItem))
             {
                 return cachedItem;
             }
@@ -786,11 +788,11 @@ namespace Melvitia.ShellBoost
             return GetItemUsingCache(relativePath);
         }
 
-        private global::ShellBoost.Core.ShellItem GetItemUsingCache(RelativePath relativePath)
+        private global::callback.ShellBoost.Core.ShellItem GetItemUsingCache(RelativePath relativePath)
         {
             ShellItemIdList idListWithoutParsing = ShellUtilities.GetIdListWithoutParsing(IdList, relativePath);
 
-            if (ShellServer.ItemCache.TryGetItemFromCache(idListWithoutParsing, out global::ShellBoost.Core.ShellItem cacheItem))
+            if (ShellServer.ItemCache.TryGetItemFromCache(idListWithoutParsing, out global::callback.ShellBoost.Core.ShellItem cacheItem))
             {
                 Logger?.Log(LogType.Debug, "ShellFolder.GetItemUsingCache returned Shellitem from cache: {FullDisplayName}", cacheItem?.FullDisplayName ?? "<null>");
                 return cacheItem;
@@ -802,7 +804,7 @@ namespace Melvitia.ShellBoost
 
             IShellItem iShellItem = _serverContext.HostApplication.GetItemByPath(ShellItemCommon.CreateExecutionContext(_serverContext), actualRelativePath);
 
-            global::ShellBoost.Core.ShellItem shellItem = iShellItem is null ? null : ShellItemCommon.ToShellBoostItem(iShellItem, _serverContext, this);
+            global::callback.ShellBoost.Core.ShellItem shellItem = iShellItem is null ? null : ShellItemCommon.ToShellBoostItem(iShellItem, _serverContext, this);
 
             // A null result is cached too, so repeated lookups of a missing name skip the host
             // until the cache is cleared.
@@ -838,7 +840,7 @@ namespace Melvitia.ShellBoost
         {
             // NOTE: The path given here is the short name only
             string proposedName = e.NewName;
-            global::ShellBoost.Core.ShellItem item = e.Item;
+            global::callback.ShellBoost.Core.ShellItem item = e.Item;
 
             IShellItem iShellItem = item.ToItem();
             IShellItem iRenamedItem = _serverContext.HostApplication.Rename(ShellItemCommon.CreateExecutionContext(_serverContext, e.HwndOwner), iShellItem, proposedName);
@@ -856,7 +858,7 @@ namespace Melvitia.ShellBoost
             // below names the old and new items correctly.
             bool isFolder = iShellItem.IsFolder;
             ShellItemIdList oldIdList = item.IdList;
-            global::ShellBoost.Core.ShellItem renamedItem = ShellItemCommon.ToShellBoostItem(iRenamedItem, _serverContext, this);
+            global::callback.ShellBoost.Core.ShellItem renamedItem = ShellItemCommon.ToShellBoostItem(iRenamedItem, _serverContext, this);
             ShellItemIdList newIdList = renamedItem.IdList;
             ShellItemId newItemId = renamedItem.Id;
 
@@ -876,7 +878,7 @@ namespace Melvitia.ShellBoost
             }
         }
 
-        private void AdjustCacheForRename(IShellItem iShellItem, global::ShellBoost.Core.ShellItem renamedItem)
+        private void AdjustCacheForRename(IShellItem iShellItem, global::callback.ShellBoost.Core.ShellItem renamedItem)
         {
             RelativePath relativePath = iShellItem.RelativePath;
 

@@ -11,8 +11,8 @@ using Melvitia.Common.Contracts.Shell.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.ShellBoost.Interfaces;
 
-using ShellBoost.Core;
-using ShellBoost.Core.Utilities;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Utilities;
 
 namespace Melvitia.ShellBoost
 {

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 using Melvitia.ShellBoost.Interfaces;
 
-using ShellBoost.Core;
+using callback.ShellBoost.Core;
 
 namespace Melvitia.ShellBoost
 {

@@ -5,18 +5,18 @@ using System.Globalization;
 using System.Linq;
 using Autodesk.Common.Collections;
 using Autodesk.Common.Logging;
+using ILogger = Autodesk.Common.Logging.ILogger;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
 using Melvitia.Common.Utilities.Shell;
 
-using ShellBoost.Core;
-using ShellBoost.Core.Utilities;
-using ShellBoost.Core.WindowsPropertySystem;
-
-using FileStore = Melvitia.ShellBoost.Interfaces.FileCollections.FileStore;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Utilities;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 
 
-using static ShellBoost.Core.WindowsPropertySystem.System;
+
+using static callback.ShellBoost.Core.WindowsPropertySystem.System;
 
 namespace Melvitia.ShellBoost
 {

@@ -10,9 +10,9 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 
 
-using ShellBoost.Core;
-using ShellBoost.Core.Client;
-using ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Client;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace Melvitia.ShellBoost
 {

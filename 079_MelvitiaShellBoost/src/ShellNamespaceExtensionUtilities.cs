@@ -6,9 +6,9 @@ using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.ShellBoost.Properties;
-using ShellBoost.Core;
-using ShellBoost.Core.Client;
-using ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Client;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace Melvitia.ShellBoost
 {

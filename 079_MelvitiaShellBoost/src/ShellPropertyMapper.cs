@@ -8,7 +8,7 @@ using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts.Shell.Interfaces;
 
-using ShellBoost.Core.WindowsPropertySystem;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 
 namespace Melvitia.ShellBoost
 {

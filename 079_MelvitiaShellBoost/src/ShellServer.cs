@@ -21,8 +21,8 @@ using Melvitia.ShellBoost.Interfaces;
 
 using Microsoft.Win32;
 
-using ShellBoost.Core;
-using ShellBoost.Core.Client;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.Client;
 
 using FileSystemPath = Autodesk.Common.IO.FileSystemPath;
 using ILogger = Autodesk.Common.Logging.ILogger;
@@ -50,8 +50,8 @@ namespace Melvitia.ShellBoost
         private ILogger Logger => _serverContext.Logger;
 
         // Key: rootIdList, Value: folder
-        private readonly ConcurrentDictionary<ShellItemIdList, global::ShellBoost.Core.ShellFolder> _rootShellIdListToFolders =
-            new ConcurrentDictionary<ShellItemIdList, global::ShellBoost.Core.ShellFolder>();
+        private readonly ConcurrentDictionary<ShellItemIdList, global::callback.ShellBoost.Core.ShellFolder> _rootShellIdListToFolders =
+            new ConcurrentDictionary<ShellItemIdList, global::callback.ShellBoost.Core.ShellFolder>();
 
         /// <summary>
         /// Initializes a new instance of the ShellServer class.
@@ -285,7 +285,7 @@ namespace Melvitia.ShellBoost
         /// <summary>
         /// Gets the folder as root.
         /// </summary>
-        protected override global::ShellBoost.Core.ShellFolder GetFolderAsRoot(ShellItemIdList idList)
+        protected override global::callback.ShellBoost.Core.ShellFolder GetFolderAsRoot(ShellItemIdList idList)
         {
             // Creates one ShellFolder per root id list and reuses it afterwards; the keys also
             // feed GetDistinctRootIdList.
@@ -307,13 +307,13 @@ namespace Melvitia.ShellBoost
         /// <summary>
         /// Gets the folder.
         /// </summary>
-        protected override global::ShellBoost.Core.ShellFolder GetFolder(ShellItemIdList idList)
+        protected override global::callback.ShellBoost.Core.ShellFolder GetFolder(ShellItemIdList idList)
         {
             // A cached entry that is not a ShellFolder yields null rather than falling through to
             // the base lookup.
             if (ItemCache.TryGetItemFromCache(idList, out var item))
             {
-                var folder = item as global::ShellBoost.Core.ShellFolder;
+                var folder = item as global::callback.ShellBoost.Core.ShellFolder;
                 var fullDisplayName = folder?.FullDisplayName ?? "<null>";
                 
                 Logger?.Log(
@@ -345,7 +345,7 @@ namespace Melvitia.ShellBoost
         /// <summary>
         /// Gets the item.
         /// </summary>
-        protected override global::ShellBoost.Core.ShellItem GetItem(ShellItemIdList idList)
+        protected override global::callback.ShellBoost.Core.ShellItem GetItem(ShellItemIdList idList)
         {
             if (ItemCache.TryGetItemFromCache(idList, out var item))
             {
@@ -374,7 +374,7 @@ namespace Melvitia.ShellBoost
             return newItem;
         }
 
-        internal global::ShellBoost.Core.ShellFolder GetRootShellFolderInternal(ShellItemIdList idList)
+        internal global::callback.ShellBoost.Core.ShellFolder GetRootShellFolderInternal(ShellItemIdList idList)
         {
             return GetFolderAsRoot(idList);
         }

@@ -6,12 +6,12 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Shell;
 using Melvitia.Common.Contracts.Shell.Interfaces;
 
-using ShellBoost.Core;
-using ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace Melvitia.ShellBoost
 {
-    internal class ShellThumbnail : global::ShellBoost.Core.ShellThumbnail
+    internal class ShellThumbnail : global::callback.ShellBoost.Core.ShellThumbnail
     {
         private readonly ShellServerApplicationContext _serverContext;
         private readonly IShellItem _item;

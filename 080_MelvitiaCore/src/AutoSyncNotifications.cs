@@ -4,7 +4,7 @@ using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;
 using MediatR;
 using SyncEngine.Model;
-using SyncEngine.SyncOperations;
+using static SyncEngine.SyncOperations;
 using System;
 using System.Collections.Generic;
 using System.Linq;

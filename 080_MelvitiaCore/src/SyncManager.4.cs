@@ -15,8 +15,6 @@ using SyncEngine;
 using Autodesk.Common;
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Utilities;
-using Melvitia.Core.Extensions;
-using Melvitia.Core.Messages;
 using Melvitia.Core.FileSystemProperties;
 
 using Melvitia.Core.SubscriptionManager;

@@ -16,21 +16,13 @@ using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
-using Melvitia.Core.DataChunkPages;
 using Melvitia.Core.FileSystemProperties;
-using Melvitia.Core.Jobs;
 using Melvitia.Core.SubscriptionManager;
-using Melvitia.Core.SyncStore;
-using Melvitia.Core.SyncStore.ChangeResolution;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.FileSystem.Common.Contracts.Currency;
 using Melvitia.LongPath;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.Core.SyncScheduler;
-using Melvitia.Core.SyncStore.FullSync;
-using Melvitia.Core.SyncStore.LocalChangeDetection;
-using Melvitia.Core.SyncStore.Restore;
-using Melvitia.Core.SyncStore.SubscriptionRootEvents;
 using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 
 namespace Melvitia.Core

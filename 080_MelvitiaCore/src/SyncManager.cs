@@ -1,4 +1,3 @@
-using Autodesk.ACE.Platform.Diagnostics;
 using Autodesk.Common.Exceptions.ErrorReporting;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
@@ -17,12 +16,9 @@ using Melvitia.Common.Utilities.Tasks;
 using Melvitia.Core.ActivityLogger;
 using Melvitia.Core.ExtensionMethods;
 using Melvitia.Core.JobProcessor;
-using Melvitia.Core.Logging;
 using Melvitia.Core.Migrations;
 using Melvitia.Core.Migrations.BulkChanges;
 using Melvitia.Core.Migrations.CWMigration;
-using Melvitia.Core.OperationApplier;
-using Melvitia.Core.Shared;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.Core.SyncScheduler;
 using Melvitia.Core.Utils;

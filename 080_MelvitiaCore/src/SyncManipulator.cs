@@ -18,7 +18,7 @@ using Melvitia.LongPath;
 using SyncEngine;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
-using SyncEngine.SyncOperations;
+using static SyncEngine.SyncOperations;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 

@@ -23,7 +23,7 @@ using SyncEngine;
 using SyncEngine.Exceptions;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
-using SyncEngine.SyncOperations;
+using static SyncEngine.SyncOperations;
 
 namespace Melvitia.Core
 {

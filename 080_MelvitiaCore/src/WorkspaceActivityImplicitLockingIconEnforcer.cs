@@ -5,6 +5,7 @@ using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.VirtualFileSystem.Contracts;
+using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core
 {

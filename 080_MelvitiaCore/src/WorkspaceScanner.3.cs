@@ -6,13 +6,9 @@ using Melvitia.Core.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using Polly;
 using SyncEngine;
-using SyncEngine.ExtensionMethods;
-using SyncEngine.Io;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
-using SyncEngine.ReliableIO;
 using SyncEngine.Scanning;
-using SyncEngine.Store;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics.CodeAnalysis;
@@ -93,7 +89,7 @@ namespace Melvitia.Core
                 // Cancellation is checked once per folder, between its files and its subfolders,
                 // not per item.
                 CheckIfCancelled();
-                foreach (var treeItem in parentTree.Objects.Where(x => x.Type == TreeItemType.Folder))
+                foreach (var treeItem in parentTree.Objects.Where(x => x.Type == TreeItemType.Tree))
                 {
                     var fullPath = Path.Combine(scanPath.Value, parentPath, treeItem.Name);
                     var subtree = storeReader.ReadObject<SyncStoreTree>(new ObjectHash(treeItem.Hash));
@@ -119,7 +115,7 @@ namespace Melvitia.Core
                 // Folder names match case-insensitively, so a workspace component "Docs" finds a
                 // stored folder "docs". Only folders are considered, so a file with the same name
                 // never ends the walk early.
-                var treeItem = tree.Objects.FirstOrDefault(x => x.Type == TreeItemType.Folder && x.Name.Equals(component, StringComparison.OrdinalIgnoreCase));
+                var treeItem = tree.Objects.FirstOrDefault(x => x.Type == TreeItemType.Tree && x.Name.Equals(component, StringComparison.OrdinalIgnoreCase));
                 if (treeItem == null)
                 {
                     logger.Log(LogType.Warning, "Missing \"{component}\" while reading \"{path}\" from the database, reverting to full scan", component, string.Join("/", subsetPathComponents));
@@ -187,7 +183,7 @@ namespace Melvitia.Core
                 // below against files and folders alike.
                 for (var i = 0; i < components.Length - 1; i++)
                 {
-                    var treeItem = tree.Objects.FirstOrDefault(x => x.Type == TreeItemType.Folder && x.Name.Equals(components[i], StringComparison.OrdinalIgnoreCase));
+                    var treeItem = tree.Objects.FirstOrDefault(x => x.Type == TreeItemType.Tree && x.Name.Equals(components[i], StringComparison.OrdinalIgnoreCase));
                     if (treeItem == null)
                     {
                         return null;
@@ -284,7 +280,7 @@ namespace Melvitia.Core
             var updatedFiles = keptModifiedObjects.Where(x => x.SyncObject is SyncFile).ToDictionaryOrThrowMoreDetailsOnDuplicate(x => (FilePath)x.Path, x => (SyncFile)x.SyncObject, "updatedFiles");
             var updatedFolders = keptModifiedObjects.Where(x => x.SyncObject is SyncFolder).ToDictionaryOrThrowMoreDetailsOnDuplicate(x => (FolderPath)x.Path, x => (SyncFolder)x.SyncObject, "updatedFolders");
             var deletedFiles = maybeDeletedItems.Where(x => x.Value.Type == TreeItemType.File);
-            var deletedFolders = maybeDeletedItems.Where(x => x.Value.Type == TreeItemType.Folder);
+            var deletedFolders = maybeDeletedItems.Where(x => x.Value.Type == TreeItemType.Tree);
             var mapDeletedFileIdToPath = deletedFiles.ToDictionaryOrThrowMoreDetailsOnDuplicate(x => x.Value.Id, x => (FilePath)x.Key, "mapDeletedFileIdToPath");
             var mapDeletedFolderIdToPath = deletedFolders.ToDictionaryOrThrowMoreDetailsOnDuplicate(x => x.Value.Id, x => (FolderPath)x.Key, "mapDeletedFolderIdToPath");
             // Placeholder operations are built from the unfiltered list, so exactly the objects

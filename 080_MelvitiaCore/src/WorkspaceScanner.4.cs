@@ -11,10 +11,8 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.FileSystem.Common.Contracts;
 using SyncEngine;
 using SyncEngine.Exceptions;
-using SyncEngine.ExceptionTypes;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
-using SyncEngine.Performance.Extensions;
 using SyncEngine.Scanning;
 
 namespace Melvitia.Core

@@ -8,7 +8,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Runtime.Versioning;
 using Autodesk.Common.IO;
-using Autodesk.Diagnostics.Logging;
 using Melvitia.Automation.Notifications;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.Core.ExtensionMethods;
@@ -79,7 +78,7 @@ internal partial class WorkspaceScanner : IVirtualFileSystemComparer
             {
                 // A stored item of the other kind under the same name is not a match. Its name
                 // stays in the dictionary and may be reported as possibly deleted.
-                if (treeObject != null && treeObject.Type != TreeItemType.Folder)
+                if (treeObject != null && treeObject.Type != TreeItemType.Tree)
                 {
                     treeObject = null;
                 }

@@ -58,7 +58,7 @@ internal sealed class WorkspaceScannerDuplicateHandler : IWorkspaceScannerDuplic
             if (hasDupId)
             {
                 // Should only be one match in one collection
-                if (treeItem.Type == TreeItemType.Folder
+                if (treeItem.Type == TreeItemType.Tree
                     && dbCollections.TreeById.TryGetValue(dupId!, out var dupIdTree))
                 {
                     // TreeByHash is keyed by hash, so the hash for this tree is recovered by a
@@ -89,7 +89,7 @@ internal sealed class WorkspaceScannerDuplicateHandler : IWorkspaceScannerDuplic
             if (hasDupHash && dupHash != null)
             {
                 // Should only be one match in one collection
-                if (treeItem.Type == TreeItemType.Folder
+                if (treeItem.Type == TreeItemType.Tree
                     && dbCollections.TreeByHash.TryGetValue(dupHash, out var dupHashTree))
                 {
                     candidatesWithHash.Add(new ObjectWithHash(dupHashTree, dupHash, dupHashTree.Id));
@@ -142,7 +142,7 @@ internal sealed class WorkspaceScannerDuplicateHandler : IWorkspaceScannerDuplic
         var treeItemType = candidate.SyncObject switch
         {
             SyncStoreFile => TreeItemType.File,
-            SyncStoreTree => TreeItemType.Folder,
+            SyncStoreTree => TreeItemType.Tree,
             _ => throw new ArgumentException("Unknown sync store object type", nameof(candidate))
         };
         return new SyncStoreTree.TreeItem(

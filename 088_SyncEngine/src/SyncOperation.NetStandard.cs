@@ -9,7 +9,6 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts;
 using Melvitia.FileSystem.Common.Contracts;
-using SyncEngine.IO;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
 #if !WINDOWS_UWP

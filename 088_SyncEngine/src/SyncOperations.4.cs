@@ -10,7 +10,6 @@ using Autodesk.Extensions.Collections;
 using Melvitia.FileSystem.Common.Contracts;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
-using SyncEngine.Utils;
 using System.Diagnostics.CodeAnalysis;
 
 namespace SyncEngine
@@ -459,7 +458,7 @@ namespace SyncEngine
                     foreach (var item in proj.Tree.Objects)
                     {
                         parentMap[item.Id] = newId;
-                        if (item.Type == TreeItemType.Folder && projectFolders.TryGetValue(item.Id, out var p))
+                        if (item.Type == TreeItemType.Tree && projectFolders.TryGetValue(item.Id, out var p))
                         {
                             p.Parent = newId;
                         }

@@ -9,7 +9,6 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using NullableReferenceTypesSupport;
 using SyncEngine.Model;
-using SyncEngine.Model.Diagnostics;
 using SyncEngine.Model.Store;
 
 namespace SyncEngine

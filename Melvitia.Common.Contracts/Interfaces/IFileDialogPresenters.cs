@@ -11,6 +11,8 @@ public interface IFileDialogPresenters
 
     IEnumerable<FilePath> ShowOpenFileDialog(bool multiselect, bool checkFileExists, string filter, string caption, FolderPath initialDirectory = null);
 
+    FilePath ShowSaveFileDialog(string defaultExtension, string fileFilter);
+
     FolderPath ShowFolderBrowserDialog(string description, FolderPath selectedPath = null);
 
     FolderPath ShowFolderBrowserDialogInVirtualLocation(string description, FolderPath selectedPath, FolderPath virtualLocation);

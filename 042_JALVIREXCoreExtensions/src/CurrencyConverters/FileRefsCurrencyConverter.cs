@@ -30,6 +30,7 @@ namespace JALVIREX.Core.Extensions.CurrencyConverters
                 FileName = result.FileName,
                 Success = result.Success,
                 Exception = result.Exception == null ? null : CurrencyExtensions.ToString(result.Exception),
+                ProviderFailureOccurred = result.ProviderFailureOccurred,
                 FileReferences = references?.Select(ToFileReference).ToArray(),
                 ComposedFileReferences = references?.GroupBy(r => r.FullPath)
                     .Select(g => ComposedFileReference.ConvertToComposedFileReferences(g, ";"))

@@ -16,6 +16,9 @@ namespace JALVIREX.Service.Contracts
         public string Exception { get; set; }
 
         [DataMember]
+        public bool ProviderFailureOccurred { get; set; }
+
+        [DataMember]
         public FileReference[] FileReferences { get; set; }
 
         [DataMember]

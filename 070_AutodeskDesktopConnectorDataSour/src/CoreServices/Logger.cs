@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -145,25 +145,25 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices
         /// Any value without a matching case maps to Critical, so an unmapped level is still
         /// logged, at the highest severity.
         /// </summary>
-        private static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType 
+        private static Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType 
             ToProviderViews(Autodesk.Common.Logging.LogType logType)
         {
             switch (logType)
             {
                 case Autodesk.Common.Logging.LogType.Critical:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Critical;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Fatal;
                 case Autodesk.Common.Logging.LogType.Error:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Error;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Error;
                 case Autodesk.Common.Logging.LogType.Performance:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Performance;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Information;
                 case Autodesk.Common.Logging.LogType.Telemetry:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Telemetry;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Information;
                 case Autodesk.Common.Logging.LogType.Warning:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Warning;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Warning;
                 case Autodesk.Common.Logging.LogType.Information:
-                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Information;
+                    return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Information;
             }
-            return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LogType.Critical;
+            return Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LogType.Fatal;
         }
 
         /// <summary>

@@ -8,14 +8,14 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices
     {
         #region Constructor
 
-        internal SecureSettings(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider settings)
+        internal SecureSettings(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider settings)
         {
             _settings = settings;
         }
 
         #endregion
 
-        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISecureSettingsProvider _settings;
+        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISecureSettingsProvider _settings;
 
         public void AddOrUpdate(string key, string value, byte[] entropy)
         {

@@ -8,14 +8,14 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices
     {
         #region Constructor
 
-        internal Settings(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider settings)
+        internal Settings(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider settings)
         {
             _settings = settings;
         }
 
         #endregion
 
-        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ISettingsProvider _settings;
+        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ISettingsProvider _settings;
 
         public void AddOrUpdate(string key, string value)
         {

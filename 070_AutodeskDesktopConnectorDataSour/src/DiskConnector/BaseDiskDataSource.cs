@@ -17,7 +17,6 @@ using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Common;
 using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity;
-using Autodesk.DesktopConnector.DataSources.API.Diagnostics;
 using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Utils;
 using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Extensions;
 using File = System.IO.File;
@@ -377,7 +376,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
             FileIdentityMetadataManager.WriteMetadata(fileName, fileIdentity);
 
             // Update the C-File with the cached identity and file size
-            BaseDiskDataSourceShared.WriteCFileForFolder(Root, finfo.Directory, force: true, _connectivityState);
+            BaseDiskDataSourceShared.WriteCFileForFolder(Root, finfo.Directory, recurse: true, _connectivityState);
         }
 
         /// <summary>
@@ -575,7 +574,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
                 this.Configuration.WorkspaceExternalMappings,
                 GetMaxRelativePathLength(), DiskConnectorType.Workspace, _connectivityState);
 
-            return new UploadResponse(resultItem, overwroteExistingItem ? UploadResponse.UploadedItemStatus.Overwrote : UploadResponse.UploadedItemStatus.Created);
+            return new UploadResponse(resultItem, overwroteExistingItem ? UploadResponse.UploadedItemStatus.Updated : UploadResponse.UploadedItemStatus.Created, null);
         }
 
         /// <inheritdoc/>
@@ -850,6 +849,24 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
         /// <inheritdoc/>
         public override void Shutdown(ExecutionContext executionContext)
         {
+        }
+
+        /// <summary>A disk has no sign-in (its capabilities say so).</summary>
+        public override void SignIn(ExecutionContext executionContext)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>A disk has no sign-in (its capabilities say so).</summary>
+        public override void SignOut(ExecutionContext executionContext)
+        {
+            throw new NotSupportedException();
+        }
+
+        /// <summary>A disk has no about page.</summary>
+        public override void About(ExecutionContext executionContext)
+        {
+            throw new NotSupportedException();
         }
 
         /// <inheritdoc/>

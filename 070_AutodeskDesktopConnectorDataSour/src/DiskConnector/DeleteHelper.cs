@@ -6,7 +6,6 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
     using Autodesk.Common.Windows.Utils;
 
     using Autodesk.DesktopConnector.DataSources.API.Common;
-    using Autodesk.DesktopConnector.DataSources.API.Diagnostics;
     using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity;
     using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
     using Autodesk.DesktopConnector.DataSources.API.Properties;
@@ -196,7 +195,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
 
             // Files that are only hidden or only metadata do not turn the result into Error.
             bool wasSuccessful = !generateErrorDialog.Any();
-            return new CommandResult(wasSuccessful ? CommandResult.CommandStatus.Success : CommandResult.CommandStatus.Error)
+            return new CommandResult(wasSuccessful ? CommandResult.CommandStatus.Success : CommandResult.CommandStatus.Failure)
             {
                 FullReload = deleteItemsResult.IsRootDeleted // Note: Root can't be deleted from DeleteCache
             };

@@ -61,7 +61,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
             // and path, but the times still come from the original info.
             if (!trustCasingOfDirName)
             {
-                var casedFullname = NativeHelpers.Paths.GetPathWithShellCasing(directoryInfo.FullName);
+                var casedFullname = Paths.GetPathWithShellCasing(directoryInfo.FullName);
                 dir = new DirectoryInfo(casedFullname);
             }
 
@@ -71,9 +71,9 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
             return new Item(
                 id: dir.FullName.ToUpperInvariant(),
                 name: dir.Name,
-                path: new RelativePath(relativePath),
-                lastWriteTime: lastWriteTime,
-                creationTime: directoryInfo.CreationTime,
+                relativePath: new RelativePath(relativePath),
+                lastModifiedTime: lastWriteTime,
+                createTime: directoryInfo.CreationTime,
                 isFolder: true)
             {
                 IsDownloadable = false,
@@ -129,7 +129,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
             var candidateFileInfo = fileInfo;
             if (!trustCasingOfFileName)
             {
-                var casedFullname = NativeHelpers.Paths.GetPathWithShellCasing(fileInfo.FullName);
+                var casedFullname = Paths.GetPathWithShellCasing(fileInfo.FullName);
                 candidateFileInfo = new FileInfo(casedFullname);
             }
             var commonMappings = mappings.ToCommonMappings();
@@ -158,9 +158,9 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
             return new Item(
                 id: candidateFileInfo.FullName.ToUpperInvariant(),
                 name: candidateFileInfo.Name,
-                path: new RelativePath(filepath),
-                lastWriteTime: fileInfo.LastWriteTime,
-                creationTime: fileInfo.CreationTime,
+                relativePath: new RelativePath(filepath),
+                lastModifiedTime: fileInfo.LastWriteTime,
+                createTime: fileInfo.CreationTime,
                 isFolder: isFolder)
             {
                 IsAddressable = isAddressable,

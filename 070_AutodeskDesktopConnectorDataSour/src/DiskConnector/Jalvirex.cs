@@ -122,7 +122,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
                             // One composed reference can stand for several stored references; it
                             // counts as changed if any of them no longer points at the resolved
                             // file.
-                            var refsReleventToThisRef = currentResult.FileReferences.Where(x => fRef.ComposedRefId.Contains(x.RefId, StringComparer.InvariantCulture));
+                            var refsReleventToThisRef = currentResult.FileReferences.Where(x => fRef.ComposedRfId.Contains(x.RefId, StringComparer.InvariantCulture));
                             reference.HasChanged = refsReleventToThisRef.Any(x => HasPathChanged(new Autodesk.Common.IO.FilePath(parentFileName), new Autodesk.Common.IO.FilePath(fRef.FullPath), x.StoredPath));
                             references.Add(reference);
                         }

@@ -279,6 +279,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Properties {
             }
         }
         
+        internal static string ItemMissingForDataSource {
+            get {
+                return ResourceManager.GetString("ItemMissingForDataSource", resourceCulture);
+            }
+        }
+        
         internal static string LockingNotSupportedInWorkspace {
             get {
                 return ResourceManager.GetString("LockingNotSupportedInWorkspace", resourceCulture);

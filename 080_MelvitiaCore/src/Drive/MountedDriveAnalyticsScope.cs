@@ -34,5 +34,10 @@ namespace Melvitia.Core.Drive
         /// is not fixed by this value.
         /// </summary>
         public int InitializationPriority => int.MaxValue;
+
+        /// <summary>Nothing is held for the drive, so there is nothing to release.</summary>
+        public void ScopeDestroyed()
+        {
+        }
     }
 }

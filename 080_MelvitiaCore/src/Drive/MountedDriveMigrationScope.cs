@@ -23,5 +23,10 @@ namespace Melvitia.Core.Drive
             scopedServiceProvider.GetService<ISubscriptionsMigrator>().GetNonNullOrThrow(nameof(ISubscriptionsMigrator), nameof(ScopeCreatedAsync));
             return Task.CompletedTask;
         }
+
+        /// <summary>Nothing is held for the drive, so there is nothing to release.</summary>
+        public void ScopeDestroyed()
+        {
+        }
     }
 }

@@ -7,7 +7,7 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using SyncEngine;
 using SyncEngine.Model;
-using SyncEngine.Model.DiffRecord;
+using static SyncEngine.Model.DiffRecord;
 
 namespace Melvitia.Core.JobProcessor
 {

@@ -11,7 +11,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using MediatR;
 using SyncEngine;
 using SyncEngine.Model;
-using SyncEngine.Model.DiffRecord;
+using static SyncEngine.Model.DiffRecord;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor

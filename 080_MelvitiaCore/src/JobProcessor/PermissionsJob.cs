@@ -629,7 +629,7 @@ namespace Melvitia.Core.JobProcessor
 
                             items.Add((itemPath, folderRelativePath, childAncestor, item.Id.Value));
                         }
-                        else if (item.Type == TreeItemType.Directory)
+                        else if (item.Type == TreeItemType.Tree)
                         {
                             stack.Push((new ObjectHash(item.Hash), itemPath, descendInherited, childAncestor));
                         }
@@ -669,6 +669,18 @@ namespace Melvitia.Core.JobProcessor
             WorkspaceChanged,
             AccessDenied,
             IOError
+        }
+
+        private sealed class DescriptionProvider : JobStateDescriptionProviderDefaults<PermissionsJob>
+        {
+            public DescriptionProvider() : base(
+                Resources.PermissionsJobQueuedDescription,
+                Resources.PermissionsJobRunningDescription,
+                Resources.PermissionsJobCompletedDescription,
+                Resources.PermissionsJobCompletedDescription,
+                Resources.PermissionsJobErrorDescription)
+            {
+            }
         }
 
         private sealed class TitleProvider : JobStateTextProvider<PermissionsJob>

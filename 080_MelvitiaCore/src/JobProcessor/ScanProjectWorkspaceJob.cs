@@ -271,6 +271,18 @@ namespace Melvitia.Core.JobProcessor
         /// Captures the project name once, so titles do not change if the subscription name later
         /// does.
         /// </summary>
+        private sealed class DescriptionProvider : JobStateDescriptionProviderDefaults<ScanProjectWorkspaceJob>
+        {
+            public DescriptionProvider() : base(
+                Melvitia.Core.Properties.Resources.ScanProjectJobQueuedDescription,
+                Melvitia.Core.Properties.Resources.ScanProjectJobRunningDescription,
+                Melvitia.Core.Properties.Resources.ScanProjectJobCompletedTitleDescription,
+                Melvitia.Core.Properties.Resources.ScanProjectJobCompletedTitleDescription,
+                Melvitia.Core.Properties.Resources.ScanProjectJobErrorDescription)
+            {
+            }
+        }
+
         new sealed class TitleProvider : JobStateTextProvider<ScanProjectWorkspaceJob>
         {
             private readonly string _projectName;

@@ -1,9 +1,7 @@
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.Exceptions;
-using Melvitia.Core.Helpers;
 using Melvitia.Core.JobCommands;
-using Melvitia.Core.JobProcessor.Jobs;
 using Melvitia.Core.Properties;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;

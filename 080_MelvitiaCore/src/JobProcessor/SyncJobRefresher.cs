@@ -33,7 +33,7 @@ using MediatR;
 
 using SyncEngine;
 using SyncEngine.Model;
-using SyncEngine.SyncOperations;
+using static SyncEngine.SyncOperations;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
 namespace Melvitia.Core.JobProcessor

@@ -11,7 +11,6 @@ using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Core.JobCommands;
 using Melvitia.Core.Properties;
 using Melvitia.Core.SubscriptionManager;
-using Melvitia.Core.Utility;
 using Melvitia.RemoteFileSystem.Contracts;
 using SyncEngine;
 

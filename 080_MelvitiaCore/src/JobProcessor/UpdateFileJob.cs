@@ -19,7 +19,6 @@ using Melvitia.Core.Exceptions;
 using Melvitia.Core.JobCommands;
 using Melvitia.Core.Properties;
 using Melvitia.Core.SubscriptionManager;
-using Melvitia.Core.Utility;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.Responses;

@@ -5,6 +5,7 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Core.FileSystemProperties;
+using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using System;

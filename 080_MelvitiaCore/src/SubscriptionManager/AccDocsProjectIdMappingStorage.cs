@@ -2,6 +2,7 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Contracts.DependencyInjection;
 using Melvitia.LiteDatabase;
 using Melvitia.LiteDatabase.Contracts.Exceptions;
 using Melvitia.RemoteFileSystem.Contracts;

@@ -6,7 +6,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using LiteDB;
-using Melvitia.Core.Telemetry;
 
 using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.DependencyInjection;

@@ -3,6 +3,7 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using SyncEngine;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Contracts.DependencyInjection;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.Persistence;
 using Melvitia.LiteDatabase;

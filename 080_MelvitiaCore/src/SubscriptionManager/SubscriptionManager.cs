@@ -3,6 +3,8 @@ using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Storage;
 using Melvitia.Common.Utilities.Synchronization;
 using Melvitia.Common.Utilities.Exceptions;
+using Melvitia.Core.ActivityLogger;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.Core.SubscriptionManager;
 

@@ -6,7 +6,6 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Core.JobProcessor;
-using Melvitia.Core.LitedbVersion;
 using Melvitia.FileSystem.Common.Contracts;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;

@@ -12,6 +12,7 @@ namespace Melvitia.Core.SubscriptionManager
     using Autodesk.Extensions;
 
     using Melvitia.Common.Contracts.Interfaces;
+    using Melvitia.Common.Contracts.DependencyInjection;
     using Melvitia.Core.JobProcessor;
     using Melvitia.Core.Persistence;
     using Melvitia.FileSystem.Common.Contracts;

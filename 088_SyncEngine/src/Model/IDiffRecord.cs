@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Autodesk.Common.IO;
 using Melvitia.FileSystem.Common.Contracts;
 
 namespace SyncEngine.Model
@@ -25,6 +26,22 @@ namespace SyncEngine.Model
         Update,
 
         Unknown = 99,
+    }
+
+    /// <summary>
+    /// A change to one sync object at a relative path.
+    /// </summary>
+    public interface IDiffRecord
+    {
+        DiffObject Object { get; }
+
+        RelativePath Path { get; }
+
+        bool IsFileOperation { get; }
+
+        int ConflictResolutionPriority { get; }
+
+        ILocalChange LocalChanges { get; }
     }
 
     /// <summary>

@@ -2,7 +2,7 @@ using System.Diagnostics;
 using System.Globalization;
 using System.Linq;
 using Newtonsoft.Json;
-using SyncOperations;
+using static SyncEngine.SyncOperations;
 
 namespace SyncEngine.Utilities
 {

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Text;
 using SyncEngine.Model.Store;
-using SyncOperations;
+using static SyncEngine.SyncOperations;
 
 namespace SyncEngine.Utilities
 {

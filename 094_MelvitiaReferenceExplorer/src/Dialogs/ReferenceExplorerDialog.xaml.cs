@@ -111,9 +111,9 @@ namespace Melvitia.ReferenceExplorer.Dialogs
             var fileFilter = string.Join("|", this._model.FileFilters);
 
             var result = this._fileDialogPresenters.ShowOpenFileDialog(
-                allowChooseMultiple: false,
-                fileValidation: true,
-                filetypes: fileFilter);
+                multiselect: false,
+                checkFileExists: true,
+                filter: fileFilter);
 
             // Only one file can be chosen, so the first entry is the selection; a cancelled dialog
             // yields null.

@@ -48,7 +48,7 @@ using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
-using static Melvitia.Server.Core.Utils.Logging;
+using static Melvitia.Server.Core.Logging;
 using DataSourceInstance = Melvitia.Server.Core.Configuration.DataSourceInstance;
 using IDataSourceInstance = Melvitia.Server.Core.Configuration.IDataSourceInstance;
 using DataSourceBridge = Melvitia.Server.Core.Configuration.DataSourceBridge;

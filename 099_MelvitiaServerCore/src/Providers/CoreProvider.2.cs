@@ -20,7 +20,7 @@ using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Server.Core.Configuration;
 using Melvitia.Server.Core.Exceptions;
-using Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Logging;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;

@@ -22,7 +22,7 @@ using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.Service.DesktopConnectorService;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.Utils.Logging;
+using static Melvitia.Server.Core.Logging;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;

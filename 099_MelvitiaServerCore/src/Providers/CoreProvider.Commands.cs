@@ -10,7 +10,7 @@ using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Providers.Commands;
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.Utils.Logging;
+using static Melvitia.Server.Core.Logging;
 using Melvitia.Server.Core.Utils.Metrics;
 using System;
 using System.Collections.Generic;

@@ -24,7 +24,7 @@ namespace ShellN
         /// IUnknown.
         /// </summary>
         [DllImport("Windows.Storage.dll")]
-        public static extern HRESULT CreateStorageItemFromShellItem(IShellItem item, ref STORAGEITEM_FROM_SHELLITEM_CREATE_OPTIONS options, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IInspectable)] out object ppv);
+        public static extern HRESULT CreateStorageItemFromShellItem(this IShellItem item, ref STORAGEITEM_FROM_SHELLITEM_CREATE_OPTIONS options, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IInspectable)] out object ppv);
 
         [DllImport("shell32")]
         public static extern HRESULT SHCreateItemInKnownFolder(
@@ -44,7 +44,7 @@ namespace ShellN
         public static extern HRESULT SHGetItemFromDataObject(IDataObject pdtobj, DATAOBJ_GET_ITEM_FLAGS dwFlags, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv);
 
         [DllImport("shell32")]
-        public static extern HRESULT SHGetIDListFromObject([MarshalAs(UnmanagedType.IUnknown)] object punk, out IntPtr ppidl);
+        public static extern HRESULT SHGetIDListFromObject([MarshalAs(UnmanagedType.IUnknown)] this object punk, out IntPtr ppidl);
 
         [DllImport("shell32")]
         public static extern HRESULT SHGetImageList(SHIL iImageList, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv);
@@ -59,7 +59,7 @@ namespace ShellN
         public static extern HRESULT SHCreateItemWithParent(IntPtr pidlParent, IShellFolder psfParent, IntPtr pidl, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv);
 
         [DllImport("shell32")]
-        public static extern bool ILIsEqual(IntPtr pidl1, IntPtr pidl2);
+        public static extern bool ILIsEqual(this IntPtr pidl1, IntPtr pidl2);
 
         [StructLayout(LayoutKind.Sequential, CharSet = CharSet.Auto)]
         struct SHFILEINFO
@@ -109,7 +109,7 @@ namespace ShellN
             return obj as IImageList;
         }
 
-        public static ImageSource GetItemIconAsImageSource(IShellItem item, SHIL shil)
+        public static ImageSource GetItemIconAsImageSource(this IShellItem item, SHIL shil)
         {
             var hIcon = GetItemIconHandle(item, shil);
             if (hIcon == IntPtr.Zero)
@@ -137,7 +137,7 @@ namespace ShellN
             return Imaging.CreateBitmapSourceFromHIcon(hIcon, new System.Windows.Int32Rect(0, 0, size, size), BitmapSizeOptions.FromEmptyOptions());
         }
 
-        public static Icon GetItemIconAsIcon(IShellItem item, SHIL shil)
+        public static Icon GetItemIconAsIcon(this IShellItem item, SHIL shil)
         {
             var hIcon = GetItemIconHandle(item, shil);
             if (hIcon == IntPtr.Zero)

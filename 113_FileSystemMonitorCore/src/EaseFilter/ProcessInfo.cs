@@ -13,7 +13,7 @@ namespace FileSystemMonitor.Core.EaseFilter
             // Default per-process config: events on and keeps files open, with no AutoSync,
             // SyncOnOpen, filters or version. Lock notifications are not suppressed and sync is
             // not silent.
-            ProcessCfg = new Internal.ProcessConfig(ProcessName, true, true, null, null, null, null, false, false);
+            ProcessCfg = new ProcessConfig(ProcessName, true, true, null, null, null, null, false, false);
             // Stays false until a file event is recorded for this process.
             FileEventFired = false;
         }
@@ -22,7 +22,7 @@ namespace FileSystemMonitor.Core.EaseFilter
 
         public string ProcessName { get; private set; }
 
-        public Internal.ProcessConfig ProcessCfg { get; set; }
+        public ProcessConfig ProcessCfg { get; set; }
 
         public bool FileEventFired { get; internal set; }
     }

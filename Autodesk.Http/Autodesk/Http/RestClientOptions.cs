@@ -12,6 +12,15 @@ namespace Autodesk.Http
     {
         public UriFragment Host { get; set; }
 
+        /// <summary>The name of the client, for logs.</summary>
+        public string Name { get; set; }
+
+        /// <summary>Sent as the User-Agent of every request when set.</summary>
+        public UserAgentInfo UserAgent { get; set; }
+
+        /// <summary>Most requests in flight at once; 0 for no limit.</summary>
+        public int ConnectionLimit { get; set; }
+
         /// <summary>Default time a request may take; a request's own timeout replaces it.</summary>
         public TimeSpan Timeout { get; set; } = TimeSpan.FromSeconds(100);
 

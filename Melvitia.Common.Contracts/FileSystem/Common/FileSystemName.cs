@@ -1,4 +1,5 @@
 using System;
+using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
@@ -6,7 +7,7 @@ namespace Melvitia.Common.Contracts.FileSystem.Common;
 /// The name of one file or folder (no separators). Names compare without regard to case, as the
 /// file system does.
 /// </summary>
-public readonly struct FileSystemName : IEquatable<FileSystemName>
+public sealed class FileSystemName : IEquatable<FileSystemName>
 {
     private static readonly char[] InvalidCharacters = "<>:\"/\\|?*".ToCharArray();
 
@@ -27,15 +28,20 @@ public readonly struct FileSystemName : IEquatable<FileSystemName>
 
     public string Value { get; }
 
-    public bool Equals(FileSystemName other) => string.Equals(Value, other.Value, StringComparison.OrdinalIgnoreCase);
+    /// <summary>The name as a path relative to its folder.</summary>
+    public RelativePath RelativePath => new RelativePath(Value);
+
+    public bool Equals(FileSystemName? other) => other is not null && string.Equals(Value, other.Value, StringComparison.OrdinalIgnoreCase);
 
     public override bool Equals(object? obj) => obj is FileSystemName other && Equals(other);
 
-    public override int GetHashCode() => Value == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
+    public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(Value);
 
-    public override string ToString() => Value ?? string.Empty;
+    public override string ToString() => Value;
 
-    public static bool operator ==(FileSystemName left, FileSystemName right) => left.Equals(right);
+    public static bool operator ==(FileSystemName? left, FileSystemName? right) => left is null ? right is null : left.Equals(right);
 
-    public static bool operator !=(FileSystemName left, FileSystemName right) => !left.Equals(right);
+    public static bool operator !=(FileSystemName? left, FileSystemName? right) => !(left == right);
+
+    public static explicit operator RelativePath(FileSystemName name) => name.RelativePath;
 }

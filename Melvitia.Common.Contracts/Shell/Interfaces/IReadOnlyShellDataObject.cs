@@ -14,5 +14,7 @@ public interface IReadOnlyShellDataObject
 
     void SetFilePaths(IEnumerable<FileSystemPath> fileSystemPaths);
 
+    IEnumerable<ShellDataObjectFileDescriptor> GetFileDescriptors();
+
     void Write(string key, string data);
 }

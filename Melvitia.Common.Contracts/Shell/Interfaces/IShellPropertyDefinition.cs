@@ -10,4 +10,8 @@ public interface IShellPropertyDefinition
     ShellPropertyDataType DataType { get; }
 
     IEnumerable<string> DerivedPropertyIds { get; }
+
+    int VisibleIndex { get; }
+
+    bool OnByDefault { get; }
 }

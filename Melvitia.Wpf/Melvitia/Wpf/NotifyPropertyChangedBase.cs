@@ -12,6 +12,9 @@ public abstract class NotifyPropertyChangedBase : INotifyPropertyChanged
     protected virtual void OnPropertyChanged([CallerMemberName] string? propertyName = null)
         => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
+    /// <summary>Raises PropertyChanged for the named property.</summary>
+    protected void InvokePropertyChangedEvent(string propertyName) => OnPropertyChanged(propertyName);
+
     /// <summary>Stores the value and raises PropertyChanged, unless the value is the one already held.</summary>
     protected bool SetField<T>(ref T field, T value, [CallerMemberName] string? propertyName = null)
     {

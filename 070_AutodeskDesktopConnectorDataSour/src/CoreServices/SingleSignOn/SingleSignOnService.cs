@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Autodesk.AdWebservices;
-using Autodesk.DesktopConnector.DataSources.API.Exceptions;
 using Autodesk.DesktopConnector.DataSources.API.Properties;
 using ManagedUserInfo = Autodesk.AdWebservices.ManagedUserInfo;
 using SystemThread = System.Threading;

@@ -17,5 +17,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn
             this.LastName = lastName;
             this.Id = id;
         }
+
+        internal UserInfo(Autodesk.AdWebservices.ManagedUserInfo userInfo)
+            : this(userInfo?.Email, userInfo?.FirstName, userInfo?.LastName, userInfo?.Id)
+        {
+        }
     }
 }

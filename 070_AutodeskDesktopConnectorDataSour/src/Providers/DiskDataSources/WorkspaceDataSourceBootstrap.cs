@@ -3,7 +3,8 @@ using System.Linq;
 using Autodesk.Common.Logging;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
+using ILogger = Autodesk.Common.Logging.ILogger;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources
 {

@@ -1,6 +1,6 @@
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
-    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
     /// <summary>
     /// Provides results that define the type of file operations the client may execute. The results also includes a reason for denial.
@@ -58,7 +58,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         {
             // Both fields are passed as they stand. A reason set to null after construction is
             // passed on as null.
-            return new Commands.AllowedFileOperationResults(this.AcceptedOperation, this.ReasonForDenial);
+            return new Commands.AllowedFileOperationResults((Commands.FileOperations)this.AcceptedOperation, this.ReasonForDenial);
         }
 
         #endregion

@@ -1,7 +1,7 @@
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
     using System.Collections.Generic;
-    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+    using Commands = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
     /// <summary>
     /// Represents a specific command used by the context menu.
@@ -78,6 +78,13 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
             // The child sequence is stored without copying. It is first enumerated when the
             // command is converted, so later changes to it are visible then.
             this.ChildCommands = childCommands;
+        }
+
+        internal Command(Commands.Command command)
+            : this(command.Id, command.DisplayName, null, command.IsBeginningOfGroup, command.IsEnabled, command.IsChecked,
+                  command.CanBeReplayed, command.IsDefaultCommand, (CommandType)command.CommandType, command.ChildCommands?.ToAPI())
+        {
+            this.OriginalImage = command.Image;
         }
         #endregion
 
@@ -181,7 +188,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 this.IsChecked,
                 this.CanBeReplayed,
                 this.IsDefaultCommand,
-                this.CommandType,
+                (Commands.CommandType)this.CommandType,
                 this.ChildCommands?.ToProviderViews());
         }
         #endregion

@@ -15,7 +15,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// Initializes a new instance of the <see cref="CommandContext"/> class
         /// </summary>
         /// <param name="providerContext">The Wcf provider context object.</param>
-        internal CommandContext(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.CommandContext providerContext)
+        internal CommandContext(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.CommandContext providerContext)
         {
             // A null Items array leaves SelectedItems null, not empty. Each item is wrapped
             // directly, with no IsNull check per element.

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews;
+using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using System.Collections.Generic;
 using System.Linq;
 
@@ -90,7 +90,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         {
             // Argument order must match the V1500 constructor: created, updated, deleted, then
             // status and reload flag.
-            return new V1500.CommandResult(Created?.ToProviderViews(), Updated?.ToProviderViews(), Deleted?.ToProviderViews(), Status, FullReload);
+            return new V1500.CommandResult(Created?.ToProviderViews(), Updated?.ToProviderViews(), Deleted?.ToProviderViews(), (V1500.CommandStatus)Status, FullReload);
         }
 
         /// <summary>Variants of the CommandStatus enum type.</summary>

@@ -2,10 +2,10 @@ using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews;
+using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using System;
 using System.Linq;
-using ExternalMapping = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExternalMapping;
+using ExternalMapping = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExternalMapping;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
@@ -46,7 +46,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
             // ProxySettings is always created, even when the host passes null.
             Proxy = new Common.ProxySettings(initInfo.ProxySettings);
             CoreCultureLanguage = initInfo.CoreIetfLanguageTag;
-            ConnectivityState = initInfo.ConnectivityState;
+            ConnectivityState = (Common.ConnectivityState)initInfo.ConnectivityState;
             OldestFileAllowed = initInfo.OldestFileAllowed;
         }
 

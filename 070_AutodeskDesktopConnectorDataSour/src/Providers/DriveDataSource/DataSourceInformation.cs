@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews;
+using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using System;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource

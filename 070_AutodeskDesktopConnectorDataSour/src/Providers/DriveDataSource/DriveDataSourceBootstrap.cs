@@ -1,8 +1,7 @@
 using Autodesk.Common.IO;
-using Autodesk.DesktopConnector.DataSources.API.Bootstrap;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Melvitia.AddInFramework.DataSourceProviders.ProviderViews;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {

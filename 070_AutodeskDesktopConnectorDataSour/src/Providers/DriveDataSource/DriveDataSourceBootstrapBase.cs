@@ -7,11 +7,11 @@ using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
-using IExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext;
-using KeyValuePair = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair;
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using IExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext;
+using KeyValuePair = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
@@ -40,7 +40,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// This and DataSourceInstanceInformation are set only by Initialize, and every context
         /// built below reads them. Calls made before Initialize get contexts carrying nulls.
         /// </summary>
-        internal HostInformation HostInformation { get; set; }
+        internal Common.HostInformation HostInformation { get; set; }
         internal DataSourceInstanceInformation DataSourceInstanceInformation { get; set; } = null;
 
         /// <summary>
@@ -55,7 +55,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 
             // Reading the host file and the version info below happens outside ApiWrapper, so
             // failures here are neither logged by it nor converted by it.
-            HostInformation = HostInformation.CreateFromHostFile();
+            HostInformation = Common.HostInformation.CreateFromHostFile();
 
             // this.GetType() resolves to the derived provider class, so this reads the provider's
             // assembly. The next line reads the assembly holding this base class.
@@ -89,7 +89,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// Has no execution context, so null is passed as the context. The logger is also null if
         /// CoreServices is not yet available.
         /// </summary>
-        public DataSourceInformation GetInformation()
+        public ProviderViews.DataSourceInformation GetInformation()
         {
             return ApiWrapper.Execute(
                 () => Implementation.GetInformation().ToProviderViews(),
@@ -146,13 +146,13 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 // item, so the host never gets a null response object.
                 if (response == null)
                 {
-                    return new ItemDataResponse(DataFormatStatus.Unsupported, ProviderViews.Item.Null);
+                    return new ItemDataResponse(DataFormatStatus.NotSupported, ProviderViews.Item.Null);
                 }
 
                 // A response without an item is sent as ProviderViews.Item.Null, keeping the
                 // provider's DataFormat.
                 var item = response.Item?.ToProviderViews() ?? ProviderViews.Item.Null;
-                return new ItemDataResponse(response.DataFormat, item);
+                return new ItemDataResponse((DataFormatStatus)response.DataFormat, item);
             },
             Implementation.CoreServices?.Logger,
             context,
@@ -176,7 +176,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(GetCommands));
         }
 
-        public CommandResult ExecuteCommand(IExecutionContext executionContext, string commandId, ProviderViews.CommandContext commandContext)
+        public ProviderViews.CommandResult ExecuteCommand(IExecutionContext executionContext, string commandId, ProviderViews.CommandContext commandContext)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -186,7 +186,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                     var result = Implementation.ExecuteCommand(context, commandId, new CommandContext(commandContext));
                     // A null result becomes a Failed CommandResult, so the host always receives a
                     // status. Delete, Move and Rename use the same fallback.
-                    return result?.ToProviderViews() ?? new CommandResult(null, null, null, CommandStatus.Failed, false);
+                    return result?.ToProviderViews() ?? new ProviderViews.CommandResult(null, null, null, CommandStatus.FailWithMessage, false);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -270,7 +270,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(GetItemPermanentId));
         }
 
-        public DownloadResponse Download(IExecutionContext executionContext, ProviderViews.Item item, ProviderViews.FilePath filePath)
+        public ProviderViews.DownloadResponse Download(IExecutionContext executionContext, ProviderViews.Item item, ProviderViews.FilePath filePath)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -279,7 +279,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 {
                     // The default DownloadResponse stands in for a null provider result.
                     var result = Implementation.Download(context, new Item(item), new Autodesk.Common.IO.FilePath((string)filePath));
-                    return result?.ToProviderViews() ?? default(DownloadResponse);
+                    return result?.ToProviderViews() ?? default(ProviderViews.DownloadResponse);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -287,7 +287,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Download));
         }
 
-        public UploadResponse Upload(IExecutionContext executionContext, ProviderViews.Item container, ProviderViews.FilePath filePath, ProviderViews.ExistingItemInformation itemExistence, ProviderViews.ReferencedItem[] children, ProviderViews.ReferencedItem[] circularReferencesToUploadedItem, KeyValuePair[] properties)
+        public ProviderViews.UploadResponse Upload(IExecutionContext executionContext, ProviderViews.Item container, ProviderViews.FilePath filePath, ProviderViews.ExistingItemInformation itemExistence, ProviderViews.ReferencedItem[] children, ProviderViews.ReferencedItem[] circularReferencesToUploadedItem, KeyValuePair[] properties)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -304,7 +304,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                         circularReferencesToUploadedItem?.ToAPI(),
                         properties?.ToAPI().ToDictionary(kvp => kvp.Name, kvp => kvp.Value, StringComparer.OrdinalIgnoreCase));
                     // A null result is reported as a Failed upload with the null item.
-                    return result?.ToProviderViews() ?? new UploadResponse(ProviderViews.Item.Null, UploadedItemStatus.Failed, null);
+                    return result?.ToProviderViews() ?? new ProviderViews.UploadResponse(ProviderViews.Item.Null, UploadedItemStatus.NoChange, null);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -312,14 +312,14 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Upload));
         }
 
-        public CommandResult Delete(IExecutionContext executionContext, ProviderViews.Item[] itemsToDelete)
+        public ProviderViews.CommandResult Delete(IExecutionContext executionContext, ProviderViews.Item[] itemsToDelete)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             return ApiWrapper.Execute(
                 () =>
                 {
                     var result = Implementation.Delete(context, itemsToDelete?.ToAPI());
-                    return result?.ToProviderViews() ?? new CommandResult(null, null, null, CommandStatus.Failed, false);
+                    return result?.ToProviderViews() ?? new ProviderViews.CommandResult(null, null, null, CommandStatus.FailWithMessage, false);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -327,7 +327,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Delete));
         }
 
-        public CommandResult Move(IExecutionContext executionContext, ProviderViews.Item[] itemsToMove, ProviderViews.Item targetLocation)
+        public ProviderViews.CommandResult Move(IExecutionContext executionContext, ProviderViews.Item[] itemsToMove, ProviderViews.Item targetLocation)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -335,7 +335,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 () =>
                 {
                     var result = Implementation.Move(context, itemsToMove?.ToAPI(), new Item(targetLocation));
-                    return result?.ToProviderViews() ?? new CommandResult(null, null, null, CommandStatus.Failed, false);
+                    return result?.ToProviderViews() ?? new ProviderViews.CommandResult(null, null, null, CommandStatus.FailWithMessage, false);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -343,7 +343,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Move));
         }
 
-        public CommandResult Rename(IExecutionContext executionContext, ProviderViews.Item itemToRename, string newName)
+        public ProviderViews.CommandResult Rename(IExecutionContext executionContext, ProviderViews.Item itemToRename, string newName)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -351,7 +351,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 () =>
                 {
                     var result = Implementation.Rename(context, new Item(itemToRename), newName);
-                    return result?.ToProviderViews() ?? new CommandResult(null, null, null, CommandStatus.Failed, false);
+                    return result?.ToProviderViews() ?? new ProviderViews.CommandResult(null, null, null, CommandStatus.FailWithMessage, false);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -359,7 +359,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Rename));
         }
 
-        public GetReferenceResponse GetReferences(IExecutionContext executionContext, ProviderViews.Item[] items)
+        public ProviderViews.GetReferenceResponse GetReferences(IExecutionContext executionContext, ProviderViews.Item[] items)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -369,7 +369,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                     var result = Implementation.GetReferences(context, items?.ToAPI());
                     // A null result becomes a response whose five collections are all empty, not
                     // null.
-                    return result?.ToProviderViews() ?? new GetReferenceResponse(Array.Empty<ProviderViews.Item>(), Array.Empty<Reference>(), Array.Empty<MissingReference>(), Array.Empty<GetReferenceError>(), Array.Empty<ProviderViews.Item>());
+                    return result?.ToProviderViews() ?? new ProviderViews.GetReferenceResponse(Array.Empty<ProviderViews.Item>(), Array.Empty<ProviderViews.Reference>(), Array.Empty<ProviderViews.MissingReference>(), Array.Empty<ProviderViews.GetReferenceError>(), Array.Empty<ProviderViews.Item>());
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -406,7 +406,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(GetThumbnail));
         }
 
-        public VersionInformation GetVersionInformation(
+        public ProviderViews.VersionInformation GetVersionInformation(
             IExecutionContext executionContext,
             ProviderViews.Item item,
             ProviderViews.FilePath localFileName,
@@ -426,7 +426,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                         versionIdentityCreateDate,
                         versionIdentityLastModifiedDate,
                         currentLastModifiedDate,
-                        (versionIdentityProperties?.ToDictionary(kvp => kvp.Key, kvp => kvp.Value, StringComparer.OrdinalIgnoreCase)));
+                        (versionIdentityProperties?.ToDictionary(kvp => kvp.Key, kvp => kvp.Value, StringComparer.OrdinalIgnoreCase))).ToProviderViews();
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -501,16 +501,16 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(GetOverridePathPrefixForRelatedData));
         }
 
-        public AllowedFileOperationResults IsFileOperationAllowed(IExecutionContext executionContext, ProviderViews.RelativePath[] sourceItems, ProviderViews.FolderRelativePath targetFolder, FileOperations allowedOperations)
+        public ProviderViews.AllowedFileOperationResults IsFileOperationAllowed(IExecutionContext executionContext, ProviderViews.RelativePath[] sourceItems, ProviderViews.FolderRelativePath targetFolder, FileOperations allowedOperations)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
             return ApiWrapper.Execute(
                 () =>
                 {
-                    var res = Implementation.IsFileOperationAllowed(context, sourceItems?.ToAPI(), new Autodesk.Common.IO.FolderRelativePath((string)targetFolder), allowedOperations);
+                    var res = Implementation.IsFileOperationAllowed(context, sourceItems?.ToAPI(), new Autodesk.Common.IO.FolderRelativePath((string)targetFolder), (FileOperation)allowedOperations);
                     // A null result means no operations are allowed, with an empty reason string.
-                    return res?.ToProviderViews() ?? new AllowedFileOperationResults(FileOperations.None, string.Empty);
+                    return res?.ToProviderViews() ?? new ProviderViews.AllowedFileOperationResults(FileOperations.None, string.Empty);
                 },
                 Implementation.CoreServices?.Logger,
                 context,
@@ -560,7 +560,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(Shutdown));
         }
 
-        public TranslationResponse TranslateItem(IExecutionContext executionContext, ProviderViews.Item item, string translationType, string outputPath, KeyValuePair[] customParameters)
+        public ProviderViews.TranslationResponse TranslateItem(IExecutionContext executionContext, ProviderViews.Item item, string translationType, string outputPath, KeyValuePair[] customParameters)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -572,7 +572,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(TranslateItem));
         }
 
-        public UploadSettings GetUploadSettings(IExecutionContext executionContext, long[] fileSizesInNextLevel)
+        public ProviderViews.UploadSettings GetUploadSettings(IExecutionContext executionContext, long[] fileSizesInNextLevel)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -584,7 +584,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(GetUploadSettings));
         }
 
-        public LockResponse LockFile(IExecutionContext executionContext, ProviderViews.Item item)
+        public ProviderViews.LockResponse LockFile(IExecutionContext executionContext, ProviderViews.Item item)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -596,7 +596,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(LockFile));
         }
 
-        public LockResponse UnlockFile(IExecutionContext executionContext, ProviderViews.Item item)
+        public ProviderViews.LockResponse UnlockFile(IExecutionContext executionContext, ProviderViews.Item item)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 
@@ -608,7 +608,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 nameof(UnlockFile));
         }
 
-        public LockStatusResponse GetLockStatus(IExecutionContext executionContext, ProviderViews.Item[] items)
+        public ProviderViews.LockStatusResponse GetLockStatus(IExecutionContext executionContext, ProviderViews.Item[] items)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
 

@@ -1,4 +1,4 @@
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
@@ -12,7 +12,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// </summary>
         internal ExistingItemInformation(ProviderViews.ExistingItemInformation providerViewInfo)
         {
-            Existence = providerViewInfo.Existence;
+            Existence = (ItemExistence)providerViewInfo.Existence;
             IdIfExists = providerViewInfo.IdIfExists;
         }
 

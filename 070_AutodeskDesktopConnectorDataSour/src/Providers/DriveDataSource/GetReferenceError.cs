@@ -1,4 +1,4 @@
-using IGetReferenceError = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.GetReferenceError;
+using IGetReferenceError = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.GetReferenceError;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {

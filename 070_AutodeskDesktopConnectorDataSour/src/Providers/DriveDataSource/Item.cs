@@ -4,7 +4,7 @@ using System.Diagnostics;
 using System.Linq;
 using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {

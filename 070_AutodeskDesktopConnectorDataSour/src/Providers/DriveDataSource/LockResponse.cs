@@ -1,4 +1,4 @@
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {

@@ -18,10 +18,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// <summary>
         /// Maps members to AddInFramework.
         /// </summary>
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse ToProviderViews()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse ToProviderViews()
         {
             // A null Status gives a null array to the host.
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.LockStatusResponse(
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.LockStatusResponse(
                 Status?.Select(r => r.ToProviderViews()).ToArray());
         }
     }

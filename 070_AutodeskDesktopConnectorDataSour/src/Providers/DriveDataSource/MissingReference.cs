@@ -1,6 +1,6 @@
 using System;
 using Autodesk.Common.IO;
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {

@@ -1,5 +1,5 @@
 using Autodesk.Common.IO;
-using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using ProviderViews = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
@@ -30,7 +30,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         internal ProviderViews.TranslationResponse ToProviderViews()
         {
             // Always wraps the path, even when LocalPath is null.
-            return new ProviderViews.TranslationResponse(Status, new ProviderViews.FilePath(LocalPath?.Value));
+            return new ProviderViews.TranslationResponse((ProviderViews.TranslationStatus)Status, new ProviderViews.FilePath(LocalPath?.Value));
         }
 
         /// <summary>

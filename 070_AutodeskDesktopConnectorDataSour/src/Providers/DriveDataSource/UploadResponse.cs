@@ -39,12 +39,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
         /// </summary>
         public IDictionary<string, string> VersionIdentityProperties { get; set; }
 
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadResponse ToProviderViews()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadResponse ToProviderViews()
         {
             // A null NewItem goes to the host as the host's null item rather than null; a null
             // dictionary becomes a null array.
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.UploadResponse(NewItem?.ToProviderViews() ?? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item.Null, ItemStatus,
-                VersionIdentityProperties?.Select(kvp => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair(kvp.Key, kvp.Value)).ToArray());
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadResponse(NewItem?.ToProviderViews() ?? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item.Null, (Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.UploadedItemStatus)ItemStatus,
+                VersionIdentityProperties?.Select(kvp => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair(kvp.Key, kvp.Value)).ToArray());
         }
 
         /// <summary>

@@ -1,4 +1,4 @@
-using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 {
     public class UploadSettings

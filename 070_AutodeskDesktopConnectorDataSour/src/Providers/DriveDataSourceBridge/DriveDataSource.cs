@@ -14,11 +14,11 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         /// This object is supplied by the host. The wrapper only converts values between API and
         /// host types and never owns or disposes it.
         /// </summary>
-        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix _dataSource;
+        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix _dataSource;
 
         /// <summary>Creates a new instance.</summary>
         /// <param name="dataSource">The bridged data source.</param>
-        internal DriveDataSource(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.IVelvaNix dataSource)
+        internal DriveDataSource(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix dataSource)
         {
             _dataSource = dataSource;
         }
@@ -73,7 +73,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
             // ArgumentNullException for the source, not for paths.
             var response = _dataSource.GetItemsByPaths(
                 executionContext.ToProviderViews(),
-                paths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath((string)p)).ToArray());
+                paths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath((string)p)).ToArray());
 
             return response?.ToAPI();
         }
@@ -108,7 +108,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
 
             // The three dates are passed through unchanged, so any time-zone handling is left to
             // the bridged data source.
-            return _dataSource.GetVersionInformation(
+            return (VersionInformation)_dataSource.GetVersionInformation(
                 executionContext.ToProviderViews(),
                 item.ToProviderViews(),
                 localFileName.Value,

@@ -3,17 +3,17 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
 using System.Threading;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges;
 using Autodesk.Common;
 using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
-using Autodesk.DesktopConnector.DataSources.API.Common.Extensions;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
-using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext;
+using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext;
 using Item = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Item;
-using Autodesk.DesktopConnector.DataSources.API.Common.Constants;
+using FilePath = Autodesk.Common.IO.FilePath;
+using FolderRelativePath = Autodesk.Common.IO.FolderRelativePath;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBridge
 {
@@ -25,7 +25,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
     {
         public DriveDataSourceBridge Implementation { get; set; }
 
-        internal HostInformation HostInformation { get; set; }
+        internal Common.HostInformation HostInformation { get; set; }
         internal DataSourceInstanceInformation DataSourceInstanceInformation { get; set; }
 
         public void InitializeBridge(ExecutionContext executionContext, ILogger logger)
@@ -38,7 +38,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
             {
                 // Host and instance information must be set before Implementation.Initialize runs,
                 // because every later bridge call builds its context from these two properties.
-                HostInformation = HostInformation.CreateFromHostFile();
+                HostInformation = Common.HostInformation.CreateFromHostFile();
                 // Both version lookups read from the assembly containing this class, so the bridge
                 // file version and the data source product version come from the same file.
                 var bridgeVersion = FileVersionInfo.GetVersionInfo(GetType().Assembly.Location);
@@ -56,7 +56,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         }
 
         public bool SupportsProviders(ExecutionContext executionContext, VelvaNixInformation source,
-            VelvaNixInformation destination, BridgeOperation bridgeOperation)
+            VelvaNixInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation)
         {
             // Each call wraps its work in ApiWrapper.Execute with the same context and logger, so
             // the host receives uniform handling of failures from the implementation.
@@ -65,18 +65,18 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
                 Implementation.SupportsDataSources(
                     context,
                     new DataSourceInformation(source), new DataSourceInformation(destination),
-                    bridgeOperation), Implementation?.Logger, context);
+                    (BridgeOperation)bridgeOperation), Implementation?.Logger, context);
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext,
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext,
             IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.UploadableItem[] items)
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             // A null items array is passed on as null rather than as an empty array, and the
             // implementation must accept that.
             return ApiWrapper.Execute(() =>
-                Implementation.ShouldUploadItems(context, new DriveDataSource(source), new DriveDataSource(destination), relationship,
+                Implementation.ShouldUploadItems(context, new DriveDataSource(source), new DriveDataSource(destination), (DataSourceRelationship)relationship,
                     items?.Select(i => new UploadableItem(i)).ToArray())
             , Implementation?.Logger, context)
                 .ToProviderViews();
@@ -84,25 +84,25 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
 
 
         public void UploadCompleted(ExecutionContext executionContext, IVelvaNix source,
-            IVelvaNix destination, ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.UploadedItem[] items)
+            IVelvaNix destination, ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             // Source and destination providers are wrapped as DriveDataSource instances so the
             // implementation only sees API types.
             ApiWrapper.Execute(() => Implementation.UploadCompleted(context, new DriveDataSource(source),
                 new DriveDataSource(destination),
-                relationship, items?.Select(i => new UploadedItem(i)).ToArray())
+                (DataSourceRelationship)relationship, items?.Select(i => new UploadedItem(i)).ToArray())
             , Implementation?.Logger, context);
         }
 
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item primaryItem, IVelvaNix workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Item workspaceItem)
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, IVelvaNix workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             // primaryItem and workspaceItem are converted with ToApi before the call; any null
             // handling depends on that extension.
-            return ApiWrapper.Execute(() => Implementation.GetLocalState(context, new DriveDataSource(primaryProvider),
+            return (Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState)ApiWrapper.Execute(() => Implementation.GetLocalState(context, new DriveDataSource(primaryProvider),
                         primaryItem.ToApi(), new DriveDataSource(workspaceProvider), workspaceItem.ToApi()),
                         Implementation?.Logger, context);
         }
@@ -126,11 +126,11 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
 
         public IEnumerable<SkipUploadItem> ItemsToSkip { get; private set; }
 
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse ToProviderViews()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ToProviderViews()
         {
             // A null ItemsToSkip becomes a null array rather than an empty one.
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.SkipUploadItem[] skipUploadItems = ItemsToSkip?.Select(i => i.ToProviderViews())?.ToArray();
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.ShouldUploadItemsResponse(skipUploadItems);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.SkipUploadItem[] skipUploadItems = ItemsToSkip?.Select(i => i.ToProviderViews())?.ToArray();
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse(skipUploadItems);
         }
     }
 
@@ -145,11 +145,11 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         public Item SourceItem { get; set; }
         public Item DestinationItem { get; set; }
 
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.SkipUploadItem ToProviderViews()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.SkipUploadItem ToProviderViews()
         {
             // Both items are converted, so a null SourceItem or DestinationItem depends on how
             // ToProviderViews treats null.
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.SkipUploadItem(SourceItem.ToProviderViews(), DestinationItem.ToProviderViews());
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.SkipUploadItem(SourceItem.ToProviderViews(), DestinationItem.ToProviderViews());
         }
     }
 
@@ -159,7 +159,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
     /// </summary>
     public struct UploadableItem
     {
-        internal UploadableItem(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Bridges.UploadableItem uploadableItem)
+        internal UploadableItem(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem uploadableItem)
         {
             SourceItem = uploadableItem.SourceItem.ToApi();
             // The destination path is wrapped as folder-relative, meaning it is resolved against
@@ -184,6 +184,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
             DestinationItem = destinationItem;
             this.Properties = properties;
             this.FilePath = filePath;
+        }
+
+        internal UploadedItem(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem uploadedItem)
+            : this(uploadedItem.SourceItem.ToApi(), uploadedItem.DestinationItem.ToApi(), uploadedItem.Properties?.ToAPI(),
+                  string.IsNullOrEmpty((string)uploadedItem.FilePath) ? null : new FilePath((string)uploadedItem.FilePath))
+        {
         }
 
         public Item SourceItem { get; }

@@ -1,3 +1,5 @@
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
+
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFactory
 {
     public static class CommonPropertyDefinitions

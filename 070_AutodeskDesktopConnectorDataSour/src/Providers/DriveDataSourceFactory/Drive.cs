@@ -3,7 +3,7 @@ using System.Linq;
 using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using ExternalMapping = Autodesk.DesktopConnector.DataSources.API.Common.ExternalMapping;
-using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using V1500 = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFactory
 {
     public class Drive

@@ -21,7 +21,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
     /// <br/>
     /// <br/> Note that the factory should also be exported using the attributes shown on this example.
     /// </example>
-    public abstract class DriveDataSourceFactoryBootstrap : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory
+    public abstract class DriveDataSourceFactoryBootstrap : Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory
     {
         /// <summary>The class instance where the specific implementation is provided.</summary>
         /// <value>An <see cref="Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFactory.DriveDataSourceFactory" /> object.</value>
@@ -41,12 +41,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// has not run, those contexts carry null host and instance information.
         /// </summary>
         public void InitializeInstance(
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ICoreServices coreServices,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ProxySettings proxySettings,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderPath defaultWorkspaceRootDirectory,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ICoreServices coreServices,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ProxySettings proxySettings,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderPath defaultWorkspaceRootDirectory,
             string coreIetfLanguageTag,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ConnectivityState connectivityState,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.HostInformation hostInformation)
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ConnectivityState connectivityState,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.HostInformation hostInformation)
         {
             // Implementation is read before the lambda runs, so a null Implementation throws here,
             // outside the wrapper, and the failure is not logged. Implementation.CoreServices is
@@ -75,12 +75,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
                     new ProxySettings(proxySettings),
                     new FolderPath((string)defaultWorkspaceRootDirectory),
                     coreIetfLanguageTag,
-                    connectivityState);
-            }, Implementation.CoreServices?.Logger, null, Implementation.ExecuteApiMethodWrapper, nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.InitializeInstance));
+                    (ConnectivityState)connectivityState);
+            }, Implementation.CoreServices?.Logger, null, Implementation.ExecuteApiMethodWrapper, nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.InitializeInstance));
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Drive CreateUserDrive(
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext)
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Drive CreateUserDrive(
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext)
         {
             // The context is built outside the wrapper, so an exception while building it is not
             // logged. The same context is passed both to the plug-in and to the wrapper for
@@ -93,20 +93,20 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
                     // A null drive from the plug-in becomes the host's Drive.NotCreated marker,
                     // never a null result.
                     return driveApi == null
-                    ? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Drive.NotCreated
+                    ? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Drive.NotCreated
                     : driveApi.ToProviderViews();
                 },
                 Implementation.CoreServices?.Logger,
                 context,
                 Implementation.ExecuteApiMethodWrapper,
-                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.CreateUserDrive));
+                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.CreateUserDrive));
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Drive CreateUserDriveSilently(
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext,
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Drive CreateUserDriveSilently(
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext,
             string driveName,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FolderPath workspaceLocation,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.KeyValuePair[] properties)
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FolderPath workspaceLocation,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.KeyValuePair[] properties)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInfo, executionContext);
             return ApiWrapper.Execute(
@@ -122,28 +122,28 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
 
                     // This uses the same null-to-NotCreated mapping as CreateUserDrive.
                     return driveApi == null
-                    ? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Drive.NotCreated
+                    ? Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Drive.NotCreated
                     : driveApi.ToProviderViews();
                 },
                 Implementation.CoreServices?.Logger,
                 context,
                 Implementation.ExecuteApiMethodWrapper,
-                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.CreateUserDriveSilently));
+                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.CreateUserDriveSilently));
         }
 
         public void ExecuteCustomTrayMenu(
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext,
             string commandId)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInfo, executionContext);
-            ApiWrapper.Execute(() => Implementation.ExecuteCustomTrayMenu(context, commandId), Implementation.CoreServices?.Logger, context, Implementation.ExecuteApiMethodWrapper, nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.ExecuteCustomTrayMenu));
+            ApiWrapper.Execute(() => Implementation.ExecuteCustomTrayMenu(context, commandId), Implementation.CoreServices?.Logger, context, Implementation.ExecuteApiMethodWrapper, nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.ExecuteCustomTrayMenu));
         }
 
         /// <summary>
         /// No execution context is built here. The wrapper receives null for the context, as in
         /// GetInformation.
         /// </summary>
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem[] GetCustomTrayMenus()
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem[] GetCustomTrayMenus()
         {
             return ApiWrapper.Execute(
                 () =>
@@ -156,10 +156,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
                 Implementation.CoreServices?.Logger,
                 null,
                 Implementation.ExecuteApiMethodWrapper,
-                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.GetCustomTrayMenus));
+                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.GetCustomTrayMenus));
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.Drive[] GetFixedDrives(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext executionContext)
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Drive[] GetFixedDrives(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext)
         {
             var context = new ExecutionContext(HostInformation, DataSourceInstanceInfo, executionContext);
             return ApiWrapper.Execute(
@@ -172,10 +172,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
                 Implementation.CoreServices?.Logger,
                 context,
                 Implementation.ExecuteApiMethodWrapper,
-                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.GetFixedDrives));
+                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.GetFixedDrives));
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryInformation GetInformation()
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryInformation GetInformation()
         {
             // GetInformation() must not return null, and its Capabilities must be set. The
             // conversion dereferences both.
@@ -184,7 +184,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
                 Implementation.CoreServices?.Logger,
                 null,
                 Implementation.ExecuteApiMethodWrapper,
-                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IDriveDataSourceFactory.GetInformation));
+                nameof(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IDriveDataSourceFactory.GetInformation));
         }
     }
 }

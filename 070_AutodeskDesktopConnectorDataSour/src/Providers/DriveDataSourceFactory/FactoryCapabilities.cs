@@ -17,11 +17,11 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         }
 
         /// <summary>Converts to provider view.</summary>
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryCapabilities ToProviderView()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryCapabilities ToProviderView()
         {
             // Named arguments tie each flag to its host parameter, so reordering the flags cannot
             // swap two booleans.
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryCapabilities(
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryCapabilities(
                 appearInConnectToMenu: AppearInConnectToMenu,
                 useCustomTrayMenus: UseCustomTrayMenus,
                 usesSingleSignOn: UsesSingleSignOn,

@@ -40,13 +40,13 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         }
 
         /// <summary>Converts to provider view.</summary>
-        /// <returns>A <see cref="Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryInformation"/> object.</returns>
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryInformation ToProviderView()
+        /// <returns>A <see cref="Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryInformation"/> object.</returns>
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryInformation ToProviderView()
         {
             // Capabilities must be non-null or this throws. DefaultIcon may be null through the
             // short constructor, so its ToProviderView is an extension call that receives null in
             // that case.
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.FactoryInformation(
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.FactoryInformation(
                 displayName: DisplayName,
                 description: Description,
                 defaultIcon: DefaultIcon.ToProviderView(),

@@ -1,4 +1,4 @@
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -35,12 +35,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// DerivedPropertyIds must be non-null, because Select throws on null. Setting the property
         /// to null after construction breaks this conversion.
         /// </summary>
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyDefinition ToProviderViews()
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyDefinition ToProviderViews()
         {
             // The sequence is enumerated once, at ToArray, so any later changes to the source
             // collection do not reach the host.
-            var derivedIds = DerivedPropertyIds.Select(x => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.DerivedPropertyId(x));
-            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.PropertyDefinition(
+            var derivedIds = DerivedPropertyIds.Select(x => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DerivedPropertyId(x));
+            return new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.PropertyDefinition(
                 id: Id,
                 formatString: FormatString,
                 valueDataType: ValueDataType,

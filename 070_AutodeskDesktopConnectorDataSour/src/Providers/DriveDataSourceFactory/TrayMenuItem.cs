@@ -24,7 +24,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// <summary>
         /// Fields are passed by position, in the order display name, command id, enabled.
         /// </summary>
-        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem ToProviderViews() => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.TrayMenuItem(DisplayName, CommandId, Enabled);
+        internal Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem ToProviderViews() => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.TrayMenuItem(DisplayName, CommandId, Enabled);
 
         /// <summary>Gets the menu item display name.</summary>
         /// <value>The name of the menu item to display. May contain ampersand (&amp;) characters to specify access keys.</value>

@@ -9,9 +9,7 @@ namespace Melvitia.Core.Drive.Menus
     using Melvitia.Common.Utilities;
     using Melvitia.Common.Utilities.Exceptions;
     using Melvitia.Core.Drive;
-    using Melvitia.Core.Extensions;
     using Melvitia.Core.Properties;
-    using Melvitia.Core.Utilities;
     using Melvitia.FileSystem.Common.Contracts;
     using Melvitia.LongPath;
     using System;

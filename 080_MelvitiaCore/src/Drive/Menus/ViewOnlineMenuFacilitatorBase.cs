@@ -2,7 +2,6 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Core.Logging;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;
 using System;

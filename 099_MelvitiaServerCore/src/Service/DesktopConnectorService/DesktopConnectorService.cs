@@ -25,7 +25,7 @@ using Melvitia.Core.Metrics;
 using Melvitia.Core.Util;
 using Melvitia.RemoteFileSystem.Contracts.Services;
 using Melvitia.Server.Core.Exceptions;
-using Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Logging;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Properties;
@@ -39,7 +39,7 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 using Directory = System.IO.Directory;
 
-namespace Melvitia.Server.Core.Service.DesktopConnectorService
+namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
     internal sealed partial class DesktopConnectorService : IDesktopConnectorServiceInternal
     {

@@ -1,7 +1,7 @@
 using System;
 using Melvitia.Common.Utilities.Net;
 
-namespace Melvitia.Server.Core.Service.ShellIntegration
+namespace Melvitia.Server.Core.Service
 {
     public class ConnectivityStateChangedEventArgs : EventArgs
     {

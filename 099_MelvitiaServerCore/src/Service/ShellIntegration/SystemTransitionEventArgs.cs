@@ -1,6 +1,6 @@
 using System;
 
-namespace Melvitia.Server.Core.Service.ShellIntegration
+namespace Melvitia.Server.Core.Service
 {
     public class SystemTransitionEventArgs : EventArgs
     {

@@ -249,7 +249,7 @@ namespace nsoftware.core
             Init();
         }
 
-        protected internal override string Do_Config(CBase.ConfigSetting config)
+        protected internal override string Do_Config(ConfigSetting config)
         {
             if (config.Matches("MaxFileSize")) {
                 if (config.IsQuery()) {
@@ -1930,7 +1930,7 @@ namespace nsoftware.core
 
         internal void HashEncode(string algorithm) {
             try {
-                System.Security.Cryptography.HashAlgorithm hasher = CryptoTools.CreateHash(algorithm);
+                HashAlgorithm hasher = CryptoTools.CreateHash(algorithm);
                 byte[] hc = hasher.ComputeHash(iStream.BaseStream);
                 if (encodeHash) {
                     byte[] hd = HexEncode(hc, upperCaseHex);
@@ -2680,7 +2680,7 @@ namespace nsoftware.core
 
         private byte[] CalcHmacInputStream(string hmacName)
         {
-            System.Security.Cryptography.KeyedHashAlgorithm hmac = CryptoTools.CreateHMAC(hmacName);
+            KeyedHashAlgorithm hmac = CryptoTools.CreateHMAC(hmacName);
             CryptoTools.SetKey(hmac, hmacKey);
             byte[] res = hmac.ComputeHash(iStream);
             return res;

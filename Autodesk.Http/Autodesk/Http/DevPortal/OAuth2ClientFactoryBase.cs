@@ -39,6 +39,11 @@ namespace Autodesk.Http.DevPortal
             }
 
             var builder = new RestClientPipelineBuilder();
+            if (options.RestClientOptions.ConnectionLimit > 0)
+            {
+                builder.AddHandlerFirst(new ConcurrencyControlHandler(options.RestClientOptions.ConnectionLimit));
+            }
+
             foreach (var modify in options.RestClientOptions.PipelineModifiers)
             {
                 modify(builder, ServiceProvider);

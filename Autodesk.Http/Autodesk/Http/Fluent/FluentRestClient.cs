@@ -15,6 +15,10 @@ namespace Autodesk.Http.Fluent
             Options = options ?? throw new ArgumentNullException(nameof(options));
             Execution = builder.Execution;
             Http = new System.Net.Http.HttpClient(builder.BuildHandler()) { Timeout = Timeout.InfiniteTimeSpan };
+            if (options.UserAgent != null)
+            {
+                Http.DefaultRequestHeaders.TryAddWithoutValidation("User-Agent", options.UserAgent.ToString());
+            }
         }
 
         public RestClientOptions Options { get; }

@@ -10,5 +10,8 @@ namespace Autodesk.Http.Pipeline
         void AddHandlerFirst(DelegatingHandler handler);
 
         void AddHandlerLast(DelegatingHandler handler);
+
+        /// <summary>Adds the handler in front of the first handler of type <typeparamref name="T"/>; last when there is none.</summary>
+        void AddHandlerBefore<T>(DelegatingHandler handler) where T : HttpMessageHandler;
     }
 }

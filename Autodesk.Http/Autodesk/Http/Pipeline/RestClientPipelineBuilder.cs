@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Http;
 
 namespace Autodesk.Http.Pipeline
@@ -16,9 +15,15 @@ namespace Autodesk.Http.Pipeline
 
         public void AddHandlerLast(DelegatingHandler handler) => _handlers.Add(handler);
 
+        public void AddHandlerBefore<T>(DelegatingHandler handler) where T : HttpMessageHandler
+        {
+            var index = _handlers.FindIndex(h => h is T);
+            _handlers.Insert(index < 0 ? _handlers.Count : index, handler);
+        }
+
         public HttpMessageHandler BuildHandler()
         {
-            HttpMessageHandler inner = new HttpClientHandler { AutomaticDecompression = DecompressionMethods.GZip | DecompressionMethods.Deflate };
+            HttpMessageHandler inner = new HttpHandler();
             for (int i = _handlers.Count - 1; i >= 0; i--)
             {
                 _handlers[i].InnerHandler = inner;

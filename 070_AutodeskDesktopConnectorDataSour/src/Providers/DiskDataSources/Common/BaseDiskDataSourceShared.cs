@@ -14,6 +14,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Co
     using Autodesk.DesktopConnector.DataSources.API.Common;
     using Autodesk.DesktopConnector.DataSources.API.DiskConnector;
     using Autodesk.DesktopConnector.DataSources.API.DiskConnector.CreateFolder;
+    using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Extensions;
     using Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity;
     using Autodesk.DesktopConnector.DataSources.API.Properties;
     using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
@@ -223,7 +224,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Co
             if (newFolderInfo != null)
             {
                 var item = ItemFromDirectoryInfo(root, newFolderInfo, driveMappings, maxRelativePathLength, diskType, connectivityState);
-                return new CommandResult(new Item[] { item });
+                return new CommandResult(new Item[] { item }, null, null);
             }
             else
             {

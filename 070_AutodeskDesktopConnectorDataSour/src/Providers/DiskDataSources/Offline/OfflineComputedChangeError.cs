@@ -1,7 +1,7 @@
 using System;
 using Autodesk.Common.IO;
 using PvOfflineComputedChangeError =
-    Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError;
+    Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline
 {
@@ -28,8 +28,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Of
             // Exception.
             Exception e = Exception ?? new Exception();
             // A missing path becomes the default provider-view RelativePath rather than null.
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath r =
-                RelativePath != null ? new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath(RelativePath.Value) : default(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath r =
+                RelativePath != null ? new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath(RelativePath.Value) : default(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath);
             return new PvOfflineComputedChangeError(r, e);
         }
     }

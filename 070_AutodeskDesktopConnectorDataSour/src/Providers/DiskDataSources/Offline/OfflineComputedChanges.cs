@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Common.IO;
 using PvOfflineComputedChanges =
-    Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges;
+    Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline
 {
@@ -40,8 +40,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Of
             // Each path is converted through its Value; a null element in either path collection
             // throws here. A null entry in Exceptions also throws, since ToProviderViews is called
             // on it.
-            return new PvOfflineComputedChanges(RelativePaths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath(p.Value)).ToArray(),
-                                                RelativeFoldersPaths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath(p.Value)).ToArray(),
+            return new PvOfflineComputedChanges(RelativePaths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath(p.Value)).ToArray(),
+                                                RelativeFoldersPaths.Select(p => new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath(p.Value)).ToArray(),
                                                 Exceptions.Select(e => e.ToProviderViews()).ToArray());
         }
     }

@@ -3,11 +3,11 @@ using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
-using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.ExecutionContext;
+using ExecutionContext = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline
 {
-    public abstract class OfflineDataSourceBootstrap : DriveDataSourceBootstrapBase, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.IOfflineDriveDataSource
+    public abstract class OfflineDataSourceBootstrap : DriveDataSourceBootstrapBase, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.IOfflineDriveDataSource
     {
         private OfflineDataSource _implementation;
         //Defined as property so that this can be set with a mock for testing
@@ -21,16 +21,16 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Of
                 Implementation.CoreServices?.Logger, null, Implementation.ExecuteApiMethodWrapper, "InitializeOfflineMode");
         }
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges ComputeChangesWhileOffline(ExecutionContext context)
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges ComputeChangesWhileOffline(ExecutionContext context)
         {
             DataSources.API.Common.ExecutionContext executionContext = new DataSources.API.Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, context);
             return ApiWrapper.Execute(() =>
                 {
                     var value = Implementation.ComputeChangesWhileOffline(executionContext);
                     // A null result becomes empty arrays, so the caller never receives null.
-                    return value != null ? value.ToProviderViews() : new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges(new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[]{}, new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.RelativePath[] {}, new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChangeError[]{});
+                    return value != null ? value.ToProviderViews() : new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges(new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[]{}, new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.RelativePath[] {}, new Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChangeError[]{});
                 },
-                Implementation.CoreServices?.Logger, executionContext, Implementation.ExecuteApiMethodWrapper<Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500.OfflineComputedChanges>, "ComputeChangesWhileOffline");
+                Implementation.CoreServices?.Logger, executionContext, Implementation.ExecuteApiMethodWrapper<Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.OfflineComputedChanges>, "ComputeChangesWhileOffline");
         }
     }
 }

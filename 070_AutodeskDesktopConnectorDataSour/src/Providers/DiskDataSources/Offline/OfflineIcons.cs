@@ -1,7 +1,8 @@
 using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Properties;
-using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1500;
+using Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400;
+using IconFile = Autodesk.DesktopConnector.DataSources.API.Common.IconFile;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline
 {

@@ -23,7 +23,7 @@ using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.DataSourceManager;
 using Melvitia.Server.Core.Service.ShellIntegration;
-using Melvitia.Server.Core.Utils.Logging;
+using static Melvitia.Server.Core.Logging;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Tracing;
 
 using CoreBranding = Melvitia.Server.Core.Properties.Resources;

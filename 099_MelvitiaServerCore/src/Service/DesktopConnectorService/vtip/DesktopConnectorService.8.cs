@@ -31,7 +31,7 @@ using Autodesk.Common.IO;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
-using Melvitia.Server.Core.Utils.Logging;
+using static Melvitia.Server.Core.Logging;
 using Autodesk.Common;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;

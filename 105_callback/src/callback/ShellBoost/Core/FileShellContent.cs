@@ -2,8 +2,6 @@ using System;
 using callback.ShellBoost.Core.WindowsShell;
 using System.IO;
 using callback.ShellBoost.Core.WindowsPropertySystem;
-using callback.ShellBoost.Core.NativeInterface;
-using callback.ShellBoost.Core.Thumbnails;
 
 namespace callback.ShellBoost.Core
 {

@@ -2,7 +2,6 @@ using System;
 using System.Drawing;
 using System.IO;
 using callback.ShellBoost.Core.WindowsShell;
-using callback.ShellBoost.Core.NativeInterface;
 using callback.ShellBoost.Core.Utilities;
 
 namespace callback.ShellBoost.Core

@@ -1,4 +1,4 @@
-using static callback.ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace callback.ShellBoost.Core
 {

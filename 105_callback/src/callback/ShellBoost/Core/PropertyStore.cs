@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using callback.ShellBoost.Core.Utilities;
-using static callback.ShellBoost.Core.WindowsPropertySystem;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 
 namespace callback.ShellBoost.Core
 {

@@ -1,6 +1,6 @@
 using System;
 using System.ComponentModel;
-using static callback.ShellBoost.Core.WindowsShell;
+using callback.ShellBoost.Core.WindowsShell;
 
 namespace callback.ShellBoost.Core
 {

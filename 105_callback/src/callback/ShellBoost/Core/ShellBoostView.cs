@@ -81,7 +81,7 @@ namespace callback.ShellBoost.Core
                 // Reuses objDirectShellView as the out target. It is reassigned again by GetFolder
                 // below.
                 pvwSp.QueryService(
-                    Extensions.SID_STopLevelBrowser,
+                    ShellN.Extensions.SID_STopLevelBrowser,
                     typeof(IShellBrowser).GUID,
                     out objDirectShellView);
                 

@@ -1,6 +1,7 @@
 using callback.ShellBoost.Core.Ipc;
 using callback.ShellBoost.Core.Utilities;
 using callback.ShellBoost.Core.WindowsShell;
+using ShellN;
 using System;
 using System.Collections.Generic;
 using System.Linq;

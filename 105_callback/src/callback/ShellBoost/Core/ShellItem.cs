@@ -235,7 +235,7 @@ namespace callback.ShellBoost.Core
             content = GetContent();
             if (content == null)
                 return unchecked((int)0x80070002);
-            return HResult.S_OK;
+            return HResults.S_OK;
         }
 
         /// <summary>

@@ -1,7 +1,5 @@
 using callback.ShellBoost.Core.Client;
 using callback.ShellBoost.Core.Ipc;
-using callback.ShellBoost.Core.Ipc.Trees;
-using callback.ShellBoost.Core.Logging.Tracing;
 using callback.ShellBoost.Core.Utilities;
 using callback.ShellBoost.Core.WindowsShell;
 using System;

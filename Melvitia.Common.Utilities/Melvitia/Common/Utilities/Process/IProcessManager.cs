@@ -6,7 +6,7 @@ public interface IProcessManager
 {
     event EventHandler<ProcessEventArgs> ProcessExited;
 
-    void Add(int processId);
+    AddResult Add(int processId);
 
     void Add(int processId, string? alternateProcessName);
 

@@ -22,9 +22,11 @@ public sealed class ProcessManager : IProcessManager, IDisposable
 
     public event EventHandler<ProcessEventArgs>? ProcessExited;
 
-    public void Add(int processId) => Add(processId, null);
+    public AddResult Add(int processId) => AddCore(processId, null);
 
-    public void Add(int processId, string? alternateProcessName)
+    public void Add(int processId, string? alternateProcessName) => AddCore(processId, alternateProcessName);
+
+    private AddResult AddCore(int processId, string? alternateProcessName)
     {
         lock (_lock)
         {
@@ -35,7 +37,7 @@ public sealed class ProcessManager : IProcessManager, IDisposable
                     known.Data.AlternateProcessName = alternateProcessName;
                 }
 
-                return;
+                return known.Data.Exited ? AddResult.ProcessAlreadyExited : AddResult.AlreadyAdded;
             }
         }
 
@@ -46,7 +48,7 @@ public sealed class ProcessManager : IProcessManager, IDisposable
         }
         catch (ArgumentException)
         {
-            return; // not running
+            return AddResult.ProcessNotFound; // not running
         }
 
         var entry = new Entry(process, new ProcessData(processId, SafeGet(() => process.ProcessName) ?? string.Empty, SafeGet(() => process.MainModule?.FileVersionInfo), SafeGet(() => Is64Bit(process)), alternateProcessName));
@@ -55,7 +57,7 @@ public sealed class ProcessManager : IProcessManager, IDisposable
             if (_processes.ContainsKey(processId))
             {
                 process.Dispose();
-                return;
+                return AddResult.AlreadyAdded;
             }
 
             _processes.Add(processId, entry);
@@ -66,7 +68,10 @@ public sealed class ProcessManager : IProcessManager, IDisposable
         if (SafeGet(() => process.HasExited))
         {
             OnExited(entry);
+            return AddResult.ProcessAlreadyExited;
         }
+
+        return AddResult.Added;
     }
 
     public bool TryGet(int processId, out ProcessData processData)

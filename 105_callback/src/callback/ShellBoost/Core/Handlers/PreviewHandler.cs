@@ -5,8 +5,6 @@ using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using System.Windows.Interop;
-using callback.ShellBoost.Core.Protocols;
-using callback.ShellBoost.Core.Server;
 using callback.ShellBoost.Core.Utilities;
 using callback.ShellBoost.Core.WindowsShell;
 using ShellN;

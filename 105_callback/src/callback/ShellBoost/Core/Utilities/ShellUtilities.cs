@@ -15,7 +15,7 @@ using IDataObject = System.Runtime.InteropServices.ComTypes.IDataObject;
 using callback.ShellBoost.Core.Ipc;
 using callback.ShellBoost.Core.WindowsShell;
 using callback.ShellBoost.Core.WindowsPropertySystem;
-using callback.ShellBoost.Core.WindowsPropertySystem.PropertySystem;
+using static callback.ShellBoost.Core.WindowsPropertySystem.PropertySystem;
 using Win32 = Microsoft.Win32;
 
 namespace callback.ShellBoost.Core.Utilities
@@ -1918,7 +1918,7 @@ namespace callback.ShellBoost.Core.Utilities
           return SHCreateMemStream(IntPtr.Zero, 0);
         }
 
-        public static void WithSite(object sited, object site, Action action, bool throwOnError = true)
+        public static void WithSite(this object sited, object site, Action action, bool throwOnError = true)
         {
           if (action == null) throw new ArgumentNullException("action");
 
@@ -1949,7 +1949,7 @@ namespace callback.ShellBoost.Core.Utilities
           }
         }
 
-        public static T WithSite<T>(object sited, object site, Func<T> func, bool throwOnError = true)
+        public static T WithSite<T>(this object sited, object site, Func<T> func, bool throwOnError = true)
         {
           if (func == null) throw new ArgumentNullException("func");
 

@@ -1,6 +1,6 @@
 using callback.ShellBoost.Core.Utilities;
 using callback.ShellBoost.Core.WindowsShell;
-using callback.ShellBoost.Core.ShellN;
+using ShellN;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
@@ -517,7 +517,7 @@ namespace callback.ShellBoost.Core.WindowsPropertySystem {
 			}
 		}
 
-		System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() {
+		global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() {
 			return GetEnumerator();
 		}
 

@@ -242,7 +242,7 @@ namespace callback.ShellBoost.Core.WindowsPropertySystem
 
         void ICollection<Tuple<PropertyDescription, PROPDESC_VIEW_FLAGS>>.CopyTo(Tuple<PropertyDescription, PROPDESC_VIEW_FLAGS>[] array, int arrayIndex) => _list.CopyTo(array, arrayIndex);
 
-        System.Collections.IEnumerator System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
+        global::System.Collections.IEnumerator global::System.Collections.IEnumerable.GetEnumerator() => GetEnumerator();
 
         bool ICollection<Tuple<PropertyDescription, PROPDESC_VIEW_FLAGS>>.Remove(Tuple<PropertyDescription, PROPDESC_VIEW_FLAGS> item) => _list.Remove(item);
 

@@ -319,7 +319,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                     continue;
                 }
 
-                var child = FromItem(item);
+                var child = FromItem(item, false);
                 if (child == null)
                     continue;
 

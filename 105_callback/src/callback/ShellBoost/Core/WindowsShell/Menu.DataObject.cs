@@ -97,7 +97,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 			if (clsid == CLSID_NewMenu)
 			{
 				hr = unchecked((int)0x80004005);
-				var item = Item.FromDataObject(dataObject, DATAOBJ_GET_ITEM_FLAGS.DOGIF_DEFAULT, throwOnError: false);
+				var item = Item.FromDataObject(dataObject, DATAOBJ_GET_ITEM_FLAGS.DOGIF_DEFAULT);
 				if (item == null) { return hr; }
 				item.WithPointer(ptr => hr = init.Initialize(ptr, null, IntPtr.Zero).ThrowOnError(throwOnError));
 			}

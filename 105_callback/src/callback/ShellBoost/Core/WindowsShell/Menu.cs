@@ -1,4 +1,5 @@
 using callback.ShellBoost.Core.Utilities;
+using ShellN;
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;

@@ -291,7 +291,7 @@ namespace callback.ShellBoost.Core.WindowsShell
         {
             get
             {
-                var shellWindows = DynamicComObject.Create(CLSID_ShellWindows, true);
+                dynamic shellWindows = DynamicComObject.Create(CLSID_ShellWindows, true);
                 var browserIndex = 0;
                 var loc = (object)0;
                 var unused = new object();
@@ -346,7 +346,7 @@ namespace callback.ShellBoost.Core.WindowsShell
         {
             get
             {
-                var shellWindows = DynamicComObject.Create(CLSID_ShellWindows, true);
+                dynamic shellWindows = DynamicComObject.Create(CLSID_ShellWindows, true);
                 var count = shellWindows.Count;
                 // Windows that lack a browser or an active view are skipped rather than ending the
                 // enumeration.

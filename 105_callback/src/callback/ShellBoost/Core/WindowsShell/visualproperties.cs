@@ -1,5 +1,5 @@
 using System;
-using callback.ShellBoost.Core.ShellN;
+using ShellN;
 using System.ComponentModel;
 
 namespace callback.ShellBoost.Core.WindowsShell {

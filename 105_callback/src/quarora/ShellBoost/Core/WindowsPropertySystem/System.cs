@@ -1,6 +1,6 @@
 using System;
 
-namespace quarora.ShellBoost.Core.WindowsPropertySystem
+namespace callback.ShellBoost.Core.WindowsPropertySystem
 {
     public static partial class System
     {

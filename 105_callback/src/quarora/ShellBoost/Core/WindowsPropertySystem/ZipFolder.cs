@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.InteropServices;
 
-namespace quarora.ShellBoost.Core.WindowsPropertySystem
+namespace callback.ShellBoost.Core.WindowsPropertySystem
 {
     public static partial class System
     {

@@ -1,0 +1,9 @@
+namespace Autodesk.DesktopConnector.DataSources.API.Common
+{
+    public enum ProxyType
+    {
+        None,
+        Windows,
+        Manual,
+    }
+}

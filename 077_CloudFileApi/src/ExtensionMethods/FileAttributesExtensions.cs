@@ -1,0 +1,6 @@
+namespace CloudFileApi.ExtensionMethods
+{
+    internal static class FileAttributesExtensions
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace CloudFileApi
+{
+	public interface ICreatedFileSystemNotification : IFileSystemNotification
+	{
+	}
+}

@@ -1,0 +1,10 @@
+using System;
+
+namespace CloudFileApi
+{
+	public interface IModifiedFileSystemNotification : IFileSystemNotification
+	{
+		bool ContentChanged { get; }
+		DateTimeOffset? LastModified { get; }
+	}
+}

@@ -1,0 +1,6 @@
+namespace CloudFileApi
+{
+	public interface IOpenedFileSystemNotification : IFileSystemNotification
+	{
+	}
+}

@@ -1,0 +1,7 @@
+namespace CloudFileApi
+{
+    public interface IRequestInfoFactory
+    {
+        IRequestInfo Create(string normalizedPath);
+    }
+}

@@ -1,0 +1,9 @@
+using System;
+
+namespace CloudFileApi
+{
+    public interface IStructuredStorageApiChangeFilterSettings
+    {
+        TimeSpan LastModifiedConstraint { get; }
+    }
+}

@@ -1,0 +1,18 @@
+using System;
+
+namespace CloudFileApi
+{
+    /// <summary>The pin, hydration and cloud file state flags of a placeholder, as Placeholder.GetPlaceholderAttributes reads them.</summary>
+    [Flags]
+    public enum PlaceholderAttributes
+    {
+        None = 0,
+        Pinned = 1 << 0,
+        Unpinned = 1 << 1,
+        Offline = 1 << 2,
+        IsDirectory = 1 << 3,
+        IsPlaceholder = 1 << 4,
+        IsSyncRoot = 1 << 5,
+        InSync = 1 << 6
+    }
+}

@@ -1,0 +1,13 @@
+using System;
+using System.Collections.Generic;
+using System.Runtime.InteropServices;
+using CloudFileApi.ExtensionMethods;
+using Vanara.PInvoke;
+
+namespace CloudFileApi.Utilities;
+
+/// <summary>Builds the native create info of a placeholder.</summary>
+public interface IPlaceholderBuilder : IDisposable
+{
+    CldApi.CF_PLACEHOLDER_CREATE_INFO GenerateNativePlaceholderCreateInfo( IPlaceholderMetadata placeholderInfo, FileFlagsAndAttributes attributes, bool forceInSync = false );
+}

@@ -1,0 +1,7 @@
+namespace CloudFileApi.Utilities;
+
+/// <summary>Creates placeholder builders.</summary>
+public interface IPlaceholderBuilderFactory
+{
+    IPlaceholderBuilder CreatePlaceholderBuilder();
+}

@@ -1,0 +1,13 @@
+using System.Collections.Generic;
+
+namespace CloudFileApi.Utilities;
+
+/// <summary>Runs queued items one after another; enumerates the items still waiting.</summary>
+public interface ISerialTaskQueue<T> : IEnumerable<T>
+{
+	void Enqueue(T task);
+
+	void Stop(bool drain, bool wait);
+
+	void Start();
+}

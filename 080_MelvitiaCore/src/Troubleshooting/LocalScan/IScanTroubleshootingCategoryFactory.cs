@@ -1,0 +1,10 @@
+using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
+using Melvitia.VirtualFileSystem.Contracts;
+
+namespace Melvitia.Core.Troubleshooting.LocalScan
+{
+    public interface IScanTroubleshootingCategoryFactory
+    {
+        IScanTroubleshootingCategory Create(IMountedDrive drive, IWorkspaceScanResult scan);
+    }
+}

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The view models and stylers are internal; their tests reach them.
+[assembly: InternalsVisibleTo("Melvitia.ReferenceExplorer.Tests")]

@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.Host.Interfaces
+{
+    public interface INativeMethodHelper
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.PendingTasks
+{
+    internal interface IPendingTaskTestWatcher
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
+{
+    public interface IDesktopConnectorService
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
+{
+    public enum LocalState
+    {
+        New,
+        Cached,
+        NotCached,
+        NotApplicable
+    }
+}

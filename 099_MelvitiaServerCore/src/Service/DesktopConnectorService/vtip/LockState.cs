@@ -1,0 +1,11 @@
+namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
+{
+    public enum LockState
+    {
+        LockingNotSupported,
+        Unknown,
+        NotLocked,
+        LockedByMe,
+        LockedByOther
+    }
+}

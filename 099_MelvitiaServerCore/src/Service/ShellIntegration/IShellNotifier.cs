@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.Service.ShellIntegration
+{
+    internal interface IShellNotifier
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.Utils.LoggingInterfaces
+{
+    public interface ICoreLogger
+    {
+    }
+}

@@ -1,0 +1,6 @@
+namespace Melvitia.Server.Core.WorkspaceMonitor
+{
+    internal interface IFileMonitorList
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace callback.ShellBoost.Core.Utilities
+{
+    public enum IconMode
+    {
+        Default = 0,
+    }
+}

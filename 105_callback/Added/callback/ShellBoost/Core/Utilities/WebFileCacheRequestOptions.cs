@@ -1,0 +1,6 @@
+namespace callback.ShellBoost.Core.Utilities
+{
+    public class WebFileCacheRequestOptions
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace callback.ShellBoost.Core.WindowsShell
+{
+    public enum FVTEXTTYPE
+    {
+        FVST_EMPTYTEXT = 0,
+    }
+}

@@ -1,0 +1,19 @@
+using System;
+using System.Runtime.InteropServices;
+using ShellN;
+
+namespace callback.ShellBoost.Core.WindowsShell
+{
+    /// <summary>
+    /// IOleCommandTarget with raw pointers where the caller lays the memory out itself.
+    /// </summary>
+    [ComImport, Guid("b722bccb-4e68-101b-a2bc-00aa00404770"), InterfaceType(ComInterfaceType.InterfaceIsIUnknown)]
+    internal interface IOleCommandTargetPtr
+    {
+        [PreserveSig]
+        HRESULT QueryStatus([MarshalAs(UnmanagedType.LPStruct)] Guid pguidCmdGroup, int cCmds, [In, Out, MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 1)] OLECMD[] prgCmds, IntPtr pCmdText);
+
+        [PreserveSig]
+        HRESULT Exec([MarshalAs(UnmanagedType.LPStruct)] Guid pguidCmdGroup, int nCmdID, OLECMDEXECOPT nCmdexecopt, IntPtr pvaIn, [MarshalAs(UnmanagedType.Struct)] ref object pvaOut);
+    }
+}

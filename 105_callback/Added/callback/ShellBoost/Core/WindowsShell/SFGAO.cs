@@ -1,0 +1,43 @@
+namespace callback.ShellBoost.Core.WindowsShell
+{
+    [global::System.Flags]
+    public enum SFGAO : uint
+    {
+        SFGAO_NONE = 0,
+        SFGAO_CANCOPY = 0x1,
+        SFGAO_CANMOVE = 0x2,
+        SFGAO_CANLINK = 0x4,
+        SFGAO_STORAGE = 0x8,
+        SFGAO_CANRENAME = 0x10,
+        SFGAO_CANDELETE = 0x20,
+        SFGAO_HASPROPSHEET = 0x40,
+        SFGAO_DROPTARGET = 0x100,
+        SFGAO_PLACEHOLDER = 0x800,
+        SFGAO_SYSTEM = 0x1000,
+        SFGAO_ENCRYPTED = 0x2000,
+        SFGAO_ISSLOW = 0x4000,
+        SFGAO_GHOSTED = 0x8000,
+        SFGAO_LINK = 0x10000,
+        SFGAO_SHARE = 0x20000,
+        SFGAO_READONLY = 0x40000,
+        SFGAO_HIDDEN = 0x80000,
+        SFGAO_NONENUMERATED = 0x100000,
+        SFGAO_NEWCONTENT = 0x200000,
+        SFGAO_STREAM = 0x400000,
+        SFGAO_STORAGEANCESTOR = 0x800000,
+        SFGAO_VALIDATE = 0x1000000,
+        SFGAO_REMOVABLE = 0x2000000,
+        SFGAO_COMPRESSED = 0x4000000,
+        SFGAO_BROWSABLE = 0x8000000,
+        SFGAO_FILESYSANCESTOR = 0x10000000,
+        SFGAO_FOLDER = 0x20000000,
+        SFGAO_FILESYSTEM = 0x40000000,
+        SFGAO_HASSUBFOLDER = 0x80000000,
+        DropTarget = 0x100,
+        Stream = 0x400000,
+        StorageAncestor = 0x800000,
+        FileSystemAncestor = 0x10000000,
+        Folder = 0x20000000,
+        HasSubFolder = 0x80000000,
+    }
+}

@@ -1,0 +1,29 @@
+namespace callback.ShellBoost.Core.WindowsShell
+{
+    [global::System.Flags]
+    public enum SHCNE
+    {
+        SHCNE_RENAMEITEM = 0x1,
+        SHCNE_CREATE = 0x2,
+        SHCNE_DELETE = 0x4,
+        SHCNE_MKDIR = 0x8,
+        SHCNE_RMDIR = 0x10,
+        SHCNE_MEDIAINSERTED = 0x20,
+        SHCNE_MEDIAREMOVED = 0x40,
+        SHCNE_DRIVEREMOVED = 0x80,
+        SHCNE_DRIVEADD = 0x100,
+        SHCNE_NETSHARE = 0x200,
+        SHCNE_NETUNSHARE = 0x400,
+        SHCNE_ATTRIBUTES = 0x800,
+        SHCNE_UPDATEDIR = 0x1000,
+        SHCNE_UPDATEITEM = 0x2000,
+        SHCNE_SERVERDISCONNECT = 0x4000,
+        SHCNE_UPDATEIMAGE = 0x8000,
+        SHCNE_DRIVEADDGUI = 0x10000,
+        SHCNE_RENAMEFOLDER = 0x20000,
+        SHCNE_FREESPACE = 0x40000,
+        SHCNE_EXTENDED_EVENT = 0x4000000,
+        SHCNE_ASSOCCHANGED = 0x8000000,
+        SHCNE_ALLEVENTS = 0x7FFFFFFF,
+    }
+}

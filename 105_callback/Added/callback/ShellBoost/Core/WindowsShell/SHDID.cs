@@ -1,0 +1,28 @@
+namespace callback.ShellBoost.Core.WindowsShell
+{
+    public enum SHDID
+    {
+        SHDID_ROOT_REGITEM = 1,
+        SHDID_FS_FILE = 2,
+        SHDID_FS_DIRECTORY = 3,
+        SHDID_FS_OTHER = 4,
+        SHDID_COMPUTER_DRIVE35 = 5,
+        SHDID_COMPUTER_DRIVE525 = 6,
+        SHDID_COMPUTER_REMOVABLE = 7,
+        SHDID_COMPUTER_FIXED = 8,
+        SHDID_COMPUTER_NETDRIVE = 9,
+        SHDID_COMPUTER_CDROM = 10,
+        SHDID_COMPUTER_RAMDISK = 11,
+        SHDID_COMPUTER_OTHER = 12,
+        SHDID_NET_DOMAIN = 13,
+        SHDID_NET_SERVER = 14,
+        SHDID_NET_SHARE = 15,
+        SHDID_NET_RESTOFNET = 16,
+        SHDID_NET_OTHER = 17,
+        SHDID_COMPUTER_IMAGING = 18,
+        SHDID_COMPUTER_AUDIO = 19,
+        SHDID_COMPUTER_SHAREDDOCS = 20,
+        SHDID_MOBILE_DEVICE = 21,
+        SHDID_UNKNOWN = 0,
+    }
+}

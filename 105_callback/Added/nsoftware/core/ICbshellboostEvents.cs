@@ -1,0 +1,7 @@
+namespace nsoftware.core
+{
+    internal interface ICbshellboostEvents
+    {
+        void FireError(int errorCode, string description);
+    }
+}

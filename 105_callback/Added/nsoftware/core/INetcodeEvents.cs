@@ -1,0 +1,7 @@
+namespace nsoftware.core
+{
+    internal interface INetcodeEvents
+    {
+        void FireProgress(int percentDone);
+    }
+}

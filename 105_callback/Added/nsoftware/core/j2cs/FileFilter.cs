@@ -1,0 +1,7 @@
+namespace nsoftware.core.j2cs
+{
+    internal interface FileFilter
+    {
+        bool Accept(JavaFile file);
+    }
+}

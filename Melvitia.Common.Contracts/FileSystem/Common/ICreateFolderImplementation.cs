@@ -1,9 +1,0 @@
-using System.Diagnostics.CodeAnalysis;
-using Melvitia.Common.Contracts;
-
-namespace Melvitia.Common.Contracts.FileSystem.Common;
-
-public interface ICreateFolderImplementation
-{
-
-}

@@ -1,6 +1,0 @@
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface IGraphNodeTooltipStackPanelProvider
-{
-
-}

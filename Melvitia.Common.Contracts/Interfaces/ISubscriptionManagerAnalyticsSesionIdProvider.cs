@@ -1,8 +1,0 @@
-using System.Globalization;
-
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface ISubscriptionManagerAnalyticsSesionIdProvider
-{
-    string SessionId { get; }
-}

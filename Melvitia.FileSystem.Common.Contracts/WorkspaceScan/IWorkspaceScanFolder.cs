@@ -1,0 +1,9 @@
+using Autodesk.Common.IO;
+
+namespace Melvitia.FileSystem.Common.Contracts.WorkspaceScan
+{
+    public interface IWorkspaceScanFolder : IWorkspaceScanEntity
+    {
+        FolderPath FolderPath { get; }
+    }
+}

@@ -1,6 +1,0 @@
-namespace Melvitia.NamespaceExtension.Contracts
-{
-    public interface IVfsShellItemCache
-    {
-    }
-}
