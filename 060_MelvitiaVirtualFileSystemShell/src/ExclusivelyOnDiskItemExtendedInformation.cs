@@ -6,6 +6,7 @@ namespace Melvitia.VirtualFileSystem.Shell
     using Autodesk.Common.IO;
 
     using Melvitia.Common.Contracts.FileSystem.Common;
+    using Melvitia.FileSystem.Common.Contracts;
 
     /// <summary>
     /// Describes an item that exists only on local disk: a fresh random ID each time, zero size,

@@ -5,6 +5,7 @@ namespace Melvitia.VirtualFileSystem.Shell
     using Autodesk.Common.Logging;
     using Autodesk.Extensions;
 
+    using Melvitia.Common.Shell;
     using Melvitia.NamespaceExtension.Contracts;
 
     /// <summary>
@@ -21,8 +22,8 @@ namespace Melvitia.VirtualFileSystem.Shell
             _logger = logger;
             var licenseInformation = DriveToLicenseMapper.GetLicenseInformation(nseOptions.Name);
 
-            var x64Location = ShellNamespaceExtensionUtilities.GetStaticDriveDllLocation(ShellDllInformation.ObsarioInformation, licenseInformation.ProxyId, SupportedShellArchitecture.x64);
-            var x86Location = ShellNamespaceExtensionUtilities.GetStaticDriveDllLocation(ShellDllInformation.ObsarioInformation, licenseInformation.ProxyId, SupportedShellArchitecture.x86);
+            var x64Location = ShellNamespaceExtensionUtilities.GetStaticDriveDllLocation(ShellDllInformation.ObsarioInformation, licenseInformation.ProxyId, SupportedShellArchitecture.X64);
+            var x86Location = ShellNamespaceExtensionUtilities.GetStaticDriveDllLocation(ShellDllInformation.ObsarioInformation, licenseInformation.ProxyId, SupportedShellArchitecture.X86);
 
             // Both the x64 and the x86 DLL must exist; one alone is treated as failure.
             var workspaceDllsExist = File.Exists(x64Location.Value) && File.Exists(x86Location.Value);

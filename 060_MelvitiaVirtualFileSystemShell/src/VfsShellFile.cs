@@ -29,7 +29,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
             // FileSystemPath must be set before the thumbnail is created, since the factory
             // receives it.
-            this.FileSystemPath = Path.Combine(parent.FileSystemPath, item.Info.Name);
+            this.FileSystemPath = Path.Combine(parent.FileSystemPath, item.Info.Name.Value);
             Thumbnail = thumbnailFactory.CreateShellThumbnail(FileSystemPath, _item);
             VfsShellItemCommon.AddPropertiesToShellItem(propertyMapper, _item, (description, value) => SetPropertyValue(description, value));
         }

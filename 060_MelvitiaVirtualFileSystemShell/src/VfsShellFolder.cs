@@ -14,6 +14,7 @@ using callback.ShellBoost.Core;
 using callback.ShellBoost.Core.Utilities;
 using callback.ShellBoost.Core.WindowsPropertySystem;
 using callback.ShellBoost.Core.WindowsShell;
+using WindowsPropertySystem = callback.ShellBoost.Core.WindowsPropertySystem;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
@@ -22,6 +23,7 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.NamespaceExtension.Contracts;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
 using Melvitia.VirtualFileSystem.Shell.ShellProperties;
+using Melvitia.VirtualFileSystem.Contracts;
 using Vanara.PInvoke;
 
 namespace Melvitia.VirtualFileSystem.Shell
@@ -145,7 +147,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
             // A subfolder's path is always its parent's path plus its own name, so renaming a
             // parent changes the path of every folder created under it afterwards.
-            FileSystemPath = Path.Combine(parent.FileSystemPath, item.Info.Name);
+            FileSystemPath = Path.Combine(parent.FileSystemPath, item.Info.Name.Value);
 
             // Properties are set before the columns are configured, so the folder already carries
             // its values by the time the columns that show them are added.

@@ -1,5 +1,6 @@
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.FileSystem.Common;
+using Melvitia.FileSystem.Common.Contracts;
 
 namespace Melvitia.VirtualFileSystem.Shell
 {

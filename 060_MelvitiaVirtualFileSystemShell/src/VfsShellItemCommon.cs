@@ -3,8 +3,10 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using System;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
+using Melvitia.FileSystem.Common.Contracts;
 using System.Linq.Expressions;
 using callback.ShellBoost.Core.WindowsPropertySystem;
+using WindowsPropertySystem = callback.ShellBoost.Core.WindowsPropertySystem;
 
 namespace Melvitia.VirtualFileSystem.Shell
 {
@@ -23,7 +25,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
         internal static ShellItemId ToShellItemId(this IFileSystemObjectExtendedInformation item)
         {
-            return ShellItemIdForItemName(item.Name);
+            return ShellItemIdForItemName(item.Name.Value);
         }
 
         // Common properties that are added to both files and folders
@@ -53,7 +55,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
                         // Date values go to the shell as their display value, and the raw value is
                         // used only when there is no display value.
-                        if (sourceProperty.ValueDataType == PropertyDataType.DateTimeOffset && value.DisplayValue is not null)
+                        if (sourceProperty.DataType == PropertyDataType.DateTimeOffset && value.DisplayValue is not null)
                         {
                             // The underlying type is DateTimeOffset. So use the display value to ensure Windows can handle the type that we return.
                             // This ensures that Explorer is not trying to cast the type to DateTimeOffset.

@@ -14,6 +14,8 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
 using Melvitia.VirtualFileSystem.Shell.ShellProperties;
+using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.VirtualFileSystem.Contracts;
 using Autodesk.Common.Windows.Win32;
 
 using SHCNE = callback.ShellBoost.Core.WindowsShell.SHCNE;
@@ -72,7 +74,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
         private IEnumerable<FileSystemPath> GetPathsThatExistOnDisk(string rootPath, bool containersOnly)
         {
-            string[] allDriveContents = _fileSystem.GetAllPaths(rootPath, "*", SearchOption.TopDirectoryOnly);
+            string[] allDriveContents = _fileSystem.GetAllPaths(rootPath, "*", SearchOption.TopDirectoryOnly).ToArray();
 
             // Drops the folder's desktop.ini, matched by suffix and ignoring case, so it never
             // appears as a child item.

@@ -8,6 +8,7 @@ using Melvitia.Common.Utilities;
 using Melvitia.NamespaceExtension.Contracts;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
 using Melvitia.VirtualFileSystem.Shell.ShellProperties;
+using Melvitia.VirtualFileSystem.Contracts;
 using System.Runtime.ExceptionServices;
 using System.Windows.Forms;
 

@@ -5,6 +5,7 @@ using callback.ShellBoost.Core.WindowsShell;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
+using Melvitia.VirtualFileSystem.Contracts;
 using System;
 
 namespace Melvitia.VirtualFileSystem.Shell
@@ -58,7 +59,7 @@ namespace Melvitia.VirtualFileSystem.Shell
             // The larger side is requested, e.g. 96 x 64 asks for 96 pixels.
             int maximumSizeInPixels = Math.Max(width, height);
             // Blocks the calling shell thread until the drive responds.
-            byte[] data = _drive.GetThumbnailAsync(fileSystemPath, maximumSizeInPixels).GetSynchronousResult();
+            byte[] data = _drive.GetThumbnailAsync(fileSystemPath, maximumSizeInPixels, System.Threading.CancellationToken.None).GetSynchronousResult();
 
             if (data == null)
             {

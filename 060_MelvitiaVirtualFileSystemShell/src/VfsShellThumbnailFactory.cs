@@ -2,6 +2,7 @@ using Autodesk.Extensions;
 using callback.ShellBoost.Core;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
+using Melvitia.VirtualFileSystem.Contracts;
 
 namespace Melvitia.VirtualFileSystem.Shell
 {

@@ -6,7 +6,7 @@ using System;
 
 namespace Vanara.PInvoke
 {
-    public static class Shell32
+    public static partial class Shell32
     {
         [Flags]
         public enum SHCNE : uint
@@ -47,7 +47,7 @@ namespace Vanara.PInvoke
     }
 
     /// <summary>An item id list; here the absolute path it names.</summary>
-    public sealed class PIDL : IDisposable
+    public sealed partial class PIDL : IDisposable
     {
         public PIDL(string path) => Path = path;
 

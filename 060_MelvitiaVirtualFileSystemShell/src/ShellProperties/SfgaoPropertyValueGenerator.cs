@@ -1,4 +1,5 @@
 using Melvitia.Common.Contracts.FileSystem.Common;
+using Melvitia.FileSystem.Common.Contracts;
 using WindowsShell = callback.ShellBoost.Core.WindowsShell;
 
 namespace Melvitia.VirtualFileSystem.Shell.ShellProperties

@@ -5,6 +5,7 @@ using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
 using Melvitia.NamespaceExtension.Contracts;
 using Melvitia.VirtualFileSystem.Shell.Interfaces;
+using Melvitia.VirtualFileSystem.Contracts;
 using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;

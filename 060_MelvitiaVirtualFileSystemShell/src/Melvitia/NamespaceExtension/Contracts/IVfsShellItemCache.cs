@@ -8,5 +8,10 @@ namespace Melvitia.NamespaceExtension.Contracts
         bool TryGetItemFromCache(ShellItemIdList idList, out ShellItem? item);
 
         void AddItemToCache(ShellItemIdList idList, ShellItem? item);
+
+        /// <summary>Drops every cached item whose file system path is this one.</summary>
+        void RemoveItemFromCache(string fileSystemPath);
+
+        void Clear();
     }
 }

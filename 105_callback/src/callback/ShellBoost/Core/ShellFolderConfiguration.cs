@@ -25,6 +25,13 @@ namespace callback.ShellBoost.Core {
 		public virtual NativeProxy NativeProxy {
 			get; set;
 		}
+		/// <summary>
+		/// Whether the native proxy is registered with the shell for the current user or for the
+		/// whole machine.
+		/// </summary>
+		public virtual RegistrationMode NativeDllRegistration {
+			get; set;
+		}
 		public virtual string IpcFormat {
 			get; set;
 		}

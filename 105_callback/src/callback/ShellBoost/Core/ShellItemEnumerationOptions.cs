@@ -17,5 +17,16 @@ namespace callback.ShellBoost.Core
         /// The window handle. This handler its used to proper configure UI for actions such as error messages.
         /// </summary>
         public virtual IntPtr Hwnd { get; set; } 
+
+        /// <summary>
+        /// Flags of <see cref="Types"/> that callers test for.
+        /// </summary>
+        public static class Options
+        {
+            /// <summary>
+            /// Set when non-folder items are requested.
+            /// </summary>
+            public const SHCONTF NonFolders = SHCONTF.SHCONTF_NONFOLDERS;
+        }
     }
 }

@@ -122,6 +122,14 @@ namespace callback.ShellBoost.Core.WindowsPropertySystem
             }
         }
 
+        /// <summary>The value of a property of a path, or false when the shell gives none.</summary>
+        public static bool TryGetPathProperty(string path, PropertyKey key, out object value)
+        {
+            var found = TryGetPathProperty(path, false, key, out PropVariant pv);
+            value = pv?.Value;
+            return found;
+        }
+
         public static bool TryGetPathProperty(string path, bool throwOnError, PropertyKey key, out PropVariant value)
         {
             if (path == null)
