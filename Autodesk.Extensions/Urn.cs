@@ -67,6 +67,9 @@ namespace Autodesk.Extensions
 
         public static bool operator !=(Urn left, Urn right) => !(left == right);
 
+        /// <summary>Whether the urn holds no text; a parsed urn always holds some.</summary>
+        public bool IsNull() => string.IsNullOrEmpty(_value);
+
         public override string ToString() => _value;
     }
 }

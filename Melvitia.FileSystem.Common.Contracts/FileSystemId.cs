@@ -34,6 +34,9 @@ namespace Melvitia.FileSystem.Common.Contracts
 
         public static bool IsTemporaryUniqueId(SyncObjectId uniqueId) => uniqueId.Value.StartsWith(TemporaryPrefix, StringComparison.Ordinal);
 
+        /// <summary>True for an id made locally (<see cref="MakeTemporaryId"/>) that has no server identity yet.</summary>
+        public bool IsTemporaryId => IsTemporaryUniqueId(UniqueId);
+
         public byte[] Serialize()
         {
             using var stream = new MemoryStream();

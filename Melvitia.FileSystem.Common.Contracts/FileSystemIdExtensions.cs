@@ -21,5 +21,12 @@ namespace Melvitia.FileSystem.Common.Contracts
             }
             return fileSystemId;
         }
+
+        /// <summary>
+        /// Whether two ids name the same item: their unique ids are equal, whatever metadata (such
+        /// as a version) each carries. A null id names no item.
+        /// </summary>
+        public static bool HasSameIdentityAs(this IFileSystemId? fileSystemId, IFileSystemId? other) =>
+            fileSystemId != null && other != null && fileSystemId.UniqueId.Equals(other.UniqueId);
     }
 }

@@ -23,6 +23,10 @@ namespace Melvitia.FileSystem.Common.Contracts
 
         event EventHandler<LockFailureEventArgs> LockFailed;
 
+        event EventHandler<FileEventArgs> FileUpdatedLocally;
+
+        Task<IWorkspaceScanResult> ScanWorkspaceAsync(ExecutionContext executionContext, ScanSource scanSource, FolderPath folderPath, IPathsRequiringScanTracker pathsRequiringScanTracker, CancellationToken cancellationToken);
+
         Task ApplyWorkspaceScanResultAsync(ExecutionContext executionContext, FolderPath folderPath, IPathsRequiringScanTracker pathsRequiringScanTracker, IWorkspaceScanResult workspaceScanResult);
 
         bool CheckIfLocalItemIsUnchanged(ExecutionContext executionContext, FileSystemPath path);
@@ -50,6 +54,10 @@ namespace Melvitia.FileSystem.Common.Contracts
         Task<IEnumerable<IReferencedItemInfoResult>> GetReferencedItemsAsync(FilePath filePath, CancellationToken ct);
 
         IFileSystemObjectInformation GetRemoteTrackedFileInfo(FileSystemPath filePath, IFileSystemId expectedId);
+
+        Melvitia.Common.Contracts.TrackedFileInfosResult GetTrackedFileInfos(FileSystemPath filePath, IFileSystemId expectedId);
+
+        Melvitia.Common.Contracts.TrackedFileInfosResult GetTrackedFileInfosForTimestampComparison(FileSystemPath filePath, DateTime diskLastWriteUtc, IFileSystemId expectedId);
 
         FolderRelativePath GetSubscriptionFolderPath(FileSystemPath targetPath);
 

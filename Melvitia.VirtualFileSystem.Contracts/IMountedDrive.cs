@@ -54,6 +54,8 @@ namespace Melvitia.VirtualFileSystem.Contracts
 
         Task DownloadAsync(ExecutionContext executionContext, FilePath filePath, FileSystemId fileSystemId, Stream outputStream, CancellationToken ct);
 
+        Task<IWorkspaceScanResult> ScanWorkspaceAsync(ScanSource scanSource, FolderPath subscriptionPath, IPathsRequiringScanTracker pathsRequiringScanTracker, CancellationToken cancellationToken);
+
         Task<IFileSystemObjectExtendedInformation> GetOrCreateFolderAsync(FolderRelativePath parentFolder, FolderRelativePath folderPath, CancellationToken ct);
 
         void DeleteItems(IEnumerable<FileSystemPath> items);

@@ -22,7 +22,7 @@ namespace Autodesk.HttpClient.L2FS
     /// <summary>
     ///     An HTTP client for the L2FS API.
     /// </summary>
-    public sealed class L2FSClient : ClientBase
+    public sealed class L2FSClient : ClientBase, IL2FSClient
     {
         /// <summary>
         /// Sent on rename calls so the server returns the updated item, which those methods
@@ -35,6 +35,8 @@ namespace Autodesk.HttpClient.L2FS
         public const string ClientName = "L2FS";
         private readonly L2FSThreeLeggedServiceConfiguration options;
         public static string AnalyticsId { get; } = ClientName;
+
+        string IL2FSClient.AnalyticsId => AnalyticsId;
 
         public L2FSClient(IHttpClientFactory factory, IOptions<L2FSThreeLeggedServiceConfiguration> options, IHttpClientL2FSFactory l2FSFactory, ILogger logger)
             : base(options.Value, logger, ClientName)

@@ -7,5 +7,7 @@ namespace Autodesk.HttpClient.L2FS
     /// </summary>
     public sealed class L2FSThreeLeggedServiceConfiguration : ThreeLeggedServiceConfiguration
     {
+        /// <summary>True when the client calls as a service account (server to server) rather than as the signed-in user.</summary>
+        public bool AdminAccount { get; set; }
     }
 }

@@ -28,6 +28,7 @@ namespace Autodesk.HttpClient.L2FS
                 .AddCommonThreeLeggedRetryHandling(tokenRefresher);
 
             serviceCollection.AddSingleton<L2FSClient>();
+            serviceCollection.AddSingleton<IL2FSClient>(sp => sp.GetRequiredService<L2FSClient>());
             serviceCollection.AddSingleton<IHttpClientL2FSFactory, HttpClientL2FSFactory>();
         }
 

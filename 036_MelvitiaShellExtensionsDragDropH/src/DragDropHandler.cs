@@ -79,7 +79,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
         {
             // No help text or verb string is supplied; success is returned for every request and
             // pszName is left untouched.
-            return HRESULT.NOERROR;
+            return HRESULT.S_OK;
         }
 
         public HRESULT HandleMenuMsg(uint uMsg, [In] IntPtr wParam, [In] IntPtr lParam)
@@ -95,7 +95,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
         {
             result = IntPtr.Zero;
 
-            return HRESULT.NOERROR;
+            return HRESULT.S_OK;
         }
 
 

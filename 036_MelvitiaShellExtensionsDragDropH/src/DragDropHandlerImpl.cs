@@ -163,7 +163,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
                 }
             }
 
-            return HRESULT.NOERROR;
+            return HRESULT.S_OK;
         }
 
         HRESULT IDragDropHandler.InvokeCommand(in CMINVOKECOMMANDINFOEX pici)
@@ -242,7 +242,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
             // menus stay in it.
             _indexedItems.Clear();
 
-            return IgnoreApiExceptions(() =>
+            return IgnoreApiExceptions<IEnumerable<ToolStripMenuItem>>(() =>
             {
                 IItemId cloudFolderId;
 

@@ -1,3 +1,4 @@
+using Melvitia.RemoteFileSystem.Forma.Utilities;
 using Autodesk.Common.Exceptions;
 using Autodesk.Extensions;
 using Newtonsoft.Json;

@@ -1,3 +1,4 @@
+using Melvitia.RemoteFileSystem.Forma.Integration.DM.V1;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;

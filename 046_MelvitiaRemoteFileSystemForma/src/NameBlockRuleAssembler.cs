@@ -1,3 +1,4 @@
+using Melvitia.RemoteFileSystem.Forma.Integration.DM.V1;
 using System;
 using System.Collections.Generic;
 using System.Linq;

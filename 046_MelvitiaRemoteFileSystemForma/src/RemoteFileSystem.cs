@@ -59,6 +59,7 @@ using Newtonsoft.Json;
 using Melvitia.RemoteFileSystem.Forma.ActivityService;
 using Melvitia.RemoteFileSystem.Forma.Configuration;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
+using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 namespace Melvitia.RemoteFileSystem.Forma
 {
     internal sealed class RemoteFileSystem : IRemoteFileSystem, ILargeListItemSearch
@@ -1451,7 +1452,7 @@ namespace Melvitia.RemoteFileSystem.Forma
             return MetaData.Deserialize(projectFileSystemId.MetaData).DeserializeProjectData();
         }
 
-        public async Task<(string rootFolderId, string metaData)> ResolveSubscriptionMetaDataAsync(
+        public async Task<(string, string)> ResolveSubscriptionMetaDataAsync(
             CommonWorkspaceProjectProvider.CWHubInfo hub,
             CommonWorkspaceProjectProvider.CWProjectInfo project,
             CancellationToken ct)

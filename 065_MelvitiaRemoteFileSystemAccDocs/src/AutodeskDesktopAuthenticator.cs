@@ -1,6 +1,7 @@
 using System;
 using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.Common.Exceptions;
+using Melvitia.RemoteFileSystem.Contracts;
 
 
 namespace Melvitia.RemoteFileSystem.AccDocs

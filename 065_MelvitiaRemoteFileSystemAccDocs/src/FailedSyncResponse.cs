@@ -1,5 +1,6 @@
 using System;
 using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.RemoteFileSystem.Contracts;
 
 namespace Melvitia.RemoteFileSystem.AccDocs
 {

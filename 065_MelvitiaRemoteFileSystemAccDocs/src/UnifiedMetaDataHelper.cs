@@ -1,6 +1,7 @@
 using Melvitia.RemoteFileSystem.Contracts;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
+using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 
 namespace Melvitia.RemoteFileSystem.AccDocs;
 

@@ -14,7 +14,6 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Interfaces;
-using Melvitia.VirtualFileSystem.CloudFileApi.Transfer.CloudFiles.Internal;
 using Melvitia.Automation.Notifications;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.VirtualFileSystem.Contracts;

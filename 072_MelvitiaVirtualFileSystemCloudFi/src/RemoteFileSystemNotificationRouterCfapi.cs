@@ -17,7 +17,6 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.Permissions;
-using Melvitia.VirtualFileSystem.CloudFileApi.Utilities;
 using ShortLongNameConflictDetector = CloudFileApi.Utilities.ShortLongNameConflictDetector;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
 
@@ -306,7 +305,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
       // The item's full path is rebuilt from the parent path and the remote name. This assumes the
       // placeholder was created under exactly that name.
-      var filePath = new FilePath(Path.Combine(parentPath.Value, fileDetails.Name));
+      var filePath = new FilePath(Path.Combine(parentPath.Value, fileDetails.Name.Value));
       await FixLocalStateIfNeeded(fileDetails, parentPath, filePath).ConfigureAwait(false);
 
       return createItemResult;
@@ -325,7 +324,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         // compliance and hydration handling.
         if (keyValuePair.Value.Success && keyValuePair.Key is IRemoteFile file)
         {
-          var filePath = new FilePath(Path.Combine(parentPath.Value, file.Name));
+          var filePath = new FilePath(Path.Combine(parentPath.Value, file.Name.Value));
           await FixLocalStateIfNeeded(file, parentPath, filePath).ConfigureAwait(false);
         }
       }

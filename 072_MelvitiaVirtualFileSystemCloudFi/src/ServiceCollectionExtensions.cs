@@ -8,7 +8,7 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Windows;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.CloudFileApi.Utilities;
+using Melvitia.Common.Utilities.DependencyInjection;
 using Melvitia.VirtualFileSystem.Contracts;
 using Microsoft.Extensions.DependencyInjection;
 

@@ -4,14 +4,13 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
     using Autodesk.Common.IO;
     using Autodesk.Common.Logging;
     using Autodesk.Extensions;
-    using CloudFileApi;
+    using global::CloudFileApi;
     using Melvitia.Common.Contracts.FileSystem.Common;
     using Melvitia.Common.Contracts.Interfaces;
     using Melvitia.Common.Utilities.ExtensionMethods;
     using Melvitia.Common.Windows;
-    using Melvitia.Contracts.FileSystem.Common;
     using Melvitia.VirtualFileSystem.CloudFileApi.Properties;
-    using Melvitia.VirtualFileSystem.CloudFileApi.Utilities;
+    using global::CloudFileApi.Utilities;
     using System;
     using System.Collections.Generic;
     using System.Linq;

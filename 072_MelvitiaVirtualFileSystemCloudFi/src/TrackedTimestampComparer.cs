@@ -2,6 +2,7 @@ using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;
+using CloudFileApi;
 using System;
 
 namespace Melvitia.VirtualFileSystem.CloudFileApi

@@ -27,7 +27,7 @@ using Directory = System.IO.Directory;
 namespace CloudFileApi;
 
 /// <summary>Creates, opens, hydrates and dehydrates cloud file placeholders.</summary>
-public interface IPlaceholderFactory
+public interface IPlaceholderFactory : IReadOnlyPlaceholderFactory
 {
     ICreatePlaceholdersResult CreatePlaceholders(IReadOnlyCollection<IPlaceholderMetadata> placeholders, string parentPath, bool forceInSync = false);
 
@@ -53,11 +53,5 @@ public interface IPlaceholderFactory
 
     void TrySetPlaceholderPinStateToExcluded(string path);
 
-    IEnumerable<string> EnumerateFileSystemEntries(string path);
-
     Task CheckAndHydrateAsync(IPlaceholder placeholder);
-
-    bool ShouldDehydrate(PlaceholderAttributes placeholderAttributes);
-
-    bool ShouldHydrate(PlaceholderAttributes placeholderAttributes);
 }

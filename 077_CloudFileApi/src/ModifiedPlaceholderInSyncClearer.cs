@@ -64,7 +64,7 @@ namespace CloudFileApi
 					placeholder.SetInSync(false);
 				}
 			}
-			catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.InternalError ||
+			catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.Unknown ||
 			                                       ex.Type == CloudFileApiExceptionType.DirectoryNotFound)
 			{
 				_logger.Log(LogType.Debug, null, null, ex, "Could not clear InSync for {Path} - file no longer exists", path);

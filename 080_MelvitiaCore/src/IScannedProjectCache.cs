@@ -33,5 +33,7 @@ namespace Melvitia.Core
         /// <param name="path">The project's folder to check</param>
         /// <returns>True when the project was cached as fully scanned</returns>
         bool HadFullScanForPath(FolderPath path);
+
+        int ClearRecordsUnderPath(FolderPath rootPath);
     }
 }

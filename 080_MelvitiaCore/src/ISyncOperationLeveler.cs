@@ -14,7 +14,7 @@ namespace Melvitia.Core
         /// Call before ComputeOrderedOperations so the relationships affect the order.
         /// </summary>
         void AddFileRelationships(ILocalReferenceGraph references);
-        (IEnumerable<DiffRecord> operations, IReadOnlyGraph<DiffRecord> graph, HashSet<Edge<DiffRecord>> reducedReferences)
+        (IEnumerable<DiffRecord> orderedDifferences, IReadOnlyGraph<DiffRecord> graph, HashSet<Edge<DiffRecord>> removedEdges)
             ComputeOrderedOperations();
     }
 }

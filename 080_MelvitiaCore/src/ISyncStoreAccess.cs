@@ -61,9 +61,9 @@ namespace Melvitia.Core
         /// </summary>
         IReadOnlyDictionary<IRelativePath, IFileSystemObjectInformation> GetFileSystemObjectsInformation(IEnumerable<IRelativePath> paths);
 
-        (IFileSystemObjectInformation shared, IFileSystemObjectInformation local) GetTrackedFileInfosForTimestampComparison(RelativePath relativePath, DateTime diskLastWriteUtc, IFileSystemId expectedId);
+        (IFileSystemObjectInformation Remote, IFileSystemObjectInformation Local) GetTrackedFileInfosForTimestampComparison(RelativePath relativePath, DateTime diskLastWriteUtc, IFileSystemId expectedId);
 
-        (IFileSystemObjectInformation shared, IFileSystemObjectInformation local) GetTrackedFileInfos(RelativePath relativePath, IFileSystemId expectedId);
+        (IFileSystemObjectInformation Remote, IFileSystemObjectInformation Local) GetTrackedFileInfos(RelativePath relativePath, IFileSystemId expectedId);
 
         /// <summary>
         /// Takes an expected id, so a caller can compare the object at the path against the one it

@@ -3,7 +3,6 @@ using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.RemoteFileSystem.Contracts.Extensions;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using System;
 using System.Collections.Generic;

@@ -27,8 +27,8 @@ using Melvitia.Common.Utilities.Exceptions;
 using Newtonsoft.Json;
 
 using IDiffRecord = SyncEngine.Model.IDiffRecord;
-using ISyncFile = SyncEngine.Model.ISyncFile;
-using ISyncFolder = SyncEngine.Model.ISyncFolder;
+using ISyncFile = Melvitia.FileSystem.Common.Contracts.ISyncFile;
+using ISyncFolder = Melvitia.FileSystem.Common.Contracts.ISyncFolder;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 using MediatR;
 using Melvitia.Core.Properties;
@@ -143,7 +143,7 @@ namespace Melvitia.Core
             var bucketResult = TryGetSubscriptionInfo(filePath, out longFilePath);
             // longFilePath is set by the lookup even when no subscription matches.
             if(bucketResult is {} valid)
-                return valid.subscriptionInfoBucket.SyncStoreAccess.GetFileSystemObjectInformation(valid.relativePathBucket);
+                return valid.subscriptionInfo.SyncStoreAccess.GetFileSystemObjectInformation(valid.filePathBucket);
             
             return null;
         }

@@ -109,7 +109,7 @@ namespace Melvitia.Core
             return projectId == subscriptionProjectId;
         }
 
-        private (RelativePath, ISubscriptionInfo) GetSubscriptionInfoAndRelativePath(IRelativePath path)
+        private (RelativePath filePathBucket, ISubscriptionInfo subscriptionInfo) GetSubscriptionInfoAndRelativePath(IRelativePath path)
         {
             var pathInfo = TryGetSubscriptionInfoAndRelativePath(path);
 
@@ -121,13 +121,13 @@ namespace Melvitia.Core
             throw new SubscriptionNotFoundException($"Could not get subscription info for specified path.  The path is not rooted to any subscription: {path}");
         }
 
-        private (RelativePath, ISubscriptionInfo) GetSubscriptionInfoAndRelativePath(FileSystemPath fullPath)
+        private (RelativePath filePathBucket, ISubscriptionInfo subscriptionInfo) GetSubscriptionInfoAndRelativePath(FileSystemPath fullPath)
         {
             var path = GetPathRelativeToRoot(fullPath);
             return GetSubscriptionInfoAndRelativePath(path);
         }
 
-        private (RelativePath, ISubscriptionInfo)? TryGetSubscriptionInfoAndRelativePath(IRelativePath path)
+        private (RelativePath filePathBucket, ISubscriptionInfo subscriptionInfo)? TryGetSubscriptionInfoAndRelativePath(IRelativePath path)
         {
             // The first matching subscription wins; nested subscription roots would resolve to
             // whichever the dictionary enumerates first.
@@ -160,7 +160,7 @@ namespace Melvitia.Core
             return GetSubscriptionInfoAndRelativePath(path).Item2;
         }
 
-        private (RelativePath, ISubscriptionInfo)? TryGetSubscriptionInfo(IFileSystemPath fullPath)
+        private (RelativePath filePathBucket, ISubscriptionInfo subscriptionInfo)? TryGetSubscriptionInfo(IFileSystemPath fullPath)
         {
             var path = TryGetPathRelativeToRoot(fullPath);
             if (path != null)
@@ -170,7 +170,7 @@ namespace Melvitia.Core
             return null;
         }
 
-        private (RelativePath, ISubscriptionInfo)? TryGetSubscriptionInfo(FileSystemPath filePath, out FileSystemPath longFilePath)
+        private (RelativePath filePathBucket, ISubscriptionInfo subscriptionInfo)? TryGetSubscriptionInfo(FileSystemPath filePath, out FileSystemPath longFilePath)
         {
             longFilePath = null;
             // Extended paths are logged and stripped before lookup because subscription roots are
@@ -438,7 +438,7 @@ namespace Melvitia.Core
                 return RecordWorkspaceScanTaskAndExecuteAsync(scanSource, subscriptionInfo, pathsRequiringScanTracker, cancellationToken);
             }
 
-            throw new SyncEngine.Exceptions.WorkspaceScanAlreadyRunningException($"Scan workspace task exists with status of {_workspaceScanTask.Status}");
+            throw new SyncEngine.Exceptions.WorkspaceScanAlreadyRunningException($"Scan workspace task exists with status of {_workspaceScanTask.Status}", null);
         }
 
         private async Task<IWorkspaceScanResult> RecordWorkspaceScanTaskAndExecuteAsync(ScanSource scanSource, ISubscriptionInfo subscriptionInfo, IPathsRequiringScanTracker pathsRequiringScanTracker, CancellationToken cancellationToken)

@@ -14,7 +14,7 @@ _logger.Log(LogType.Info,customLogProps,"Scan results for {path}",workspaceScanR
 {var subscriptionInfo=GetSubscriptionInfoFromFolderPath(projectFolderPath);
 // Only the concrete scan result carries the CompareWorkspaceResult that the repair needs, so any
 // other implementation is rejected before the store is locked.
-if(!(workspaceScanResult is SyncEngine.Scanning.WorkspaceScanResult sceanresult))throw new WorkspaceApplyScanInvalidResultException("The IWorkspaceScanResult provided was not of type WorkspaceScanResult");
+if(!(workspaceScanResult is SyncEngine.Scanning.WorkspaceScanResult sceanresult))throw new WorkspaceApplyScanInvalidResultException("The IWorkspaceScanResult provided was not of type WorkspaceScanResult", null);
 
 // The store lock is held for the whole repair and released before the refresh is triggered, so the
 // refresh jobs start after the lock is freed.

@@ -1130,7 +1130,7 @@ namespace Melvitia.Core
 
         private ISyncTreesResponse CalculateChanges(ISyncStoreReader storeReader)
         {
-            using IPerformanceLogger performanceLogger = _logger.CreatePerformanceLog(
+            using IPerformanceLog performanceLogger = _logger.CreatePerformanceLog(
                 LogType.Info,
                 Tags.Telemetry,
                 ActivityKind.Internal,

@@ -47,13 +47,13 @@ namespace Melvitia.Core
             }
             else if (_syncStoreOperationsFactory.RocksDbFactoryOperations.StoreExists(driveType, storeKey))
             {
-                storeEngine = SyncStoreEngineType.RockDb;
+                storeEngine = SyncStoreEngineType.RocksDB;
             }
             else
             {
                 // When no store exists in either engine, new stores are always created with
                 // RocksDB.
-                storeEngine = SyncStoreEngineType.RockDb;
+                storeEngine = SyncStoreEngineType.RocksDB;
             }
 
             switch (storeEngine)
@@ -62,7 +62,7 @@ namespace Melvitia.Core
                 {
                     return _syncStoreOperationsFactory.LiteDbFactoryOperations.CreateStore(driveType, subscriptionFolderId, storeKey);
                 }
-                case SyncStoreEngineType.RockDb:
+                case SyncStoreEngineType.RocksDB:
                 {
                     return _syncStoreOperationsFactory.RocksDbFactoryOperations.CreateStore(driveType, subscriptionFolderId, storeKey);
                 }

@@ -25,6 +25,7 @@ using SyncEngine.Model.Store;
 using SyncEngine.Scanning;
 using SyncEngine.Utilities;
 using ObjectType = Melvitia.FileSystem.Common.Contracts.ObjectType;
+using Melvitia.Core.Utils;
 
 namespace Melvitia.Core
 {

@@ -69,7 +69,7 @@ namespace Melvitia.Core
                     {
                         var message = $"Cannot apply changes to workspace {scanPath} -- it has been modified.";
                         _logger.Log(LogType.Warning, "Cannot apply changes to workspace {path} -- it has been modified.", scanPath);
-                        throw new WorkspaceScanDatabaseChangedException(message);
+                        throw new WorkspaceScanDatabaseChangedException(message, null);
                     }
 
                     foreach (var excludedPath in compareWorkspaceResult.ExcludedPaths)
@@ -171,7 +171,7 @@ namespace Melvitia.Core
                     {
                         var message = $"Cannot apply database changes for workspace {scanPath} -- it has been modified.";
                         _logger.Log(LogType.Warning, "Cannot apply database changes for workspace {path} -- it has been modified.", scanPath);
-                        throw new WorkspaceScanDatabaseChangedException(message);
+                        throw new WorkspaceScanDatabaseChangedException(message, null);
                     }
 
                     // Only after both hash checks does the local commit advance to the repair

@@ -13,6 +13,7 @@ using SyncEngine.Model;
 using SyncEngine.Model.Store;
 using SyncEngine.Scanning;
 using IFileSystem = Melvitia.Common.Contracts.Interfaces.IFileSystem;
+using System.IO;
 
 namespace Melvitia.Core;
 /// <summary>

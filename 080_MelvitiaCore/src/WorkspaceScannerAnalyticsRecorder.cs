@@ -13,6 +13,7 @@ using Melvitia.FileSystem.Common.Contracts;
 using SyncEngine.Model.Store;
 using SyncEngine.Scanning;
 using static SyncEngine.Model.Store.SyncStoreTree;
+using Melvitia.Core.Utils;
 
 namespace Melvitia.Core
 {

@@ -52,6 +52,16 @@ namespace SyncEngine
         }
 
         /// <summary>
+        /// The root hash of a created tree and the ids of objects that could not be placed in it.
+        /// </summary>
+        public interface ICreateTreeResponse
+        {
+            IObjectHash TreeHash { get; }
+
+            IReadOnlyCollection<SyncObjectId> OrphanedObjectIds { get; }
+        }
+
+        /// <summary>
         /// Adds to a tree creation result the ids of deletes that could not be placed in the
         /// updated tree.
         /// </summary>

@@ -381,7 +381,7 @@ namespace SyncEngine
                     new MetadataDocumentModel(name, converter(value)));
             }
 
-            public (ObjectHash Hash, object Serialized) SerializeObject(ISyncStoreObject record)
+            public (ObjectHash, object) SerializeObject(ISyncStoreObject record)
             {
                 // The hash is the SHA-256 of the normalized JSON. Equal content therefore always
                 // maps to the same key, and a rewrite upserts in place instead of duplicating.

@@ -681,7 +681,7 @@ namespace SyncEngine
                 return _parent.GetSharedCommitHash();
             }
 
-            public (ObjectHash hash, object blobToStore) SerializeObject(ISyncStoreObject record)
+            public (ObjectHash, object) SerializeObject(ISyncStoreObject record)
             {
                 return SyncStoreRocksDb.SerializeObject(record);
             }

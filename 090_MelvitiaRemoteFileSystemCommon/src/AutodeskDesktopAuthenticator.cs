@@ -38,7 +38,7 @@ public sealed class AutodeskDesktopAuthenticator : IDesktopAuthenticator
     public void InvalidateToken()
     {
         // Forces a refresh of the existing token, so the next GetAuthToken returns the new one.
-        this.authenticator.RefreshOAuth2Token(refreshExisting: true);
+        this.authenticator.RefreshOAuth2Token(true);
     }
 
     /// <summary>

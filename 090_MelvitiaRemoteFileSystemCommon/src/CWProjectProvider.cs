@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
+using Autodesk.HttpClient.CommonWorkspace;
 using Autodesk.HttpClient.CommonWorkspace.Requests;
 using Autodesk.HttpClient.CommonWorkspace.Responses.Entities;
 using Autodesk.HttpClient.Common.HttpClientHandlers;

@@ -17,7 +17,7 @@ namespace Melvitia.RemoteFileSystem.Common
         /// </summary>
         public static System.Exception WrapCommonExceptions(string serviceName, HttpRequestMessage requestMessage, System.Exception ex, IExpectedExceptionDisplayFormatter displayFormatter)
         {
-            if (ex is HttpResponseException exception)
+            if (ex is AutodeskHttpResponseException exception)
             {
                 // service response (e.g. !IsSuccessStatusCode, DeserializeResponse())
                 var reqInfo = new HttpRequestInfo(exception.Request?.ToString() ?? "", serviceName, exception.Request);

@@ -42,6 +42,19 @@ namespace Melvitia.RemoteFileSystem.Common
 
         protected IPermissionsSyncPolicy PermissionsSyncPolicy { get; }
 
+        protected SyncClientBase(SubscriptionSyncReason syncReason, FileSystemId syncFolderId, IRemoteFileSystemSubscriber subscriber, ILogger logger,
+            IAuthenticator authenticator, IRemotePermissionsConsumer remotePermissionsConsumer, string permissionsDriveType, IPermissionsSyncPolicy permissionsSyncPolicy)
+        {
+            SyncReason = syncReason;
+            SyncFolderId = syncFolderId;
+            Subscriber = subscriber;
+            Logger = logger;
+            Authenticator = authenticator;
+            RemotePermissionsConsumer = remotePermissionsConsumer;
+            PermissionsDriveType = permissionsDriveType;
+            PermissionsSyncPolicy = permissionsSyncPolicy;
+        }
+
         /// <summary>
         /// When true (default), permissions sync runs as a separate call before file/folder sync.
         /// </summary>
@@ -205,7 +218,7 @@ namespace Melvitia.RemoteFileSystem.Common
             // Nothing is logged when all four collections are empty.
             if (folders.Any() || files.Any() || deletedFolders.Any() || deletedFiles.Any())
             {
-                Logger.Log(LogType.Information, [Tags.ServerCall], 
+                Logger.Log(LogType.Information, Tags.ServerCall, 
                     [new KeyValuePair<string, string>("Duration", syncTimeElapsed.ToString())],
                     "Sync returned {folders} current folders, {files} current files, {deletedFolders} deleted folders, {deletedFiles} deleted files", 
                     folders.Count, files.Count, deletedFolders.Count, deletedFiles.Count);

@@ -38,7 +38,10 @@ namespace Melvitia.RemoteFileSystem.Contracts
             {
                 IsInitial,
                 IsResubscribe,
-                IsOverwrite
+                IsOverwrite,
+                FirstSync,
+                ResetSync,
+                ChangedRemotely
             }
         }
     }

@@ -5,7 +5,7 @@ using System.Collections.Generic;
 using System.ServiceModel.Description;
 using System.Threading.Tasks;
 using Autodesk.Common.Windows.ServiceModel;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 
 // ReSharper disable once RedundantUsingDirective
 

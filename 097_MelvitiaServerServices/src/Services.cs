@@ -9,7 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melvitia.Common.Utilities;
 using Melvitia.Server.Core.Utils;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Server.Services.DesktopConnectorService;
 using Melvitia.Server.Services.DesktopConnectorService.BackwardCompatibility;
 using Melvitia.Server.Services.InformationService.v1;

@@ -8,6 +8,7 @@ using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.Utils.LoggingInterfaces;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.Core.Interfaces;
+using Autodesk.Extensions.OpenTracing;
 
 namespace Melvitia.Server.Core
 {

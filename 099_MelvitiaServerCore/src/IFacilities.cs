@@ -15,6 +15,7 @@ using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using ILogger = Autodesk.Common.Logging.ILogger;
+using Autodesk.Extensions.OpenTracing;
 
 
 namespace Melvitia.Server.Core

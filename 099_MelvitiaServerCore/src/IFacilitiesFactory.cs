@@ -4,6 +4,7 @@ using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
+using Autodesk.Extensions.OpenTracing;
 
 namespace Melvitia.Server.Core
 {

@@ -3,7 +3,7 @@ using Autodesk.Common.Logging;
 using Melvitia.Common.Utilities.Interfaces;
 using Melvitia.Server.Core.Utils.LoggingInterfaces;
 
-namespace Melvitia.Server.Core
+namespace Melvitia.Server.Core.Utils
 {
     /// <summary>
     /// Process-wide access to the core logger; every accessor returns null until Initialize is

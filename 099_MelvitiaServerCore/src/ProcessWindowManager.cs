@@ -11,9 +11,11 @@ using Autodesk.Common.Windows.Win32.NativeHelpers;
 using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Server.Core.Utils;
 
 namespace Melvitia.Server.Core
 {
+    using Windows = Autodesk.Common.Windows.Win32.NativeHelpers.Windows;
 
     /// <summary>
     /// Brings a launched process window to the front, polling in the background when the window

@@ -1,6 +1,7 @@
 using System.Globalization;
 using Autodesk.Common.IO;
 using Directory = Autodesk.Common.IO.Directory;
+using Melvitia.Server.Core.Utils;
 
 namespace Melvitia.Server.Core
 {

@@ -2,6 +2,7 @@ using System;
 using System.Globalization;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Messaging;
+using Melvitia.Server.Core.Utils;
 
 namespace Melvitia.Server.Core
 {

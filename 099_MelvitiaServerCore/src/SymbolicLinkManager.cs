@@ -3,6 +3,8 @@ using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using System.IO;
 using Autodesk.Common.Logging;
+using Melvitia.Server.Core.Utils;
+using Melvitia.Common.Utilities;
 
 namespace Melvitia.Server.Core
 {

@@ -10,8 +10,6 @@ using Autodesk.Common.IO;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
-using Autodesk.DriveDataSourceModel;
-using Autodesk.WipDm.Client.API.Model;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.General;
 using Melvitia.Connector.ADrive.DriveMicroService;
@@ -21,7 +19,8 @@ using Melvitia.Connector.Forge.Common.Connections;
 using Melvitia.Connector.Forge.Common.FileTransfer;
 using Melvitia.Connector.Forge.Common.Properties;
 using Melvitia.Connector.Forge.Common.Settings;
-using Constants = Autodesk.DriveDataSourceModel.Constants;
+using Constants = Melvitia.Connector.ADrive.Constants;
+using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 using Microsoft.Extensions.DependencyInjection;
 
 namespace Melvitia.Connector.ADrive
@@ -86,7 +85,7 @@ namespace Melvitia.Connector.ADrive
             var driveHub = (IDriveHubDetails)hub;
 
             var wipConnection = hubDataSource.GetWipConnection();
-            hubDataSource.SetProjectManager(new DriveMicroServiceProjectNameManager(wipConnection, driveHub.RootFolderUrn, isNamingConvention3Enabled: false));
+            hubDataSource.SetProjectManager(new DriveMicroServiceProjectNameManager(wipConnection, driveHub.RootFolderUrn, folderShareInServerPath: false));
             return hubDataSource;
         }
 
@@ -237,7 +236,7 @@ namespace Melvitia.Connector.ADrive
             }
 
             // BadData, not an exception, so the caller can offer the data to other connectors.
-            return new GetItemFromDataResponse(GetItemFromDataResponse.DataFormatStatus.BadData); // Caller should try other connectors...
+            return new GetItemFromDataResponse(GetItemFromDataResponse.DataFormatStatus.Incompatible); // Caller should try other connectors...
         }
         
         private IEnumerable<IHubDataSource> GetSharedHubDataSources()

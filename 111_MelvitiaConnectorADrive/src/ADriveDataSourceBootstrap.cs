@@ -40,7 +40,7 @@ namespace Melvitia.Connector.ADrive
             {
                 ConnectorPermanentId = "{A8F72A66-BCBE-4257-8472-2CBC84541828}",
                 IconName = "ADrive.ico",
-                HubEditionFilter = HubEditions.Loft,
+                HubEditionFilter = HubEditions.Drive,
                 HubFilter = HubFilter,
                 DefaultRequestIdPrefix = "CDX_DS-DRV_ID-",
                 AboutLink = Constants.AboutLink,

@@ -29,8 +29,8 @@ namespace Melvitia.Connector.ADrive
             // The logo is given as a file name, not as an embedded resource like the one the
             // online factory uses.
             var connectorConfiguration = new ForgeOfflineConnectorConfiguration(
-                forgeLogoResourceLocation: @"ADrive.ico",
-                forgeProductLink: Constants.AboutLink);
+                iconName: @"ADrive.ico",
+                aboutLink: Constants.AboutLink);
 
             Implementation = new ADriveOfflineDataSource(connectorConfiguration);
         }
@@ -170,7 +170,7 @@ namespace Melvitia.Connector.ADrive
 
             // Since we don't have a method in the data source to get an IP file given a project name (as in this example) or project GUID, we will have to do that by findings all files.
             // Instead we can build this file's absolute path from scratch according to our knowledge of the provider's workspace layout.
-            return General.InventorProjectFile.GetOrCreateInventorProjectFile(null, name, workspaceLocation, projectName);
+            return Melvitia.Common.Utilities.General.InventorProjectFile.GetOrCreateInventorProjectFile(null, name, workspaceLocation, projectName);
         }
 
         /// <summary>

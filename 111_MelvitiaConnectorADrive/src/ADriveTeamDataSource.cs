@@ -28,18 +28,18 @@ namespace Melvitia.Connector.ADrive
 
             DriveDataSourceFactory factory = new ADriveDataSourceFactory(
                 new ForgeConnectorFactoryConfiguration(
-                    factoryName: "Drive",
-                    urlPrefix: "ADrive",
-                    connectorId: "Autodesk.DataSourceType.Drive",
-                    connectorTypeDisplayName: Melvitia.Connector.ADrive.Constants.ProviderId,
-                    offlineConnectorTypeDisplayName: Melvitia.Connector.ADrive.Constants.OfflineProviderId,
-                    serviceName: "ADriveServiceCalls",
-                    iconReference: Resources.ADrive.ToByteArray(),
-                    byteStreamPrefix: "CDX_DS-DRV_ID-",
-                    serverIdPrefix: "DRV",
-                    edition: HubEditions.Team,
+                    driveName: "Drive",
+                    rootFolderName: "ADrive",
+                    dataSourceType: "Autodesk.DataSourceType.Drive",
+                    providerId: Melvitia.Connector.ADrive.Constants.ProviderId,
+                    offlineProviderId: Melvitia.Connector.ADrive.Constants.OfflineProviderId,
+                    loggingCategory: "ADriveServiceCalls",
+                    icon: Resources.ADrive.ToByteArray(),
+                    defaultRequestIdPrefix: "CDX_DS-DRV_ID-",
+                    requestIdName: "DRV",
+                    hubEditionFilter: HubEditions.Team,
                     hubFilter: ADriveDataSourceBootstrap.HubFilter,
-                    ssoSettings: Melvitia.Connector.ADrive.SingleSignOn.SingleSignOn.GetInitializationSettings
+                    singleSignOnSettingsRetriever: Melvitia.Connector.ADrive.SingleSignOn.SingleSignOn.GetInitializationSettings
                                     ));
 
             // The host reads the factory from Implementation, so the constructor must finish by

@@ -34,20 +34,19 @@ namespace Melvitia.Connector.ADrive
             // The circuit breaker opens for 15 s when 60% of at least 16 calls fail within a 13 s
             // window.
             var options = new DriveMicroServiceOptions(
-                (_) => System.Threading.Tasks.Task.FromResult(sso.GetOAuth2Token()),
+                (_) => System.Threading.Tasks.Task.FromResult(sso.GetOAuth2Token(false)),
                 () => sso.RefreshOAuth2Token(true),
                 new Uri(forgeSettings.DriveMicroserviceUri),
                 new CircuitBreakerConfig
                 {
                     DurationOfBreak = TimeSpan.FromSeconds(15.0),
                     FailureThreshold = 0.6,
-                    MinimumThroughput = 16L,
+                    MinimumThroughput = 16,
                     Name = "IDriveMicroService-CircuitBreaker",
                     SamplingWindow = TimeSpan.FromSeconds(13.0)
                 },
                 ConfigurePipeline,
-                3,
-                injectCacheControls: true
+                3
             );
 
             Melvitia.Connector.ADrive.DriveMicroService.ServiceCollectionExtensions.AddDriveMicroServiceThreeLegged(services, options);

@@ -26,7 +26,6 @@ using Melvitia.Connector.ADrive.Properties;
 using Melvitia.Connector.Forge.Common;
 using Melvitia.Connector.Forge.Common.FileTransfer;
 using Melvitia.Connector.Forge.Common.Settings;
-using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Exceptions;
 namespace Melvitia.Connector.ADrive
 {
     /// <summary>
@@ -325,7 +324,7 @@ namespace Melvitia.Connector.ADrive
             shareFolderDataSource.Initialize(new Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext(), driveHubDetails.RootFolderUrn, _serverSettings.Value, userInfo.FirstName + userInfo.LastName + shareName);
 
             var wipConn = shareFolderDataSource.GetWipConnection();
-            shareFolderDataSource.SetProjectManager(new DriveMicroServiceProjectNameManager(wipConn, shareFolderUrnStr, showAccountLabelForItemsWithoutProject: true));
+            shareFolderDataSource.SetProjectManager(new DriveMicroServiceProjectNameManager(wipConn, shareFolderUrnStr, folderShareInServerPath: true));
             return shareFolderDataSource;
         }
 

@@ -14,7 +14,7 @@ namespace Melvitia.Connector.Forge.Common
     {
         private static Lazy<CoreFeatureFlagConfiguration> _lazy = new Lazy<CoreFeatureFlagConfiguration>(() => new CoreFeatureFlagConfiguration());
 
-        public IFeatureFlags Flags { get; private set; } = new FeatureFlags();
+        public IFeatureFlags Flags { get; private set; } = FeatureFlagUtils.Deserialize(null);
 
         private CoreFeatureFlagConfiguration()
         {

@@ -24,13 +24,11 @@ using Melvitia.Connector.Forge.Common.FileTransfer;
 using Melvitia.Connector.Forge.Common.Properties;
 using Melvitia.Connector.Forge.Common.Settings;
 using Melvitia.Connector.Forge.Common.Throttling;
-using Melvitia.Connector.Forge.Common.Utilities.Diagnostics;
 using Melvitia.Connector.Forge.Common.Utilities.IO;
 using Melvitia.Connector.Forge.Common.Utils;
 using Autodesk.Common.IO;
 using Item = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Item;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
-using Autodesk.DesktopConnector.DataSources.API.CoreServices.Categories;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Urn = Autodesk.Extensions.Urn;
 using File = System.IO.File;
@@ -505,14 +503,14 @@ namespace Melvitia.Connector.Forge.Common
 
 					// Commands are sorted by the UI components, HTML generator and CDPHost (common cloud) ignores ordering,
 					// Environment command has empty ID to facilitate sorting.
-					extendedCmds.Add(new Command(Guid.Empty.ToString("D", CultureInfo.InvariantCulture), Commands.EnvironmentEqualsPrefix_ViewableName + _serverSettings.FusionDriveEnvironment, null, true, false, false, false, false));
+					extendedCmds.Add(new Command(Guid.Empty.ToString("D", CultureInfo.InvariantCulture), Commands.EnvironmentEqualsPrefix_ViewableName + _serverSettings.FusionDriveEnvironment, null, true, false, false, false, false, CommandType.ModalWithUserInterface, null));
 				}
 
 				// extendedCmds is non-null here because showEnvSwitcher being true already created
 				// the list above.
 				if (showEnvSwitcher && GetSwitchEnvironmentExe(out var _))
 				{
-					extendedCmds.Add(new Command(Commands.SwitchEnvironment_Id, Commands.SwitchEnvironment_ViewableName, null, false, true, false, false, false, CommandType.Standard));
+					extendedCmds.Add(new Command(Commands.SwitchEnvironment_Id, Commands.SwitchEnvironment_ViewableName, null, false, true, false, false, false, CommandType.ModalWithUserInterface, null));
 				}
 			}
 
@@ -537,7 +535,7 @@ namespace Melvitia.Connector.Forge.Common
 			{
 				if (!GetSwitchEnvironmentExe(out var switchEnvExe))
 				{
-					return new CommandResult(CommandResult.CommandStatus.UnableToExecute);
+					return new CommandResult(CommandResult.CommandStatus.Failure);
 				}
 
 				var switchEnvExeHome = Autodesk.Common.IO.Directory.AssemblyDirectory;
@@ -555,7 +553,7 @@ namespace Melvitia.Connector.Forge.Common
 				}
 				catch
 				{
-					return new CommandResult(CommandResult.CommandStatus.UnableToExecute);
+					return new CommandResult(CommandResult.CommandStatus.Failure);
 				}
 
 				return new CommandResult(CommandResult.CommandStatus.Success);
@@ -668,7 +666,7 @@ namespace Melvitia.Connector.Forge.Common
 			{
 				var exMsg = string.Format(CultureInfo.CurrentCulture, Resources.ErrorGetOrCreateFolderAtHubOrRootLevel, pStr);
 
-				var ex = new CommonExpectedException(CommonExpectedException.Reason.ExpectedFailure, exMsg)
+				var ex = new CommonExpectedException(CommonExpectedException.Reason.Unknown, exMsg, null)
 				{
 					AllowAutoRetry = false,
 					AnalyticsMessage = "Cannot create a folder at the root or hub level"
@@ -860,7 +858,7 @@ namespace Melvitia.Connector.Forge.Common
 				var folderName = String.IsNullOrEmpty(parentFolder.RelativePath.Value) ? this.Root.Name : parentFolder.RelativePath.Value;
 				var exMsg = string.Format(CultureInfo.CurrentCulture, Resources.ErrorUploadToFolder, folderName);
 
-				var ex = new CommonExpectedException(CommonExpectedException.Reason.ExpectedFailure, exMsg)
+				var ex = new CommonExpectedException(CommonExpectedException.Reason.Unknown, exMsg, null)
 				{
 					AllowAutoRetry = false,
 					AnalyticsMessage = "Cannot upload to root or special folder"
@@ -874,7 +872,7 @@ namespace Melvitia.Connector.Forge.Common
 			{
 				var maxSizeFormatted = string.Format(new FileSizeFormatProvider(), "{0}", _throttlingManager.MaxFileSize);
 				var exMsg = string.Format(CultureInfo.CurrentUICulture, Resources.MaxFileSizeErrorMessage, maxSizeFormatted);
-				var ex = new CommonExpectedException(CommonExpectedException.Reason.ExpectedFailure, exMsg)
+				var ex = new CommonExpectedException(CommonExpectedException.Reason.Unknown, exMsg, null)
 				{
 					AllowAutoRetry = false
 				};
@@ -1245,7 +1243,7 @@ namespace Melvitia.Connector.Forge.Common
 				}
 			}
 
-			return new GetItemFromDataResponse(GetItemFromDataResponse.DataFormatStatus.UnrecognizedDataFormat);
+			return new GetItemFromDataResponse(GetItemFromDataResponse.DataFormatStatus.NotSupported);
 		}
 
 		protected bool GetItemFromDataForHubDataSource(ExecutionContext executionContext, IHubDataSource hubDataSource, string data, out GetItemFromDataResponse getItemFromDataResponse)
@@ -1256,7 +1254,7 @@ namespace Melvitia.Connector.Forge.Common
 			var item = response.Item;
 
 			// Only a successful format with an item counts as a match.
-			if (response.DataFormat != GetItemFromDataResponse.DataFormatStatus.Succeeded || item == null)
+			if (response.DataFormat != GetItemFromDataResponse.DataFormatStatus.Supported || item == null)
 			{
 				return false;
 			}
@@ -1290,13 +1288,13 @@ namespace Melvitia.Connector.Forge.Common
 
 			if (IsItemRoot(item) || IsSpecialFolder(item))
 			{
-				return new TranslationResponse { Status = TranslationResponse.TranslationStatus.Unavailable };
+				return new TranslationResponse { Status = TranslationResponse.TranslationStatus.NotSupported };
 			}
 
 			var hubItem = ConvertOrganizedItemToHubItem(item, ShutdownCancellationToken);
 			if (hubItem == null)
 			{
-				return new TranslationResponse { Status = TranslationResponse.TranslationStatus.Unavailable };
+				return new TranslationResponse { Status = TranslationResponse.TranslationStatus.NotSupported };
 			}
 
 			return hubItem.HubDatasource.TranslateItem(executionContext, item, translationType, outputPath, customParameters);
@@ -1316,14 +1314,14 @@ namespace Melvitia.Connector.Forge.Common
 		{
 			Autodesk.Extensions.Check.IsNotNull(item, nameof(item));
 
-			return new LockResponse(item.Id, LockResult.NotSupported, Resources.LockingNotSupported);
+			return new LockResponse(item.Id, LockResult.LockNotSupported, Resources.LockingNotSupported);
 		}
 
 		public override LockStatusResponse GetLockStatus(ExecutionContext executionContext, IEnumerable<Item> items)
 		{
 			Autodesk.Extensions.Check.IsNotNull(items, nameof(items));
 
-			return new LockStatusResponse(items.Select(i => new LockStatus(i.Id, LockState.Unlocked, string.Empty, DateTime.MinValue, FeatureAvailability.NotAvailable, FeatureAvailability.NotAvailable)));
+			return new LockStatusResponse(items.Select(i => new LockStatus(i.Id, LockState.NotLocked, string.Empty, DateTime.MinValue, FeatureAvailability.Hidden, FeatureAvailability.Hidden)));
 		}
 
 		#endregion DriveDataSource Overrides

@@ -11,6 +11,7 @@ using System.Linq;
 using Autodesk.DM.Wip.Operations;
 using Logger = Autodesk.DM.Wip.Logger;
 using Directory = Autodesk.Common.IO.Directory;
+using DataType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.DataType;
 
 namespace Melvitia.Connector.Forge.Common
 {
@@ -206,7 +207,7 @@ namespace Melvitia.Connector.Forge.Common
 
 		protected static PropertyDefinition CreateVersionProperty()
 		{
-			return new PropertyDefinition("DesktopConnector.Core.VersionNumber", DataType.LargeInteger);
+			return new PropertyDefinition("DesktopConnector.Core.VersionNumber", DataType.Long);
 		}
 
 		protected static PropertyDefinition CreateCreatedByProperty()
@@ -217,12 +218,12 @@ namespace Melvitia.Connector.Forge.Common
 		protected static PropertyDefinition CreateFileSizeProperty()
 		{
 			// Size is kept as a large integer and shown as a string through the "{0:FS}" format.
-			return new PropertyDefinition("System.Size", "{0:FS}", DataType.LargeInteger, DataType.String, Enumerable.Empty<string>());
+			return new PropertyDefinition("System.Size", "{0:FS}", DataType.Long, DataType.String, Enumerable.Empty<string>());
 		}
 
 		protected static PropertyDefinition CreateLastModifiedDateProperty()
 		{
-			return new PropertyDefinition("System.DateModified", DataType.Date);
+			return new PropertyDefinition("System.DateModified", DataType.DateTime);
 		}
 
 		protected static PropertyDefinition CreateLocalStateIdProperty()

@@ -4,7 +4,6 @@ using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Offline;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Autodesk.Extensions;
-using CommonPlatform.Contracts.Interfaces;
 using Melvitia.Connector.Forge.Common.Commands;
 using Melvitia.Connector.Forge.Common.Settings;
 using System;
@@ -250,7 +249,7 @@ public abstract class ForgeOfflineDataSource : OfflineDataSource
 
         // we don't really upload anything, we just say the file is synchronized
         return
-            new UploadResponse(null, UploadResponse.UploadedItemStatus.Synchronized,
+            new UploadResponse(null, UploadResponse.UploadedItemStatus.NoChange,
                 new Dictionary<string, string>());
     }
 

@@ -33,6 +33,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
+using DriveDataSource = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 
 namespace Melvitia.Connector.Forge.Common
 {
@@ -584,8 +585,8 @@ namespace Melvitia.Connector.Forge.Common
                     Resources.ErrorGetOrCreateFolderAtHubOrRootLevel,
                     pathStr);
                 CommonExpectedException exception = new CommonExpectedException(
-                    CommonExpectedException.Reason.GeneralDataSource,
-                    message);
+                    CommonExpectedException.Reason.Unknown,
+                    message, null);
                 exception.AllowAutoRetry = false;
                 exception.AnalyticsMessage = "Cannot create a folder at the root or hub level";
                 throw exception;
@@ -870,11 +871,11 @@ namespace Melvitia.Connector.Forge.Common
                 if (context.SelectedItems?.Count() != 1)
 #pragma warning restore SA1011
                 {
-                    return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.OK);
+                    return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Success);
                 }
 
                 FusionLauncher.LaunchFusion(executionContext, this, wipConn, CoreServices.SingleSignOnService, context.SelectedItems.First(), ShutdownCancellationToken);
-                return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.OK);
+                return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Success);
             }
 
             // Keep using this as `DriveDataSource.CommandContext` until we can switch them safely
@@ -1040,7 +1041,7 @@ namespace Melvitia.Connector.Forge.Common
 
             // The moved originals are returned as removed items, and the newly built items are
             // returned as the new items.
-            return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.OK, items, null, itemsToMove, true);
+            return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Success, items, null, itemsToMove, true);
         }
 
         public DriveDataSource.CommandResult Rename(ExecutionContext executionContext, DriveDataSource.Item itemToRename, string newName)
@@ -1111,7 +1112,7 @@ namespace Melvitia.Connector.Forge.Common
                 {
                     // Name already exists error detected. Use a more user friendly message.
                     throw new CommonExpectedException(
-                        CommonExpectedException.Reason.IncorrectFormattingOrSize,
+                        CommonExpectedException.Reason.Unknown,
                         Resources.FileOrFolderAlreadyExists,
                         ex);
                 }
@@ -1151,11 +1152,11 @@ namespace Melvitia.Connector.Forge.Common
                 // newName.
                 string fullPath = resp.Folder != null ? folderPath : Path.Combine(folderPath, newName);
                 var item = ItemFactory.CreateItem(new EntityVariant(resp), fullPath, _canDeleteFolders);
-                return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.OK, null, new[] { item }, null, false);
+                return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Success, null, new[] { item }, null, false);
             }
 
             // we are unsuccessful in getting the information about the versiondFile or the folder, otherwise we would have volunteered it
-            return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Error);
+            return new DriveDataSource.CommandResult(DriveDataSource.CommandResult.CommandStatus.Failure);
         }
 
         internal DriveDataSource.Item[] DeleteInternal(ExecutionContext executionContext, DriveDataSource.Item[] itemsToDelete, CancellationToken cancellationToken)

@@ -5,6 +5,7 @@ namespace Melvitia.Connector.Forge.Common
     using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 
     using System.Threading;
+    using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 
     using Melvitia.Connector.Forge.Common.FileTransfer;
     using Melvitia.Connector.Forge.Common.Settings;

@@ -10,6 +10,8 @@ using Autodesk.DesktopConnector.DataSources.API;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
+using DriveDataSource = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
+using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 using Melvitia.Common.Contracts;
 using Melvitia.Connector.Forge.Common.Paths;
 using Melvitia.Derivative;

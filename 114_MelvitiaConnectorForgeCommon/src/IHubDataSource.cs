@@ -69,7 +69,6 @@ namespace Melvitia.Connector.Forge.Common
         /// </summary>
         Item NewFolder(ExecutionContext context, Item parentFolder, string desiredPrefix, IEnumerable<RelativePath> existingItemsWithPrefix);
         CommandResult Rename(ExecutionContext executionContext, Item itemToRename, string newName);
-        void SignIn(ExecutionContext executionContext);
         TranslationResponse TranslateItem(ExecutionContext executionContext, Item item, string translationType, string outputPath, StringProperty[] customParameters);
         /// <summary>
         /// Circular references are passed apart from the children so the upload can link back to

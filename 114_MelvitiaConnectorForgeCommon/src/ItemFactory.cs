@@ -1,28 +1,26 @@
 using Autodesk.A360.Client.Entities;
 using Autodesk.Common.IO;
 using Autodesk.Common.Windows.Utils;
-using Autodesk.A360.Contracts;
 using Autodesk.Extensions.Collections;
 using Autodesk.Extensions.Comparison;
 using Autodesk.WipDm.Client.Entities;
-using Melvitia.A360;
 using Melvitia.Common.Utils;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
-using Melvitia.Connector.Forge.Common.Contract;
 using Melvitia.Connector.Forge.Common.Connections;
 using Melvitia.Connector.Forge.Common.Exceptions;
 using Melvitia.Connector.Forge.Common.Paths;
 using Melvitia.Connector.Forge.Common.Properties;
-using Melvitia.Extensions.Common.Async;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Reflection;
 using System.Threading;
-using file = Autodesk.Common.IO.File;
+using @file = Autodesk.Common.IO.File;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
+using Folder = Autodesk.WipDm.Client.Entities.Folder;
+using PropertyValue = Autodesk.WipDm.Client.Entities.PropertyValue;
 
 // Ensure internal Forge code cannot create DesktopConnector (CoreDesktopConnector) items.
 // We should only create DataSourceApi items here for consistency and understandability of our code.
@@ -298,7 +296,7 @@ namespace Melvitia.Connector.Forge.Common
                                 displayNameAndRelativePath.DisplayName,
                                 new RelativePath(displayNameAndRelativePath.RelativePath),
                                 modifiedTime,
-                                version.CreateTime.GetValueOrDefault().DateTime)
+                                version.CreateTime.GetValueOrDefault().DateTime, false)
             {
                 IsDownloadable = isDownloadable,
                 IconFile = icon,

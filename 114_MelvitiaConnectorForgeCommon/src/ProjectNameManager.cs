@@ -12,6 +12,9 @@ using Autodesk.WipDm.Client.Entities;
 using Melvitia.Connector.Forge.Common.Connections;
 using Melvitia.Connector.Forge.Common.Connections.A360;
 using Melvitia.Connector.Forge.Common.Paths;
+using Folder = Autodesk.WipDm.Client.Entities.Folder;
+using Item = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Item;
+using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 
 namespace Melvitia.Connector.Forge.Common;
 

@@ -15,6 +15,7 @@ using Melvitia.Derivative;
 using Newtonsoft.Json.Linq;
 using Autodesk.Derivatives.Client.Entities.DesignDescription;
 using Directory = System.IO.Directory;
+using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 
 namespace Melvitia.Connector.Forge.Common
 {
@@ -99,7 +100,7 @@ namespace Melvitia.Connector.Forge.Common
                     return new TranslationResponse()
                     {
                         LocalPath = null,
-                        Status = TranslationResponse.TranslationStatus.InvalidParameter
+                        Status = TranslationResponse.TranslationStatus.Failed
                     };
                 }
 
@@ -170,7 +171,7 @@ namespace Melvitia.Connector.Forge.Common
                 return new TranslationResponse()
                 {
                     LocalPath = null,
-                    Status = TranslationResponse.TranslationStatus.DownloadFailure
+                    Status = TranslationResponse.TranslationStatus.Failed
                 };
             }
         }

@@ -21,6 +21,7 @@ using Autodesk.WipDm.Client.Entities;
 using static Autodesk.DesktopConnector.DataSources.API.CoreServices.Logging;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using PropertyValue = Autodesk.WipDm.Client.Entities.PropertyValue;
 
 namespace Melvitia.Connector.Forge.Common
 {
@@ -93,7 +94,7 @@ namespace Melvitia.Connector.Forge.Common
 				&& !_providerSettings.AllowUploadUnderRoot
 				&& !_allowRootFile)
 			{
-				var ex = new CommonExpectedException(CommonExpectedException.Reason.GeneralError, Resources.UploadUnderRootErrorMsg)
+				var ex = new CommonExpectedException(CommonExpectedException.Reason.Unknown, Resources.UploadUnderRootErrorMsg, null)
 				{
 					AllowAutoRetry = false
 				};
@@ -103,7 +104,7 @@ namespace Melvitia.Connector.Forge.Common
 			string fileExtension = Path.GetExtension(filePath);
 			if (_blockUploadFileExtensions.Contains(fileExtension))
 			{
-				var ex = new CommonExpectedException(CommonExpectedException.Reason.GeneralError, Resources.BlockUploadFileExtensions + fileName)
+				var ex = new CommonExpectedException(CommonExpectedException.Reason.Unknown, Resources.BlockUploadFileExtensions + fileName, null)
 				{
 					AllowAutoRetry = false
 				};
@@ -113,8 +114,8 @@ namespace Melvitia.Connector.Forge.Common
 			ItemAndEntityVariant[] items = null;
 			// The store is only queried when the cache is unsure or has no entry. Otherwise items
 			// stays null and the file is uploaded as a new item.
-			if (itemExistence.Existence == ExistingItemInformation.ItemExistence.MightExistFromCache
-				|| itemExistence.Existence == ExistingItemInformation.ItemExistence.DoesNotExistInCache)
+			if (itemExistence.Existence == ExistingItemInformation.ItemExistence.DoNotKnowIfItemExists
+				|| itemExistence.Existence == ExistingItemInformation.ItemExistence.DoesNotExist)
 			{
 				string itemPath = Path.Combine(container.RelativePath, fileName);
 				var itemPaths = new[] { new RelativePath(itemPath) };
@@ -170,7 +171,7 @@ namespace Melvitia.Connector.Forge.Common
 						// there are at most two retries; a third clash is rethrown.
 						if (retryCount <= 1 && wipEx.WipDmError != null && wipEx.WipDmError.ErrorCode == "CONTAINER_CHILD_NAME_EXISTS")
 						{
-							itemExistence.Existence = ExistingItemInformation.ItemExistence.MightExistFromCache;
+							itemExistence.Existence = ExistingItemInformation.ItemExistence.DoNotKnowIfItemExists;
 							response = Upload(container, filePath, itemExistence, children, circularReferencesToUploadedItem, properties, cancellationToken, canDeleteFolders, retryCount + 1);
 						}
 						else
@@ -440,7 +441,7 @@ namespace Melvitia.Connector.Forge.Common
 			var metadata = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase);
 			metadata["LineageUrn"] = newLineageVersion.Lineage.Urn.ToString();
 
-			return new UploadResponse(item, existingVersion == null ? UploadResponse.UploadedItemStatus.New : UploadResponse.UploadedItemStatus.Modified, metadata);
+			return new UploadResponse(item, existingVersion == null ? UploadResponse.UploadedItemStatus.Created : UploadResponse.UploadedItemStatus.Updated, metadata);
 		}
 
 		private string CreateWipFileNameAndUploadToOss(string fileName, string filePath, CancellationToken cancellationToken)

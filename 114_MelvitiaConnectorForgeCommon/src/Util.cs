@@ -8,6 +8,7 @@ using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Item = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Item;
 using Reference = Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource.Reference;
 using Folder = Autodesk.WipDm.Client.Entities.Folder;
+using PropertyValue = Autodesk.WipDm.Client.Entities.PropertyValue;
 using Autodesk.Extensions;
 using Autodesk.WipDm.Client.Entities;
 using Melvitia.Connector.Forge.Common.Settings;

@@ -5,6 +5,7 @@ namespace Melvitia.Connector.Forge.Common
     using System.IO;
     using System.Net;
     using System.Threading;
+    using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
     using Autodesk.Common.Logging;
     using Autodesk.DesktopConnector.DataSources.API;
     using Autodesk.DesktopConnector.DataSources.API.CoreServices;
@@ -16,7 +17,7 @@ namespace Melvitia.Connector.Forge.Common
     using Melvitia.Connector.Forge.Common.Connections;
     using Melvitia.Connector.Forge.Common.Exceptions;
     using Melvitia.Connector.Forge.Common.FileTransfer;
-    using Melvitia.Connector.Forge.Common.OSS.OssFunctions;
+    using static Melvitia.Connector.Forge.Common.OSS.OssFunctions;
     using Melvitia.Connector.Forge.Common.Paths;
     using Melvitia.Connector.Forge.Common.Settings;
 

@@ -3,7 +3,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
     /// <summary>
     /// Setters may be called in any order before Build.
     /// </summary>
-    public interface IRequestIdBuilder
+    public interface IRequestIdBuilder : Melvitia.RemoteFileSystem.Common.IRequestIdBuilder
     {
         void SetConnectorName(string value);
 

@@ -47,11 +47,11 @@ namespace Melvitia.RemoteFileSystem.L2FS
                 new FileSystemName(folderName),
                 changeTimestamp,
                 changeTimestamp,
-                isHidden: false,
+                hidden: false,
                 RemoteFileCapabilities.CanDownload | RemoteFileCapabilities.CanReplace | RemoteFileCapabilities.CanRename,
-                customProperties: (IEnumerable<KeyValuePair<string, IFileSystemPropertyValue>>)null,
+                properties: (IEnumerable<KeyValuePair<string, IFileSystemPropertyValue>>)null,
                 namingStandard: (IFolderNamingStandard)null,
-                itemIconInformation: new ItemIconInformation(folderIcon));
+                folderIcon: new ItemIconInformation(folderIcon));
         }
     }
 }

@@ -5,7 +5,6 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.FileSystem.Common.Contracts.Currency;
 using Melvitia.RemoteFileSystem.Common;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.RemoteFileSystem.Contracts.Exceptions;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations;
 using System;
@@ -17,6 +16,7 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
+using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 
 namespace Melvitia.RemoteFileSystem.L2FS
 {
@@ -418,7 +418,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
 
         // The root folder id is resolved before the metadata is built because the metadata embeds
         // it. The method returns that same id next to the metadata, so the two always agree.
-        public async Task<(string RootFolderId, string MetaData)> ResolveSubscriptionMetaDataAsync(CommonWorkspaceProjectProvider.CWHubInfo hub, CommonWorkspaceProjectProvider.CWProjectInfo project, CancellationToken ct)
+        public async Task<(string, string)> ResolveSubscriptionMetaDataAsync(CommonWorkspaceProjectProvider.CWHubInfo hub, CommonWorkspaceProjectProvider.CWProjectInfo project, CancellationToken ct)
         {
             logger.Log(LogType.Info,
                 "ResolveSubscriptionMetaDataAsync: projectId={ProjectId}, driveType={DriveType}",

@@ -81,7 +81,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
             // check.
             return storage != null &&
                    !string.IsNullOrEmpty(storage.Id) &&
-                   storage.StorageType != StorageSystem.Oss;
+                   storage.StorageType != StorageSystem.OSS;
         }
 
         public static L2FSContext ToContext(this IProjectInfo projectInfo) => new L2FSContext(

@@ -2,6 +2,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
 {
     using Autodesk.HttpClient.CommonWorkspace;
     using Autodesk.HttpClient.L2FS;
+    using Melvitia.Common.Utilities.DependencyInjection;
     using Melvitia.Common.Utilities.ExtensionMethods;
     using Melvitia.FileSystem.Common.Contracts;
     using Melvitia.RemoteFileSystem.Common;

@@ -87,4 +87,5 @@ public enum AnalyticsCustomMetrics
     Custom_Metric_11_Count,
     Custom_Metric_10_Count,
     Custom_Metric_7_Count,
+    SizeInGB,
 }

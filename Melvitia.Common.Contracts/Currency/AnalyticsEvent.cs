@@ -5,6 +5,11 @@ namespace Melvitia.Common.Contracts.Currency;
 /// <summary>One analytics event: category, action and label, with the custom dimensions and metrics set on it.</summary>
 public class AnalyticsEvent
 {
+    public AnalyticsEvent(string category, string action)
+        : this(category, action, null)
+    {
+    }
+
     public AnalyticsEvent(string category, string action, string? label)
     {
         Category = category;
@@ -12,11 +17,20 @@ public class AnalyticsEvent
         Label = label;
     }
 
+    public AnalyticsEvent(string category, string action, string? label, long value)
+        : this(category, action, label)
+    {
+        Value = value;
+    }
+
     public string Category { get; }
 
     public string Action { get; }
 
     public string? Label { get; }
+
+    /// <summary>The event's number (a count or a duration); 0 when none is given.</summary>
+    public long Value { get; }
 
     public IDictionary<AnalyticsCustomDimensions, string> CustomDimensions { get; } = new Dictionary<AnalyticsCustomDimensions, string>();
 

@@ -16,6 +16,12 @@ public class ExpectedException : Exception, IExpectedException
     {
     }
 
+    /// <summary>Wraps a failure as expected, with its message.</summary>
+    public ExpectedException(Exception innerException)
+        : base(innerException.Message, innerException)
+    {
+    }
+
     public ExpectedException(string message, Exception? innerException)
         : base(message, innerException)
     {
@@ -49,6 +55,12 @@ public class ExpectedException : Exception, IExpectedException
     {
         Retry = retries;
         SeverityLevel = level;
+    }
+
+    public ExpectedException(string message, RetryOption retries, Exception? innerException)
+        : base(message, innerException)
+    {
+        Retry = retries;
     }
 
     public ExpectedException(string message, RetryOption retries, RetryInterval retryInterval, Exception? innerException, SeverityLevel svrl = SeverityLevel.Default)

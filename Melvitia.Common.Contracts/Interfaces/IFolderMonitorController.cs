@@ -2,5 +2,5 @@ namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IFolderMonitorController
 {
-    bool Enabled { get; }
+    bool Enabled { get; set; }
 }

@@ -63,5 +63,8 @@ public interface IWorkspaceScannerAnalyticsData
         ProcessScanBroadcastEnd,
         StartDatabaseAndWorkspaceFileSystemChanges,
         EndDatabaseAndWorkspaceFileSystemChanges,
+        DuplicateCheck,
+        StoreWriteLoc,
+        PostWriteLock,
     }
 }

@@ -8,4 +8,5 @@ public enum InventorProjectResolverType
     UserSelection,
     WorkspacePath,
     WorkspacePathOrUserSelection,
+    InventorActiveDocument,
 }

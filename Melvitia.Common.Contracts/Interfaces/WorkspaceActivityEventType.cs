@@ -13,4 +13,6 @@ public enum WorkspaceActivityEventType
     DataModified,
     Modified,
     Created,
+    Locked,
+    Updated,
 }

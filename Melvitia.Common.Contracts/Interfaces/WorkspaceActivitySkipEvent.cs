@@ -16,6 +16,9 @@ public sealed class WorkspaceActivitySkipEvent : IEquatable<WorkspaceActivitySki
 
     public WorkspaceActivityEventType EventType { get; }
 
+    /// <summary>When the event was recorded (local time); not part of equality.</summary>
+    public DateTime EventTime { get; } = DateTime.Now;
+
     public bool Equals(WorkspaceActivitySkipEvent? other) => other != null && EventType == other.EventType && Equals(Path, other.Path);
 
     public override bool Equals(object? obj) => Equals(obj as WorkspaceActivitySkipEvent);

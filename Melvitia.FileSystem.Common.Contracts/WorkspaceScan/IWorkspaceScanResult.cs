@@ -53,5 +53,8 @@ namespace Melvitia.FileSystem.Common.Contracts.WorkspaceScan
         FolderPath ScannedFolderPath { get; }
 
         IEnumerable<FileSystemPath> ScannedPaths();
+
+        /// <summary>The items the scan found out of sync, duplicated or invalid.</summary>
+        IEnumerable<IWorkspaceScanEntity> AllWorkspaceScanIssues();
     }
 }

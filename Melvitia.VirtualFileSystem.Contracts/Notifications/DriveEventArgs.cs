@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Threading.Tasks;
 
 namespace Melvitia.VirtualFileSystem.Contracts.Notifications
 {
@@ -11,5 +13,14 @@ namespace Melvitia.VirtualFileSystem.Contracts.Notifications
         }
 
         public IMountedDrive Drive { get; }
+
+        /// <summary>
+        /// Work that handlers start while the event runs; the sender waits for all of it before it
+        /// goes on (starting or unmounting the drive).
+        /// </summary>
+        public IList<Task> DependentTasks { get; } = new List<Task>();
+
+        /// <summary>Adds work the sender waits for.</summary>
+        public void AddDependentTask(Task task) => DependentTasks.Add(task);
     }
 }

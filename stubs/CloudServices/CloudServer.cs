@@ -1,5 +1,5 @@
 // Stand-in for the cloud services (L2FS, CommonWorkspace, OSS and its presigned storage, ACC Docs/Forma, data management,
-// its A360 JSON:API view, WIP data management, derivatives and model derivative):
+// its A360 JSON:API view, WIP data management, the drive service, derivatives and model derivative):
 // one HttpListener on 127.0.0.1 that keeps everything it is sent in memory and answers from that.
 using System;
 using System.Collections.Generic;
@@ -22,6 +22,7 @@ namespace CloudServices
         private readonly DmService _dm;
         private readonly A360Service _a360;
         private readonly WipService _wip;
+        private readonly DriveService _drive = new DriveService();
         private readonly DerivativeService _derivatives;
 
         /// <param name="https">Serve TLS (needed where a client's addresses are https-only); the certificate is
@@ -188,6 +189,7 @@ namespace CloudServices
                 case "dm": return _dm.Handle(request);
                 case "a360": return _a360.Handle(request);
                 case "wip": return _wip.Handle(request);
+                case "drive": return _drive.Handle(request);
                 case "derivatives": return _derivatives.Handle(request);
                 case "md": return _derivatives.HandleDesignData(request);
                 case "s3": return Blobs.Handle(request);

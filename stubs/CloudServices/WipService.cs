@@ -1,7 +1,7 @@
 // Stand-in for the cloud services: the WIP data-management operations under wip/, each POST wip/{Operation} with a
 // camel-case JSON body (CreateFolders, GetFolder, GetFolderContents paged by pageToken/nextPageToken, CreateVersionedFiles,
-// RenameEntity, DeleteLineages), answered from the folders and file lineages it holds. A folder created without a parent
-// is a root.
+// RenameEntity, DeleteLineages, QueryFolderContents filtered by entityType FOLDER/FILE or by title or name, Equal or NotEqual),
+// answered from the folders and file lineages it holds. A folder created without a parent is a root.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -37,6 +37,8 @@ namespace CloudServices
                     return _folders.TryGetValue((string)body["urn"] ?? "", out var folder) ? Response.Json(folder) : Response.NotFound("Folder " + (string)body["urn"]);
                 case "GetFolderContents":
                     return FolderContents(body);
+                case "QueryFolderContents":
+                    return FolderContents(body, (JArray)body["filterCriteria"]);
                 case "CreateVersionedFiles":
                     return CreateVersionedFiles(body);
                 case "RenameEntity":
@@ -91,7 +93,7 @@ namespace CloudServices
         }
 
         /// <summary>Folders first, then files, by name; pageToken is the offset of the page.</summary>
-        private Response FolderContents(JObject body)
+        private Response FolderContents(JObject body, JArray criteria = null)
         {
             var urn = (string)body["urn"] ?? "";
             if (!_folders.ContainsKey(urn))
@@ -101,6 +103,7 @@ namespace CloudServices
 
             var entries = _folders.Values.Where(f => string.Equals((string)f["parentFolderUrn"], urn, StringComparison.OrdinalIgnoreCase)).OrderBy(f => (string)f["name"], StringComparer.OrdinalIgnoreCase)
                 .Concat(_lineages.Values.Where(l => string.Equals((string)l["lineage"]["parentFolderUrn"], urn, StringComparison.OrdinalIgnoreCase)).OrderBy(l => (string)l["versionedFile"]["name"], StringComparer.OrdinalIgnoreCase))
+                .Where(e => (criteria ?? new JArray()).All(c => Matches(e, (JObject)c)))
                 .ToList();
             int offset = int.TryParse((string)body["pageToken"], out var o) ? o : 0, size = _server.MaxPageSize;
             var page = entries.Skip(offset).Take(size).ToList();
@@ -195,6 +198,16 @@ namespace CloudServices
             entry["lineage"]["title"] = (string)body["newLineageTitle"] ?? (string)entry["lineage"]["title"];
             entry["versionedFile"]["lastModifiedTime"] = DateTimeOffset.UtcNow;
             return Response.Json(new JObject { ["versionedFile"] = entry });
+        }
+
+        /// <summary>A criterion {"operator","property":{"name"},"value"} on entityType (FOLDER or FILE), title or name.</summary>
+        private static bool Matches(JObject entry, JObject criterion)
+        {
+            var property = ((string)criterion["property"]?["name"] ?? "").ToLowerInvariant();
+            var entity = entry["lineage"] == null ? entry : (JObject)entry["versionedFile"];
+            var actual = property == "entitytype" ? (entry["lineage"] == null ? "FOLDER" : "FILE") : (string)entity[property];
+            var equal = string.Equals(actual, (string)criterion["value"], property == "entitytype" ? StringComparison.OrdinalIgnoreCase : StringComparison.Ordinal);
+            return (string)criterion["operator"] == "NotEqual" ? !equal : equal;
         }
 
         private bool Taken(string parent, string name)

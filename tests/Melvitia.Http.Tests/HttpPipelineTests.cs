@@ -142,5 +142,77 @@ namespace Melvitia.Http.Tests
             Assert.Equal("Item is locked", parser.GetErrorSummary(new FluentRestException(response, "Conflict", "Item is locked")));
             Assert.Equal("409 Conflict", parser.GetErrorSummary(new FluentRestException(response, "Conflict", "")));
         }
+            private sealed class ThreeLeggedOptions : IHttpPipelineThreeLeggedOptions
+        {
+            public RestClientOptions RestClientOptions { get; set; } = new RestClientOptions();
+
+            public Func<CancellationToken, Task<string>?> DesktopTokenProvider { get; set; } = null!;
+
+            public Action DesktopTokenInvalidate { get; set; } = null!;
+
+            public Autodesk.Http.CircuitBreaker.CircuitBreakerConfig CircuitBreaker { get; set; } = null!;
+
+            public bool RetryAfter { get; set; }
+
+            public int Retries { get; set; }
+        }
+
+        private sealed class TokenProvider : ITokenProvider
+        {
+            public int Invalidated { get; private set; }
+
+            public string GetToken() => "token-" + Invalidated;
+
+            public void InvalidateToken() => Invalidated++;
+        }
+
+        [Fact]
+        public async Task CommonConfigurationSetsAddressTokenAndHandlersOfEveryBuiltPipeline()
+        {
+            var options = new ThreeLeggedOptions();
+            var tokens = new TokenProvider();
+            var exceptionHandler = new ThrowingHandler();
+            CommonHttpPipelineConfiguration.ConfigureOptions(options, tokens, _logger, exceptionHandler, "Derivative", "Cfg_", "x-request-id", "x-user-id", "127.0.0.1", "derivatives");
+
+            Assert.Equal("https", options.RestClientOptions.Host.Scheme);
+            Assert.Equal("127.0.0.1", options.RestClientOptions.Host.Host);
+            Assert.Equal("derivatives", options.RestClientOptions.Host.Path);
+            Assert.Equal("token-0", await options.DesktopTokenProvider(CancellationToken.None)!);
+            options.DesktopTokenInvalidate();
+            Assert.Equal("token-1", await options.DesktopTokenProvider(CancellationToken.None)!);
+
+            // The exception handler comes first and the common handler last, in front of the network.
+            {
+                var builder = new RestClientPipelineBuilder();
+                builder.Pipeline.AddHandlerLast(new ThrowingHandler());
+                foreach (var modify in options.RestClientOptions.PipelineModifiers)
+                {
+                    modify(builder.Pipeline, null!);
+                }
+
+                using var client = new HttpClient(builder.BuildHandler()) { BaseAddress = _server.BaseAddress, Timeout = TimeSpan.FromSeconds(30) };
+                var request = Post("derivatives/GetManifest", "{\"urn\":\"urn:none\"}", "GetManifest");
+                await Assert.ThrowsAsync<HttpResponseException>(() => client.SendAsync(request));
+
+                Assert.Same(request, exceptionHandler.Seen!.RequestContext.HttpRequest);
+                Assert.StartsWith("Cfg_", request.Headers.GetValues("x-request-id").Single());
+            }
+
+            Assert.Contains(_logger.Entries, e => e.Text.StartsWith("Derivative GetManifest ") && e.Text.Contains("answered 404"));
+        }
+
+        [Fact]
+        public void HandlerAddedBeforeTheNetworkComesAfterTheOthers()
+        {
+            var builder = new RestClientPipelineBuilder();
+            var first = new ThrowingHandler();
+            var common = new CommonHttpPipelineHandler("Derivative", "T_", _logger, null, "x-request-id", "x-user-id");
+            CommonHttpPipelineConfiguration.ConfigurePipeline(builder.Pipeline, common);
+            builder.Pipeline.AddHandlerFirst(first);
+
+            Assert.Same(first, builder.BuildHandler());
+            Assert.Same(common, ((System.Net.Http.DelegatingHandler)first).InnerHandler);
+            Assert.IsType<HttpHandler>(((System.Net.Http.DelegatingHandler)common).InnerHandler);
+        }
     }
 }

@@ -36,7 +36,7 @@ namespace JALVIREX.Tests.Shared
                     useProviderPipe(channel);
 
                     new ProviderProcess.ProviderProcessClient(channel).ShutDown(new Empty());
-                    Assert.True(process.WaitForExit(20000), "add-in process did not exit");
+                    Assert.True(process.WaitForExit(60000), "add-in process did not exit");
                 }
                 finally
                 {

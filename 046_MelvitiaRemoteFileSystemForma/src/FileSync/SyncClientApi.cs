@@ -1,6 +1,7 @@
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Autodesk.HttpClient.Contracts;
+using IHttpClientFactory = Autodesk.HttpClient.Contracts.IHttpClientFactory;
 using Autodesk.HttpClient.Forma.Responses;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Utilities;

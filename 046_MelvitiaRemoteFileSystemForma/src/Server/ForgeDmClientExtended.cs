@@ -1,3 +1,4 @@
+using Autodesk.Forge.Dm.Client.Entities;
 using System;
 using System.Collections.Generic;
 using System.Linq;

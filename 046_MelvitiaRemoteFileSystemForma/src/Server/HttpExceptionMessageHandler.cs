@@ -1,3 +1,4 @@
+using System.Net.Http;
 using Melvitia.Common.Utilities.Exceptions;
 using Microsoft.Extensions.Http;
 using Polly;

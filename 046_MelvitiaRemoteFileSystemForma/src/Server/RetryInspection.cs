@@ -1,3 +1,4 @@
+using System.Net.Http;
 using System.Net.Http.Headers;
 
 namespace Melvitia.RemoteFileSystem.Forma.Server;

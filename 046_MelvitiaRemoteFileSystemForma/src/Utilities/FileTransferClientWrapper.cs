@@ -1,5 +1,6 @@
 namespace Melvitia.RemoteFileSystem.Forma.Utilities;
 
+using System.IO;
 using System.Net;
 using Autodesk.Common.Logging;
 using Autodesk.FileTransfer.Client;

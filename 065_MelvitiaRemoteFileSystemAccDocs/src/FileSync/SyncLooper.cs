@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using Autodesk.Extensions;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.RemoteFileSystem.Contracts;
 
 namespace Melvitia.RemoteFileSystem.AccDocs.FileSync
 {

@@ -17,7 +17,7 @@ namespace CloudFileApi.Utilities
         /// <param name="callbackInfo">The structure that is supplied as a parameter to callback functions.</param>
         /// <param name="type">The type of operation.</param>
         public static Vanara.PInvoke.CldApi.CF_OPERATION_INFO MakeOperationInfo(
-            Vanara.PInvoke.CldApi.CF_CALLBACK_INFO callbackInfo,
+            this Vanara.PInvoke.CldApi.CF_CALLBACK_INFO callbackInfo,
             Vanara.PInvoke.CldApi.CF_OPERATION_TYPE type,
             IntPtr syncStatus = default
             )
@@ -72,7 +72,7 @@ namespace CloudFileApi.Utilities
             };
         }
 
-        public static string GetFullPath(string volume, string normalizedPath)
+        public static string GetFullPath(this string volume, string normalizedPath)
         {
             // The leading separator is trimmed so that Path.Combine does not treat normalizedPath
             // as rooted and drop the volume. For example, volume "C:" with "\a\b" gives "C:\a\b".

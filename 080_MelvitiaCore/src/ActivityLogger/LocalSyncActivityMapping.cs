@@ -22,7 +22,7 @@ internal static class LocalSyncActivityMapping
         operation = ActivityOperation.Login;
         itemType = LocalSyncActivityItemType.File;
 
-        if (job.Family != JobFamily.Upload)
+        if (job.Family != JobFamily.Sync)
         {
             return false;
         }

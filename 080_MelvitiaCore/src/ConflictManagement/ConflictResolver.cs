@@ -23,13 +23,13 @@ namespace Melvitia.Core.ConflictManagement
             // actions.
             switch (conflict.ConflictType)
             {
-                case SE.ConflictType.Modify:
+                case SE.ConflictType.Update:
                     return new ModifyConflictResolution(conflict, _syncManipulator);
                 case SE.ConflictType.RemoteDelete:
                     return new RemoteDeleteConflictResolution(conflict, _syncManipulator);
                 case SE.ConflictType.LocalDelete:
                     return new LocalDeleteConflictResolution(conflict, _syncManipulator);
-                case SE.ConflictType.Move:
+                case SE.ConflictType.MoveRename:
                     return new MoveConflictResolution(conflict, _syncManipulator);
                 case SE.ConflictType.Name:
                     return new NameConflictResolution(conflict, _syncManipulator);

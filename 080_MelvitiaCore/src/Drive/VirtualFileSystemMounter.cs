@@ -13,7 +13,7 @@ using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using static Melvitia.Core.Drive.ServiceCollectionExtensions;
+using static Melvitia.Core.ServiceCollectionExtensions;
 
 namespace Melvitia.Core.Drive
 {

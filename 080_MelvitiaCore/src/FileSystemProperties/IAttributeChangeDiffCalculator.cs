@@ -13,9 +13,9 @@ namespace Melvitia.Core.FileSystemProperties
         /// <summary>
         /// Each tuple pairs the remote file properties with the cached model for the same item.
         /// </summary>
-        Dictionary<FileSystemId, FileAttributesChangeResult> FileAttributeDiff(IEnumerable<(RemoteFileProperties, FileSystemPropertiesModel)> joinedItems);
+        Dictionary<FileSystemId, FileAttributesChangeResult> FileAttributeDiff(IEnumerable<(RemoteFileProperties fileProperties, FileSystemPropertiesModel dbEntry)> joinedItems);
 
-        Dictionary<FileSystemId, FolderAttributesChangedResult> FolderAttributeDiff(IEnumerable<(RemoteFolderProperties, FileSystemPropertiesModel)> joinedItems);
+        Dictionary<FileSystemId, FolderAttributesChangedResult> FolderAttributeDiff(IEnumerable<(RemoteFolderProperties folderProperties, FileSystemPropertiesModel? dbEntry)> joinedItems);
     }
 
 }

@@ -1,4 +1,4 @@
-using IRemoteFolder = Melvitia.RemoteFileSystem.Contracts.IRemoteFolder;
+using IRemoteFolder = Melvitia.FileSystem.Common.Contracts.IRemoteFolder;
 using IFolderNamingStandard = Melvitia.Common.Contracts.FileSystem.Common.IFolderNamingStandard;
 namespace Melvitia.Core.FileSystemProperties;
 

@@ -873,7 +873,7 @@ namespace Melvitia.Core.JobProcessor
             var fileSystemReferences = new List<IFileSystemReference>();
             foreach (ILocalFileEdge localFileEdge in references.Edges)
             {
-                ILocalFile reference = localFileEdge.Child;
+                ILocalFileVertex reference = localFileEdge.Child;
                 if (reference == references.Root)
                 {
                     continue;

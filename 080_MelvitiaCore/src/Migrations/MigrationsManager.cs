@@ -60,7 +60,7 @@ internal sealed class MigrationsManager : IMigrationsManager, IDisposable
             return true;
         }
 
-        if (configuration.MigrationStatus == MigrationStatus.NotStarted)
+        if (configuration.MigrationStatus == MigrationStatus.Pending)
         {
             return VersionMeetsMigrationCriteria();
         }

@@ -3,8 +3,10 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.IO;
+using Melvitia.Core.JobProcessor;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
+using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 
 namespace Melvitia.Core.SubscriptionManager;
 
@@ -57,4 +59,8 @@ public interface ISubscriptionManager
     Task StopAllSyncAsync();
 
     Task ResetAsync(CancellationToken ct);
+
+    Task<bool> RemoveFailedSubscriptionAsync(JobValueId jobValueId, CancellationToken ct);
+
+    Task RetrySubscriptionJobAsync(JobValueId subscriptionJobValueId, CancellationToken ct);
 }

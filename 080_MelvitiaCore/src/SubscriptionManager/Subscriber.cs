@@ -14,7 +14,6 @@ using Melvitia.Core.SubscriptionManager;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 // ReSharper disable once RedundantUsingDirective
-using Melvitia.RemoteFileSystem.Contracts.Extensions;
 
 namespace Melvitia.Core.SubscriptionManager
 {

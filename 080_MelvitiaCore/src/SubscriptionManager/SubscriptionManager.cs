@@ -5,6 +5,20 @@ using Melvitia.Common.Utilities.Synchronization;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Core.ActivityLogger;
 using Melvitia.FileSystem.Common.Contracts;
+using Autodesk.Common.IO;
+using Autodesk.Common.Logging;
+using MediatR;
+using Melvitia.Core.ExtensionMethods;
+using Melvitia.Core.JobProcessor;
+using Melvitia.Core.JobCommands;
+using SyncEngine;
+using SyncEngine.Model;
+using Melvitia.Common.Utilities.ExtensionMethods;
+using IOFile = Autodesk.Common.IO.File;
+using Path = System.IO.Path;
+using Melvitia.Core.Permissions;
+using Melvitia.RemoteFileSystem.Contracts;
+using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 
 namespace Melvitia.Core.SubscriptionManager;
 
@@ -1962,7 +1976,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
             // A subscription folder is reported as a directory with the current time for both
             // timestamps and a size of 0. When a path appears more than once, the last one wins.
             var info = new FileSystemObjectExtendedInformation(
-                new FileSystemObjectInformation(IFileSystemObjectInformation.Type.Directory,
+                new FileSystemObjectInformation(IFileSystemObjectInformation.Type.Folder,
                        subscriptionFolder.Id, subscriptionFolder.Name, kvp.Key, DateTime.Now, DateTime.Now, 0),
                 FileLockInformation.UnsupportedLockInformation,
                 FileComplianceInformation.UnknownCompliance(),

@@ -12,5 +12,8 @@ namespace Autodesk.HttpClient.Common.ServiceConfiguration
             get => _authenticator.GetNonNullOrThrowWithCustomMessage("The DesktopAuthenticator configuration option was not set");
             set => _authenticator = value;
         }
+
+        /// <summary>The region of the service; see <see cref="Autodesk.HttpClient.Common.ServerRegion"/>.</summary>
+        public ServerRegion ServerRegion { get; set; }
     }
 }

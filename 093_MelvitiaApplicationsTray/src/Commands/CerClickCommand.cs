@@ -31,7 +31,7 @@ namespace Melvitia.Applications.Tray.Commands
         string toolbarToolTip = null)
         {
             Id = id;
-            JobCommandId = JobCommandId.Unknown;
+            JobCommandId = JobCommandId.Undefined;
             _name = name;
             Commands = commands;
             IconSource = iconSource;

@@ -19,7 +19,7 @@ namespace Melvitia.Applications.Tray.Commands
             string iconSource = null,
             string toolbarDisplayName = null,
             string toolbarToolTip = null,
-            JobCommandId jobCommandId = JobCommandId.Unknown)
+            JobCommandId jobCommandId = JobCommandId.Undefined)
         {
             Id = id;
             JobCommandId = jobCommandId;

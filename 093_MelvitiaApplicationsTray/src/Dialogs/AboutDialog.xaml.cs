@@ -8,7 +8,6 @@ using System.Windows.Forms;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Utilities;
 using Melvitia.Common.Utilities;
-using Melvitia.Core.Jalvirex.Utilities;
 using Melvitia.Server.Core.Utils;
 
 namespace Melvitia.Applications.Tray.Dialogs

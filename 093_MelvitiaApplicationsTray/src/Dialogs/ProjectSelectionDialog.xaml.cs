@@ -100,7 +100,7 @@ namespace Melvitia.Applications.Tray.Dialogs
         /// </summary>
         private void OnErrorEncountered(string errorMessage)
         {
-            MessageBox.Show(this, errorMessage, Properties.Resources.Error, MessageBoxButton.OK,
+            System.Windows.MessageBox.Show(this, errorMessage, Properties.Resources.Error, MessageBoxButton.OK,
                 MessageBoxImage.Hand);
             Close();
         }

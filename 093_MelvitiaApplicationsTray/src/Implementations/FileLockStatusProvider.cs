@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Contracts.FileSystem.Common;
-using DesktopConnector.Service.Sdk;
 using Autodesk.Extensions;
 
 namespace Melvitia.Applications.Tray.Implementations

@@ -1,6 +1,7 @@
 using System;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Core;
 
 namespace Melvitia.Applications.Tray.Implementations
 {

@@ -5,7 +5,6 @@ using System.Windows.Threading;
 using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Commands;
-using Melvitia.Applications.Tray.Contracts;
 using Melvitia.Applications.Tray.Dialogs.HomeScreen;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.SingleSignOn;

@@ -1,5 +1,5 @@
 using Melvitia.Common.Contracts.Interfaces;
-using ShellBoost.Core.WindowsPropertySystem;
+using callback.ShellBoost.Core.WindowsPropertySystem;
 
 namespace Melvitia.Applications.Tray.ShellBoost
 {

@@ -6,14 +6,12 @@ using Autodesk.Common.Logging;
 using Autodesk.Extensions;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.FileSystem.Common.Contracts;
-using Melvitia.ShellBoost.ShellUtilities;
+using static Melvitia.ShellBoost.ShellUtilities;
 using Melvitia.Server.Core;
-using ShellBoost.Core;
-using ShellBoost.Core.WindowsExplorer;
-using ShellBoost.Core.WindowsShell;
-using ShellBoost.IO;
-using ShellBoost.Plugins;
+using callback.ShellBoost.Core;
+using callback.ShellBoost.Core.WindowsShell;
 using Melvitia.Common.Utilities;
+using IInteractive = Melvitia.Server.Core.IInteractive;
 
 namespace Melvitia.Applications.Tray.ShellBoost
 {

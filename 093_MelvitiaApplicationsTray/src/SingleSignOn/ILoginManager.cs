@@ -1,7 +1,7 @@
 using System;
 using System.ComponentModel;
 using System.Threading.Tasks;
-using AdpUtils;
+using static AdpUtils;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Server.Core.SingleSignOn;
 

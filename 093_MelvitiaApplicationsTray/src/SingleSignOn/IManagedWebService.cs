@@ -1,5 +1,5 @@
 using System;
-using AdpUtils;
+using static AdpUtils;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Server.Core.SingleSignOn;
 

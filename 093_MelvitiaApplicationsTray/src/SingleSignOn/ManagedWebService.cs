@@ -4,7 +4,6 @@ using Melvitia.Common.Utilities.Collections;
 using Melvitia.Server.Core.Utils;
 using System;
 using System.Globalization;
-using Melvitia.Applications.Tray.Helpers;
 using Melvitia.Applications.Tray.Properties;
 using Autodesk.Common.Logging;
 

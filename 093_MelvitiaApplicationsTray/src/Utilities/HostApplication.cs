@@ -78,7 +78,7 @@ namespace Melvitia.Applications.Tray.Utilities
                 }
                 catch (Exception ex)
                 {
-                    Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Error, Tags.Configuration, null, ex, "Failure to cleanup Host App info file");
+                    Melvitia.Server.Core.Utils.Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Error, Tags.Configuration, null, ex, "Failure to cleanup Host App info file");
                 }
             }
 
@@ -120,7 +120,7 @@ namespace Melvitia.Applications.Tray.Utilities
                 }
                 catch (Exception ex)
                 {
-                    Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Error, Tags.Configuration, null, ex, "Failure to write Host App info file");
+                    Melvitia.Server.Core.Utils.Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Error, Tags.Configuration, null, ex, "Failure to write Host App info file");
                 }
             }
         }

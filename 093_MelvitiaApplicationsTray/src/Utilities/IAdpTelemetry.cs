@@ -1,5 +1,5 @@
 using System;
-using AdpUtils;
+using static AdpUtils;
 using Melvitia.Applications.Tray.Updates;
 using Melvitia.Common.Utilities.Interfaces;
 

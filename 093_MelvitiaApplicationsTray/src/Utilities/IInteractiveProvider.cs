@@ -1,4 +1,5 @@
 using Melvitia.Server.Core;
+using IInteractive = Melvitia.Server.Core.IInteractive;
 
 namespace Melvitia.Applications.Tray.Utilities
 {

@@ -1,5 +1,5 @@
 using System;
-using AdpUtils;
+using static AdpUtils;
 
 namespace Melvitia.Applications.Tray.Utilities
 {

@@ -1,4 +1,4 @@
-using AdpUtils;
+using static AdpUtils;
 using Melvitia.Common.Utilities.IO;
 
 #nullable enable

@@ -1,5 +1,6 @@
 using Melvitia.Applications.Tray;
 using Melvitia.Server.Core;
+using IInteractive = Melvitia.Server.Core.IInteractive;
 
 namespace Melvitia.Applications.Tray.Utilities
 {

@@ -11,6 +11,9 @@ namespace Melvitia.Server.Core.Drive
     using Melvitia.Server.Core.Providers;
     using File = System.IO.File;
     using RelativePath = Autodesk.Common.IO.RelativePath;
+    using FilePath = Autodesk.Common.IO.FilePath;
+    using FolderRelativePath = Autodesk.Common.IO.FolderRelativePath;
+    using UpdatedReference = Melvitia.Server.Core.Drive.Interfaces.UpdatedReference;
 
     /// <summary>
     /// Thin wrapper over one core provider that exposes it as a drive and raises an event after

@@ -1,6 +1,8 @@
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.Server.Core.Host;
+using Melvitia.Server.Core.Host.Interfaces;
 
 namespace Melvitia.Server.Core.Extensions
 {

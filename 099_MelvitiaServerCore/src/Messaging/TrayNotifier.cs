@@ -1,5 +1,6 @@
 using Melvitia.Common.Utilities.Controls;
 using Melvitia.Common.Utilities.Interfaces;
+using TrayTooltipWindow = Melvitia.Common.Utilities.Controls.TrayTooltipWindow;
 using Melvitia.Server.Core.Properties;
 using System;
 

@@ -1,7 +1,6 @@
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.Server.Core.Properties;
-using Melvitia.Server.Core.PendingTasks.Util;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Common.Utilities.Net;
 using System;

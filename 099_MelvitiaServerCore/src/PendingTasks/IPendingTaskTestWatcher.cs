@@ -1,6 +1,8 @@
+using System;
+
 namespace Melvitia.Server.Core.PendingTasks
 {
-    internal interface IPendingTaskTestWatcher
+    internal interface IPendingTaskTestWatcher : IDisposable
     {
     }
 }

@@ -4,7 +4,6 @@ using System;
 using System.Collections.Generic;
 using System.Runtime.CompilerServices;
 using Autodesk.Common.IO;
-using Melvitia.Server.Core.DataSourceHost.Pipeline;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 
 [assembly: InternalsVisibleTo("Melvitia.Server.Core.UnitTests.Providers")]

@@ -1,6 +1,5 @@
 using Autodesk.Common.IO;
 using Melvitia.Server.Core.Properties;
-using Melvitia.Server.Core.PendingTasks.Util;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using System;
 using System.Collections.Generic;

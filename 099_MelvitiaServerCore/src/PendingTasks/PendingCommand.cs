@@ -4,7 +4,6 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Autodesk.Common.Logging;
 using Autodesk.Common.IO;
-using Melvitia.Server.Core.PendingTasks.Util;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 

@@ -30,6 +30,7 @@ using System.Collections.Immutable;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using RelativePath = Autodesk.Common.IO.RelativePath;
 using LogType = Autodesk.Common.Logging.LogType;
+using Item = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Item;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

@@ -801,7 +801,7 @@ namespace Melvitia.Server.Core.PendingTasks
             {
                 // If the user chooses to delete, the file is removed and reloaded. Because the
                 // file is gone, this returns an empty list with no second prompt.
-                if (showDialogOnError && _interactiveHandler.DeletePendingTasksOrContinue() == PendingTaskErrorResult.DeletePendingTasks)
+                if (showDialogOnError && _interactiveHandler.DeletePendingTasksOrContinue() == PendingTasksOption.DeleteFile)
                 {
                     File.Delete(SaveFileName);
                     return LoadPendingTasksFromFile(showDialogOnError: false);

@@ -3,7 +3,6 @@ namespace Melvitia.Server.Core.PendingTasks
   using Autodesk.Common.Logging;
   using Autodesk.Common.IO;
   using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
-  using Melvitia.Contracts;
   using Melvitia.Common.Utilities;
   using Melvitia.Server.Core.Properties;
   using Melvitia.Server.Core.Providers;
@@ -19,6 +18,7 @@ namespace Melvitia.Server.Core.PendingTasks
   using Vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
   using RelativePath = Autodesk.Common.IO.RelativePath;
   using LogType = Autodesk.Common.Logging.LogType;
+  using Item = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Item;
 
   /// <summary>
   /// The pending task used for files sync from the Workspace Monitor.

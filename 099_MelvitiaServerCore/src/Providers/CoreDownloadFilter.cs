@@ -1,4 +1,3 @@
-using Autodesk.AutoDeskConnect.PendingTasksManager;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using AddInHost = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;

@@ -21,23 +21,14 @@ using Melvitia.Common.Contracts;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Exceptions;
-using Melvitia.Server.Core.Ali;
-using Melvitia.Server.Core.Entities;
-using Melvitia.Server.Core.Handlers;
-using Melvitia.Server.Core.Service.Translation;
-using Melvitia.Server.Core.Service.ViewFile;
 using Melvitia.Server.Core.Utils;
-using EnumerableExtensions = Melvitia.AddInFramework.DataSourceProviders.Common.EnumerableExtensions;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using INamedObject = Autodesk.Common.INamedObject;
-using Melvitia.RemoteFileSystem.Contracts.V1500;
-using Melvitia.Server.Core.Service.ViewData;
 using Melvitia.Server.Core.Service;
 using static System.FormattableString;
 using Melvitia.VirtualFileSystem.Contracts;
 using Reference = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Reference;
 using RelativePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath;
-using Constants = Melvitia.Server.Core.Properties.Constants;
 
 namespace Melvitia.Server.Core.Providers
 {

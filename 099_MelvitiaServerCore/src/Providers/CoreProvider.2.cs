@@ -20,17 +20,17 @@ using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Server.Core.Configuration;
 using Melvitia.Server.Core.Exceptions;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.Caching;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.Core.Diagnostics;
-using Melvitia.Server.Core.Transients.Items;
-using Melvitia.Server.Core.Tasks;
 using LogType = Autodesk.Common.Logging.LogType;
+using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
+using PropertyDefinition = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition;
+using ReferencedItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem;
 
 namespace Melvitia.Server.Core.Providers
 {

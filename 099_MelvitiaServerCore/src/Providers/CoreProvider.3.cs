@@ -22,7 +22,7 @@ using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.Service.DesktopConnectorService;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.Utils;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
@@ -33,6 +33,7 @@ using static Melvitia.Server.Core.Service.CoreItemCache;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using LogType = Autodesk.Common.Logging.LogType;
 using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
+using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -15,27 +15,20 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
-using Melvitia.Server.Core.AddInFramework;
-using Melvitia.Server.Core.Bridges;
 using Melvitia.Server.Core.Configuration;
-using Melvitia.Server.Core.ExceptionExtenders;
 using Melvitia.Server.Core.Extensions;
 using Melvitia.Server.Core.Messaging;
-using Melvitia.Server.Core.Model;
-using Melvitia.Server.Core.Model.Serialization;
 using Melvitia.Server.Core.Properties;
-using Melvitia.Server.Core.Resources;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.VirtualFileSystemServer;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
-using CoreStrings = Melvitia.Server.Core.Resources.Strings;
 using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.RemoteFileSystem.Contracts;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
 using LogType = Autodesk.Common.Logging.LogType;
+using Command = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Command;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -13,16 +13,10 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.Net;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.Server.Core.Handlers;
-using Melvitia.Server.Core.Model.DataProviders;
-using Melvitia.Server.Core.Model.Exceptions;
-using Melvitia.Server.Core.Model.Exceptions.Login;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.WorkspaceMonitor;
 using Newtonsoft.Json;
-using ErrorHelper = Melvitia.Server.Core.Utils.ErrorHelper;
-using Path = Melvitia.Server.Core.Utils.Path;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 using LogType = Autodesk.Common.Logging.LogType;
 

@@ -7,20 +7,17 @@ using System.Linq;
 using Autodesk.Common.IO;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Utilities.Logging;
-using Melvitia.Server.Core.Constants;
 using Melvitia.Server.Core.Exceptions;
-using Melvitia.Server.Core.Facilities;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.WorkspaceMonitor;
 using Newtonsoft.Json;
 using Autodesk.Extensions;
-using Melvitia.Data.Common.IDROSerialization;
-using Melvitia.Server.Core.Processing;
 using AsyncPump = Melvitia.Common.Utilities.Threading.AsyncPump;
 using RelativePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath;
 using FilePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.FilePath;
 using static Autodesk.Extensions.Check;
+using FolderPath = Autodesk.Common.IO.FolderPath;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -22,6 +22,8 @@ using Reference = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Re
 using RelativePath = Autodesk.Common.IO.RelativePath;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using LogType = Autodesk.Common.Logging.LogType;
+using FolderPath = Autodesk.Common.IO.FolderPath;
+using System.Runtime.Serialization;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -14,14 +14,8 @@ using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.Net;
 using Melvitia.Core;
-using Melvitia.Core.FileSystem;
-using Melvitia.Core.FileSystem.Common;
-using Melvitia.Server.Core.Authentication;
-using Melvitia.Server.Core.Facilities;
 using Melvitia.Server.Core.Messaging;
-using Melvitia.Server.Core.Models;
 using Melvitia.Server.Core.Properties;
-using Melvitia.Server.Core.Rest;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
@@ -29,6 +23,7 @@ using Directory = Autodesk.Common.IO.Directory;
 using Path = System.IO.Path;
 using RelativePath = Autodesk.Common.IO.RelativePath;
 using LogType = Autodesk.Common.Logging.LogType;
+using FolderPath = Autodesk.Common.IO.FolderPath;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -13,7 +13,7 @@ namespace Melvitia.Server.Core.Providers
         /// Chooses the bridge that moves items from one provider to another; only the source
         /// provider's bridges are asked.
         /// </summary>
-        internal static class BridgeSelector
+        internal static partial class BridgeSelector
         {
             public static SelectedBridgeWithProviderInformation SelectBridge(ExecutionContext executionContext,
                                                                              ICoreProvider source,

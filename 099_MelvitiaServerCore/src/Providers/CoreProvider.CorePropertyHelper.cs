@@ -10,21 +10,18 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Server.Core.Configuration;
-using Melvitia.Server.Core.ExceptionExtenders;
 using Melvitia.Server.Core.Messaging;
-using Melvitia.Server.Core.Model.Serialization;
-using Melvitia.Server.Core.Model.Transfer;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.VirtualFileSystemServer;
-using CoreStrings = Melvitia.Server.Core.Resources.Strings;
 using Melvitia.Server.WorkspaceMonitor;
 using HostViewDataType = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.DataType;
 using DataType = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataType;
 using PropertyDefinition = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 using LogType = Autodesk.Common.Logging.LogType;
+using PropertyValue = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.PropertyValue;
+using LocalState = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.LocalState;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -22,15 +22,16 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.Server.Core.Configuration;
 using Melvitia.Server.Core.DataSourceHost;
 using Melvitia.Server.Core.Extensions;
-using Melvitia.Server.Core.Forms;
 using Melvitia.Server.Core.Properties;
-using Melvitia.Server.Core.Security;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.WorkspaceMonitor;
 
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 using ILogger = Autodesk.Common.Logging.ILogger;
+using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
+using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;
+using ICoreServices = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ICoreServices;
 
 namespace Melvitia.Server.Core.Providers
 {

@@ -1,7 +1,6 @@
 using Autodesk.Common;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Utilities;
-using Melvitia.Server.Core.CoreProcessOnCheckins;
 using System;
 using System.Collections.Generic;
 using System.Linq;

@@ -7,6 +7,7 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions.OpenTracing;
 using Melvitia.Server.Core.Utils;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using Melvitia.Common.Utilities;
 
 namespace Melvitia.Server.Core.Providers
 {

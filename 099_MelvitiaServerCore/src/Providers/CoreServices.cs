@@ -1,6 +1,7 @@
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Utils;
+using ICoreServices = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ICoreServices;
 
 namespace Melvitia.Server.Core.Providers
 {

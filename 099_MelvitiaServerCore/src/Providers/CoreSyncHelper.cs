@@ -10,7 +10,6 @@ using Autodesk.Common.Exceptions;
 using Autodesk.Common.IO;
 using Autodesk.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
-using Melvitia.Core.WorkspaceCore;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Comets = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using H = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;

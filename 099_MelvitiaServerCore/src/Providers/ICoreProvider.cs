@@ -8,7 +8,6 @@ using Autodesk.Common.Logging;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Server.Core.Configuration;
-using Melvitia.Server.Core.Providers.Configuration;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 using ILogger = Autodesk.Common.Logging.ILogger;
 using IIcon = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IIcon;

@@ -6,6 +6,7 @@ using Autodesk.Common.Logging;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
+using System.Runtime.Serialization;
 
 namespace Melvitia.Server.Core.Service
 {

@@ -12,6 +12,7 @@ using System.Linq;
 using System.Runtime.Caching;
 using System.Timers;
 using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
+using Melvitia.Common.Utilities;
 
 namespace Melvitia.Server.Core.Service
 {

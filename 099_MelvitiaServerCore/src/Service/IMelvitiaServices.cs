@@ -27,7 +27,7 @@ namespace Melvitia.Server.Core.Service
 		/// <summary>
 		/// Interactive interface
 		/// </summary>
-		IInteractive InteractiveHandler { get; }
+		Server.Core.IInteractive InteractiveHandler { get; }
 
 		/// <summary>
 		/// Gets the pending task manager.

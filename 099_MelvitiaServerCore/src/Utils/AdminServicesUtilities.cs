@@ -38,7 +38,7 @@ namespace Melvitia.Server.Core.Utils
         /// <param name="coreLogger"></param>
         /// <param name="hostApplication"></param>
         /// <param name="windowServiceNames">List of window service names (upper or lower cased)</param>
-        public static StartDependentWindowsServicesResult StartDependentWindowsServices(ICoreLogger coreLogger, Server.Core.Host.IHostApplication hostApplication, List<string> windowServiceNames)
+        public static StartDependentWindowsServicesResult StartDependentWindowsServices(ICoreLogger coreLogger, Server.Core.IHostApplication hostApplication, List<string> windowServiceNames)
         {
             if (windowServiceNames == null || windowServiceNames.Count == 0)
             {
@@ -78,7 +78,7 @@ namespace Melvitia.Server.Core.Utils
 
             // The wait value is passed only for auto-start hosts, giving Windows time to start the
             // services before the helper does.
-            if (hostApplication?.StartType == Server.Core.Host.StartType.Auto)
+            if (hostApplication?.StartType == Server.Core.StartType.Auto)
             {
                 string autoStartWaitMS = ConfigurationSettings.StartDependentWindowsServices_AutoStartWait.TotalMilliseconds.ToString(CultureInfo.InvariantCulture);
                 args += $" StartWait:{autoStartWaitMS}";

@@ -15,6 +15,7 @@ using Microsoft.Win32;
 
 using MelvitiaConfigurationManager = Melvitia.Common.Utilities.Configuration.ExeConfigurationManager;
 using Melvitia.Server.Core.SingleSignOn;
+using Convert = System.Convert;
 
 namespace Melvitia.Server.Core.Utils
 {
@@ -23,7 +24,7 @@ namespace Melvitia.Server.Core.Utils
     /// </summary>
     public sealed class ConfigurationSettings
     {
-        public AdministratorSettings AdministratorSettings { get; } = new AdministratorSettings(new WindowsRegistryService());
+        public AdministratorSettings AdministratorSettings { get; } = new AdministratorSettings(new RegistryService());
 
         /// <summary>
         /// Reads each setting once at first use of Instance so a missing or malformed entry fails

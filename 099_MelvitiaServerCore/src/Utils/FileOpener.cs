@@ -10,6 +10,7 @@ using Autodesk.Extensions;
 
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.Collections;
+using Melvitia.Server.Core.Host.Interfaces;
 
 namespace Melvitia.Server.Core.Utils
 {

@@ -2,5 +2,6 @@ namespace Melvitia.Server.Core.Utils
 {
     public interface IConfigurationSettings
     {
+        bool EnsureExternalProcessAllowed { get; }
     }
 }

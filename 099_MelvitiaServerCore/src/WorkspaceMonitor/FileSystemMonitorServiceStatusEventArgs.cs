@@ -1,4 +1,5 @@
 using System;
+using FileSystemMonitor.Service.Sdk;
 
 namespace Melvitia.Server.Core.WorkspaceMonitor
 {

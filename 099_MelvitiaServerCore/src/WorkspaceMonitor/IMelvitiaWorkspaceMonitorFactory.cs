@@ -2,5 +2,6 @@ namespace Melvitia.Server.Core.WorkspaceMonitor
 {
     internal interface IMelvitiaWorkspaceMonitorFactory
     {
+        IMelvitiaWorkspaceMonitor Create();
     }
 }

@@ -4,10 +4,8 @@ using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Http.Fluent;
-using Autodesk.Http.Rest.Extensions;
 using Melvitia.Connector.ADrive.DriveMicroService.Requests;
 using Melvitia.Connector.ADrive.DriveMicroService.Responses;
-using Melvitia.Connector.ADrive.DriveMicroService.StaticHelpers;
 
 namespace Melvitia.Connector.ADrive.DriveMicroService
 {

@@ -4,7 +4,7 @@ using Autodesk.Extensions;
 using Autodesk.Http;
 using Autodesk.Http.CircuitBreaker;
 using Autodesk.Http.DevPortal;
-using Autodesk.Http.DevPortal.Extensions;
+using Autodesk.Http.GlobalSettings;
 using Autodesk.Http.OAuth.Implementation;
 using Autodesk.Http.Retry;
 using Microsoft.Extensions.DependencyInjection;
@@ -31,7 +31,7 @@ namespace Melvitia.Connector.ADrive.DriveMicroService
                 Check.IsNotNull(driverMicroServiceOptions.DesktopTokenInvalidate, nameof(DriveMicroServiceOptions.DesktopTokenInvalidate));
 
                 var scheme = driverMicroServiceOptions.Endpoint.Scheme;
-                var host = driverMicroServiceOptions.Endpoint.Host;
+                var host = driverMicroServiceOptions.Endpoint.Authority;
                 var path = driverMicroServiceOptions.Endpoint.PathAndQuery;
                 
                 RestClientOptions restClientOptions = new RestClientOptions

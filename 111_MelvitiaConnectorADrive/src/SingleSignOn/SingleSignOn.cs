@@ -1,4 +1,3 @@
-using Autodesk.DesktopConnector.DataSources.API.CoreServices.Authentication;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
 using Melvitia.Common.Utilities.ExtensionMethods;
 
@@ -41,7 +40,7 @@ namespace Melvitia.Connector.ADrive.SingleSignOn
             // and secret, then client id.
             var staging4eTokenServiceApp    = new SingleSignOnEnvironmentSettings(STAGING_OXYGEN_KEY, STAGING_OXYGEN_SECRET, STAGING_OAUTH2_KEY, STAGING_OAUTH2_SECRET, STAGING_CLIENT_ID);
             var prod4eTokenServiceApp       = new SingleSignOnEnvironmentSettings(PRODUCTION_OXYGEN_KEY, PRODUCTION_OXYGEN_SECRET, PRODUCTION_OAUTH2_KEY, PRODUCTION_OAUTH2_SECRET, PRODUCTION_CLIENT_ID);
-            var singleSignOnInitializationSettings = new SingleSignOnInitializationSettings(production: prod4eTokenServiceApp, staging: staging4eTokenServiceApp, oauth2Scopes: OAUTH2_SCOPES);
+            var singleSignOnInitializationSettings = new SingleSignOnInitializationSettings(productionSettings: prod4eTokenServiceApp, stagingSettings: staging4eTokenServiceApp, developmentSettings: null, oAuth2Scopes: OAUTH2_SCOPES);
             return singleSignOnInitializationSettings;
         }
     }

@@ -14,6 +14,7 @@ using System.Net;
 using System.Threading;
 using Autodesk.Http;
 using Autodesk.Http.Fluent;
+using Autodesk.Http.GlobalSettings;
 using Autodesk.Http.Pipeline;
 using Autodesk.DM.Wip;
 using Autodesk.Extensions;
@@ -60,7 +61,7 @@ namespace Melvitia.Connector.Forge.Common.Connections
                         {
                             Host = new Autodesk.Http.UriFragment
                             {
-                                Host = wipUri.Host,
+                                Host = wipUri.Authority,
                                 Scheme = wipUri.Scheme,
                                 Path = wipUri.PathAndQuery
                             },
@@ -101,7 +102,7 @@ namespace Melvitia.Connector.Forge.Common.Connections
             );
             // Must come after the options registration above so the clients resolved below pick up
             // the named default options.
-            ServiceCollectionExtensions.AddWipDmClientThreeLegged(_services);
+            Autodesk.WipDm.Client.ServiceCollectionExtensions.AddWipDmClientThreeLegged(_services);
 
             ServiceProvider serviceProvider = _services.BuildServiceProvider();
             // The service provider is built once here and never disposed; both clients share the
@@ -325,12 +326,12 @@ namespace Melvitia.Connector.Forge.Common.Connections
         /// <param name="cancellationToken">The cancellation token.</param>
         /// 
         /// <returns>A result set of entities.</returns>
-        public Dictionary<string, EntityVariant> GetEntitiesByRelativePaths(Urn startingFolderUrn, ICollection<string> relativePaths, string requestId, CancellationToken cancellationToken)
+        public Dictionary<string, global::Autodesk.WipDm.Client.Entities.EntityVariant> GetEntitiesByRelativePaths(Urn startingFolderUrn, ICollection<string> relativePaths, string requestId, CancellationToken cancellationToken)
         {
             // The empty result uses a case-insensitive comparer; the server result is returned as
             // the client gives it.
             if (!relativePaths.Any()) {
-                return new Dictionary<string, EntityVariant>(StringComparer.OrdinalIgnoreCase);
+                return new Dictionary<string, global::Autodesk.WipDm.Client.Entities.EntityVariant>(StringComparer.OrdinalIgnoreCase);
             }
             
             var request = new GetEntitiesByPathRequest

@@ -3,7 +3,6 @@ using System.Net;
 using System.Threading;
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
-using Autodesk.DesktopConnector.DataSources.API.Exceptions;
 using Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource;
 using Autodesk.WipDm.Client.Entities;
 using Melvitia.Connector.Forge.Common.Connections;

@@ -8,7 +8,6 @@ using Autodesk.Common.Logging;
 using Autodesk.Data;
 using Autodesk.Data.Model;
 using Autodesk.DesktopConnector.DataSources.API.Common;
-using Autodesk.DesktopConnector.DataSources.API.Exceptions;
 using Autodesk.DM.Wip;
 using Autodesk.Model.Results;
 using Melvitia.Connector.Forge.Common.Connections;

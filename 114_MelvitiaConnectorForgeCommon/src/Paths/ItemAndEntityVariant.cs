@@ -9,7 +9,7 @@ namespace Melvitia.Connector.Forge.Common.Paths
     /// </summary>
     internal class ItemAndEntityVariant
     {
-        public ItemAndEntityVariant(Item item, EntityVariant wipEntity)
+        public ItemAndEntityVariant(Item item, global::Autodesk.WipDm.Client.Entities.EntityVariant wipEntity)
         {
             Item = item;
             WipEntity = wipEntity;
@@ -17,6 +17,6 @@ namespace Melvitia.Connector.Forge.Common.Paths
 
         public Item Item { get; private set; }
 
-        public EntityVariant WipEntity { get; private set; }
+        public global::Autodesk.WipDm.Client.Entities.EntityVariant WipEntity { get; private set; }
     }
 }

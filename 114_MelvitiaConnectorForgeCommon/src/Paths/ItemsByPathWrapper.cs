@@ -179,7 +179,7 @@ namespace Melvitia.Connector.Forge.Common.Paths
                 {
                     foreach (KeyValuePair<string, EntityVariant> variant in wipConn.GetEntitiesByRelativePaths(Urn.FromString(rootItemId), pathsInInvalidProject, executionContext.GetRequestId(), cancellationToken))
                     {
-                        var item = ItemFactory.CreateLockedItem(new EntityVariant(variant.Value), variant.Key, canDeleteFolders);
+                        var item = ItemFactory.CreateLockedItem(new Melvitia.Connector.Forge.Common.EntityVariant(variant.Value), variant.Key, canDeleteFolders);
                         wipEntitiesList.Add(new ItemAndEntityVariant(item, variant.Value));
                     }
                 }
@@ -311,7 +311,7 @@ namespace Melvitia.Connector.Forge.Common.Paths
                         var windowsPathArg = new PathRelativeToWipProject(projectUrn, path);
                         string windowsPath = PathConversion.ConvertProjectPathToWindows(windowsPathArg, projectNameManager, cancellationToken);
 
-                        var item = ItemFactory.CreateItem(new EntityVariant(resultEnt), windowsPath, canDeleteFolders);
+                        var item = ItemFactory.CreateItem(new Melvitia.Connector.Forge.Common.EntityVariant(resultEnt), windowsPath, canDeleteFolders);
                         itemList.Add(new ItemAndEntityVariant(item, resultEnt));
                     }
                 }

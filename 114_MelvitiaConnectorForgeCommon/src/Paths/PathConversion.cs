@@ -77,7 +77,7 @@ namespace Melvitia.Connector.Forge.Common.Paths
         /// <param name="projectNameManager">Class that manages project names</param>
         /// <param name="cancellationToken">A token that can be used to request cancellation.</param>
         /// <returns>PathRelativeToWipProject if successful, null if the provite WP Project URN is not found.</returns>
-        internal static PathRelativeToWipProject ConvertPathToUnix(string path, IProjectNameManager projectNameManager, CancellationToken cancellationToken)
+        internal static PathRelativeToWipProject ConvertPathToUnix(this string path, IProjectNameManager projectNameManager, CancellationToken cancellationToken)
         {
             if (projectNameManager is null)
             {
@@ -155,7 +155,7 @@ namespace Melvitia.Connector.Forge.Common.Paths
             return ConvertFullPathToWindows(folder.Path, projectNameManager, cancellationToken);
         }
 
-        public static bool ContainsInvalidFileNameCharacters(string path)
+        public static bool ContainsInvalidFileNameCharacters(this string path)
         {
             // A null path counts as having no invalid characters.
             return path != null && path.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0;

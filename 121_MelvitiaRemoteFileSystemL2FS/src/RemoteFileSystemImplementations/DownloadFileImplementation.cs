@@ -7,6 +7,7 @@ using Autodesk.FileTransfer.Client.Contracts;
 
 using Autodesk.HttpClient.L2FS;
 using Autodesk.HttpClient.L2FS.Requests;
+using Autodesk.HttpClient.L2FS.Responses;
 
 using Autodesk.HttpClient.L2FS.Responses.Entities;
 

@@ -18,10 +18,10 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     [SuppressMessage("StyleCop.CSharp.ReadabilityRules", "SA1401:Fields must be private", Justification = "To be removed once we get Roslyn 1.2 support")]
     internal sealed class GetChildrenImplementation : IGetChildrenImplementation
     {
-        private readonly Melvitia.RemoteFileSystem.Common.ICommonWorkspaceClient commonWorkspaceClient;
+        private readonly Autodesk.HttpClient.CommonWorkspace.ICommonWorkspaceClient commonWorkspaceClient;
         private readonly IRemoteFileSystemSettings remoteFileSystemSettings;
 
-        public GetChildrenImplementation(Melvitia.RemoteFileSystem.Common.ICommonWorkspaceClient commonWorkspaceClient, IRemoteFileSystemSettings remoteFileSystemSettings)
+        public GetChildrenImplementation(Autodesk.HttpClient.CommonWorkspace.ICommonWorkspaceClient commonWorkspaceClient, IRemoteFileSystemSettings remoteFileSystemSettings)
         {
             this.commonWorkspaceClient = commonWorkspaceClient ?? throw new ArgumentNullException(nameof(commonWorkspaceClient));
             this.remoteFileSystemSettings = remoteFileSystemSettings ?? throw new ArgumentNullException(nameof(remoteFileSystemSettings));

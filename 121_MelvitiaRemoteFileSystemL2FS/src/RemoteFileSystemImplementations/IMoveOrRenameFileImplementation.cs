@@ -8,6 +8,6 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 {
     internal interface IMoveOrRenameFileImplementation
     {
-        Task<SingleFileResponse> ExecuteAsync(FileSystemId fileId, FileSystemName newName, IFileSystemId targetFolderId, IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
+        Task<SingleFileResponse> ExecuteAsync(FileSystemId fileId, FileSystemName newName, IFileSystemId targetFolderId, Melvitia.RemoteFileSystem.Common.IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
     }
 }

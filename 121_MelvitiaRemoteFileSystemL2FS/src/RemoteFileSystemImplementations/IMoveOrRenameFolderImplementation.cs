@@ -6,6 +6,6 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 {
     internal interface IMoveOrRenameFolderImplementation
     {
-        Task<ISingleFolderResponse> ExecuteAsync(IFileSystemId folderId, Melvitia.Common.Contracts.FileSystem.Common.FileSystemName originalName, Melvitia.Common.Contracts.FileSystem.Common.FileSystemName newName, IFileSystemId fromParentId, IFileSystemId targetParentId, IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
+        Task<ISingleFolderResponse> ExecuteAsync(IFileSystemId folderId, Melvitia.Common.Contracts.FileSystem.Common.FileSystemName originalName, Melvitia.Common.Contracts.FileSystem.Common.FileSystemName newName, IFileSystemId fromParentId, IFileSystemId targetParentId, Melvitia.RemoteFileSystem.Common.IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
     }
 }

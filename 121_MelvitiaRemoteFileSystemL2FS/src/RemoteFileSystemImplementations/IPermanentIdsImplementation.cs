@@ -7,7 +7,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 {
     internal interface IPermanentIdsImplementation
     {
-        Task<IReadOnlyDictionary<string, IFileSystemId>> GetItemIdsByPermanentIdsAsync(IEnumerable<string> permanentIds, IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
+        Task<IReadOnlyDictionary<string, IFileSystemId>> GetItemIdsByPermanentIdsAsync(IEnumerable<string> permanentIds, Melvitia.RemoteFileSystem.Common.IRequestIdBuilder requestIdBuilder, CancellationToken cancellationToken);
 
         string GetPermanentIdForItem(FileSystemId itemId);
     }

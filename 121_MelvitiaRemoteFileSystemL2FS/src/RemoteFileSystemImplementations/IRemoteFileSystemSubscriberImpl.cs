@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.RemoteFileSystem.Contracts;
 
 namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 {

@@ -11,6 +11,7 @@ using Autodesk.HttpClient.L2FS.Responses;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Common;
+using System.IO;
 using System.Threading;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.RemoteFileSystem.Contracts;
@@ -252,7 +253,7 @@ internal sealed class L2FSFileUpload : IL2FSFileUpload
         // A referenced file must carry a version id in its metadata, otherwise the relationship
         // cannot be built and the whole upload call fails.
         var fileMetaData = Autodesk.Common.Exceptions.ExceptionUtils.GetNonNullOrThrow(
-            DeserializeFileData(MetaData.Deserialize(fileRefId.FileSystemId.MetaData)).VersionId, "VersionId", nameof(CreateRelationshipObject));
+            L2FSMetaData.DeserializeFileData(MetaData.Deserialize(fileRefId.FileSystemId.MetaData)).VersionId, "VersionId", nameof(CreateRelationshipObject));
         GetReferenceInfo(fileRefId, out RelationshipType relationshipType, out string referenceId);
         return new Relationship(parentVersionId, fileMetaData, relationshipType, referenceId);
     }
@@ -268,7 +269,7 @@ internal sealed class L2FSFileUpload : IL2FSFileUpload
     {
         // Unlike child references, a null version id is not rejected here and is passed on as the
         // relationship parent.
-        var fileMetaData = DeserializeFileData(MetaData.Deserialize(parentId.FileSystemId.MetaData));
+        var fileMetaData = L2FSMetaData.DeserializeFileData(MetaData.Deserialize(parentId.FileSystemId.MetaData));
         GetReferenceInfo(parentId, out RelationshipType relationshipType, out string referenceId);
         return new Relationship(fileMetaData.VersionId, childVersionId, relationshipType, referenceId);
     }
@@ -288,8 +289,8 @@ internal sealed class L2FSFileUpload : IL2FSFileUpload
                         y.Key == FileReferenceMetaDataConstants.IsDrawingReferenceProp)
                        .Value as bool? ?? false;
         relationshipType = isDrawing
-            ? RelationshipType.DrawingSource
-            : RelationshipType.XrefChild;
+            ? RelationshipType.DERIVED
+            : RelationshipType.XREF;
         // Single throws unless the reference metadata holds exactly one reference id entry, so a
         // missing or duplicated entry aborts relationship creation.
         referenceId = (string)fileMetadata.Single(

@@ -18,7 +18,6 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
   using Melvitia.RemoteFileSystem.Common;
   using Melvitia.RemoteFileSystem.Common.PermanentIds;
   using Melvitia.RemoteFileSystem.Contracts;
-  using Melvitia.RemoteFileSystem.Contracts.FileBrowser;
   using Newtonsoft.Json;
   using Newtonsoft.Json.Linq;
 

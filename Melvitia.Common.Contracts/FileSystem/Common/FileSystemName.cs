@@ -44,4 +44,6 @@ public sealed class FileSystemName : IEquatable<FileSystemName>
     public static bool operator !=(FileSystemName? left, FileSystemName? right) => !(left == right);
 
     public static explicit operator RelativePath(FileSystemName name) => name.RelativePath;
+
+    public static implicit operator string(FileSystemName name) => name.Value;
 }

@@ -1,6 +1,6 @@
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
-public interface IFileComplianceInformation
+public interface IFileComplianceInformation : IItemAttribute
 {
     FileComplianceStatus ComplianceStatus { get; }
 }

@@ -2,7 +2,7 @@ using System;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
-public interface IFileLockInformation
+public interface IFileLockInformation : IItemAttribute
 {
     FileLockStatus LockStatus { get; }
 

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
-public interface IFolderNamingStandard
+public interface IFolderNamingStandard : IItemAttribute
 {
     bool HasNamingStandard { get; }
 

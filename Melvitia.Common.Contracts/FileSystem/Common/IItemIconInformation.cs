@@ -2,7 +2,7 @@ using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.FileSystem.Common;
 
-public interface IItemIconInformation
+public interface IItemIconInformation : IItemAttribute
 {
     FilePath IconPath { get; }
 }

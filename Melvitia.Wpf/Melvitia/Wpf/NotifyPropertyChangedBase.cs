@@ -13,7 +13,7 @@ public abstract class NotifyPropertyChangedBase : INotifyPropertyChanged
         => PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
 
     /// <summary>Raises PropertyChanged for the named property.</summary>
-    protected void InvokePropertyChangedEvent(string propertyName) => OnPropertyChanged(propertyName);
+    protected void InvokePropertyChangedEvent([CallerMemberName] string? propertyName = null) => OnPropertyChanged(propertyName);
 
     /// <summary>Stores the value and raises PropertyChanged, unless the value is the one already held.</summary>
     protected bool SetField<T>(ref T field, T value, [CallerMemberName] string? propertyName = null)

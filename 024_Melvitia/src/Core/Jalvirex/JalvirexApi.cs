@@ -1,5 +1,6 @@
 using Autodesk.Extensions;
 using JALVIREX.Client.SDK;
+using JALVIREX.Client.SDK.Common;
 using JALVIREX.Service.Contracts;
 using JALVIREX.Service.Initializer;
 using System.Threading.Tasks;

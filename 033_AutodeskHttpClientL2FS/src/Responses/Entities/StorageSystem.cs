@@ -7,6 +7,7 @@ namespace Autodesk.HttpClient.L2FS.Responses.Entities
     {
         OSS,
         S3,
-        NONE
+        NONE,
+        Ezims
     }
 }

@@ -16,7 +16,7 @@ namespace Melvitia.Core.ConflictManagement.ConflictResolutions
         /// <summary>
         /// Only the local side's text is set here; RemoteChangeDescription keeps its empty default.
         /// </summary>
-        public ModifyConflictResolution(SE.DiffConflict conflict, ISyncManipulator syncManipulator) : base(SE.ConflictType.Modify, conflict)
+        public ModifyConflictResolution(SE.DiffConflict conflict, ISyncManipulator syncManipulator) : base(SE.ConflictType.Update, conflict)
         {
             var remoteTime = conflict.Remote.Object.SyncObject.ModifiedAt;
             // Date and time are formatted separately to fill two template placeholders, {0} and

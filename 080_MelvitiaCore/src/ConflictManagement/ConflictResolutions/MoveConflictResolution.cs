@@ -11,7 +11,7 @@ namespace Melvitia.Core.ConflictManagement.ConflictResolutions
         /// shown are the remote object's last modification.
         /// </summary>
         public MoveConflictResolution(DiffConflict conflict, ISyncManipulator syncManipulator)
-            : base(ConflictType.LocalMove, conflict)
+            : base(ConflictType.MoveRename, conflict)
         {
             var date = conflict.Remote.Object.SyncObject.ModifiedAt;
             var dateString = FormatDate(date);

@@ -10,7 +10,7 @@ namespace Melvitia.Core.ConflictManagement.ConflictResolutions
         /// Built when a local create, move or file modify takes a name already used remotely.
         /// </summary>
         public NameConflictResolution(DiffConflict conflict, ISyncManipulator syncManipulator)
-            : base(ConflictType.LocalNameAvailable, conflict)
+            : base(ConflictType.Name, conflict)
         {
             var localDiff = conflict.Local;
             var localName = localDiff.Object.SyncObject.Name;

@@ -69,7 +69,7 @@ public sealed class CWMigrationStatusChangedEventArgs : EventArgs
         new CWMigrationStatusChangedEventArgs(driveType, status, succeeded, total, failedProjectNames)
         {
             OutcomeKind = status == MigrationStatus.Completed
-                ? MigrationOutcomeKind.Success
+                ? MigrationOutcomeKind.Completed
                 : MigrationOutcomeKind.Failed,
             UnmatchableCount = unmatchableCount,
             ArchivedCount = archivedCount,

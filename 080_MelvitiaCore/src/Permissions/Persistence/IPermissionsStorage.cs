@@ -12,13 +12,13 @@ namespace Melvitia.Core.Permissions.Persistence
 		/// Inserts or updates only the given rows; returns how many changed.
 		/// </summary>
 		int AddOrUpdate(
-			IEnumerable<(string FolderId, CanonicalFilePermission Permission, bool IsUpdatedFromServer, System.DateTime OptOutExpiration)> permissions);
+			IEnumerable<(string folderId, CanonicalFilePermission permissionLevel, bool isInherited, System.DateTime lastBacktracked)> permissions);
 
 		/// <summary>
 		/// Replaces every row with the given set, so folders not listed are dropped.
 		/// </summary>
 		int OverwriteAll(
-			IEnumerable<(string FolderId, CanonicalFilePermission Permission, bool IsUpdatedFromServer, System.DateTime OptOutExpiration)> permissions);
+			IEnumerable<(string folderId, CanonicalFilePermission permissionLevel, bool isInherited, System.DateTime lastBacktracked)> permissions);
 
 		IReadOnlyList<PermissionDbModel> GetAll();
 		PermissionDbModel Get(string folderId);

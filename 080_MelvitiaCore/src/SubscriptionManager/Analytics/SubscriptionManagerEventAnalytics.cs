@@ -90,7 +90,7 @@ namespace Melvitia.Core.SubscriptionManager.Analytics
         {
             // Only subscribe operations are timed. Updates and other operations produce no start
             // event.
-            if (e.SubscriptionOperation != SubscriptionOperation.Subscribing)
+            if (e.SubscriptionOperation != SubscriptionOperation.Subscribe)
             {
                 return;
             }
@@ -113,7 +113,7 @@ namespace Melvitia.Core.SubscriptionManager.Analytics
         {
             // A processed event counts only if a matching start was recorded. Without one, no
             // elapsed time can be computed.
-            if (e.SubscriptionOperation != SubscriptionOperation.Subscribing ||
+            if (e.SubscriptionOperation != SubscriptionOperation.Subscribe ||
                 !_trackingData.TryGetValue(e.Subscription.FolderId, out var trackingData) ||
                 trackingData is null)
             {

@@ -17,6 +17,7 @@ using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core;
+using Melvitia.Core.Utils;
 using Melvitia.Core.Drive;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;

@@ -1,5 +1,4 @@
 using Autodesk.Common.IO;
-using Melvitia.Core.Logging.Common;
 using System.Collections.Generic;
 
 namespace Melvitia.Applications.Tray.Dialogs.DataIngestion

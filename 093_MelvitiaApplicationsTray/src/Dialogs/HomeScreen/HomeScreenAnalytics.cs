@@ -11,7 +11,6 @@ using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
-using Melvitia.Core.Currency;
 
 namespace Melvitia.Applications.Tray.Dialogs.HomeScreen;
 

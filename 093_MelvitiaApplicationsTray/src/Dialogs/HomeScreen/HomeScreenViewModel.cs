@@ -501,7 +501,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen
             // Commands that are not rendered commands are logged by their CLR type name and an
             // unknown job command ID.
             string commandName = (command is IRenderedCommand renderedCommand) ? renderedCommand.Id.ToString() : command.GetType().ToString();
-            string jobCommandId = (command is IRenderedCommand renderedCommand1) ? renderedCommand1.JobCommandId.ToString() : Melvitia.Core.JobCommands.JobCommandId.Unknown.ToString();
+            string jobCommandId = (command is IRenderedCommand renderedCommand1) ? renderedCommand1.JobCommandId.ToString() : Melvitia.Core.JobCommands.JobCommandId.Undefined.ToString();
             _activityCommandRouter.LogExecuteCommandAnalytic(commandName, jobCommandId, commandSource);
             #endregion
             // The analytic is logged before execution, so it is recorded even if Execute throws.

@@ -1,7 +1,7 @@
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.Wpf;
 using Melvitia.Applications.Tray.Properties;
-using static Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
+using Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 
 namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection
 {

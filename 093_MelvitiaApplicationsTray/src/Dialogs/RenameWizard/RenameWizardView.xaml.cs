@@ -63,7 +63,7 @@ public partial class RenameWizardView
         _logger.Log(LogType.Error, null, null, e.Exception, "An error occured while working with the rename wizard");
         // The message box is owned by this window, which has already been closed; only the
         // exception message is shown, and the full exception goes to the log.
-        _ = MessageBox.Show(
+        _ = System.Windows.MessageBox.Show(
             this,
             e.Exception.Message,
             Properties.Resources.Error,

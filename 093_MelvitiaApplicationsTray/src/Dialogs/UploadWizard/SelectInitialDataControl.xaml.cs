@@ -1,7 +1,6 @@
 using System;
 using System.Windows;
 using System.Windows.Controls;
-using DevExpress.Xpf.Editors;
 using Melvitia.Common.Contracts.Shell;
 using Autodesk.Common;
 

@@ -7,6 +7,7 @@ using Melvitia.Applications.Tray.Dialogs.MessageBox;
 using Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Applications.Tray.Utilities;
+using Melvitia.Applications.Tray.Wpf;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;

@@ -71,7 +71,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
                 new UploadItemCandidate(initialItem, Array.Empty<FilePath>(), ReferenceStatus.None,
                     initialItem.IsFolder() || IsSupportedFileType(initialItem))));
 
-            InitialDataSet = new ReadOnlyList<IUploadItemCandidate>(initialDataSetBuildingList);
+            InitialDataSet = new TheReadOnlyCollection<IUploadItemCandidate>(initialDataSetBuildingList);
 
             // The expanded set and reference result are cleared together, which keeps
             // CanAddToDrive false until the next Expand.
@@ -234,7 +234,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 
             var expandedDataSetBuildingList = new List<IUploadItemCandidate>();
             expandedDataSetBuildingList.AddRange(initialItems.Concat(newExpandedItems));
-            return new ReadOnlyList<IUploadItemCandidate>(expandedDataSetBuildingList);
+            return new TheReadOnlyCollection<IUploadItemCandidate>(expandedDataSetBuildingList);
 
             UploadItemCandidate CreateNewItem(IFileSystemItem item)
             {

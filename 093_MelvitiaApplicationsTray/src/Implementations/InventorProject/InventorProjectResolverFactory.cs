@@ -33,10 +33,10 @@ namespace Melvitia.Applications.Tray.Implementations.InventorProject
             switch (type)
             {
                 case InventorProjectResolverType.UserSelection:
-                    resolver = new InventorProjectResolver(_jalvirexApi, new SingleItemEnumerable<IInventorProjectLocator>(_userSelectedLocator.Value));
+                    resolver = new InventorProjectResolver(_jalvirexApi, new SingleEnumerable<IInventorProjectLocator>(_userSelectedLocator.Value));
                     break;
                 case InventorProjectResolverType.WorkspacePath:
-                    resolver = new InventorProjectResolver(_jalvirexApi, new SingleItemEnumerable<IInventorProjectLocator>(_workspaceLocator.Value));
+                    resolver = new InventorProjectResolver(_jalvirexApi, new SingleEnumerable<IInventorProjectLocator>(_workspaceLocator.Value));
                     break;
                 case InventorProjectResolverType.WorkspacePathOrUserSelection:
                     // Order matters: the workspace locator is listed before user selection, so the

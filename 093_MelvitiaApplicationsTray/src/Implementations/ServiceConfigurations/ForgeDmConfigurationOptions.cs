@@ -11,6 +11,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma;
 using Melvitia.RemoteFileSystem.Forma.Utilities;
 using Microsoft.Extensions.Options;
+using CommonHttpPipelineConfiguration = Melvitia.RemoteFileSystem.Forma.CommonHttpPipelineConfiguration;
 
 namespace Melvitia.Applications.Tray.Implementations.ServiceConfigurations
 {

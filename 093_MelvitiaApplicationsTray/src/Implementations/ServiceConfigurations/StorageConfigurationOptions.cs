@@ -10,6 +10,7 @@ using Melvitia.Http;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma;
 using Microsoft.Extensions.Options;
+using CommonHttpPipelineConfiguration = Melvitia.RemoteFileSystem.Forma.CommonHttpPipelineConfiguration;
 
 namespace Melvitia.Applications.Tray.Implementations.ServiceConfigurations
 {

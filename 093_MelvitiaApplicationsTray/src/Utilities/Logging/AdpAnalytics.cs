@@ -45,7 +45,7 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
             _requestLogger.Incoming(incomingRequestData);
 
             // A null request counts as success with no message, and its process id is sent as -1.
-            CommandResult resultForMethod = incomingRequestData?.RequestError == null ? CommandResult.Success :CommandResult.Failure;
+            CommandResult resultForMethod = incomingRequestData?.RequestError == null ? CommandResult.Pass :CommandResult.Fail;
 
             string errorMessage = incomingRequestData?.RequestError?.Message;
 

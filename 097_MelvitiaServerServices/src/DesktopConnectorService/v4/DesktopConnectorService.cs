@@ -12,7 +12,6 @@ using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Services.DesktopConnectorService.BackwardCompatibility;
 using Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts;
-using Melvitia.Server.Services.DesktopConnectorService.BackwardCompatibility.Extensions;
 
 namespace Melvitia.Server.Services.DesktopConnectorService.v4
 {

@@ -1,5 +1,4 @@
 using Autodesk.Extensions;
-using Melvitia.Server.Core.Enums;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Services.DesktopConnectorService.BackwardCompatibility;
@@ -35,6 +34,8 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
         internal const string Name = "DesktopConnectorService";
         internal const string Namespace = "http://schemas.examplevendor.example/ws/DesktopConnectorService/v5";
         internal const string Endpoint = "://localhost/ExampleVendor/DesktopConnectorService/v5";
+        // The data contracts of v5 share the namespace of the contracts that state it directly (Result, LockState, ...).
+        internal const string WebNamespaceUri = "http://schemas.autodesk.com/ws/DesktopConnectorService/v5";
 
         private readonly Core.Service.DesktopConnectorService.vtip.IDesktopConnectorService _tipService;
 

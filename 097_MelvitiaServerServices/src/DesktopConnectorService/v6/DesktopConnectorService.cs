@@ -1,7 +1,6 @@
 using Autodesk.Common.Exceptions;
 using Autodesk.Extensions;
 using Melvitia.Server.Core.Exceptions;
-using Melvitia.Server.Core.Interfaces.v3;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
@@ -17,6 +16,8 @@ using System.ServiceModel;
 using System.ServiceModel.Channels;
 using System.ServiceModel.Description;
 using System.ServiceModel.Dispatcher;
+using DropEffect = Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.DropEffect;
+using ChildOptions = Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.ChildOptions;
 
 namespace Melvitia.Server.Services.DesktopConnectorService.v6
 {

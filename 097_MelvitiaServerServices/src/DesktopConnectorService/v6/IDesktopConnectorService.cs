@@ -4,7 +4,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
     using System;
     using System.Collections.Generic; //IEnumerable
     using System.ServiceModel;
-    using DataContracts = global::Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts;
 
     /// <summary>
     /// WCF service contract shared by client and server; the namespace, operation names and

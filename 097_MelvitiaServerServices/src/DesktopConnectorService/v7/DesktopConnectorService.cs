@@ -19,7 +19,6 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
     using Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataContracts;
     using Melvitia.Server.Core.Exceptions;
     using Melvitia.Server.Core.Messaging;
-    using Melvitia.Server.Core.Operations;
     using Melvitia.Server.Core.Utils;
 
     /// <summary>
@@ -84,7 +83,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
             return GetExecutionContext(parentWindowHandle);
         }
 
-        public DataContracts.DropEffect CanDropFilesOnContainer(DataContracts.ExecutionContext context, DataContracts.DropEffect allowedDropEffect, DataContracts.ClipboardDataObject clipboardData, DataContracts.ItemId itemId)
+        public DropEffect CanDropFilesOnContainer(DataContracts.ExecutionContext context, DropEffect allowedDropEffect, DataContracts.ClipboardDataObject clipboardData, DataContracts.ItemId itemId)
         {
             return APIWrapper(() =>
                 {
@@ -100,7 +99,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
             APIWrapper(() => hs.Discover(), "Discover");
         }
 
-        public DataContracts.CommandResult DropFilesOnContainer(DataContracts.ExecutionContext executionContext, DataContracts.DropEffect allowedDropEffect, DataContracts.ClipboardDataObject clipboardData, DataContracts.ItemId container)
+        public DataContracts.CommandResult DropFilesOnContainer(DataContracts.ExecutionContext executionContext, DropEffect allowedDropEffect, DataContracts.ClipboardDataObject clipboardData, DataContracts.ItemId container)
         {
             return APIWrapper(() =>
                 {
@@ -161,7 +160,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
                 "GetAvailablePropertyDefinitions");
         }
 
-        public IEnumerable<DataContracts.Item> GetChildren(DataContracts.ExecutionContext executionContext, DataContracts.ItemId parentContainerId, DataContracts.ChildOptions childOptions)
+        public IEnumerable<DataContracts.Item> GetChildren(DataContracts.ExecutionContext executionContext, DataContracts.ItemId parentContainerId, ChildOptions childOptions)
         {
             return APIWrapper(() =>
                 {

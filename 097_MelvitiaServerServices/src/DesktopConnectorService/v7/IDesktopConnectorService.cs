@@ -5,6 +5,8 @@ using System.ServiceModel;
 using System.ServiceModel.Web;
 using Melvitia.Server.Core.Utils;
 using Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts;
+using ChildOptions = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions;
+using DropEffect = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect;
 
 /// <summary>
 /// The contract namespace is part of the service's wire identity, so changing it breaks clients

@@ -2,5 +2,6 @@ namespace Melvitia.Server.Core.Host.Interfaces
 {
     public interface INativeMethodHelper
     {
+        string AssociatedExecutableForExtension(string extension);
     }
 }

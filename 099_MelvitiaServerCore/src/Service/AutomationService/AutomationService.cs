@@ -7,7 +7,6 @@ using System.Threading.Tasks;
 using Autodesk.Common.Windows.ServiceModel;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
-using Autodesk.AdpTelemetry;
 
 
 namespace Melvitia.Server.Core.Service.AutomationService

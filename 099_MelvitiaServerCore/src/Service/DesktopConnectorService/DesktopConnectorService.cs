@@ -19,25 +19,21 @@ using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.Common.Utilities.ExtensionMethods;
-using Melvitia.Configuration;
 using Melvitia.Core.Drive;
-using Melvitia.Core.Metrics;
-using Melvitia.Core.Util;
-using Melvitia.RemoteFileSystem.Contracts.Services;
 using Melvitia.Server.Core.Exceptions;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.ShellIntegration;
-using Melvitia.Server.Core.Util;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 using Directory = System.IO.Directory;
+using FilePath = Autodesk.Common.IO.FilePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

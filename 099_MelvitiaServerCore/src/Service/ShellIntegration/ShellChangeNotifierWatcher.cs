@@ -1,6 +1,7 @@
 using System;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using Melvitia.Server.Core.Utils;
+using ShellChangeNotifyEvent = Melvitia.Common.Utilities.ShellChangeNotifyEvent;
 
 namespace Melvitia.Server.Core.Service.ShellIntegration
 {

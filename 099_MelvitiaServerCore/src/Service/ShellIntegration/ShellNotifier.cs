@@ -9,6 +9,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
+using Melvitia.Common.Utilities;
 
 namespace Melvitia.Server.Core.Service.ShellIntegration
 {

@@ -1,8 +1,5 @@
 using Autodesk.Extensions;
 using Melvitia.Connector.ADrive.DriveMicroService.Responses.Attributes;
-using Melvitia.Connector.ADrive.DriveMicroService.Responses.Relationships;
-using Melvitia.Connector.ADrive.DriveMicroService.StaticHelpers;
-using Melvitia.Connector.ADrive.DriveMicroService.Responses.Links;
 using Newtonsoft.Json;
 namespace Melvitia.Connector.ADrive.DriveMicroService.Responses
 {

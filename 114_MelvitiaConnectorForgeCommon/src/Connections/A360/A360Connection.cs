@@ -57,7 +57,7 @@ namespace Melvitia.Connector.Forge.Common.Connections.A360
                             Scheme = a360Uri.Scheme,
                             Path = a360Uri.PathAndQuery
                         },
-                        Authorization = new Autodesk.Http.AuthorizationOptions(),
+                        Authorization = new Autodesk.Http.GlobalSettings.AuthorizationOptions(),
                         Timeout = TimeSpan.FromSeconds(100D)
 
                     };
@@ -165,18 +165,14 @@ namespace Melvitia.Connector.Forge.Common.Connections.A360
         /// <param name="pipeline">The pipeline to configure.</param>
         private void ConfigurePipeline(IRestClientPipeline pipeline)
         {
-            pipeline.AddHandlerFirst(new HttpRequestTranslationHandler(productArea: "A360", exceptionParser: new A360ExceptionParser()));
+            pipeline.AddHandlerFirst(new HttpRequestTranslationHandler(serviceName: "A360", exceptionParser: new A360ExceptionParser()));
             // Caps parallel requests at the process-wide connection limit of ServicePointManager.
-            var concurrencyControlHandler = new ConcurrencyControlHandler(maxConcurrency: ServicePointManager.DefaultConnectionLimit);
+            var concurrencyControlHandler = new ConcurrencyControlHandler(concurrencyLimit: ServicePointManager.DefaultConnectionLimit);
             // Added first after the translation handler, so concurrency control sits ahead of it
             // in the pipeline.
             pipeline.AddHandlerFirst(concurrencyControlHandler);
             // Placed just before HttpHandler so it sees each request right before it goes out.
             pipeline.AddHandlerBefore<HttpHandler>(new CommonPipelineHandler(ServiceNames.A360ConnectionApi, _requestIdPrefix, _logger));
-
-            pipeline.Handlers.FirstOrDefault(p => p is RetryAfterCircuitBreakerHandler);
-
-            pipeline.Handlers.Where(p => p is HttpRetryHandler);
         }
 
         /// <summary>

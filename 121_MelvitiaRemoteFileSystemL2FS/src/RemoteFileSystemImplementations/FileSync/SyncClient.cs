@@ -82,7 +82,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
             var stopWatch = new Stopwatch();
             stopWatch.Start();
 
-            var folders = new List<Contracts.IRemoteFolder>();
+            var folders = new List<IRemoteFolder>();
             var files = new List<Contracts.IRemoteFile>();
             var deletedFolders = new List<FileSystemId>();
             var deletedFiles = new List<FileSystemId>();
@@ -169,7 +169,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
         }
 
         private void PopulateResponseWithAddedItems(
-            IList<Contracts.IRemoteFolder> folders,
+            IList<IRemoteFolder> folders,
             IList<Contracts.IRemoteFile> files,
             IEnumerable<SyncItem> items,
             IFileSystemId projectId,
@@ -198,7 +198,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
             }
         }
 
-        private void AddFolder(FolderSyncItem folderItem, IList<Contracts.IRemoteFolder> folders, IProjectInfo projectInfo)
+        private void AddFolder(FolderSyncItem folderItem, IList<IRemoteFolder> folders, IProjectInfo projectInfo)
         {
             var folderId = L2FSMetaData.CreateFolderId(projectInfo.ProjectId, folderItem.Id);
             // Same root remapping as for files: folders directly under the project root are

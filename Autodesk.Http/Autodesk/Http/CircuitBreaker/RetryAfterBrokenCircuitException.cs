@@ -1,4 +1,5 @@
 using System;
+using System.Net;
 
 namespace Autodesk.Http.CircuitBreaker
 {
@@ -7,9 +8,13 @@ namespace Autodesk.Http.CircuitBreaker
     /// </summary>
     public sealed class RetryAfterBrokenCircuitException : Exception
     {
-        public RetryAfterBrokenCircuitException(string message, Exception innerException = null)
+        public RetryAfterBrokenCircuitException(string message, Exception innerException = null, HttpStatusCode statusCode = HttpStatusCode.ServiceUnavailable)
             : base(message, innerException)
         {
+            StatusCode = statusCode;
         }
+
+        /// <summary>The status of the answer that asked the client to wait (429 or 503).</summary>
+        public HttpStatusCode StatusCode { get; }
     }
 }

@@ -178,6 +178,13 @@ namespace Autodesk.Http.Fluent
                 message.Properties[property.Key] = property.Value;
             }
 
+            if (_failureFactory != null)
+            {
+                var failureFactory = _failureFactory;
+                message.Properties[Pipeline.RestClientPipelineDelegatingHandler.FailureFactoryProperty] =
+                    new Func<HttpResponseMessage, Task<HttpResponseException>>(async r => await failureFactory(r).ConfigureAwait(false));
+            }
+
             foreach (var header in _headers)
             {
                 if (!message.Headers.TryAddWithoutValidation(header.Key, header.Value) && message.Content != null)

@@ -15,6 +15,8 @@ namespace Autodesk.Http.Pipeline
     {
         private DateTimeOffset _refuseUntil = DateTimeOffset.MinValue;
 
+        private System.Net.HttpStatusCode _refuseStatus = System.Net.HttpStatusCode.ServiceUnavailable;
+
         public IAsyncPolicy Retry { get; set; }
 
         /// <summary>Longest Retry-After wait accepted; a longer one refuses calls until it has passed.</summary>
@@ -35,7 +37,7 @@ namespace Autodesk.Http.Pipeline
             {
                 if (DateTimeOffset.UtcNow < _refuseUntil)
                 {
-                    throw new RetryAfterBrokenCircuitException($"The service asked to wait until {_refuseUntil:O}.");
+                    throw new RetryAfterBrokenCircuitException($"The service asked to wait until {_refuseUntil:O}.", null, _refuseStatus);
                 }
 
                 try
@@ -47,7 +49,8 @@ namespace Autodesk.Http.Pipeline
                     if (wait > RetryAfterTolerance.Value || waits >= 3)
                     {
                         _refuseUntil = DateTimeOffset.UtcNow + wait;
-                        throw new RetryAfterBrokenCircuitException($"The service asked to wait {wait}.", ex);
+                        _refuseStatus = ex.Response.StatusCode;
+                        throw new RetryAfterBrokenCircuitException($"The service asked to wait {wait}.", ex, _refuseStatus);
                     }
 
                     await Task.Delay(wait).ConfigureAwait(false);

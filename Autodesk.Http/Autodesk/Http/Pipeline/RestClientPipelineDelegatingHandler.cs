@@ -1,3 +1,4 @@
+using System;
 using System.Net.Http;
 using System.Threading;
 using System.Threading.Tasks;
@@ -16,12 +17,18 @@ namespace Autodesk.Http.Pipeline
             InnerHandler = new RestClientPipelineInnerHandler(base.SendAsync);
         }
 
+        /// <summary>
+        /// The request property under which a request names how its failures are made (a
+        /// Func&lt;HttpResponseMessage, Task&lt;HttpResponseException&gt;&gt;), as a fluent request's exception marshaller does.
+        /// </summary>
+        public const string FailureFactoryProperty = "Autodesk.Http.FailureFactory";
+
         /// <summary>The rest of the pipeline.</summary>
         public new RestClientPipelineInnerHandler InnerHandler { get; }
 
         /// <summary>
         /// This handler's step. By default the call is passed on, and an answer with a failure status
-        /// is thrown as an <see cref="HttpResponseException"/>.
+        /// is thrown as an <see cref="HttpResponseException"/> (the one the request's failure factory makes, if it has one).
         /// </summary>
         public virtual async Task InvokeAsync(IRestClientContext context, CancellationToken cancellationToken)
         {
@@ -29,6 +36,13 @@ namespace Autodesk.Http.Pipeline
             var response = context.ResponseContext.HttpResponse;
             if (response != null && !response.IsSuccessStatusCode)
             {
+                if (context.RequestContext.HttpRequest.Properties.TryGetValue(FailureFactoryProperty, out var value)
+                    && value is Func<HttpResponseMessage, Task<HttpResponseException>> factory
+                    && await factory(response).ConfigureAwait(false) is HttpResponseException failure)
+                {
+                    throw failure;
+                }
+
                 throw new HttpResponseException(response);
             }
         }

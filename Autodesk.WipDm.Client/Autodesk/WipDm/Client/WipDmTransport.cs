@@ -49,6 +49,8 @@ namespace Autodesk.WipDm.Client
                 using (var message = new HttpRequestMessage(HttpMethod.Post, operation))
                 {
                     message.Content = new StringContent(text, Encoding.UTF8, "application/json");
+                    message.Properties[Autodesk.Http.Pipeline.RestClientPipelineDelegatingHandler.FailureFactoryProperty] =
+                        new Func<HttpResponseMessage, Task<Autodesk.Http.HttpResponseException>>(ToExceptionAsync);
                     var token = await _options.DesktopTokenProvider(ct).ConfigureAwait(false);
                     if (!string.IsNullOrEmpty(token))
                     {
@@ -82,6 +84,23 @@ namespace Autodesk.WipDm.Client
                     }
                 }
             }
+        }
+
+        /// <summary>A failed answer as the pipeline's handlers see it: with the service's error read from its body.</summary>
+        private static async Task<Autodesk.Http.HttpResponseException> ToExceptionAsync(HttpResponseMessage response)
+        {
+            var answer = response.Content == null ? "" : await response.Content.ReadAsStringAsync().ConfigureAwait(false);
+            ApiError? error = null;
+            try
+            {
+                error = JToken.Parse(answer) is JObject body ? body.ToObject<ApiError>(Serializer) : null;
+            }
+            catch (JsonException)
+            {
+                // Not JSON: the failure has no service error.
+            }
+
+            return new WipDmException(response, error!);
         }
 
         public void Dispose() => _http.Dispose();

@@ -14,6 +14,14 @@ namespace Melvitia.Cer
             CerUtils.Instance.TerminateApplication = terminateApplication;
         }
 
+        /// <summary>Hooks the add-in process's unhandled exceptions; the appSetting works as in <see cref="TestCerIfTurnedOnInAppConfig"/>.</summary>
+        public static void InitializeCerForCurrentAddinProcess(string testAppSettingName)
+        {
+            RegisterCurrentDomainUnhandledExceptionHandler();
+            RegisterUnobservedTaskExceptionHandler();
+            TestCerIfTurnedOnInAppConfig(testAppSettingName);
+        }
+
         public static void RegisterCurrentDomainUnhandledExceptionHandler()
         {
             AppDomain.CurrentDomain.UnhandledException += (s, e) =>

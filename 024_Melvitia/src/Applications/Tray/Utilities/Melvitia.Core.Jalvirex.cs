@@ -18,6 +18,7 @@ using JALVIREX.Logger.Logging;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.ServiceModel;
+using JALVIREX.Client.SDK.Common;
 
 /// <summary>
 /// Utility class for all JALVIREX related activity

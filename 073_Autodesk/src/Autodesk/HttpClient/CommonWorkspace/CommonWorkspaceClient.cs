@@ -21,7 +21,7 @@ namespace Autodesk.HttpClient.CommonWorkspace
     /// Client for the workspace service's hubs and projects endpoints; list calls collect every
     /// page into one response, single-project lookups make one request.
     /// </summary>
-    public sealed class CommonWorkspaceClient : Autodesk.HttpClient.Common.ClientBase
+    public sealed class CommonWorkspaceClient : Autodesk.HttpClient.Common.ClientBase, ICommonWorkspaceClient
     {
         /// <summary>
         /// The identifier used for making HttpClients in the HttpClientFactory
@@ -29,6 +29,8 @@ namespace Autodesk.HttpClient.CommonWorkspace
         public const string ClientName = "CommonWorkspace";
 
         public static string AnalyticsId => "CWS";
+
+        string ICommonWorkspaceClient.AnalyticsId => AnalyticsId;
 
         private readonly System.Net.Http.HttpClient _httpClient;
         private readonly CommonWorkspaceThreeLeggedServiceConfiguration _options;

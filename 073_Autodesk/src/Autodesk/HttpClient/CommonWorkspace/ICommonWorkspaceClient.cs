@@ -19,16 +19,16 @@ namespace Autodesk.HttpClient.CommonWorkspace
         /// <summary>
         /// Gets the hubs that the operator has access to.
         /// </summary>
-        Task<GetHubsResponse> GetHubsAsync(GetHubsRequest request);
+        Task<GetHubsResponse> GetHubsAsync(GetHubsRequest request, System.Threading.CancellationToken token = default);
 
         /// <summary>
         /// Gets the projects within a specified hub that the operator has access to.
         /// </summary>
-        Task<GetProjectsResponse> GetProjectsAsync(GetProjectsRequest request);
+        Task<GetProjectsResponse> GetProjectsAsync(GetProjectsRequest request, System.Threading.CancellationToken token = default);
 
         /// <summary>
         /// Gets the specified project.
         /// </summary>
-        Task<GetProjectResponse> GetProjectAsync(GetProjectRequest request);
+        Task<GetProjectResponse> GetProjectAsync(GetProjectRequest request, System.Threading.CancellationToken token = default);
     }
 }

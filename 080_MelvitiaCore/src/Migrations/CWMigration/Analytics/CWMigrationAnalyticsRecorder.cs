@@ -31,7 +31,7 @@ namespace Melvitia.Core.Migrations.CWMigration.Analytics
         private void OnMigrationStatusChanged(object? sender, CWMigrationStatusChangedEventArgs e)
         {
             // Status changes with no outcome send nothing.
-            if (e.OutcomeKind == CWMigrationOutcomeKind.None)
+            if (e.OutcomeKind == MigrationOutcomeKind.None)
                 return;
 
             // Analytics failures are logged and swallowed so they cannot interrupt the migration

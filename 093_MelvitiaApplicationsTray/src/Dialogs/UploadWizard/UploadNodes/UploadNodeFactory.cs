@@ -7,7 +7,6 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.IO;
 using Melvitia.Core;
 using Melvitia.Core.Drive;
-using Melvitia.Core.Drive.AddIn.Contracts;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.VirtualFileSystem.Contracts;

@@ -7,6 +7,8 @@ using System.Runtime.Serialization;
 using Autodesk.Extensions;
 
 using Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
+using SubscribeResult = Melvitia.Core.SubscriptionManager.SubscribeResult;
+using UnsubscribeResult = Melvitia.Core.SubscriptionManager.UnsubscribeResult;
 
 namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
 {

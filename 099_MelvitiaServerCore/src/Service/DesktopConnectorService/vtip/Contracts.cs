@@ -10,7 +10,7 @@ using Autodesk.Extensions;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core.SubscriptionManager;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.RemoteFileSystem.Contracts;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip

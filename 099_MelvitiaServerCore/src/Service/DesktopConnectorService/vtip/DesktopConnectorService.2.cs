@@ -19,13 +19,8 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities.Net;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Providers;
-using Melvitia.Server.Core.Providers.Python;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
-using ShellProviders.V1;
-using ShellProviders.V1_5;
-using ShellProviders.V1_5_1;
-using V1500 = AddInFramework.DataSourceProviders.HostViews.V1500;
 using ExtensionMethods = Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using File = System.IO.File;
 
@@ -34,7 +29,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
     // This class is the actual service implementation that's responsible for the app logic.
     internal sealed partial class DesktopConnectorService : IDesktopConnectorServiceInternal, IDesktopConnectorService
     {
-        public IEnumerable<ItemLocalState> GetLocalState(V1500.ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
+        public IEnumerable<ItemLocalState> GetLocalState(ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
         {
             Check.IsNotNull(itemIds, nameof(itemIds));
             if (!itemIds.Any()) return Array.Empty<ItemLocalState>();
@@ -47,7 +42,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return GetLocalStateLegacy(executionContext, itemIds);
         }
         
-        private IEnumerable<ItemLocalState> GetLocalStateLegacy(V1500.ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
+        private IEnumerable<ItemLocalState> GetLocalStateLegacy(ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
         {
             var coreContext = executionContext.ToCoreExecutionContext(_facilities.ProcessManager);
             // Duplicates are removed by value first so ToDictionary does not throw on repeated
@@ -142,7 +137,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             return items.ToArray();
         }
 
-        public Item[] GetItemsByPaths(V1500.ExecutionContext executionContext, Guid dataSourceInstanceId, IEnumerable<string> paths)
+        public Item[] GetItemsByPaths(ExecutionContext executionContext, Guid dataSourceInstanceId, IEnumerable<string> paths)
         {
             return GetItemsByPaths(executionContext.ToCoreExecutionContext(_facilities.ProcessManager), dataSourceInstanceId, paths);
         }
@@ -178,7 +173,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         }
         
         
-        public IEnumerable<ItemWithPermanentId> GetItemsByPermanentIds(V1500.ExecutionContext executionContext, IEnumerable<string> permanentIds)
+        public IEnumerable<ItemWithPermanentId> GetItemsByPermanentIds(ExecutionContext executionContext, IEnumerable<string> permanentIds)
         {
             Check.IsNotNull(permanentIds, nameof(permanentIds));
             if (!permanentIds.Any()) return Array.Empty<ItemWithPermanentId>();
@@ -218,7 +213,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             return new List<ItemWithPermanentId>(results).ToReadOnly();
         }
 
-        private IEnumerable<ItemWithPermanentId> GetItemsByPermanentIdsLegacy(V1500.ExecutionContext executionContext, IEnumerable<PermanentId> realPermanentIds)
+        private IEnumerable<ItemWithPermanentId> GetItemsByPermanentIdsLegacy(ExecutionContext executionContext, IEnumerable<PermanentId> realPermanentIds)
         {
             // Guard for an empty group, so no connectivity or provider lookups happen.
             if (!realPermanentIds.Any()) return Array.Empty<ItemWithPermanentId>();
@@ -345,7 +340,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
         }
 
-        public IEnumerable<ItemIdWithPermanentId> GetPermanentIds(V1500.ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
+        public IEnumerable<ItemIdWithPermanentId> GetPermanentIds(ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
         {
             Check.IsNotNull(itemIds, nameof(itemIds));
             if (!itemIds.Any()) return Array.Empty<ItemIdWithPermanentId>();
@@ -362,7 +357,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             });
         }
 
-        private IEnumerable<ItemIdWithPermanentId> GetPermanentIdsLegacy(V1500.ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
+        private IEnumerable<ItemIdWithPermanentId> GetPermanentIdsLegacy(ExecutionContext executionContext, IEnumerable<ItemId> itemIds)
         {
             var result = new List<ItemIdWithPermanentId>();
 
@@ -495,7 +490,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             
             return items;
         }
-        public IEnumerable<ItemWithWorkspace> GetItemsByWorkspacePaths(V1500.ExecutionContext executionContext, string[] fullPathToWorkspaceItems)
+        public IEnumerable<ItemWithWorkspace> GetItemsByWorkspacePaths(ExecutionContext executionContext, string[] fullPathToWorkspaceItems)
         {
             Check.IsNotNull(fullPathToWorkspaceItems, nameof(fullPathToWorkspaceItems));
             if (!fullPathToWorkspaceItems.Any()) return Array.Empty<ItemWithWorkspace>();

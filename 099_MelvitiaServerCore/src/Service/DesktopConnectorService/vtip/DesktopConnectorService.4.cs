@@ -18,23 +18,16 @@ using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.Server.Core.Contracts.Monitor;
-using Melvitia.Server.Core.Contracts.Monitor.Rpc;
-using Melvitia.Server.Core.DataSourceProviders;
 using Melvitia.Server.Core.Extensions;
-using Melvitia.Server.Core.FileSystem;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Providers.Commands;
 using Melvitia.Server.Core.Service.ShellIntegration;
-using Melvitia.Server.Core.Utilities;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Melvitia.Server.WorkspaceMonitor;
 using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
-using Melvitia.VirtualFileSystem.DataSourceProviders;
 using CoreCommandContext = Melvitia.Server.Core.Providers.CoreCommandContext;
-using ShellItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ShellItem;
 using LogType = Autodesk.Common.Logging.LogType;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip

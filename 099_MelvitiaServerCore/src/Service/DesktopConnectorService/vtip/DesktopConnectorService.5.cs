@@ -21,15 +21,12 @@ using Melvitia.Common.Utilities;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Providers;
-using Melvitia.Server.Core.Service.DataSourceManager;
 using Melvitia.Server.Core.Service.ShellIntegration;
-using static Melvitia.Server.Core.Logging;
-using Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Tracing;
+using static Melvitia.Server.Core.Utils.Logging;
 
 using CoreBranding = Melvitia.Server.Core.Properties.Resources;
 using Melvitia.Server.Core;
 using Autodesk.Common.Exceptions;
-using Melvitia.Server.Core.GlobalSettings;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
@@ -441,7 +438,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         private void FireDirectoryUpdatedEvent(IEnumerable<string> relativePaths, Guid providerId,  bool refreshItemsRecursively)
         {
-            Melvitia.Server.Core.DirectoryUpdatedEventArgs args = new Melvitia.Server.Core.DirectoryUpdatedEventArgs(relativePaths, providerId, refreshItemsRecursively);
+            DirectoryUpdatedEventArgs args = new DirectoryUpdatedEventArgs(relativePaths, providerId, refreshItemsRecursively);
             DirectoryUpdated?.Invoke(this, args);
         }
 

@@ -14,7 +14,6 @@ using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Properties;
 using Melvitia.Server.Core.Providers;
-using Melvitia.Server.Core.Service.Interfaces;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using File = System.IO.File;

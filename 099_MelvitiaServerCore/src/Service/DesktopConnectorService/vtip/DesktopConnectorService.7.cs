@@ -21,7 +21,6 @@ using Melvitia.Core;
 using Melvitia.Core.Drive;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Providers;
-using Melvitia.Server.Core.Service.DeployedContentDispatcher;
 using Melvitia.Server.Core.Service.ShellIntegration;
 using Melvitia.Server.Core.Utils;
 using Melvitia.VirtualFileSystem.Contracts;

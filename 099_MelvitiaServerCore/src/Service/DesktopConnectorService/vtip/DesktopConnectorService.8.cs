@@ -31,7 +31,7 @@ using Autodesk.Common.IO;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Contracts.FileSystem.Virtual;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Autodesk.Common;
 using Autodesk.Extensions;
 using Autodesk.Extensions.OpenTracing;
@@ -519,7 +519,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // caller through GetSynchronousResult.
             IReferencedItemInfoResult[] results = (await drive.GetReferencedItemsAsync(parentId.ToFilePath(drive), CancellationToken.None).ConfigureAwait(false)).ToArray();
 
-            return results.Select(item => ToVtipReferencedItem(drive, item)).ToList();
+            return results.Select(item => CreateReferencedItem(drive, item)).ToList();
         }
 
         private IEnumerable<ReferencedItem> GetReferencesLegacy(ExecutionContext executionContext, ItemId parentId)

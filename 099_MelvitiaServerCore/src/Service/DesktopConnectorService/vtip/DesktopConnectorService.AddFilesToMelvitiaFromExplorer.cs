@@ -5,7 +5,6 @@ using Autodesk.Extensions.OpenTracing;
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Common.Utilities.Collections;
 using Melvitia.Common.Utilities.IO;
-using Melvitia.Server.Core.DataSourceHostViewImpl;
 using Melvitia.Server.Core.Extensions;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;

@@ -6,7 +6,6 @@ using Autodesk.Common.IO;
 using Autodesk.Extensions.OpenTracing;
 
 using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
-using Melvitia.Server.Core.DataSourceHostViewImpl;
 using Melvitia.Server.Core.Extensions;
 using Melvitia.Server.Core.PendingTasks;
 using Melvitia.Server.Core.Providers;

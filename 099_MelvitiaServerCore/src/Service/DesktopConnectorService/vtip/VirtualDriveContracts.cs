@@ -3,7 +3,7 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500;
 using Melvitia.Core.SubscriptionManager;
 using Melvitia.Server.Core.Providers;
 using Melvitia.Server.Core.Service.ShellIntegration;
-using static Melvitia.Server.Core.Logging;
+using static Melvitia.Server.Core.Utils.Logging;
 using Melvitia.RemoteFileSystem.Contracts;
 using System;
 using System.Collections.Generic;

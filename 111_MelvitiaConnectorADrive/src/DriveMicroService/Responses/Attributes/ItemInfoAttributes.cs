@@ -1,8 +1,5 @@
 using System;
-using Melvitia.Connector.ADrive.DriveMicroService.Responses.Links;
-using Melvitia.Connector.ADrive.DriveMicroService.Responses.Relationships;
 using Autodesk.Extensions;
-using Melvitia.Connector.ADrive.DriveMicroService.StaticHelpers;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Converters;
 namespace Melvitia.Connector.ADrive.DriveMicroService.Responses.Attributes

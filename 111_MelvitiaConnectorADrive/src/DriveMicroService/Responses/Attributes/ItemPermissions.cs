@@ -1,5 +1,4 @@
 using Autodesk.Extensions;
-using Melvitia.Connector.ADrive.DriveMicroService.StaticHelpers;
 using Newtonsoft.Json;
 namespace Melvitia.Connector.ADrive.DriveMicroService.Responses.Attributes
 {

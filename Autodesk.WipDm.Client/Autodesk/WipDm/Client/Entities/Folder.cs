@@ -11,6 +11,9 @@ namespace Autodesk.WipDm.Client.Entities
     {
         public Urn Urn { get; set; }
 
+        /// <summary>The caller's own name for a folder it asks to create.</summary>
+        public string TempUrn { get; set; }
+
         public Urn ParentFolderUrn { get; set; }
 
         public string Name { get; set; } = "";
@@ -19,9 +22,9 @@ namespace Autodesk.WipDm.Client.Entities
 
         public string Path { get; set; } = "";
 
-        public DateTimeOffset CreateTime { get; set; }
+        public DateTimeOffset? CreateTime { get; set; }
 
-        public DateTimeOffset LastModifiedTime { get; set; }
+        public DateTimeOffset? LastModifiedTime { get; set; }
 
         public Dictionary<string, PropertyValue> Properties { get; set; } = new Dictionary<string, PropertyValue>(StringComparer.Ordinal);
 

@@ -12,5 +12,7 @@ namespace Autodesk.WipDm.Client.Entities
         public List<Folder> Folders { get; set; } = new List<Folder>();
 
         public List<VersionAndLineage> VersionedFiles { get; set; } = new List<VersionAndLineage>();
+
+        public List<StaticFile> StaticFiles { get; set; } = new List<StaticFile>();
     }
 }

@@ -7,10 +7,8 @@ namespace Autodesk.WipDm.Client.Entities
     /// <summary>
     /// A file across its versions: its folder and its newest version.
     /// </summary>
-    public class Lineage
+    public class Lineage : Node
     {
-        public Urn Urn { get; set; }
-
         public string TempUrn { get; set; }
 
         public Urn ParentFolderUrn { get; set; }

@@ -7,5 +7,6 @@ namespace Autodesk.WipDm.Client.Entities
     {
         Equal,
         NotEqual,
+        Eq = Equal,
     }
 }

@@ -7,5 +7,6 @@ namespace Autodesk.WipDm.Client.Entities
     {
         Downstream,
         Upstream,
+        Forward,
     }
 }

@@ -8,5 +8,9 @@ namespace Autodesk.WipDm.Client.Entities
         Usage,
         Attachment,
         Xref,
+        Reference,
+        Derivative,
+        Dependency,
+        Containment,
     }
 }

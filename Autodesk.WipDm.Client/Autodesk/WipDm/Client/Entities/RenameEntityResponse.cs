@@ -12,5 +12,7 @@ namespace Autodesk.WipDm.Client.Entities
         public VersionAndLineage VersionedFile { get; set; }
 
         public Folder Folder { get; set; }
+
+        public StaticFile StaticFile { get; set; }
     }
 }

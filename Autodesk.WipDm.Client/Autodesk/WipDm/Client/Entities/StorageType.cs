@@ -7,5 +7,8 @@ namespace Autodesk.WipDm.Client.Entities
     {
         Object,
         Oss,
+        FileStore,
+        MongoDb,
+        AmazonS3,
     }
 }

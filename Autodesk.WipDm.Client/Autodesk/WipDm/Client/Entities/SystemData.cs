@@ -12,5 +12,8 @@ namespace Autodesk.WipDm.Client.Entities
         public string AcmNamespace { get; set; }
 
         public string RootFolderUrn { get; set; }
+
+        /// <summary>The most objects one request may create or change.</summary>
+        public int MaxObjectLimit { get; set; }
     }
 }

@@ -27,15 +27,15 @@ namespace Autodesk.WipDm.Client.Entities
 
         public string StorageUrn { get; set; }
 
-        public long FileSize { get; set; }
+        public long? FileSize { get; set; }
 
-        public int VersionNumber { get; set; }
+        public int? VersionNumber { get; set; }
 
         public string CreateUserName { get; set; }
 
-        public DateTimeOffset CreateTime { get; set; }
+        public DateTimeOffset? CreateTime { get; set; }
 
-        public DateTimeOffset LastModifiedTime { get; set; }
+        public DateTimeOffset? LastModifiedTime { get; set; }
 
         public Dictionary<string, PropertyValue> Properties { get; set; } = new Dictionary<string, PropertyValue>(StringComparer.Ordinal);
     }

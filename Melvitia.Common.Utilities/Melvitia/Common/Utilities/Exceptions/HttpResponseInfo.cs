@@ -30,9 +30,10 @@ public sealed class HttpResponseInfo
     public string? InternalErrorCode { get; }
 
     /// <summary>The service answered with a failure status.</summary>
-    public static HttpResponseInfo FromResponseError(HttpStatusCode statusCode, string? response = null, string? internalErrorCode = null)
+    /// <param name="responseReasonPhrase">The service's own code or short text of the error; kept as <see cref="InternalErrorCode"/>.</param>
+    public static HttpResponseInfo FromResponseError(HttpStatusCode statusCode, string? response = null, string? responseReasonPhrase = null)
     {
-        return FromResponseError(((int)statusCode).ToString(CultureInfo.InvariantCulture), response, internalErrorCode);
+        return FromResponseError(((int)statusCode).ToString(CultureInfo.InvariantCulture), response, responseReasonPhrase);
     }
 
     /// <summary>The service answered with a failure whose code is already text.</summary>

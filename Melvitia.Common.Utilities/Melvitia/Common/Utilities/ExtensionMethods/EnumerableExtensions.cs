@@ -28,4 +28,18 @@ public static class EnumerableExtensions
 
     /// <summary>The item as a one-element sequence (a null item included).</summary>
     public static IEnumerable<T> Yield<T>(this T item) => new[] { item };
+
+    /// <summary>The index of the first item that matches, or -1.</summary>
+    public static int FindIndex<T>(this IReadOnlyList<T> source, System.Func<T, bool> predicate)
+    {
+        for (var i = 0; i < source.Count; i++)
+        {
+            if (predicate(source[i]))
+            {
+                return i;
+            }
+        }
+
+        return -1;
+    }
 }

@@ -8,6 +8,9 @@ public static class TaskExtensions
     /// <summary>Blocks until the task ends and returns its result, throwing its own exception rather than an AggregateException.</summary>
     public static T GetSynchronousResult<T>(this Task<T> task) => task.GetAwaiter().GetResult();
 
+    /// <summary>Blocks until the task ends, throwing its own exception rather than an AggregateException.</summary>
+    public static void GetSynchronousResult(this Task task) => task.GetAwaiter().GetResult();
+
     public static void WaitSynchronously(this Task task) => task.GetAwaiter().GetResult();
 
     /// <summary>

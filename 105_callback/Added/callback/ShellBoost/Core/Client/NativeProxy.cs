@@ -109,7 +109,8 @@ namespace callback.ShellBoost.Core.Client
         /// <summary>The proxy of a license: the DLL next to this assembly whose name holds the license id.</summary>
         public static NativeProxy GetByLID(string lid)
         {
-            if (string.IsNullOrEmpty(lid))
+            // "00000000" is the id of an empty or unreadable key: no license either.
+            if (string.IsNullOrEmpty(lid) || lid == "00000000")
                 throw new ShellBoostException("SHB0043: No license id is set.");
 
             var path = GetNativeAssemblyName(IntPtr.Size == 8 ? NativeProxyArchitecture.x64 : NativeProxyArchitecture.x86, null, false, false, lid);
@@ -131,7 +132,7 @@ namespace callback.ShellBoost.Core.Client
                     var parts = Path.GetFileNameWithoutExtension(f).Split('.');
                     return parts.Length > 2 && Guid.TryParse(parts[1], out _)
                         && (anyArchitecture || string.Equals(parts[parts.Length - 1], architecture.ToString(), StringComparison.OrdinalIgnoreCase))
-                        && (lid == null || f.IndexOf(lid, StringComparison.OrdinalIgnoreCase) >= 0)
+                        && (lid == null || Path.GetFileName(f).IndexOf(lid, StringComparison.OrdinalIgnoreCase) >= 0)
                         && (DllSearchPattern == null || System.Text.RegularExpressions.Regex.IsMatch(Path.GetFileName(f), DllSearchPattern));
                 })
                 : null;

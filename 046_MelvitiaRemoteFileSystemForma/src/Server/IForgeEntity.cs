@@ -1,0 +1,7 @@
+namespace Melvitia.RemoteFileSystem.Forma.Server;
+
+/// <summary>Any data-management entity.</summary>
+internal interface IForgeEntity
+{
+    string Id { get; }
+}

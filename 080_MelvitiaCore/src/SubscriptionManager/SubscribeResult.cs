@@ -1,0 +1,9 @@
+namespace Melvitia.Core.SubscriptionManager;
+
+/// <summary>How a request to subscribe to a project ended.</summary>
+public enum SubscribeResult
+{
+    Success,
+    ProjectDoesNotExistOrArchived,
+    UnknownError
+}

@@ -1,0 +1,10 @@
+namespace Melvitia.Core.SubscriptionManager;
+
+/// <summary>What is being done to a subscription.</summary>
+public enum SubscriptionOperation
+{
+    Subscribe,
+    Unsubscribe,
+    Resubscribe,
+    Update
+}

@@ -1,0 +1,20 @@
+namespace Melvitia.Core.SubscriptionManager;
+
+/// <summary>Where a subscription stands in its life: subscribing, subscribed, updating, resubscribing or unsubscribing.</summary>
+public enum SubscriptionState
+{
+    Unknown,
+    Initial,
+    SubscribePending,
+    SubscribeInProgress,
+    SubscribeFailed,
+    Subscribed,
+    UpdateInProgress,
+    UpdateFailed,
+    ResubscribePending,
+    ResubscribeInProgress,
+    ResubscribeFailed,
+    UnsubscribePending,
+    UnsubscribeInProgress,
+    UnsubscribeFailed
+}

@@ -1,0 +1,16 @@
+using System;
+using System.Xml.Serialization;
+
+namespace Melvitia.Server.Core.Configuration.Serialization
+{
+    [Serializable]
+    [XmlTypeAttribute(Namespace = "http://schemas.autodesk.com/dls/pdm/MelvitiaConfig/2016-07-14")]
+    public class DataSourceInstanceAdminProviderMapping
+    {
+        [XmlAttribute]
+        public string Source { get; set; }
+
+        [XmlAttribute]
+        public string RelativePath { get; set; }
+    }
+}

@@ -1,8 +1,0 @@
-using System.Diagnostics.CodeAnalysis;
-
-namespace Melvitia.Common.Contracts.FileSystem.Common;
-
-public interface IL2FSMetaDataSerializer
-{
-
-}

@@ -1,0 +1,18 @@
+namespace Melvitia.Common.Contracts.Interfaces;
+
+/// <summary>An upload or download analytic of one item.</summary>
+public class UploadDownloadAnalyticsDto
+{
+    public UploadDownloadAnalyticsDto(AnalyticsDto analytics, int downloadTimeInMs, string providerItemId)
+    {
+        Analytics = analytics;
+        DownloadTimeInMs = downloadTimeInMs;
+        ProviderItemId = providerItemId;
+    }
+
+    public AnalyticsDto Analytics { get; }
+
+    public int DownloadTimeInMs { get; }
+
+    public string ProviderItemId { get; }
+}

@@ -1,0 +1,55 @@
+using System;
+using System.IO;
+using Melvitia.Common.Contracts.Interfaces;
+
+namespace Melvitia.Common.Utilities.IO;
+
+/// <summary>
+/// A file system watcher of one folder whose events carry ExtendedFileSystemEventArgs. The
+/// extended properties (file id, modification time) are left out (null): this watcher reads
+/// nothing more than the path the system reports.
+/// </summary>
+public sealed class FileSystemWatcherEx : IFileSystemWatcherEx
+{
+    private readonly FileSystemWatcher _watcher;
+
+    public FileSystemWatcherEx(string path)
+    {
+        _watcher = new FileSystemWatcher(path);
+        _watcher.Created += (sender, e) => Created?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
+        _watcher.Changed += (sender, e) => Changed?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
+        _watcher.Deleted += (sender, e) => Deleted?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
+        _watcher.Renamed += (sender, e) => Renamed?.Invoke(this, new ExtendedRenamedEventArgs(e.FullPath, null, e.OldFullPath, null));
+        _watcher.Error += (sender, e) => Error?.Invoke(this, e);
+    }
+
+    public event EventHandler<ExtendedFileSystemEventArgs>? Created;
+
+    public event EventHandler<ExtendedFileSystemEventArgs>? Changed;
+
+    public event EventHandler<ExtendedFileSystemEventArgs>? Deleted;
+
+    public event EventHandler<ExtendedRenamedEventArgs>? Renamed;
+
+    public event ErrorEventHandler? Error;
+
+    public bool EnableRaisingEvents
+    {
+        get => _watcher.EnableRaisingEvents;
+        set => _watcher.EnableRaisingEvents = value;
+    }
+
+    public bool IncludeSubdirectories
+    {
+        get => _watcher.IncludeSubdirectories;
+        set => _watcher.IncludeSubdirectories = value;
+    }
+
+    public NotifyFilters NotifyFilter
+    {
+        get => _watcher.NotifyFilter;
+        set => _watcher.NotifyFilter = value;
+    }
+
+    public void Dispose() => _watcher.Dispose();
+}

@@ -1,6 +1,0 @@
-namespace Melvitia.FileSystem.Common.Contracts
-{
-    public interface IRemotePermissionsConsumer
-    {
-    }
-}
