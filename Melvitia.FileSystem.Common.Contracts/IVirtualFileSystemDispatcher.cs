@@ -73,6 +73,8 @@ namespace Melvitia.FileSystem.Common.Contracts
 
         void OnFileOpened(FilePath filePath);
 
+        Task DownloadFileToStreamAsync(ExecutionContext executionContext, FilePath filePath, FileSystemId fileSystemId, System.IO.Stream outputStream, bool isFileOpen, CancellationToken ct);
+
         void QueueCheckFileStatusAndDownloadOrFree(FilePath filePath);
 
         void QueueCreateFile(ExecutionContext executionContext, FilePath filePath, IFileSystemId fileId);

@@ -30,34 +30,22 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.FileSystem.Common.Contracts.Currency;
 using Melvitia.RemoteFileSystem.Common;
 using Melvitia.RemoteFileSystem.Common.PermanentIds;
-using Melvitia.RemoteFileSystem.Forma.DeriviativeService.Extensions;
 using Melvitia.RemoteFileSystem.Forma.FileSync;
-using Melvitia.RemoteFileSystem.Forma.FileSync.Exceptions;
-using Melvitia.RemoteFileSystem.Forma.FileSync.Extensions;
 using Melvitia.RemoteFileSystem.Forma.FileSync.Models;
 using Melvitia.RemoteFileSystem.Forma.Properties;
 using Melvitia.RemoteFileSystem.Forma.Server;
-using Melvitia.RemoteFileSystem.Forma.Server.Exceptions;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.RemoteFileSystem.Contracts.Currency;
-using Melvitia.RemoteFileSystem.Contracts.Properties.Metadata;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using Melvitia.RemoteFileSystem.Forma.Utilities;
-using Melvitia.RemoteFileSystem.Contracts.Exceptions;
 
 using Newtonsoft.Json.Linq;
-using Autodesk.HttpClient.Forma.Exceptions;
-using Melvitia.RemoteFileSystem.Contracts.HydrationService;
-using Autodesk.Forge.Dm.Client.Entities.Tasks;
 using System.Diagnostics;
 using Tags = Melvitia.Common.Utilities.Tags;
 using Task = System.Threading.Tasks.Task;
-using Melvitia.RemoteFileSystem.Contracts.Properties;
 
 using NamingStandardRuleConfiguration = Melvitia.Common.Contracts.FileSystem.Common.NamingStandardRuleConfiguration;
 using Newtonsoft.Json;
 using Melvitia.RemoteFileSystem.Forma.ActivityService;
-using Melvitia.RemoteFileSystem.Forma.Configuration;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.CommonWorkspaceProjectProvider;
 namespace Melvitia.RemoteFileSystem.Forma
@@ -1450,6 +1438,11 @@ namespace Melvitia.RemoteFileSystem.Forma
         private static IProjectMetaData GetProjectMetaData(IFileSystemId projectFileSystemId)
         {
             return MetaData.Deserialize(projectFileSystemId.MetaData).DeserializeProjectData();
+        }
+
+        public string GetAppHandlerUri(IFileSystemId fileId, IFileSystemId hubId)
+        {
+            throw new NotImplementedException();
         }
 
         public async Task<(string, string)> ResolveSubscriptionMetaDataAsync(

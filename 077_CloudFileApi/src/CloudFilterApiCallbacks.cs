@@ -203,7 +203,7 @@ namespace CloudFileApi
             if (statusCode != 0) // Used NTSTATUS error code values, not HR
             {
                var opInfo = callbackInfo.MakeOperationInfo(CF_OPERATION_TYPE.CF_OPERATION_TYPE_TRANSFER_PLACEHOLDERS);
-               var opParams = CF_OPERATION_PARAMETERS.Create(CFApiHelpers.MakeTransferPlaceholdersParameters(unchecked((NTStatus)statusCode), 0, 0, 0));
+               var opParams = CF_OPERATION_PARAMETERS.Create(CFApiHelpers.MakeTransferPlaceholdersParameters(unchecked((NTStatus)statusCode), IntPtr.Zero, 0, 0));
                _cloudFilterApi.Execute(callbackInfo.VolumeDosName.GetFullPath(callbackInfo.NormalizedPath), opInfo, ref opParams);
             }
 
@@ -349,7 +349,7 @@ namespace CloudFileApi
                     WorkspaceActivitySource.Virtual,
                     false),
                   () => {
-                     IModifiedFileSystemNotification notification = _fileSystemNotificationFactory.CreateModifiedFileSystemNotification(fullPath, Path.GetFileName(fullPath), fileId, updateContentUpdateTime: true, processInfo: processInfo);
+                     IModifiedFileSystemNotification notification = _fileSystemNotificationFactory.CreateModifiedFileSystemNotification(fullPath, Path.GetFileName(fullPath), fileId, contentChanged: true, lastModified: null, processInfo: processInfo);
                      NotifyFileSystemChanged(notification);
                   });
             }

@@ -28,7 +28,7 @@ public interface IKernel32
 
     Vanara.PInvoke.Win32Error GetLastWin32Error();
 
-    ISafeHprocessWrapper OpenProcess(ACCESS_MASK dwDesiredAccess, [MarshalAs(UnmanagedType.Bool)] bool bInheritHandle, uint dwProcessId);
+    ISafeHprocessWrapper OpenProcess(ACCESS_MASK dwDesiredAccess, [MarshalAs(UnmanagedType.Bool)] bool inheritHandle, uint dwProcessId);
 
     bool QueryFullProcessImageName(HPROCESS hProcess, PROCESS_NAME dwFlags, StringBuilder lpExeName, ref uint lpdwSize);
 

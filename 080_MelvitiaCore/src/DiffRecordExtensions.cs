@@ -51,7 +51,7 @@ namespace Melvitia.Core
                 case SyncFile syncFile when change is DiffRecord.Create:
                     return new FileCreatedCommand(new FolderPath(folderFullPath),
                                                   new RemoteFile(id, parentId, new FileSystemName(syncFile.Name), syncFile.Size, syncFile.Version, GetItemInformation().LockInformation, syncFile.CreatedAt, syncFile.ModifiedAt, false,
-                                                                 RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, fileComplianceInformation: GetItemInformation().FileCompliance),
+                                                                 RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, complianceInformation: GetItemInformation().FileCompliance),
                                                   change);
                 // Deletes carry only the deleted path for folders; files also carry a remote file
                 // description and the reverting flag.
@@ -60,7 +60,7 @@ namespace Melvitia.Core
                 case SyncFile syncFile when change is DiffRecord.Delete:
                     return new FileDeletedCommand(new FilePath(rootChangedFullPath),
                                                   new RemoteFile(id, parentId, new FileSystemName(syncFile.Name), syncFile.Size, syncFile.Version, GetItemInformation().LockInformation, syncFile.CreatedAt, syncFile.ModifiedAt, false,
-                                                                 RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, fileComplianceInformation: GetItemInformation().FileCompliance),
+                                                                 RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, complianceInformation: GetItemInformation().FileCompliance),
                                                   change,
                                                   isReverting);
 
@@ -78,7 +78,7 @@ namespace Melvitia.Core
                     return new FileMovedCommand(new FilePath(rootChangedFullPath),
                                                 new FilePath(oldFileRootFullPath),
                                                 new RemoteFile(id, parentId, new FileSystemName(syncFile.Name), syncFile.Size, syncFile.Version, GetItemInformation().LockInformation, syncFile.CreatedAt, syncFile.ModifiedAt, false,
-                                                               RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, fileComplianceInformation: GetItemInformation().FileCompliance),
+                                                               RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, complianceInformation: GetItemInformation().FileCompliance),
                                                 change);
                 }
                 case SyncFile syncFile when change is DiffRecord.Modify modify:
@@ -93,7 +93,7 @@ namespace Melvitia.Core
                     var isContentChanged = beforeFile.Version != syncFile.Version || beforeFile.Size != syncFile.Size;
                     return new FileModifiedCommand(new FilePath(rootChangedFullPath),
                                                    new RemoteFile(id, parentId, new FileSystemName(syncFile.Name), syncFile.Size, syncFile.Version, GetItemInformation().LockInformation, syncFile.CreatedAt, syncFile.ModifiedAt,
-                                                                  false, RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, fileComplianceInformation: GetItemInformation().FileCompliance), isContentChanged, isReverting, change);
+                                                                  false, RemoteFileCapabilities.Delete | RemoteFileCapabilities.Move | RemoteFileCapabilities.Update, complianceInformation: GetItemInformation().FileCompliance), isContentChanged, isReverting, change);
                 }
                 // Any other pairing, such as a Modify on a folder, is rejected.
                 default:

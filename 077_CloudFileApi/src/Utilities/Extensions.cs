@@ -49,7 +49,7 @@ namespace CloudFileApi.Utilities
                 return "CF_UPDATE_FLAG_NONE";
             }
 
-            var formattedFlags = from value in Enum.GetValues(typeof(Vanara.PInvoke.CldApi.CF_UPDATE_FLAGS))
+            var formattedFlags = from object value in Enum.GetValues(typeof(Vanara.PInvoke.CldApi.CF_UPDATE_FLAGS))
                                  let flag = (Vanara.PInvoke.CldApi.CF_UPDATE_FLAGS)value
                                  where flag != Vanara.PInvoke.CldApi.CF_UPDATE_FLAGS.CF_UPDATE_FLAG_NONE && flags.HasFlag(flag)
                                  select flag.ToString();

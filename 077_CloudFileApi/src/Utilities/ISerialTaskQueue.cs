@@ -7,7 +7,7 @@ public interface ISerialTaskQueue<T> : IEnumerable<T>
 {
 	void Enqueue(T task);
 
-	void Stop(bool drain, bool wait);
+	void Stop(bool flushRemaining, bool shouldWaitForCompletion);
 
 	void Start();
 }

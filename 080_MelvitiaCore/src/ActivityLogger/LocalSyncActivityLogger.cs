@@ -47,13 +47,13 @@ internal sealed class LocalSyncActivityLogger : IDisposable
         }
 
         var payload = new LocalSyncActivityPayload(
-            Path: e.Job.Path?.Value ?? string.Empty,
+            FilePath: e.Job.Path?.Value ?? string.Empty,
             ItemType: LocalSyncActivityMapping.ToItemTypeString(itemType),
-            Outcome: outcome,
-            Subscription: LocalSyncActivityMapping.TryGetSubscriptionName(e.Job),
+            Status: outcome,
+            SubscriptionName: LocalSyncActivityMapping.TryGetSubscriptionName(e.Job),
             StableId: LocalSyncActivityMapping.TryGetStableId(e.Job),
-            ErrorMessage: errorMessage,
-            InternalErrorCode: internalErrorCode);
+            FailureReason: errorMessage,
+            HttpStatusCode: internalErrorCode);
 
         _writer.WriteEvent(ActivityCategory.LocalToRemote, operation, payload);
     }

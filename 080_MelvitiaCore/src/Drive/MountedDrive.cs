@@ -569,7 +569,7 @@ namespace Melvitia.Core.Drive
         {
             // The returned task is discarded on purpose, so opening a file never waits on the
             // dispatcher, and a fault in that task is not seen here.
-            _ = _dispatcher.OnFileOpened(filePath);
+            _dispatcher.OnFileOpened(filePath);
         }
 
         public bool HasExistingData()

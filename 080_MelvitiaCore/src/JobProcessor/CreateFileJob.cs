@@ -88,7 +88,7 @@ namespace Melvitia.Core.JobProcessor
             // remote side supports it; the same check gates the compliance notice on failure.
             if (_namingStandardSettings.IsNamingStandardEnabled && _remoteFileSystem.SupportsISONamingStandard)
             {
-                AddOrUpdateCommand(new RenameFileJobCommand(this, () => _jobInfo.GetParentFolderId(), propertyCache, presenter, fileToUpload));
+                AddOrUpdateCommand(new RenameFileJobCommand(this, () => _jobInfo.GetParentFolderId(), propertyCache, presenter, new FileSystemPath[] { fileToUpload }));
             }
 
             _fileUploadChecker = fileUploadChecker;

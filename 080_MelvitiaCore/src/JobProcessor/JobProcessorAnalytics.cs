@@ -60,7 +60,7 @@ namespace Melvitia.Core.JobProcessor
         {
             // forceCapture is passed only here. If no analytics come back, no start time is
             // recorded, so the matching end event is skipped as well.
-            var analytics = e.Job.GetAnalytics(forceCapture: true);
+            var analytics = e.Job.GetAnalytics(isStart: true);
 
             if (analytics == null)
                 return;
@@ -80,7 +80,7 @@ namespace Melvitia.Core.JobProcessor
             if (!_jobTimings.TryRemove(e.Job.UniqueId, out var startTime))
                 return;
 
-            var analytics = e.Job.GetAnalytics();
+            var analytics = e.Job.GetAnalytics(isStart: false);
 
             if (analytics == null)
                 return;

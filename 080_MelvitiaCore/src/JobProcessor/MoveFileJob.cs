@@ -93,7 +93,7 @@ namespace Melvitia.Core.JobProcessor
             {
                 // The rename command is offered only when the naming standard is on and the remote
                 // side supports it, the same condition used when flagging a rejected name.
-                AddOrUpdateCommand(new RenameFileJobCommand(this, _getTargetFolderId, propertyCache, presenter, _filePath));
+                AddOrUpdateCommand(new RenameFileJobCommand(this, _getTargetFolderId, propertyCache, presenter, new FileSystemPath[] { _filePath }));
             }
         }
 

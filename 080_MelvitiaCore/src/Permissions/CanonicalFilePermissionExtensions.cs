@@ -10,9 +10,9 @@ namespace Melvitia.Core.Permissions
         {
             return permission switch
             {
-                Melvitia.RemoteFileSystem.Contracts.CanonicalFilePermission.UploadOnly => true,
+                Melvitia.RemoteFileSystem.Contracts.CanonicalFilePermission.Upload => true,
                 Melvitia.RemoteFileSystem.Contracts.CanonicalFilePermission.Edit => true,
-                Melvitia.RemoteFileSystem.Contracts.CanonicalFilePermission.Delete => true,
+                Melvitia.RemoteFileSystem.Contracts.CanonicalFilePermission.FullControl => true,
                 _ => false,
             };
         }

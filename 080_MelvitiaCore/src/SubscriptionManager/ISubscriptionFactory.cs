@@ -13,9 +13,9 @@ public interface ISubscriptionFactory
         string driveType,
         IReadOnlyCollection<ISubscriptionFolder> folders,
         SubscriptionState state,
-        IJobValueId jobValueId,
-        DateTime? lastAccess,
-        SubscriptionFlags flags,
-        string? syncToken,
+        IJobValueId? jobValueId = null,
+        DateTime? lastAccess = null,
+        SubscriptionFlags flags = SubscriptionFlags.None,
+        string? syncToken = null,
         string? storeKey = null);
 }

@@ -49,8 +49,8 @@ namespace Melvitia.Core.SubscriptionManager
                 case SyncResponseType.Full fullResponse:
                     switch (fullResponse.SyncReason)
                     {
-                        case SyncResponseType.Full.Reason.Init:
-                        case SyncResponseType.Full.Reason.InitWithData:
+                        case SyncResponseType.Full.Reason.IsInitial:
+                        case SyncResponseType.Full.Reason.FirstSync:
                             await this.subscriptionActions
                                 .SubscriptionInitializedAsync(driveType, response, ct)
                                 .ConfigureAwait(false);
@@ -59,7 +59,7 @@ namespace Melvitia.Core.SubscriptionManager
 
                         // A reset clears sync state but does not raise OnSyncComplete; completion
                         // is signalled by a later init or update.
-                        case SyncResponseType.Full.Reason.Reset:
+                        case SyncResponseType.Full.Reason.ResetSync:
                             await this.subscriptionActions
                                 .SubscriptionResetSyncStateAsync(driveType, response, ct)
                                 .ConfigureAwait(false);

@@ -1311,7 +1311,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
                 cwSubscription = cwStorage.SingleOrDefault(driveType, response.SyncFolderId) ?? throw new InvalidOperationException($"Subscription for folder id {response.SyncFolderId} completed but no longer found in SubscriptionManager.");
                 // Only a full response whose reason is TokenReSubscribe counts as a resubscribe.
                 // Every other response is a fresh subscribe and later publishes SubscriptionAdded.
-                isCWResubscribe = response.ResponseType is SyncResponseType.Full { SyncReason: SyncResponseType.Full.Reason.TokenReSubscribe };
+                isCWResubscribe = response.ResponseType is SyncResponseType.Full { SyncReason: SyncResponseType.Full.Reason.IsResubscribe };
                 cwArgs = new SubscriptionProcessedEventArgs(cwSubscription, isCWResubscribe ? SubscriptionOperation.Resubscribe : SubscriptionOperation.Subscribe, response);
             }
             _logger.Info("SubscriptionInitializedAsync: lock released, invoking event handlers for subscription {SubscriptionName}", cwSubscription.SubscriptionName);
@@ -1388,7 +1388,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
         {
             var storage = storageLock.Resource;
             subscription = storage.SingleOrDefault(driveType, response.SyncFolderId) ?? throw new InvalidOperationException($"Subscription for folder id {response.SyncFolderId} completed but no longer found in SubscriptionManager.");
-            isResubscribe = response.ResponseType is SyncResponseType.Full { SyncReason: SyncResponseType.Full.Reason.TokenReSubscribe };
+            isResubscribe = response.ResponseType is SyncResponseType.Full { SyncReason: SyncResponseType.Full.Reason.IsResubscribe };
             var operation = isResubscribe ? SubscriptionOperation.Resubscribe : SubscriptionOperation.Subscribe;
             var args = new SubscriptionProcessedEventArgs(subscription, operation, response);
             var processed = await InvokeOnSubscriptionProcessedAsync(args).ConfigureAwait(false);

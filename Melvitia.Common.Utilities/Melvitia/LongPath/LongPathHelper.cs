@@ -59,6 +59,9 @@ public static class LongPathHelper
         return IsLongPath(path) && TryGetShortPath(path, out shortPath) && shortPath != null && !IsLongPath(shortPath);
     }
 
+    private const int ErrorFileNotFound = 2;
+    private const int ErrorPathNotFound = 3;
+
     private static bool IsWindows => Environment.OSVersion.Platform == PlatformID.Win32NT;
 
     private delegate uint PathApi(string path, StringBuilder buffer, uint length);
@@ -76,7 +79,13 @@ public static class LongPathHelper
 
         if (needed == 0)
         {
-            return null;
+            var error = Marshal.GetLastWin32Error();
+            if (error is ErrorFileNotFound or ErrorPathNotFound)
+            {
+                return null;
+            }
+
+            throw new LongPathConversionException($"Converting the path failed with error {error}.", new Vanara.PInvoke.Win32Error((uint)error).ToHRESULT());
         }
 
         var result = buffer.ToString();

@@ -154,7 +154,10 @@ namespace Melvitia.Core.Migrations.BulkChanges
                         var newSubscription = new Subscription(
                             subscription.DriveType,
                             subscription.Folders,
-                            SubscriptionState.Initial);
+                            SubscriptionState.Initial,
+                            null,
+                            null,
+                            SubscriptionFlags.None);
                         await _subscriptionManager.ModifySubscriptionsAsync(new[] { newSubscription }, Array.Empty<SubscriptionUniqueId>(), CancellationToken.None);
                     }
 

@@ -31,7 +31,7 @@ namespace Melvitia.Core.Permissions.Tree
 
 			// The root starts as Unknown, so folders that have no permission record on themselves
 			// or any ancestor take Unknown unless a root record overrides it.
-			var root = new PermissionTreeNode { Permission = CanonicalFilePermission.Unknown };
+			var root = new PermissionTreeNode { Permission = CanonicalFilePermission.None };
 			int skipped = 0;
 
 			foreach (PermissionDbModel record in permissions)
@@ -90,7 +90,7 @@ namespace Melvitia.Core.Permissions.Tree
 			Check.IsNotNull(permissionsLookup, nameof(permissionsLookup));
 			Check.IsNotNull(folderIdToRelativePath, nameof(folderIdToRelativePath));
 
-			var root = new PermissionTreeNode { Permission = CanonicalFilePermission.Unknown };
+			var root = new PermissionTreeNode { Permission = CanonicalFilePermission.None };
 			int skipped = 0;
 
 			foreach (KeyValuePair<string, CanonicalFilePermission> entry in permissionsLookup)

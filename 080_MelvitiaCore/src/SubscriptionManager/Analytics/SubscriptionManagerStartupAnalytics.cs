@@ -73,8 +73,8 @@ namespace Melvitia.Core.SubscriptionManager.Analytics
             analyticsEvent.CustomDimensions[AnalyticsCustomDimensions.DriveType] = _driveSettings.DriveType;
             // The two engine counts need not add up to the total: a subscription with another
             // engine type, or whose lookup failed, is counted in neither.
-            analyticsEvent.CustomMetrics[AnalyticsCustomMetrics.TotalProjectsUsingMelvitia] = CountEngine(driveSubscriptions, SyncStoreEngineType.Melvitia);
-            analyticsEvent.CustomMetrics[AnalyticsCustomMetrics.TotalProjectsUsingOneDrive] = CountEngine(driveSubscriptions, SyncStoreEngineType.OneDrive);
+            analyticsEvent.CustomMetrics[AnalyticsCustomMetrics.TotalProjectsUsingMelvitia] = CountEngine(driveSubscriptions, SyncStoreEngineType.LiteDb);
+            analyticsEvent.CustomMetrics[AnalyticsCustomMetrics.TotalProjectsUsingOneDrive] = CountEngine(driveSubscriptions, SyncStoreEngineType.RocksDB);
 
             _analytics.TrackEvent(analyticsEvent);
         }

@@ -8,7 +8,7 @@ using System.Threading.Tasks;
 
 namespace Melvitia.Common.Utilities.IO;
 
-internal sealed class Pipe : IPipe
+public sealed class Pipe : IPipe
 {
     readonly System.IO.Pipelines.Pipe _pipe;
 
