@@ -3,6 +3,7 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.HttpClient.Forma.Requests;
+using Melvitia.RemoteFileSystem.Forma.Integration.DM.V1;
 using Autodesk.HttpClient.Forma.Responses;
 using Melvitia.Common.Contracts.FileSystem.Common;
 

@@ -37,6 +37,7 @@ using Melvitia.RemoteFileSystem.Forma.Server;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
 using Melvitia.RemoteFileSystem.Forma.Utilities;
+using Melvitia.RemoteFileSystem.Forma.Integration.DM.V1;
 
 using Newtonsoft.Json.Linq;
 using System.Diagnostics;
@@ -64,7 +65,7 @@ namespace Melvitia.RemoteFileSystem.Forma
         /// The metadata must be present and in file format; any other format fails the check
         /// instead of returning partial data.
         /// </summary>
-        public static IFileMetaData GetFileMetaData(SyncObjectId id)
+        public static IFileMetaData GetFileMetaData(FileSystemId id)
         {
             Check.IsNotNullOrWhitespace(id.MetaData, nameof(id.MetaData));
             var decodedMetaData = MetaData.Deserialize(id.MetaData);
@@ -611,7 +612,7 @@ namespace Melvitia.RemoteFileSystem.Forma
         }
 
         public async Task<IReadOnlyDictionary<string, IFileSystemId>> GetItemIdsByPermanentIdsAsync(IEnumerable<string> permanentIds, CancellationToken ct) =>
-            (await GetItemsByPermanentIdsAsync(permanentIds, ct).ConfigureAwait(false)).ToDictionary(kvp => kvp.Key, kvp => kvp.Value.Id, StringComparer.Ordinal);
+            (await GetItemsByPermanentIdsAsync(permanentIds, ct).ConfigureAwait(false)).ToDictionary(kvp => kvp.Key, kvp => (IFileSystemId)kvp.Value.Id, StringComparer.Ordinal);
 
         /// <summary>
         /// Null or empty ids are skipped, ids that fail to parse or validate are left out, and
@@ -1010,7 +1011,7 @@ namespace Melvitia.RemoteFileSystem.Forma
             foreach (var urnsBatch in Split(urns, batchSize))
             {
                 var request = new GetFoldersRequest(projectId, urnsBatch);
-                var folderResults = await _formaClient.GetFoldersByUrnsAsync<FolderResponse>(request).ConfigureAwait(false);
+                var folderResults = await _formaClient.GetFoldersByUrnsAsync<Melvitia.RemoteFileSystem.Forma.FileSync.Models.FolderResponse>(request).ConfigureAwait(false);
 
                 foreach (var folder in folderResults.results)
                 {

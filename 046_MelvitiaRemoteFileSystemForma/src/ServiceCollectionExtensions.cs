@@ -59,6 +59,7 @@ public static class ServiceCollectionExtensions
         serviceCollection.AddSingleton<INamingStandardSettings, NamingStandardSettings>();
         serviceCollection.AddSingleton<IConfigureOptions<FormaThreeLeggedServiceConfiguration>, FormaConfigurationOptions>();
         serviceCollection.AddFormaThreeLegged(AutodeskDesktopAuthenticator.RefreshToken);
+        serviceCollection.AddSingleton<IFormaClient, FormaClientAdapter>();
         serviceCollection.AddTransient<PollyHttpRetryPolicyHandler>();
         // Handlers run from first added to last. Exception mapping is outermost, then the
         // Retry-After handling, the general retry, the auth retry, and transport exception

@@ -52,7 +52,7 @@ internal static class UnifiedMetaDataHelper
     /// Adds "b." only to a non-empty id that has no ':' and no "b." prefix, in any case, so "123"
     /// becomes "b.123" and "B.123" stays as it is.
     /// </summary>
-    internal static string EnsureForgeDmProjectIdPrefix(string id)
+    internal static string EnsureForgeDmProjectIdPrefix(this string id)
     {
         return id.Length > 0 && !id.Contains(':') && !id.StartsWith("b.", StringComparison.OrdinalIgnoreCase)
             ? "b." + id

@@ -55,12 +55,12 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
             var fileUniqueId = new FileSystemId(
                 new SyncObjectId(doc.Urn),
                 MetaData.CreateFileMetaData(
-                    rootFolderId: rootFolderUniqueId,
+                    hubId: rootFolderUniqueId,
                     projectId: projectId,
-                    parentId: doc.ParentFolderUrn,
+                    parentFolderUrn: doc.ParentFolderUrn,
                     storageUrn: doc.IncludedVersion.StorageUrn ?? string.Empty,
-                    versionName: doc.IncludedVersion.Name ?? string.Empty,
-                    tipVersionUrn: tipVersionUrn));
+                    name: doc.IncludedVersion.Name ?? string.Empty,
+                    versionUrn: tipVersionUrn));
 
             var lockStatus = FileLockStatus.None;
             if (doc.Reserved)
@@ -88,7 +88,7 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
 
             var remoteFolderUniqueId = new FileSystemId(
                 new SyncObjectId(folder.Urn),
-                MetaData.CreateFolderMetaData(rootFolderId: rootFolderId, projectId: projectId));
+                MetaData.CreateFolderMetaData(hubId: rootFolderId, projectId: projectId));
 
             var now = DateTimeOffset.Now;
             // Root folders take the caller's root id instead of an id built from parentUrn.
@@ -96,16 +96,16 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
                 ? rootFolderUniqueId
                 : new FileSystemId(
                     new SyncObjectId(parentUrn),
-                    MetaData.CreateFolderMetaData(rootFolderId: rootFolderId, projectId: projectId));
+                    MetaData.CreateFolderMetaData(hubId: rootFolderId, projectId: projectId));
 
             // Missing folder timestamps fall back to the local current time, so the same folder
             // can report different times on each listing.
             var createdAt = string.IsNullOrEmpty(folder.CreatedAt)
                 ? now
-                : DateTimeOffset.Parse(folder.CreatedAt, styles: System.Globalization.DateTimeStyles.RoundtripKind);
+                : DateTimeOffset.Parse(folder.CreatedAt, null, System.Globalization.DateTimeStyles.RoundtripKind);
             var updatedAt = string.IsNullOrEmpty(folder.UpdatedAt)
                 ? now
-                : DateTimeOffset.Parse(folder.UpdatedAt, styles: System.Globalization.DateTimeStyles.RoundtripKind);
+                : DateTimeOffset.Parse(folder.UpdatedAt, null, System.Globalization.DateTimeStyles.RoundtripKind);
 
             // Property names are matched ignoring case, so keys that differ only by case would
             // collide.
@@ -140,12 +140,12 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
                 id: remoteFolderUniqueId,
                 parentId: parentFolderId,
                 name: new FileSystemName(folder.Name),
-                createdOn: createdAt,
-                lastModifiedOn: updatedAt,
-                deletePending: false,
+                createdAt: createdAt,
+                modifiedAt: updatedAt,
+                hidden: false,
                 capabilities: RemoteFileCapabilities.DeleteFolder | RemoteFileCapabilities.CreateChildFolder | RemoteFileCapabilities.WriteProperties,
                 properties: properties,
-                folderNamingStandard: namingStandard);
+                namingStandard: namingStandard);
         }
 
         private RemoteFile GenerateFileFromVersion(FileSystemId originalFileId, string projectId, string userId, string rootFolderId, IDocumentResponse doc, FileLockStatus lockStatus)
@@ -160,26 +160,26 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
             var fileUniqueId = new FileSystemId(
                 originalFileId.UniqueId,
                 MetaData.CreateFileMetaData(
-                    rootFolderId: rootFolderId,
+                    hubId: rootFolderId,
                     projectId: projectId,
-                    parentId: parentFolderUrn,
+                    parentFolderUrn: parentFolderUrn,
                     storageUrn: version.StorageUrn ?? string.Empty,
-                    versionName: version.Name ?? string.Empty,
-                    tipVersionUrn: versionUrn));
+                    name: version.Name ?? string.Empty,
+                    versionUrn: versionUrn));
 
             var parentFolderId = new FileSystemId(
                 new SyncObjectId(parentFolderUrn),
                 MetaData.CreateFolderMetaData(
-                    rootFolderId: rootFolderId,
+                    hubId: rootFolderId,
                     projectId: projectId));
 
             // doc.CreatedAt and version.UpdatedAt are parsed without a null check, so a missing or
             // malformed timestamp throws. Both values are stored as UTC.
-            var createdOn = DateTimeOffset.Parse(doc.CreatedAt, styles: System.Globalization.DateTimeStyles.RoundtripKind).UtcDateTime;
-            var lastModifiedOn = DateTimeOffset.Parse(version.UpdatedAt, styles: System.Globalization.DateTimeStyles.RoundtripKind).UtcDateTime;
+            var createdOn = DateTimeOffset.Parse(doc.CreatedAt, null, System.Globalization.DateTimeStyles.RoundtripKind).UtcDateTime;
+            var lastModifiedOn = DateTimeOffset.Parse(version.UpdatedAt, null, System.Globalization.DateTimeStyles.RoundtripKind).UtcDateTime;
             // When ReservedAt is absent, the lock time is MinValue. LockedAtProperty is only added
             // when ReservedAt is non-null.
-            var lockedOn = !string.IsNullOrEmpty(doc.ReservedAt) ? DateTimeOffset.Parse(doc.ReservedAt, styles: System.Globalization.DateTimeStyles.RoundtripKind) : DateTimeOffset.MinValue;
+            var lockedOn = !string.IsNullOrEmpty(doc.ReservedAt) ? DateTimeOffset.Parse(doc.ReservedAt, null, System.Globalization.DateTimeStyles.RoundtripKind) : DateTimeOffset.MinValue;
 
             var properties = new Dictionary<string, IFileSystemPropertyValue>(StringComparer.InvariantCultureIgnoreCase)
             {
@@ -233,15 +233,15 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
                 id: fileUniqueId,
                 parentId: parentFolderId,
                 name: new FileSystemName(version.Name ?? string.Empty),
-                size: version.StorageSize ?? default,
-                versionNumber: version.VersionNumber,
+                fileSize: version.StorageSize ?? default,
+                version: version.VersionNumber,
                 lockInformation: new FileLockInformation(lockStatus, doc.ReservedByName ?? string.Empty, lockedOn),
-                createdOn: createdOn,
-                lastModifiedOn: lastModifiedOn,
-                deletePending: false,
+                createdAt: createdOn,
+                modifiedAt: lastModifiedOn,
+                hidden: false,
                 capabilities: RemoteFileCapabilities.DeleteFile | RemoteFileCapabilities.WriteContents | RemoteFileCapabilities.WriteProperties,
                 properties: properties,
-                fileComplianceInformation: new FileComplianceInformation(complianceStatus));
+                complianceInformation: new FileComplianceInformation(complianceStatus));
         }
 
         internal static FileSystemPropertyValue AuthorValue(string author)

@@ -36,6 +36,23 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
 		private readonly ConditionalWeakTable<IFolderResponse, string> _folderResponseToParentUrn = new ConditionalWeakTable<IFolderResponse, string>();
 		private ISyncToken _currentSyncToken;
 
+		public SyncClient(ISyncClientApiHelper apiHelper, ISyncUpdateFactory syncUpdateFactory, IAuthenticator authenticator,
+			IRemoteObjectFactory remoteObjectFactory, IMediator mediator, IRemoteFileSystemSubscriber subscriber, ILogger logger,
+			IRemotePermissionsConsumer remotePermissionsConsumer, string driveType, FileSystemId subscriptionSlotId, FileSystemId syncFolderId,
+			bool isResubscribe, string syncToken, string projectId, Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy permissionsSyncPolicy)
+			: base(SubscriptionSyncReasonHelper.From(syncToken, isResubscribe), syncFolderId, subscriber, logger, authenticator,
+				remotePermissionsConsumer, driveType, permissionsSyncPolicy)
+		{
+			_apiHelper = apiHelper;
+			_syncUpdateFactory = syncUpdateFactory;
+			_remoteObjectFactory = remoteObjectFactory;
+			_mediator = mediator;
+			_subscriptionSlotId = subscriptionSlotId;
+			_subscriptionRootPath = projectId;
+			// The token is the JSON that GetCurrentSyncToken wrote; an empty one starts from scratch.
+			_currentSyncToken = string.IsNullOrEmpty(syncToken) ? null : JsonConvert.DeserializeObject<SyncToken>(syncToken);
+		}
+
 		protected override bool SeparatedPermissionsSync => false;
 
 		protected override string GetCurrentSyncToken() => JsonConvert.SerializeObject(_currentSyncToken);
@@ -259,7 +276,7 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
 		private void GetSyncDocumentUpdates(IEnumerable<IDocumentResponse> syncCurrentDocuments, IEnumerable<IDocumentResponse> syncDeletedDocuments, string currentUserId, List<IRemoteFile> currentFiles, List<FileSystemId> deletedFiles)
 		{
 			var files = syncCurrentDocuments
-			   .Select(d => _remoteObjectFactory.CreateRemoteFile(d, subscriptionRootPath: _subscriptionRootPath, currentUserId: currentUserId, subscriptionSlotId: _subscriptionSlotId.UniqueId!.Value))
+			   .Select(d => _remoteObjectFactory.CreateRemoteFile(d, _subscriptionRootPath, currentUserId, _subscriptionSlotId.UniqueId!.Value))
 			   .WhereNotNull()
 			   .Where(f => !IsFilenameFiltered(f.Name));
 
@@ -276,7 +293,7 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
 			if (syncCurrentFolders.Any())
 			{
 				var currentSyncFolders = CreatePlaceholderParentFolders(syncCurrentFolders, SyncFolderId.UniqueId!.Value)
-					.Select(f => _remoteObjectFactory.CreateRemoteFolder(f, GetParentUrn(f), subscriptionRootPath: _subscriptionRootPath, currentUserId: currentUserId, subscriptionSlotId: _subscriptionSlotId.UniqueId!.Value, subscriptionId: SyncFolderId))
+					.Select(f => _remoteObjectFactory.CreateRemoteFolder(f, GetParentUrn(f), _subscriptionRootPath, currentUserId, _subscriptionSlotId.UniqueId!.Value, SyncFolderId))
 					.OfType<RemoteFolder>();
 
 				currentFolders.AddRange(currentSyncFolders);

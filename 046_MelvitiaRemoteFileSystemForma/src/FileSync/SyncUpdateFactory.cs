@@ -24,7 +24,7 @@ internal sealed class SyncUpdateFactory : ISyncUpdateFactory
         var documentResponsesCollection = documentResponses.ToList();
         // A single Overwrite flag in any folder or document page makes the whole update an
         // overwrite.
-        var updateResult = (folderResponsesCollection.Any(r => r.Overwrite) || documentResponsesCollection.Any(r => r.Overwrite)) ? SyncUpdateResult.Overwrite : SyncUpdateResult.Consume;
+        var updateResult = (folderResponsesCollection.Any(r => r.Overwrite) || documentResponsesCollection.Any(r => r.Overwrite)) ? SyncUpdateResult.ResetRequested : SyncUpdateResult.UpdatesReceived;
 
         var folderSyncUpdate = CreateSyncUpdateFromDataSyncResponses(folderResponsesCollection, defaultFolderSyncToken);
         var documentSyncUpdate = CreateSyncUpdateFromDataSyncResponses(documentResponsesCollection, defaultDocumentSyncToken);

@@ -39,11 +39,11 @@ internal static class PermissionsMapper
     /// </summary>
     private static readonly (PermissionType Type, CanonicalFilePermission Perm)[] PriorityRules = new[]
     {
-        (PermissionType.Control, CanonicalFilePermission.Full),
-        (PermissionType.Edit, CanonicalFilePermission.Write),
-        (PermissionType.Publish, CanonicalFilePermission.Publish),
-        (PermissionType.PublishMarkup, CanonicalFilePermission.PublishMarkup),
-        (PermissionType.Download, CanonicalFilePermission.Read),
+        (PermissionType.Control, CanonicalFilePermission.FullControl),
+        (PermissionType.Edit, CanonicalFilePermission.Edit),
+        (PermissionType.Publish, CanonicalFilePermission.Upload),
+        (PermissionType.PublishMarkup, CanonicalFilePermission.Markup),
+        (PermissionType.Download, CanonicalFilePermission.Download),
         (PermissionType.View, CanonicalFilePermission.View),
     };
 

@@ -85,7 +85,7 @@ namespace Melvitia.RemoteFileSystem.Forma.Server
                 // current UTC time.
                 var data = new RemoteFolder(fileSystemId, rootFolderId, new FileSystemName(fileSafeName), safeName, DateTimeOffset.UtcNow, DateTimeOffset.UtcNow, hidden: false,
                     capabilities: RemoteFileCapabilities.CanCreateFile | RemoteFileCapabilities.CanCreateFolder | RemoteFileCapabilities.CanDeleteFile | RemoteFileCapabilities.CanContainFiles,
-                    extraProperties: new Dictionary<string, IFileSystemPropertyValue>(StringComparer.InvariantCultureIgnoreCase) {["ForgeHubId"] = new FileSystemPropertyValue(fileSystemId.UniqueId.Value)});
+                    properties: new Dictionary<string, IFileSystemPropertyValue>(StringComparer.InvariantCultureIgnoreCase) {["ForgeHubId"] = new FileSystemPropertyValue(fileSystemId.UniqueId.Value)});
 
                 result.Add(data);
             }
@@ -795,7 +795,7 @@ namespace Melvitia.RemoteFileSystem.Forma.Server
             bool? hasPathChanged = ExtractMetadata<bool?>(reference, "hasPathChanged", null);
 
             return _formaFactory.CreateReferencedRemoteFile(
-                reference: toRemoteFile,
+                item: toRemoteFile,
                 referenceId: referenceId,
                 checkedInChildPath: xrefPath,
                 checkedInParentFolder: xrefFullFileName,
@@ -978,10 +978,8 @@ namespace Melvitia.RemoteFileSystem.Forma.Server
         private static CreateVersionRef CreateReferenceObject(ForgeDmUrn referencedFileId, IEnumerable<KeyValuePair<string, object>> metadata)
         {
             var data = ToJObject(metadata);
-            var extension = new RequestExtension
+            var extension = new RequestExtension("xrefs:autodesk.core:Xref", "1.1.1")
             {
-                Type = "xrefs:autodesk.core:Xref",
-                Version = "1.1.1",
                 Data = data
             };
 
@@ -1013,9 +1011,9 @@ namespace Melvitia.RemoteFileSystem.Forma.Server
                 ["WebView"] = new FileSystemPropertyValue(forgeFolder.WebView.ToString()),
             };
 
-            return new RemoteFolder(folderId, parentId, new FileSystemName(forgeFolder.Name), createTime: createTime, modificationTime: lastModifiedTime, hidden: forgeFolder.Hidden,
+            return new RemoteFolder(folderId, parentId, new FileSystemName(forgeFolder.Name), createdAt: createTime, modifiedAt: lastModifiedTime, hidden: forgeFolder.Hidden,
                 capabilities: RemoteFileCapabilities.CanCreateFile | RemoteFileCapabilities.CanCreateFolder | RemoteFileCapabilities.CanDeleteFile | RemoteFileCapabilities.CanContainFiles,
-                extraProperties: extraFields);
+                properties: extraFields);
         }
 
         private const string FolderType = "folders:autodesk.bim360:Folder";

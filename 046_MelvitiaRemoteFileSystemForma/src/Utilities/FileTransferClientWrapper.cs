@@ -1,6 +1,7 @@
 namespace Melvitia.RemoteFileSystem.Forma.Utilities;
 
 using System.IO;
+using System.Net.Http;
 using System.Net;
 using Autodesk.Common.Logging;
 using Autodesk.FileTransfer.Client;

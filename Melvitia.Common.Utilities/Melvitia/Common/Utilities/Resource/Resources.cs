@@ -11,4 +11,7 @@ public static class Resources
     /// and then no signature verifies.
     /// </summary>
     public static string CDXPublicKey => ExeConfigurationManager.GetAppSetting("Update.SignaturePublicKey") ?? string.Empty;
+
+    /// <summary>The message of an exception raised when the cloud service rejects the sign-in token.</summary>
+    public static string InvalidTokenExceptionMessage => "Your sign-in has expired. Please sign in again.";
 }

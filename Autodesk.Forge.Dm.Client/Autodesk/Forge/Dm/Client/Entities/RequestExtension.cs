@@ -1,4 +1,5 @@
 using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 
 namespace Autodesk.Forge.Dm.Client.Entities
 {
@@ -18,5 +19,8 @@ namespace Autodesk.Forge.Dm.Client.Entities
 
         [JsonProperty("version")]
         public string Version { get; }
+
+        [JsonProperty("data", NullValueHandling = NullValueHandling.Ignore)]
+        public JObject Data { get; set; }
     }
 }
