@@ -12,7 +12,7 @@ namespace Melvitia.Automation.Notifications
         /// Completes when a notification published after the call satisfies the predicate; fails
         /// with <see cref="TimeoutException"/> when the timeout passes first (none: wait forever).
         /// </summary>
-        Task WaitForEventAsync(Func<INotification, bool> eventPredicate, TimeSpan? timeout);
+        Task WaitForEventAsync(Func<INotification, bool> eventPredicate, TimeSpan? timeout = null);
 
         /// <summary>Completes when every predicate has been satisfied by some notification.</summary>
         Task WaitForEventsAsync(IEnumerable<Func<INotification, bool>> eventPredicates, TimeSpan? timeout);

@@ -7,13 +7,13 @@ namespace Melvitia.Common.Contracts;
 
 public sealed class LocalReferenceGraph : ILocalReferenceGraph
 {
-    public LocalReferenceGraph(ILocalFileVertex root, IEnumerable<ILocalFileVertex> vertices, IEnumerable<ILocalFileEdge> edges, IEnumerable<ILocalFileEdge> removedEdges, IDictionary<FilePath, string> errors)
+    public LocalReferenceGraph(ILocalFileVertex root, IEnumerable<ILocalFileVertex> vertices, IEnumerable<ILocalFileEdge> edges, IEnumerable<ILocalFileEdge> removedEdges, IDictionary<FilePath, string>? errors = null)
     {
         Root = root;
         Vertices = vertices.ToArray();
         Edges = edges.ToArray();
         RemovedEdges = removedEdges.ToArray();
-        Errors = new Dictionary<FilePath, string>(errors);
+        Errors = errors == null ? new Dictionary<FilePath, string>() : new Dictionary<FilePath, string>(errors);
     }
 
     public ILocalFileVertex Root { get; }

@@ -6,7 +6,7 @@ namespace Melvitia.FileSystem.Common.Contracts
     /// The unique id of a synced object (the server's id, or a temporary one for an object the
     /// server has not seen yet). Compared ordinally.
     /// </summary>
-    public readonly struct SyncObjectId : IEquatable<SyncObjectId>
+    public readonly struct SyncObjectId : IEquatable<SyncObjectId>, IComparable<SyncObjectId>
     {
         public static readonly SyncObjectId Empty = new SyncObjectId(string.Empty);
 
@@ -23,6 +23,8 @@ namespace Melvitia.FileSystem.Common.Contracts
         public string Value => _value ?? string.Empty;
 
         public bool Equals(SyncObjectId other) => string.Equals(Value, other.Value, StringComparison.Ordinal);
+
+        public int CompareTo(SyncObjectId other) => string.CompareOrdinal(Value, other.Value);
 
         public override bool Equals(object obj) => obj is SyncObjectId other && Equals(other);
 

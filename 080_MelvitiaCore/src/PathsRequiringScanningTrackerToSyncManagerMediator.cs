@@ -58,7 +58,7 @@ namespace Melvitia.Core
 
 			// On a path requiring scan, if we're using scanning, kick off a sync manager refresh.
 
-			_syncManagerTriggers.TriggerRefreshJobs(forceScan: true);
+			_syncManagerTriggers.TriggerRefreshJobs(fromLocalActivity: true);
 		}
 	}
 }

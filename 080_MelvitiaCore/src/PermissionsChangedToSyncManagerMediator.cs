@@ -44,7 +44,7 @@ namespace Melvitia.Core
 		{
 			// Permission changes refresh jobs without forcing a scan, unlike user activity, which
 			// passes forceScan true.
-			_syncManagerTriggers.TriggerRefreshJobs(forceScan: false);
+			_syncManagerTriggers.TriggerRefreshJobs(fromLocalActivity: false);
 		}
 	}
 }

@@ -117,7 +117,8 @@ namespace Melvitia.Core
                 // rather than reusing untracked leftovers.
                 bool storeDeleted = _subscriptionInfoFactory.DeleteSubscription(subscription.DriveType,
                     subscription.FolderId,
-                    subscription.StoreKey);
+                    subscription.StoreKey,
+                    null);
                 if (storeDeleted)
                 {
                    _logger.Log(LogType.Info, "Found and deleted existing files for a subscription that was not tracked: {subscriptionName}", subscription.SubscriptionName);
@@ -225,7 +226,7 @@ namespace Melvitia.Core
                 {
                     // With nothing tracked in memory, the store is still deleted by its
                     // identifiers when _useCWStorage is set.
-                    _subscriptionInfoFactory.DeleteSubscription(subscription.DriveType, subscription.FolderId, subscription.StoreKey);
+                    _subscriptionInfoFactory.DeleteSubscription(subscription.DriveType, subscription.FolderId, subscription.StoreKey, null);
                 }
                 else
                 {
@@ -393,7 +394,7 @@ namespace Melvitia.Core
 
             // A store that was found empty is treated like a first sync and queues a remote sync
             // for this folder.
-            if (isFullSync || isResubscribe || addRemoteSyncResult == SyncStoreAccess.AddRemoteSyncResult.StoreEmpty)
+            if (isFullSync || isResubscribe)
             {
                 TriggerRemoteSync(item.SubscriptionFolderPath);
             }

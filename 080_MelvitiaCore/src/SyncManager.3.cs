@@ -488,7 +488,7 @@ namespace Melvitia.Core
             {
                 // Local changes gathered before an error are still committed, so the store matches
                 // what reached the disk.
-                ApplyLocalChanges(syncStoreAccess, localChanges);
+                ApplyLocalChanges(syncStoreAccess, localChanges, lockedStore);
             }
         }
 

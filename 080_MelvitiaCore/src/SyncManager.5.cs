@@ -71,7 +71,7 @@ namespace Melvitia.Core
                     this,
                     folderPath,
                     undeletedFolderFileSystemId,
-                    isUndelete: true);
+                    inSync: true);
             }
             else
             {

@@ -284,7 +284,7 @@ namespace Melvitia.Core
 
             // Anything other than applied or no changes means the new remote folder may not be on
             // disk, so the caller gets an exception instead of a missing local record.
-            if (result != ApplyRemoteChangesToLocalResult.ChangesApplied && result != ApplyRemoteChangesToLocalResult.NoChanges)
+            if (result != ApplyRemoteChangesToLocalResult.Success && result != ApplyRemoteChangesToLocalResult.NoChanges)
             {
                 throw new InvalidOperationException($"Could not apply remote changes to local disk: {result}");
             }
@@ -310,7 +310,7 @@ namespace Melvitia.Core
 
             // isFullSyncData is false so this delta does not stand in for a full listing of the
             // subscription.
-            subscriptionInfo.SyncStoreAccess.AddRemoteSync(synthesizedChanges, isFullSyncData: false);
+            subscriptionInfo.SyncStoreAccess.AddRemoteSync(synthesizedChanges, isFullSync: false);
 
             // Folder properties are cached before applying so the local apply step can read them.
             subscriptionInfo.PropertyCache.SetFolderProperties(createdFolders, m => m.ToRemoteFolderProperties());
@@ -388,7 +388,7 @@ namespace Melvitia.Core
 
         public string GetAppHandlerUri(FileSystemPath fullFilePath)
         {
-            var fileSubObjectInfo = GetFileSystemObjectInformationForPaths(fullFilePath.ToEnumerable());
+            var fileSubObjectInfo = GetFileSystemObjectInformationForPaths(fullFilePath.Yield());
             // Returns null instead of throwing when the file or hub folder has no tracked record.
             if (!fileSubObjectInfo.Any())
             {
@@ -406,7 +406,7 @@ namespace Melvitia.Core
             // The parent of the subscription folder is taken as the hub folder, whose remote id
             // the link needs along with the file's id.
             var hubProjectFolderPath = Path.Combine(_rootFolderPath.Value, subscriptionPath.GetParentFolder());
-            var folderSubObjectInfo = GetFileSystemObjectInformationForPaths(hubProjectFolderPath.ToFileSystemPath().ToEnumerable());
+            var folderSubObjectInfo = GetFileSystemObjectInformationForPaths(hubProjectFolderPath.ToFileSystemPath().Yield());
             if (!folderSubObjectInfo.Any())
             {
                 _logger.Log(LogType.Error, "Failed to get item information for {hubPath}", hubProjectFolderPath);

@@ -798,7 +798,7 @@ namespace Melvitia.Core
 				// success is returned.
 				_fileSystemOutOfProcess.MoveFileOrDirectory(localPath.GetExtendedFileSystemPath(), destinationPath.GetExtendedFileSystemPath());
 				//if we have a dependent conflict of missing parent directory, we will now accept it
-				if (conflict.DependentConflicts.FirstOrDefault(c => c.ConflictType == ConflictType.MissingParentOnLocal) != null)
+				if (conflict.DependentConflicts.FirstOrDefault(c => c.ConflictType == ConflictType.LocalDelete) != null)
 				{
 					return AcceptRemoteChangeIntoSharedStore(conflict, "Resolved dependent conflict of UseRemoteMove");
 				}

@@ -382,7 +382,7 @@ namespace Melvitia.Core
                 string newTreeHash;
                 if (isFullSync)
                 {
-                    newTreeHash = _syncOperations.CreateTree(currentFolders, currentFiles, store).TreeHash.Value;
+                    newTreeHash = _syncOperations.CreateTree(currentFolders, currentFiles, store, "").TreeHash.Value;
                 }
                 else
                 {
@@ -392,7 +392,7 @@ namespace Melvitia.Core
                         deletedFiles,
                         deletedFolders,
                         new List<CreateUpdatedTreeRequest.Option>
-                            { CreateUpdatedTreeRequest.Option.IgnoreIfMetadataDataChanged },
+                            { CreateUpdatedTreeRequest.Option.FilterDateOnlyChanges },
                         remoteCommitHash);
 
                     newTreeHash = _syncOperations.CreateUpdatedTree(createTreeRequest, store).TreeHash.Value;

@@ -285,7 +285,7 @@ namespace Melvitia.Core
             var mapDeletedFolderIdToPath = deletedFolders.ToDictionaryOrThrowMoreDetailsOnDuplicate(x => x.Value.Id, x => (FolderPath)x.Key, "mapDeletedFolderIdToPath");
             // Placeholder operations are built from the unfiltered list, so exactly the objects
             // left out of the tree above end up here.
-            var placeholderOperations = modifiedObjects.Where(x => !x.Include).Select(x => new CompareWorkspaceResult.PlaceholderOperation(x.SyncObject, x.PlaceholderOperation, x.Path, x.Options)).ToList();
+            var placeholderOperations = modifiedObjects.Where(x => !x.Include).Select(x => x.ToPlaceholderOperation()).ToList();
 
             CheckIfCancelled();
 
@@ -322,7 +322,7 @@ namespace Melvitia.Core
 
             // Only paths that are new relative to the local commit are passed to the status passes
             // that follow.
-            var newPaths = diffLocalCommit.Where(x => x.Direction == DiffRecord.DiffOp.New).ToList();
+            var newPaths = diffLocalCommit.Where(x => x is DiffRecord.Create).ToList();
 
             // handledPaths compares paths ordinally, while the status map ignores case. Paths
             // differing only in case are tracked separately here but share one status list.
@@ -336,9 +336,9 @@ namespace Melvitia.Core
 
             // These three passes share handledPaths and seenSyncObjectIds, so their order matters.
             // A path or ID claimed by an earlier pass affects what the later passes do with it.
-            DiffSharedCommitAgainstScannerTree(rootPath, newPaths, diffSharedCommit, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
-            PromoteInSyncUnsavedObjectsToSignalModifications(rootPath, newPaths, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
-            HandleSharedTreeObjectsMissingFromScanner(rootPath, diffSharedCommit, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
+            AddCircularMoveStatuses(rootPath, newPaths, diffSharedCommit, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
+            AddUntrackedStatuses(rootPath, newPaths, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
+            AddPendingStatuses(rootPath, diffSharedCommit, handledPaths, mapPathToObjectStatuses, seenSyncObjectIds);
             CheckIfCancelled();
 
             // Add ObjectStatus entries for modified objects that had no SharedCommit ID at their path.

@@ -53,7 +53,7 @@ namespace Melvitia.Core
                     && !compareWorkspaceResult.DuplicateWorkspaceItemsToRemove.Any())
                 {
                     _logger.Log(LogType.Information, "Workspace scan results contained no changes for {path}", scanPath);
-                    MarkPathsAsScanned(compareWorkspaceResult.ScannedPaths, pathsRequiringScanTracker);
+                    ClearTrackedPathsAndHintRescans(compareWorkspaceResult.ScannedPaths, pathsRequiringScanTracker);
                     compareWorkspaceResult.WorkspaceScannerAnalyticsData.RecordTimeStamp(IWorkspaceScannerAnalyticsData.TimeStampMarkers.EndDatabaseAndWorkspaceFileSystemChanges);
                     return;
                 }
@@ -178,11 +178,11 @@ namespace Melvitia.Core
                     // commit, making this scan the new baseline.
                     syncStore.SetLocalCommitHash(compareWorkspaceResult.RepairCommitHash);
 
-                    ProcessPendingDeleteResults(compareWorkspaceResult.PathToObjectStatusList, pendingDeleteTracker);
+                    UpdatePendingDeleteTracker(compareWorkspaceResult.PathToObjectStatusList, pendingDeleteTracker);
 
                     // Paths whose placeholder write failed are passed in so they stay marked as
                     // needing a scan.
-                    MarkPathsAsScanned(compareWorkspaceResult.ScannedPaths, pathsRequiringScanTracker, pathsRequiringRescan);
+                    ClearTrackedPathsAndHintRescans(compareWorkspaceResult.ScannedPaths, pathsRequiringScanTracker, pathsRequiringRescan);
 
                     // A full scan is recorded only when the scanned path is the requested
                     // workspace path, not a subfolder.
@@ -310,16 +310,16 @@ namespace Melvitia.Core
             {
                 // Database folders across all TreeByHash buckets must have unique IDs, or
                 // ToDictionary throws and the catch reports the repeated IDs by name.
-                existingMapping = collections.TreeByHash.Values.SelectMany(val => val)
-                    .Where(item => item.InstanceType == InstanceType.Folder)
+                existingMapping = collections.TreeByHash.Values.SelectMany(val => val.Objects)
+                    .Where(item => item.Type == TreeItemType.Tree)
                     .ToDictionary(tuple => tuple.Id, tuple => tuple);
             }
             catch (ArgumentException e)
             {
                 throw new ArgumentException(
                     GenerateDuplicateModifiedObjectErrorMessage(collections
-                            .TreeByHash.Values.SelectMany(val => val).Where(
-                                item => item.InstanceType == InstanceType.Folder), logger),
+                            .TreeByHash.Values.SelectMany(val => val.Objects).Where(
+                                item => item.Type == TreeItemType.Tree), logger),
                     e);
             }
 
@@ -343,7 +343,7 @@ namespace Melvitia.Core
                     // and an empty signature. Any child whose ParentId still names the old ID is
                     // pointed at this new ID in the next pass.
                     var replacedFolder = new SyncFolder(
-                        new SyncObjectId(newGuid), syncFolder.ParentId, string.Empty,
+                        newGuid, syncFolder.ParentId, string.Empty,
                         syncFolder.Name, syncFolder.CreatedAt, syncFolder.ModifiedAt);
 
                     // Keyed by the old ID so the projection below can swap each modified object
@@ -352,7 +352,7 @@ namespace Melvitia.Core
                         modObjInfo.Path, replacedFolder, modObjInfo.PossibleMatch,
                         PlaceholderOperation.CreateOrReplace, modObjInfo.GatheredEntity);
 
-                    replacedMapping[modObjInfo.SyncObject.Id] = new SyncObjectId(newGuid);
+                    replacedMapping[modObjInfo.SyncObject.Id] = newGuid;
                 }
             }
 
@@ -393,7 +393,7 @@ namespace Melvitia.Core
                             }
 
                             var updatedSyncObject = new SyncFolder(
-                                item.SyncObject.Id, parentId, item.SyncObject.Signature, (item.SyncObject as SyncFolder).Name, (item.SyncObject as SyncFolder).CreatedAt, (item.SyncObject as SyncFolder).ModifiedAt);
+                                item.SyncObject.Id, parentId, item.SyncObject.ProviderMetadata, (item.SyncObject as SyncFolder).Name, (item.SyncObject as SyncFolder).CreatedAt, (item.SyncObject as SyncFolder).ModifiedAt);
 
                             return new ModifiedObjectInfo(
                                 item.Path, updatedSyncObject, item.PossibleMatch, item.PlaceholderOperation,

@@ -80,7 +80,7 @@ namespace Melvitia.Core
                                 // be created on the server.
                                 var temporaryId = FileSystemId.MakeTemporaryUniqueId();
                                 SyncFile syncFile = (SyncFile)keyValuePair.Value.SyncObject;
-                                SyncFile syncObject = new(new SyncObjectId(temporaryId), syncFile.ParentId, string.Empty, syncFile.Name, syncFile.Size, 0, syncFile.CreatedAt, syncFile.ModifiedAt);
+                                SyncFile syncObject = new(temporaryId, syncFile.ParentId, string.Empty, syncFile.Name, syncFile.Size, 0, syncFile.CreatedAt, syncFile.ModifiedAt);
                                 list.Add(new WorkspaceScanner.ModifiedObjectInfo(temp.Path, syncObject, null, PlaceholderOperation.CreateOrReplace, temp.GatheredEntity));
                             }
                         }
@@ -366,7 +366,7 @@ namespace Melvitia.Core
                           .ToImmutableHashSet();
 
                         var toSet = moveRecords
-                          .Select(move => move.CurrentPath.Value)
+                          .Select(move => move.Path.Value)
                           .ToImmutableHashSet();
 
                         // This checks quickly for a cycle, since a path can only sit on a cycle if
@@ -378,7 +378,7 @@ namespace Melvitia.Core
                         }
 
                         IEnumerable<(RelativePath from, RelativePath to)> moveEdges = moveRecords
-                            .Select(move => (from: move.PrevPath, to: move.CurrentPath));
+                            .Select(move => (from: move.PrevPath, to: move.Path));
 
                         var allPaths = moveEdges
                             .SelectMany(pair => new[] { pair.from, pair.to })
@@ -440,7 +440,7 @@ namespace Melvitia.Core
                         // Only moves whose destination is still on a cycle are marked invalid. A
                         // chain that leads into a cycle, such as C->A with A<->B, leaves C peeled,
                         // but its move into A is still flagged because A remains.
-                        foreach (var move in moveRecords.Where(move => circularPaths.Contains(move.CurrentPath.Value)))
+                        foreach (var move in moveRecords.Where(move => circularPaths.Contains(move.Path.Value)))
                         {
                             var recordId = GenerateRecordIdentifier(move);
                             // The shared seenRecords set makes a record that was already reported

@@ -66,7 +66,26 @@ internal partial class WorkspaceScanner : IVirtualFileSystemComparer
         SyncStoreTree.TreeItem? PossibleMatch,
         PlaceholderOperation PlaceholderOperation,
         IWorkspaceGatheredEntity GatheredEntity
-    );
+    )
+    {
+        /// <summary>
+        /// Only objects whose placeholder is kept go into the scan's tree; the others become
+        /// placeholder operations of the result.
+        /// </summary>
+        public bool Include => PlaceholderOperation == PlaceholderOperation.Keep;
+
+        /// <summary>
+        /// The result's placeholder operation for this object, addressed by its id and metadata.
+        /// </summary>
+        public CompareWorkspaceResult.PlaceholderOperation ToPlaceholderOperation()
+        {
+            var path = new FileSystemPath(Path);
+            var id = new FileSystemId(SyncObject.Id, SyncObject.ProviderMetadata);
+            return PlaceholderOperation == PlaceholderOperation.Delete
+                ? new CompareWorkspaceResult.PlaceholderOperation.Delete(path, id)
+                : new CompareWorkspaceResult.PlaceholderOperation.CreateOrReplace(path, id);
+        }
+    }
 
     /// <summary>
     /// Owns the watcher it creates and disposes it. The token source is supplied by the caller and
@@ -180,13 +199,13 @@ internal partial class WorkspaceScanner : IVirtualFileSystemComparer
             {
                 _logger.Error(
                     disposedException,
-                    message: $"Failed to cancel token because {nameof(_innerTokenSource)} object is already disposed. Suppressing exception and ignoring event with filepath: {e?.FullPath}");
+                    messageTemplate: $"Failed to cancel token because {nameof(_innerTokenSource)} object is already disposed. Suppressing exception and ignoring event with filepath: {e?.FullPath}");
             }
             catch (Exception unknownException)
             {
                 _logger.Error(
                     unknownException,
-                    message: $"Unexpected error in {nameof(FileSystemWatcherEx)} event-handler with filepath: {e?.FullPath}");
+                    messageTemplate: $"Unexpected error in {nameof(FileSystemWatcherEx)} event-handler with filepath: {e?.FullPath}");
 
                 // Rethrows any other failure after logging, so it still reaches whoever raises the
                 // event.

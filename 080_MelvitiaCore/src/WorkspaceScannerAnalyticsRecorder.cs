@@ -214,7 +214,7 @@ namespace Melvitia.Core
                         var thingToRemove = duplicate.EntityToRemove.FileSystemPath;
                         // Both paths are shown relative to their deepest common folder, which
                         // keeps the label short; for example, a\b\x and a\c\x become b\x and c\x.
-                        var commonPath = DeepestCommonPath.FindDeepestCommonPath(thingToKeep, thingToRemove);
+                        var commonPath = DeepestCommonPath.FindDeepestCommonPath(new[] { thingToKeep, thingToRemove });
 
                         var thingToKeepRelativePath =
                             Autodesk.Common.IO.Directory.RelativePathFromFullPath(commonPath, thingToKeep);

@@ -145,8 +145,8 @@ namespace Melvitia.Core
 					// The database-location entity is passed as the post-scan side, so the handler
 					// weighs it against the entity found by the recursive scan.
 					var compareResult = _duplicateHandler.CompareWorkspaceEntities(
-						postScanEntity: databaseLocationEntity,
-						knownEntity: workspaceEntity,
+						existingEntity: workspaceEntity,
+						incomingEntity: databaseLocationEntity,
 						(path) =>
 						{
 							// In the scope of this scan, there's a high likelihood that the database entities are also gone - that's why we got into this conflict check!
@@ -171,7 +171,7 @@ namespace Melvitia.Core
 						});
 					// Every result other than PlaceholderWins keeps the current location, so ties
 					// and unknown results favour the scanned entity.
-					if (compareResult == EntityCompareResult.PlaceholderWins)
+					if (compareResult == WorkspaceEntityComparisonResult.PreferIncoming)
 					{
 						// The database location wins - the placeholder keeps its database entity,
 						// and the workspace entity is treated as the duplicate

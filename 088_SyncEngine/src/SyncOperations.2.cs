@@ -56,7 +56,7 @@ namespace SyncEngine
                                                    .Distinct()
                                                    .ToList();
 
-            Dictionary<string, SyncStoreFile> files = GetFiles(fileHashes);
+            Dictionary<string, SyncStoreFile> files = ReadFiles(storeReader, fileHashes);
 
             List<ISyncTreeObject> fromObjects = FilterFiles(fromTreesList, files);
             List<ISyncTreeObject> toObjects = FilterFiles(toTreesList, files);
@@ -72,9 +72,9 @@ namespace SyncEngine
 
             // Deletes and creates are added before any modify or move, matching the order promised
             // in the summary.
-            changes.AddRange(allFromTreeObjects.Where(x => !commonIds.Contains(x.Id)).Select(k => new DiffRecord.Delete(PathForObject(k, fromTreesDict), k.Object)));
+            changes.AddRange(allFromTreeObjects.Where(x => !commonIds.Contains(x.Id)).Select(k => new DiffRecord.Delete(k.ToDiffObject(ParentIn(k, fromTreesDict), storeReader), PathForObject(k, fromTreesDict))));
 
-            changes.AddRange(allToTreeObjects.Where(x => !commonIds.Contains(x.Id)).Select(c => new DiffRecord.Create(PathForObject(c, toTreesDict), c.Object)));
+            changes.AddRange(allToTreeObjects.Where(x => !commonIds.Contains(x.Id)).Select(c => new DiffRecord.Create(c.ToDiffObject(ParentIn(c, toTreesDict), storeReader), PathForObject(c, toTreesDict))));
 
 
             // Both sides are filtered to the same Id set and sorted by Id, so Zip pairs each
@@ -106,18 +106,18 @@ namespace SyncEngine
                 if (From.Hash != To.Hash && From.Object is SyncStoreFile)
                 {
                     changes.Add(new DiffRecord.Modify(
-                                                      new SyncTreeObject(To.Name, To.Id, To.ParentId, To.Hash, To.ParentHash, To.Object.SyncObject, toParent),
+                                                      To.ToDiffObject(toParent, storeReader),
                                                       PathForObject(To, toTreesDict),
-                                                      new SyncTreeObject(From.Name, From.Id, From.ParentId, From.Hash, From.ParentHash, From.Object.SyncObject, fromParent)));
+                                                      From.ToDiffObject(fromParent, storeReader)));
                 }
 
                 // A single object can yield both a Modify and a Move, for example a file that was
                 // edited and then renamed.
                 if (From.ParentId != To.ParentId || From.Name != To.Name)
                 {
-                    changes.Add(new DiffRecord.Move(new SyncTreeObject(To.Name, To.Id, To.ParentId, To.Hash, To.ParentHash, To.Object.SyncObject, toParent),
+                    changes.Add(new DiffRecord.Move(To.ToDiffObject(toParent, storeReader),
                                                     PathForObject(To, toTreesDict),
-                                                    new SyncTreeObject(From.Name, From.Id, From.ParentId, From.Hash, From.ParentHash, From.Object.SyncObject, fromParent),
+                                                    From.ToDiffObject(fromParent, storeReader),
                                                     PathForObject(From, fromTreesDict)));
                 }
             }
@@ -145,6 +145,9 @@ namespace SyncEngine
 
                 return allItems;
             }
+
+            static ISyncTreeObject ParentIn(ISyncTreeObject o, Dictionary<SyncObjectId, ISyncTreeObject> trees) =>
+                o.ParentId.HasValue && trees.TryGetValue(o.ParentId.Value, out var parent) ? parent : null;
         }
         #endregion
 
@@ -193,9 +196,9 @@ namespace SyncEngine
 
             // Files and trees are copied before commits, and all objects go in before the pointers
             // are set, so the destination never holds a commit hash it has no objects for.
-            CopyStoreData<SyncStoreFile>();
-            CopyStoreData<SyncStoreTree>();
-            CopyStoreData<SyncStoreCommit>();
+            WriteObjectsOfType<SyncStoreFile>(sourceStore, destinationStore);
+            WriteObjectsOfType<SyncStoreTree>(sourceStore, destinationStore);
+            WriteObjectsOfType<SyncStoreCommit>(sourceStore, destinationStore);
 
             // The destination takes the local commit as an ObjectHash, so the source value is cast
             // here.
@@ -263,6 +266,34 @@ namespace SyncEngine
                                                    reverseDiff.Where(r => restoredParents.Contains(r.Object.SyncObject.Id) && r is DiffRecord.Create).ToList(),
                                                    reverseDiff.Where(r => changedSiblings.Contains(r.Object.SyncObject.Id))
                                                               .ToList());
+
+            // An object's records are needed; a parent it is placed under that the revert must
+            // recreate is needed as a restored parent; a record of another object on the same
+            // path is changed together with it as a sibling.
+            void StepIntoObject(SyncObjectId id, bool isParent, bool isSibling)
+            {
+                if (isParent) restoredParents.Add(id);
+                if (isSibling) changedSiblings.Add(id);
+                if (!changesNeeded.Add(id))
+                {
+                    return;
+                }
+
+                foreach (DiffRecord record in reverseDiff.Where(r => r.Object.SyncObject.Id.Equals(id)).ToList())
+                {
+                    SyncObjectId parentId = record.Object.SyncObject.ParentId;
+                    if (!(record is DiffRecord.Delete) && reverseDiff.Any(r => r is DiffRecord.Create && r.Object.SyncObject.Id.Equals(parentId)))
+                    {
+                        StepIntoObject(parentId, true, false);
+                    }
+
+                    foreach (DiffRecord sibling in reverseDiff.Where(r => !r.Object.SyncObject.Id.Equals(id)
+                                 && string.Equals(r.Path.Value, record.Path.Value, StringComparison.OrdinalIgnoreCase)).ToList())
+                    {
+                        StepIntoObject(sibling.Object.SyncObject.Id, false, true);
+                    }
+                }
+            }
         }
         #endregion
     }

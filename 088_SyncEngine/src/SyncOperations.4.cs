@@ -396,8 +396,8 @@ namespace SyncEngine
             // by leaving them out of deletedIds.
             DeleteFoldersAndChildrenBasedOnEventualNotificationChangesAndRemoveParentTreeEntries(store, idsToDelete, projectFolders, deletedIds, orphanedObjects);
 
-            ApplyAdditionsBasedOnEventualNotificationChanges(store, filterDateOnlyChanges, request.AddedItems, projectFolders, parentMap, orphanedObjects);
-            ApplyMoveBasedOnRequest(store, filterDateOnlyChanges, request.MovedItems, projectFolders, parentMap);
+            ApplyAdditionsBasedOnEventualNotificationChanges(store, filterDateOnlyChanges, request, projectFolders, parentMap, orphanedObjects);
+            ApplyMoveBasedOnRequest(store, filterDateOnlyChanges, request, projectFolders, parentMap);
 
             // In case a SyncOperation died during a batch mode sync, it may have left many invalid sync objects in the SyncDb
             DeleteObjectsInADeletedFolder(store, projectFolders, parentMap);
@@ -412,10 +412,10 @@ namespace SyncEngine
             var seenFolderIds = new HashSet<SyncObjectId>();
 
             // Serialize the hierarchy accounting for cycles (which should be unsupported)
-            (SyncFolderInfo tree, bool) serializedRoot = CalculateHierarchyChangesForBranch(projectFolders[store.TreeObjectRootId], folderGroups, seenFolderIds);
+            (SyncFolderInfo tree, bool) serializedRoot = CalculateHierarchyChangesForBranch(store, projectFolders[store.TreeObjectRootId], folderGroups, seenFolderIds);
 
             // If any stand-alone tree project folders exist where the parent no longer matches our cache, add them to the changes to save
-            var orphanedTrees = projectFolders.Values.Where(x => parentMap.TryChangeParent(x.Tree.Id, out var _, x.Tree.Id)).ToList();
+            var orphanedTrees = projectFolders.Values.Where(x => x.Parent.HasValue && parentMap.TryChangeParent(x.Tree.Id, out var _, x.Parent.Value)).ToList();
             orphanedObjects.UnionWith(orphanedTrees.Select(x => x.Tree.Id));
             orphanedObjects.UnionWith(orphanedTrees.SelectMany(x => x.Tree.Objects.Where(c => c.Type == TreeItemType.File)).Select(x => x.Id));
 

@@ -370,7 +370,7 @@ namespace SyncEngine
                     syncObject: firstTempSyncObject.TempObject,
                     parentSyncFolder: first.Object.ParentSyncFolder);
                 results.Add(new SyncEngine.Model.DiffRecord.Move(
-                    object_: firstTempObject,
+                    diffObject: firstTempObject,
                     path: firstTempSyncObject.TempPath,
                     prev: first.Prev,
                     prevPath: first.PrevPath));
@@ -397,7 +397,7 @@ namespace SyncEngine
                         parentSyncFolder: current.Object.ParentSyncFolder);
 
                     results.Add(new SyncEngine.Model.DiffRecord.Move(
-                        object_: updatedObject,
+                        diffObject: updatedObject,
                         path: prevPath,  // Target path 
                         prev: current.Prev,  // Original source path
                         prevPath: current.PrevPath  // Original source path
@@ -416,7 +416,7 @@ namespace SyncEngine
                 // Prev and PrevPath point at the temp object, not the original source, because
                 // that is where the first object sits after step 1.
                 results.Add(new SyncEngine.Model.DiffRecord.Move(
-                    object_: lastObject,
+                    diffObject: lastObject,
                     path: targetPath,
                     prev: firstTempObject,
                     prevPath: firstTempSyncObject.TempPath));

@@ -14,6 +14,26 @@ namespace SyncEngine
 
     public sealed partial class SyncOperations : ISyncOperations
     {
+        private static SyncStoreFile ReadFile(ISyncStoreReader storeReader, string name)
+        {
+            ObjectHash hash = new ObjectHash(name);
+            if (storeReader.TryReadObject(hash, out SyncStoreFile file))
+            {
+                return file;
+            }
+
+            throw new InvalidOperationException($"Project store corrupt - cannot load file {name}");
+        }
+
+        /// <summary>
+        /// Keys compare ignoring case, so two names that differ only in case make ToDictionary
+        /// throw. A name missing from the store makes ReadFile throw.
+        /// </summary>
+        private static Dictionary<string, SyncStoreFile> ReadFiles(ISyncStoreReader storeReader, IEnumerable<string> names)
+        {
+            return names.ToDictionary(k => k, v => ReadFile(storeReader, v), StringComparer.InvariantCultureIgnoreCase);
+        }
+
         /// <summary>
         /// An interface for dealing with the result of a Sync Tree operation
         /// </summary>

@@ -362,7 +362,7 @@ namespace SyncEngine
                 var lastRemoteState = GetRemoteState();
                 _ = lastRemoteState.GetNonNullOrThrow(nameof(lastRemoteState), nameof(SetRemoteStateKeepingSyncToken));
 
-                SetRemoteState(new RemoteState(Commit: hash, SyncToken: lastRemoteState.SyncToken));
+                SetRemoteState(new RemoteState(commit: hash.Value, syncToken: lastRemoteState.SyncToken));
             }
 
             public void SetSharedCommitHash(IObjectHash hash)

@@ -119,7 +119,19 @@ namespace SyncEngine
         private void RocksDbFlush()
         {
             ExecuteRocksDb("flush store",
-                () => _rocksDb.Flush(new FlushOptions()));
+                () =>
+                {
+                    // RocksDbSharp 6.2.2 has no managed Flush; the native call does the same.
+                    IntPtr flushOptions = Native.Instance.rocksdb_flushoptions_create();
+                    try
+                    {
+                        Native.Instance.rocksdb_flush(_rocksDb.Handle, flushOptions);
+                    }
+                    finally
+                    {
+                        Native.Instance.rocksdb_flushoptions_destroy(flushOptions);
+                    }
+                });
         }
 
         /// <summary>

@@ -6,6 +6,8 @@ using System.Reflection;
 using Melvitia.Applications.Tray.Utilities;
 using Melvitia.Common.Utilities.Configuration;
 using Melvitia.Server.Core.Utils;
+using ConfigurationSettings = Melvitia.Server.Core.Utils.ConfigurationSettings;
+using UtilsConfigurationSettings = Melvitia.Server.Core.Utils.ConfigurationSettings;
 
 #nullable enable
 

@@ -19,6 +19,9 @@ namespace Melvitia.Applications.Tray
         string AccProjectHostPrefix { get; }
         string DerivativeHost { get; }
         string DerivativePath { get; }
+        string ModelDerivativePathUS { get; }
+        string ModelDerivativePathEmea { get; }
+        string ModelDerivativePathAus { get; }
         string CommonWorkspaceHost { get; }
         string CommonWorkspacePath { get; }
         string L2FSHost { get; }

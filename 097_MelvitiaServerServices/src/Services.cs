@@ -26,6 +26,7 @@ using v4Impl = Melvitia.Server.Services.DesktopConnectorService.v4.DesktopConnec
 using v5Impl = Melvitia.Server.Services.DesktopConnectorService.v5.DesktopConnectorService;
 using v6Impl = Melvitia.Server.Services.DesktopConnectorService.v6.DesktopConnectorService;
 using v7Impl = Melvitia.Server.Services.DesktopConnectorService.v7.DesktopConnectorService;
+using Autodesk.Common.Logging;
 // ReSharper disable once RedundantUsingDirective
 
 namespace Melvitia.Server.Services
@@ -144,8 +145,8 @@ namespace Melvitia.Server.Services
                     LogType.Error,
                     Tags.DesktopConnectorServices,
                     // ReSharper disable once NullableWarningSuppressionIsUsed
-                    exception: exception!,
-                    message: "Unexpected error initializing Desktop Connector API services"
+                    ex: exception!,
+                    messageTemplate: "Unexpected error initializing Desktop Connector API services"
                 );
                 throw;
             }

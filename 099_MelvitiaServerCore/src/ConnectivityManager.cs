@@ -383,7 +383,7 @@ namespace Melvitia.Server.Core {
         private async Task UnloadProvidersAsync(IDataSourceManager dataSourceManager) {
             // onlyStopServices false requests a full shutdown, after which the notifier's drive
             // list is cleared to match.
-            await dataSourceManager.ShutdownAsync(onlyStopServices: false).ConfigureAwait(false);
+            await dataSourceManager.ShutdownAsync(sessionEnding: false).ConfigureAwait(false);
             _creatableDriveNotifier.ClearDrives();
         }
 

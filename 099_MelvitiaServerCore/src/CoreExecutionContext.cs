@@ -29,6 +29,14 @@ namespace Melvitia.Server.Core
         private readonly Dictionary<string, string> _additionalInstructions;
 
         /// <summary>
+        /// Names of the additional instructions that legacy data sources read.
+        /// </summary>
+        internal enum LegacyParameterKey
+        {
+            PathPrefixOverride,
+        }
+
+        /// <summary>
         /// Builds a root context with no parent window and a fresh task id and execution id. The
         /// caller gets an "unknown" application whose entry code renders as "P.U.U".
         /// </summary>

@@ -44,7 +44,7 @@ namespace Melvitia.Server.Core
             // would report it.
             if (MelvitiaServices.IsOnline())
             {
-                ConnectivityStateChanged?.Invoke(this, new ConnectivityStateChangedEventArgs(Common.Utilities.Net.ConnectivityState.Online));
+                ConnectivityStateChanged?.Invoke(this, new ConnectivityStateChangedEventArgs(Common.Utilities.Net.ConnectivityState.Online, false));
             }
         }
 

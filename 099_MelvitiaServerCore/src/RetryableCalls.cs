@@ -1,5 +1,6 @@
 using System;
 using System.Globalization;
+using Autodesk.Common.Logging;
 using Melvitia.Server.Core.Exceptions;
 using Melvitia.Server.Core.Messaging;
 using Melvitia.Server.Core.Utils;

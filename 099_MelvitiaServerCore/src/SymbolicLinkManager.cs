@@ -58,7 +58,7 @@ namespace Melvitia.Server.Core
             {
                 // A junction failure is only logged; the folder path is still returned, but
                 // thumbnails for it will not work.
-                logger?.Log(LogType.Error, new[] { Tags.ShellNamespace, Tags.DataSourceHost }, ex, "Unable to create junction point at {FolderName}.  Disk thumbnails will not work.", folderName);
+                logger?.Log(LogType.Error, Tags.ShellNamespace.With(Tags.DataSourceHost), ex, "Unable to create junction point at {FolderName}.  Disk thumbnails will not work.", folderName);
             }
 
             return folderName;
@@ -91,7 +91,7 @@ namespace Melvitia.Server.Core
                     }
                     catch (IOException ex)
                     {
-                        logger?.Log(LogType.Error, new[] { Tags.ShellNamespace, Tags.DataSourceHost }, ex, "Unable to delete junction point at {FolderName}.", folder);
+                        logger?.Log(LogType.Error, Tags.ShellNamespace.With(Tags.DataSourceHost), ex, "Unable to delete junction point at {FolderName}.", folder);
                     }
                 }
             }

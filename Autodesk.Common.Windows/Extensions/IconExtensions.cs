@@ -25,4 +25,15 @@ public static class IconExtensions
         scaled.Save(stream, imageFormat);
         return stream.ToArray();
     }
+
+    /// <summary>The smallest image of an icon in the .ico file format; null when there are no bytes.</summary>
+    public static Icon? ToSmallestIcon(this byte[]? iconBytes)
+    {
+        if (iconBytes == null || iconBytes.Length == 0)
+            return null;
+        using var stream = new MemoryStream(iconBytes);
+        // The icon whose size is nearest to the one asked for is taken, so asking for one pixel
+        // gives the smallest.
+        return new Icon(stream, new Size(1, 1));
+    }
 }

@@ -22,4 +22,9 @@ public enum LogType
     Information = Info,
     Warning = Warn,
     Critical = Fatal,
+    VERBOSE = Trace,
+    EventLog = Event,
+    MethodEnterExit = Trace,
+    Communication = Debug,
+    Operation = Info,
 }

@@ -22,6 +22,11 @@ public static class LoggerExtensions
     public static IPerformanceLog CreatePerformanceLog(this ILogger logger, LogType logType, string messageTemplate, params object[] propertyValues) =>
         logger.CreatePerformanceLog(logType, null, null, messageTemplate, propertyValues);
 
+    /// <summary>A timed entry named after the calling member, with optional tags.</summary>
+    public static IPerformanceLog CreatePerformanceLog(this ILogger logger, LogType logType, IEnumerable<string>? tags = null,
+        [System.Runtime.CompilerServices.CallerMemberName] string callerMemberName = "") =>
+        logger.CreatePerformanceLog(logType, tags, null, callerMemberName);
+
     /// <summary>A timed entry for a telemetry span: the span's kind goes into the custom property "ActivityKind".</summary>
     public static IPerformanceLog CreatePerformanceLog(this ILogger logger, LogType logType, IEnumerable<string> tags, ActivityKind kind,
         IEnumerable<KeyValuePair<string, string>>? customProperties, string messageTemplate, params object[] propertyValues)
@@ -41,6 +46,9 @@ public static class LoggerExtensions
     public static void Debug(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Debug, messageTemplate, propertyValues);
 
     public static void Info(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Info, messageTemplate, propertyValues);
+
+    public static void Info(this ILogger logger, IEnumerable<KeyValuePair<string, string>> customProperties, string messageTemplate, params object[] propertyValues) =>
+        logger.Log(LogType.Info, customProperties, messageTemplate, propertyValues);
 
     public static void Information(this ILogger logger, string messageTemplate, params object[] propertyValues) => logger.Log(LogType.Info, messageTemplate, propertyValues);
 

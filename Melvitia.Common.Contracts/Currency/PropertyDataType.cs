@@ -11,4 +11,5 @@ public enum PropertyDataType
     Long,
     Decimal,
     ImageInfo,
+    BinaryBlob,
 }

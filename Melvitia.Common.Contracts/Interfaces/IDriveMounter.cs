@@ -28,4 +28,6 @@ public interface IDriveMounter
     void RefreshAllDrives();
 
     Task<bool> PreviousMountExistsAsync(FolderPath workspaceLocation);
+
+    Task MountDriveConfigurationsAsync();
 }

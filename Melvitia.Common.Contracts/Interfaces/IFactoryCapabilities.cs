@@ -7,4 +7,6 @@ public interface IFactoryCapabilities
     bool UseCustomTrayMenus { get; }
 
     bool UsesSingleSignOn { get; }
+
+    bool SupportsFixedDrives { get; }
 }

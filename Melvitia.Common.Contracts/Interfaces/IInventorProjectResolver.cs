@@ -6,5 +6,5 @@ namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IInventorProjectResolver
 {
-    (bool success, FilePath projectFile) GetInventorProjectFile( IEnumerable<FilePath> sourceFiles, IntPtr parentWindowHandle);
+    (bool success, FilePath projectFile) GetInventorProjectFile( IEnumerable<FilePath> sourceFiles, IntPtr parentWindowHandle = default);
 }

@@ -8,6 +8,8 @@ public interface IProcessMethods
 
     Process Start(string fileName, string arguments);
 
+    Process Start(ProcessStartInfo startInfo);
+
     Process[] GetProcessesByName(string processName);
 
     Process GetCurrentProcess();

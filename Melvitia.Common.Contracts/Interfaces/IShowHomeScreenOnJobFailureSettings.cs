@@ -1,6 +1,6 @@
 namespace Melvitia.Common.Contracts.Interfaces;
 
-public interface IShowHomeScreenOnJobFailureSettings
+public interface IShowHomeScreenOnJobFailureSettings : IReadOnlyShowHomeScreenOnJobFailureSettings
 {
-
+    new bool Enabled { get; set; }
 }

@@ -5,6 +5,7 @@ using System;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Runtime.InteropServices;
+using System.Text;
 using System.Threading;
 using Vanara.InteropServices;
 
@@ -159,9 +160,14 @@ namespace Vanara.PInvoke
                 }
                 else
                 {
+                    // The buffer holds cch characters of the platform's "auto" character set (UTF-16 on
+                    // Windows, one byte per character under Mono on Unix).
                     var count = Math.Min(item.Text.Length, (int)lpmii.cch - 1);
-                    var chars = (item.Text.Substring(0, count) + "\0").ToCharArray();
-                    Marshal.Copy(chars, 0, (IntPtr)lpmii.dwTypeData, chars.Length);
+                    var text = item.Text.Substring(0, count);
+                    var bytes = Marshal.SystemDefaultCharSize == 2 ? Encoding.Unicode.GetBytes(text + "\0") : Encoding.UTF8.GetBytes(text + "\0");
+                    var size = Math.Min(bytes.Length, (int)lpmii.cch * Marshal.SystemDefaultCharSize);
+                    Marshal.Copy(bytes, 0, (IntPtr)lpmii.dwTypeData, size);
+                    Marshal.WriteByte((IntPtr)lpmii.dwTypeData, size - 1, 0);
                     lpmii.cch = (uint)count;
                 }
             }
@@ -204,8 +210,7 @@ namespace Vanara.PInvoke
             if (info.fMask.HasFlag(MenuItemInfoMask.MIIM_STATE)) item.State = info.fState;
             if (info.fMask.HasFlag(MenuItemInfoMask.MIIM_FTYPE)) item.Type = info.fType;
             if (info.fMask.HasFlag(MenuItemInfoMask.MIIM_SUBMENU)) item.SubMenu = info.hSubMenu;
-            // Text buffers hold UTF-16, as on Windows (Mono would read an "auto" string as UTF-8).
-            if (info.fMask.HasFlag(MenuItemInfoMask.MIIM_STRING)) item.Text = info.dwTypeData.IsNull ? string.Empty : Marshal.PtrToStringUni((IntPtr)info.dwTypeData) ?? string.Empty;
+            if (info.fMask.HasFlag(MenuItemInfoMask.MIIM_STRING)) item.Text = info.dwTypeData.ToString() ?? string.Empty;
         }
 
         private static bool TryGetMenu(HMENU hMenu, out List<MenuItem> items) => Menus.TryGetValue(hMenu.DangerousGetHandle(), out items!);

@@ -76,7 +76,7 @@ public sealed class DragDropHandlerImplTests : IDisposable, IClassFixture<Displa
         var buffer = new MENUITEMINFO(0, new string(' ', (int)info.cch + 1), default, default) { fMask = MenuItemInfoMask.MIIM_STRING | MenuItemInfoMask.MIIM_STATE | MenuItemInfoMask.MIIM_ID };
         buffer.cch = info.cch + 1;
         Assert.True(GetMenuItemInfo(menu, position, true, ref buffer));
-        return Marshal.PtrToStringUni((IntPtr)buffer.dwTypeData)! + (buffer.fState.HasFlag(MenuItemState.MFS_DEFAULT) ? " (default)" : "") + " #" + buffer.wID;
+        return buffer.dwTypeData.ToString()! + (buffer.fState.HasFlag(MenuItemState.MFS_DEFAULT) ? " (default)" : "") + " #" + buffer.wID;
     }
 
     [Fact]

@@ -35,7 +35,7 @@ internal sealed class LockProcessFilter : ILockProcessFilter
  }
  // Limited query access is enough to read the image path and the parent id. A handle that cannot
  // be opened still counts as tracked, with a null path.
- using var hProcess = _kernel32.OpenProcess(Vanara.PInvoke.Kernel32.ProcessAccess.PROCESS_QUERY_LIMITED_INFORMATION, inheritHandle: false, (uint)processId);
+ using var hProcess = _kernel32.OpenProcess((uint)Vanara.PInvoke.Kernel32.ProcessAccess.PROCESS_QUERY_LIMITED_INFORMATION, inheritHandle: false, (uint)processId);
  if (!hProcess.IsInvalid) {
      var builder = new StringBuilder(520);
      // The buffer capacity is passed in characters. The call overwrites arraySize with the length

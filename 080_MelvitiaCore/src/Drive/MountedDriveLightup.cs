@@ -110,7 +110,8 @@ namespace Melvitia.Core.Drive
                     rfs.DataSourceId,
                     rfs.RemoteFileSystemType,
                     rfs.ImmutableUniqueId,
-                    makeDriveLabelUnique: true).ConfigureAwait(false);
+                    mountImmediately: true,
+                    virtualFileSystemType: VirtualFileSystemType.None).ConfigureAwait(false);
 
                 // Recording the system makes later passes return None for it, so a mounted drive
                 // is not mounted again.
@@ -118,7 +119,7 @@ namespace Melvitia.Core.Drive
             }
             else if (result == MountDecision.Dismount)
             {
-                await DriveMounter.DismountDriveAsync(rfs.DataSourceId).ConfigureAwait(false);
+                await DriveMounter.DismountDriveAsync(rfs.DataSourceId, VirtualFileSystemType.None).ConfigureAwait(false);
                 _mountedFileSystems.Remove(rfs);
             }
         }

@@ -84,7 +84,7 @@ namespace Melvitia.Core.FileSystemProperties
                         var fileSystemPropertiesModels = joined
                             .Select(x => new FileSystemPropertiesModel(
                                 uniqueId: x.remoteFileProperties.FileId.UniqueId.Value,
-                                metaData: x.remoteFileProperties.FileId.MetaData,
+                                fileMetaData: x.remoteFileProperties.FileId.MetaData,
                                 lockStatus: x.remoteFileProperties.LockStatus,
                                 lockOwner: x.remoteFileProperties.LockOwner,
                                 lockTime: EncodeDateTime(x.remoteFileProperties.LockTime),
@@ -133,7 +133,7 @@ namespace Melvitia.Core.FileSystemProperties
                         var fileSystemPropertiesModels = joined
                             .Select(x => (x.remoteFileProperties,
                                 fileSystemPropertiesModel: new FileSystemPropertiesModel(uniqueId: x.remoteFileProperties.FolderId.UniqueId.Value,
-                                    metaData: x.remoteFileProperties.FolderId.MetaData,
+                                    fileMetaData: x.remoteFileProperties.FolderId.MetaData,
                                     lockStatus: FileLockStatus.Unknown,
                                     lockOwner: string.Empty,
                                     lockTime: string.Empty,

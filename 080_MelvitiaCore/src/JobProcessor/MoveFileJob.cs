@@ -83,7 +83,7 @@ namespace Melvitia.Core.JobProcessor
 
             FileName = _newFileName.Value;
 
-            AddOrUpdateCommand(new GoToFolderJobCommand(this, disabled: false));
+            AddOrUpdateCommand(new GoToFolderJobCommand(this, false));
 
             _namingStandardChangeNotifier = namingStandardChangedNotifier;
             _namingStandardSettings = namingStandardSettings;

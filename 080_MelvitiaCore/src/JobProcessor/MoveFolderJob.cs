@@ -74,7 +74,7 @@ namespace Melvitia.Core.JobProcessor
 
             FolderName = _newFolderName.Value;
 
-            AddOrUpdateCommand(new GoToFolderJobCommand(this, disabled: false));
+            AddOrUpdateCommand(new GoToFolderJobCommand(this, false));
         }
 
         protected override async Task RunJobWorkAsync(CancellationToken cancellationToken)

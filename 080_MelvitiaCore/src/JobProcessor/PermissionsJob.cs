@@ -175,7 +175,7 @@ namespace Melvitia.Core.JobProcessor
             }
 
             using IDisposable activityScope = await _modalActivityWriter
-                .StartModalActivityBlockingAsync(ModalActivityIds.Permissions, Subscription, isCancellationSupported: true)
+                .StartModalActivityBlockingAsync(ModalActivityIds.Permissions, Subscription)
                 .ConfigureAwait(false);
 
             Stopwatch stopwatch = Stopwatch.StartNew();
@@ -571,7 +571,7 @@ namespace Melvitia.Core.JobProcessor
 
                     // A missing subtree is skipped instead of failing the walk. Its explicit
                     // ancestor is then held back from marking, since its files were not all seen.
-                    if (!reader.TryReadObject((IObjectHash)treeHash, ref tree))
+                    if (!reader.TryReadObject((IObjectHash)treeHash, out tree))
                     {
                         _logger.Log(LogType.Warning, "Subtree not found in sync store; skipping. TreeHash={treeHash}, Directory={localDir}", treeHash, localDir);
                         // Record the unreachable ancestor so the post-pass mark-applied
@@ -730,7 +730,7 @@ namespace Melvitia.Core.JobProcessor
         /// </summary>
         private static FileSystemPath GetWorkspacePath(IDriveSettings driveSettings, ISubscription subscription)
         {
-            return new FileSystemPath(Path.Combine(driveSettings.WorkspaceLocation.Value, subscription.SubscriptionFolderPath.Value));
+            return new FileSystemPath(System.IO.Path.Combine(driveSettings.WorkspaceLocation.Value, subscription.SubscriptionFolderPath.Value));
         }
     }
 }

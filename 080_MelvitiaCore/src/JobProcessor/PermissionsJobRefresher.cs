@@ -220,7 +220,7 @@ namespace Melvitia.Core.JobProcessor
                 // the folders that got new jobs.
                 var jobs = newJobs.Concat(retainedJobs).ToList();
                 _logger.Log(LogType.Info, "Creating {jobCount} PermissionsJob(s) for driveType={driveType}", jobs.Count, driveType);
-                jobSetter.SetJobs(jobs, new DriveJobFamily(JobFamily.Permissions, driveType), removeInvalidJobs: true);
+                jobSetter.SetJobs(jobs, new DriveJobFamily(JobFamily.Permissions, driveType), clearStaleErrors: true);
 
                 return jobs;
             }

@@ -52,7 +52,7 @@ namespace Melvitia.Core.JobProcessor
               folderHash,
               null,
               () => Array.Empty<IJob>(),
-              subscriptionObject: subscription)
+              subscription)
         {
             Check.IsNotNull(folderHash, nameof(folderHash));
             Check.IsNotNull(subscription, nameof(subscription));

@@ -69,8 +69,8 @@ namespace Melvitia.Core.JobProcessor
             IMediator mediator, ILogger logger)
             : base(JobFamily.Scan, JobType.ScanProject, new FileSystemPath((string)GetWorkspacePath(driveSettings, subscription)),
                 new ObjectHash($"ScanProject-{subscription.FolderId}"),
-                getChildJobs: () => Array.Empty<IJob>(),
-                subscription: subscription)
+                null, () => Array.Empty<IJob>(),
+                subscription)
         {
             Check.IsNotNull(driveSettings, nameof(driveSettings));
             Check.IsNotNull(remoteFileSystem, nameof(remoteFileSystem));
@@ -104,7 +104,7 @@ namespace Melvitia.Core.JobProcessor
             ProjectName = _subscription.SubscriptionName.Value;
             _titleProvider = new TitleProvider(ProjectName);
 
-            AddOrUpdateCommands(new GoToFolderJobCommand(this, hide: true));
+            AddOrUpdateCommand(new GoToFolderJobCommand(this, true));
         }
 
         public string ProjectName { get; }
@@ -264,7 +264,7 @@ namespace Melvitia.Core.JobProcessor
         [SuppressMessage("Path", "DOC2000:Potential path parameter name difference with documentation.", Justification = "Known issue, cannot be resolved")]
         private static FolderPath GetWorkspacePath(IDriveSettings driveSettings, ISubscription subscription)
         {
-            return new FolderPath(Path.Combine((string)driveSettings.WorkspaceLocation, (string)subscription.SubscriptionFolderPath));
+            return new FolderPath(System.IO.Path.Combine((string)driveSettings.WorkspaceLocation, (string)subscription.SubscriptionFolderPath));
         }
 
         /// <summary>

@@ -300,7 +300,7 @@ namespace Melvitia.Core.JobProcessor
 
         private static async Task<bool> PerformUndoAsync(DiffRecord record, ISubscriptionInfo subscriptionInfo)
         {
-            ApplyOperationResult r = await subscriptionInfo.SyncManipulator.UndoLocalChangeAsync(record)
+            SyncManipulationCompletionStatus r = await subscriptionInfo.SyncManipulator.UndoLocalChangeAsync(record)
                 .ConfigureAwait(false);
             return r.Success;
         }
@@ -823,7 +823,7 @@ namespace Melvitia.Core.JobProcessor
                 syncStoreAccess.ApplyFileOperatedOnFromLocal(createOp, resultFile, LookupRemoteUniqueId);
 
             propertyCache.SetFileProperties(
-                resultFile.AsEnumerable(), m =>
+                resultFile.Yield(), m =>
                     m.ToRemoteFileProperties());
             // The sync store's verdict is combined with a check of the file on disk.
             bool inSync = ShouldMarkFileInSync(fileResult.InSync, path, uploadedLastWriteTimeUtc);
@@ -982,7 +982,7 @@ namespace Melvitia.Core.JobProcessor
             // flag carries the inverse, meaning nothing was uploaded.
             if (remoteFileUpdated)
             {
-                propertyCache.SetFileProperties(resultFile.AsEnumerable(), m =>
+                propertyCache.SetFileProperties(resultFile.Yield(), m =>
                     m.ToRemoteFileProperties());
             }
 
@@ -1087,7 +1087,7 @@ namespace Melvitia.Core.JobProcessor
             SyncStoreAccess.ApplyResult fileResult =
                 syncStoreAccess.ApplyFileOperatedOnFromLocal(moveOp, resultFile, LookupRemoteUniqueId);
 
-            propertyCache.SetFileProperties(resultFile.AsEnumerable(), m =>
+            propertyCache.SetFileProperties(resultFile.Yield(), m =>
                 m.ToRemoteFileProperties());
             var fullPath = new FileSystemPath(GetJobPath(syncStoreAccess, moveOp.Path));
             _fileSystemItemSyncedEventManager.SendEvent(this, fullPath, resultFile.Id, fileResult.InSync);
@@ -1096,7 +1096,7 @@ namespace Melvitia.Core.JobProcessor
             // rebuilt at once.
             if (refreshJobs)
             {
-                syncManagerServicesForJobRefresher.TriggerRefreshJobs(bypassBackoff: true);
+                syncManagerServicesForJobRefresher.TriggerRefreshJobs(fromLocalActivity: true);
             }
 
             // The publish task is not awaited. ConfigureAwait here has no effect on completion.

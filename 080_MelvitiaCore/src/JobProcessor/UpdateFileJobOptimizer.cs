@@ -73,7 +73,7 @@ namespace Melvitia.Core.JobProcessor
             CloudStorageFileDetails remoteFileObjectHash;
             try
             {
-                remoteFileObjectHash = await remoteFileSystem.GetCloudStorageFileDetailsAsync(ExecutionContext.Empty, fileId);
+                remoteFileObjectHash = await remoteFileSystem.GetCloudStorageFileDetailsAsync(ExecutionContext.Empty, fileId, CancellationToken.None);
             }
             catch (ExpectedException ex)
             {

@@ -163,7 +163,7 @@ namespace Melvitia.Core.Permissions
 
 				// A missing subtree is skipped along with all of its descendants, since its
 				// children are never pushed.
-				if (!readOperation.TryReadObject(treeHash, ref treeDeserializationBuffer))
+				if (!readOperation.TryReadObject(treeHash, out treeDeserializationBuffer))
 				{
 					_logger.Log(LogType.Warning,
 						"Subtree not found in sync store during tree priming; skipping. TreeHash={treeHash}",

@@ -98,7 +98,7 @@ namespace Melvitia.Core.ProjectManager
 
         private Task<IEnumerable<IProject>> GetAllProjectsAsync()
         {
-            return _projectManager.GetProjectsAsync(hubUrn: null);
+            return _projectManager.GetProjectsAsync(driveType: null);
         }
 
         private async Task<ProjectId?> GetProjectIdForSubscriptionAsync(ISubscription subscription, Lazy<Task<IEnumerable<IProject>>> lazyAllProjectsAsync)

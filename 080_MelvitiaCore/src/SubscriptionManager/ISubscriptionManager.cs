@@ -11,7 +11,7 @@ using CommonWorkspaceProjectProvider = Melvitia.RemoteFileSystem.Contracts.Commo
 namespace Melvitia.Core.SubscriptionManager;
 
 /// <summary>The project subscriptions of the drives: what is subscribed, and the changes to it.</summary>
-public interface ISubscriptionManager
+public interface ISubscriptionManager : IReadOnlySubscriptionManager
 {
     event EventHandler<SubscriptionInitializationEventArgs>? OnSubscriptionInitializationStarted;
 
@@ -39,6 +39,8 @@ public interface ISubscriptionManager
 
     PathLocation ValidatePath(string driveType, RelativePath path);
 
+    PathLocation ValidatePath(string driveType, RelativePath path, out ISubscription? projectSubscription);
+
     Task<bool> SubscribeCWAsync(CommonWorkspaceProjectProvider.CWHubInfo hub, CommonWorkspaceProjectProvider.CWProjectInfo project, CancellationToken ct);
 
     Task SetCWSubscriptionsAsync(
@@ -58,7 +60,7 @@ public interface ISubscriptionManager
 
     Task StopAllSyncAsync();
 
-    Task ResetAsync(CancellationToken ct);
+    Task ResetAsync(CancellationToken ct = default);
 
     Task<bool> RemoveFailedSubscriptionAsync(JobValueId jobValueId, CancellationToken ct);
 

@@ -550,7 +550,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
                     return false;
                 }
 
-                var didDelete = cwStorage.Delete(jobValueId);
+                var didDelete = cwStorage.Delete((IJobValueId)jobValueId);
 
                 if (!didDelete)
                 {
@@ -2034,12 +2034,12 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
             // A non-null result means the given path lies under this subscription. The reverse
             // test below means the path is one of the subscription's ancestors. The first
             // subscription that matches decides the result.
-            if (Directory.TryGetRelativePathFromFullPath(fileSystemObjectFullPath, fullPath, maxLength: 255) != null)
+            if (Directory.TryGetRelativePathFromFullPath(fileSystemObjectFullPath, fullPath, maxPathLength: 255) != null)
             {
                 projectSubscription = sub;
                 return PathLocation.SubscriptionDescendant;
             }
-            else if (Directory.TryGetRelativePathFromFullPath(fullPath, fileSystemObjectFullPath, maxLength: 255) != null)
+            else if (Directory.TryGetRelativePathFromFullPath(fullPath, fileSystemObjectFullPath, maxPathLength: 255) != null)
             {
                 projectSubscription = sub;
                 return PathLocation.SubscriptionParent;

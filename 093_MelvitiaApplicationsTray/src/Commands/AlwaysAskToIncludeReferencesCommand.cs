@@ -13,6 +13,12 @@ namespace Melvitia.Applications.Tray.Commands
         /// </summary>
         private readonly IDragDropHandlerSettings settings;
 
+        public AlwaysAskToIncludeReferencesCommand(IDragDropHandlerSettings settings)
+            : base(CommandId.AlwaysAskToIncludeReferences, Properties.Resources.AlwaysAskToIncludeReferencesMenuItemText)
+        {
+            this.settings = settings;
+        }
+
         public override bool IsCheckable
         {
             get

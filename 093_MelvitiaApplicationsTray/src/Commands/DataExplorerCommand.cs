@@ -12,6 +12,12 @@ namespace Melvitia.Applications.Tray.Commands
     {
         private readonly IDataPanelPresenter _dataPanelPresenter;
         private const string IconSrc = "pack://application:,,,/Resources/Properties.png";
+
+        public DataExplorerCommand(IDataPanelPresenter dataPanelPresenter)
+            : base(CommandId.DataPanel, Properties.Resources.DataPanelCommandTitle, iconSource: IconSrc, toolbarDisplayName: Properties.Resources.DataPanelToolbarCommandTitle)
+        {
+            _dataPanelPresenter = dataPanelPresenter;
+        }
         /// <summary>
         /// Null is passed, so the data panel opens with no preset selection.
         /// </summary>

@@ -7,6 +7,12 @@ namespace Melvitia.Applications.Tray.Commands
     {
         private IApplicationEventsInvoker _applicationEvents;
 
+        public ExitCommand(IApplicationEventsInvoker applicationEvents)
+            : base(CommandId.Exit, Resources.CommandNameExit)
+        {
+            _applicationEvents = applicationEvents;
+        }
+
         /// <summary>
         /// Passes the restarting flag as true along with a null second argument and the "ExitCmd"
         /// source tag.
@@ -17,7 +23,7 @@ namespace Melvitia.Applications.Tray.Commands
                 _applicationEvents,
                 null,
                 "ExitCmd",
-                isApplicationRestarting: true);
+                IsManualExit: true);
         }
     }
 }

@@ -59,12 +59,12 @@ namespace Melvitia.Applications.Tray.Commands
         /// <param name="uiContext">The user interface context.</param>
         public SelectProjectCommand(IProjectSelectionPresenter presenter, IAuthenticator authenticator, IDriveSelector driveSelector, ISyncStatusEnabled syncStatusEnabled, IModalActivityReader modalActivityReader, IUserInterfaceContext uiContext)
             : base(
-                commandId: CommandId.SelectProject,
-                commandName: Tray.Properties.Resources.CommandNameSelectProject,
+                id: CommandId.SelectProject,
+                name: Tray.Properties.Resources.CommandNameSelectProject,
                 options: RenderedCommandOptions.None,
-                imageSource: IconSrc,
-                toolbarButtonContent: Resources.SelectProjectsCommandToolbarDisplayName,
-                toolbarButtonToolTip: Resources.SelectProjectsCommandToolbarToolTip)
+                iconSource: IconSrc,
+                toolbarDisplayName: Resources.SelectProjectsCommandToolbarDisplayName,
+                toolbarToolTip: Resources.SelectProjectsCommandToolbarToolTip)
         {
             // Every dependency is checked before any event is subscribed, so a failed check leaves
             // no handler attached to a shared service.

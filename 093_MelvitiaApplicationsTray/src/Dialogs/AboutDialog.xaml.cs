@@ -45,7 +45,8 @@ namespace Melvitia.Applications.Tray.Dialogs
 
             Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Usage,
                 Tags.Ux,
-                message: "About dialog shown");
+                null,
+                "About dialog shown");
         }
 
         private void closeButton_Click(object sender, RoutedEventArgs e)

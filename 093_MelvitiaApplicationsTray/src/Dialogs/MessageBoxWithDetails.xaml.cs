@@ -28,8 +28,9 @@ namespace Melvitia.Applications.Tray.Dialogs
             // is shown.
             Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Usage,
                 Tags.Ux,
-                message: "MessageBox shown: {MessageText}\nDetails:{DetailText}",
-                messageTexts: new[] { messageText, detailText });
+                null,
+                "MessageBox shown: {MessageText}\nDetails:{DetailText}",
+                messageText, detailText);
         }
 
         private void Button_Click(object sender, RoutedEventArgs e)

@@ -201,8 +201,9 @@ namespace Melvitia.Applications.Tray.Dialogs
                     string message = "Exception during SetJobThumbnail: " + ex.Message;
                     Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Exception,
                         Tags.Ux,
-                        exception: ex,
-                        message: message);
+                        null,
+                        ex,
+                        message);
                 }
             });
         }
@@ -300,7 +301,8 @@ namespace Melvitia.Applications.Tray.Dialogs
         {
             Logging.Logger?.Log(Autodesk.Common.Logging.LogType.Usage,
                 Tags.Ux,
-                message: "Process icon clicked, activating progress dialog on UI thread.");
+                null,
+                "Process icon clicked, activating progress dialog on UI thread.");
             // Dispatch to the task scheduler for the UI thread to ensure the dialog gets updated corrected.
             Task.Factory.StartNew(() =>
             {

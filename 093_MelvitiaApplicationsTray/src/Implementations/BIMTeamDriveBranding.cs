@@ -17,6 +17,6 @@ namespace Melvitia.Applications.Tray.Implementations
 		/// <summary>
 		/// Gets the name of the home screen banner.
 		/// </summary>
-		public string HomeScreenBannerName => Resources.DriveBannerTextAutodeskBIMTeam;
+		public string DisplayName => Resources.DriveBannerTextAutodeskBIMTeam;
 	}
 }

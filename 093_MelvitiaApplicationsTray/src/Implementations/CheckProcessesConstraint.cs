@@ -16,10 +16,10 @@ namespace Melvitia.Applications.Tray.Implementations
         /// Allows running only when exactly one process has the current process's name, namely this
         /// one. The disposable is always null.
         /// </summary>
-        public (IDisposable disposable, bool result) IsOkToRun()
+        public (IDisposable releaseHandle, bool isOkToRun) IsOkToRun()
         {
             var name = _processMethods.GetCurrentProcess().ProcessName;
-            IProcess[] processByName;
+            System.Diagnostics.Process[] processByName;
 
             try
             {

@@ -111,7 +111,8 @@ namespace Melvitia.Applications.Tray.Implementations
                 sourceRootFolder,
                 expandSourcePathsResultsConcrete.ExpandSourceFoldersResult.EmptyFolders,
                 destinationPath,
-                relatedDataFolder);
+                relatedDataFolder,
+                Array.Empty<Dialogs.DataIngestion.LocalFileEdge>());
 
             // Runs with no progress reporter and cannot be cancelled.
             dataSetAdder.AddToDrive(dataSet, null, CancellationToken.None, deleteSourceAfterCopy);

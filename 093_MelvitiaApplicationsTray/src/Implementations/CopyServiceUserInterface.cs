@@ -125,7 +125,7 @@ namespace Melvitia.Applications.Tray.Implementations
             // threads.
             _userInterfaceContext.ExecuteOnUIThread(() =>
             {
-                IMissingComponentsDialog dialog = _missingComponentsDialogFactory.Create(goToHelpSite);
+                IWindow dialog = _missingComponentsDialogFactory.Create(goToHelpSite);
                 dialog.ShowDialog();
             });
         }

@@ -7,7 +7,7 @@ using System.Windows.Input;
 using Autodesk.Common.IO;
 using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Dialogs.MessageBox;
-using Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
+using static Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
 using Melvitia.Applications.Tray.Implementations;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.Utilities;

@@ -117,7 +117,7 @@ namespace Melvitia.Applications.Tray.Presenters
                         // The only button on this failure dialog besides Learn More is labelled
                         // Shutdown. Whichever way the dialog closes, the application is asked to
                         // exit.
-                        _applicationEventsInvoker.InvokeExiting(null, nameof(BulkChangesMigrationPresenter));
+                        _applicationEventsInvoker.InvokeExiting(null, nameof(BulkChangesMigrationPresenter), false);
                     }
                     else if (e.MigrationState.Migrated.Any())
                     {

@@ -3,7 +3,7 @@ using System.Windows.Input;
 using Autodesk.Extensions;
 using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Dialogs.MessageBox;
-using Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
+using static Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
 using Melvitia.Core.Drive.Menus;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core.Jalvirex;

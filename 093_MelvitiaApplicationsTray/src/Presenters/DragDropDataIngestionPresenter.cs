@@ -1,5 +1,5 @@
 using Melvitia.Applications.Tray.Dialogs.MessageBox;
-using Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
+using static Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilder;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core.DataIngestion;
@@ -74,7 +74,7 @@ namespace Melvitia.Applications.Tray.Presenters
 
             TrayNotifier.ShowBalloon(
                 Properties.Resources.AlwaysAskToIncludeReferencesTrayNotificationMessage,
-                TrayNotifier.PostType.Info,
+                TrayNotifier.PostType.Information,
                 Properties.Resources.AlwaysAskToIncludeReferencesTrayNotificationTitle);
 
             _dragDropHandlerSettings.AlwaysAskToIncludeReferencesNotificationCountRemaining--;

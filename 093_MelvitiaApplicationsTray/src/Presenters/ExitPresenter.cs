@@ -16,7 +16,7 @@ namespace Melvitia.Applications.Tray.Presenters
         {
             // No exception and true for isManualShutdown mark this as a user-chosen exit;
             // "ExitCmd" identifies the source.
-            _shutdownManager.Shutdown(TrayNotifier.PostType.Info, null, @"ExitCmd", true);
+            _shutdownManager.Shutdown(TrayNotifier.PostType.Information, null, @"ExitCmd", true);
         }
     }
 }

@@ -4,6 +4,7 @@ using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Dialogs.MessageBox;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Applications.Tray.SingleSignOn;
 
 namespace Melvitia.Applications.Tray.Presenters
 {
@@ -53,6 +54,28 @@ namespace Melvitia.Applications.Tray.Presenters
                 OpenIdentityManagerInitializationFailedHelpLink();
             });
         }
+
+        /// <summary>
+        /// Retries the product configuration once a second while the Identity Manager starts; if it
+        /// never completes, the failure message is shown and the application must exit.
+        /// </summary>
+        public ManagedWebServiceInitializationResult ShowIdentityManagerInitializingDialog(System.Func<bool> tryComplete)
+        {
+            for (int attempt = 0; attempt < InitializingAttempts; attempt++)
+            {
+                if (tryComplete())
+                {
+                    return ManagedWebServiceInitializationResult.SafeToContinue;
+                }
+
+                System.Threading.Thread.Sleep(System.TimeSpan.FromSeconds(1));
+            }
+
+            ShowInitializationFailedMessage();
+            return ManagedWebServiceInitializationResult.RequiresExit;
+        }
+
+        private const int InitializingAttempts = 30;
 
         private static void OkButtonOptions(MessageBoxBuilder.IOkButtonOptions okOptions)
         {

@@ -68,7 +68,7 @@ namespace Melvitia.Applications.Tray.Presenters
             {
                 // "Close application": request a graceful exit.
                 _logger.LogInfo("User chose to close the application after a settings-save failure.");
-                ApplicationEventsUtils.InvokeExiting(_applicationEventsInvoker, null, "SettingsSaveFailureClose");
+                ApplicationEventsUtils.InvokeExiting(_applicationEventsInvoker, null, "SettingsSaveFailureClose", true);
             }
 
             // The guard is not reset if the dialog or the chosen action throws, and every later

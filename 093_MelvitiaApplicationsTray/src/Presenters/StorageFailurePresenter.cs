@@ -102,7 +102,7 @@ namespace Melvitia.Applications.Tray.Presenters
             // answered with shut down still exit once.
             if (!retry && Interlocked.CompareExchange(ref _exitInitiated, 1, 0) == 0)
             {
-                ApplicationEventsUtils.InvokeExiting(applicationEventsInvoker, reason: exitReason);
+                ApplicationEventsUtils.InvokeExiting(applicationEventsInvoker, null, exitReason, false);
             }
 
             return retry;
@@ -140,7 +140,7 @@ namespace Melvitia.Applications.Tray.Presenters
             });
 
             // Raised after the dialog closes, however it was closed.
-            ApplicationEventsUtils.InvokeExiting(applicationEventsInvoker, reason: "Storage database unrecoverable");
+            ApplicationEventsUtils.InvokeExiting(applicationEventsInvoker, null, "Storage database unrecoverable", false);
         }
 
         private static string FormatTechnicalDetails(StorageException exception)

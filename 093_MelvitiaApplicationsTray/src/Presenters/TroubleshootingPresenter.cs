@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Threading.Tasks;
 using System.Windows;
 using Autodesk.Common.IO;
@@ -136,6 +137,19 @@ namespace Melvitia.Applications.Tray.Presenters
                 // the view model by the time the loop checks for relaunch.
                 _dialog.ShowDialog();
             } while (RelaunchTroubleshootingDialog);
+        }
+
+        /// <summary>
+        /// The given project, else the only subscribed one; with several subscribed projects and
+        /// none given there is no choice to make here, so null is returned.
+        /// </summary>
+        private Task<ISubscription?> SelectProjectInternalAsync(ISubscription? projectToTroubleshoot)
+        {
+            if (projectToTroubleshoot != null)
+                return Task.FromResult<ISubscription?>(projectToTroubleshoot);
+
+            IReadOnlyCollection<ISubscription> subscriptions = _subscriptionManager.GetAll();
+            return Task.FromResult(subscriptions.Count == 1 ? subscriptions.First() : null);
         }
 
         private async Task<ISubscription?> SelectProjectAsync(ISubscription? projectToTroubleshoot = null)

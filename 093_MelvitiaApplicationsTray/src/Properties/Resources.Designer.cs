@@ -4120,5 +4120,99 @@ namespace Melvitia.Applications.Tray.Properties {
                 return ResourceManager.GetString("UserConfigFileLocationLabel", resourceCulture);
             }
         }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap SubscribeDocsProject {
+            get {
+                object obj = ResourceManager.GetObject("SubscribeDocsProject", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap UnsubscribeDocsProject {
+            get {
+                object obj = ResourceManager.GetObject("UnsubscribeDocsProject", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap AutodeskDocsSmallBadge {
+            get {
+                object obj = ResourceManager.GetObject("AutodeskDocsSmallBadge", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        /// <summary>
+        ///   Looks up a localized resource of type System.Drawing.Bitmap.
+        /// </summary>
+        public static System.Drawing.Bitmap AutodeskBim360SmallBadge {
+            get {
+                object obj = ResourceManager.GetObject("AutodeskBim360SmallBadge", resourceCulture);
+                return ((System.Drawing.Bitmap)(obj));
+            }
+        }
+        
+        public static string DriveBannerTextAutodeskDocs {
+            get {
+                return ResourceManager.GetString("DriveBannerTextAutodeskDocs", resourceCulture);
+            }
+        }
+        
+        public static string DriveBannerTextAutodeskBIMTeam {
+            get {
+                return ResourceManager.GetString("DriveBannerTextAutodeskBIMTeam", resourceCulture);
+            }
+        }
+        
+        public static string CWMigrationDialogTitle {
+            get {
+                return ResourceManager.GetString("CWMigrationDialogTitle", resourceCulture);
+            }
+        }
+        
+        public static string CWMigrationFailedStatusMessage {
+            get {
+                return ResourceManager.GetString("CWMigrationFailedStatusMessage", resourceCulture);
+            }
+        }
+        
+        public static string CWMigrationProgressText {
+            get {
+                return ResourceManager.GetString("CWMigrationProgressText", resourceCulture);
+            }
+        }
+        
+        public static string CWMigrationFailedHeader {
+            get {
+                return ResourceManager.GetString("CWMigrationFailedHeader", resourceCulture);
+            }
+        }
+        
+        public static string UploadErrorMessageOfUploadToDocsRoot {
+            get {
+                return ResourceManager.GetString("UploadErrorMessageOfUploadToDocsRoot", resourceCulture);
+            }
+        }
+        
+        public static string UploadErrorMessageOfUploadToDocsHub {
+            get {
+                return ResourceManager.GetString("UploadErrorMessageOfUploadToDocsHub", resourceCulture);
+            }
+        }
+        
+        public static string UploadErrorMessageOfUploadToDocsProject {
+            get {
+                return ResourceManager.GetString("UploadErrorMessageOfUploadToDocsProject", resourceCulture);
+            }
+        }
     }
 }

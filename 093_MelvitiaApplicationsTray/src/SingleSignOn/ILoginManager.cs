@@ -4,6 +4,7 @@ using System.Threading.Tasks;
 using static AdpUtils;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Server.Core.SingleSignOn;
+using SingleSignOnEnvironment = Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment;
 
 namespace Melvitia.Applications.Tray.SingleSignOn
 {

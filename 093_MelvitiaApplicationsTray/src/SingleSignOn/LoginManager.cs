@@ -12,6 +12,7 @@ using Melvitia.Common.Contracts.Currency;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Core.ActivityLogger;
 using Melvitia.Server.Core.SingleSignOn;
+using SingleSignOnEnvironment = Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Common.Utilities;
 using Melvitia.Common.Utilities.Exceptions;

@@ -43,6 +43,11 @@ namespace Melvitia.Applications.Tray.SingleSignOn
             InitializeUnderLock(initUnderlock);
         }
 
+        /// <summary>
+        /// The product configuration is complete once the web service has been initialized.
+        /// </summary>
+        public bool TryCompleteProductConfiguration() => _initialized;
+
         // Just used for unit test.
         public void Initialize()
         {

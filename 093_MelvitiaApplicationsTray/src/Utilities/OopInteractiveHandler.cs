@@ -46,7 +46,20 @@ namespace Melvitia.Applications.Tray.Utilities
         public CopyFileOption ShouldOverwriteExistingFiles(IntPtr parentWindowHandle, bool hasReferences)
         {
             // Always answers yes to all, so no overwrite prompt blocks the run.
-            return CopyFileOption.YesToAll;
+            return CopyFileOption.CopyAllFiles;
+        }
+
+        /// <inheritdoc/>
+        public PendingTasksOption DeletePendingTasksOrContinue()
+        {
+            // Answered without a prompt, like the other delete questions.
+            return PendingTasksOption.DeleteFile;
+        }
+
+        /// <inheritdoc/>
+        public void ShowMessage(IntPtr parentWindowHandle, string? caption, string text, bool allowCancel = false, IconOption iconOption = IconOption.Information)
+        {
+            // The out-of-process service has no message prompt; nothing is shown.
         }
 
         /// <inheritdoc/>

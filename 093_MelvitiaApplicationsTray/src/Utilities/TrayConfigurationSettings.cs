@@ -230,6 +230,15 @@ namespace Melvitia.Applications.Tray.Utilities
 		internal static string DerivativePath => GetEnvironmentBasedSetting("Derivative.Client.Path.");
 
 		/// <summary>
+		/// Gets the Model Derivative path of each region for the selected environment in the internal.app.config
+		/// </summary>
+		internal static string ModelDerivativePathUS => GetEnvironmentBasedSetting("ModelDerivative.Client.Path.US.");
+
+		internal static string ModelDerivativePathEmea => GetEnvironmentBasedSetting("ModelDerivative.Client.Path.EMEA.");
+
+		internal static string ModelDerivativePathAus => GetEnvironmentBasedSetting("ModelDerivative.Client.Path.AUS.");
+
+		/// <summary>
 		/// Used to get the storage service hostname for the selected environment
 		/// </summary>
 		internal static string StorageApiHost => GetEnvironmentBasedSetting("Storage.Client.Host.");

@@ -72,6 +72,12 @@ namespace Melvitia.Applications.Tray.Utilities
 
 		public string DerivativePath => TrayConfigurationSettings.DerivativePath;
 
+		public string ModelDerivativePathUS => TrayConfigurationSettings.ModelDerivativePathUS;
+
+		public string ModelDerivativePathEmea => TrayConfigurationSettings.ModelDerivativePathEmea;
+
+		public string ModelDerivativePathAus => TrayConfigurationSettings.ModelDerivativePathAus;
+
 		/// <summary>
 		/// This yields 0 rather than null when the setting is missing or invalid.
 		/// </summary>

@@ -44,7 +44,7 @@ namespace Melvitia.Server.Core.Caches
 
         public void Update(Guid providerId, Item item)
         {
-            if (item != null)
+            if (!item.IsNull)
             {
                 _items[Key(providerId, item.RelativePath)] = item;
             }
@@ -60,7 +60,7 @@ namespace Melvitia.Server.Core.Caches
 
         public void Remove(Guid providerId, IEnumerable<Item> items)
         {
-            foreach (var item in items.Where(i => i != null))
+            foreach (var item in items.Where(i => !i.IsNull))
             {
                 _items.TryRemove(Key(providerId, item.RelativePath), out _);
             }

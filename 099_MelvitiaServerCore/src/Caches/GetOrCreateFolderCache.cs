@@ -22,7 +22,7 @@ namespace Melvitia.Server.Core.Caches
             }
 
             folder = getOrCreateUncachedFolder(path);
-            if (folder != null)
+            if (!folder.IsNull)
             {
                 _folders[key] = folder;
             }

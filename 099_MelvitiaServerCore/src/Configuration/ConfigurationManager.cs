@@ -243,9 +243,9 @@ namespace Melvitia.Server.Core.Configuration
                     SystemName = p.Id,
                     FormatString = p.FormatString,
                     DisplayDataType =
-                        (PropertyDataType)Enum.Parse(typeof(PropertyDataType), p.DisplayDataType.ToString()),
+                        (Serialization.PropertyDataType)Enum.Parse(typeof(Serialization.PropertyDataType), p.DisplayDataType.ToString()),
                     DisplayDataTypeSpecified = true,
-                    ValueDataType = (PropertyDataType)Enum.Parse(typeof(PropertyDataType), p.ValueDataType.ToString()),
+                    ValueDataType = (Serialization.PropertyDataType)Enum.Parse(typeof(Serialization.PropertyDataType), p.ValueDataType.ToString()),
                     ValueDataTypeSpecified = true,
                     IsVisible = p.IsVisible,
                     IsVisibleSpecified = !(p.IsVisible),

@@ -435,7 +435,7 @@ namespace Melvitia.Server.Core.DataSourceHost
         }
       }).Select(a => a.mapping).ToArray();
 
-      var workspaceFile = new DataSourceInstance(instanceAdmin);
+      var workspaceFile = new DataSourceInstance(instanceAdmin, null, null);
       var provider2 = new CoreProvider(context, providerInfo, workspaceFile, this, _facilities, _bridges);
       try
       {
@@ -444,7 +444,7 @@ namespace Melvitia.Server.Core.DataSourceHost
           string workspaceLocation = primaryInstance.WorkspaceLocation;
           // The override length is the primary's workspace path length, not the temporary root's.
           // For example, a workspace location of C:\Work gives 7.
-          provider2.WorkspaceOverrideRootPathLength(context, workspaceLocation.Length);
+          ((ICoreProvider)provider2).WorkspaceOverrideRootPathLength(context, workspaceLocation.Length);
         }
         return provider2;
       }
@@ -748,7 +748,7 @@ namespace Melvitia.Server.Core.DataSourceHost
 
           // Only a new successful creation counts as a change, so refreshing existing drives does
           // not trigger a refresh or a balloon.
-          if (status == DriveCreator.DriveCreationStatus.CreationSucceeded)
+          if (status == DriveCreator.DriveCreationStatus.DriveCreated)
             changesMade = true;
         }
       }
@@ -794,7 +794,7 @@ namespace Melvitia.Server.Core.DataSourceHost
     {
       IInteractive interactive = _facilities.InteractiveHandler;
       var keyPair = new KeyValuePair<string, string>(key, value);
-      interactive.LogForTest(keyPair);
+      interactive.LogForTest(new[] { keyPair });
     }
     #endregion
 
@@ -918,7 +918,7 @@ namespace Melvitia.Server.Core.DataSourceHost
       // A new GUID folder under the process-based temp directory keeps each run's working files
       // apart. The folder is deleted recursively at shutdown.
       _diskTempLocationProviderWorkingDirectory = Path.Combine(ConfigurationSettings.GetProcessBasedTemporaryWorkingDirectory(), providerGuid.ToString("D", CultureInfo.InvariantCulture));
-      var coreServices = new CoreServices(_diskTempLocationProviderWorkingDirectory, useFileLogging: true);
+      var coreServices = new CoreServices(_diskTempLocationProviderWorkingDirectory, isForDsInstanceType: true);
       string culture = CultureUtilities.GetSupportedCultureForCurrentLanguage().IetfLanguageTag;
       var connectivityState = _facilities.ConnectivityManager.ConnectivityState.ToHostViewsConnectivityState();
       var offLineItemsTime = _facilities.ConnectivityManager.OfflineItemsAccessibleTime;
@@ -926,7 +926,7 @@ namespace Melvitia.Server.Core.DataSourceHost
 
       var providerInfo = new ProviderInitializationInformation
               (_diskTempLocationProviderWorkingDirectory, _diskTempLocationProviderWorkingDirectory, _diskTempLocationProviderWorkingDirectory, providerGuid,
-              "Temporary Provider", coreServices, null, null, null, null, default, culture, connectivityState, offLineItemsTime, singleSignOnEnvironment);
+              "Temporary Provider", coreServices, null, null, null, null, default, culture, connectivityState, offLineItemsTime, (Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.SingleSignOnEnvironment)singleSignOnEnvironment);
 
       _diskTempLocationProvider.Initialize(context.ToHostViewsContext(), providerInfo);
 
@@ -993,7 +993,7 @@ namespace Melvitia.Server.Core.DataSourceHost
 
         processToUse = AddInUtils.CreateAddInProcessWithRetryStart().AddInProcess;
       }
-      catch (Common.Contracts.Currency.AddInException ex)
+      catch (Melvitia.AddIns.Host.Maf.AddInException ex)
       {
         // If the temporary disk provider fails to load, nothing will load
         _logger?.LogError(ex, "Add-in process failed to start for disk temp provider. Disk provider will not be loaded.");
@@ -1025,7 +1025,7 @@ namespace Melvitia.Server.Core.DataSourceHost
                   configPrimaryInstance.WorkspaceLocation,
                   configPrimaryInstance.WorkspaceLocation,
                   configPrimaryInstance.UserId, false, null, null, null,
-                  providerProperties: null, workspaceProperties: null, configPrimaryInstance.ExternalMappings, configPrimaryInstance.ProviderMappings);
+                  null, null, configPrimaryInstance.ExternalMappings, configPrimaryInstance.ProviderMappings, false, true, true);
 
           // Instances are created one after another; each awaits its workspace connection and
           // mount call before the next begins.
@@ -1602,7 +1602,7 @@ namespace Melvitia.Server.Core.DataSourceHost
           return;
         }
         // Shutdown old process
-        DataSourceHost.CatchAllExceptionsAndLogWarning(providerToBeRepaired.Process.Shutdown, "Error attempting to shutdown bridge process before repair.  This is an attempt to clean things up before we replace the malfunctioning addin process and is not completely unexpected.");
+        DataSourceHost.CatchAllExceptionsAndLogWarning(() => providerToBeRepaired.Process.Shutdown(), "Error attempting to shutdown bridge process before repair.  This is an attempt to clean things up before we replace the malfunctioning addin process and is not completely unexpected.");
 
         // Recreate process and data source
         AddInProcess addinProcess = AddInUtils.CreateAddInProcessWithRetryStart().AddInProcess;
@@ -1645,7 +1645,7 @@ namespace Melvitia.Server.Core.DataSourceHost
           return;
         }
         // Shutdown old process
-        DataSourceHost.CatchAllExceptionsAndLogWarning(bridgeWrapper.Process.Shutdown, "Error attempting to shutdown process before repair.  This is an attempt to clean things up before we replace the malfunctioning addin process and is not completely unexpected.");
+        DataSourceHost.CatchAllExceptionsAndLogWarning(() => bridgeWrapper.Process.Shutdown(), "Error attempting to shutdown process before repair.  This is an attempt to clean things up before we replace the malfunctioning addin process and is not completely unexpected.");
 
         IAddInProcess process = AddInUtils.CreateAddInProcessWithRetryStart();
 

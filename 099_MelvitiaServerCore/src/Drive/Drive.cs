@@ -14,6 +14,7 @@ namespace Melvitia.Server.Core.Drive
     using FilePath = Autodesk.Common.IO.FilePath;
     using FolderRelativePath = Autodesk.Common.IO.FolderRelativePath;
     using UpdatedReference = Melvitia.Server.Core.Drive.Interfaces.UpdatedReference;
+    using FolderPath = Autodesk.Common.IO.FolderPath;
 
     /// <summary>
     /// Thin wrapper over one core provider that exposes it as a drive and raises an event after

@@ -14,9 +14,9 @@ namespace Melvitia.Server.Core.Extensions
             // Connected maps to Connected; every other state, including any added later, maps to
             // Disconnected.
             if (connectivityState == Common.Utilities.Net.ConnectivityState.Connected)
-                return AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Connected;
+                return AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Online;
             else
-                return AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Disconnected;
+                return AddInFramework.DataSourceProviders.HostViews.V1500.ConnectivityState.Offline;
         }
     }
 }

@@ -18,12 +18,12 @@ namespace Melvitia.Server.Core.Extensions
             }
 
             // Any proxy type not listed in the switch falls back to System.
-            ProxyType proxyType = ProxyType.System;
+            ProxyType proxyType = ProxyType.Windows;
             switch (proxyConfig.ProxyType)
             {
-                case Common.Utilities.Net.ProxyType.System: proxyType = ProxyType.System; break;
+                case Common.Utilities.Net.ProxyType.System: proxyType = ProxyType.Windows; break;
                 case Common.Utilities.Net.ProxyType.None: proxyType = ProxyType.None; break;
-                case Common.Utilities.Net.ProxyType.Custom: proxyType = ProxyType.Custom; break;
+                case Common.Utilities.Net.ProxyType.Custom: proxyType = ProxyType.Manual; break;
             }
             return new ProxySettings(
                     proxyType,

@@ -201,6 +201,24 @@ namespace Melvitia.Server.Core.Messaging
         }
 
         /// <summary>
+        /// Runs the func; an exception of the given type is posted as an error and the default
+        /// result returned, any other exception passes through.
+        /// </summary>
+        internal static TResult CatchAndPostError<TException, TResult>(Func<TResult> func, IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>> customProperties, string messageTemplate, params object[] propertyValues)
+            where TException : Exception
+        {
+            try
+            {
+                return func();
+            }
+            catch (TException ex)
+            {
+                PostError(tags, customProperties, ex, messageTemplate, propertyValues);
+                return default;
+            }
+        }
+
+        /// <summary>
         /// Invokes the supplied <paramref name="action"/> within a try/catch block, then logs and posts the error if an exception is thrown. 
         /// Handy for wrapping a service method to log and post as an error without needing to deal with try/catch blocks directly.
         /// </summary>

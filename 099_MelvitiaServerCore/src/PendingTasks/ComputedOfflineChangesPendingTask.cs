@@ -69,7 +69,7 @@ namespace Melvitia.Server.Core.PendingTasks
             // The offline file list is passed on to a new grouped upload task rather than uploaded
             // here; an upload limit of -1 and no subdirectory or workspace upload keep it to
             // exactly these files.
-            var pendingTask = new WorkspaceMonitorPendingTaskGroupedByProvider(DesktopConnectorService, PendingTasksManager, DataSourceId, combinedFilesToUpload, syncFilesInsteadOfSendAll: true, uploadLimit: -1, uploadFromWorkspace: false, uploadSubdirectories: false);
+            var pendingTask = new WorkspaceMonitorPendingTaskGroupedByProvider(DesktopConnectorService, PendingTasksManager, DataSourceId, combinedFilesToUpload, isSave: true, processId: -1, suppressLockNotifications: false, silentSync: false);
             pendingTask.ComingOnline = true;
             pendingTask.PendingTasksManager.AddPendingTask(IntPtr.Zero, pendingTask);
             return true;

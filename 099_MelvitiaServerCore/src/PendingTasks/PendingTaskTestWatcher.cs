@@ -26,12 +26,12 @@ namespace Melvitia.Server.Core.PendingTasks
 
 		private void OnPendingTaskAdded(object sender, PendingTasksEventArgs e)
 		{
-			LogForTest("PendingTaskManager.PendingTaskAdded");
+			LogForTest("PendingTaskManager.PendingTaskAdded", "");
 		}
 
 		private void OnPendingTaskRemoved(object sender, PendingTasksEventArgs e)
 		{
-			LogForTest("PendingTaskManager.PendingTaskRemoved");
+			LogForTest("PendingTaskManager.PendingTaskRemoved", "");
 		}
 
 		public void Dispose()

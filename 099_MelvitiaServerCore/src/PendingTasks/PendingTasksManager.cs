@@ -451,20 +451,20 @@ namespace Melvitia.Server.Core.PendingTasks
             if (isExpectedException)
             {
                 MessageProcessor.PostWarning(
-                    copyToClipboard: false,
+                    showBalloon: false,
                     tags: Common.Utilities.Tags.PendingTasks,
-                    context: null,
+                    customProperties: null,
                     ex: ex,
-                    message: errorProcessingErrorMessage,
-                    properties: formatPropertyArgs);
+                    messageTemplate: errorProcessingErrorMessage,
+                    propertyValues: formatPropertyArgs);
             }
             else
             {
                 MessageProcessor.PostError(
                     tags: Common.Utilities.Tags.PendingTasks,
-                    properties: null,
+                    customProperties: null,
                     ex: ex,
-                    message: errorProcessingErrorMessage,
+                    messageTemplate: errorProcessingErrorMessage,
                     propertyValues: formatPropertyArgs);
             }
         }

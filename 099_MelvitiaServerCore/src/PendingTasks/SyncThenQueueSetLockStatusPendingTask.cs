@@ -12,6 +12,7 @@ using System.Linq;
 using System.Runtime.Serialization;
 using Vtip = Melvitia.Server.Core.Service.DesktopConnectorService.vtip;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ExecutionContext;
 
 namespace Melvitia.Server.Core.PendingTasks
 {

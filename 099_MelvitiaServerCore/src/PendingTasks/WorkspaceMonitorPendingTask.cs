@@ -169,7 +169,7 @@ namespace Melvitia.Server.Core.PendingTasks
           if (!previousProcessInfos.TryGetValue(providerId, out var externalApplicationInfo))
             externalApplicationInfo = CoreExecutionContext.CreateExternalApplicationInfo(this.DesktopConnectorService.GetProcessInformation(-1), MelvitiaWorkspaceMonitor.ExternalEntryPointAbbreviaton, MelvitiaWorkspaceMonitor.ExternalEntryPointVersionAbbreviaton, saveIndex);
 
-          var context = new CoreExecutionContext(windowHandle: IntPtr.Zero, externalApplication: externalApplicationInfo, commandId: Guid.NewGuid());
+          var context = new CoreExecutionContext(parentWindowHandle: IntPtr.Zero, externalApplication: externalApplicationInfo, taskId: Guid.NewGuid());
           var paths = providerFileEventInfoGroup[providerId];
           var items = this.DesktopConnectorService.GetItemsByPaths(context, providerId, paths.Keys.Select(p => p.Value));
           var added = new List<Item>();
@@ -219,7 +219,7 @@ namespace Melvitia.Server.Core.PendingTasks
         if (!previousProcessInfos.TryGetValue(providerId, out var externalApplicationInfo))
           externalApplicationInfo = CoreExecutionContext.CreateExternalApplicationInfo(this.DesktopConnectorService.GetProcessInformation(-1), MelvitiaWorkspaceMonitor.ExternalEntryPointAbbreviaton, MelvitiaWorkspaceMonitor.ExternalEntryPointVersionAbbreviaton, saveIndex);
 
-        var context = new CoreExecutionContext(windowHandle: IntPtr.Zero, externalApplication: externalApplicationInfo, commandId: Guid.NewGuid());
+        var context = new CoreExecutionContext(parentWindowHandle: IntPtr.Zero, externalApplication: externalApplicationInfo, taskId: Guid.NewGuid());
         pendingTask.SharedExecutionContext = context;
 
         newTasks.Add(pendingTask);

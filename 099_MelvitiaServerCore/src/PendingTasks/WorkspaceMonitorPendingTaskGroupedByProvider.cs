@@ -30,6 +30,9 @@ using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vt
 using ProgressStyle = Melvitia.Server.Core.Providers.ProgressStyle;
 using RelativePath = Autodesk.Common.IO.RelativePath;
 using LogType = Autodesk.Common.Logging.LogType;
+using LockStatus = Melvitia.Server.Core.Providers.LockStatus;
+using LockState = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LockState;
+using CommandStatus = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus;
 
 namespace Melvitia.Server.Core.PendingTasks
 {
@@ -303,14 +306,14 @@ namespace Melvitia.Server.Core.PendingTasks
                                 // provider item. Otherwise an empty sequence means no
                                 // notification.
                                 var status = providerItems.Any() ? provider.GetLockStatus(context, providerItems) : Enumerable.Empty<LockStatus>();
-                                if (status.Any(s => s.ProviderLockStatus.State == LockState.CheckedOutBySomeoneElse))
+                                if (status.Any(s => s.ProviderLockStatus.State == LockState.LockedByOther))
                                 {
                                     // The message is shown on a pool thread so the sync goes on
                                     // without waiting for the user to dismiss it. Only the first
                                     // checked-out status supplies the owner and lock time.
                                     Task.Run(() =>
                                     {
-                                        var stateToShow = status.First(x => x.ProviderLockStatus.State == LockState.CheckedOutBySomeoneElse);
+                                        var stateToShow = status.First(x => x.ProviderLockStatus.State == LockState.LockedByOther);
                                         var lockOwner = stateToShow.ProviderLockStatus.LockOwner;
                                         var timeForUserTimeZone = stateToShow.ProviderLockStatus.LockTime.ToLocalTime();
                                         var notificationMessage = string.Format(CultureInfo.CurrentCulture,
@@ -370,7 +373,7 @@ namespace Melvitia.Server.Core.PendingTasks
                       {
                         resultStatus = "Success";
                       }
-                      else if (providerResult.Status == CommandStatus.Failed)
+                      else if (providerResult.Status == CommandStatus.FailWithMessage)
                       {
                         resultStatus = "Failure";
                       }

@@ -57,7 +57,7 @@ namespace Melvitia.Server.Core.Providers
 
             // Checked-out or workspace-edited files get their offline availability time refreshed
             // on the workspace provider; other states return unchanged.
-            if (ret == LocalState.LocalState_CheckedOut || ret == LocalState.LocalState_WorkspaceEdited)
+            if (ret == LocalState.Conflict || ret == LocalState.Modified)
             {
                 workspaceProvider.ExecuteMethod(executionContext, "UpdateOfflineAvailabilityFilterTime", new KeyValuePair[]
                 {

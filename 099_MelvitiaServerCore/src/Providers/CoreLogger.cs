@@ -61,12 +61,11 @@ namespace Melvitia.Server.Core.Providers
                 // classify this as an expected exception; otherwise it is logged as a
                 // ProviderException.
                 if (!string.IsNullOrEmpty(expectedExceptionSource.Value) && !string.IsNullOrEmpty(expectedExceptionCode.Value))
-                    providerEx = new ExpectedProviderException(providerId, providerName, exception);
+                    providerEx = new ExpectedProviderException(providerId, providerName, exception, null);
                 else
                     providerEx = new ProviderException(providerId, providerName, 
-                        customProperties.SingleOrDefault(p => p.Key.Equals("Exception", System.StringComparison.OrdinalIgnoreCase)).Value, 
-                        displayAsWarning: false,
-                        displayConfigDialog: false, 
+                        isAuthenticationError: false,
+                        userCancelledAuthentication: false, 
                         innerException: exception);
 
                 // Identifier values are passed as their Id strings to fill the message template.
@@ -89,9 +88,9 @@ namespace Melvitia.Server.Core.Providers
                     return Autodesk.Common.Logging.LogType.Debug;
                 case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Fatal:
                     return Autodesk.Common.Logging.LogType.Fatal;
-                case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Performance:
-                    return Autodesk.Common.Logging.LogType.Performance;
-                case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Info:
+                case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Verbose:
+                    return Autodesk.Common.Logging.LogType.Verbose;
+                case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Information:
                     return Autodesk.Common.Logging.LogType.Info;
                 case AddInFramework.DataSourceProviders.HostViews.V1500.LogType.Error:
                     return Autodesk.Common.Logging.LogType.Error;

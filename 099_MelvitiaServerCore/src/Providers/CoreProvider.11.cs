@@ -198,7 +198,7 @@ namespace Melvitia.Server.Core.Providers
 
                                 Action sendResult = () =>
                                     {
-                                        CoreSyncResult skippedMessage = new CoreSyncResult(new CoreCommandResult(CommandStatus.OK));
+                                        CoreSyncResult skippedMessage = new CoreSyncResult(new CoreCommandResult(CommandStatus.Success));
                                         skippedMessage.Statistics.TotalNumberOfSkippedFiles = 1;
                                         skippedMessage.Statistics.TotalNumberOfFiles = 1;
                                         sendToResults.Add(skippedMessage);
@@ -248,7 +248,7 @@ namespace Melvitia.Server.Core.Providers
                                     // For empty syncs (where numberOfFilesToSend == 0 && numberOfFilesSkipped == 0) the server is going to upload EVERYTHING in the graph up to the server.
                                     // The conditions should be the same as in the CheckForChanges command.
                                     // Unless we calculate stuff ourselves (since we're between source and destination)
-                                    if (CoreDownloadFilter.CalculateDownloadAction(primaryProvider, new RelativePath((string)item.Item.Item.RelativePath), openingCommandProcessed, executionContext.TaskId) == DownloadAction.None)
+                                    if (CoreDownloadFilter.CalculateDownloadAction(primaryProvider, new RelativePath((string)item.Item.Item.RelativePath), openingCommandProcessed, executionContext.TaskId) == DownloadAction.SkipDownload)
                                     {
                                         progressMonitor.StepsFinished(2);
                                         sendResult();
@@ -354,8 +354,8 @@ namespace Melvitia.Server.Core.Providers
                                 {
                                     using (src.MergeLogger(executionContext)?.
                                                 CreatePerformanceLog(LogType.Debug,
-                                                                     generalMessage: "CoreSyncHelper: Sending {FileName} from {SourceProvider} to {DestinationProvider}",
-                                                                     formatValues: new object[] { item.Item.Item.Name, src.Name, up.Name }))
+                                                                     messageTemplate: "CoreSyncHelper: Sending {FileName} from {SourceProvider} to {DestinationProvider}",
+                                                                     propertyValues: new object[] { item.Item.Item.Name, src.Name, up.Name }))
                                     {
                                         CoreSendToHelper sendHelper = new CoreSendToHelper(src);
                                         if (item.Item.Item.IsAddressable == false)
@@ -367,18 +367,18 @@ namespace Melvitia.Server.Core.Providers
                                         }
 
                                         // We can choose to save something as an exclusive add
-                                        ExistingItemInformation existingItemInformation = new ExistingItemInformation(ItemExistence.AddOnly, null);
+                                        ExistingItemInformation existingItemInformation = new ExistingItemInformation(ItemExistence.DoNotKnowIfItemExists, null);
                                         if (up == primaryProvider)
                                         {
                                             // We must check for whether the item exists.
                                             if (providerNodesDictionary.TryGetValue(new RelativePath((string)item.Item.RelativePathOfItem), out Item itemOnProvider) && !itemOnProvider.IsNull)
                                             {
-                                                existingItemInformation.Existence = ItemExistence.Update;
+                                                existingItemInformation.Existence = ItemExistence.Exists;
                                                 existingItemInformation.IdIfExists = itemOnProvider.Id;
                                             }
                                             else
                                             {
-                                                existingItemInformation.Existence = ItemExistence.IgnoreIfPresent;
+                                                existingItemInformation.Existence = ItemExistence.DoesNotExist;
                                             }
                                         }
 
@@ -434,7 +434,7 @@ namespace Melvitia.Server.Core.Providers
                                             // A repaired item counts as one skipped file, and its
                                             // path is recorded so the broken reference is
                                             // reported.
-                                            CoreSyncResult syncResult = new CoreSyncResult(null, null, null, null);
+                                            CoreSyncResult syncResult = new CoreSyncResult(null, null, null, null, CommandStatus.Success, false);
                                             syncResult.Statistics.TotalNumberOfFiles = 1;
                                             syncResult.Statistics.TotalNumberOfSkippedFiles = 1;
                                             syncResult.AddRelativePathWithBrokenReference(new RelativePath((string)item.Item.RelativePathOfItem));

@@ -177,7 +177,7 @@ namespace Melvitia.Server.Core.Providers
                 ProviderRelationship providerRelationship = GetProviderRelationship(context.SourceProvider, context.DestinationProvider);
                 // Destination existence is looked up once, in one batch, only when both providers
                 // share the same store. Otherwise every item is treated as DoesNotExist.
-                if (providerRelationship == ProviderRelationship.InSamePcm)
+                if (providerRelationship != ProviderRelationship.SourceAndDestinationAreUnrelated)
                 {
                     IEnumerable<string> relativePathsFromDestination = context.FilesAndItesmByItemId.Select(f => context.Mappings != null ?context.Mappings.GetDestinationRelativePath(f.Value.ProviderItem) :f.Value.ProviderItem.RelativePath.Value).ToArray();
                     if (relativePathsFromDestination.Any())
@@ -257,7 +257,7 @@ namespace Melvitia.Server.Core.Providers
                             }
 
                             ExistingItemInformation existenceInformation = new ExistingItemInformation(ItemExistence.DoesNotExist, null);
-                            if (providerRelationship == ProviderRelationship.InSamePcm)
+                            if (providerRelationship != ProviderRelationship.SourceAndDestinationAreUnrelated)
                             {
                                 RelativePath rpOnDestination = new RelativePath(context.Mappings != null ? context.Mappings.GetDestinationRelativePath(sourceItem) : sourceItem.RelativePath.Value);
                                 if (destinationItemsExistence.TryGetValue(rpOnDestination, out Item itemOnDestination) && !itemOnDestination.IsNull)
@@ -267,7 +267,7 @@ namespace Melvitia.Server.Core.Providers
                                 }
                                 else
                                 {
-                                    existenceInformation.Existence = ItemExistence.LocallyCreated;
+                                    existenceInformation.Existence = ItemExistence.DoesNotExist;
                                 }
                             }
                             // newItems is shared across threads and across levels. The upload adds
@@ -327,7 +327,7 @@ namespace Melvitia.Server.Core.Providers
                     }
                 }
 
-                CoreCommandResult cr = new CoreCommandResult(createdForResult, updatedForResult, null, null);
+                CoreCommandResult cr = new CoreCommandResult(createdForResult, updatedForResult, null, null, CommandStatus.Success, false);
                 // The notice is posted once for the whole run, after every level has succeeded, if
                 // any source item was not addressable.
                 if (hasAtLeastOneOutsideTheConeFile)
@@ -391,7 +391,7 @@ namespace Melvitia.Server.Core.Providers
                   ref updatedForResult,
                   ref uploadedItems);
 
-                CoreCommandResult cr = new CoreCommandResult(createdForResult, updatedForResult, null, null);
+                CoreCommandResult cr = new CoreCommandResult(createdForResult, updatedForResult, null, null, CommandStatus.Success, false);
                 // Statistics are filled only if the local file still exists after the upload.
                 // Otherwise they keep their defaults.
                 FileInfo fileInfo = new FileInfo(uploadFileName);

@@ -210,7 +210,7 @@ namespace Melvitia.Server.Core.Providers
                         // WriteCFile is set only when the path lookup finds something; a null
                         // result counts as not found.
                         var itemsBySourceItemPath = sourceProvider.GetItemsByPaths(executionContext,
-                            new RelativePath(sourceItem.RelativePath));
+                            new[] { new RelativePath(sourceItem.RelativePath) });
                         existsInSource = (itemsBySourceItemPath?.Any() ?? false);
                     }
 
@@ -259,7 +259,7 @@ namespace Melvitia.Server.Core.Providers
                     {
                         var createdAtTopLevel =
                             destinationProvider.GetItemsByPaths(executionContext,
-                                new RelativePath(topLevelFolderCreatedKvp.Value));
+                                new[] { new RelativePath(topLevelFolderCreatedKvp.Value) });
                         if (createdAtTopLevel != null)
                         {
                             foreach (var createdFolder in createdAtTopLevel)
@@ -269,7 +269,7 @@ namespace Melvitia.Server.Core.Providers
                                     // see if it was pre-existing in the consume namespace 
                                     var createdInConsumeNamespace = destinationProvider.Workspace.GetItemsByPaths(
                                         executionContext,
-                                        new RelativePath(topLevelFolderCreatedKvp.Value));
+                                        new[] { new RelativePath(topLevelFolderCreatedKvp.Value) });
                                     // A folder that already exists in the destination's workspace
                                     // was not new from the user's view, so it is not reported as
                                     // created.
@@ -345,7 +345,7 @@ namespace Melvitia.Server.Core.Providers
                         // and WriteCFile flags do not affect this lookup.
                         var sourceItemForWorkspace =
                             sourceProvider.GetItemsByPaths(new CoreExecutionContext(null),
-                                new RelativePath(parentFolder.RelativePath));
+                                new[] { new RelativePath(parentFolder.RelativePath) });
 
                         if (sourceItemForWorkspace != null && sourceItemForWorkspace.Any())
                         {
@@ -365,7 +365,7 @@ namespace Melvitia.Server.Core.Providers
                         if (!sourceItem.IsAddressable)
                         {
                             var itemsBySourceItemPath = sourceProvider.GetItemsByPaths(new CoreExecutionContext(null),
-                                new RelativePath(sourceItem.RelativePath));
+                                new[] { new RelativePath(sourceItem.RelativePath) });
                             sourceItemExists = (itemsBySourceItemPath?.Any() ?? false);
                         }
 
@@ -445,7 +445,7 @@ namespace Melvitia.Server.Core.Providers
             {
                 // This entry point always treats the upload as a new item, so no existing-item
                 // handling applies.
-                var info = new ExistingItemInformation(ItemExistence.NewItem);
+                var info = new ExistingItemInformation(ItemExistence.DoesNotExist, null);
                 var uploadResponse = provider.UploadToMainProvider(executionContext, container, path, info, children,
                     circularReferencesToUploadedItem,
                     properties);
@@ -476,7 +476,7 @@ namespace Melvitia.Server.Core.Providers
                     updated.Add(newItem);
                 }
 
-                var nativeCommandResult = new CoreCommandResult(created, updated, null, null, CommandStatus.Ok);
+                var nativeCommandResult = new CoreCommandResult(created, updated, null, null, CommandStatus.Success, false);
                 return nativeCommandResult;
             }
 

@@ -31,6 +31,7 @@ using LogType = Autodesk.Common.Logging.LogType;
 using Item = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item;
 using PropertyDefinition = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition;
 using ReferencedItem = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem;
+using CommandStatus = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus;
 
 namespace Melvitia.Server.Core.Providers
 {
@@ -198,7 +199,7 @@ namespace Melvitia.Server.Core.Providers
 
 				// Download analytics are sent only when this provider is the source of its
 				// workspace; the same value is worked out again for every item.
-				var sourceIsWorkspace = this != null && Workspace != null && GetProviderRelationship(this, Workspace) == ProviderRelationship.Source;
+				var sourceIsWorkspace = this != null && Workspace != null && GetProviderRelationship(this, Workspace) == ProviderRelationship.SourceIsWorkspaceForDestination;
 
 				try
 				{
@@ -316,7 +317,7 @@ namespace Melvitia.Server.Core.Providers
 					TrayNotifier.ShowBalloon(Resources.UnableToDeleteItems, TrayNotifier.PostType.Warning);
 				}
 
-				return new CoreCommandResult { Status = CommandStatus.Denied };
+				return new CoreCommandResult { Status = CommandStatus.FailWithMessage };
 			}
 			var commandResult = _driveDataSource.Delete(executionContext, itemsToDelete);
 
@@ -335,7 +336,7 @@ namespace Melvitia.Server.Core.Providers
 			if (itemsToMove.Any(i => !CoreOperationFilter.ShouldAllowOperation(this.Facilities.PendingTasksManager, this.MelvitiaWorkspaceMonitor, i.RelativePath, i.IsContainer, primaryProvider)))
 			{
 				TrayNotifier.ShowBalloon(string.Format(CultureInfo.CurrentCulture, Resources.CoreProvider_FailedToMoveItems, targetLocation.Name), TrayNotifier.PostType.Warning);
-				return new CoreCommandResult { Status = CommandStatus.Denied };
+				return new CoreCommandResult { Status = CommandStatus.FailWithMessage };
 			}
 
 			var commandResult = _driveDataSource.Move(executionContext, itemsToMove, targetLocation);
@@ -356,7 +357,7 @@ namespace Melvitia.Server.Core.Providers
 			if (!CoreOperationFilter.ShouldAllowOperation(this.Facilities.PendingTasksManager, this.MelvitiaWorkspaceMonitor, itemToRename.RelativePath, itemToRename.IsContainer, primaryProvider) && !allowOpenFileOverride)
 			{
 				TrayNotifier.ShowBalloon(string.Format(CultureInfo.CurrentCulture, Resources.UnableToRenameItem, itemToRename.Name), TrayNotifier.PostType.Warning);
-				return new CoreCommandResult { Status = CommandStatus.Denied };
+				return new CoreCommandResult { Status = CommandStatus.FailWithMessage };
 			}
 
 			var commandResult = _driveDataSource.Rename(executionContext, itemToRename, newName);
@@ -414,7 +415,7 @@ namespace Melvitia.Server.Core.Providers
 		{
 			var response = _driveDataSource.UploadToMainProvider(executionContext, container, path, itemExistence, children, circularReferencesToUploadedItem, properties);
 			// The cache is updated only for a non-error upload that returned a new item.
-			if (response.ItemStatus != UploadedItemStatus.Error)
+			if (response.ItemStatus != UploadedItemStatus.NoChange)
 			{
 				if (!response.NewItem.IsNull && UsesGetItemsByPathCache)
 				{

@@ -199,18 +199,18 @@ namespace Melvitia.Server.Core.Providers
 
         public static ProviderRelationship GetProviderRelationship(ICoreProvider sourceProvider, ICoreProvider destinationProvider)
         {
-            var relationship = ProviderRelationship.Unrelated;
+            var relationship = ProviderRelationship.SourceAndDestinationAreUnrelated;
 
             // Workspace means the destination is the workspace the source syncs to, checked from
             // either side's links; DataSource is the reverse direction; anything else is
             // Unrelated.
             if ((sourceProvider.WorkspaceFor != null && sourceProvider.WorkspaceFor.Id.Equals(destinationProvider.Id)) || (destinationProvider.Workspace != null && destinationProvider.Workspace.Id.Equals(sourceProvider.Id)))
             {
-                relationship = ProviderRelationship.Workspace;
+                relationship = ProviderRelationship.SourceIsWorkspaceForDestination;
             }
             else if ((destinationProvider.WorkspaceFor != null && destinationProvider.WorkspaceFor.Id.Equals(sourceProvider.Id)) || (sourceProvider.Workspace != null && sourceProvider.Workspace.Id.Equals(destinationProvider.Id)))
             {
-                relationship = ProviderRelationship.DataSource;
+                relationship = ProviderRelationship.DestinationIsWorkspaceForSource;
             }
 
             return relationship;
@@ -499,7 +499,7 @@ namespace Melvitia.Server.Core.Providers
             DisposeObjectOnTaskCompletion(task, progressMonitor);
 
             // If the wait ends without a task result, the caller receives this Failed result.
-            CoreCommandResult result = new CoreCommandResult(CommandStatus.Failed);
+            CoreCommandResult result = new CoreCommandResult(CommandStatus.FailWithMessage);
             return WaitForTaskCompletionOrCancellation(task, progressMonitor, result);
         }
 
@@ -539,7 +539,7 @@ namespace Melvitia.Server.Core.Providers
             }
             string name = item.Name;
             string message = String.Format(CultureInfo.CurrentCulture, errorFormatMessage, name);
-            return new LockResponse(item.Id, LockResult.DoesNotExist, message);
+            return new LockResponse(item.Id, LockResult.Failure, message);
         }
 
         public IEnumerable<LockStatus> GetLockStatus(CoreExecutionContext executionContext, IEnumerable<CoreItem> items)
@@ -745,7 +745,7 @@ namespace Melvitia.Server.Core.Providers
                 selectedBridge.SourceVelvaNix, coreItem.ProviderItem,
                 selectedBridge.DestinationVelvaNix, coreItem.WorkspaceItem);
             // Only SyncCacheCurrent counts as cached; a missing bridge also counts as not cached.
-            return localState == LocalState.SyncCacheCurrent;
+            return localState == LocalState.Cached;
         }
 
         #endregion

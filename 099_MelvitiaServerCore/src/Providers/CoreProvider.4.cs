@@ -190,7 +190,7 @@ namespace Melvitia.Server.Core.Providers
             {
                 // Every command built here has no icon, and the boolean flags after the group flag
                 // are always set to true, false, false and false.
-                return new Command(id, displayName, null, isBeginningOfGroup, true, false, false, false, commandType);
+                return new Command(id, displayName, null, isBeginningOfGroup, true, false, false, false, commandType, null);
             }
         }
 #endregion

@@ -101,7 +101,7 @@ namespace Melvitia.Server.Core.Providers
                     // instead of Open.
                     if (!context.IsTreeviewRequest)
                         commands.Insert(0,
-                            new Command(openCommandId, commandText, null, false, openEnabled, false, false, true));
+                            new Command(openCommandId, commandText, null, false, openEnabled, false, false, true, CommandType.ModalBusinessLogic, null));
 
                     if (AllowFileMovementCommands())
                     {
@@ -114,7 +114,7 @@ namespace Melvitia.Server.Core.Providers
                             // folder is in the selection, so only file-only selections can be
                             // updated.
                             commands.Insert(1, new Command(SynchronizeCommandId, commandText, icon, false,
-                                syncCommandEnabled, false, true));
+                                syncCommandEnabled, false, true, false, CommandType.ModalBusinessLogic, null));
                         }
                     }
 
@@ -129,7 +129,7 @@ namespace Melvitia.Server.Core.Providers
 
                         // Clear cache is enabled when any selected container has a main item, or
                         // when any selected file has both a main item and a workspace item.
-                        commands.Insert(1, new Command(ClearCacheCommandId, Resources.CommandTextClearCache, null, false, clearCacheEnabled));
+                        commands.Insert(1, new Command(ClearCacheCommandId, Resources.CommandTextClearCache, null, false, clearCacheEnabled, false, false, false, CommandType.ModalBusinessLogic, null));
                     }
 
 
@@ -149,7 +149,7 @@ namespace Melvitia.Server.Core.Providers
                         // one inserted last sits directly after Open. When they all appear the
                         // order is Open, Download, Clear cache, Update.
                         commands.Insert(1, new Command(DownloadCommandId, Resources.CommandTextDownload, null, false,
-                            downloadEnabled));
+                            downloadEnabled, false, false, false, CommandType.ModalBusinessLogic, null));
                     }
                 }
                 else if (contextIdentifier.IsWhiteSpace)
@@ -184,7 +184,7 @@ namespace Melvitia.Server.Core.Providers
                         ? Resources.CommandTextDeleteOffline
                         : Resources.CommandTextDelete;
                     
-                    commands.Add(new Command(DeleteCommandId, commandText, commandIcon, true, canDelete));
+                    commands.Add(new Command(DeleteCommandId, commandText, commandIcon, true, canDelete, false, false, false, CommandType.ModalBusinessLogic, null));
                 }
 
                 // soft requirement, just avoid calling provider 
@@ -194,7 +194,7 @@ namespace Melvitia.Server.Core.Providers
                     // renamed; with two or more items it is listed but disabled.
                     var renameCommand = context.Items.Count() == 1 && context.Items[0].CanRename;
 
-                    commands.Add(new Command(RenameCommandId, Resources.Rename, null, false, renameCommand));
+                    commands.Add(new Command(RenameCommandId, Resources.Rename, null, false, renameCommand, false, false, false, CommandType.ModalBusinessLogic, null));
                 }
 
                 // don't call provider on an unapproved configuration because of a non CoreItem item selected
@@ -221,7 +221,7 @@ namespace Melvitia.Server.Core.Providers
 
                 if (capabilities.SignIn)
                 {
-                    commands.Add(new Command(SignInCommandId, Resources.SignInMenu, null, true, true));
+                    commands.Add(new Command(SignInCommandId, Resources.SignInMenu, null, true, true, false, false, false, CommandType.ModalBusinessLogic, null));
                 }
 
                 if (capabilities.SignOut)
@@ -230,12 +230,12 @@ namespace Melvitia.Server.Core.Providers
                     // offered.
                     var signOutEnabled = !capabilities.SignIn;
 
-                    commands.Add(new Command(SignOutCommandId, Resources.SignOutMenu, null, signOutEnabled, true));
+                    commands.Add(new Command(SignOutCommandId, Resources.SignOutMenu, null, signOutEnabled, true, false, false, false, CommandType.ModalBusinessLogic, null));
                 }
 
                 // About command always display
                 var aboutCommand = new Command(AboutCommandId, Resources.AboutMenu, null, true, true, false, false,
-                    false, CommandType.Provider);
+                    false, CommandType.ModalBusinessLogic, null);
 
                 commands.Add(aboutCommand);
 

@@ -18,6 +18,7 @@ using RelativePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
 using FilePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.FilePath;
 using static Autodesk.Extensions.Check;
 using FolderPath = Autodesk.Common.IO.FolderPath;
+using FolderRelativePath = Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.FolderRelativePath;
 
 namespace Melvitia.Server.Core.Providers
 {

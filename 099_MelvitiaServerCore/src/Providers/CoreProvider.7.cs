@@ -161,7 +161,7 @@ namespace Melvitia.Server.Core.Providers
                     // given. In that case an empty dictionary is serialized.
                     clientPrefArgMap = overridePathMapping.ToDictionary(x => x.Key.Value, x => x.Value.Value, StringComparer.OrdinalIgnoreCase);
                 }
-                var serializedPathMapping = DataContractSerializer.SerializeAsXmlString(clientPrefArgMap, typeof(Dictionary<string, string>));
+                var serializedPathMapping = Service.DataContractSerializer.SerializeAsXmlString(clientPrefArgMap, typeof(Dictionary<string, string>));
                 transferProperties.Add("PathPrefixOverride", serializedPathMapping);
 
                 CoreExecutionContext transferExecutionContext = executionContext.Clone(transferProperties);
@@ -264,7 +264,7 @@ namespace Melvitia.Server.Core.Providers
 
                 if (progressStyle == ProgressStyle.ApplicationModal)
                 {
-                    progressMonitor.StartModalJob(sendTask, parentWindowHandle, destinationProvider, jobName, null, _provider, itemsToSend);
+                    progressMonitor.StartModalJob(sendTask, parentWindowHandle, destinationProvider, jobName, null, _provider, itemsToSend, true);
                 }
                 else
                 {
@@ -276,7 +276,7 @@ namespace Melvitia.Server.Core.Providers
                 // method returns, because the running task still reports through it.
                 sendTask.DisposeObjectOnTaskCompletion(progressMonitor);
 
-                var noResult = new CoreSendToResult(Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), CommandStatus.Canceled, false);
+                var noResult = new CoreSendToResult(Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), CommandStatus.Cancelled, false);
 
                 // If the job is cancelled before it produces a result, the caller gets noResult:
                 // empty item lists with status Canceled.

@@ -17,6 +17,7 @@ namespace Melvitia.Server.Core.Providers
     using RelativePath = Autodesk.Common.IO.RelativePath;
     using ILogger = Autodesk.Common.Logging.ILogger;
     using LogType = Autodesk.Common.Logging.LogType;
+    using FolderPath = Autodesk.Common.IO.FolderPath;
 
     internal sealed partial class CoreProvider : ICoreProvider, IDisposable
     {
@@ -58,13 +59,13 @@ namespace Melvitia.Server.Core.Providers
                         // When both sides are workspaces, broken references are not fixed in the
                         // temporary folder. They are fixed later, during the pre-upload step (see
                         // PreUploadCompleted below).
-                        bool fixReferencesInTemp = relationship != ProviderRelationship.WorkspaceToWorkspace;
+                        bool fixReferencesInTemp = relationship != ProviderRelationship.DestinationIsWorkspaceForSource;
                         ICoreProvider primaryProvider = destinationProvider;
                         // Resolve the provider whose folder layout decides the prefix overrides. A
                         // workspace destination is first replaced by the provider it is the
                         // workspace for, and that step is repeated once more if the result is
                         // itself a workspace.
-                        if (relationship == ProviderRelationship.WorkspaceToWorkspace)
+                        if (relationship == ProviderRelationship.DestinationIsWorkspaceForSource)
                         {
                             primaryProvider = destinationProvider.WorkspaceFor;
                         }
@@ -83,7 +84,7 @@ namespace Melvitia.Server.Core.Providers
                         // The local workspace folder is given to the gatherer only for
                         // workspace-to-local transfers. For every other relationship it stays
                         // null.
-                        if (relationship == ProviderRelationship.WorkspaceToLocalCore)
+                        if (relationship == ProviderRelationship.SourceIsWorkspaceForDestination)
                         {
                             localCoreProviderWorkspace = new FolderPath(destinationProvider.ConfigurationInstance.WorkspaceLocation);
                         }
@@ -112,7 +113,7 @@ namespace Melvitia.Server.Core.Providers
                         // that copies the original's metadata under the missing path, plus a
                         // reference to it. Each synthetic item is also registered as a skip-upload
                         // item, so it keeps the graph complete without being uploaded itself.
-                        if (relationship == ProviderRelationship.LocalCoreToLocalCore)
+                        if (relationship == ProviderRelationship.SourceAndDestinationAreUnrelated)
                         {
                             // Ids are compared without regard to case. A synthetic item whose path
                             // matches an existing id, ignoring case, replaces that entry instead
@@ -140,7 +141,7 @@ namespace Melvitia.Server.Core.Providers
                         // outside that mount point is treated as broken for its parent as well.
                         // This applies only to workspace-to-local transfers, where such children
                         // cannot be reached at the destination.
-                        if ((mappings.SourceVirtualMountPoint != null) && (relationship == ProviderRelationship.WorkspaceToLocalCore))
+                        if ((mappings.SourceVirtualMountPoint != null) && (relationship == ProviderRelationship.SourceIsWorkspaceForDestination))
                         {
                             foreach (Reference reference in gathererResponse.ItemReferences)
                             {
@@ -243,7 +244,7 @@ namespace Melvitia.Server.Core.Providers
                                 // For workspace-to-workspace transfers, the downloader itself is
                                 // asked to fix references, which matches fixReferencesInTemp being
                                 // false in that case.
-                                bool fixReferencesAfterDownloadFromPrimaryToWorkspace = relationship == ProviderRelationship.WorkspaceToWorkspace;
+                                bool fixReferencesAfterDownloadFromPrimaryToWorkspace = relationship == ProviderRelationship.DestinationIsWorkspaceForSource;
                                 downloadResult = PerformDownload(executionContext, downloadableItemsToSend, operationDirectory, fixReferencesAfterDownloadFromPrimaryToWorkspace, progressMonitor);
                                 long downloadSize = downloadResult.Values.Sum(f => f.FileSize);
                                 statistics.TotalNumberOfBytesToTransfer += downloadSize;

@@ -688,7 +688,7 @@ namespace Melvitia.Server.Core.Providers
                 }
 
                 var revisionManager = CoreProvider.GetProviderRelationship(_provider, destinationProvider);
-                if (revisionManager == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.ProviderRelationship.PrimaryMappingToWorkspace)
+                if (revisionManager == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.ProviderRelationship.DestinationIsWorkspaceForSource)
                 {                    
                     var downloadedItems = uploadedItems.Select(
                         i => i.DestinationItem);

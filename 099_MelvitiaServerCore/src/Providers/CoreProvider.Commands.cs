@@ -43,7 +43,7 @@ namespace Melvitia.Server.Core.Providers
                 else if (commandId.Equals(OpenCommandId, StringComparison.OrdinalIgnoreCase))
                 {
                     var opencommandstatus = ExecuteOpenCommand(executionContext, context);
-                    return new CoreCommandResult(_provider, new CommandResult(status: opencommandstatus));
+                    return new CoreCommandResult(_provider, new CommandResult(Array.Empty<Item>(), Array.Empty<Item>(), Array.Empty<Item>(), opencommandstatus, false));
                 }
                 else if (commandId.Equals(SynchronizeCommandId, StringComparison.OrdinalIgnoreCase))
                 {
@@ -99,19 +99,19 @@ namespace Melvitia.Server.Core.Providers
                 {
                     _provider.SignOut(executionContext);
                     // return result no need to go to provider
-                    return new CoreCommandResult(null, null, null, null, CommandStatus.Successful, true);
+                    return new CoreCommandResult(null, null, null, null, CommandStatus.Success, true);
                 }
                 else if (commandId.Equals(AboutCommandId, StringComparison.OrdinalIgnoreCase))
                 {
                     _provider.About(executionContext);
                     // return result no need to go to provider
-                    return new CoreCommandResult(null, null, null, null, CommandStatus.Successful, true);
+                    return new CoreCommandResult(null, null, null, null, CommandStatus.Success, true);
                 }
                 else if (commandId.Equals(SignInCommandId, StringComparison.OrdinalIgnoreCase))
                 {
                     _provider.SignIn(executionContext);
                     // return result no need to go to provider
-                    return new CoreCommandResult(null, null, null, null, CommandStatus.Successful, true);
+                    return new CoreCommandResult(null, null, null, null, CommandStatus.Success, true);
                 }
                 else if (commandId.Equals(ClearCacheCommandId, StringComparison.OrdinalIgnoreCase))
                 {
@@ -146,7 +146,7 @@ namespace Melvitia.Server.Core.Providers
                 if (tooLongPathsInstead.Any())
                 {
                     ShowPathTooLongMessageAndLogPaths(_logger, tooLongPathsInstead);
-                    return CommandStatus.Failed;
+                    return CommandStatus.FailWithMessage;
                 }
 
                 var opencontext = new Dictionary<string, string>(StringComparer.OrdinalIgnoreCase)
@@ -179,10 +179,10 @@ namespace Melvitia.Server.Core.Providers
                     // stay open and the result is Failed.
                     if (!fileOpener.OpenFileNew(executionContext.ParentWindowHandle, fullPath, inventorProjectFile))
                     {
-                        return CommandStatus.Failed;
+                        return CommandStatus.FailWithMessage;
                     }
                 }
-                return CommandStatus.Successful;
+                return CommandStatus.Success;
             }
             
             private CoreCommandResult CreateCoreCommandResultFromMainProviderResult(CommandResult commandResult, CoreExecutionContext executionContext)
@@ -282,7 +282,7 @@ namespace Melvitia.Server.Core.Providers
 
                 // The folder is created on the provider under its default name; only the provider
                 // item is wrapped and returned as created.
-                var item = _provider.NewFolder(executionContext, providerContainer, Resources.DefaultNewFolderName);
+                var item = _provider.NewFolder(executionContext, providerContainer, Resources.DefaultNewFolderName, Array.Empty<RelativePath>());
                 var coreItem = CoreItemFactory.CreateCoreItem(_provider, item);
 
                 return new CoreCommandResult(new[] { coreItem });
@@ -384,7 +384,7 @@ namespace Melvitia.Server.Core.Providers
                 var ignoreFilePathsSet = new HashSet<string>(openFilePaths);
                 // Each link is null-conditional, so when there is no pending-tasks manager only
                 // the open files are protected.
-                var pendingMetadataPaths = _provider?.Facilities?.PendingTasksManager?.PotentialUploadListByProvider(_provider.Id);
+                var pendingMetadataPaths = _provider?.Facilities?.PendingTasksManager?.PotentialUploadListByProvider(_provider.Id, System.Guid.Empty);
                 pendingMetadataPaths?.ForEach(x=>
                     ignoreFilePathsSet.Add(CoreSendToHelper.GetWorkspacePath(executionContext, _provider, x)));
 
@@ -395,9 +395,9 @@ namespace Melvitia.Server.Core.Providers
                 var workspaceCommandExecutionContext = new CoreExecutionContext(
                     new ExecutionContext(executionContext.ParentWindowHandle, new[] { new KeyValuePair("OpenFilePaths", ignorefilepaths) }, executionContext.TaskId, executionContext.ExternalApplication.ToHostViews(), executionContext.CommandId, executionContext.ExecutionId));
                 var workspaceCommandResult = _provider.Workspace.ExecuteCommandInternal(workspaceCommandExecutionContext, ClearCacheCommandId, workspaceCommandContext);
-                if (workspaceCommandResult.Status == CommandStatus.Successful)
+                if (workspaceCommandResult.Status == CommandStatus.Success)
                 {
-                    TrayNotifier.ShowBalloon(Resources.ClearCacheCompleted);
+                    TrayNotifier.ShowBalloon(Resources.ClearCacheCompleted, TrayNotifier.PostType.Information);
                     _logger?.Log(LogType.Event, Resources.ClearCacheCompleted);
                 }
 

@@ -92,9 +92,9 @@ namespace Melvitia.Server.Core.Providers
                         }
 
                         coreProvider.MergeLogger(executionContext)?.Log(LogType.Error,
-                                                                        exception: exception,
+                                                                        tags: null, ex: exception,
                                                                         messageTemplate: "Relative Path Exception Thrown From AddRange. See the All Children property for more info",
-                                                                        properties: new[] { KeyValuePairUtils.CreateStringPair("Details", sb.ToString()) });
+                                                                        customProperties: new[] { KeyValuePairUtils.CreateStringPair("Details", sb.ToString()) });
                     }
 
                     throw;
@@ -111,7 +111,7 @@ namespace Melvitia.Server.Core.Providers
             {
                 using (IPerformanceLog _ = coreProvider.MergeLogger(executionContext)
                                                        ?.CreatePerformanceLog(LogType.Debug,
-                                                                              properties: new[]
+                                                                              tags: null, customProperties: new[]
                                                                                           {
                                                                                               KeyValuePairUtils.CreateStringPair("ContainersOnly",
                                                                                                                                 containerOnly),
@@ -119,7 +119,7 @@ namespace Melvitia.Server.Core.Providers
                                                                                                                                 createFolderIfNotPresent)
                                                                                           },
                                                                               messageTemplate: "CoreGetChildren: {RelativePath}",
-                                                                              parameters: parentItem.RelativePath.Value))
+                                                                              propertyValues: new object[] { parentItem.RelativePath.Value }))
                 {
                     var result = new ConcurrentBag<CoreItem>();
                     CoreItem returnedParentCoreItem = parentItem;

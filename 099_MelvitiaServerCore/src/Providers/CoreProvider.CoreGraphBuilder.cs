@@ -31,7 +31,7 @@ namespace Melvitia.Server.Core.Providers
                 var graph = new Graph<string>();
                 var removedCircularEdges = new HashSet<Edge<string>>();
                 Autodesk.Common.Logging.ILogger logger = _provider.MergeLogger(executionContext);
-                using (MultiSourcePerformanceLog performanceLog = new MultiSourcePerformanceLog(tracer: _provider.Facilities.OpenTracer, singleLogger: executionContext.Logger, messageTemplate: "Build Graph", tags: Common.Utilities.Tags.PerformanceData))
+                using (MultiSourcePerformanceLog performanceLog = new MultiSourcePerformanceLog(openTracer: _provider.Facilities.OpenTracer, logger: executionContext.Logger, title: "Build Graph", customPerformanceTags: Common.Utilities.Tags.PerformanceData))
                 {
                     try
                     {

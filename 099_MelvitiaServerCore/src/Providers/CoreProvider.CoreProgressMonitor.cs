@@ -281,7 +281,7 @@ namespace Melvitia.Server.Core.Providers
                 catch (Exception e)
                 {
                     string message = "Exception during CoreProgressMonitor.SetJobThumbnail: " + e.Message;
-                    Logger?.Log(messageTemplate: message, exception: e, logType: Autodesk.Common.Logging.LogType.Error, tags: Common.Utilities.Tags.CoreProvider);
+                    Logger?.Log(messageTemplate: message, ex: e, logType: Autodesk.Common.Logging.LogType.Error, tags: Common.Utilities.Tags.CoreProvider);
                 }
             }
 
@@ -307,7 +307,7 @@ namespace Melvitia.Server.Core.Providers
                     // Provider errors are logged as warnings; anything else is logged as an error.
                     LogType logLevel = (e is ProviderException || e is ExpectedProviderException) ? LogType.Warning : LogType.Error;
                     string message = "Exception occurred during GetThumbnail: " + e.Message;
-                    Logger?.Log(messageTemplate: message, exception: e, logType: logLevel, tags: Common.Utilities.Tags.CoreProvider);
+                    Logger?.Log(messageTemplate: message, ex: e, logType: logLevel, tags: Common.Utilities.Tags.CoreProvider);
                 }
 
                 return null;

@@ -221,7 +221,7 @@ namespace Melvitia.Server.Core.Providers
 
                 if (!string.IsNullOrEmpty(localStateIdConstant))
                 {
-                    var bridgeInfo = _provider.SelectBridge(executionContext, _workspace, BridgeOperation.Download);
+                    var bridgeInfo = _provider.SelectBridge(executionContext, _workspace, BridgeOperation.GetLocalState);
 
                     // If no download bridge is available, no local state values are added, and any
                     // that were requested are missing from the result with no error.
@@ -302,7 +302,7 @@ namespace Melvitia.Server.Core.Providers
 
             private static void PostError(Exception ex, [System.Runtime.CompilerServices.CallerMemberName] string callerMemberName = "")
             {
-                MessageProcessor.PostError(tags: null, properties: null, ex, UnexpectedExceptionPrefix + callerMemberName);
+                MessageProcessor.PostError(tags: null, customProperties: null, ex, UnexpectedExceptionPrefix + callerMemberName);
             }
 
             /// <summary>
@@ -401,7 +401,7 @@ namespace Melvitia.Server.Core.Providers
                         return LocalStatePropertyValueNotCached;
                     case LocalState.Stale:
                         return LocalStatePropertyValueStale;
-                    case LocalState.Ignored:
+                    case LocalState.NonNewFolder:
                         return ""; // empty for now in POC - not yet propagated properly
                 }
                 // Any state not listed above, including values added to the enum later, maps to
@@ -427,7 +427,7 @@ namespace Melvitia.Server.Core.Providers
                         return Properties.Resources.LocalStateDisplayNotCached;
                     case LocalState.Stale:
                         return Properties.Resources.LocalStateDisplayStale;
-                    case LocalState.Ignored:
+                    case LocalState.NonNewFolder:
                         return ""; // empty for now in POC - not yet propagated properly
                 }
                 // Falls back to the not-applicable display text in the same way the value mapping

@@ -282,7 +282,7 @@ namespace Melvitia.Server.Core.Providers
                 supportedCultureTag,
                 connectivityState,
                 offlineItemsAccessibleTime,
-                singleSignOnEnvironment);
+                (AddInFramework.DataSourceProviders.HostViews.V1500.SingleSignOnEnvironment)singleSignOnEnvironment);
             
             // Feature flags are added to a cloned context so the data source sees them during
             // initialization without changing the caller's context.
@@ -576,7 +576,7 @@ namespace Melvitia.Server.Core.Providers
             // remove command never runs.
             if (!this.InteractiveHandler.AskYesNoQuestion(executionContext.ParentWindowHandle, Resources.RemoveDriveDialogCaption, instruction, Resources.RemoveDriveDialogText, Common.Contracts.Currency.IconOption.Warning))
             {
-                return CommandStatus.Cancel;
+                return CommandStatus.Cancelled;
             }
 
             // The remove command runs on the workspace provider, not this one; Workspace must be
@@ -599,7 +599,7 @@ namespace Melvitia.Server.Core.Providers
                 this,
                 parentItem,
                 containerOnly,
-                updateFromDiskCacheItemsByPaths: false);
+                createFolderIfNotPresent: false);
 
             var syncProvider = Workspace;
             if (syncProvider == null)
@@ -624,7 +624,7 @@ namespace Melvitia.Server.Core.Providers
                 syncProvider,
                 parentItem,
                 containerOnly,
-                updateFromDiskCacheItemsByPaths: true);
+                createFolderIfNotPresent: true);
 
             var combinedResults =
                 CoreGetChildren.CombineMainAndWorkspace(

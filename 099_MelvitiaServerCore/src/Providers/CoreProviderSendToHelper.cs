@@ -180,7 +180,7 @@ namespace Melvitia.Server.Core.Providers
                 var relativePathOfDuplicateItems2 = new HashSet<RelativePath>();
                 relativePathOfDuplicateItems2.UnionWith(relativePathOfDuplicateItems.Select(r => new RelativePath(r)));
 
-                if (copyOption == CopyFileOption.SkipAllDuplicates)
+                if (copyOption == CopyFileOption.Cancel)
                 {
                     progressMonitor.CancelJob();
                     // ThrowIfCancellationRequested throws here only because CancelJob has just
@@ -243,7 +243,7 @@ namespace Melvitia.Server.Core.Providers
                     {
                         //Only upload the files in the same structure if they don't exist in the workspace (not modified or upload to different location)
                         //Case where sending to workspace, i.e. ASA
-                        if (finalDestinationIsWorkspace && CoreDownloadFilter.CalculateDownloadAction(_provider, new RelativePath(workspaceItem.RelativePath), false, executionContext.TaskId) == CoreDownloadFilter.DownloadAction.Skip)
+                        if (finalDestinationIsWorkspace && CoreDownloadFilter.CalculateDownloadAction(_provider, new RelativePath(workspaceItem.RelativePath), false, executionContext.TaskId) == DownloadAction.SkipDownload)
                         {
                             // Each skipped item still advances the progress monitor, so the step
                             // count stays in line with the item count.

@@ -54,7 +54,7 @@ namespace Melvitia.Server.Core.Providers
                             mappings = new SendToMappings();
                         }
 
-                        SelectedBridgeWithProviderInformation selectedBridge = _provider.SelectBridge(executionContext, destinationProvider, BridgeOperation.ShouldUploadItemsToClient);
+                        SelectedBridgeWithProviderInformation selectedBridge = _provider.SelectBridge(executionContext, destinationProvider, BridgeOperation.Upload);
                         // Both the selection and its Bridge can be null; either case, or an empty
                         // item list, falls through to the empty response.
                         if (selectedBridge != null && selectedBridge.Bridge != null && items.Any())

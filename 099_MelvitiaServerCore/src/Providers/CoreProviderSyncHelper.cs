@@ -87,7 +87,7 @@ namespace Melvitia.Server.Core.Providers
                 // Empty input returns an Ok result at once, with no progress job or dialog.
                 if (!topLevelItemsToSync.Any())
                 {
-                    return new CoreSyncResult(Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), CommandStatus.Ok, false); // no-op, nothing to do.
+                    return new CoreSyncResult(Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), CommandStatus.Success, false); // no-op, nothing to do.
                 }
 
                 // One item titles the dialog with its own name; several use a shared header.

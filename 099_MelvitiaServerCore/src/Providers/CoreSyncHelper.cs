@@ -234,7 +234,7 @@ namespace Melvitia.Server.Core.Providers
                     {
                         inventorProjectFile = coreProvider.WorkspaceFor.GetInventorProjectFile(_executionContext, new RelativePath(nodeCoreItem.RelativePath), new[] {Path.GetExtension(nodeCoreItem.RelativePath)}, true);
                         var prefixOverrideComputer = new PrefixOverrideComputer(coreProvider.WorkspaceFor);
-                        prefixOverrides = prefixOverrideComputer.ComputePrefixOverride(new[] {nodeCoreItem});
+                        prefixOverrides = prefixOverrideComputer.ComputePrefixOverride(new[] {nodeCoreItem}, null);
                         isWorkspace = true;
                     }
 
@@ -493,9 +493,9 @@ namespace Melvitia.Server.Core.Providers
 
                     switch (localState)
                     {
-                        case Comets.Bridges.LocalState.IdenticalContent:
-                        case Comets.Bridges.LocalState.LocalOutdated:
-                        case Comets.Bridges.LocalState.LocalMissing:
+                        case Comets.Bridges.LocalState.Cached:
+                        case Comets.Bridges.LocalState.Stale:
+                        case Comets.Bridges.LocalState.NotCached:
                             resultDirection = _primaryDirection;
 
                             // A file already open in the workspace is not transferred, even though
@@ -510,16 +510,16 @@ namespace Melvitia.Server.Core.Providers
                             }
 
                             break;
-                        case Comets.Bridges.LocalState.LocalModified:
-                        case Comets.Bridges.LocalState.LocalOutdatedInFolder:
+                        case Comets.Bridges.LocalState.Modified:
+                        case Comets.Bridges.LocalState.New:
                             resultDirection = _workspaceDirection;
                             shouldTransfer = true;
                             break;
-                        case Comets.Bridges.LocalState.Unsupported:
+                        case Comets.Bridges.LocalState.NotApplicable:
                             resultDirection = _workspaceDirection;
                             shouldTransfer = false;
                             break;
-                        case Comets.Bridges.LocalState.SourceMissing:
+                        case Comets.Bridges.LocalState.Error:
                             resultDirection = _workspaceDirection;
                             // With the source missing the workspace normally wins, but a broken
                             // reference makes primary win so the moved path is followed; neither
@@ -531,7 +531,7 @@ namespace Melvitia.Server.Core.Providers
 
                             shouldTransfer = false;
                             break;
-                        case Comets.Bridges.LocalState.Normalized:
+                        case Comets.Bridges.LocalState.Conflict:
                             resultDirection = _primaryDirection;
                             // Normalized content takes the primary copy and asks for the local
                             // file to be recycled.
@@ -564,12 +564,12 @@ namespace Melvitia.Server.Core.Providers
                     // states not listed keep workspace and transfer.
                     switch (localState)
                     {
-                        case Comets.Bridges.LocalState.LocalMissing:
+                        case Comets.Bridges.LocalState.NotCached:
                             resultDirection = _primaryDirection;
                             shouldTransfer = false;
                             break;
-                        case Comets.Bridges.LocalState.SourceMissing:
-                        case Comets.Bridges.LocalState.Unsupported:
+                        case Comets.Bridges.LocalState.Error:
+                        case Comets.Bridges.LocalState.NotApplicable:
                             shouldTransfer = false;
                             break;
                     }

@@ -19,7 +19,7 @@ namespace Melvitia.Server.Core.Providers
                     return DataType.DateTime;
                 case AddInFramework.DataSourceProviders.HostViews.V1500.DataType.Decimal:
                     return DataType.Decimal;
-                case AddInFramework.DataSourceProviders.HostViews.V1500.DataType.Image:
+                case AddInFramework.DataSourceProviders.HostViews.V1500.DataType.ImageInfo:
                     return DataType.Image;
                 case AddInFramework.DataSourceProviders.HostViews.V1500.DataType.Long:
                     return DataType.Long;

@@ -8,7 +8,7 @@ using ExecutionContext = Melvitia.Server.Core.Service.DesktopConnectorService.vt
 namespace Melvitia.Server.Core.WorkspaceMonitor
 {
     /// <summary>Watches the drives' workspaces for the files that applications open, lock and save.</summary>
-    internal interface IMelvitiaWorkspaceMonitor : IDisposable
+    internal interface IMelvitiaWorkspaceMonitor : IFileMonitorList, IDisposable
     {
         event EventHandler<FileSystemMonitorServiceStatusEventArgs> FileSystemMonitorServiceStatusChanged;
 
@@ -25,6 +25,8 @@ namespace Melvitia.Server.Core.WorkspaceMonitor
         void FileIncludedInSyncOpen(ICoreProvider provider, string relativePath, int processId);
 
         void PrepareFileForOpen(ICoreProvider provider, string relativePath);
+
+        void PrepareFileForOpen(ICoreProvider provider, System.Collections.Generic.IEnumerable<string> relativePaths);
 
         GlobalProcessFilters GetGlobalProcessFilters();
     }

@@ -12,6 +12,7 @@ namespace Melvitia.AddIns.Host.Maf.Currency
             AppearInConnectToMenu = hostView.AppearInConnectToMenu;
             UseCustomTrayMenus = hostView.UseCustomTrayMenus;
             UsesSingleSignOn = hostView.UsesSingleSignOn;
+            SupportsFixedDrives = hostView.SupportsFixedDrives;
         }
 
         public bool AppearInConnectToMenu { get; }
@@ -19,5 +20,7 @@ namespace Melvitia.AddIns.Host.Maf.Currency
         public bool UseCustomTrayMenus { get; }
 
         public bool UsesSingleSignOn { get; }
+
+        public bool SupportsFixedDrives { get; }
     }
 }

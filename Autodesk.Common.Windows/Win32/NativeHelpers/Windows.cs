@@ -10,6 +10,7 @@ namespace Autodesk.Common.Windows.Win32.NativeHelpers;
 public static class Windows
 {
     private const string MdiClientClass = "MDIClient";
+    private const int SwRestore = 9;
 
     private delegate bool EnumWindowsProc(IntPtr window, IntPtr data);
 
@@ -48,6 +49,16 @@ public static class Windows
         return result;
     }
 
+    /// <summary>Brings a window to the front, restoring it first when it is minimized.</summary>
+    public static void BringToFront(IntPtr window)
+    {
+        if (window == IntPtr.Zero)
+            return;
+        if (IsIconic(window))
+            ShowWindow(window, SwRestore);
+        SetForegroundWindow(window);
+    }
+
     private static List<IntPtr> ChildrenOf(IntPtr parent)
     {
         var children = new List<IntPtr>();
@@ -73,4 +84,13 @@ public static class Windows
 
     [DllImport("user32.dll")]
     private static extern bool IsWindowVisible(IntPtr window);
+
+    [DllImport("user32.dll")]
+    private static extern bool IsIconic(IntPtr window);
+
+    [DllImport("user32.dll")]
+    private static extern bool ShowWindow(IntPtr window, int command);
+
+    [DllImport("user32.dll")]
+    private static extern bool SetForegroundWindow(IntPtr window);
 }

@@ -8,5 +8,7 @@ public interface IDrivePropertySettings
 {
     IEnumerable<string> DefaultNsePropertyDefinitions { get; }
 
+    IEnumerable<string> DefaultApiPropertyDefinitions { get; }
+
     IEnumerable<PropertyDefinition> AvailablePropertyDefinitions { get; }
 }

@@ -142,7 +142,7 @@ public class JalvirexLocalReferenceGatherer : ILocalReferenceGatherer
                 var edge = new LocalFileEdge(parentFileVertex, childFileVertex, composedFileReference.RefId, refIdList);
                 SetReferenceMetaData(edge, 
                                      providerNameToRefIdsMap.Value,
-                                     composedFileReference.ComposedRefId,
+                                     composedFileReference.ComposedRfId,
                                      refIdToMetadataMap.Value);
                 localFileEdges.Add(edge);
             }

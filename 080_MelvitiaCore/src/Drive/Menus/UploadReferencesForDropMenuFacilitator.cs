@@ -66,13 +66,13 @@ internal sealed class UploadReferencesForDropMenuFacilitator : IPartialDropMenuF
         }
 
         //DestinationPath must be a VFS Path
-        IDrive destinationDrive = _driveSelector.TryFindDriveByPath(destinationPath);
+        var destinationDrive = _driveSelector.TryFindDriveByPath(destinationPath);
         if (destinationDrive is null)
         {
             return false;
         }
 
-        IDrive sourceDrive = _driveSelector.FindDriveForAny(selection); // nullable: can return null
+        var sourceDrive = _driveSelector.FindDriveForAny(selection); // nullable: can return null
         if (sourceDrive is not null)
         {
             // For cloud-sourced items from one folder, the option is offered only when the

@@ -155,7 +155,7 @@ namespace Melvitia.Applications.Tray.Dialogs.ConnectingProjects
             {
                 // Both adds and deletes set StartedProcessing on the add workflow only; the remove
                 // workflow's flag stays false from initialization.
-                if (e.SubscriptionOperation == SubscriptionOperation.Add || e.SubscriptionOperation == SubscriptionOperation.Delete)
+                if (e.SubscriptionOperation == SubscriptionOperation.Subscribe || e.SubscriptionOperation == SubscriptionOperation.Unsubscribe)
                 {
                     _addProjectsWorkflowData.StartedProcessing = true;
                 }
@@ -166,11 +166,11 @@ namespace Melvitia.Applications.Tray.Dialogs.ConnectingProjects
         {
             _userInterfaceContext.BeginExecuteOnUIThread(() =>
             {
-                if (e.SubscriptionOperation == SubscriptionOperation.Add)
+                if (e.SubscriptionOperation == SubscriptionOperation.Subscribe)
                 {
                     _addProjectsWorkflowData.ProjectsSuccesfullyUpdated += 1;
                 }
-                else if (e.SubscriptionOperation == SubscriptionOperation.Delete)
+                else if (e.SubscriptionOperation == SubscriptionOperation.Unsubscribe)
                 {
                     _removeProjectsWorkflowData.ProjectsSuccesfullyUpdated += 1;
                 }

@@ -322,6 +322,16 @@ namespace Melvitia.Applications.Tray.Dialogs.MessageBox
             public bool                     CloseOnClick        { get; private set; }
             public Action                   ClickedHandler      { get; private set; }
 
+            /// <summary>
+            /// A button closes the box when clicked unless SetCloseOnClick(false) says otherwise.
+            /// </summary>
+            public ButtonOptions(string text, ButtonType buttonType)
+            {
+                Text = text;
+                ButtonType = buttonType;
+                CloseOnClick = true;
+            }
+
             IButtonOptions IButtonOptions.SetText(string text)
             {
                 Text = text;

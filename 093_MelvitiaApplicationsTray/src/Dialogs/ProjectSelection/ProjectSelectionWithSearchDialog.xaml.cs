@@ -258,8 +258,8 @@ namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection
             // Fire analytics before any cleanup so the confirmation/cancellation
             // information is still read off the view model unchanged.
             var closedBy = (DialogResult == true)
-                ? ProjectSelectDlgClosedBy.Confirmation
-                : ProjectSelectDlgClosedBy.Cancellation;
+                ? ProjectSelectDlgClosedBy.Save
+                : ProjectSelectDlgClosedBy.Cancel;
             _viewModel.TrackDialogClosed(closedBy);
 
             // Cancelling stops a pending load; the null check covers a window closed before

@@ -22,9 +22,9 @@ namespace Melvitia.Applications.Tray.Dialogs.RenameWizard
         public void TrackRenameWizardFiles(RenameFilesResult renameFilesResult)
         {
             AnalyticsEvent @event = new AnalyticsEvent(
-                eventCategory: "NamingStandardsValidator",
-                eventAction: "CommandClicked",
-                eventLabel: renameFilesResult.ActionLabel);
+                "NamingStandardsValidator",
+                "CommandClicked",
+                renameFilesResult.ActionLabel);
 
             // The metric slots are not in result order: 9 holds successes, 11 failures, 10 skips
             // and 7 the total.

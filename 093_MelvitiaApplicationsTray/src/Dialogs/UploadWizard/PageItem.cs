@@ -3,7 +3,7 @@ using System.Threading;
 
 namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 {
-    internal sealed class PageItem : IPageItem
+    internal sealed class PageItem : IPageItem, IPageTypeAndDataContext
     {
         private string _label;
         private readonly IPageDescriptor _pageDescriptor;

@@ -38,6 +38,22 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
         private IMountedDrive _drive;
         private IEnumerable<IUploadItemCandidate> _expandedDataSet;
 
+        public UploadDataModel(
+            IDataSetGatherer dataSetGatherer,
+            IDriveDataSetAdderFactory driveDataSetAdderFactory,
+            IRelatedDataFolderLocatorFactory relatedDataFolderLocatorFactory,
+            IDriveSelector driveSelector,
+            IFileSystemItemFactory fileSystemItemFactory,
+            IFileNameFilter fileNameFilter)
+        {
+            this.dataSetGatherer = dataSetGatherer;
+            this.driveDataSetAdderFactory = driveDataSetAdderFactory;
+            this.relatedDataFolderLocatorFactory = relatedDataFolderLocatorFactory;
+            this.driveSelector = driveSelector;
+            this.fileSystemItemFactory = fileSystemItemFactory;
+            this.fileNameFilter = fileNameFilter;
+        }
+
         public event Action CloudDestinationFolderPathChanged;
         public event Action InventorProjectFileChanged;
         public event Action<bool> InventorProjectFileRequiredChanged;

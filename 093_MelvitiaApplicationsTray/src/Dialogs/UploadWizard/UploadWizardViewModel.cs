@@ -98,7 +98,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
             {
                 // AddToDrive runs on a worker thread so the dialog stays responsive; the await
                 // resumes on the UI thread for the message boxes.
-                addToDriveResults = await Task.Run(() => _uploadDataModel.AddToDrive());
+                addToDriveResults = await Task.Run(() => _uploadDataModel.AddToDrive(null, _cancellationTokenSource.Token));
             }
             catch (Exception ex) when (ex is FileNotFoundException || ex is PathTooLongException || ex is UnauthorizedAccessException || ex is DirectoryNotFoundException || ex is NotSupportedException || ex is IOException)
             {

@@ -118,7 +118,7 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
         {
             switch (type)
             {
-                case UdaPostMessageType.DetailsPanelLoaded: return "dc-details-panel-data";
+                case UdaPostMessageType.DetailsPanel: return "dc-details-panel-data";
                 // Only the loaded message has a wire name; any other value throws.
                 default: throw new ArgumentOutOfRangeException(nameof(type), type, "Unmapped UDA post-message type.");
             }

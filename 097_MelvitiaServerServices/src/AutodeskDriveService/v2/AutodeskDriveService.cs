@@ -162,9 +162,9 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2
         {
             return APIWrapper(() => _tipService.CanDropFilesOnContainer(
                 GetTipExecutionContext(context),
-                allowedDropEffect,
+                allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                 clipboardData?.ToTip(),
-                itemId?.ToTip()));
+                itemId?.ToTip()).ToEnum<Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts.DropEffect>());
         }
 
         /// <summary>
@@ -199,7 +199,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2
             return APIWrapper(
                 () => _tipService.DropFilesOnContainer(
                     GetTipExecutionContext(executionContext),
-                    allowedDropEffect,
+                    allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                     clipboardData?.ToTip(),
                     container?.ToTip())
                     ?.Apply(r => new CommandResult(r)),
@@ -301,7 +301,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2
                 _tipService.GetChildren(
                     GetTipExecutionContext(executionContext),
                     parentContainerId?.ToTip(),
-                    childOptions)
+                    childOptions.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions>())
                 .Apply(e => e?.Select(i => new Item(i))),
                 null,
                 ex => CancellableExceptionHandler(ex, Enumerable.Empty<Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts.Item>()));
@@ -653,7 +653,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2
             var displayError = GetExceptionDataValueAsString(ex, "DisplayError", true);
             if (displayError != null)
             {
-                TrayNotifier.ShowBalloon(displayError, TrayNotifier.PostType.Failure, int.MaxValue);
+                TrayNotifier.ShowBalloon(displayError, TrayNotifier.PostType.Error, int.MaxValue);
                 showErrorDialog = false;
             }
 

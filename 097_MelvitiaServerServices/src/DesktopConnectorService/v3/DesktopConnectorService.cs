@@ -75,7 +75,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v3
 
     public DataContracts.DropEffect CanDropFilesOnContainer(DataContracts.ExecutionContext context, DataContracts.DropEffect allowedDropEffect, DataContracts.ClipboardDataObject clipboardData, DataContracts.ItemId itemId)
     {
-      return APIWrapper(() => _tipService.CanDropFilesOnContainer(GetTipExecutionContext(context), allowedDropEffect, clipboardData?.ToTip(), itemId?.ToTip()));
+      return APIWrapper(() => _tipService.CanDropFilesOnContainer(GetTipExecutionContext(context), allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(), clipboardData?.ToTip(), itemId?.ToTip()).ToEnum<DataContracts.DropEffect>());
     }
 
     public void Discover()
@@ -87,7 +87,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v3
     {
       return APIWrapper(() =>
       {
-        var result = _tipService.DropFilesOnContainer(GetTipExecutionContext(executionContext), allowedDropEffect, clipboardData?.ToTip(), container?.ToTip());
+        var result = _tipService.DropFilesOnContainer(GetTipExecutionContext(executionContext), allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(), clipboardData?.ToTip(), container?.ToTip());
 
         // A null inner result is passed on as null, not as an empty result. Only a cancellation
         // produces the empty CommandResult.
@@ -149,7 +149,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v3
     {
       return APIWrapper(() =>
       {
-        var result = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions);
+        var result = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions>());
 
         if (result == null)
         {

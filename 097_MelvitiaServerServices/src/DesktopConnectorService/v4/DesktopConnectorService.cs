@@ -66,7 +66,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
 
         public override ServiceInformation GetServiceInformation()
         {
-            return new ServiceInformation(Name, Abbreviation, VersionAbbreviation, Namespace, component: "ProcId", isVersionedService: true);
+            return new ServiceInformation(Name, Abbreviation, VersionAbbreviation, Namespace, headerNameForCallingProcessId: "ProcId", headerNameForCallingProcessIdRequired: true);
         }
 
         #region Utilities
@@ -96,9 +96,9 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
         {
             return APIWrapper(() =>
                 _tipService.CanDropFilesOnContainer(GetTipExecutionContext(executionContext),
-                                                    allowedDropEffect,
+                                                    allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                                                     clipboardData?.ToTip(),
-                                                    itemId?.ToTip()));
+                                                    itemId?.ToTip()).ToEnum<v4.DataContracts.DropEffect>());
         }
 
         public void Discover()
@@ -118,7 +118,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
                     // If the drop is cancelled, an empty CommandResult is returned instead of a
                     // fault. Every other error is posted and faulted.
                     var commandResult = _tipService.DropFilesOnContainer(GetTipExecutionContext(executionContext),
-                                                                         allowedDropEffect,
+                                                                         allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                                                                          clipboardData?.ToTip(),
                                                                          container?.ToTip());
 
@@ -185,7 +185,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
         {
             return APIWrapper(() =>
                 {
-                    IEnumerable<Core.Service.DesktopConnectorService.vtip.Item> items = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions);
+                    IEnumerable<Core.Service.DesktopConnectorService.vtip.Item> items = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions>());
 
                     if (items is null)
                         return null;
@@ -601,7 +601,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
             var displayError = GetExceptionDataValueAsString(ex, "DisplayError", true);
             if (displayError != null)
             {
-                TrayNotifier.ShowBalloon(displayError, TrayNotifier.PostType.ERROR, int.MaxValue);
+                TrayNotifier.ShowBalloon(displayError, TrayNotifier.PostType.Error, int.MaxValue);
 
                 handled = false;
             }

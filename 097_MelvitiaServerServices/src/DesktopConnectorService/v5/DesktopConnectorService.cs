@@ -58,12 +58,12 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
         /// <inheritdoc />
         public override ServiceInformation GetServiceInformation()
         {
-            return new ServiceInformation(name: Name,
-                abbreviation: Abbreviation,
-                versionAbbreviation: VersionAbbreviation,
+            return new ServiceInformation(serviceName: Name,
+                serviceAbbreviation: Abbreviation,
+                serviceVersionAbbreviation: VersionAbbreviation,
                 serviceNamespace: Namespace,
-                callbackNodeIdTagName: "ProcId",
-                supportsPipeCommunication: true);
+                headerNameForCallingProcessId: "ProcId",
+                headerNameForCallingProcessIdRequired: true);
         }
 
         /// <summary>
@@ -84,9 +84,9 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
         public DropEffect CanDropFilesOnContainer(ExecutionContext context, DropEffect allowedDropEffect, ClipboardDataObject clipboardData, ItemId itemId)
         {
             return APIWrapper(() => _tipService.CanDropFilesOnContainer(GetTipExecutionContext(context),
-                        allowedDropEffect,
+                        allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                         clipboardData?.ToTip(),
-                        itemId?.ToTip())
+                        itemId?.ToTip()).ToEnum<DropEffect>()
             , nameof(CanDropFilesOnContainer));
         }
 
@@ -107,7 +107,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
                 {
                     var cr = _tipService.DropFilesOnContainer(
                         GetTipExecutionContext(executionContext),
-                        allowedDropEffect,
+                        allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(),
                         clipboardData?.ToTip(),
                         container?.ToTip());
                     // A null result from the tip service is passed through as null. The empty
@@ -181,7 +181,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
                         _tipService.GetChildren(
                             GetTipExecutionContext(executionContext),
                             parentContainerId?.ToTip(),
-                            childOptions)?
+                            childOptions.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions>())?
                             .Select(i => new Item(i))
                             .ToArray(),
                 providerExceptionHandler: null,
@@ -564,7 +564,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
         {
             bool postError = true;
 
-            string helpMessageFromEx = GetExceptionDataValueAsString(ex, nameof(CustomException.DisplayError), true);
+            string helpMessageFromEx = GetExceptionDataValueAsString(ex, "DisplayError", true);
             if (helpMessageFromEx != null)
             {
                 Core.Messaging.TrayNotifier.ShowBalloon(helpMessageFromEx, Core.Messaging.TrayNotifier.PostType.Error, int.MaxValue);

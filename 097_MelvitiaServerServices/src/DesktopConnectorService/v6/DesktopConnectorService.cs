@@ -224,7 +224,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
         /// </summary>
         public DropEffect CanDropFilesOnContainer(Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.ExecutionContext context, DropEffect allowedDropEffect, Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.ClipboardDataObject clipboardData, Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.ItemId itemId)
         {
-            return APIWrapper(() => _tipService.CanDropFilesOnContainer(GetTipExecutionContext(context), allowedDropEffect, clipboardData?.ToTip(), itemId?.ToTip()), "CanDropFilesOnContainer");
+            return APIWrapper(() => _tipService.CanDropFilesOnContainer(GetTipExecutionContext(context), allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(), clipboardData?.ToTip(), itemId?.ToTip()).ToEnum<DropEffect>(), "CanDropFilesOnContainer");
         }
 
         public void Discover()
@@ -239,7 +239,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
             // empty CommandResult instead of a fault.
             return APIWrapper(() =>
             {
-                Melvitia.Server.Core.Service.DesktopConnectorService.vtip.CommandResult result = _tipService.DropFilesOnContainer(GetTipExecutionContext(executionContext), allowedDropEffect, clipboardData?.ToTip(), container?.ToTip());
+                Melvitia.Server.Core.Service.DesktopConnectorService.vtip.CommandResult result = _tipService.DropFilesOnContainer(GetTipExecutionContext(executionContext), allowedDropEffect.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DropEffect>(), clipboardData?.ToTip(), container?.ToTip());
                 if (result == null)
                     return null;
                 return new Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.CommandResult(result);
@@ -295,7 +295,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
         {
             return APIWrapper(() =>
             {
-                IEnumerable<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Item> tipItems = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions);
+                IEnumerable<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Item> tipItems = _tipService.GetChildren(GetTipExecutionContext(executionContext), parentContainerId?.ToTip(), childOptions.ToEnum<Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ChildOptions>());
                 if (tipItems == null)
                     return null;
                 // This result is lazy with no ToArray, so the mapping runs during serialization,
@@ -693,7 +693,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
             string uiError = GetExceptionDataValueAsString(ex, "DisplayError", true);
             if (uiError != null)
             {
-                TrayNotifier.ShowBalloon(uiError, TrayNotifier.PostType.Exception, Int32.MaxValue);
+                TrayNotifier.ShowBalloon(uiError, TrayNotifier.PostType.Error, Int32.MaxValue);
                 logErrorToFile = false;
             }
             MessageProcessor.PostError(logErrorToFile, null, null, ex, ExceptionPrefix + scope);

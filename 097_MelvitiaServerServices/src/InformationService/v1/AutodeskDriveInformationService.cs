@@ -92,12 +92,12 @@ namespace Melvitia.Server.Services.InformationService.v1
 
         public override ServiceInformation GetServiceInformation() =>
             new ServiceInformation(
-                name: Name,
-                abbreviation: Abbreviation,
-                versionAbbreviation: VersionAbbreviation,
-                @namespace: Namespace,
-                procIdEnvVariableName: "ProcId",
-                wsAddRessingModeDefaultExact: true
+                serviceName: Name,
+                serviceAbbreviation: Abbreviation,
+                serviceVersionAbbreviation: VersionAbbreviation,
+                serviceNamespace: Namespace,
+                headerNameForCallingProcessId: "ProcId",
+                headerNameForCallingProcessIdRequired: true
             );
 
         /// <summary>

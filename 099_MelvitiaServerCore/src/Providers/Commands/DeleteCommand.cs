@@ -31,7 +31,7 @@ namespace Melvitia.Server.Core.Providers.Commands
             // any progress dialog or provider call.
             if (!provider.InteractiveHandler.ShouldDeleteSelection(executionContext.ParentWindowHandle, connectivityState))
             {
-                CommandResult cancelResult = new CommandResult(Array.Empty<Item>(), Array.Empty<Item>(), Array.Empty<Item>(), CommandStatus.CommandCancelled, false);
+                CommandResult cancelResult = new CommandResult(Array.Empty<Item>(), Array.Empty<Item>(), Array.Empty<Item>(), CommandStatus.Cancelled, false);
                 // users here just cancel the operation
                 return new CoreCommandResult(provider, cancelResult);
             }
@@ -81,7 +81,7 @@ namespace Melvitia.Server.Core.Providers.Commands
                     () => { updatedItems = provider.GetItemsByPaths(executionContext, itemsByPath.ToArray()); },
                     "DeleteCommand.PerformDeleteWithoutPropmting: GetItemsbyPaths {ProviderName}", provider.Name))
             {
-                return new CoreCommandResult() { Status = CommandStatus.CommandFailed };
+                return new CoreCommandResult() { Status = CommandStatus.FailWithMessage };
             }
 
             foreach (var coreItem in updatedItems.Values)
@@ -112,14 +112,14 @@ namespace Melvitia.Server.Core.Providers.Commands
                 }
             }
 
-            CoreCommandResult cancelResult = new CoreCommandResult() { Status = CommandStatus.CommandCancelled };
+            CoreCommandResult cancelResult = new CoreCommandResult() { Status = CommandStatus.Cancelled };
             if (cancellationToken.IsCancellationRequested)
             {
                 return cancelResult;
             }
             
-            CoreCommandResult providerResult = new CoreCommandResult() { Status = CommandStatus.Succeeded };
-            CoreCommandResult workspaceResult = new CoreCommandResult() { Status = CommandStatus.Succeeded };
+            CoreCommandResult providerResult = new CoreCommandResult() { Status = CommandStatus.Success };
+            CoreCommandResult workspaceResult = new CoreCommandResult() { Status = CommandStatus.Success };
 
             if (providerItemsToDelete.Any())
             {
@@ -194,7 +194,7 @@ namespace Melvitia.Server.Core.Providers.Commands
 
             // The status is Succeeded even when the provider delete failed and only the error
             // message was posted.
-            return new CoreCommandResult(null, workspaceOnlyDeletedItems, deleted, null, CommandStatus.Succeeded, forceRefresh:false);
+            return new CoreCommandResult(null, workspaceOnlyDeletedItems, deleted, null, CommandStatus.Success, fullReload:false);
         }
         private static bool CatchProviderExceptionAndPostMessage(Action a, string messageTemplate, params object[] propertyValues)
         {

@@ -34,6 +34,8 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 using Directory = System.IO.Directory;
 using FilePath = Autodesk.Common.IO.FilePath;
+using RelativePath = Autodesk.Common.IO.RelativePath;
+using FolderPath = Autodesk.Common.IO.FolderPath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {

@@ -9,4 +9,6 @@ public interface IRegistryService
     int ReadRegistryDWord(RegistryKey root, string subKey, string valueName, int defaultValue);
 
     string? ReadRegistryString(RegistryKey root, string subKey, string valueName);
+
+    string ReadRegistryString(RegistryKey root, string subKey, string valueName, string defaultValue);
 }

@@ -17,6 +17,9 @@ public sealed class RegistryService : IRegistryService
     public string? ReadRegistryString(RegistryKey root, string subKey, string valueName)
         => ReadRegistryValue(root, subKey, valueName) as string;
 
+    public string ReadRegistryString(RegistryKey root, string subKey, string valueName, string defaultValue)
+        => ReadRegistryValue(root, subKey, valueName) as string ?? defaultValue;
+
     private static object? ReadRegistryValue(RegistryKey root, string subKey, string valueName)
     {
         using var key = root.OpenSubKey(subKey, false);

@@ -52,11 +52,11 @@ public interface ICloudFilterApi
 
     HRESULT UpdatePlaceholder(string path, HFILE fileHandle, CldApi.CF_FS_METADATA fsMetadata,
         IntPtr fileIdentity, uint fileIdentityLength, CldApi.CF_FILE_RANGE[] dehydrateRangeArray,
-        uint dehydrateRangeCount, CldApi.CF_UPDATE_FLAGS updateFlags, ref long updateUsn, IntPtr overlapped);
+        uint dehydrateRangeCount, CldApi.CF_UPDATE_FLAGS updateFlags, ref long updateUsn, IntPtr overlapped = default);
 
     HRESULT UpdatePlaceholder(string path, HFILE fileHandle, IntPtr fsMetadata,
         IntPtr fileIdentity, uint fileIdentityLength, CldApi.CF_FILE_RANGE[] dehydrateRangeArray,
-        uint dehydrateRangeCount, CldApi.CF_UPDATE_FLAGS updateFlags, ref long updateUsn, IntPtr overlapped);
+        uint dehydrateRangeCount, CldApi.CF_UPDATE_FLAGS updateFlags, ref long updateUsn, IntPtr overlapped = default);
 
     HRESULT UpdateSyncProviderStatus(CldApi.CF_CONNECTION_KEY connectionKey, CldApi.CF_SYNC_PROVIDER_STATUS providerStatus);
 }

@@ -23,7 +23,7 @@ using JALVIREX.Client.SDK.Common;
 /// <summary>
 /// Utility class for all JALVIREX related activity
 /// </summary>
-public sealed class JalvirexUtilities : IJalvirexUtilities
+public sealed class JalvirexUtilities : IJalvirexUtilities, IJalvirexServiceStarter
 {
     public JalvirexUtilities(
         IFeatureFlags featureFlags,
@@ -230,7 +230,7 @@ public sealed class JalvirexUtilities : IJalvirexUtilities
 
             // Critical and Error both map to Error. Information and any other unlisted type fall
             // through to Info.
-            var logType = loggedMessage.EventType switch
+            var logType = loggedMessage.EventType.TraceEventType switch
             {
                 TraceEventType.Critical or TraceEventType.Error => Autodesk.Common.Logging.LogType.Error,
                 TraceEventType.Warning => Autodesk.Common.Logging.LogType.Warning,
@@ -243,12 +243,12 @@ public sealed class JalvirexUtilities : IJalvirexUtilities
             var logProperties = loggedMessage.Properties?.Select(k => new KeyValuePair<string, string>(k.Key, k.Value?.ToString() ?? string.Empty));
 
             // Operation start (success or failure) is also recorded via KPIs, but doesn't hurt to log too
-            if (loggedMessage.MessageType == LogMessageType.KpiStart)
+            if (loggedMessage.MessageType == LogMessageType.CustomBegin)
             {
                 // KPI start messages are forwarded even when they are trace messages.
                 _logger?.Log(logType, null, logProperties, loggedMessage.Message);
             }
-            else if (loggedMessage.MessageType != LogMessageType.KpiEnd && (!loggedMessage.IsTraceMessage))
+            else if (loggedMessage.MessageType != LogMessageType.CustomEnd && (!loggedMessage.IsTraceMessage))
             {
                 // KPI end messages and trace messages are dropped. Everything else is forwarded.
                 _logger?.Log(logType, null, logProperties, loggedMessage.Message);

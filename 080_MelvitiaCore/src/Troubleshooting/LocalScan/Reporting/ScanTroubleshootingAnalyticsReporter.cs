@@ -48,7 +48,7 @@ namespace Melvitia.Core.Troubleshooting.LocalScan.Reporting
                 _analytics,
                 "LocalScan",
                 e.Incidents,
-                troubleShootingStatusEvent: i => i.Status,
+                getRow: i => i.Status,
                 metricWriter: _metricWriter);
         }
 
@@ -60,7 +60,7 @@ namespace Melvitia.Core.Troubleshooting.LocalScan.Reporting
         {
             AnalyticsEvent actionEvent = new AnalyticsEvent(
                 category: "Troubleshooting",
-                actionData: "DuplicateIdsEncountered",
+                action: "DuplicateIdsEncountered",
                 label: null)
             {
                 CustomDimensions =

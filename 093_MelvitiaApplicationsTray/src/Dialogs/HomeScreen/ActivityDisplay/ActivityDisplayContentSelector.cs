@@ -44,8 +44,8 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
             // This compares references. If both properties hold the same template, the result is
             // always Job.
             ActiveTemplateType = template == JobTemplate 
-                ? TemplateType.Job 
-                : TemplateType.SelectProject;
+                ? TemplateType.JobTemplate 
+                : TemplateType.SelectProjectTemplate;
 
             // Raised on every selection, even when the type has not changed. Handlers must
             // tolerate repeats.

@@ -42,7 +42,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.AttentionNotification
         {
             switch (type)
             {
-                case AttentionIconType.TrashBin:
+                case AttentionIconType.DeleteNotification:
                     return Resources.TrashBin.ToBitmapSource();
                 default:
                     throw new InvalidEnumArgumentException();

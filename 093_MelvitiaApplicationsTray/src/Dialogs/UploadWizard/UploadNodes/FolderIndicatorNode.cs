@@ -9,7 +9,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
     /// Folder node for the select step; it reports no reference status, never a missing file and
     /// always a supported type, so folders never flag a selection.
     /// </summary>
-    internal sealed class FolderIndicatorNode : SelectUploadNodeBase
+    internal sealed class FolderIndicatorNode : SelectUploadNodeBase, ISelectUploadNode
     {
         public FolderIndicatorNode(IFileSystemItem fileSystemItem) : base(fileSystemItem)
         {

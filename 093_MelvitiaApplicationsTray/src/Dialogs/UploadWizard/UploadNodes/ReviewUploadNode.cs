@@ -6,6 +6,13 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
     {
         private FileSystemMapping _initialPathMapping;
 
+        public ReviewUploadNode(FileSystemMapping mapping, System.Windows.Media.ImageSource iconSource = null)
+            : base(mapping.Source, iconSource)
+        {
+            _initialPathMapping = mapping;
+            PathMapping = mapping;
+        }
+
         public virtual FileSystemMapping PathMapping { get; }
 
         /// <summary>

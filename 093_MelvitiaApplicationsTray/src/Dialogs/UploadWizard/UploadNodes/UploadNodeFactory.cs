@@ -64,7 +64,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
             else
             {
                 // Icons are chosen per file extension, so they are only fetched for files.
-                var icon = _fileIconRetriever.GetExtensionIcon(fileSystemItem);
+                var icon = _fileIconRetriever.GetExtensionIcon(fileSystemItem.Path);
                 
                 return new SelectUploadFileNode(fileSystemItem, status, icon, replaceReferenceFunc,
                     isSupportedFileType, referencingParents, inInitialDataSet);
@@ -100,7 +100,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
         {
             // The icon comes from the local source, not the cloud destination, so a renamed
             // destination keeps its original type icon.
-            var icon = _fileIconRetriever.GetExtensionIcon(mapping.Source);
+            var icon = _fileIconRetriever.GetExtensionIcon(mapping.Source.Path);
             
             return new ReviewUploadNode(mapping, icon);
         }

@@ -10,6 +10,13 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
         private RelativePath _path;
         private readonly RelativePath _destinationPath;
 
+        protected VirtualRootIndicatorNode(RelativePath destination)
+            : base(new FileSystemMapping(null, destination))
+        {
+            _path = destination;
+            _destinationPath = destination;
+        }
+
         /// <summary>
         /// Name and parent come from _path, while PathValue comes from _destinationPath; a key
         /// therefore follows the destination, not the shown name.

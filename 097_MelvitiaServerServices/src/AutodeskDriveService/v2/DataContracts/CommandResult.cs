@@ -36,7 +36,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
             this.ItemsDeleted = source.ItemsDeleted?.Select(i => new Item(i)).ToArray();
             this.ItemsRequiringRefresh = source.ItemsRequiringRefresh?.Select(i => new Item(i)).ToArray();
             this.IsFullReloadRequired = source.IsFullReloadRequired;
-            this.Status = source.Status;
+            this.Status = source.Status.ToEnum<CommandStatus>();
         }
 
         /// <summary>

@@ -12,7 +12,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
     {
         public ItemIdWithPermanentId(vtip.ItemIdWithPermanentId source)
         {
-            this.ItemResult = source.ItemResult;
+            this.ItemResult = source.ItemResult.ToEnum<Result>();
             this.ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             this.PermanentId = source.PermanentId;
         }

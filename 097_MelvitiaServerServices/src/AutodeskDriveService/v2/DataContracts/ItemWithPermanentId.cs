@@ -12,7 +12,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
     {
         public ItemWithPermanentId(vtip.ItemWithPermanentId source)
         {
-            this.ItemResult = source.ItemResult;
+            this.ItemResult = source.ItemResult.ToEnum<Result>();
             this.Item = source.Item != null ? new Item(source.Item) : null;
             this.PermanentId = source.PermanentId;
         }

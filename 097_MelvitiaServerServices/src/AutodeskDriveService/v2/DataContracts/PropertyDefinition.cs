@@ -31,7 +31,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
         /// Throws NullReferenceException on a null source.
         /// </summary>
         public PropertyDefinition(Melvitia.Server.Core.Service.DesktopConnectorService.vtip.PropertyDefinition source)
-            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType, source.DisplayDataType)
+            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType.ToEnum<DataType>(), source.DisplayDataType.ToEnum<DataType>())
         {
         }
 

@@ -19,7 +19,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
             ItemId = source.ItemId != null
                 ? new ItemId(source.ItemId) : null;
             LocalPath = source.LocalPath;
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
         }
 
         [DataMember]

@@ -40,6 +40,18 @@ internal class Command
         ChildCommands = childCommands;
     }
 
+    /// <summary>
+    /// Copies a command of the internal service, with its child commands.
+    /// </summary>
+    internal Command(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Command source)
+        : this(source.Id, source.DisplayName, source.Image, source.ChildCommands?.Select(c => new Command(c)).ToList(), source.IsDefaultCommand, source.IsChecked, source.CanBeReplayed)
+    {
+        IsBeginningOfGroup = source.IsBeginningOfGroup;
+        IsEnabled = source.IsEnabled;
+        IsModal = source.IsModal;
+        HasUserInterface = source.HasUserInterface;
+    }
+
     [DataMember]
     public string Id { get; private set; }
     [DataMember]

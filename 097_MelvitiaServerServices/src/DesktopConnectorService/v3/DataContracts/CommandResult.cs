@@ -33,7 +33,7 @@ internal class CommandResult
         ItemsDeleted = source.ItemsDeleted?.Select(i => new Item(i)).ToArray();
         ItemsRequiringRefresh = source.ItemsRequiringRefresh?.Select(i => new Item(i)).ToArray();
         IsFullReloadRequired = source.IsFullReloadRequired;
-        Status = source.Status;
+        Status = source.Status.ToEnum<CommandStatus>();
     }
 
     [DataMember]

@@ -112,7 +112,7 @@ internal class ItemIdWithPermanentId
     /// </summary>
     public ItemIdWithPermanentId(vtip.ItemIdWithPermanentId source)
     {
-        ItemResult = source.ItemResult;
+        ItemResult = source.ItemResult.ToEnum<Result>();
         ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
         PermanentId = source.PermanentId;
     }
@@ -139,7 +139,7 @@ internal class ItemWithPermanentId
     /// </summary>
     public ItemWithPermanentId(vtip.ItemWithPermanentId source)
     {
-        ItemResult = source.ItemResult;
+        ItemResult = source.ItemResult.ToEnum<Result>();
         Item = source.Item != null ? new Item(source.Item) : null;
         PermanentId = source.PermanentId;
     }
@@ -162,7 +162,7 @@ internal class ItemWithWorkspace
     /// </summary>
     public ItemWithWorkspace(vtip.ItemWithWorkspace source)
     {
-        ItemResult = source.ItemResult;
+        ItemResult = source.ItemResult.ToEnum<Result>();
         Item = source.Item != null ? new Item(source.Item) : null;
         WorkspacePath = source.WorkspacePath;
     }

@@ -37,8 +37,8 @@ internal class PropertyDefinition
         : this(source.Id, 
             source.DisplayName, 
             source.FormatString, 
-            source.ValueDataType, 
-            source.DisplayDataType) {}
+            source.ValueDataType.ToEnum<DataType>(), 
+            source.DisplayDataType.ToEnum<DataType>()) {}
     
     /// <summary>
     /// Should correspond to the underlying source property id.

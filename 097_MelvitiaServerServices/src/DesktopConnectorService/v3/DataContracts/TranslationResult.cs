@@ -17,7 +17,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v3.DataContracts
         {
             ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             LocalPath = source.LocalPath;
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
         }
 
         [DataMember]

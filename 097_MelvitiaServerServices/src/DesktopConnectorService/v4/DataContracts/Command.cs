@@ -38,6 +38,18 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
         }
 
         /// <summary>
+        /// Copies a command of the internal service, with its child commands.
+        /// </summary>
+        internal Command(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Command source)
+            : this(source.Id, source.DisplayName, source.Image, source.ChildCommands?.Select(c => new Command(c)).ToList(), source.IsDefaultCommand, source.IsChecked, source.CanBeReplayed)
+        {
+            IsBeginningOfGroup = source.IsBeginningOfGroup;
+            IsEnabled = source.IsEnabled;
+            IsModal = source.IsModal;
+            HasUserInterface = source.HasUserInterface;
+        }
+
+        /// <summary>
         /// Converts the whole command tree recursively; a null ChildCommands stays null rather than
         /// becoming empty. The fixed false argument is never taken from this contract.
         /// </summary>

@@ -35,7 +35,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
             this.ItemsDeleted = source.ItemsDeleted?.Select(i => new Item(i)).ToArray();
             this.ItemsRequiringRefresh = source.ItemsRequiringRefresh?.Select(i => new Item(i)).ToArray();
             this.IsFullReloadRequired = source.IsFullReloadRequired;
-            this.Status = source.Status;
+            this.Status = source.Status.ToEnum<CommandStatus>();
         }
 
         [DataMember]

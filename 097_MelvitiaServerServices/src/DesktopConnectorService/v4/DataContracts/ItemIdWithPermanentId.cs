@@ -11,7 +11,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
     {
         public ItemIdWithPermanentId(Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemIdWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             PermanentId = source.PermanentId;
         }

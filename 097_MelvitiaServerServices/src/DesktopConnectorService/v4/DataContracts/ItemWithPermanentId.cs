@@ -11,7 +11,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
     {
         public ItemWithPermanentId(Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             PermanentId = source.PermanentId;
         }

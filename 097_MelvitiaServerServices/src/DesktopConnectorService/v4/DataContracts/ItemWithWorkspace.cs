@@ -10,7 +10,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
     {
         public ItemWithWorkspace(Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemWithWorkspace source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             WorkspacePath = source.WorkspacePath;
         }

@@ -12,7 +12,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
         internal LockResponse(tip::LockResponse response)
         {
             ItemId = response.ItemId.Data;
-            Result = response.Result;
+            Result = response.Result.ToEnum<LockResult>();
             Message = response.Message;
         }
 

@@ -32,11 +32,11 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
         internal LockStatus(tip::LockStatus status)
         {
             ItemId = status.ItemId.Data;
-            State = status.State;
+            State = status.State.ToEnum<LockState>();
             LockOwner = status.LockOwner;
             LockTime = status.LockTime;
-            CanLock = status.CanLock;
-            CanUnlock = status.CanUnlock;
+            CanLock = status.CanLock.ToEnum<FeatureAvailability>();
+            CanUnlock = status.CanUnlock.ToEnum<FeatureAvailability>();
             ExceptionProperties = status.ExceptionProperties?.Select(x => new KeyValueProperty(x))?.ToArray();
         }
 

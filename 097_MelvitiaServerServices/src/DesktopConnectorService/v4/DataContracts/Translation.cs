@@ -81,7 +81,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
             // not converted, so this type is only filled from the internal result.
             this.ItemId = source.ItemId == null ? null : new ItemId(source.ItemId);
             this.LocalPath = source.LocalPath;
-            this.ItemResult = source.ItemResult;
+            this.ItemResult = source.ItemResult.ToEnum<Result>();
         }
 
         /// <summary>

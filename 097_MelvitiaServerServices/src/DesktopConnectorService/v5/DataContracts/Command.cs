@@ -36,6 +36,18 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
             ChildCommands = childCommands;
         }
 
+        /// <summary>
+        /// Copies a command of the internal service, with its child commands.
+        /// </summary>
+        internal Command(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Command source)
+            : this(source.Id, source.DisplayName, source.Image, source.ChildCommands?.Select(c => new Command(c)).ToList(), source.IsDefaultCommand, source.IsChecked, source.CanBeReplayed)
+        {
+            IsBeginningOfGroup = source.IsBeginningOfGroup;
+            IsEnabled = source.IsEnabled;
+            IsModal = source.IsModal;
+            HasUserInterface = source.HasUserInterface;
+        }
+
         public TipCommand ToTip()
         {
             // A null ChildCommands stays null in the tip command instead of becoming an empty

@@ -34,7 +34,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
             ItemsDeleted = source.ItemsDeleted?.Select(i => new Item(i)).ToArray();
             ItemsRequiringRefresh = source.ItemsRequiringRefresh?.Select(i => new Item(i)).ToArray();
             IsFullReloadRequired = source.IsFullReloadRequired;
-            Status = source.Status;
+            Status = source.Status.ToEnum<CommandStatus>();
         }
 
         [DataMember]

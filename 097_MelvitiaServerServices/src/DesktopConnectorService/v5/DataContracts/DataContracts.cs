@@ -154,7 +154,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts {
         public TranslationResult(Melvitia.Server.Core.Service.DesktopConnectorService.vtip.TranslationResult source) {
             this.ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             this.LocalPath = source.LocalPath;
-            this.ItemResult = source.ItemResult;
+            this.ItemResult = source.ItemResult.ToEnum<Result>();
         }
 
         [DataMember]

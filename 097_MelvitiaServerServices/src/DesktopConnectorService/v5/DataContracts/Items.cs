@@ -110,7 +110,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         /// </summary>
         public ItemIdWithPermanentId(TipItemIdWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             PermanentId = source.PermanentId;
         }
@@ -133,7 +133,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         /// </summary>
         public ItemWithPermanentId(TipItemWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             PermanentId = source.PermanentId;
         }
@@ -157,7 +157,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         /// </summary>
         public ItemWithWorkspace(TipItemWithWorkspace source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             WorkspacePath = source.WorkspacePath;
         }

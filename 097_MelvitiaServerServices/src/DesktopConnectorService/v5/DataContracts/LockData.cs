@@ -14,7 +14,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         internal LockResponse(Core.Service.DesktopConnectorService.vtip.LockResponse response)
         {
             ItemId = response.ItemId.Data;
-            Result = response.Result;
+            Result = response.Result.ToEnum<LockResult>();
             Message = response.Message;
         }
 
@@ -55,11 +55,11 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         internal LockStatus(Core.Service.DesktopConnectorService.vtip.LockStatus status)
         {
             this.ItemId = status.ItemId.Data;
-            State = status.State;
+            State = status.State.ToEnum<LockState>();
             LockOwner = status.LockOwner;
             LockTime = status.LockTime;
-            CanLock = status.CanLock;
-            CanUnlock = status.CanUnlock;
+            CanLock = status.CanLock.ToEnum<FeatureAvailability>();
+            CanUnlock = status.CanUnlock.ToEnum<FeatureAvailability>();
             ExceptionProperties = status.ExceptionProperties?.Select(x => new KeyValueProperty(x)).ToArray();
         }
 

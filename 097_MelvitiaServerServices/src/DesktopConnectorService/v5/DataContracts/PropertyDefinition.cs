@@ -26,7 +26,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
         }
 
         public PropertyDefinition(TipPropertyDefinition source)
-            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType, source.DisplayDataType)
+            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType.ToEnum<DataType>(), source.DisplayDataType.ToEnum<DataType>())
         {
         }
 

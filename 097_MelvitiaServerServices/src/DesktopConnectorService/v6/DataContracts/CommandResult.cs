@@ -31,7 +31,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
             ItemsDeleted = source.ItemsDeleted == null ? null : source.ItemsDeleted.Select(i => new Item(i)).ToArray();
             ItemsRequiringRefresh = source.ItemsRequiringRefresh == null ? null : source.ItemsRequiringRefresh.Select(i => new Item(i)).ToArray();
             IsFullReloadRequired = source.IsFullReloadRequired;
-            this.Status = source.Status;
+            this.Status = source.Status.ToEnum<CommandStatus>();
         }
 
         [DataMember]

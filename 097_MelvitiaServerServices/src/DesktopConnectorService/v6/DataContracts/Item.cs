@@ -122,7 +122,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
         /// </summary>
         public ItemIdWithPermanentId(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemIdWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             PermanentId = source.PermanentId;
         }
@@ -145,7 +145,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
     {
         public ItemWithPermanentId(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemWithPermanentId source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             PermanentId = source.PermanentId;
         }
@@ -168,7 +168,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
     {
         public ItemWithWorkspace(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.ItemWithWorkspace source)
         {
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
             Item = source.Item != null ? new Item(source.Item) : null;
             WorkspacePath = source.WorkspacePath;
         }

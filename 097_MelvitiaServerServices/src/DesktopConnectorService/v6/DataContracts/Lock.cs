@@ -14,7 +14,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
         {
             // The source ItemId must not be null, or the ItemId constructor throws.
             ItemId = new ItemId(response.ItemId);
-            Result = response.Result;
+            Result = response.Result.ToEnum<LockResult>();
             Message = response.Message;
         }
 
@@ -54,11 +54,11 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
         internal LockStatus(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.LockStatus status)
         {
             ItemId = new ItemId(status.ItemId);
-            State = status.State;
+            State = status.State.ToEnum<LockState>();
             LockOwner = status.LockOwner;
             LockTime = status.LockTime;
-            CanLock = status.CanLock;
-            CanUnlock = status.CanUnlock;
+            CanLock = status.CanLock.ToEnum<FeatureAvailability>();
+            CanUnlock = status.CanUnlock.ToEnum<FeatureAvailability>();
             // Absent exception properties stay null rather than becoming an empty array.
             ExceptionProperties = status.ExceptionProperties?.Select(x => new KeyValueProperty(x)).ToArray();
         }

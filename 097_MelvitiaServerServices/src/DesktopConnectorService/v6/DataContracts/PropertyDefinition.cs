@@ -27,7 +27,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
         }
 
         public PropertyDefinition(Core.Service.DesktopConnectorService.vtip.PropertyDefinition source)
-            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType, source.DisplayDataType)
+            : this(source.Id, source.DisplayName, source.FormatString, source.ValueDataType.ToEnum<DataType>(), source.DisplayDataType.ToEnum<DataType>())
         {
         }
 

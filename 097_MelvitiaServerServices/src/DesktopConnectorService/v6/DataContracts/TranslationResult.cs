@@ -13,7 +13,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts
             // Same null handling as TranslationItem: a missing source ItemId gives a null ItemId.
             ItemId = source.ItemId != null ? new ItemId(source.ItemId) : null;
             LocalPath = source.LocalPath;
-            ItemResult = source.ItemResult;
+            ItemResult = source.ItemResult.ToEnum<Result>();
         }
 
         [DataMember] public ItemId ItemId { get; internal set; }

@@ -50,6 +50,18 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
         }
 
         /// <summary>
+        /// Copies a command of the internal service, with its child commands.
+        /// </summary>
+        internal Command(global::Melvitia.Server.Core.Service.DesktopConnectorService.vtip.Command source)
+            : this(source.Id, source.DisplayName, source.Image, source.ChildCommands?.Select(c => new Command(c)).ToList(), source.IsDefaultCommand, source.IsChecked, source.CanBeReplayed)
+        {
+            IsBeginningOfGroup = source.IsBeginningOfGroup;
+            IsEnabled = source.IsEnabled;
+            IsModal = source.IsModal;
+            HasUserInterface = source.HasUserInterface;
+        }
+
+        /// <summary>
         /// Converts the whole child command tree by recursion. The Select is lazy, so child
         /// commands are converted only when the core model enumerates them, and a cycle in the tree
         /// would never end.

@@ -38,8 +38,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             ExecutionId = Guid.NewGuid();
             // The logger is null when no default logger is configured, so callers must check it
             // before use.
-            Logger = Melvitia.Server.Core.Utils.Logging.Logger.DefaultLogger?.CreateContextLogger(
-                    keyValuePairs: new KeyValuePair<string, string>[]
+            Logger = Melvitia.Server.Core.Utils.Logging.Logger?.CreateContextLogger(
+                    tags: null, contextProperties: new KeyValuePair<string, string>[]
                     {
                     new KeyValuePair<string, string>(
                         "ExecutionId",
@@ -235,7 +235,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         }
 
         internal LockResponse(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LockResponse response, ItemId itemId)
-            : this(itemId, response.Result, response.Message) { }
+            : this(itemId, (LockResult)response.Result, response.Message) { }
 
         public ItemId ItemId { get; set; }
 
@@ -279,6 +279,14 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             CanUnlock = canUnlock;
             ExceptionProperties = exceptionProperties;
         }
+
+        /// <summary>
+        /// Copies a provider's lock status; the provider's enumerations have the same members in
+        /// the same order as this contract's.
+        /// </summary>
+        internal LockStatus(ItemId itemId, Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.LockStatus status)
+            : this(itemId, (LockState)status.State, status.LockOwner, status.LockTime, (FeatureAvailability)status.CanLock,
+                (FeatureAvailability)status.CanUnlock, status.ExceptionProperties?.Select(p => new KeyValueProperty(p)).ToArray()) { }
 
         /// <summary>
         /// Delegates to another constructor that takes the provider's lock status.

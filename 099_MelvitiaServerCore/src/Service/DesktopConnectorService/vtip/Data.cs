@@ -49,7 +49,10 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 		Boolean = 5,
 
 		[EnumMember]
-		Image = 6
+		Image = 6,
+
+		[EnumMember]
+		OBJECT_LOCK_INFO = 7
 	}
 
 	/// <summary>

@@ -50,8 +50,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             : this(command.Id, command.DisplayName, command.Image, childCommands, command.IsDefaultCommand, command.IsChecked, command.CanBeReplayed)
         {
             var commandType = command.CommandType;
-            IsModal = commandType == CommandType.Modal || commandType == CommandType.Modeless;
-            HasUserInterface = commandType == CommandType.Modeless || commandType == CommandType.NonModal;
+            IsModal = commandType == CommandType.ModalBusinessLogic || commandType == CommandType.ModalWithUserInterface;
+            HasUserInterface = commandType == CommandType.ModalWithUserInterface || commandType == CommandType.ModelessWithUserInterface;
         }
 
         [DataMember]
@@ -177,14 +177,14 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         private static Item CreateRootFolderItem(IMountedDrive drive)
         {
             return new Item(
-                id: drive.Settings.Id,
+                dataSourceId: drive.Settings.Id,
                 relativePath: String.Empty,
-                workspaceLocation: drive.Settings.WorkspaceLocation,
-                displayName: drive.Settings.Name,
-                isFolder: true,
-                modifiedDate: DateTime.Now,
-                isMergeRequest: true,
-                isPlaceHolder: false);
+                shellPath: drive.Settings.WorkspaceLocation,
+                name: drive.Settings.Name,
+                isContainer: true,
+                lastModifiedDate: DateTime.Now,
+                isInCache: true,
+                isOnServer: false);
         }
 
         internal DataSourceInstance(ICoreProvider instance) : this(

@@ -41,6 +41,7 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 using LogType = Autodesk.Common.Logging.LogType;
 using System.Runtime.Serialization;
+using FilePath = Autodesk.Common.IO.FilePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
@@ -180,7 +181,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 // A Legacy result can only be opened when it has a non-null item and its Value is
                 // a DataSourceInstance. In every other case, and for any format that is neither
                 // Legacy nor DC2, control falls through to the cannot-open message.
-                if (result.Key.DataFormat == DataFormatStatus.Legacy)
+                if (result.Key.DataFormat == DataFormatStatus.Supported)
                 {
                     if (!result.Key.Item.IsNull)
                     {
@@ -192,7 +193,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                         }
                     }
                 }
-                else if (result.Key.DataFormat == DataFormatStatus.DC2)
+                else if (result.Key.DataFormat == DataFormatStatus.Incompatible)
                 {
                     await OpenItemFromDC2DriveAsync(executionContext, externalDataObject).ConfigureAwait(false);
                     return;
@@ -548,7 +549,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             CoreItem sourceCoreItem = CoreItemFromIdOrThrow(coreContext, itemId, nameof(LockFileLegacy));
             ICoreProvider provider = m_dataSourceManager.ProviderById(sourceCoreItem.DataSourceId);
 
-            LockResult lockResult = provider.LockFile(coreContext, sourceCoreItem);
+            var lockResult = provider.LockFile(coreContext, sourceCoreItem);
 
             return new LockResponse(lockResult, itemId);
         }
@@ -586,7 +587,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return new LockResponse(itemId, LockResult.BlockedByPendingAction, Resources.LockBlockedByPendingAction);
             }
 
-            LockResult lockResult = provider.LockFile(coreContext, sourceCoreItem);
+            var lockResult = provider.LockFile(coreContext, sourceCoreItem);
 
             return new LockResponse(lockResult, itemId);
         }
@@ -616,7 +617,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             CoreItem sourceCoreItem = CoreItemFromIdOrThrow(coreContext, itemId, nameof(UnlockFileLegacy));
             ICoreProvider provider = m_dataSourceManager.ProviderById(sourceCoreItem.DataSourceId);
 
-            LockResult lockResult = provider.UnlockFile(coreContext, sourceCoreItem);
+            var lockResult = provider.UnlockFile(coreContext, sourceCoreItem);
 
             return new LockResponse(lockResult, itemId);
         }
@@ -653,7 +654,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return new LockResponse(itemId, LockResult.BlockedByPendingAction, Resources.LockBlockedByPendingAction);
             }
 
-            LockResult lockResult = provider.UnlockFile(coreContext, sourceCoreItem);
+            var lockResult = provider.UnlockFile(coreContext, sourceCoreItem);
 
             return new LockResponse(lockResult, itemId);
         }

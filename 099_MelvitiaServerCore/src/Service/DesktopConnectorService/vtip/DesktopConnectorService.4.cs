@@ -29,6 +29,7 @@ using Melvitia.VirtualFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using CoreCommandContext = Melvitia.Server.Core.Providers.CoreCommandContext;
 using LogType = Autodesk.Common.Logging.LogType;
+using FilePath = Autodesk.Common.IO.FilePath;
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 {
@@ -59,12 +60,12 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                     fileSystemObjectInformation.FileLockInformation.LockTime.LocalDateTime,
                     (fileSystemObjectInformation.FileLockInformation.LockStatus ==
                      Common.Contracts.FileSystem.Common.FileLockStatus.NotLocked)
-                        ? FeatureAvailability.Both
-                        : FeatureAvailability.Unlock,
+                        ? FeatureAvailability.Enabled
+                        : FeatureAvailability.Disabled,
                     (fileSystemObjectInformation.FileLockInformation.LockStatus ==
                      Common.Contracts.FileSystem.Common.FileLockStatus.LockedByMe)
-                        ? FeatureAvailability.Both
-                        : FeatureAvailability.Unlock,
+                        ? FeatureAvailability.Enabled
+                        : FeatureAvailability.Disabled,
                     Enumerable.Empty<KeyValueProperty>().ToArray());
                 lockStatuses.Add(lockStatus);
             }
@@ -164,9 +165,9 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return new CommandResult { Status = CommandStatus.Failure };
             }
 
-            var commandContext = new CoreCommandContext(coreItems, includedItemsIncludeAllChildren: null,
-                coreContext.ParentWindowHandle, intentProperties: null, findAndCreateConvertedDocuments: false,
-                fineGrainedDownloadsEnabled: false);
+            var commandContext = new CoreCommandContext(coreItems, null,
+                coreContext.ParentWindowHandle, null, false,
+                false);
             CoreCommandResult commandResult;
             // A progress dialog can only be shown with a parent window. Without one, the delete
             // runs on this thread and has no cancellation token.
@@ -187,7 +188,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
 
             // checkStoredOperations is set only for this delete path.
-            return ConvertProviderResultsToComandResult(executionContext, commandResult, null, provider, checkStoredOperations: true);
+            return ConvertProviderResultsToComandResult(executionContext, commandResult, null, provider, sendShellNotifications: true);
         }
 
         public void QueueSyncAndSetLockStatus(ExecutionContext executionContext, ItemId targetItem, bool shouldBeLocked)
@@ -211,7 +212,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var coreItem = CoreItemFromIdOrThrow(coreContext, targetItem, "QueueSyncAndSetLockStatusLegacy");
             // Syncing happens first, and the lock change is queued afterwards by the pending task
             // itself, not here.
-            var syncQueuedTask = new SyncThenQueueSetLockStatusPendingTask(executionContext: coreContext, this, _facilities.PendingTasksManager, dataSourceId: coreItem.DataSourceId, itemToLock: coreItem, shouldLock: shouldBeLocked);
+            var syncQueuedTask = new SyncThenQueueSetLockStatusPendingTask(context: coreContext, this, _facilities.PendingTasksManager, dataSourceId: coreItem.DataSourceId, targetItem: coreItem, shouldBeLocked: shouldBeLocked);
             _facilities.PendingTasksManager.AddPendingTask(executionContext.ParentWindowHandle, syncQueuedTask);
         }
         private void QueueSyncAndSetLockStatus(IMountedDrive drive)

@@ -288,8 +288,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
             if (providerResult != null)
             {
-                var status = providerResult.Status == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.Failure ||
-                           providerResult.Status == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.BubbledException
+                var status = providerResult.Status == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.FailWithMessage ||
+                           providerResult.Status == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.FailWithMessage
                            ? CommandStatus.Failure :
                            providerResult.Status == Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.Async
                            ? CommandStatus.Async

@@ -48,7 +48,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 {
                     ItemDataResponse itemDataResponse = provider.GetItemFromData(context, externalDataObject.Data);
 
-                    if (itemDataResponse.DataFormat == DataFormatStatus.Accepted)
+                    if (itemDataResponse.DataFormat == DataFormatStatus.Supported)
                     {
                         // Once any source has reported Accepted, the fallback result at the end is
                         // Accepted rather than Rejected, even when no source produced an item id.
@@ -60,7 +60,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                         }
                         // else continue so other data sources can try to process the data
                     }
-                    else if (itemDataResponse.DataFormat == DataFormatStatus.NotApplicable)
+                    else if (itemDataResponse.DataFormat == DataFormatStatus.Incompatible)
                     {
                         // NotApplicable ends the search at once, and the remaining data sources
                         // are never asked.
@@ -75,7 +75,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
             // No source matched, so no data source instance is returned. The status is Accepted if
             // any source accepted the format without giving an id, otherwise Rejected.
-            return new KeyValuePair<ItemDataResponse, DataSourceInstance>(new ItemDataResponse(allItemsWereNull ? DataFormatStatus.Accepted : DataFormatStatus.Rejected, Item.Null), null);
+            return new KeyValuePair<ItemDataResponse, DataSourceInstance>(new ItemDataResponse(allItemsWereNull ? DataFormatStatus.Supported : DataFormatStatus.NotSupported, Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Item.Null), null);
         }
 
         private static void DisplayMessage(string message, string title = null)
@@ -645,7 +645,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             FileOperations allowedOperations = 0;
             if (copyValidForAllFiles)
             {
-                allowedOperations |= FileOperations.Clone;
+                allowedOperations |= FileOperations.Copy;
             }
 
             if (moveValidForAllFiles)
@@ -659,7 +659,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // decides the effect, so Copy can win even when Move was also valid.
             var fileOpResults = destinationProvider.IsFileOperationAllowed(context, sourcePaths, destination, allowedOperations);
 
-            if (fileOpResults.AcceptedOperation == FileOperations.Clone)
+            if (fileOpResults.AcceptedOperation == FileOperations.Copy)
             {
                 return DropEffect.Copy;
             }

@@ -45,7 +45,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return;
             }
 
-            var commandContext = new CoreCommandContext(Array.Empty<CoreItem>(), null, coreExecutionContext.ParentWindowHandle, null, isContextMenuCommand: true, triggeredByShortcut: false);
+            var commandContext = new CoreCommandContext(Array.Empty<CoreItem>(), null, coreExecutionContext.ParentWindowHandle, null, allowGuiCommands: true, isSave: false);
 
             CoreCommandResult result;
             CommandResult commandResult;
@@ -70,7 +70,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                     {
                         result = SyncFilesWithPrimaryProvider(coreExecutionContext, destinationProvider, workspaceItems.Values);
                     }
-                    else if (addFilesStrategy == AddFilesToMelvitiaFromExplorerPhase2Strategy.Upload)
+                    else if (addFilesStrategy == AddFilesToMelvitiaFromExplorerPhase2Strategy.UploadFromWorkspace)
                     {
                         result = UploadFromWorkspace(coreExecutionContext, destinationProvider, workspaceItems.Values);
                     }
@@ -81,7 +81,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
                     // A cancelled transfer returns before tagging and before notifications, so the
                     // shell gets no refresh for a cancelled drop.
-                    if (result.Status == CommandStatus.Cancel)
+                    if (result.Status == V1500.CommandStatus.Cancelled)
                     {
                         return;
                     }
@@ -117,7 +117,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // is not counted in the phase 2 performance log.
             commandResult = ProviderResultToCommandResult(destinationProvider, result);
 
-            SendNotificationsFromCommandResults(commandResult, pInvoked: null, destinationProvider);
+            SendNotificationsFromCommandResults(commandResult, containerItem: null, destinationProvider);
         }
 
         public void AddEmptyFoldersPhase2(CoreExecutionContext coreExecutionContext, ICoreProvider destinationProvider, IEnumerable<string> relativePathOfEmptyFoldersToCopy)
@@ -132,7 +132,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         public void Shutdown(bool sessionEnding)
         {
-            using (_logger?.CreatePerformanceLog(LogType.Operation, xTags: null, xProperties: null, "Shutdown"))
+            using (_logger?.CreatePerformanceLog(LogType.Operation, tags: null, customProperties: null, "Shutdown"))
             {
                 // Blocks the caller until every data source has finished shutting down. The
                 // performance log measures the whole wait.
@@ -168,7 +168,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             extensionsOfUploadedFiles.AddRange(items.Select(i => System.IO.Path.GetExtension(i.RelativePath)));
             // This call may show a prompt to the user before the transfer starts.
             var inventorProjectFile = destinationProvider.GetInventorProjectFile(executionContext, new RelativePath(relativePathOfDestinationContainer), extensionsOfUploadedFiles.ToImmutableList(),
-                showPrompt: true);
+                syncProjectFile: true);
             options.InventorProjectFile = inventorProjectFile;
 
             var result = destinationProvider.Workspace.SendToProvider(executionContext, context, destinationProvider, items, options);
@@ -208,7 +208,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // changes rather than as a failure.
             if (!destinationMatchingItems.Values.Any())
             {
-                return new CoreSyncResult(new CoreCommandResult(CommandStatus.Complete));
+                return new CoreSyncResult(new CoreCommandResult(CommandStatus.Success));
             }
 
             // Perform the sync

@@ -40,6 +40,8 @@ using Melvitia.VirtualFileSystem.Contracts.ExtensionMethods;
 using ConnectivityState = Melvitia.Common.Utilities.Net.ConnectivityState;
 using LogType = Autodesk.Common.Logging.LogType;
 using RelativePath = Autodesk.Common.IO.RelativePath;
+using FilePath = Autodesk.Common.IO.FilePath;
+using FolderPath = Autodesk.Common.IO.FolderPath;
 
 
 namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
@@ -66,7 +68,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
             catch(ProviderException exception)
             {
-                throw HandleProviderExceptions(e: exception, method: nameof(ExecuteAndHandleExceptions));
+                throw HandleProviderExceptions(ex: exception, callerMemberName: nameof(ExecuteAndHandleExceptions));
             }
             catch(ExpectedException exception)
             {
@@ -74,7 +76,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
             catch(Exception e) //(1) handle all exceptions
             {
-                ProcessException(ex: e, method: nameof(ExecuteAndHandleExceptions));
+                ProcessException(ex: e, callerMemberName: nameof(ExecuteAndHandleExceptions));
                 throw CreateMelvitiaFaultExceptionFromException(e);
             }
         }
@@ -130,7 +132,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
             catch(Exception e)
             {
-                ProcessException(ex: e, method: nameof(TranslateItem));
+                ProcessException(ex: e, callerMemberName: nameof(TranslateItem));
                 return new TranslationResult
                 {
                     ItemId = tranItem.ItemId,
@@ -185,7 +187,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 items = new List<CoreItem>();
 
                 string inventorProjectFile = null;
-                using (executionContext.Logger?.CreatePerformanceLog(logType: LogType.Info, tags: ["PerformanceData", "UX"], correlationIds: null, format: "UX: GetInventorProjectFile"))
+                using (executionContext.Logger?.CreatePerformanceLog(logType: LogType.Info, tags: ["PerformanceData", "UX"], customProperties: null, messageTemplate: "UX: GetInventorProjectFile"))
                 {
                     // Only destinations that support references ask for an Inventor project file;
                     // otherwise inventorProjectFile stays null in the send options.
@@ -222,7 +224,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
                 // An empty item array is passed here; the items to send travel as a separate
                 // argument to SendToProvider.
-                CoreCommandContext coreContext = new CoreCommandContext(new CoreItem[0], null, parentWindowHandle: executionContext.ParentWindowHandle, null, true);
+                CoreCommandContext coreContext = new CoreCommandContext(new CoreItem[0], null, parentHwnd: executionContext.ParentWindowHandle, null, true);
 
                 // The shell notifier is wrapped only when one was supplied; a null notifier stays
                 // null in the options.
@@ -280,7 +282,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
                 // The id is a fresh GUID in "D" form, e.g. 8-4-4-4-12 hex digits, so each start of
                 // the service yields a new id even when the port repeats.
-                return new DesktopConnectorWebServiceInfo(id: Guid.NewGuid().ToString(format: "D", provider: CultureInfo.InvariantCulture), uri: endpoint.ListenUri);
+                return new DesktopConnectorWebServiceInfo(token: Guid.NewGuid().ToString(format: "D", provider: CultureInfo.InvariantCulture), endpoint: endpoint.ListenUri);
             }
 
             try
@@ -298,7 +300,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             }
             catch(Exception e) //(1) handle all exceptions
             {
-                ProcessException(ex: e, method: nameof(StartWebService));
+                ProcessException(ex: e, callerMemberName: nameof(StartWebService));
                 throw CreateMelvitiaFaultExceptionFromException(e);
             }
         }

@@ -134,24 +134,25 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             switch (smState)
             {
                 case Melvitia.Core.SubscriptionManager.SubscriptionState.Subscribed:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Synchronized:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.UpToDate:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.UpdateFailed:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.ResubscribeFailed:
                     return SubscriptionState.Subscribed;
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.PendingSubscription:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.QueuedForSynchronization:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.SubscribePending:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.ResubscribePending:
                 // Offline is reported as queued, not as failed.
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Offline:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.Initial:
                     return SubscriptionState.QueuedSubscription;
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Subscribing:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Synchronizing:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Unsubscribing:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.SubscribeInProgress:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.UpdateInProgress:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.ResubscribeInProgress:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.UnsubscribeInProgress:
                     return SubscriptionState.InProgress;
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.NotSubscribed:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.Unknown:
                 // Corrupted, suspended and not-owned workspaces are reported the same as never
                 // subscribed.
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Corrupted:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.Suspended:
-                case Melvitia.Core.SubscriptionManager.SubscriptionState.WorkspaceNotOwned:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.SubscribeFailed:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.UnsubscribeFailed:
+                case Melvitia.Core.SubscriptionManager.SubscriptionState.UnsubscribePending:
                     return SubscriptionState.NotSubscribed;
                 default:
                     return SubscriptionState.NotSubscribed;

@@ -72,8 +72,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // The lookup may return more pairs than were asked for, so each pair is checked
             // against the selection below.
             var pairedItems = destinationProvider.GetItemsByPaths(executionContext, pathsOfItemsToMove.Select(p => p.Value));
-            var primaryItems = new List<Item>(); // These items only exist in the primary provider
-            var workspaceItems = new List<Item>(); // These items exist in the workspace (and potentially in the primary provider too)
+            var primaryItems = new List<AddInFramework.DataSourceProviders.HostViews.V1500.Item>(); // These items only exist in the primary provider
+            var workspaceItems = new List<AddInFramework.DataSourceProviders.HostViews.V1500.Item>(); // These items exist in the workspace (and potentially in the primary provider too)
             foreach (var pairedItem in pairedItems.Values)
             {
                 // only consider the relativepaths that were in the selection
@@ -155,7 +155,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         {
             if (workspaceResults == null)
             {
-                return new CoreCommandResult(CommandStatus.FatalFailure, true);
+                return new CoreCommandResult(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.FailWithMessage, true);
             }
 
             List<CoreItem> created = new List<CoreItem>();
@@ -196,10 +196,10 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         }
 
         // it comes in as a workspace item,... and you have to pair the Primary with the workspace.
-        private static CoreItem WorkspaceItemToPrimaryCoreItem(ICoreProvider primaryProvider, Item workspaceItem)
+        private static CoreItem WorkspaceItemToPrimaryCoreItem(ICoreProvider primaryProvider, AddInFramework.DataSourceProviders.HostViews.V1500.Item workspaceItem)
         {
             // The primary side is left as a default Item; only the workspace side is filled.
-            var primaryItem = CoreItemFactory.CreateCoreItem(primaryProvider, default(Item));
+            var primaryItem = CoreItemFactory.CreateCoreItem(primaryProvider, default(AddInFramework.DataSourceProviders.HostViews.V1500.Item));
             primaryItem.WorkspaceItem = workspaceItem;
             return primaryItem;
         }
@@ -209,9 +209,9 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         /// Mirror of the method above: the primary side is filled and the workspace side left
         /// default.
         /// </summary>
-        private static CoreItem ProviderItemtoPrimaryCoreItem(ICoreProvider primaryProvider, Item providerItem)
+        private static CoreItem ProviderItemtoPrimaryCoreItem(ICoreProvider primaryProvider, AddInFramework.DataSourceProviders.HostViews.V1500.Item providerItem)
         {
-            var nullWoskspaceFolder = default(Item);
+            var nullWoskspaceFolder = default(AddInFramework.DataSourceProviders.HostViews.V1500.Item);
             var primaryItem = CoreItemFactory.CreateCoreItem(primaryProvider, providerItem);
             primaryItem.WorkspaceItem = nullWoskspaceFolder;
             return primaryItem;

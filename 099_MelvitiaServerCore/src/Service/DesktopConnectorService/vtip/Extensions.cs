@@ -44,7 +44,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var fullPath = Path.Combine(drive.GetWorkspaceLocation(), objectInfo.RelativePath);
             // Anything other than a folder on the server counts as a file, which turns on the four
             // file-only flags below.
-            var isFile = objectInfo.ObjectType != IFileSystemObjectInformation.Type.FolderOnServer;
+            var isFile = objectInfo.ObjectType != IFileSystemObjectInformation.Type.Folder;
 
             return new Item(
                 drive.Settings.Id,
@@ -113,7 +113,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 relativePath: propertyValue.RelativePath,
                 propertyDefinitionId: propertyValue.PropertyDefinitionId,
                 value: propertyValue.Value,
-                displayValue: propertyValue.DisplayValue);
+                displayValueOverride: propertyValue.DisplayValue);
         }
 
         internal static PropertyDefinition ToCorePropertyDefinition(this Melvitia.Common.Contracts.Currency.PropertyDefinition prop)

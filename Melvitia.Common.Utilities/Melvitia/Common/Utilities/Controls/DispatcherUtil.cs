@@ -33,6 +33,10 @@ public static class DispatcherUtil
         return dispatcher.InvokeAsync(action).Task;
     }
 
+    /// <summary>As above for asynchronous work; the task completes when the work has.</summary>
+    public static Task DispatcherCheckAndAccessAndInvokeIfNecessaryAsync(Dispatcher dispatcher, Func<Task> function)
+        => dispatcher.CheckAccess() ? function() : dispatcher.InvokeAsync(function).Task.Unwrap();
+
     /// <summary>Runs the action now when on the dispatcher's thread, else queues it and returns at once.</summary>
     public static void DispatcherCheckAccessAndBeginInvokeIfNecessary(Dispatcher dispatcher, Action action)
     {

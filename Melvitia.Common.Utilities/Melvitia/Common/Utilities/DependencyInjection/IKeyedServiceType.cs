@@ -3,7 +3,7 @@ using System;
 namespace Melvitia.Common.Utilities.DependencyInjection;
 
 /// <summary>Says which implementation of TService serves a key.</summary>
-public interface IKeyedServiceType<out TKey, TService>
+public interface IKeyedServiceType<out TKey, out TService>
 {
     TKey Key { get; }
 

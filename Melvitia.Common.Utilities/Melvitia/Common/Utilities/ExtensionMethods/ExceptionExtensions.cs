@@ -9,7 +9,7 @@ public static class ExceptionExtensions
     /// Searches the exception, its inner exceptions and those of an AggregateException, depth first.
     /// </summary>
     public static T? FindExceptionOfTypeRecursive<T>(this Exception? exception)
-        where T : Exception
+        where T : class
     {
         if (exception is null)
         {

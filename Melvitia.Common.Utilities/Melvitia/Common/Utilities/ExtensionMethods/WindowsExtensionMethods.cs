@@ -10,6 +10,14 @@ public static class WindowsExtensionMethods
 {
     public static BitmapSource ToBitmapSource(this Bitmap bitmap) => ToBitmapImage(bitmap);
 
+    /// <summary>An image (PNG, JPEG, BMP, ...) read from its bytes.</summary>
+    public static Bitmap ToBitmap(this byte[] imageBytes)
+    {
+        using var stream = new MemoryStream(imageBytes);
+        using var image = Image.FromStream(stream);
+        return new Bitmap(image);
+    }
+
     public static BitmapSource IconToBitmapSource(this Icon icon)
     {
         using var bitmap = icon.ToBitmap();

@@ -19,8 +19,8 @@ public static class FeatureFlagUtils
     private static PropertyInfo[] FlagProperties => typeof(IFeatureFlags).GetProperties();
 
     /// <summary>Every flag with its current value as text, in the interface's order.</summary>
-    public static IEnumerable<KeyValuePair<string, string>> GetAllFlags(IFeatureFlags featureFlags)
-        => FlagProperties.Select(p => new KeyValuePair<string, string>(p.Name, FormatValue(p.GetValue(featureFlags)))).ToList();
+    public static IReadOnlyDictionary<string, string> GetAllFlags(IFeatureFlags featureFlags)
+        => FlagProperties.ToDictionary(p => p.Name, p => FormatValue(p.GetValue(featureFlags)));
 
     /// <summary>The flag service's key of a flag: its name in lower case with words split by dashes ("UseScanning" is "use-scanning").</summary>
     public static string GetLaunchDarklyFeatureFlagKey(string featureFlagName)

@@ -10,6 +10,9 @@ public class GenericProperties
 
     public void Set(ReservedGenericProperties slot, Tuple<string, string> nameAndValue) => _slots[slot] = nameAndValue;
 
+    /// <summary>Fills slot 1 to 5 (ReservedGenericProperty1 to 5).</summary>
+    public void Set(int slot, Tuple<string, string> nameAndValue) => Set((ReservedGenericProperties)(slot - 1), nameAndValue);
+
     public Tuple<string, string>? Get(ReservedGenericProperties slot) => _slots.TryGetValue(slot, out var v) ? v : null;
 
     /// <summary>All properties as name/value pairs, slots first.</summary>

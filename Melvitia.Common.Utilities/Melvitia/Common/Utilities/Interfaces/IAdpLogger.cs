@@ -5,7 +5,7 @@ namespace Melvitia.Common.Utilities.Interfaces;
 
 public interface IAdpLogger
 {
-    void Command(string commandName, string commandSource, int extProcessId);
+    void Command(string commandName, string commandSource, int adpProcessId);
 
     void Command(string commandName, string commandSource, RequestData incomingRequestData);
 

@@ -64,12 +64,12 @@ public sealed class PublicFileChangeNotifier : IDisposable
         }
     }
 
-    /// <summary>Checks once, now, on the calling thread; a check already running makes this one return at once.</summary>
-    public void DownloadUpdateNow()
+    /// <summary>Checks once, now, on the calling thread, and returns what it raised; a check already running makes this one return null at once.</summary>
+    public DownloadCompleteEventArgs? DownloadUpdateNow()
     {
         if (Interlocked.Exchange(ref _inProgress, 1) != 0)
         {
-            return;
+            return null;
         }
 
         try
@@ -98,7 +98,9 @@ public sealed class PublicFileChangeNotifier : IDisposable
                 _lastDelivered = contents;
             }
 
-            DownloadComplete?.Invoke(this, new DownloadCompleteEventArgs(downloaded.Result, downloaded.Error, contents, source, hasChanged));
+            var args = new DownloadCompleteEventArgs(downloaded.Result, downloaded.Error, contents, source, hasChanged);
+            DownloadComplete?.Invoke(this, args);
+            return args;
         }
         finally
         {

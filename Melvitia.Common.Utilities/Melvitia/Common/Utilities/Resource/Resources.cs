@@ -14,4 +14,7 @@ public static class Resources
 
     /// <summary>The message of an exception raised when the cloud service rejects the sign-in token.</summary>
     public static string InvalidTokenExceptionMessage => "Your sign-in has expired. Please sign in again.";
+
+    /// <summary>The tray's message while a connector's drive names are gathered; {0} is the connector's name.</summary>
+    public static string CollectingDriveNameInformation => "Collecting drive information from {0}...";
 }

@@ -1,0 +1,237 @@
+using CloudFileApi.ExtensionMethods;
+using Melvitia.Applications.Tray.Commands;
+using Melvitia.Applications.Tray.Implementations;
+using Melvitia.Applications.Tray.Implementations.ServiceConfigurations;
+using Melvitia.Applications.Tray.Presenters;
+using Melvitia.Applications.Tray.Presenters.JobContextMenuPresenters;
+using Melvitia.Applications.Tray.Utilities;
+using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Core;
+using Melvitia.RemoteFileSystem.AccDocs;
+using Melvitia.RemoteFileSystem.Common;
+using Melvitia.RemoteFileSystem.Forma;
+using Melvitia.RemoteFileSystem.L2FS;
+using Melvitia.Server.Core.Extensions;
+using Melvitia.VirtualFileSystem.CloudFileApi;
+using Microsoft.Extensions.DependencyInjection;
+
+namespace Melvitia.Applications.Tray;
+
+/// <summary>
+/// The tray's composition root: the parts' own registrations, the helpers in Program.cs, then the
+/// tray's classes, each under the interfaces its users ask for.
+/// </summary>
+internal static partial class Program {
+    private static ServiceProvider RegisterDependencies() {
+        var serviceCollection = new ServiceCollection();
+        RegisterOtlpTelemetryProvidersIfConfigured(serviceCollection);
+
+        serviceCollection.AddCore();
+        serviceCollection.AddCoreOptions();
+        serviceCollection.RegisterMelvitiaServerCoreDependencies();
+        serviceCollection.AddCloudFileApi();
+        serviceCollection.AddVirtualFileSystemCloudFileApi();
+        serviceCollection.AddRemoteFileSystemCommon();
+        serviceCollection.AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");
+        serviceCollection.AddFormaRemoteFileSystem();
+        serviceCollection.AddAccDocsRemoteFileSystem();
+        serviceCollection.AddModelDerivativeThreeLeggedOptionsUs();
+        serviceCollection.AddModelDerivativeThreeLeggedOptionsEmea();
+        serviceCollection.AddModelDerivativeThreeLeggedOptionsAus();
+
+        serviceCollection.RegisterUploadWizard();
+        RegisterDriveBranding(serviceCollection);
+        serviceCollection.RegisterRelatedDataLocatorFactoryServices();
+        serviceCollection.RegisterRemoteFileSystemSelector();
+        serviceCollection.RegisterRemoteFileSystemFactoryServices();
+        serviceCollection.RegisterDrivePropertiesSettingServices();
+
+        // Sign-in's, telemetry's and the feature flags' stand-ins, and the interactive handler the
+        // settings choose.
+        serviceCollection.AddSingleton<ILdClient>(CreateLdClient);
+        serviceCollection.AddSingleton<IInteractiveProvider, InteractiveProvider>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.IInteractive>(CreateInteractiveHandler);
+        serviceCollection.AddSingleton<IInteractive>(sp => sp.GetRequiredService<Melvitia.Server.Core.IInteractive>());
+        serviceCollection.AddSingleton<Autodesk.Extensions.OpenTracing.IOpenTracer, NullOpenTracer>();
+        serviceCollection.AddSingleton<LaunchDarklyFeatureFlags>();
+        serviceCollection.AddSingleton<IFeatureFlags>(sp => new FeatureFlagsManager(sp.GetRequiredService<LaunchDarklyFeatureFlags>(), sp.GetRequiredService<IOverrideFeatureFlags>()));
+        serviceCollection.AddSingleton<Utilities.Logging.PerformanceLogFactory>();
+        serviceCollection.AddSingleton<Autodesk.Common.Logging.ILogger, Utilities.Logging.SerilogLogger>();
+        serviceCollection.AddSingleton<JALVIREX.Client.SDK.IJalvirexApi, Melvitia.Core.Jalvirex.JalvirexApi>();
+        serviceCollection.AddSingleton<IWorkspaceLocationProvider>(sp => (IWorkspaceLocationProvider)sp.GetRequiredService<IWorkspaceLocationManager>());
+        serviceCollection.AddSingleton<IInventorProjectResolver, InventorProjectResolver>();
+        serviceCollection.AddSingleton<IInventorProjectLocator, InventorProjectUserSelectionLocator>();
+        serviceCollection.AddSingleton<IInventorProjectLocator, InventorProjectWorkspaceLocator>();
+        serviceCollection.AddSingleton<IIsOkToRunConstraint, AllConstraints>();
+        serviceCollection.AddSingleton<Dialogs.HomeScreen.ActivityDisplay.ActivityDisplayViewModelOptions>();
+
+        // Constructed at start only.
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, Implementations.CreateOnStartupDependencies>();
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, BulkChangesMigrationPresenter>();
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, DatabaseMigrationPresenter>();
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, MigrationInfoPresenter>();
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, LaunchDarklyAnalytics>();
+        serviceCollection.AddSingleton<ICreateOnStartupDependencies, Dialogs.HomeScreen.HomeScreenAnalytics>();
+        serviceCollection.AddSingleton<FeatureFlagsLogger>();
+        serviceCollection.AddSingleton<Presenters.HookupBadDriveCleanupPresenter>();
+        serviceCollection.AddSingleton<JalvirexStartupWithLogging>();
+        serviceCollection.AddSingleton<NotifyUserOfOverrideFeatureFlags>();
+        serviceCollection.AddSingleton<NotifyUserOfAddInProcessStartupFailure>();
+        serviceCollection.AddSingleton<EnvironmentNotifierDebugOnly>();
+        serviceCollection.AddSingleton<TrayContextMenuRegistrar>();
+        serviceCollection.AddSingleton<ResetScannedCacheOnContinuableExceptionHandler>();
+        serviceCollection.AddSingleton<Presenters.StorageFailureHandler>();
+        serviceCollection.AddSingleton<Presenters.SettingsSaveFailureHandler>();
+
+        // The home menu and the toolbar.
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SignInCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.FileActionsListCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CrashUIThreadCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.DataExplorerCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ProcessViewerCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ToggleSyncManagerPausedCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.UpdatesAvailableCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ShowHomeScreenOnJobFailureCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CrashThreadCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CrashDispatcherCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.GettingStartedCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.PrivacySettingsCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.JalvirexTestHarnessCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.TroubleshootingCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ViewLogFileCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.DataIngestionWizardCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.HelpCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.DeveloperInformationCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.JalvirexSettingsCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CheckForDrivesCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SignInDiagnosticsCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.DiagnosticLogsCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SendFeedbackCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ExitCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.OfflineCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.GarbageCollectCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ChangeWorkspaceCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.EnvironmentSwitcherCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.AboutCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.ReferenceExplorerCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CheckForUpdatesCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SelectProjectCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.AlwaysAskToIncludeReferencesCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.DiagnosticModeCommand>();
+        serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.CrashTaskCommand>();
+        serviceCollection.AddSingleton<IJobContextMenuPresenter, SupportDiagnosticsPresenter>();
+        serviceCollection.AddSingleton<IJobContextMenuPresenter, UndoChangePresenter>();
+        serviceCollection.AddSingleton<IJobContextMenuPresenter, ResolveConflictPresenter>();
+
+        // The tray's classes.
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.IUserConfigurationValidator, Melvitia.Applications.Tray.Utilities.UserConfigurationValidator>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.IDesktopConnectorTrayRuntime, Melvitia.Applications.Tray.DesktopConnectorTrayRuntime>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Workflows.SignInWorkflowLauncher>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ISignInWorkflowLauncher>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.Workflows.SignInWorkflowLauncher>());
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Synchronization.ISynchronizationFactory, Melvitia.Common.Utilities.Synchronization.SynchronizationFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Interfaces.IUserName, Melvitia.Applications.Tray.Interfaces.UserNameProvider>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Interfaces.IProcessInfoProvider, Melvitia.Applications.Tray.Interfaces.ProcessInfoProvider>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IProcessMethods, Melvitia.Common.Utilities.Process.ProcessMethods>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.IApplicationConfiguration, Melvitia.Applications.Tray.ApplicationConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IUserConfigReadFailurePresenter, Melvitia.Applications.Tray.Presenters.UserConfigReadFailurePresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.MessageBox.IMessageBoxBuilderFactory, Melvitia.Applications.Tray.Dialogs.MessageBox.MessageBoxBuilderFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Implementations.IGuiContextFactory, Melvitia.Applications.Tray.Implementations.GuiContextFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Implementations.ApplicationEvents>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Interfaces.IApplicationEventsInvoker>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.Implementations.ApplicationEvents>());
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Interfaces.IApplicationEvents>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.Implementations.ApplicationEvents>());
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.IShowUrlCommandFactory, Melvitia.Applications.Tray.Commands.ShowUrlCommandFactory>();
+        serviceCollection.AddSingleton<Melvitia.Core.Migrations.CWMigration.ICWMigrationReporter, Melvitia.Core.Migrations.CWMigration.CWMigrationReporter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IUserInterfaceContext, Melvitia.Applications.Tray.UserInterfaceContext>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAnalytics, Melvitia.Applications.Tray.Utilities.NullGoogleAnalytics>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ILaunchDarklyFeatureFlagCache, Melvitia.Applications.Tray.Utilities.LaunchDarklyFeatureFlagCache>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IHomeScreenPresenter, Melvitia.Applications.Tray.Presenters.HomeScreenPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Interfaces.IActivityCommandRouter, Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityCommandRouter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ITrayMenuItemsFactory, Melvitia.Applications.Tray.Utilities.TrayMenuItemsFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.ILegacyCommandRouter, Melvitia.Applications.Tray.Commands.LegacyCommandRouter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.IUnhandledExceptionHooks, Melvitia.Applications.Tray.WindowsFormsApplicationUnhandledExceptionHooks>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.SingleSignOn.ILoginManager, Melvitia.Applications.Tray.SingleSignOn.LoginManager>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDataSourceConnectorLoader, Melvitia.AddIns.Host.Maf.DataSourceConnectorLoaderMaf>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.Utils.LoggingInterfaces.ICoreLogger, Melvitia.Applications.Tray.Utilities.Logging.CoreLogger>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ISignInWorkflowSettings, Melvitia.Applications.Tray.Utilities.SignInWorkflowSettings>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Workflows.ISignInWorkflow, Melvitia.Applications.Tray.Workflows.SignInWorkflow>();
+        serviceCollection.AddSingleton<Melvitia.Core.DataPanel.IDataPanelPresenter, Melvitia.Applications.Tray.Presenters.DataExplorerPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IShowHomeScreenOnJobFailureSettings, Melvitia.Applications.Tray.Utilities.ShowHomeScreenOnJobFailureSettings>();
+        serviceCollection.AddSingleton<IReadOnlyShowHomeScreenOnJobFailureSettings>(sp => sp.GetRequiredService<IShowHomeScreenOnJobFailureSettings>());
+        serviceCollection.AddSingleton<Melvitia.Core.Troubleshooting.ITroubleshootingPresenter, Melvitia.Applications.Tray.Presenters.TroubleshootingPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.HomeScreen.IActiveDriveDecider, Melvitia.Applications.Tray.Dialogs.HomeScreen.ActiveDriveDecider>();
+        serviceCollection.AddSingleton<Melvitia.Core.DataIngestion.IDataIngestionPresenter, Melvitia.Applications.Tray.Presenters.DataIngestionWizardPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IProjectSelectionPresenter, Melvitia.Applications.Tray.Presenters.ProjectSelectionPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ISyncStatusEnabled, Melvitia.Applications.Tray.Utilities.SyncStatusEnabled>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDragDropHandlerSettings, Melvitia.Applications.Tray.Utilities.DragDropHandlerSettings>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.Logging.ISerilogSettings, Melvitia.Applications.Tray.Implementations.TraySerilogSettings>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IOverrideFeatureFlags, Melvitia.Applications.Tray.Utilities.OverrideConfigurationFeatureFlags>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.IApplicationHomeCommandOrganizer, Melvitia.Applications.Tray.Commands.ApplicationHomeCommandOrganizer>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.HomeScreen.IHomeScreenDriveDisplayProvider, Melvitia.Applications.Tray.Dialogs.HomeScreen.HomeScreenDriveDisplayProvider>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IFileDialogPresenters, Melvitia.Applications.Tray.Implementations.FileDialogPresenters>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.IDiagnosticLogsCommand, Melvitia.Applications.Tray.Utilities.DiagnosticLogsCommand>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.MelvitiaServicesBridge>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaServicesBridge>(sp => sp.GetRequiredService<Melvitia.Server.Core.MelvitiaServicesBridge>());
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IConnectivityReporter>(sp => sp.GetRequiredService<Melvitia.Server.Core.MelvitiaServicesBridge>());
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.IChangeWorkspaceFromTrayMenuPresenter, Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.ChangeWorkspaceFromTrayMenuPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IReferenceExplorerPresenter, Melvitia.Applications.Tray.Presenters.ReferenceExplorerPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ILaunchDarklyFactory, Melvitia.Applications.Tray.Utilities.LaunchDarklyFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IJalvirexConfiguration, Melvitia.Applications.Tray.Implementations.JalvirexConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.SingleSignOn.IManagedWebService, Melvitia.Applications.Tray.SingleSignOn.ManagedWebService>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IEnvironmentProvider, Melvitia.Applications.Tray.Utilities.EnvironmentProvider>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.SingleSignOn.ILoginStatePoller, Melvitia.Applications.Tray.SingleSignOn.LoginStatePoller>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Tasks.ITaskFactory, Melvitia.Common.Utilities.Tasks.TaskFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ICoreServices, Melvitia.Applications.Tray.Utilities.CommonCoreServices>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IConnectivityManager, Melvitia.Applications.Tray.Utilities.CommonConnectivityManager>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAddInUtils, Melvitia.AddIns.Host.Maf.Utilities.AddInUtils>();
+        serviceCollection.AddSingleton<Melvitia.AddIns.Host.Maf.Utilities.IAddInProcessStartupProbe, Melvitia.AddIns.Host.Maf.Utilities.AddInProcessStartupProbe>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Process.IProcessManager, Melvitia.Common.Utilities.Process.ProcessManager>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.IHostApplication, Melvitia.Applications.Tray.Utilities.HostApplication>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ICommandLineParser, Melvitia.Applications.Tray.Utilities.CommandLineParser>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IValidatedFeatureFlags, Melvitia.Applications.Tray.Utilities.ValidatedFeatureFlagsManager>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Workflows.ISignInWorkflowQuestions, Melvitia.Applications.Tray.Workflows.SignInWorkflowQuestions>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IWelcomeDialogPresenter, Melvitia.Applications.Tray.Presenters.WelcomeDialogPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IUserContextSwitchPresenter, Melvitia.Applications.Tray.Presenters.UserContextSwitchPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Workflows.IProjectSubscriptionImportLauncher, Melvitia.Applications.Tray.Workflows.ProjectSubscriptionImportLauncher>();
+        serviceCollection.AddSingleton<Melvitia.Core.IRemoteFileSystemResolver, Melvitia.Core.RemoteFileSystemResolver>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataExplorer.IExplorerSelectionProvider, Melvitia.Applications.Tray.Dialogs.DataExplorer.ExplorerSelectionProvider>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataExplorer.IDataExplorerGlobalController, Melvitia.Applications.Tray.Dialogs.DataExplorer.DataExplorerGlobalController>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.Troubleshooting.CloudUpdates.ICloudUpdatesExceptionFormatter, Melvitia.Applications.Tray.Dialogs.Troubleshooting.CloudUpdates.CloudUpdatesExceptionFormatter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IGenericDialogPresenter, Melvitia.Applications.Tray.Presenters.GenericDialogPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.IAutodeskUserSettings, Melvitia.Applications.Tray.Utilities.AutodeskUserSettings>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.HomeScreen.IDriveDisplayPriority, Melvitia.Applications.Tray.Dialogs.HomeScreen.DriveDisplayPriority>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.HomeScreen.LegacyConnectorDisplay.ILegacyPendingActionsBridge, Melvitia.Applications.Tray.Dialogs.HomeScreen.LegacyConnectorDisplay.LegacyPendingActionsBridge>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IConnectingProjectsPresenter, Melvitia.Applications.Tray.Presenters.ConnectingProjectsPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ITrayConfigurationSettings, Melvitia.Applications.Tray.Utilities.TrayConfigurationSettingsInstance>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.ISystem, Melvitia.Common.Utilities.SystemWrapper>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.IRegistryService, Melvitia.Common.Utilities.RegistryService>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.JalvirexUtilities>();
+        serviceCollection.AddSingleton<Melvitia.Core.Jalvirex.IJalvirexUtilities>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.Utilities.JalvirexUtilities>());
+        serviceCollection.AddSingleton<Melvitia.Core.Jalvirex.IJalvirexServiceStarter>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.Utilities.JalvirexUtilities>());
+        serviceCollection.AddSingleton<Melvitia.DiagnosticLogs.IDiagnosticLogsUICommandFactory, Melvitia.DiagnosticLogs.DiagnosticLogsUICommandFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IWorkspaceLocationManager, Melvitia.Server.Core.WorkspaceLocationManager>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.IWorkspaceLocationResultConverter, Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.WorkspaceLocationResultConverter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ILocalDiskReferenceModelFactory, Melvitia.Applications.Tray.Utilities.LocalDiskReferenceModelFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ILaunchDarklyConfiguration, Melvitia.Applications.Tray.Utilities.LaunchDarklyConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAddInFactory, Melvitia.AddIns.Host.Maf.AddInFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAddInUtilsSettings, Melvitia.Applications.Tray.Implementations.AddInUtilsSettings>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.IHostApplicationConfiguration, Melvitia.Applications.Tray.Utilities.HostApplicationConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IWelcomeDialogFactory, Melvitia.Applications.Tray.Presenters.WelcomeDialogFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IProjectSubscriptionImportLauncherSettings, Melvitia.Applications.Tray.Workflows.ProjectSubscriptionImportLauncherSettings>();
+        serviceCollection.AddSingleton<Melvitia.DiagnosticLogs.IDiagnosticLogsCreator, Melvitia.DiagnosticLogs.DiagnosticLogsCreator>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ILocalReferenceGatherer, Melvitia.Core.Jalvirex.JalvirexLocalReferenceGatherer>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IInventorProjectResolverFactory, Melvitia.Applications.Tray.Implementations.InventorProject.InventorProjectResolverFactory>();
+        serviceCollection.AddSingleton<Melvitia.Server.Core.Utils.IAdministratorSettings, Melvitia.Server.Core.Utils.AdministratorSettings>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.FileCollector.IAllProductLogsCollector, Melvitia.DiagnosticLogs.AllProductLogsCollector>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDriveMounter, Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IBadDriveCleanupPresenter, Melvitia.Applications.Tray.Presenters.BadDriveCleanupPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaRegistry, Melvitia.Common.Windows.MelvitiaRegistry>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveErrorHandlerFactory, Melvitia.Applications.Tray.ShellBoost.DriveErrorHandlerFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveAnalyticsFactory, Melvitia.Applications.Tray.ShellBoost.DriveAnalyticsFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDesktopNotificationService, Melvitia.Applications.Tray.Utilities.DesktopNotificationService>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.MissingComponents.IMissingComponentsDialogFactory, Melvitia.Applications.Tray.Dialogs.MissingComponents.MissingComponentsDialogFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IStorageFailurePresenter, Melvitia.Applications.Tray.Presenters.StorageFailurePresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.ISettingsSaveFailurePresenter, Melvitia.Applications.Tray.Presenters.SettingsSaveFailurePresenter>();
+
+        return serviceCollection.BuildServiceProvider();
+    }
+}

@@ -1,5 +1,0 @@
-namespace Melvitia.Common.Contracts.FileSystem.Common;
-
-public interface IPlaceholderMetadataFactory
-{
-}

@@ -1,8 +1,0 @@
-using Autodesk.Common.Logging;
-
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface ICloudFileConnectivityManager
-{
-    bool CanSync { get; }
-}

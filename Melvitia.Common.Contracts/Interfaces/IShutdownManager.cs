@@ -1,5 +1,0 @@
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface IShutdownManager
-{
-}
