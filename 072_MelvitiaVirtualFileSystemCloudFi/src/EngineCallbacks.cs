@@ -333,7 +333,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     _dispatcher.QueueCheckFileStatusAndDownloadOrFree(new FilePath(path));
                 }
             }
-            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotAPlaceholder)
+            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotACloudFile)
             {
                 return;
             }
@@ -395,7 +395,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     await ConvertToPlaceholderAndQueueCreate(placeholder, placeholderAttributes, trackedFileSystemObjectInfo, path, created.Name);
                 }
             }
-            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotAPlaceholder)
+            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotACloudFile)
             {
             }
         }
@@ -476,7 +476,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             else
             {
                 // reset PARTIAL attribute to enable HydratePlaceholderAsync callback when application reads (in place) an unsynced placeholder file.
-                placeholder.ConvertToPlaceholder(placeholderIdentity, convertToCloudTag: false, markInSyncForExcludedFile: false);
+                placeholder.ConvertToPlaceholder(placeholderIdentity, markInSync: false);
             }
         }
 
@@ -529,7 +529,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     }
                 }
             }
-            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotAPlaceholder)
+            catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.FileNotFound || ex.Type == CloudFileApiExceptionType.NotACloudFile)
             {
             }
         }
@@ -538,7 +538,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         {
             if (!_syncStatusEnabled.IsSyncEnabled())
             {
-                return HydratePlaceholderStatus.Ignored;
+                return HydratePlaceholderStatus.OfflineMode;
             }
             //When "CanRequestHydration" = false in PlaceholderAttributes, CloudFilterAPI does not throw an error,
             //but returns CfHydratePlaceholder as success.  So we need to simulate pulling the data by pushing a byte[]
@@ -568,7 +568,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         {
             if (!_syncStatusEnabled.IsSyncEnabled())
             {
-                return HydratePlaceholderStatus.Ignored;
+                return HydratePlaceholderStatus.OfflineMode;
             }
 
             using (Logger.CreatePerformanceLog(LogType.Debug, null, null, "HydratePlaceholderAsync - `{Path}`", path))
@@ -579,7 +579,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     // File is a placeholder for a file that is not in the system yet (stored in a directory or like tmp_xd_##.xd)
                     Logger.Log(LogType.Fatal, "Cannot hydrate a temporary placeholder with temporary id '{TempId}' and path '{Path}'", fileSystemId.UniqueId, path);
 
-                    return HydratePlaceholderStatus.BadPlaceholder;
+                    return HydratePlaceholderStatus.ErrorCannotHydrateTemporaryPlaceholder;
                 }
 
                 var filePath = path.ToFilePath();
@@ -595,7 +595,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                 await Task.WhenAll(downloadTask, readFromPipeTask).ConfigureAwait(false);
 
                 var hydrationStatusResult = readFromPipeTask.Result;
-                if (hydrationStatusResult == HydratePlaceholderStatus.NotEnoughDiskSpace)
+                if (hydrationStatusResult == HydratePlaceholderStatus.DiskFull)
                 {
                     Logger.Log(LogType.Error, "Hydration of '{Path}' failed because the local disk is full.", path);
                     _insufficientDiskSpaceReporter.ReportInsufficientDiskSpace(path);
@@ -616,7 +616,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
                     if (resized)
                     {
-                        hydrationStatusResult = HydratePlaceholderStatus.PartialPlaceholderResized;
+                        hydrationStatusResult = HydratePlaceholderStatus.PlaceholderResized;
                     }
                 }
 
@@ -785,7 +785,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                             }
                             else
                             {
-                                result = HydratePlaceholderStatus.BadFileSize;
+                                result = HydratePlaceholderStatus.GenericError;
                             }
                         }
 
@@ -799,14 +799,14 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
                     if (readResult.IsCanceled)
                     {
-                        result = HydratePlaceholderStatus.Aborted;
+                        result = HydratePlaceholderStatus.Cancelled;
                     }
 
                     if (result == HydratePlaceholderStatus.Success &&
                         totalLength != totalReadBytes)
                     {
                         // The local physical file length is insonsistent with the remote file size, inform CfApi.
-                        result = HydratePlaceholderStatus.BadFileSize;
+                        result = HydratePlaceholderStatus.GenericError;
                     }
                 }
                 catch (Exception ex) when (!ExceptionUtils.IsKnownProgrammingException(ex))
@@ -834,7 +834,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
             if (ExceptionUtils.IsInsufficientDiskSpace(ex))
             {
-                return HydratePlaceholderStatus.NotEnoughDiskSpace;
+                return HydratePlaceholderStatus.DiskFull;
             }
  
             if (ex is ExpectedHttpException httpException && int.TryParse(httpException.ErrorCode ?? string.Empty, out int statusCode))
@@ -846,15 +846,15 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                         case HttpStatusCode.Unauthorized: //401
                         case HttpStatusCode.Forbidden: //403
                         case HttpStatusCode.MethodNotAllowed: //405
-                            return HydratePlaceholderStatus.BadAccessRights;
+                            return HydratePlaceholderStatus.AccessDenied;
                         case HttpStatusCode.ProxyAuthenticationRequired: //407
-                            return HydratePlaceholderStatus.CurrencyLocked;
+                            return HydratePlaceholderStatus.AuthenticationFailed;
                         case HttpStatusCode.RequestTimeout: //408
                         case HttpStatusCode.GatewayTimeout: //504
-                            return HydratePlaceholderStatus.DeviceBusy;
+                            return HydratePlaceholderStatus.TimedOut;
                         case HttpStatusCode.BadGateway: //502
                         case HttpStatusCode.ServiceUnavailable: //503
-                            return HydratePlaceholderStatus.BadNetworkPath;
+                            return HydratePlaceholderStatus.NetworkUnreachable;
                     }
                 }
                 else if (httpException.HttpErrorType == HttpErrorType.WebExceptionStatus)
@@ -863,10 +863,10 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     {
                         case WebExceptionStatus.RequestCanceled: //6
                         case WebExceptionStatus.ConnectionClosed: //20
-                            return HydratePlaceholderStatus.Aborted;
+                            return HydratePlaceholderStatus.Cancelled;
                         case WebExceptionStatus.Timeout: //2
                         case WebExceptionStatus.KeepAliveFailure: //11
-                            return HydratePlaceholderStatus.DeviceBusy;
+                            return HydratePlaceholderStatus.TimedOut;
                         case WebExceptionStatus.NameResolutionFailure: //1
                         case WebExceptionStatus.ConnectFailure: //3
                         case WebExceptionStatus.ReceiveFailure: //4
@@ -875,20 +875,20 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                         case WebExceptionStatus.TrustFailure: //12
                         case WebExceptionStatus.SecureChannelFailure: // 13
                         case WebExceptionStatus.ProxyNameResolutionFailure: //17
-                            return HydratePlaceholderStatus.BadNetworkPath;
+                            return HydratePlaceholderStatus.NetworkUnreachable;
 
                         case WebExceptionStatus.RequestProhibitedByCachePolicy: //16
                         case WebExceptionStatus.RequestProhibitedByProxy: // 18
-                            return HydratePlaceholderStatus.BadAccessRights;
+                            return HydratePlaceholderStatus.AccessDenied;
                     }
                 }
             }
             else if (ex is OperationCanceledException)
             {
-                return HydratePlaceholderStatus.Aborted;
+                return HydratePlaceholderStatus.Cancelled;
             }
 
-            return HydratePlaceholderStatus.BadFileSize;
+            return HydratePlaceholderStatus.GenericError;
         }
 
         public bool ShouldMove(string oldPath, string newPath)

@@ -266,7 +266,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             }
             catch (Exception exception) when (exception is COMException || exception is UnauthorizedAccessException)
             {
-                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.WritePermissionRequired);
+                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.UnauthorizedAccess);
             }
         }
 
@@ -299,15 +299,15 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             }
             catch (FileNotFoundException exc)
             {
-                throw new CloudFileApiException(exc.Message, exc, CloudFileApiExceptionType.ContextPathNotFound);
+                throw new CloudFileApiException(exc.Message, exc, CloudFileApiExceptionType.FileNotFound);
             }
             catch (UnauthorizedAccessException exception)
             {
-                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.PermissionDenied);
+                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.UnauthorizedAccess);
             }
             catch (COMException exception)
             {
-                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.WritePermissionRequired);
+                throw new CloudFileApiException(exception.Message, exception, CloudFileApiExceptionType.UnauthorizedAccess);
             }
         }
 

@@ -385,7 +385,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             filePlaceholder.Delete(false, sendToRecycleBin);
           }
         }
-        catch (CloudFileApiException apiException) when (apiException.Type == CloudFileApiExceptionType.CF_NOT_IN_SYNC_ROOT)
+        catch (CloudFileApiException apiException) when (apiException.Type == CloudFileApiExceptionType.DirectoryNotFound)
         {
           // This is the case where the sync root directory is deleted
           return ApplyToDiskResult.SuccessResult;
@@ -512,9 +512,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
           // transition, and it does not fail when an oplock is already held.
           placeholder = _placeholderFactory.OplockPlaceholder(
               filePath,
-              exclusive: true,
-              failIfOpLocked: false,
-              mayBreakInSyncTransition: true);
+              exclusive: true);
         }
         catch (CloudFileApiException apiException)
         {
@@ -540,13 +538,13 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
           rehydrateTask = placeholder.UpdatePlaceholder(metadata, updateOptions);
           return ApplyToDiskResult.SuccessResult;
         }
-        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.CF_NOT_IN_SYNC_ROOT)
+        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.DirectoryNotFound)
         {
           _logger.Log(LogType.Warning, ex, "Failed to update `{Path}` because it does not exist",
             filePath.Value);
           return new ApplyToDiskResult.Failure(ex);
         }
-        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.CF_PLACEHOLDER_NOT_IN_SYNC)
+        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.NotInSyncWithTheCloud)
         {
           _logger.Log(LogType.Warning, ex, "Failed to update `{Path}` because it isn't in sync with the cloud",
             filePath.Value);
@@ -579,9 +577,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         // the caller.
         var placeholder = _placeholderFactory.OplockPlaceholder(
             filePath,
-            exclusive: true,
-            failIfOpLocked: false,
-            mayBreakInSyncTransition: true);
+            exclusive: true);
 
         try
         {
@@ -599,7 +595,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
           rehydrateTask = placeholder.UpdatePlaceholder(metadata, updateOptions);
           return ApplyToDiskResult.SuccessResult;
         }
-        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.CF_NOT_IN_SYNC_ROOT)
+        catch (CloudFileApiException ex) when (ex.Type == CloudFileApiExceptionType.DirectoryNotFound)
         {
           _logger.Log(LogType.Warning, ex, "Failed to revert `{Path}` because it does not exist",
             filePath.Value);
@@ -687,7 +683,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         }
       }
       catch (CloudFileApiException cloudFileApiException) when (cloudFileApiException.Type ==
-                                                                CloudFileApiExceptionType.CF_INVALID_STATE)
+                                                                CloudFileApiExceptionType.NotInSyncWithTheCloud)
       {
         // CF_INVALID_STATE is thrown when CanAllItemsBeDeleted fails because folder has (or might have) files that are not in sync.
         // Treat as a successful deletion with no placeholder to remove.
@@ -806,7 +802,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
       // A single batch call creates all placeholders. Results are keyed by item name, and per-item
       // exceptions by full path.
       var createResult =
-        _placeholderFactory.CreatePlaceholders(placeholderMetadata, itemPath, rehydratePlaceholders: true);
+        _placeholderFactory.CreatePlaceholders(placeholderMetadata, itemPath);
 
       return filteredDuplicatesFileSystemItems.ToDictionary(
         k => k,
@@ -837,8 +833,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
     /// </summary>
     private IApplyToDiskResult CreateItem(FileSystemPath itemPath, IPlaceholderMetadata fileSystemItemMetadata)
     {
-      var createResult = _placeholderFactory.CreatePlaceholders(new[] { fileSystemItemMetadata }, itemPath,
-        rehydratePlaceholders: true);
+      var createResult = _placeholderFactory.CreatePlaceholders(new[] { fileSystemItemMetadata }, itemPath);
       if (createResult.IndividualResults.TryGetValue(fileSystemItemMetadata.Name, out var result))
       {
         if (result == CreatePlaceholderResult.Success)

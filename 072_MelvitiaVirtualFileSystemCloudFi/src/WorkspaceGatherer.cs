@@ -323,7 +323,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         {
             throw new CloudFileApiException(
                 $"Failed to identify {fullPath}",
-                CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_OTHER);
+                CloudFileApiExceptionType.Unknown);
         }
 
         return FileSystemId.Deserialize(fileIdentity.PlaceholderIdentity.ToByteArray());
@@ -337,7 +337,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             placeholderInfo.PlaceholderIdentity == null)
         {
             throw new CloudFileApiException($"Failed to identify {filePath}",
-                CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_OTHER);
+                CloudFileApiExceptionType.Unknown);
         }
 
         return (FileSystemId.Deserialize(placeholderInfo.PlaceholderIdentity.ToByteArray()),
@@ -418,8 +418,8 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         }
         catch (CloudFileApiException cfapiException)
             when (cfapiException.Type
-                  is CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
-                  or CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                  is CloudFileApiExceptionType.FileNotFound
+                  or CloudFileApiExceptionType.DirectoryNotFound)
         {
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string message =
@@ -452,8 +452,8 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         }
         catch (CloudFileApiException cfapiException)
             when (cfapiException.Type
-                  is CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
-                  or CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                  is CloudFileApiExceptionType.FileNotFound
+                  or CloudFileApiExceptionType.DirectoryNotFound)
         {
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string message =
@@ -501,8 +501,8 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
         }
         catch (CloudFileApiException cfapiException)
             when (cfapiException.Type
-                  is CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
-                  or CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                  is CloudFileApiExceptionType.FileNotFound
+                  or CloudFileApiExceptionType.DirectoryNotFound)
         {
             string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
             const string logMessage =
@@ -541,7 +541,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
 
             WIN32_FIND_DATA findData = default;
             using var searchHandle = _kernel32.FindFirstFileEx(decoratedPath, FINDEX_INFO_LEVELS.FindExInfoBasic,
-                ref findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
+                out findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
 
             // A handle that is null or invalid means nothing matched this path, so the method
             // returns null without reading the last error.
@@ -587,7 +587,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
 
             WIN32_FIND_DATA findData = default;
             using var searchHandle = _kernel32.FindFirstFileEx(decoratedPath, FINDEX_INFO_LEVELS.FindExInfoBasic,
-                ref findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
+                out findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
 
             if (searchHandle.IsNull || searchHandle.IsInvalid)
             {
@@ -656,7 +656,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
 
             WIN32_FIND_DATA findData = default;
             using var searchHandle = _kernel32.FindFirstFileEx(searchPattern, FINDEX_INFO_LEVELS.FindExInfoBasic,
-                ref findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
+                out findData, FINDEX_SEARCH_OPS.FindExSearchNameMatch, IntPtr.Zero);
             if (searchHandle.IsNull || searchHandle.IsInvalid)
             {
                 // Windows error codes: ERROR_FILE_NOT_FOUND = 2, ERROR_PATH_NOT_FOUND = 3
@@ -699,9 +699,9 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
                         }
                         catch (CloudFileApiException cfapiException) when (cfapiException.Type
                                                                                is CloudFileApiExceptionType
-                                                                               .CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
+                                                                               .FileNotFound
                                                                                or CloudFileApiExceptionType
-                                                                               .CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                                                                               .DirectoryNotFound)
                         {
                             Logger.Log(LogType.Warning,
                                 "Folder not found when getting placeholder identity, skipping: '{path}'",
@@ -741,7 +741,7 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
                         }
                     }
                 }
-            } while (_kernel32.FindNextFile(searchHandle, ref findData));
+            } while (_kernel32.FindNextFile(searchHandle, out findData));
         }
     }
 
@@ -846,8 +846,8 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             }
             catch (CloudFileApiException cfapiException)
                 when (cfapiException.Type
-                      is CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
-                      or CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                      is CloudFileApiExceptionType.FileNotFound
+                      or CloudFileApiExceptionType.DirectoryNotFound)
             {
                 string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
                 const string logMessage =
@@ -962,8 +962,8 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
             }
             catch (CloudFileApiException cfapiException)
                 when (cfapiException.Type
-                      is CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_FILE_NOT_FOUND
-                      or CloudFileApiExceptionType.CLOUDFILEAPI_EXCEPTION_TYPE_PATH_NOT_FOUND)
+                      is CloudFileApiExceptionType.FileNotFound
+                      or CloudFileApiExceptionType.DirectoryNotFound)
             {
                 string innerExceptionMessage = cfapiException.InnerException?.Message ?? "None";
                 const string logMessage =

@@ -16,7 +16,8 @@ namespace CloudFileApi
 		enum NotificationSource
 		{
 			Placeholder,
-			FileSystemMonitor
+			FileSystemMonitor,
+			InAppCode
 		}
 	}
 }

@@ -22,7 +22,7 @@ public interface IKernel32
 
     Exception GetLastErrorAsException();
 
-    SafeSearchHandle FindFirstFileEx(string lpFileName, FINDEX_INFO_LEVELS fInfoLevelId, out WIN32_FIND_DATA lpFindFileData, FINDEX_SEARCH_OPS fSearchOp, IntPtr lpSearchFilter, FIND_FIRST dwAdditionalFlags);
+    SafeSearchHandle FindFirstFileEx(string lpFileName, FINDEX_INFO_LEVELS fInfoLevelId, out WIN32_FIND_DATA lpFindFileData, FINDEX_SEARCH_OPS fSearchOp, IntPtr lpSearchFilter = default, FIND_FIRST dwAdditionalFlags = 0);
 
     bool FindNextFile(SafeSearchHandle hFindFile, out WIN32_FIND_DATA lpFindFileData);
 

@@ -33,7 +33,7 @@ public interface IPlaceholder : IDisposable
 
     Task UpdatePlaceholder(IPlaceholderMetadata info, UpdatePlaceholderOptions options);
 
-    Task DehydratePlaceholderAsync(CancellationToken ct);
+    Task DehydratePlaceholderAsync(CancellationToken ct = default);
 
     Task HydratePlaceholderAsync(CancellationToken ct);
 

@@ -13,6 +13,13 @@ namespace CloudFileApi
         IsDirectory = 1 << 3,
         IsPlaceholder = 1 << 4,
         IsSyncRoot = 1 << 5,
-        InSync = 1 << 6
+        InSync = 1 << 6,
+
+        // The names the virtual file system's callers use for the same flags.
+        Directory = IsDirectory,
+        Placeholder = IsPlaceholder,
+        PlaceholderMask = IsPlaceholder,
+        FILE_ATTRIBUTE_DIRECTORY = IsDirectory,
+        FILE_ATTRIBUTE_PLACEHOLDER = IsPlaceholder
     }
 }

@@ -7,7 +7,6 @@ using Melvitia.Applications.Tray.Presenters.JobContextMenuPresenters;
 using Melvitia.Applications.Tray.Utilities;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core;
-using Melvitia.RemoteFileSystem.AccDocs;
 using Melvitia.RemoteFileSystem.Common;
 using Melvitia.RemoteFileSystem.Forma;
 using Melvitia.RemoteFileSystem.L2FS;
@@ -34,7 +33,6 @@ internal static partial class Program {
         serviceCollection.AddRemoteFileSystemCommon();
         serviceCollection.AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");
         serviceCollection.AddFormaRemoteFileSystem();
-        serviceCollection.AddAccDocsRemoteFileSystem();
         serviceCollection.AddModelDerivativeThreeLeggedOptionsUs();
         serviceCollection.AddModelDerivativeThreeLeggedOptionsEmea();
         serviceCollection.AddModelDerivativeThreeLeggedOptionsAus();

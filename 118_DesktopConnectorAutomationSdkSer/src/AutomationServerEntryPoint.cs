@@ -204,7 +204,7 @@ internal sealed class AutomationServerEntryPoint : AutomationService.AutomationS
             // The local-deletion check is passed to the implementation only as this validation
             // object, built from the request flag.
             var validation =
-                new WaitForDeleteFileValidation(expectLocalFileDeleted: request.ValidateLocalFileDeleted);
+                new WaitForDeleteFileValidation(validateLocalFileDeleted: request.ValidateLocalFileDeleted);
             await _implementation
                 .WaitForDeleteFileAsync(request, validation, context.CancellationToken)
                 .ConfigureAwait(continueOnCapturedContext: false);
@@ -220,7 +220,7 @@ internal sealed class AutomationServerEntryPoint : AutomationService.AutomationS
             // The expected local sync status from the request is passed to the implementation as
             // validation.
             var validation =
-                new WaitForMoveFileValidation(expectedLocalSyncStatus: request.ExpectedSyncStatus);
+                new WaitForMoveFileValidation(expectedSyncStatus: request.ExpectedSyncStatus);
             await _implementation
                 .WaitForMoveFileAsync(request, validation, context.CancellationToken)
                 .ConfigureAwait(continueOnCapturedContext: false);
@@ -235,7 +235,7 @@ internal sealed class AutomationServerEntryPoint : AutomationService.AutomationS
         {
             // Same pattern as WaitForMoveFile: the expected sync status is carried as validation.
             var validation =
-                new WaitForMoveFolderValidation(expectedLocalSyncStatus: request.ExpectedSyncStatus);
+                new WaitForMoveFolderValidation(expectedSyncStatus: request.ExpectedSyncStatus);
             await _implementation
                 .WaitForMoveFolderAsync(request, validation, context.CancellationToken)
                 .ConfigureAwait(continueOnCapturedContext: false);

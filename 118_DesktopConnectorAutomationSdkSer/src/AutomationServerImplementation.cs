@@ -329,8 +329,8 @@ namespace DesktopConnector.Automation.Sdk.Server
             // status.
             return lockEvent switch
             {
-                ImplicitLockEventType.Locked => WaitForLockEventAsync(filePath),
-                ImplicitLockEventType.Unlocked => WaitForUnlockEventAsync(filePath),
+                ImplicitLockEventType.LockObtained => WaitForLockEventAsync(filePath),
+                ImplicitLockEventType.LockReleased => WaitForUnlockEventAsync(filePath),
                 _ => WaitForFileNotLockedEventAsync(filePath)
             };
         }
@@ -538,7 +538,7 @@ namespace DesktopConnector.Automation.Sdk.Server
                 // The placeholder handle is held until the end of this iteration, including while
                 // sync statuses are computed.
                 using var placeholder = _placeholderFactory.OpenPlaceholder(fileSystemPath);
-                var placeholderFound = placeholder.TryGetPlaceholderInfo(ref placeholderInfo);
+                var placeholderFound = placeholder.TryGetPlaceholderInfo(out placeholderInfo);
 
                 // Validate file local sync status is the expected.
                 var syncStatuses = mountedDrive.GetSyncStatuses(new[] { fileSystemPath }).ToArray();
@@ -959,7 +959,7 @@ namespace DesktopConnector.Automation.Sdk.Server
                     throw new InvalidOperationException("ScanTroubleshootingCategory not found in result");
                 }
 
-                if (validation.ValidationOption == ScanForLocalChangesValidationOption.ExpectNoIncidents)
+                if (validation.ValidationOption == ScanForLocalChangesValidationOption.NoChangesExpected)
                 {
                     if (validationCategory.ScanIncidents.Any())
                     {
@@ -967,7 +967,7 @@ namespace DesktopConnector.Automation.Sdk.Server
                         throw new InvalidOperationException($"Scan incident found for: {firstIncidont.Status} {firstIncidont.Operation} {firstIncidont.FullPath} when none were expected");
                     }
                 }
-                else if (validation.ValidationOption == ScanForLocalChangesValidationOption.ExpectExcludedFilesWithoutIncidents)
+                else if (validation.ValidationOption == ScanForLocalChangesValidationOption.ResultsDoesNotContainChanges)
                 {
                     // ToDictionary throws if two incidents share a path and operation, compared
                     // without regard to case.
@@ -1050,10 +1050,10 @@ namespace DesktopConnector.Automation.Sdk.Server
                 case LocalFileSyncStatus.NonCloudFile:
                     status = SyncStatus.NonCloudFile;
                     break;
-                case LocalFileSyncStatus.InCloudOnly:
+                case LocalFileSyncStatus.OnlyInCloud:
                     status = SyncStatus.OnlyInCloud;
                     break;
-                case LocalFileSyncStatus.OnDiskOnly:
+                case LocalFileSyncStatus.OnlyOnDisk:
                     status = SyncStatus.OnlyOnDisk;
                     break;
                 case LocalFileSyncStatus.Synced:
@@ -1090,8 +1090,8 @@ namespace DesktopConnector.Automation.Sdk.Server
             return proxyStatus switch
             {
                 LocalFileSyncStatus.NonCloudFile => SyncStatus.NonCloudFile,
-                LocalFileSyncStatus.InCloudOnly => SyncStatus.OnlyInCloud,
-                LocalFileSyncStatus.OnDiskOnly => SyncStatus.OnlyOnDisk,
+                LocalFileSyncStatus.OnlyInCloud => SyncStatus.OnlyInCloud,
+                LocalFileSyncStatus.OnlyOnDisk => SyncStatus.OnlyOnDisk,
                 LocalFileSyncStatus.Synced => SyncStatus.Synced,
                 _ => throw new ArgumentOutOfRangeException(nameof(proxyStatus))
             };
@@ -1365,14 +1365,14 @@ namespace DesktopConnector.Automation.Sdk.Server
         {
             var actionType = action switch
             {
-                ConflictResolutionAction.DeviceRename => Melvitia.Core.ConflictManagement.ActionType.DeviceRename,
-                ConflictResolutionAction.DeviceOverwrite => Melvitia.Core.ConflictManagement.ActionType.DeviceOverwrite,
-                ConflictResolutionAction.DeviceDelete => Melvitia.Core.ConflictManagement.ActionType.DeviceDelete,
-                ConflictResolutionAction.DeviceCancel => Melvitia.Core.ConflictManagement.ActionType.DeviceCancel,
-                ConflictResolutionAction.GetRemoteVersion => Melvitia.Core.ConflictManagement.ActionType.GetRemoteVersion,
-                ConflictResolutionAction.PromptForRestore => Melvitia.Core.ConflictManagement.ActionType.PromptForRestore,
-                ConflictResolutionAction.TransferOwnerWorkspace => Melvitia.Core.ConflictManagement.ActionType.TransferOwnerWorkspace,
-                ConflictResolutionAction.TransferOwnerLinked => Melvitia.Core.ConflictManagement.ActionType.TransferOwnerLinked,
+                ConflictResolutionAction.KeepLocal => Melvitia.Core.ConflictManagement.ActionType.KeepLocal,
+                ConflictResolutionAction.KeepBoth => Melvitia.Core.ConflictManagement.ActionType.KeepBoth,
+                ConflictResolutionAction.TakeRemote => Melvitia.Core.ConflictManagement.ActionType.TakeRemote,
+                ConflictResolutionAction.Delete => Melvitia.Core.ConflictManagement.ActionType.Delete,
+                ConflictResolutionAction.Restore => Melvitia.Core.ConflictManagement.ActionType.Restore,
+                ConflictResolutionAction.ResolveManually => Melvitia.Core.ConflictManagement.ActionType.ResolveManually,
+                ConflictResolutionAction.AutoRename => Melvitia.Core.ConflictManagement.ActionType.AutoRename,
+                ConflictResolutionAction.DoNothing => Melvitia.Core.ConflictManagement.ActionType.DoNothing,
                 _ => throw new ArgumentException(nameof(action)),
             };
             return actionType;
@@ -1382,12 +1382,12 @@ namespace DesktopConnector.Automation.Sdk.Server
         {
             var convertedConflictType = conflictType switch
             {
-                FileConflictType.FileCreationAlreadyExists => ConflictType.FileCreationAlreadyExists,
-                FileConflictType.FileUpdateOldVersion => ConflictType.FileUpdateOldVersion,
-                FileConflictType.FileCreationNameCollision => ConflictType.FileCreationNameCollision,
-                FileConflictType.FolderCreationAlreadyExists => ConflictType.FolderCreationAlreadyExists,
-                FileConflictType.FileCreationExtContains => ConflictType.FileCreationExtContains,
-                FileConflictType.LinkedPartsMissing => ConflictType.LinkedPartsMissing,
+                FileConflictType.Name => ConflictType.Name,
+                FileConflictType.RemoteDelete => ConflictType.RemoteDelete,
+                FileConflictType.LocalDelete => ConflictType.LocalDelete,
+                FileConflictType.MoveRename => ConflictType.MoveRename,
+                FileConflictType.Update => ConflictType.Update,
+                FileConflictType.Unknown => ConflictType.Unknown,
                 _ => throw new ArgumentException(nameof(conflictType)),
             };
             return convertedConflictType;

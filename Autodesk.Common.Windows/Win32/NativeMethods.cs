@@ -17,6 +17,10 @@ public static class NativeMethods
 
         [DllImport("user32.dll", EntryPoint = "AllowSetForegroundWindow", SetLastError = true)]
         private static extern bool NativeAllowSetForegroundWindow(int processId);
+
+        /// <summary>The desktop window's handle.</summary>
+        [DllImport("user32.dll")]
+        public static extern System.IntPtr GetDesktopWindow();
     }
 
     public static class Shell

@@ -95,6 +95,12 @@ public interface IFeatureFlags
 
     bool EnableActivityServiceLogging { get; }
 
+    bool BypassIdsdkShutdown { get; }
+
+    bool ExpandEnvironmentVariablesInFileSystemPaths { get; }
+
+    bool UploadWizardVersion2 { get; }
+
     enum FeatureFlag
     {
         AskBeforeFileDelete,

@@ -87,7 +87,7 @@ namespace CloudFileApi
                     using (var findHandle = _kernel32.FindFirstFileEx(
                         (string)(FileSystemPath)path,
                         FINDEX_INFO_LEVELS.FindExInfoBasic,
-                        ref findData,
+                        out findData,
                         FINDEX_SEARCH_OPS.FindExSearchNameMatch,
                         IntPtr.Zero,
                         0))

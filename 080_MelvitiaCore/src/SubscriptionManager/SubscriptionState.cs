@@ -16,5 +16,19 @@ public enum SubscriptionState
     ResubscribeFailed,
     UnsubscribePending,
     UnsubscribeInProgress,
-    UnsubscribeFailed
+    UnsubscribeFailed,
+
+    // The states the internal API's project list maps to a project status.
+    Running,
+    Active,
+    BackendSubscribe,
+    Verifying,
+    AddingSubscription,
+    MetadataSubscription,
+    Error,
+    ErrorDeleted,
+    LeaveError,
+    Left,
+    Leaving,
+    Required
 }

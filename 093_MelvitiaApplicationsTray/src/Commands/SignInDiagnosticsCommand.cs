@@ -25,6 +25,6 @@ namespace Melvitia.Applications.Tray.Commands
         /// Compares with Production each time visibility is asked, so it follows environment
         /// changes.
         /// </summary>
-        public override bool IsVisible() => _loginManager.Environment != Autodesk.OAuth.Environment.Production;
+        public override bool IsVisible() => _loginManager.Environment != Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment.Production;
     }
 }

@@ -67,7 +67,7 @@ namespace Melvitia.Applications.Tray.Dialogs
             ShowInTaskbar = false;
             // The handle only exists once the window is loaded, so the close button is hidden
             // there; a modal run cannot be dismissed while its job runs.
-            Loaded += (sender, args) => { Windows.HideCloseButton(new WindowInteropHelper(this).Handle); };
+            Loaded += (sender, args) => { Autodesk.Common.Windows.Win32.NativeHelpers.Windows.HideCloseButton(new WindowInteropHelper(this).Handle); };
         }
 
         public Task ForceCloseAsync()

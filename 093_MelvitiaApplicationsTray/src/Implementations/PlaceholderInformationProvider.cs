@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using Autodesk.Common.IO;
+using IFileSystem = Autodesk.Common.IO.IFileSystem;
 using Melvitia.Core.Contracts;
 using CloudFileApi;
 

@@ -253,6 +253,18 @@ namespace Melvitia.Applications.Tray.Properties {
         
         [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
         [global::System.Configuration.UserScopedSettingAttribute()]
+        [global::System.Configuration.DefaultSettingValueAttribute("False")]
+        public bool ShowNamespaceExtensionProperties {
+            get {
+                return ((bool)(this["ShowNamespaceExtensionProperties"]));
+            }
+            set {
+                this["ShowNamespaceExtensionProperties"] = value;
+            }
+        }
+        
+        [global::System.Diagnostics.DebuggerNonUserCodeAttribute()]
+        [global::System.Configuration.UserScopedSettingAttribute()]
         [global::System.Configuration.DefaultSettingValueAttribute("Unknown")]
         public global::Melvitia.Core.Migrations.MigrationStatus CWMigrationStatus_Fusion {
             get {

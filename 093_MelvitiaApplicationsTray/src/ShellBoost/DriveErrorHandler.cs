@@ -6,7 +6,7 @@ using System.Text;
 using System.Windows;
 using Autodesk.Common.Windows;
 using Autodesk.Common.Windows.Win32;
-using Autodesk.Common.Windows.Win32.NativeMethods;
+using static Autodesk.Common.Windows.Win32.NativeMethods;
 using Melvitia.Applications.Tray.Properties;
 using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
@@ -141,7 +141,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
 
             // The message is parented to the desktop window since no owning application window is
             // involved.
-            _interactiveHandler.ShowMessage(Windows.GetDesktopWindow(), title, message);
+            _interactiveHandler.ShowMessage(Autodesk.Common.Windows.Win32.NativeMethods.Windows.GetDesktopWindow(), title, message);
         }
 
         #endregion //Private methods

@@ -1,5 +1,6 @@
 using System.Threading.Tasks;
 using Melvitia.Common.Contracts.Shell.Interfaces;
+using IDriveMounter = Melvitia.Common.Contracts.Shell.Interfaces.IDriveMounter;
 using Melvitia.VirtualFileSystem.Contracts;
 
 namespace Melvitia.Applications.Tray.ShellBoost

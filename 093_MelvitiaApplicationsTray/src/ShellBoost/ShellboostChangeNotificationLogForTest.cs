@@ -40,7 +40,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
             string id = ConvertEventId(eventId);
             string key = "ShellChangeNotifyEvent." + id;
             // Only the first item id list is logged, encoded as Base64 of its raw bytes.
-            string value = Convert.ToBase64String(idList1.Data);
+            string value = System.Convert.ToBase64String(idList1.Data);
             LogForTest(key, value);
         }
 

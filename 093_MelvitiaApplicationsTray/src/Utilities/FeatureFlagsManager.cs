@@ -124,6 +124,9 @@ namespace Melvitia.Applications.Tray.Utilities
         public bool EnableAlternateDataStreamStartupTest => GetFeatureFlag();
         public bool SkipScansFromDcActivity => GetFeatureFlag();
         public bool DragDropCommandsEnabled => GetFeatureFlag();
+        public bool BypassIdsdkShutdown => GetFeatureFlag();
+        public bool ExpandEnvironmentVariablesInFileSystemPaths => GetFeatureFlag();
+        public bool UploadWizardVersion2 => GetFeatureFlag();
         public bool AllowSyncRootReregistration => GetFeatureFlag();
         public int? DownloadPipeSize => GetFeatureFlagNullable<int>();
         public int? CFApiTransferBufferSize => GetFeatureFlagNullable<int>();

@@ -108,6 +108,9 @@ namespace Melvitia.Applications.Tray.Utilities
 
         /// <inheritdoc />
         public bool DragDropCommandsEnabled => GetCachedValueOrDefault();
+        public bool BypassIdsdkShutdown => GetCachedValueOrDefault();
+        public bool ExpandEnvironmentVariablesInFileSystemPaths => GetCachedValueOrDefault();
+        public bool UploadWizardVersion2 => GetCachedValueOrDefault();
 
         /// <inheritdoc />
         public bool AllowSyncRootReregistration => GetCachedValueOrDefault();

@@ -50,7 +50,7 @@ namespace Melvitia.Server.Core.Providers
                 }
 
                 string path = sourceItem.RelativePath;
-                string shellPath = sourceProvider.ShellPathFromProviderRelativePath(path);
+                string shellPath = Service.DesktopConnectorService.vtip.DesktopConnectorService.ShellPathFromProviderRelativePath(sourceProvider, path);
                 icon = ThumbnailAndIconUtilities.GetIcon(shellPath, ThumbnailAndIconUtilities.IconSize.Large);
                 return icon;
             }

@@ -251,7 +251,7 @@ namespace Melvitia.Server.Core.Providers
                 return new CommandContext()
                 {
                     Items = context.Items?.Select(coreitem => coreitem.MainItem)?.ToArray() ?? null,
-                    Container = context.Container?.MainItem ?? null,
+                    Container = context.Container?.MainItem ?? default,
                     ParentHwnd = context.ParentHwnd
                 };
             }

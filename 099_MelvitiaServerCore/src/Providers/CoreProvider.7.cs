@@ -274,13 +274,13 @@ namespace Melvitia.Server.Core.Providers
 
                 // The progress monitor is disposed only when the task finishes, not when this
                 // method returns, because the running task still reports through it.
-                sendTask.DisposeObjectOnTaskCompletion(progressMonitor);
+                TaskUtilities.DisposeObjectOnTaskCompletion(sendTask, progressMonitor);
 
                 var noResult = new CoreSendToResult(Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), Enumerable.Empty<CoreItem>(), CommandStatus.Cancelled, false);
 
                 // If the job is cancelled before it produces a result, the caller gets noResult:
                 // empty item lists with status Canceled.
-                return sendTask.WaitForTaskCompletionOrCancellation(progressMonitor, noResult);
+                return TaskUtilities.WaitForTaskCompletionOrCancellation(sendTask, progressMonitor, noResult);
             }
 
             private CoreSendToResult SendToProvider(CoreExecutionContext executionContext, IntPtr parentWindowHandle, ICoreProvider destinationProvider, IEnumerable<CoreItem> itemsToSend, CoreSendToOptions options, CoreProgressMonitor progressMonitor)

@@ -281,7 +281,7 @@ namespace Melvitia.Server.Core.Providers
                                                 string destinationRelativePath = mappings.GetDestinationRelativePath(file.ProviderItem);
                                                 string workspacePath = GetWorkspacePath(executionContext, destinationProvider, destinationRelativePath);
                                                 ICoreProvider provider2 = GetPrimaryProvider(destinationProvider);
-                                                this.FixReferences(executionContext, provider, provider2, file.FileName, new RelativePath((string)file.ProviderItem.RelativePath), file.ProviderItem.IsAddressable, referenceBaseOverride, mappings.SourceVirtualMountPoint, brokenReferences.ToArray<Reference>(), workspacePath, gathererResponse.AllItemsById, mappings);
+                                                FixReferences(executionContext, provider, provider2, file.FileName, new RelativePath((string)file.ProviderItem.RelativePath), file.ProviderItem.IsAddressable, referenceBaseOverride, mappings.SourceVirtualMountPoint, brokenReferences.ToArray<Reference>(), workspacePath, gathererResponse.AllItemsById, mappings);
                                                 System.IO.FileInfo info = new System.IO.FileInfo(file.FileName);
                                                 fixLog?.TagWith("Destination Connector", destinationProvider.Name).TagWith("File Extension", info.GetAnalyticsFileExtension()).TagWith("Total Size of File(s) in bytes", (double)info.Length).TagWith("Number Of References Being Fixed", brokenReferences.Count);
                                             }

@@ -702,7 +702,7 @@ namespace Melvitia.Server.Core.Providers
                         // of its children
                         if (relativePathsWithBrokenReferences.TryGetValue(itemToFixPath, out childReferences))
                         {
-                            var locationOfFileToFixInWorkspace = this.GetWorkspacePath(
+                            var locationOfFileToFixInWorkspace = GetWorkspacePath(
                                 executionContext,
                                 destinationProvider,
                                 itemToFixPath.Value);

@@ -219,7 +219,7 @@ namespace Melvitia.Server.Core.Providers
                         // A missing path leaves item null; Item.Null is stored instead so callers
                         // can test IsNull rather than null.
                         pathToWorkspaceItemsDictionary.TryGetValue(i.RelativePath, out var item);
-                        coreitem.WorkspaceItem = item ?? Item.Null;
+                        coreitem.WorkspaceItem = item;
                     }
 
                     return coreitems;
@@ -285,7 +285,7 @@ namespace Melvitia.Server.Core.Providers
                 var item = _provider.NewFolder(executionContext, providerContainer, Resources.DefaultNewFolderName, Array.Empty<RelativePath>());
                 var coreItem = CoreItemFactory.CreateCoreItem(_provider, item);
 
-                return new CoreCommandResult(new[] { coreItem });
+                return new CoreCommandResult(new[] { coreItem }, null, null, null, CommandStatus.Success, false);
             }
 
             private void LogClearCacheMetrics(string status, int selectedFolders, int selectedFiles, int itemsInWorkspace, Guid executionId)

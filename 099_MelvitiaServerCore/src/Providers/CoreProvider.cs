@@ -173,7 +173,7 @@ namespace Melvitia.Server.Core.Providers
 
         public IEnumerable<IDataSourceBridge> Bridges => _bridges;
 
-        public AddInProcess Process { get; }
+        public AddInProcess Process { get; private set; }
 
         public IDataSourceInstance ConfigurationInstance => _configurationInstance;
 

@@ -58,7 +58,7 @@ namespace Melvitia.Server.Core.Providers
                     IDictionary<Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath, Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath> overrideMap = null;
                     // DestinationRootFolder is dereferenced here without a null check once
                     // WorkspaceFor is set.
-                    var DataPathOverrideMap = DestinationWorkspaceProvider.WorkspaceFor != null ? DestinationWorkspaceProvider.WorkspaceFor.GetOverridePathPrefixForRelatedData(executionContext, new Check<AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath>(new AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath((string)DestinationRootFolder.RelativePath))) : overrideMap;
+                    var DataPathOverrideMap = DestinationWorkspaceProvider.WorkspaceFor != null ? DestinationWorkspaceProvider.WorkspaceFor.GetOverridePathPrefixForRelatedData(executionContext, new[] { new AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath((string)DestinationRootFolder.RelativePath) }) : overrideMap;
                     var overridePathPrefixForRelatedDataMapping = DataPathOverrideMap != null ? DataPathOverrideMap.Select(kvp => new RelativePathToRelativePath(kvp.Key, kvp.Value)).ToArray() : new RelativePathToRelativePath[0];
 
                     sourceVirtualRelativePath = new RelativePath(

@@ -147,12 +147,12 @@ namespace Melvitia.API.Internal.ProjectService
 
             // The hub folder is a plain parent entry, while the project folder is the directory
             // subscription and names the hub as its parent. Both copy the hub's properties.
-            var hubSubscriptionFolder = new SubscriptionFolder(driveType, account.Id, account.Name, account.DisplayName, isDirectorySubscription: false, null, account.Properties);
-            var projectSubscriptionFolder = new SubscriptionFolder(driveType, matchingProject.Id, matchingProject.Name, matchingProject.DisplayName, isDirectorySubscription: true, parentFolderId: account.Id, account.Properties);
+            var hubSubscriptionFolder = new SubscriptionFolder(driveType, account.Id, account.Name, account.DisplayName, isSubscriptionFolder: false, null, account.Properties);
+            var projectSubscriptionFolder = new SubscriptionFolder(driveType, matchingProject.Id, matchingProject.Name, matchingProject.DisplayName, isSubscriptionFolder: true, parentId: account.Id, account.Properties);
 
             // The subscription object is built before the duplicate check, so it is discarded when
             // the project is already subscribed.
-            var subscription = _subscriptionFactory.CreateInitialSubscription(driveType, rootFolders: [hubSubscriptionFolder, projectSubscriptionFolder]);
+            var subscription = _subscriptionFactory.CreateInitialSubscription(driveType, folders: [hubSubscriptionFolder, projectSubscriptionFolder]);
 
             // The duplicate check compares drive types with case-sensitive equality, unlike the
             // case-insensitive hub lookup above.

@@ -14,6 +14,19 @@ public static class Windows
 
     private delegate bool EnumWindowsProc(IntPtr window, IntPtr data);
 
+    private const int GwlStyle = -16;
+    private const int WsSysMenu = 0x00080000;
+
+    /// <summary>Hides the window's title-bar buttons, the close button among them, by removing its system menu.</summary>
+    public static void HideCloseButton(IntPtr window) =>
+        SetWindowLong(window, GwlStyle, GetWindowLong(window, GwlStyle) & ~WsSysMenu);
+
+    [DllImport("user32.dll")]
+    private static extern int GetWindowLong(IntPtr window, int index);
+
+    [DllImport("user32.dll")]
+    private static extern int SetWindowLong(IntPtr window, int index, int newLong);
+
     /// <summary>The window's title; empty when it has none.</summary>
     public static string GetWindowText(IntPtr window)
     {

@@ -392,9 +392,9 @@ namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection
                     displayName,
                     parentViewModel,
                     srf,
-                    isFailed: isFailed,
-                    prevSelection: _selectionManager.IsSelected,
-                    newSelection: SubscriptionEntry_SelectionChanged,
+                    isFailed,
+                    _selectionManager.IsSelected,
+                    SubscriptionEntry_SelectionChanged,
                     isRemovalFailed);
             }
             

@@ -130,6 +130,15 @@ namespace Melvitia.Applications.Tray.Dialogs.RenameWizard
         /// </summary>
         internal Task InFlightSearch { get; private set; }
 
+        /// <summary>
+        /// Searches the server's list of the rule's project and attribute.
+        /// </summary>
+        internal LargeListBlockEditorViewModel(string blockValue, string delimiter, LargeListNameBlockRule blockRule, ILargeListItemSearch search,
+            Action<NameBlockEditorViewModel> onBlockNameChangedCallback, Action<object, Exception> onExceptionCallback)
+            : this(blockValue, delimiter, blockRule, new BoundSearchProvider(search, blockRule.ProjectId, blockRule.Id), onBlockNameChangedCallback, onExceptionCallback)
+        {
+        }
+
         internal LargeListBlockEditorViewModel(string blockValue, string delimiter, LargeListNameBlockRule blockRule, IAsyncListItemProvider provider,
             Action<NameBlockEditorViewModel> onBlockNameChangedCallback, Action<object, Exception> onExceptionCallback, int pageSize = DefaultPageSize)
             : base(blockValue, delimiter, blockRule, onBlockNameChangedCallback, onExceptionCallback)

@@ -73,14 +73,14 @@ namespace Melvitia.Applications.Tray.Implementations.ServiceConfigurations
         }
 
         // Upload configuration.
-        public IClientOperationConfiguration UploadConfiguration { get; }
+        public IClientOperationConfiguration UploadConfiguration { get; set; }
 
         // Download configuration.
-        public IClientOperationConfiguration DownloadConfiguration { get; }
+        public IClientOperationConfiguration DownloadConfiguration { get; set; }
 
         // Force Refresh of Signed Url within the expiry buffer time
-        public int SignedUrlExpiryBufferSeconds { get; }
+        public int SignedUrlExpiryBufferSeconds { get; set; }
         
-        public int Retries => 1;
+        public int Retries { get; set; } = 1;
     }
 }

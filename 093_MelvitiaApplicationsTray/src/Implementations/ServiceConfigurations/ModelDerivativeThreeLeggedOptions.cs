@@ -10,8 +10,6 @@ using Melvitia.Http;
 using Melvitia.RemoteFileSystem.Contracts;
 using ForgeConstants = Melvitia.RemoteFileSystem.Forma.ForgeConstants;
 using Melvitia.RemoteFileSystem.Forma.Utilities;
-using Melvitia.RemoteFileSystem.AccDocs;
-using Melvitia.RemoteFileSystem.AccDocs.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Extensions.Options;
 

@@ -49,9 +49,9 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
         // which keys the name heading and the type text read. The type text is the file
         // extension under the `fileType` display type.
         private static readonly DisplaySchema PropertyDisplaySchema = new(
-            nameHeading: new DisplayFieldConfig(NameFieldId),
-            secondaryHeading: null,
-            typeText: new DisplayFieldConfig(FileExtensionFieldId, SchemaDataType.FileType));
+            PrimaryTitle: new DisplayFieldConfig(NameFieldId),
+            SecondaryText: null,
+            Icon: new DisplayFieldConfig(FileExtensionFieldId, SchemaDataType.FileType));
 
         // One-entry cache of the derived thumbnail data URI, keyed by the property view
         // model's identity (see GetThumbnailDataUri) — avoids re-encoding the same
@@ -126,7 +126,7 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
             {
                 ViewType.PropertyView when _viewModel.PropertyViewModel is { } propertyViewModel
                     => BuildPropertyViewMessage(type, state, propertyViewModel),
-                ViewType.Static when _viewModel.StaticMessage is { } staticMessage
+                ViewType.StaticMessageView when _viewModel.StaticMessage is { } staticMessage
                     => new UdaDetailsPanelMessage(
                         type,
                         state,
@@ -175,7 +175,7 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
                 }
 
                 data[item.Name] = item.Value;
-                fields.Add(new DetailPanelSectionTextFieldConfig(item.Name, SchemaDataType.String, LabelKey: item.Name));
+                fields.Add(new DetailPanelSectionTextFieldConfig(item.Name, SchemaDataType.String, Label: item.Name));
             }
 
             // There is always exactly one properties section, even when fields is empty. The panel
@@ -185,7 +185,7 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
                 new DetailPanelSectionSchema(
                     PropertiesSectionId,
                     "Properties",
-                    Collapsible: true,
+                    DefaultExpanded: true,
                     Fields: fields),
             };
 

@@ -107,7 +107,7 @@ namespace Melvitia.Applications.Tray.UniversalDataAccess.DetailsPanel
                 encoder.Save(stream);
                 // The stream is read before disposal; ToArray copies only the written bytes, not
                 // the unused buffer capacity.
-                return "data:image/png;base64," + Convert.ToBase64String(stream.ToArray());
+                return "data:image/png;base64," + System.Convert.ToBase64String(stream.ToArray());
             }
         }
 

@@ -65,7 +65,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 RelativePath relativePath = providerAndRelativePath.Item2;
 
                 var coreExecutionContext = new CoreExecutionContext();
-                string inventorProjectFileFullPath = provider.GetInventorProjectFile(coreExecutionContext, relativePath, Path.GetExtension(relativePath), false);
+                string inventorProjectFileFullPath = provider.GetInventorProjectFile(coreExecutionContext, relativePath, new[] { Path.GetExtension(relativePath) }, false);
                 // A blank result from the provider means no project file, and it is reported as
                 // null.
                 if (!string.IsNullOrWhiteSpace(inventorProjectFileFullPath))
@@ -312,7 +312,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                     // we won't let the shellmenu stand next to the provider export option. Let the provider
                     // deal with it.
                     bool turnOffExportCommandForShellMenus = ItemsArePrimaryDownloadableFilesOnly(selectedItems);
-                    providerCommands.Insert(0, new AddInFramework.DataSourceProviders.HostViews.V1500.Command(ExportCommandId, Resources.CommandTextExport, isPrimaryCommand: true, canRunForNonPrimaryFilesInHistory: turnOffExportCommandForShellMenus));
+                    providerCommands.Insert(0, new AddInFramework.DataSourceProviders.HostViews.V1500.Command(ExportCommandId, Resources.CommandTextExport, null, false, !turnOffExportCommandForShellMenus, false, false, true, AddInFramework.DataSourceProviders.HostViews.V1500.CommandType.ModalBusinessLogic, null));
                 }
 
                 AddInFramework.DataSourceProviders.HostViews.V1500.Command[] commands = provider.GetCommands(providerContext, coreCommandContext, providerCommands);

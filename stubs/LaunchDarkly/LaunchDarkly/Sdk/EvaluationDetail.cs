@@ -12,4 +12,7 @@ public readonly struct EvaluationDetail<T>
     public T Value { get; }
 
     public EvaluationReason Reason { get; }
+
+    /// <summary>True when the value is the caller's default because the flag could not be evaluated.</summary>
+    public bool IsDefaultValue => Reason.Kind == EvaluationReasonKind.Error;
 }

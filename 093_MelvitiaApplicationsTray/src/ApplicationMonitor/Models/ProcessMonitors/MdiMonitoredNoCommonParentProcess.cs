@@ -31,7 +31,7 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Models.ProcessMonitors
     protected override IEnumerable<IntPtr> GetMdiWindowHandles()
     {
       // All Win32 API calls associated with this guy should be made from the main thread.
-      return NativeHelpers.Windows.GetWindowHandlesForMdiApplicationWithNoCommonParent(Process.Id).ToArray();
+      return Autodesk.Common.Windows.Win32.NativeHelpers.Windows.GetWindowHandlesForMdiApplicationWithNoCommonParent(Process.Id).ToArray();
     }
   }
 }

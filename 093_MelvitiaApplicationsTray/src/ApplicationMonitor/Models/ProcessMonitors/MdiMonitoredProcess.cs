@@ -96,7 +96,7 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Models.ProcessMonitors
         foreach (var windowHandle in mdiWindowHandles)
         {
           // The title is read once per window and compared against each pending file in turn.
-          var title = NativeHelpers.Windows.GetWindowText(windowHandle);
+          var title = Autodesk.Common.Windows.Win32.NativeHelpers.Windows.GetWindowText(windowHandle);
 
           if (DoesFileMatchTitle(unhandledFile, title))
           {
@@ -164,7 +164,7 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Models.ProcessMonitors
     /// </summary>
     protected virtual IEnumerable<IntPtr> GetMdiWindowHandles ()
     {
-      return NativeHelpers.Windows.GetChildWindowHandlesForMdiApplication(Process.MainWindowHandle).ToArray();
+      return Autodesk.Common.Windows.Win32.NativeHelpers.Windows.GetChildWindowHandlesForMdiApplication(Process.MainWindowHandle).ToArray();
     }
 
     #endregion

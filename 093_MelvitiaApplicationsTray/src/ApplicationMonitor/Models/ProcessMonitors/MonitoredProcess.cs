@@ -187,7 +187,7 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Models.ProcessMonitors
                 var trackedReferences = _referencedFiles.GetOrAdd(file, f => new HashSet<FilePath>());
                 lock (trackedReferences)
                 {
-                    var itemResult = _desktopConnectorService.GetItemsByWorkspacePaths(new ExecutionContext(), file.FullPath)?.FirstOrDefault()?.Item;
+                    var itemResult = _desktopConnectorService.GetItemsByWorkspacePaths(new ExecutionContext(), new[] { file.FullPath.Value })?.FirstOrDefault()?.Item;
                     // A file unknown to the desktop connector has no references to track.
                     if (itemResult is null) return;
 
@@ -295,7 +295,7 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Models.ProcessMonitors
                     // Asks the service again after the close so references added while the file
                     // was open are also reported, unless another open file still counts them.
                     _referencedFiles.TryRemove(accessedFile, out HashSet<FilePath> removedFileReferences);
-                    var item = _desktopConnectorService.GetItemsByWorkspacePaths(new ExecutionContext(), accessedFile.FullPath)?.FirstOrDefault()?.Item;
+                    var item = _desktopConnectorService.GetItemsByWorkspacePaths(new ExecutionContext(), new[] { accessedFile.FullPath.Value })?.FirstOrDefault()?.Item;
                     if (item is null) return;
 
                     var referenceResults = _desktopConnectorService?.GetLocalFileReferences(new ExecutionContext(), item.Id);

@@ -23,16 +23,16 @@ namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection.DesignMode
 
         public ProjectEntryViewModelDesignMode() : base(
             new CWProjectInfo(
-                hubId: string.Empty,
-                name: string.Empty,
-                accountId: string.Empty,
-                projectId: string.Empty,
-                type: null,
-                region: string.Empty,
-                projectNamingGuidance: null,
-                hubNamingGuidance: null,
-                primaryDataLocation: null,
-                cloudSolution: string.Empty))
+                HubId: string.Empty,
+                HubName: string.Empty,
+                ProjectId: string.Empty,
+                ProjectName: string.Empty,
+                ProjectWebUrl: string.Empty,
+                DriveType: string.Empty,
+                RootFolderId: string.Empty,
+                CollectionId: string.Empty,
+                FileSystemId: string.Empty,
+                Region: string.Empty))
         {
         }
     }

@@ -66,7 +66,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             {
                 // Each provider result is looked up by its item, so the provider must return the
                 // same item instances, or equal ones, used as keys.
-                var itemLocalState = new ItemLocalState(dataSourceItemIdMap[coreItemLocalState.Item], coreItemLocalState.LocalState);
+                var itemLocalState = new ItemLocalState(dataSourceItemIdMap[coreItemLocalState.Item], Enum.TryParse(coreItemLocalState.LocalState.ToString(), out LocalState localState) ? localState : LocalState.NotApplicable);
                 result.Add(itemLocalState);
             }
             return result;
@@ -502,7 +502,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 return Array.Empty<ItemWithWorkspace>();
 
             if (validPaths.Length != fullPathToWorkspaceItems.Length)
-                _logger?.Log((LogType)LogLevel.Warn, "GetItemsByWorkspacePaths called with one or more empty paths, continuing with valid paths...");
+                _logger?.Log(LogType.Warning, "GetItemsByWorkspacePaths called with one or more empty paths, continuing with valid paths...");
 
             return ExecuteAndHandleExceptions<IEnumerable<ItemWithWorkspace>>(() =>
             {

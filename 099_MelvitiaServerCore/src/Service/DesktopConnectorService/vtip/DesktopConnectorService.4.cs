@@ -326,21 +326,21 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var coreContainer = CoreItemFromIdOrThrow(context, container, "Upload");
 
             var provider = m_dataSourceManager.ProviderById(dataSourceInstanceId);
-            ReferencedItem[] childrenToUpload = null;
-            ReferencedItem[] circularReferencesToUploadedItemToUpload = null;
+            AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem[] childrenToUpload = null;
+            AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem[] circularReferencesToUploadedItemToUpload = null;
             if (children != null)
             {
                 // Each referenced item gets a fresh GUID, so retrying an upload produces new
                 // reference ids every time. The invariant culture keeps the string format fixed.
                 childrenToUpload = CoreItemsFromIds(context, children)
-                    .Select(c => new ReferencedItem(c.ProviderItem, Guid.NewGuid().ToString(null, CultureInfo.InvariantCulture), false))
+                    .Select(c => new AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem(c.ProviderItem, Guid.NewGuid().ToString(null, CultureInfo.InvariantCulture), false))
                     .ToArray();
             }
 
             if (circularReferencesToUploadedItem != null)
             {
                 circularReferencesToUploadedItemToUpload = CoreItemsFromIds(context, circularReferencesToUploadedItem)
-                    .Select(c => new ReferencedItem(c.ProviderItem, Guid.NewGuid().ToString(null, CultureInfo.InvariantCulture), false))
+                    .Select(c => new AddInFramework.DataSourceProviders.HostViews.V1500.ReferencedItem(c.ProviderItem, Guid.NewGuid().ToString(null, CultureInfo.InvariantCulture), false))
                     .ToArray();
             }
 
@@ -360,7 +360,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 // The parent id and the new path are both turned into folder relative paths, so
                 // path is taken as relative to the parent. GetSynchronousResult blocks until the
                 // folder exists.
-                var folderInfo = drive.GetOrCreateFolderAsync(relativePathToParent, newFolderPath).GetSynchronousResult();
+                var folderInfo = drive.GetOrCreateFolderAsync(relativePathToParent, newFolderPath, System.Threading.CancellationToken.None).GetSynchronousResult();
                 var workspacePath = drive.GetWorkspaceLocation();
                 var itemId = drive.Settings.Id;
 
@@ -385,7 +385,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 propertyCopies.AddRange(folderInfo.Properties.Select(kvp => new ItemProperty(kvp.Key, kvp.Value.ToString())));
                 return new Item(itemId, displayPath, osPath, displayName, isFolder, modifiedDate,
                     createDate, readOnly, canDelete, canMove, canRename, canCreate, canDownload,
-                    hasChildren, canRefresh, propertyCopies);
+                    hasChildren, canRefresh, propertyCopies, null);
             }
 
             return GetOrCreateFolderLegacy(executionContext, parentFolder, path);

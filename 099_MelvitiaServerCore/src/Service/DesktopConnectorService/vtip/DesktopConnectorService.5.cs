@@ -53,7 +53,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // Called for its side effect: the item is looked up by path first, so
             // CoreItemFromIdOrThrow below can resolve an item that has not been listed before. The
             // return value is discarded.
-            GetItemsByPaths(executionContext, itemToRename.ToMelvitiaId().DataSourceId, new[] { itemToRename.ToRelativePath() });
+            GetItemsByPaths(executionContext, itemToRename.ToMelvitiaId().DataSourceId, new[] { itemToRename.ToRelativePath().Value });
             CoreItem item = CoreItemFromIdOrThrow(executionContext, itemToRename, "Rename");
             ICoreProvider provider = GetProviderById(item.DataSourceId);
             AdpLogger?.Command("Platform.Rename", provider.AddInName, executionContext.ExternalApplicationId);
@@ -533,7 +533,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         private static FaultException<ProviderFault> HandleExpectedException(ExpectedException ex)
         {
-            return FaultFromExpectedException(ex);
+            return FaultFromExpectedException(ex, null);
         }
 
         private static string ShellPathFromRelativePath(string rootPath, string relativePath)

@@ -343,7 +343,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
                 return Utils.TaskUtilities.WaitForTaskCompletionOrCancellation(
                     task,
-                    progressMonitor);
+                    progressMonitor,
+                    null);
             }
         }
 

@@ -208,7 +208,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             // changes rather than as a failure.
             if (!destinationMatchingItems.Values.Any())
             {
-                return new CoreSyncResult(new CoreCommandResult(CommandStatus.Success));
+                return new CoreSyncResult(new CoreCommandResult(V1500.CommandStatus.Success));
             }
 
             // Perform the sync

@@ -535,14 +535,14 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
             // Self-references, where an item points to itself by value, are filtered out.
             return allCloudReferences
-                .Where( item => !itemIdValueComparer.Equals(item.ReferencedItemId, item.ReferenceOfItemId) )
+                .Where( item => !itemIdValueComparer.Equals(item.ChildItemId, item.ParentItemId) )
                 .ToList()
                 .Select( r =>
                 {
-                    string providerId = r.ReferencedItemId.DataSourceId.ToString("D") ?? provider.Id.ToString("D");
+                    string providerId = provider.Id.ToString("D");
                     string projectPath = null;
 
-                    return new ReferencedItem(r.ReferencedItemId, r.ReferenceOfItemId, r.Result, providerId, projectPath);
+                    return new ReferencedItem(Result.Success, ShellItemFromCoreItem(provider, CoreItemFromIdOrThrow(executionContext, r.ChildItemId, nameof(GetReferencesLegacy))), r.ReferenceId, r.HasPathChanged);
                 })
                 .ToList();
         }

@@ -56,7 +56,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                     // dropped from different folders are still related to that one root.
                     var rootOfSourceFiles = Path.GetDirectoryName(filePaths[0]);
                     var isNetworkShare = rootOfSourceFiles.IsNetworkPath();
-                    Logging.AdpLogger?.DragInData(isNetworkShare, destinationProvider.AddInName);
+                    Logging.AdpLogger?.DragInData(isNetworkShare ? DriveType.Network : DriveType.Fixed, destinationProvider.AddInName);
 
                     HashSet<string> relativePathOfFilesInSelectionSet = new HashSet<string>(); //Original Relative Paths
                     HashSet<string> fullPathOfFilesInSelectionSet = new HashSet<string>(); //Original FullPaths
@@ -154,7 +154,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
                         // Phase 2 is queued only when the copy fully succeeded. It runs after the
                         // report is disposed, through actionAfterDone.
-                        if (inputAndIntermediateCopyResults.Status == CommandStatus.Success)
+                        if (inputAndIntermediateCopyResults.Status == AddInFramework.DataSourceProviders.HostViews.V1500.CommandStatus.Success)
                         {
                             // Create the pending task for the second phase of adding the files.
                             var relativePathsOfInitialItems = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
@@ -339,7 +339,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             finally
             {
                 // The completion marker is logged whether phase 2 succeeds or throws.
-                LogForTest("DesktopConnectorService.AddFilesToMelvitiaFromExplorerPhase2_Completed");
+                LogForTest("DesktopConnectorService.AddFilesToMelvitiaFromExplorerPhase2_Completed", "");
             }
         }
     }

@@ -208,7 +208,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                     subscriptionSyncTracker,
                     validatedFeatureFlags);
 
-                Extension.UnregisterStaleNamespaces();
+                Melvitia.Common.Utilities.Shell.Extension.UnregisterStaleNamespaces();
 
                 // The refresh is waited on synchronously, so the instance is returned only after
                 // the fixed drives are known.

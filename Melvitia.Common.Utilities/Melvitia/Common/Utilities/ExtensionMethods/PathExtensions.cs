@@ -8,9 +8,9 @@ namespace Melvitia.Common.Utilities.ExtensionMethods;
 /// <summary>Texts as typed paths, and path forms.</summary>
 public static class PathExtensions
 {
-    public static IEnumerable<FilePath> ToFilePaths(this IEnumerable<string> paths) => paths.Select(p => new FilePath(p));
+    public static IReadOnlyCollection<FilePath> ToFilePaths(this IEnumerable<string> paths) => paths.Select(p => new FilePath(p)).ToList();
 
-    public static IEnumerable<FolderPath> ToFolderPaths(this IEnumerable<string> paths) => paths.Select(p => new FolderPath(p));
+    public static IReadOnlyCollection<FolderPath> ToFolderPaths(this IEnumerable<string> paths) => paths.Select(p => new FolderPath(p)).ToList();
 
     public static IEnumerable<FileSystemPath> ToFileSystemPaths(this IEnumerable<string> paths) => paths.Select(p => new FileSystemPath(p));
 

@@ -1,0 +1,4 @@
+using System.Runtime.CompilerServices;
+
+// The gRPC entry point and the implementation behind it are internal; their tests reach them.
+[assembly: InternalsVisibleTo("DesktopConnector.Automation.Sdk.Server.Tests")]
