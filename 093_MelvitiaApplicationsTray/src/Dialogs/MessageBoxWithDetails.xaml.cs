@@ -20,7 +20,7 @@ namespace Melvitia.Applications.Tray.Dialogs
             Title = caption;
             this.detailText.Text = detailText;
             ImageSource productIcon = System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(
-                Melvitia.Branding.Properties.Resources.CDX.Handle, System.Windows.Int32Rect.Empty,
+                Utilities.ProductIcon.Get().Handle, System.Windows.Int32Rect.Empty,
                 System.Windows.Media.Imaging.BitmapSizeOptions.FromEmptyOptions());
             Icon = productIcon;
             

@@ -14,7 +14,7 @@ namespace Melvitia.Applications.Tray.Utilities
         /// </summary>
         private static readonly string _diagnosticLogsDir = TrayConfigurationSettings.DiagnosticLogsDirectory;
         private static readonly string _productName = Resources.ProductName;
-        private static readonly Icon _productIcon = Resources.CDX;
+        private static readonly Icon _productIcon = ProductIcon.Get();
         private readonly IDiagnosticLogsUICommand _diagnosticLogsUICommand;
 
         public DiagnosticLogsCommand(IDiagnosticLogsUICommandFactory diagnosticLogsUICommandFactory)

@@ -337,13 +337,13 @@ internal class ProjectSelectionWithSearchViewModel : NotifyPropertyChangedBase
         try
         {
             // Let's gather up the hubs
-            var hubList = await _cwProjectProvider.GetAddKindHubsAsync().ConfigureAwait(false);
+            var hubList = await _cwProjectProvider.GetHubsAsync(ct).ConfigureAwait(false);
             // ToDictionary throws if two hubs share an ID, and that exception ends the load
             // through the catch below.
             _hubCache = hubList.ToDictionary(h => h.HubId);
 
             // Now gather the projects
-            var projectList = await _cwProjectProvider.GetProjectsAsync(hubList).ConfigureAwait(false);
+            var projectList = await _cwProjectProvider.GetProjectsAsync(ct).ConfigureAwait(false);
 
             // if this is the last request, update the model
             if (!ct.IsCancellationRequested)
@@ -351,24 +351,14 @@ internal class ProjectSelectionWithSearchViewModel : NotifyPropertyChangedBase
                 // If the hub is unknown, the hub, region and cloud names are all null, and the
                 // entry sorts and searches on empty text for them.
                 var entryList = new List<ProjectEntryViewModel>(projectList
-                    .Select(p => new ProjectEntryViewModel(
-                        projectId: p.ProjectId,
-                        projectName: p.ProjectName,
-                        hubId: p.HubId,
-                        hubName: _hubCache.TryGetValue(p.HubId, out var projectHub) ? projectHub.HubName : null,
-                        regionName: projectHub?.RegionDisplayName,
-                        cloudSolution: projectHub?.CloudName,
-                        remoteFileSystem: _cwProjectProvider.CreateFileSystemContextBasedOnHubId(p.HubId),
-                        file: p,
-                        analytics: _analytics)));
+                    .Select(p => new ProjectEntryViewModel(p)));
 
                 foreach (var entry in entryList)
                 {
                     if (_subscribedProjects.TryGetValue(entry.ProjectId, out var subscribed))
                     {
-                        // An unparsable availability string leaves the enum at its default value.
-                        Enum.TryParse(subscribed.Availability, out ProjectAvailability availability);
-                        entry.Availability = availability;
+                        // A subscribed project that the service lists as archived shows as Archived.
+                        entry.Availability = entry.ProjectInfo.Archived ? ProjectAvailability.Archived : ProjectAvailability.Available;
                     }
                 }
 
@@ -400,26 +390,25 @@ internal class ProjectSelectionWithSearchViewModel : NotifyPropertyChangedBase
                 });
 
                 _totalProjectsAvailable = ProjectList.Count;
-                _analytics?.TrackProjectsLoaded(_totalProjectsAvailable, _subscribedProjects.Count);
+                _analytics?.TrackDialogOpened(_totalProjectsAvailable);
 
                 var missingCount = SelectedProjects.Count(p => p.Availability == ProjectAvailability.Missing);
                 var archivedCount = SelectedProjects.Count(p => p.Availability == ProjectAvailability.Archived);
 
                 if (missingCount > 0)
                 {
-                    _analytics?.TrackUnavailableProjectDisplayed(
-                        missingCount,
+                    _analytics?.TrackUnavailableProjectsDisplayed(
                         SelectedProjects.Count,
-                        _totalProjectsAvailable,
-                        hasArchivedProjects: archivedCount > 0);
+                        missingCount,
+                        _totalProjectsAvailable);
                     _unavailableDisplayedFiredThisSession = true;
                 }
 
                 if (archivedCount > 0)
                 {
-                    _analytics?.TrackArchivedProjectDisplayed(
-                        archivedCount,
+                    _analytics?.TrackArchivedProjectsDisplayed(
                         SelectedProjects.Count,
+                        archivedCount,
                         _totalProjectsAvailable);
                     _archivedDisplayedFiredThisSession = true;
                 }
