@@ -631,6 +631,17 @@ namespace CloudFileApi
                 {
                     placeholderAttributes |= PlaceholderAttributes.InSync;
                 }
+
+                // Partial means a dehydrated file or a folder not yet populated; partially on disk
+                // means a file only part hydrated.
+                if (placeholderState.HasFlag(CF_PLACEHOLDER_STATE.CF_PLACEHOLDER_STATE_PLACEHOLDER)
+                    && !placeholderState.HasFlag(CF_PLACEHOLDER_STATE.CF_PLACEHOLDER_STATE_PARTIAL)
+                    && !placeholderState.HasFlag(CF_PLACEHOLDER_STATE.CF_PLACEHOLDER_STATE_PARTIALLY_ON_DISK))
+                {
+                    placeholderAttributes |= placeholderAttributes.HasFlag(PlaceholderAttributes.IsDirectory)
+                        ? PlaceholderAttributes.FolderAttributeRetrieved
+                        : PlaceholderAttributes.FileAttributeRetrieved;
+                }
             }
             finally
             {

@@ -14,11 +14,15 @@ namespace CloudFileApi
         IsPlaceholder = 1 << 4,
         IsSyncRoot = 1 << 5,
         InSync = 1 << 6,
+        // Set when the placeholder's content is all on disk: a hydrated file, or a populated folder.
+        FileAttributeRetrieved = 1 << 7,
+        FolderAttributeRetrieved = 1 << 8,
 
         // The names the virtual file system's callers use for the same flags.
         Directory = IsDirectory,
         Placeholder = IsPlaceholder,
         PlaceholderMask = IsPlaceholder,
+        Synced = InSync,
         FILE_ATTRIBUTE_DIRECTORY = IsDirectory,
         FILE_ATTRIBUTE_PLACEHOLDER = IsPlaceholder
     }

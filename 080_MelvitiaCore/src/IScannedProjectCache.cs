@@ -34,6 +34,11 @@ namespace Melvitia.Core
         /// <returns>True when the project was cached as fully scanned</returns>
         bool HadFullScanForPath(FolderPath path);
 
+        /// <summary>
+        /// Removes every project from the cache
+        /// </summary>
+        void ClearAllRecords();
+
         int ClearRecordsUnderPath(FolderPath rootPath);
     }
 }

@@ -79,7 +79,7 @@ namespace Melvitia.Applications.Tray.Migrations
                 return migrationStatusAccessor();
             }
 
-            return MigrationStatus.NotStarted;
+            return MigrationStatus.Unknown;
         }
 
         /// <summary>
@@ -105,13 +105,13 @@ namespace Melvitia.Applications.Tray.Migrations
         public void MarkUnknownDrivesAsPending()
         {
             bool updateSettings = false;
-            if (Settings.Default.CWMigrationStatus_Forma == MigrationStatus.NotStarted)
+            if (Settings.Default.CWMigrationStatus_Forma == MigrationStatus.Unknown)
             {
                 Settings.Default.CWMigrationStatus_Forma = MigrationStatus.Pending;
                 updateSettings = true;
             }
 
-            if (Settings.Default.CWMigrationStatus_Fusion == MigrationStatus.NotStarted)
+            if (Settings.Default.CWMigrationStatus_Fusion == MigrationStatus.Unknown)
             {
                 Settings.Default.CWMigrationStatus_Fusion = MigrationStatus.Pending;
                 updateSettings = true;
@@ -150,7 +150,7 @@ namespace Melvitia.Applications.Tray.Migrations
                 return MigrationStatus.Completed;
             }
 
-            return MigrationStatus.NotStarted;
+            return MigrationStatus.Unknown;
         }
     }
 }

@@ -43,7 +43,7 @@ namespace Melvitia.Applications.Tray.Migrations
                     return migrationStatus;
                 }
 
-                return MigrationStatus.NotStarted;
+                return MigrationStatus.Unknown;
             }
         }
 

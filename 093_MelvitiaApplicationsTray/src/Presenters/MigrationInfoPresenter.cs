@@ -88,8 +88,8 @@ namespace Melvitia.Applications.Tray.Presenters
         {
             // A finished run with no failures shows nothing; only in-progress updates or failures
             // reach the user.
-            if (e.Status == MigrationStatus.InProgress ||
-                (e.Status == MigrationStatus.Done && e.FailedProjectNames.Count > 0))
+            if (e.Status == MigrationStatus.Pending ||
+                (e.Status == MigrationStatus.Completed && e.FailedProjectNames.Count > 0))
             {
                 try
                 {

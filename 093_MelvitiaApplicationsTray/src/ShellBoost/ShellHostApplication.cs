@@ -121,7 +121,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
             var items = _service.GetChildren(
                 new ExecutionContext(executionContext.ParentWindowHandle),
                 new ItemId(parentFolder.Id),
-                foldersOnly ? ChildOptions.Containers : ChildOptions.Contents, out var exception);
+                foldersOnly ? ChildOptions.ContainersOnly : ChildOptions.All, out var exception);
 
             // Lazy: the ShellItem objects are created only when the response is enumerated.
             var result = items?.Select(c => new ShellItem(c));
@@ -273,7 +273,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
             };
 
             // The command id from the shell is passed through unchecked.
-            var command = new Command(commandId);
+            var command = new Command(commandId, null, null, false);
 
             _service.ExecuteCommand(
                 new ExecutionContext(executionContext.ParentWindowHandle),
@@ -326,7 +326,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
                 ContainerId = new ItemId(parentFolder.Id),
             };
 
-            var command = new Command("Platform.NewFolder");
+            var command = new Command("Platform.NewFolder", null, null, false);
 
             var commandResult = _service.ExecuteCommand(
                     new ExecutionContext(executionContext.ParentWindowHandle),

@@ -26,27 +26,27 @@ namespace Melvitia.Applications.Tray.ShellBoost
             // building a list must handle NotSupportedException.
             switch (_sourcePropertyDefinition.ValueDataType)
             {
-                case VtipDataType.BinaryType:
+                case VtipDataType.Image:
                     {
                         _dataType = ShellPropertyDataType.Binary;
                         break;
                     }
-                case VtipDataType.StringType:
+                case VtipDataType.String:
                     {
                         _dataType = ShellPropertyDataType.String;
                         break;
                     }
-                case VtipDataType.SingleType:
+                case VtipDataType.Decimal:
                     {
                         _dataType = ShellPropertyDataType.Single;
                         break;
                     }
-                case VtipDataType.BooleanType:
+                case VtipDataType.Boolean:
                     {
                         _dataType = ShellPropertyDataType.Boolean;
                         break;
                     }
-                case VtipDataType.DateTimeType:
+                case VtipDataType.DateTime:
                     {
                         _dataType = ShellPropertyDataType.DateTime;
                         break;

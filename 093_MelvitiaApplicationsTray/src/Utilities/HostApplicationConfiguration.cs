@@ -15,7 +15,7 @@ namespace Melvitia.Applications.Tray.Utilities
 
         private static StartType GetStartTypefromCommandLineArg()
         {
-            StartType startType = StartType.Unspecified;
+            StartType startType = StartType.Manual;
 
             // Every argument is scanned, and a later valid "StartType:" argument overrides an
             // earlier one.

@@ -424,12 +424,12 @@ namespace Melvitia.Applications.Tray.Utilities
             {
                 switch (pendingTask.State)
                 {
-                    case TaskState.Idle:
-                    case TaskState.WaitingForRetry:
+                    case TaskState.Failed:
+                    case TaskState.Pending:
                         pendingIdle++;
                         break;
                     case TaskState.Running:
-                    case TaskState.Connected:
+                    case TaskState.Scheduled:
                         pendingRunning++;
                         break;
                 }

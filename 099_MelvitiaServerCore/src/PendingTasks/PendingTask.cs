@@ -361,6 +361,17 @@ namespace Melvitia.Server.Core.PendingTasks
 		protected ICollection<PendingTaskFile> PendingTaskFileCollection => _pendingTaskFiles;
 
 		/// <summary>
+		/// Takes the given files out of the task and has the manager save the changed task.
+		/// </summary>
+		public void RemoveFiles(IEnumerable<PendingTaskFile> files)
+		{
+			var toRemove = new HashSet<PendingTaskFile>(files);
+			_pendingTaskFiles.RemoveAll(toRemove.Contains);
+			PendingTasksManager.SaveState();
+			OnPropertyChanged(nameof(PendingTaskFiles));
+		}
+
+		/// <summary>
 		/// Reset all of the PendingTaskFiles that comprise the task.
 		/// </summary>
 		protected void ResetPendingTaskFiles()

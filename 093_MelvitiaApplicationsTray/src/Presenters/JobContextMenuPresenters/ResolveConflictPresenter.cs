@@ -42,7 +42,7 @@ namespace Melvitia.Applications.Tray.Presenters.JobContextMenuPresenters
 
         public JobCommandId JobCommandId
         {
-            get { return JobCommandId.Resolve; }
+            get { return JobCommandId.ResolveConflict; }
         }
 
         public Func<object, object> DisplayUiFunction { get; }

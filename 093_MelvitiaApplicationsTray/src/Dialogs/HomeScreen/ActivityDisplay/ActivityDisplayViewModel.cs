@@ -347,7 +347,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
         _errorJobs.Count,
         _warningJobs.Count,
         _bytesRemaining,
-        _jobProcessor.Status == JobProcessorStatus.Paused,
+        _jobProcessor.Status == JobProcessorStatus.Running,
         syncStatusReason == SyncStatusReason.Enabled,
         GetSyncStatusString(syncStatusReason),
         StatusDisplay ?? string.Empty,
@@ -770,31 +770,31 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
     {
       switch (jobType)
       {
-        case JobType.Upload:
-        case JobType.Download:
-        case JobType.CreateWsFileUploadJob:
-        case JobType.NextGenDownloadJob:
+        case JobType.CreateFile:
+        case JobType.UpdateFile:
+        case JobType.MoveFile:
+        case JobType.DeleteFile:
         {
           // File-based job types need a path for the extension icon, and a null path throws here.
           fileSystemPath.GetNonNullOrThrow(nameof(fileSystemPath));
           return _fileIconRetriever.GetExtensionIcon(fileSystemPath);
         }
 
-        case JobType.FolderSync:
-        case JobType.NextGenFolderDownload:
-        case JobType.NextGenFolderUpload:
+        case JobType.CreateFolder:
+        case JobType.MoveFolder:
+        case JobType.DeleteFolder:
           return StockIcons.GetStockIcon(StockIcons.SHSTOCKICONID.SIID_FOLDER, StockIcons.IconSize.Large).IconToBitmapSource();
 
-        case JobType.SubscribeToProjectHeader:
+        case JobType.SubscribeToProject:
           return _subscribeBitmapSource.Value;
 
-        case JobType.UnsubscribeFromProjectHeader:
+        case JobType.UnsubscribeFromProject:
           return _unsubscribeBitmapSource.Value;
 
-        case JobType.RviewScan:
+        case JobType.ScanProject:
           return _scanBitmapSource.Value;
 
-        case JobType.UpdateCheck:
+        case JobType.ApplyPermissions:
           return _scanBitmapSource.Value;
 
         // Unlisted job types get no icon.

@@ -27,7 +27,7 @@ namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection.Analytics
         {
             // Only terminal statuses are reported, so one migration yields at most one completion
             // event per final status change.
-            if (e.Status != MigrationStatus.Failed && e.Status != MigrationStatus.Succeeded)
+            if (e.Status != MigrationStatus.Failed && e.Status != MigrationStatus.Completed)
             {
                 return;
             }

@@ -84,6 +84,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         byte[] GetThumbnailBytes(ExecutionContext executionContext, ItemId itemId, int size);
 
+        byte[] GetThumbnailBytesLegacy(ExecutionContext context, Guid dataSourceInstanceId, ItemId itemId, int maximumSizeInPixels);
+
         IEnumerable<PropertyDefinition> GetTooltipPropertyDefinitions(ExecutionContext executionContext, Guid dataSourceInstanceId);
 
         string GetVersion();

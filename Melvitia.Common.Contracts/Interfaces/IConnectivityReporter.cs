@@ -1,9 +1,0 @@
-using Autodesk.Common.Exceptions;
-using Autodesk.Extensions;
-
-namespace Melvitia.Common.Contracts.Interfaces;
-
-public interface IConnectivityReporter
-{
-    bool IsOnline();
-}
