@@ -72,6 +72,7 @@ namespace Melvitia.Applications.Tray
             _unhandledExceptionHooks.SetupExceptionHandlingForApplication(dispatcher);
 
             using var processIcon = new ProcessIcon();
+            TrayNotification.Current = processIcon;
             UpdateManager? updateManager = null;
             Func<UpdateManager> getUpdateManager = () => updateManager ??= new UpdateManager(dispatcher, IntPtr.Zero, _userSettings);
             using ITrayMenuItems menuItems = _trayMenuItemsFactory.CreateTrayMenuItems(dispatcher, getUpdateManager);
@@ -100,6 +101,7 @@ namespace Melvitia.Applications.Tray
             updateManager?.Dispose();
             _melvitiaServices.StopAsync().WaitSynchronously();
             _loginManager.Shutdown().WaitSynchronously();
+            TrayNotification.Current = null;
         }
     }
 }

@@ -1,3 +1,4 @@
+using System;
 using CloudFileApi.ExtensionMethods;
 using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Implementations;
@@ -58,8 +59,14 @@ internal static partial class Program {
         serviceCollection.AddSingleton<JALVIREX.Client.SDK.IJalvirexApi, Melvitia.Core.Jalvirex.JalvirexApi>();
         serviceCollection.AddSingleton<IWorkspaceLocationProvider>(sp => (IWorkspaceLocationProvider)sp.GetRequiredService<IWorkspaceLocationManager>());
         serviceCollection.AddSingleton<IInventorProjectResolver, InventorProjectResolver>();
-        serviceCollection.AddSingleton<IInventorProjectLocator, InventorProjectUserSelectionLocator>();
-        serviceCollection.AddSingleton<IInventorProjectLocator, InventorProjectWorkspaceLocator>();
+        serviceCollection.AddSingleton<InventorProjectUserSelectionLocator>();
+        serviceCollection.AddSingleton<InventorProjectWorkspaceLocator>();
+        serviceCollection.AddSingleton<IInventorProjectLocator>(sp => sp.GetRequiredService<InventorProjectUserSelectionLocator>());
+        serviceCollection.AddSingleton<IInventorProjectLocator>(sp => sp.GetRequiredService<InventorProjectWorkspaceLocator>());
+        serviceCollection.AddSingleton(sp => new Lazy<InventorProjectUserSelectionLocator>(() => sp.GetRequiredService<InventorProjectUserSelectionLocator>()));
+        serviceCollection.AddSingleton(sp => new Lazy<InventorProjectWorkspaceLocator>(() => sp.GetRequiredService<InventorProjectWorkspaceLocator>()));
+        serviceCollection.AddSingleton<OopInteractiveHandler>();
+        serviceCollection.AddSingleton(sp => new Lazy<OopInteractiveHandler>(() => sp.GetRequiredService<OopInteractiveHandler>()));
         serviceCollection.AddSingleton<IIsOkToRunConstraint, AllConstraints>();
         serviceCollection.AddSingleton<Dialogs.HomeScreen.ActivityDisplay.ActivityDisplayViewModelOptions>();
 
@@ -148,7 +155,9 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.ILegacyCommandRouter, Melvitia.Applications.Tray.Commands.LegacyCommandRouter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.IUnhandledExceptionHooks, Melvitia.Applications.Tray.WindowsFormsApplicationUnhandledExceptionHooks>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.SingleSignOn.ILoginManager, Melvitia.Applications.Tray.SingleSignOn.LoginManager>();
-        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDataSourceConnectorLoader, Melvitia.AddIns.Host.Maf.DataSourceConnectorLoaderMaf>();
+        // The add-in pipeline sits in the program's folder.
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDataSourceConnectorLoader>(sp => ActivatorUtilities.CreateInstance<Melvitia.AddIns.Host.Maf.DataSourceConnectorLoaderMaf>(sp,
+            new Autodesk.Common.IO.FolderPath(AppDomain.CurrentDomain.BaseDirectory), TrayConfigurationSettings.AlternateAddInPaths, sp.GetRequiredService<ICultureInfoProvider>().GetCultureInfo()));
         serviceCollection.AddSingleton<Melvitia.Server.Core.Utils.LoggingInterfaces.ICoreLogger, Melvitia.Applications.Tray.Utilities.Logging.CoreLogger>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ISignInWorkflowSettings, Melvitia.Applications.Tray.Utilities.SignInWorkflowSettings>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Workflows.ISignInWorkflow, Melvitia.Applications.Tray.Workflows.SignInWorkflow>();
@@ -161,6 +170,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IProjectSelectionPresenter, Melvitia.Applications.Tray.Presenters.ProjectSelectionPresenter>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ISyncStatusEnabled, Melvitia.Applications.Tray.Utilities.SyncStatusEnabled>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDragDropHandlerSettings, Melvitia.Applications.Tray.Utilities.DragDropHandlerSettings>();
+        serviceCollection.AddSingleton<IReadOnlyDragDropHandlerSettings>(sp => (IReadOnlyDragDropHandlerSettings)sp.GetRequiredService<IDragDropHandlerSettings>());
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.Logging.ISerilogSettings, Melvitia.Applications.Tray.Implementations.TraySerilogSettings>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IOverrideFeatureFlags, Melvitia.Applications.Tray.Utilities.OverrideConfigurationFeatureFlags>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.IApplicationHomeCommandOrganizer, Melvitia.Applications.Tray.Commands.ApplicationHomeCommandOrganizer>();
@@ -182,7 +192,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IConnectivityManager, Melvitia.Applications.Tray.Utilities.CommonConnectivityManager>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAddInUtils, Melvitia.AddIns.Host.Maf.Utilities.AddInUtils>();
         serviceCollection.AddSingleton<Melvitia.AddIns.Host.Maf.Utilities.IAddInProcessStartupProbe, Melvitia.AddIns.Host.Maf.Utilities.AddInProcessStartupProbe>();
-        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Process.IProcessManager, Melvitia.Common.Utilities.Process.ProcessManager>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Process.IProcessManager>(_ => new Melvitia.Common.Utilities.Process.ProcessManager(30000));
         serviceCollection.AddSingleton<Melvitia.Server.Core.IHostApplication, Melvitia.Applications.Tray.Utilities.HostApplication>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ICommandLineParser, Melvitia.Applications.Tray.Utilities.CommandLineParser>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IValidatedFeatureFlags, Melvitia.Applications.Tray.Utilities.ValidatedFeatureFlagsManager>();
@@ -241,6 +251,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ICommonWindowsDotNetFrameworkFactory, Melvitia.Applications.Tray.Utilities.CommonWindowsDotNetFrameworkFactory>();
         serviceCollection.AddSingleton<Melvitia.Common.Utilities.FileCollector.IUnSyncDataCollector, Melvitia.Applications.Tray.Utilities.UnSyncDataCollector>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAdpInitializer, Melvitia.Applications.Tray.StandIns.AdpInitializer>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IAdpAnalytics, Melvitia.Applications.Tray.StandIns.AdpAnalytics>();
         serviceCollection.AddSingleton<Melvitia.ShellExtensions.IExplorerCommand.Registration.IExplorerCommandRegistrar, ExplorerCommandRegistrar>();
         serviceCollection.AddSingleton<ShellExtensionRegistrar>();
         serviceCollection.AddSingleton<Melvitia.ShellExtensions.Registration.IShellExtensionRegistrar>(sp => sp.GetRequiredService<ShellExtensionRegistrar>());
@@ -269,7 +280,8 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDataSetGathererFactory, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataSetGathererFactory>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDataIngestionFileDialogPresenters, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataIngestionFileDialogPresenters>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.IDataIngestionWizardCommand, Melvitia.Applications.Tray.Commands.DataIngestionWizardCommand>();
-        serviceCollection.AddSingleton<Autodesk.Forge.Dm.Client.IForgeDmClient, Autodesk.Forge.Dm.Client.ForgeDmClient>();
+        serviceCollection.AddSingleton<Microsoft.Extensions.Options.IConfigureOptions<Autodesk.Forge.Dm.Client.ForgeDmThreeLeggedOptions>, ForgeDmConfigurationOptions>();
+        serviceCollection.AddSingleton<Autodesk.Forge.Dm.Client.IForgeDmClient>(sp => Autodesk.Forge.Dm.Client.ForgeDmClientFactory.Create(sp.GetRequiredService<Microsoft.Extensions.Options.IOptions<Autodesk.Forge.Dm.Client.ForgeDmThreeLeggedOptions>>().Value, sp));
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IUserSettingsManager>(sp => (Melvitia.Common.Contracts.Interfaces.IUserSettingsManager)sp.GetRequiredService<Melvitia.Applications.Tray.Utilities.IAutodeskUserSettings>());
         serviceCollection.AddSingleton<Melvitia.Core.ILogPathProvider, LogPathProvider>();
         serviceCollection.AddSingleton<Melvitia.Core.DataIngestion.IDataIngestionLocationValidator, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataIngestionLocationValidator>();
@@ -277,6 +289,30 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaSyncRoot, Melvitia.Common.Windows.MelvitiaSyncRoot>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ICultureInfoProvider, CultureInfoProvider>();
         serviceCollection.AddSingleton<Autodesk.FileTransfer.Client.Contracts.IClientConfiguration, FileTransferClientConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.ISourcePathToDestinationPathComputerFactory, Melvitia.Applications.Tray.Dialogs.DataIngestion.SourcePathToDestinationPathComputerFactory>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Interfaces.IFileSystemUtils, Melvitia.Common.Utilities.IO.FileSystemUtils>();
+        serviceCollection.AddSingleton<IClipboardService, Melvitia.Common.Utilities.Shell.ClipboardService>();
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Hardware.IIdleProviderSettings, IdleProviderSettings>();
+        serviceCollection.AddSingleton<IIdleProvider, Melvitia.Common.Utilities.Hardware.IdleProvider>();
+        serviceCollection.AddSingleton<IProcesses, Melvitia.Common.Utilities.Process.ParentProcesses>();
+        serviceCollection.AddSingleton<IDistinctConcurrentTaskQueueFactory, Melvitia.Common.Utilities.Tasks.DistinctConcurrentTaskQueueFactory>();
+        serviceCollection.AddSingleton<Melvitia.Core.Contracts.IActivityEventWriter, Melvitia.Core.ActivityLogger.LoggerActivityEventWriter>();
+        serviceCollection.AddSingleton<InteractiveHandler>();
+        serviceCollection.AddSingleton(sp => new Lazy<InteractiveHandler>(() => sp.GetRequiredService<InteractiveHandler>()));
+        serviceCollection.AddSingleton<IPropertyHelper, Melvitia.Applications.Tray.ShellBoost.ShellBoostPropertyHelper>();
+        serviceCollection.AddSingleton<Melvitia.Core.Drive.Menus.ICopyWebLinkPresenter, CopyWebLinkPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDataSetGathererFileSystem, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataSetGathererFileSystem>();
+        serviceCollection.AddSingleton<IAdpTelemetry, AdpTelemetry>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.Forma.Utilities.IHttpRequestExceptionHandlerFactory, Melvitia.RemoteFileSystem.Forma.Utilities.HttpRequestExceptionHandlerFactory>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.Forma.FileSync.ISyncClientSettings, SyncClientSettings>();
+        serviceCollection.AddSingleton<Microsoft.Extensions.Options.IConfigureOptions<Autodesk.Storage.Client.StorageThreeLeggedOptions>, StorageConfigurationOptions>();
+        serviceCollection.AddSingleton<Autodesk.Storage.Client.IStorageClient>(sp => Autodesk.Storage.Client.StorageClientFactory.Create(sp.GetRequiredService<Microsoft.Extensions.Options.IOptions<Autodesk.Storage.Client.StorageThreeLeggedOptions>>().Value, sp));
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IFolderExpander, Melvitia.Applications.Tray.Dialogs.DataIngestion.FolderExpander>();
+        serviceCollection.AddSingleton<IAsyncDuplicateLockFactory, Melvitia.Common.Utilities.Threading.AsyncDuplicateLockFactory>();
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IAutomationNotifications, Melvitia.Automation.Notifications.AutomationNotifications>();
+        serviceCollection.AddSingleton<IFileSystemIgnoreTriggeredEvents, Melvitia.Common.Utilities.IO.FileSystemIgnoreTriggeredEvents>();
+        // The tray icon is made when the program runs; notifications reach it once it exists.
+        serviceCollection.AddSingleton<Melvitia.Common.Utilities.Interfaces.ITrayNotification, TrayNotification>();
         // The engine's notifications are published through it; no handler of them is in the engine yet.
         serviceCollection.AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(Melvitia.Core.IUserSettings).Assembly));
 

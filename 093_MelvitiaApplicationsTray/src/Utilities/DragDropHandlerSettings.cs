@@ -4,7 +4,7 @@ using Melvitia.Core;
 
 namespace Melvitia.Applications.Tray.Utilities
 {
-    internal sealed class DragDropHandlerSettings : IDragDropHandlerSettings
+    internal sealed class DragDropHandlerSettings : IDragDropHandlerSettings, IReadOnlyDragDropHandlerSettings
     {
         private readonly IFeatureFlags _featureFlags;
         private readonly IUserSettings _userSettings;

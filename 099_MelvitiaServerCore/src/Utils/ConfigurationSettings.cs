@@ -220,7 +220,7 @@ namespace Melvitia.Server.Core.Utils
             int processId = Process.GetCurrentProcess().Id;
             // Suffixing the process id keeps two running processes apart, for example root\4321
             // and root\5120. Two AppDomains in one process still share the folder.
-            string workingDirectory = Path.Combine(TemporaryWorkingDirectoryFromConfiguration, processId.ToString(CultureInfo.InvariantCulture));
+            string workingDirectory = Path.Combine(TemporaryWorkingDirectoryFromConfiguration ?? Path.GetTempPath(), processId.ToString(CultureInfo.InvariantCulture));
 
             MelvitiaConfigurationManager.CreatePathForConfigurationSetting(workingDirectory);
 
