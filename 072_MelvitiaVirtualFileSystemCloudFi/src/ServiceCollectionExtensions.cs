@@ -74,6 +74,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             serviceCollection.AddScoped<ITrackedSizeComparer, TrackedSizeComparer>();
             serviceCollection.AddSingleton<ILocalNamingStandardManager, LocalNamingStandardManager>();
             serviceCollection.AddScoped<ISyncCompletionRouterCfapiFactory, SyncCompletionRouterCfapiFactory>();
+            serviceCollection.AddSingleton<ISyncRootConnection, SyncRootConnection>();
             serviceCollection.AddSingleton<ISyncCheckerWithTempSyncRootFactory, SyncCheckerWithTempSyncRootFactory>();
         }
     }
