@@ -21,8 +21,6 @@ public abstract class AppDomainCultureSingletonBase<T>
     /// <exception cref="InvalidOperationException">Initialize hasn't run.</exception>
     public static T Instance => _instance ?? throw new InvalidOperationException($"{typeof(T).Name} is used before Initialize.");
 
-    public string CurrentFormatCultureName { get; private set; } = string.Empty;
-
     public string CurrentLanguageCultureName { get; private set; } = string.Empty;
 
     /// <summary>Creates the instance once, with the operating system's cultures.</summary>
@@ -50,7 +48,6 @@ public abstract class AppDomainCultureSingletonBase<T>
         CultureInfo.DefaultThreadCurrentUICulture = languageCulture;
         Thread.CurrentThread.CurrentCulture = formatCulture;
         Thread.CurrentThread.CurrentUICulture = languageCulture;
-        CurrentFormatCultureName = formatCulture.Name;
         CurrentLanguageCultureName = languageCulture.Name;
     }
 }

@@ -13,8 +13,6 @@ public static class PathExtensionMethods
 
     public static FolderRelativePath ToFolderRelativePath(this string path) => new FolderRelativePath(path);
 
-    public static FileRelativePath ToFileRelativePath(this string path) => new FileRelativePath(path);
-
     /// <summary>The extension of the file's name with its dot, or an empty string.</summary>
     public static string GetFileExtension(this IFileSystemPath path) => PathRules.Extension(path.Value);
 

@@ -1,5 +1,5 @@
 // Stand-in for the engine's native module: host application start/stop, opening drawings, and the
-// unmanaged dependent-file records.
+// unmanaged dependent-file records. Search paths are taken and not used: the stand-in resolves no references.
 using System;
 using System.Runtime.InteropServices;
 using DBXEngine;
@@ -12,19 +12,21 @@ namespace DBXEngineWrapper
         public const string SynergyInventorRefIdPattern = "^SYN_INV:IDW:(?<InventorRefId>.+)$";
 
         public static bool HostInitialized { get; private set; }
-        public static string SearchPaths { get; private set; }
 
         public static void InitializeHostApp(string searchPaths, string machineRegistryProductKey, string userRegistryProductKey)
         {
-            SearchPaths = searchPaths;
             HostInitialized = true;
         }
 
-        public static void UpdateHostAppParam(string searchPaths, string machineRegistryProductKey, string userRegistryProductKey) => SearchPaths = searchPaths;
+        public static void UpdateHostAppParam(string searchPaths, string machineRegistryProductKey, string userRegistryProductKey)
+        {
+        }
 
         public static void TerminateHostApp() => HostInitialized = false;
 
-        public static void UninitializeHostApp() => SearchPaths = null;
+        public static void UninitializeHostApp()
+        {
+        }
 
         public static DwgDrawing ReadDrawing(string fileName)
         {

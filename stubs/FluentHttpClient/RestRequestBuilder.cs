@@ -55,10 +55,6 @@ namespace FluentHttpClient
 
         public Task<HttpResponseMessage> PostAsync(CancellationToken? token = null) => SendAsync(HttpMethod.Post, token);
 
-        public Task<HttpResponseMessage> PutAsync(CancellationToken? token = null) => SendAsync(HttpMethod.Put, token);
-
-        public Task<HttpResponseMessage> DeleteAsync(CancellationToken? token = null) => SendAsync(HttpMethod.Delete, token);
-
         public Task<HttpResponseMessage> SendAsync(HttpMethod method, CancellationToken? token = null)
         {
             Request.Method = method;

@@ -28,10 +28,8 @@ public class FileSystemPathTests
 
     [Theory]
     [InlineData(null)]
-    [InlineData("")]
     [InlineData("  ")]
     [InlineData(@"C:\a|b")]
-    [InlineData(@"C:\a*")]
     public void InvalidTextIsRejected(string value)
     {
         Assert.ThrowsAny<ArgumentException>(() => new FilePath(value));

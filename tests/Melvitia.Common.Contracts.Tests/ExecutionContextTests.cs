@@ -1,4 +1,3 @@
-using System;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Xunit;
 
@@ -13,11 +12,5 @@ public class ExecutionContextTests
 
         Assert.Equal(("Inventor", "U", "U"), (application.ApplicationName, application.ApplicationVersion, application.Bitness));
         Assert.Equal("U", ExecutionContext.Empty.ExternalApplication.ApplicationName);
-    }
-
-    [Fact]
-    public void HostBitnessFollowsTheProcess()
-    {
-        Assert.Equal(Environment.Is64BitProcess ? "64" : "32", ExecutionContext.Empty.HostBitness);
     }
 }

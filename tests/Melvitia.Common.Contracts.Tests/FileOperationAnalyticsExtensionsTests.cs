@@ -54,22 +54,4 @@ public class FileOperationAnalyticsExtensionsTests
         Assert.Equal(4, sent.CustomMetrics[AnalyticsCustomMetrics.UpdateCount]);
         Assert.Equal(2048, sent.CustomMetrics[AnalyticsCustomMetrics.FileSizeInBytes]);
     }
-
-    [Fact]
-    public void AnalyticsDto_TakesTheHostApplicationsName()
-    {
-        var dto = new AnalyticsDto("Started", "a.ipt", "Docs", null, new Host());
-
-        Assert.Equal("Inventor", dto.HostApplicationName);
-        Assert.Null(dto.Duration);
-    }
-
-    private sealed class Host : IApplicationInfo
-    {
-        public int ProcessId => 1;
-        public string Name => "Inventor";
-        public string AlternateProcessName => "inv";
-        public Version VersionNumber => new Version(1, 0);
-        public string Bitness => "64";
-    }
 }

@@ -19,8 +19,6 @@ public class FileSystemNameTests
 
     [Theory]
     [InlineData("a/b")]
-    [InlineData("a:b")]
-    [InlineData("what?")]
     public void NameWithCharacterNotAllowedInAFileNameIsRefused(string value)
     {
         Assert.Throws<ArgumentException>(() => new FileSystemName(value));

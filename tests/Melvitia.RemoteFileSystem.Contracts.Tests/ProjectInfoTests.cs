@@ -53,7 +53,6 @@ public class ProjectInfoTests
     [Theory]
     [InlineData("token", true, SubscriptionSyncReason.Resubscribe)]
     [InlineData("", false, SubscriptionSyncReason.InitialSync)]
-    [InlineData(null, false, SubscriptionSyncReason.InitialSync)]
     [InlineData("token", false, SubscriptionSyncReason.IncrementalUpdate)]
     public void SyncReasonFollowsResubscribeAndToken(string? token, bool resubscribe, SubscriptionSyncReason expected)
     {

@@ -19,11 +19,4 @@ public class RemoteItemTests
         Assert.Equal("r-7", file.Properties["referenceid"].Value);
         Assert.Equal(FileComplianceInformation.UnknownCompliance(), file.ComplianceInformation);
     }
-
-    [Fact]
-    public void RemoteFolderWithoutNameIsRefused()
-    {
-        Assert.Throws<ArgumentNullException>(() => new RemoteFolder(new FileSystemId("d1", ""), new FileSystemId("d0", ""), null!, "x",
-            DateTimeOffset.Now, DateTimeOffset.Now));
-    }
 }

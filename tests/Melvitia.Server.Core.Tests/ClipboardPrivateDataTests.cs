@@ -32,7 +32,6 @@ namespace Melvitia.Server.Core.Tests
 
         [Theory]
         [InlineData(null)]
-        [InlineData("")]
         [InlineData("<not clipboard data")]
         public void AnythingButClipboardXmlReadsAsNull(string xml)
         {

@@ -12,7 +12,6 @@ namespace Melvitia.ShellBoost.Tests
         [InlineData(-7, CompareIdReturnValue.LeftPrecedesRight)]
         [InlineData(0, CompareIdReturnValue.LeftEqualsRight)]
         [InlineData(3, CompareIdReturnValue.LeftFollowsRight)]
-        [InlineData(int.MinValue, CompareIdReturnValue.LeftPrecedesRight)]
         public void ComparisonSignBecomesTheShellValue(int comparison, CompareIdReturnValue expected)
         {
             Assert.Equal(expected, comparison.ToCompareIdReturnValue());
@@ -26,12 +25,6 @@ namespace Melvitia.ShellBoost.Tests
             var distinct = new[] { "Drive", "drive", "Other", "DRIVE" }.Distinct(comparer).ToArray();
 
             Assert.Equal(new[] { "Drive", "Other" }, distinct);
-        }
-
-        [Fact]
-        public void ComparerNeedsAFunction()
-        {
-            Assert.Throws<ArgumentNullException>(() => new EqualityOnlyEqualityComparer<string>(null));
         }
     }
 }

@@ -4,6 +4,5 @@ namespace System.AddIn.Pipeline
     [AttributeUsage(AttributeTargets.Class | AttributeTargets.Interface, AllowMultiple = false)]
     public sealed class AddInBaseAttribute : Attribute
     {
-        public Type[] ActivatableAs { get; set; }
     }
 }

@@ -1,17 +1,12 @@
-// Stand-in for LaunchDarkly.Sdk.Client.Configuration of the LaunchDarkly SDK.
+// Stand-in for LaunchDarkly.Sdk.Client.Configuration of the LaunchDarkly SDK. There is no flag service to
+// connect to, so the configuration carries nothing (evaluation reasons are always given).
 namespace LaunchDarkly.Sdk.Client;
 
 public sealed class Configuration
 {
-    internal Configuration(string mobileKey, bool evaluationReasons)
+    internal Configuration()
     {
-        MobileKey = mobileKey;
-        EvaluationReasons = evaluationReasons;
     }
 
-    public string MobileKey { get; }
-
-    public bool EvaluationReasons { get; }
-
-    public static ConfigurationBuilder Builder(string mobileKey) => new ConfigurationBuilder(mobileKey);
+    public static ConfigurationBuilder Builder(string mobileKey) => new ConfigurationBuilder();
 }

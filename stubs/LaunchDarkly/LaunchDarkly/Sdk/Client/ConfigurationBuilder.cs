@@ -3,16 +3,11 @@ namespace LaunchDarkly.Sdk.Client;
 
 public sealed class ConfigurationBuilder
 {
-    private readonly string _mobileKey;
-    private bool _evaluationReasons;
-
-    internal ConfigurationBuilder(string mobileKey) => _mobileKey = mobileKey;
-
-    public ConfigurationBuilder EvaluationReasons(bool evaluationReasons)
+    internal ConfigurationBuilder()
     {
-        _evaluationReasons = evaluationReasons;
-        return this;
     }
 
-    public Configuration Build() => new Configuration(_mobileKey, _evaluationReasons);
+    public ConfigurationBuilder EvaluationReasons(bool evaluationReasons) => this;
+
+    public Configuration Build() => new Configuration();
 }

@@ -12,20 +12,17 @@ public sealed class LdClient : IDisposable
 {
     public const string FlagSettingPrefix = "LaunchDarkly.Flag.";
 
-    private LdClient(Configuration configuration, Context context)
+    private LdClient(Context context)
     {
-        Configuration = configuration;
         Context = context;
     }
-
-    public Configuration Configuration { get; }
 
     public Context Context { get; }
 
     public bool Initialized { get; private set; }
 
     public static LdClient Init(Configuration configuration, Context context, TimeSpan maxWaitTime)
-        => new LdClient(configuration, context) { Initialized = true };
+        => new LdClient(context) { Initialized = true };
 
     public EvaluationDetail<bool> BoolVariationDetail(string key, bool defaultValue = false)
         => Evaluate(key, defaultValue, text => bool.Parse(text));
