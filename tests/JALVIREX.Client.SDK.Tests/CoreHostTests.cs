@@ -64,14 +64,16 @@ namespace JALVIREX.Client.SDK.Tests
         }
 
         [Fact]
-        public void MissingFile_GivesFileNotFound()
+        public void MissingFile_GivesFileNotFoundNamingTheFile()
         {
             var missing = Path.Combine(_host.Root, "missing.omv");
 
             var result = Core.References.GetReferences(missing, new Dictionary<string, string>());
 
             Assert.False(result.Success);
-            Assert.Equal(missing, Assert.IsType<FileNotFoundException>(result.Exception).FileName);
+            var exception = Assert.IsType<FileNotFoundException>(result.Exception);
+            Assert.Equal(missing, exception.FileName);
+            Assert.Equal($"File '{missing}' does not exist.", exception.Message);
         }
 
         [Fact]
