@@ -140,7 +140,7 @@ namespace CloudServices
                 && now > signed.AddSeconds(seconds);
         }
 
-        private static Response S3Error(HttpStatusCode status, string code, string message)
+        internal static Response S3Error(HttpStatusCode status, string code, string message)
             => new Response(status, Encoding.UTF8.GetBytes($"<?xml version=\"1.0\" encoding=\"UTF-8\"?><Error><Code>{code}</Code><Message>{message}</Message></Error>"), "application/xml");
     }
 }

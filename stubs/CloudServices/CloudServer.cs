@@ -3,6 +3,7 @@
 // one HttpListener on 127.0.0.1 that keeps everything it is sent in memory and answers from that.
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.Threading;
@@ -167,7 +168,13 @@ namespace CloudServices
                 if (fault.Count > 0 && request.Url.AbsolutePath.Contains(fault.PathPart))
                 {
                     fault.Count--;
-                    return Response.Error(fault.Status, "INJECTED", "Fault injected by the test");
+                    switch (request.Segments.FirstOrDefault())
+                    {
+                        case "dm":
+                        case "a360": return DmService.Error(fault.Status, "INJECTED", "Fault injected by the test");
+                        case "s3": return BlobStore.S3Error(fault.Status, "InjectedFault", "Fault injected by the test");
+                        default: return Response.Error(fault.Status, "INJECTED", "Fault injected by the test");
+                    }
                 }
             }
 

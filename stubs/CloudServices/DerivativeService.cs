@@ -1,11 +1,13 @@
 // Stand-in for the cloud services: derivatives of registered designs. Under derivatives/, POST derivatives/{Operation}
 // (RegisterDesign, GetManifest, GetThumbnail, GetEndpoints, GetDerivativeContent, CheckDerivativeContent,
-// GetViewingDerivative); under md/, GET md/designdata/formats, md/designdata/{base64url urn}/manifest
-// and .../thumbnail. A design's manifest has one successful node per export asked for ("svf" when none), each with one
-// resource; an export must be one of the formats served. Thumbnails are not made: a registered design answers 204, an
-// unknown one 404. An export is named as a property of "export" or as {"to":[{"type","advanced"}]}, whose
-// advanced_options_id the resource carries. A design lives in the region its registration's "region" header names
-// (US when none); its content is served only to requests whose "region" header (US when none) names that region.
+// GetViewingDerivative); under md/, GET md/designdata/formats, md/designdata/{base64url urn}/manifest,
+// .../manifest/{resource urn} (the resource's content) and .../thumbnail. A design's manifest has one successful node
+// per export asked for ("svf" when none), each with one resource ("{design}/output/{role}"; under md/
+// "urn:adsk.viewing:fs.file:{base64url urn}/output/{role}"); an export must be one of the formats served. Thumbnails
+// are not made: a registered design answers 204, an unknown one 404. An export is named as a property of "export" or
+// as {"to":[{"type","advanced"}]}, whose advanced_options_id the resource carries. A design lives in the region its
+// registration's "region" header names (US when none); its content is served only to requests whose "region" header
+// (US when none) names that region.
 // A resource's content is a short text naming it; a package is a zip of that content and a file list.
 using System;
 using System.Collections.Generic;
@@ -51,7 +53,7 @@ namespace CloudServices
                 case "RegisterDesign":
                     return Register(body, request.Headers["region"] ?? "US");
                 case "GetManifest":
-                    return _designs.TryGetValue(design, out var roles) ? Response.Json(Manifest(design, roles, "children")) : Response.NotFound("Design " + design);
+                    return _designs.TryGetValue(design, out var roles) ? Response.Json(Manifest(design, roles, "children", design)) : Response.NotFound("Design " + design);
                 case "GetThumbnail":
                     return _designs.ContainsKey(design) ? Response.Empty() : Response.NotFound("Design " + design);
                 case "GetEndpoints":
@@ -69,7 +71,7 @@ namespace CloudServices
             }
         }
 
-        /// <summary>md/designdata/formats, md/designdata/{urn}/manifest and md/designdata/{urn}/thumbnail (GET).</summary>
+        /// <summary>md/designdata/formats, md/designdata/{urn}/manifest[/{resource urn}] and md/designdata/{urn}/thumbnail (GET).</summary>
         public Response HandleDesignData(Request request)
         {
             var s = request.Segments;
@@ -89,10 +91,18 @@ namespace CloudServices
                 return Response.NotFound("Design " + s[2]);
             }
 
+            var resources = "urn:adsk.viewing:fs.file:" + s[2];
+            if (s.Length > 4 && s[3] == "manifest")
+            {
+                var urn = string.Join("/", s.Skip(4));
+                var role = roles.FirstOrDefault(r => urn == $"{resources}/output/{r}");
+                return role == null ? Response.NotFound("Derivative " + urn) : BlobStore.Content(ContentOf(design, role), request.Headers["Range"]);
+            }
+
             switch (s.Length == 4 ? s[3] : null)
             {
                 case "manifest":
-                    var manifest = Manifest(design, roles, "derivatives");
+                    var manifest = Manifest(design, roles, "derivatives", resources);
                     manifest["urn"] = s[2];
                     return Response.Json(manifest);
                 case "thumbnail":
@@ -110,7 +120,7 @@ namespace CloudServices
                 return Response.Error(HttpStatusCode.BadRequest, "BAD_INPUT", "The registration names no design");
             }
 
-            var export = body["body"]["registerType"]?["export"] as JObject;
+            var export = (body["body"]["registerType"] as JObject)?["export"] as JObject;
             var targets = export?["to"] is JArray to
                 ? to.OfType<JObject>().Select(t => (Role: ((string)t["type"] ?? "").ToLowerInvariant(), OptionsId: (string)(t["advanced"] as JObject)?["advanced_options_id"])).ToList()
                 : export?.Properties().Select(p => (Role: p.Name, OptionsId: (string)null)).ToList();
@@ -136,7 +146,7 @@ namespace CloudServices
             return Response.Json(new JObject { ["result"] = "created" }, HttpStatusCode.Created);
         }
 
-        private JObject Manifest(string design, List<string> roles, string childrenName) => new JObject
+        private JObject Manifest(string design, List<string> roles, string childrenName, string resources) => new JObject
         {
             ["type"] = "manifest",
             ["status"] = "success",
@@ -154,7 +164,7 @@ namespace CloudServices
                     ["type"] = "resource",
                     ["role"] = role,
                     ["status"] = "success",
-                    ["urn"] = $"{design}/output/{role}",
+                    ["urn"] = $"{resources}/output/{role}",
                     ["mime"] = role == "svf" ? "application/autodesk-svf" : "application/octet-stream",
                     ["advanced_options_id"] = _optionsIds.TryGetValue($"{design}/output/{role}", out var optionsId) ? optionsId : null,
                 }),

@@ -45,7 +45,7 @@ namespace CloudServices
                     return Find("projects", (string)body["projectId"], out var project) ?? Document(Resource(project));
                 case "GetHubProjectTopFolders":
                     return Find("projects", (string)body["projectId"], out project)
-                        ?? Document(new JArray(Children((string)project["rootFolderUrn"], "folders").Select(Resource)));
+                        ?? Document(new JArray(Children((string)project["attributes"]["rootFolderUrn"], "folders").Select(Resource)));
                 case "GetFolder":
                     return Find("folders", (string)body["folderUrn"], out var folder) ?? Document(Resource(folder));
                 case "GetItem":

@@ -444,7 +444,7 @@ namespace CloudServices
 
             return new JObject
             {
-                ["$typeid"] = item.Type == "Folder" ? "autodesk.l2fs:folder-1.0.0" : "autodesk.l2fs:file-1.0.0",
+                ["$typeid"] = item.Type == "Folder" ? "autodesk.data.l2fs:assets.folder-1.0.0" : "autodesk.data.l2fs:assets.file-1.0.0",
                 ["id"] = item.Id,
                 ["createdBy"] = new JObject { ["userInfo"] = new JObject { ["userId"] = item.CreatedBy }, ["date"] = item.Created },
                 ["lastModifiedBy"] = new JObject { ["userInfo"] = new JObject { ["userId"] = item.ModifiedBy }, ["date"] = item.Modified },

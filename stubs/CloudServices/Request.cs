@@ -14,8 +14,9 @@ namespace CloudServices
         {
             Method = request.HttpMethod;
             Url = request.Url;
-            // Segments keep their escaping undone, so "id:move" and escaped ids come through as sent.
-            Segments = request.Url.AbsolutePath.Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
+            // Segments come from the raw path (Url's path is already un-escaped), each un-escaped on its own, so an escaped
+            // "/" or "?" stays inside its segment and "id:move" and escaped ids come through as sent.
+            Segments = request.RawUrl.Split('?')[0].Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries).Select(Uri.UnescapeDataString).ToArray();
             Query = request.QueryString;
             Headers = request.Headers;
             using var stream = new MemoryStream();
