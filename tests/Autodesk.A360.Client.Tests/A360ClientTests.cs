@@ -64,6 +64,22 @@ namespace Autodesk.A360.Client.Tests
         }
 
         [Fact]
+        public async Task VersionIsReadByItsId()
+        {
+            var hub = await SeedAsync("_hubs", new { name = "Hub" });
+            var project = await SeedAsync("_projects", new { hubId = hub, name = "One" });
+            var root = (await _client.GetProject(new GetProjectRequest { ProjectId = project })).Body.Resources.Relationships.RootFolder.Data.Id;
+            var item = await SeedAsync("CreateItem", new { project, parentFolderUrn = root, versionName = "plan.dwg", storageUrn = "urn:adsk.objects:os.object:wip.dm.prod/plan" });
+            var tip = (await _client.GetItem(new GetItemRequest { ItemId = item })).Body.Resources.Relationships.Tip.Data.Id;
+
+            var version = (await _client.GetVersion(new GetVersionRequest { VersionId = Uri.EscapeDataString(tip) })).Body.Resources;
+
+            Assert.EndsWith("?version=1", tip);
+            Assert.Equal("plan.dwg", version.Attributes.Name);
+            Assert.Equal(item, version.Relationships.Item.Data.Id);
+        }
+
+        [Fact]
         public async Task MissingItemThrowsWithTheServiceError()
         {
             var ex = await Assert.ThrowsAsync<A360Exception>(() => _client.GetItem(new GetItemRequest { ItemId = "urn:adsk.wipprod:dm.lineage:none" }));

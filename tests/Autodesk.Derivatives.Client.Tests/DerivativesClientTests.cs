@@ -54,6 +54,17 @@ namespace Autodesk.Derivatives.Client.Tests
         }
 
         [Fact]
+        public async Task DesignRegisteredWithoutATypeGetsTheDefaultExport()
+        {
+            var registered = await _client.RegisterDesign(new RegisterDesignRequest { Body = new RegisterDesignBody { Design = "urn:design:2" } });
+
+            var manifest = (await _client.GetManifest(new GetManifestRequest { Urn = "urn:design:2" })).Body;
+
+            Assert.Equal("created", registered.Body!.Result);
+            Assert.Equal("svf", manifest.Children.Single().Role);
+        }
+
+        [Fact]
         public async Task MissingThumbnailGivesNoContent()
         {
             var thumbnail = await _client.GetThumbnail(new GetThumbnailRequest { Urn = "urn:design:none" });

@@ -45,10 +45,10 @@ namespace Autodesk.FileTransfer.Client.Tests
             File.WriteAllBytes(_file, content);
             var client = CreateClient();
 
-            await client.UploadFileAsync("bucket", "model.rvt", _file, "test");
+            await client.UploadFileAsync("bucket", "models/model.rvt", _file, "test");
             using var downloaded = new MemoryStream();
-            var result = await client.DownloadFileAsync("bucket", "model.rvt", downloaded, "test");
-            var details = await client.GetObjectDetailsAsync("bucket", "model.rvt", "test");
+            var result = await client.DownloadFileAsync("bucket", "models/model.rvt", downloaded, "test");
+            var details = await client.GetObjectDetailsAsync("bucket", "models/model.rvt", "test");
 
             Assert.Equal(content, downloaded.ToArray());
             Assert.Equal(content.Length, details.FileSize);

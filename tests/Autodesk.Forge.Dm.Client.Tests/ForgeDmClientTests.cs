@@ -83,7 +83,20 @@ namespace Autodesk.Forge.Dm.Client.Tests
             _server.InjectFault("GetHubs", HttpStatusCode.Unauthorized, 1);
             var ex = await Assert.ThrowsAsync<ForgeDmClientException>(() => Client(options: new ForgeDmThreeLeggedOptions { Retries = 3, DesktopTokenInvalidate = () => invalidated = true }).GetHubs(new GetHubsRequest()));
             Assert.Equal(HttpStatusCode.Unauthorized, ex.StatusCode);
+            Assert.Equal("Fault injected by the test", ex.Document!.Errors[0].Detail);
             Assert.True(invalidated);
+        }
+
+        [Fact]
+        public async Task TopFoldersAreThoseOfTheProjectAskedFor()
+        {
+            var hub = await SeedAsync("_hubs", new { name = "Hub" });
+            await SeedAsync("_projects", new { hubId = hub, name = "Tower" });
+            var project = await SeedAsync("_projects", new { hubId = hub, name = "Bridge" });
+
+            var top = await Client().GetHubProjectTopFolders(new GetHubProjectTopFoldersRequest { HubId = hub, ProjectId = project });
+
+            Assert.Equal(new[] { "Project Files" }, top.Folders.Select(f => f.Name));
         }
 
         [Fact]

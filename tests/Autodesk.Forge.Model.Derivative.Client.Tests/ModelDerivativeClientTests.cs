@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
@@ -40,22 +41,25 @@ namespace Autodesk.Forge.Model.Derivative.Client.Tests
         }
 
         [Fact]
-        public async Task ManifestOfARegisteredDesignHoldsItsSvfResource()
+        public async Task ManifestOfARegisteredDesignHoldsItsSvfResourceWhoseContentIsFetched()
         {
             using (var http = new HttpClient())
             {
-                var registration = "{\"body\":{\"design\":\"urn:design:1\",\"registerType\":{\"export\":{\"svf\":{}}}}}";
+                var registration = "{\"body\":{\"design\":\"urn:design:1?version=2\",\"registerType\":{\"export\":{\"svf\":{}}}}}";
                 (await http.PostAsync(new Uri(_server.BaseAddress, "derivatives/RegisterDesign"), new StringContent(registration, Encoding.UTF8, "application/json"))).EnsureSuccessStatusCode();
             }
 
+            var design = Urn.FromString("urn:design:1?version=2");
             var formats = (await _client.GetFormats()).Body;
-            var manifest = (await _client.GetManifest(new GetManifestRequest { Urn = Urn.FromString("urn:design:1") })).Body;
+            var manifest = (await _client.GetManifest(new GetManifestRequest { Urn = design })).Body;
+            var resource = Assert.IsType<ResourceManifestItem>(manifest.GetAllChildrenByType(ManifestItemType.RESOURCE).Single());
+            var content = await _client.GetDerivative(new GetDerivativeRequest { Urn = design, DerivativeUrn = resource.ResourceURN });
 
             Assert.Contains("dwg", formats.Formats["svf"]);
-            Assert.Equal(Urn.FromString("urn:design:1"), manifest.Urn);
+            Assert.Equal(design, manifest.Urn);
             Assert.Equal(Status.SUCCESS, manifest.Status);
-            var resource = Assert.IsType<ResourceManifestItem>(manifest.GetAllChildrenByType(ManifestItemType.RESOURCE).Single());
-            Assert.Equal(Urn.FromString("urn:design:1/output/svf"), resource.ResourceURN);
+            Assert.EndsWith("/output/svf", resource.ResourceURN.ToString());
+            Assert.Equal("svf derivative of urn:design:1?version=2", new StreamReader(content.Body).ReadToEnd());
         }
 
         [Fact]

@@ -85,9 +85,12 @@ namespace Autodesk.HttpClient.L2FS.Tests
 
             var file = (await _client.CompleteUploadFileAsync(new CompleteUploadFileToURLsRequest(_context, start.UploadId, null, "plan.dwg", root, first.Length + second.Length, "application/vnd.autodesk.autocad.dwg", "dwg", new Relationship[0]), _ct)).UploadedFile;
             var url = (await _client.GetDownloadUrlAsync(new GetDownloadUrlRequest(_context, file.Id, file.Components.Version.Id), _ct)).DownloadUrl;
+            var items = (await _client.RetrieveItemsByIdAsync(new RetrieveItemsByIdRequest(_context, new[] { file.Id, root }), _ct)).Items.ToList();
 
             Assert.Equal(first.Concat(second).ToArray(), await http.GetByteArrayAsync(url));
             Assert.Equal(first.Length + second.Length, file.Size);
+            Assert.Equal("plan.dwg", Assert.IsType<Responses.Entities.FileSyncItem>(items[0]).Name);
+            Assert.Equal(root, Assert.IsType<Responses.Entities.FolderSyncItem>(items[1]).Id);
         }
 
         [Fact]
