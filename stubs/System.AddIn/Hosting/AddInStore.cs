@@ -1,0 +1,138 @@
+// Stand-in for System.AddIn.Hosting.AddInStore: finds the add-ins that have a whole pipeline to a host view. Each call
+// reads the segments from the folders under the pipeline root (HostSideAdapters, Contracts, AddInSideAdapters,
+// AddInViews) and the add-ins from each subfolder of <root>/AddIns and of every add-in folder given, loading them into
+// the host's process (Assembly.LoadFrom; nothing is cached, so no Update or Rebuild is needed), and pairs them by the
+// attributes they carry: an add-in ([AddIn]) derives from an add-in view ([AddInBase]); an add-in-side adapter
+// ([AddInAdapter]) is built from that view and implements a contract ([AddInContract]); a host-side adapter
+// ([HostAdapter]) is built from that contract and is the host view asked for. An assembly a segment needs that isn't
+// found otherwise is taken from those already loaded (by name), then from these folders.
+using System.AddIn.Pipeline;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+
+namespace System.AddIn.Hosting
+{
+    public static class AddInStore
+    {
+        private static readonly object Lock = new object();
+        private static readonly List<string> ProbeFolders = new List<string>();
+
+        static AddInStore()
+        {
+            AppDomain.CurrentDomain.AssemblyResolve += (sender, args) =>
+            {
+                var name = new AssemblyName(args.Name).Name;
+                string[] folders;
+                lock (Lock)
+                {
+                    folders = ProbeFolders.ToArray();
+                }
+
+                var file = folders.Select(f => Path.Combine(f, name + ".dll")).FirstOrDefault(File.Exists);
+                return Loaded(name) ?? (file == null ? null : Assembly.LoadFrom(file));
+            };
+        }
+
+        public static Collection<AddInToken> FindAddIns(Type hostViewOfAddIn, string pipelineRootFolderPath, params string[] addInFolderPaths)
+        {
+            var segmentFolders = new[] { "HostSideAdapters", "Contracts", "AddInSideAdapters", "AddInViews" }
+                .Select(f => Path.Combine(pipelineRootFolderPath, f)).ToArray();
+            var addInFolders = new[] { Path.Combine(pipelineRootFolderPath, "AddIns") }.Concat(addInFolderPaths ?? new string[0])
+                .Where(Directory.Exists).SelectMany(Directory.GetDirectories).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
+            lock (Lock)
+            {
+                ProbeFolders.AddRange(segmentFolders.Concat(addInFolders).Except(ProbeFolders));
+            }
+
+            var hostAdapters = TypesIn(segmentFolders[0]).Where(t => t.IsDefined(typeof(HostAdapterAttribute), false) && hostViewOfAddIn.IsAssignableFrom(t)).ToList();
+            var contracts = TypesIn(segmentFolders[1]).Where(t => t.IsDefined(typeof(AddInContractAttribute), false)).ToList();
+            var addInAdapters = TypesIn(segmentFolders[2]).Where(t => t.IsDefined(typeof(AddInAdapterAttribute), false)).ToList();
+            var addInViews = TypesIn(segmentFolders[3]).Where(t => t.IsDefined(typeof(AddInBaseAttribute), false)).ToList();
+
+            var tokens = new Collection<AddInToken>();
+            var addIns = addInFolders.SelectMany(TypesIn).Where(t => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(AddInAttribute), false));
+            foreach (var addIn in addIns.Distinct())
+            {
+                var pipeline = (from addInView in addInViews
+                                where addInView.IsAssignableFrom(addIn)
+                                from addInAdapter in addInAdapters
+                                where IsBuiltFrom(addInAdapter, addInView)
+                                from contract in contracts
+                                where contract.IsAssignableFrom(addInAdapter)
+                                from hostAdapter in hostAdapters
+                                where IsBuiltFrom(hostAdapter, contract)
+                                select new { addInView, addInAdapter, contract, hostAdapter }).FirstOrDefault();
+                if (pipeline == null)
+                {
+                    continue;
+                }
+
+                var qualificationData = new Dictionary<AddInSegmentType, IDictionary<string, string>>
+                {
+                    [AddInSegmentType.HostViewOfAddIn] = QualificationDataOf(hostViewOfAddIn),
+                    [AddInSegmentType.HostSideAdapter] = QualificationDataOf(pipeline.hostAdapter),
+                    [AddInSegmentType.Contract] = QualificationDataOf(pipeline.contract),
+                    [AddInSegmentType.AddInSideAdapter] = QualificationDataOf(pipeline.addInAdapter),
+                    [AddInSegmentType.AddInView] = QualificationDataOf(pipeline.addInView),
+                    [AddInSegmentType.AddIn] = QualificationDataOf(addIn),
+                };
+                tokens.Add(new AddInToken(addIn, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData));
+            }
+
+            return tokens;
+        }
+
+        private static bool IsBuiltFrom(Type adapter, Type segment) =>
+            adapter.GetConstructors().Any(c => c.GetParameters().Length == 1 && c.GetParameters()[0].ParameterType == segment);
+
+        private static IDictionary<string, string> QualificationDataOf(Type segment) =>
+            segment.GetCustomAttributes(typeof(QualificationDataAttribute), false).Cast<QualificationDataAttribute>().ToDictionary(a => a.Name, a => a.Value);
+
+        private static Assembly Loaded(string name) =>
+            AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
+
+        /// <summary>The types of the assemblies in a folder that are built against System.AddIn or its contracts (only those can be segments or add-ins).</summary>
+        private static IEnumerable<Type> TypesIn(string folder)
+        {
+            if (!Directory.Exists(folder))
+            {
+                return Enumerable.Empty<Type>();
+            }
+
+            var types = new List<Type>();
+            foreach (var file in Directory.GetFiles(folder, "*.dll"))
+            {
+                Assembly assembly;
+                try
+                {
+                    assembly = Loaded(AssemblyName.GetAssemblyName(file).Name) ?? Assembly.LoadFrom(file);
+                }
+                catch (BadImageFormatException)
+                {
+                    // Not a managed assembly.
+                    continue;
+                }
+
+                if (!assembly.GetReferencedAssemblies().Any(r => r.Name == "System.AddIn" || r.Name == "System.AddIn.Contract"))
+                {
+                    continue;
+                }
+
+                try
+                {
+                    types.AddRange(assembly.GetTypes());
+                }
+                catch (ReflectionTypeLoadException ex)
+                {
+                    // Types whose own references can't be loaded here can't be segments; the others still count.
+                    types.AddRange(ex.Types.Where(t => t != null));
+                }
+            }
+
+            return types;
+        }
+    }
+}
