@@ -1,5 +1,4 @@
-// Stand-in for System.AddIn.Contract.IContract: the base of every pipeline contract. The add-ins run in the host's
-// process here (see System.AddIn's AddInToken), so no member is needed to reach a contract across a boundary.
+// Stand-in for System.AddIn.Contract.IContract: the base of every pipeline contract; no caller uses its members.
 namespace System.AddIn.Contract
 {
     public interface IContract

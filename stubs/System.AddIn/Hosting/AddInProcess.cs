@@ -1,8 +1,10 @@
 // Stand-in for System.AddIn.Hosting.AddInProcess: an external process that hosts add-ins. Start runs the add-in
 // host program AddInProcess.exe (stubs/AddInProcess, found next to this assembly's original file; through mono outside Windows)
-// and waits up to StartupTimeout for it to report that it runs; Shutdown closes its input, which ends it.
+// and waits up to StartupTimeout for it to report that it runs and where it serves its add-in activator (over .NET
+// remoting, see RemotingChannel); Shutdown closes its input, which ends it.
 using System.Diagnostics;
 using System.IO;
+using System.Runtime.Remoting;
 using System.Threading.Tasks;
 
 namespace System.AddIn.Hosting
@@ -36,6 +38,9 @@ namespace System.AddIn.Hosting
                 }
             }
         }
+
+        /// <summary>The add-in activator the running process serves.</summary>
+        internal AddInActivator Activator { get; private set; }
 
         /// <summary>How long Start waits for the process; it can't be changed once the process was started.</summary>
         public TimeSpan StartupTimeout
@@ -81,7 +86,7 @@ namespace System.AddIn.Hosting
                 };
                 var process = Process.Start(startInfo) ?? throw new InvalidOperationException("The add-in process could not be started.");
                 var ready = Task.Run(() => process.StandardOutput.ReadLine());
-                if (!ready.Wait(_startupTimeout) || ready.Result != "ready")
+                if (!ready.Wait(_startupTimeout) || ready.Result?.StartsWith("ready ", StringComparison.Ordinal) != true)
                 {
                     try
                     {
@@ -97,6 +102,9 @@ namespace System.AddIn.Hosting
                 }
 
                 _process = process;
+                // The host's own end of the channel, through which the add-in calls back the host objects handed to it.
+                RemotingChannel.Open(nameof(AddInActivator));
+                Activator = (AddInActivator)RemotingServices.Connect(typeof(AddInActivator), ready.Result.Substring("ready ".Length));
                 return true;
             }
         }

@@ -42,10 +42,8 @@ namespace System.AddIn.Hosting
                 .Select(f => Path.Combine(pipelineRootFolderPath, f)).ToArray();
             var addInFolders = new[] { Path.Combine(pipelineRootFolderPath, "AddIns") }.Concat(addInFolderPaths ?? new string[0])
                 .Where(Directory.Exists).SelectMany(Directory.GetDirectories).Distinct(StringComparer.OrdinalIgnoreCase).ToArray();
-            lock (Lock)
-            {
-                ProbeFolders.AddRange(segmentFolders.Concat(addInFolders).Except(ProbeFolders));
-            }
+            var probeFolders = segmentFolders.Concat(addInFolders).ToArray();
+            AddProbeFolders(probeFolders);
 
             var hostAdapters = TypesIn(segmentFolders[0]).Where(t => t.IsDefined(typeof(HostAdapterAttribute), false) && hostViewOfAddIn.IsAssignableFrom(t)).ToList();
             var contracts = TypesIn(segmentFolders[1]).Where(t => t.IsDefined(typeof(AddInContractAttribute), false)).ToList();
@@ -79,10 +77,19 @@ namespace System.AddIn.Hosting
                     [AddInSegmentType.AddInView] = QualificationDataOf(pipeline.addInView),
                     [AddInSegmentType.AddIn] = QualificationDataOf(addIn),
                 };
-                tokens.Add(new AddInToken(addIn, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData));
+                tokens.Add(new AddInToken(addIn, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData, probeFolders));
             }
 
             return tokens;
+        }
+
+        /// <summary>Folders an assembly a segment needs is looked up in (here and in the add-in processes).</summary>
+        internal static void AddProbeFolders(string[] folders)
+        {
+            lock (Lock)
+            {
+                ProbeFolders.AddRange(folders.Except(ProbeFolders));
+            }
         }
 
         private static bool IsBuiltFrom(Type adapter, Type segment) =>

@@ -1,8 +1,8 @@
 // Stand-in for System.AddIn.Hosting.AddInToken: one add-in that AddInStore found with a whole pipeline to a host view.
-// Activate runs the add-in in the host's process (its current application domain), not in the AddInProcess it is
-// handed: this stand-in does not carry contracts across processes (Mono's remoting is not used), so that process is
-// left running with nothing in it, and the security level is not applied. The add-in is created, its add-in-side
-// adapter turns it into the contract and its host-side adapter turns the contract into the host view handed back.
+// Activate runs the add-in in the AddInProcess it is handed (started if it doesn't run): there the add-in is created
+// and its add-in-side adapter turns it into the contract, which Mono's .NET remoting carries to the host (TCP on
+// 127.0.0.1); the host-side adapter turns the contract into the host view handed back. The security level is not
+// applied: the add-in process runs with the host's rights.
 using System.Collections.Generic;
 using System.Reflection;
 
@@ -14,9 +14,11 @@ namespace System.AddIn.Hosting
         private readonly Type _addIn;
         private readonly Type _addInAdapter;
         private readonly Type _hostAdapter;
+        private readonly string[] _probeFolders;
 
-        internal AddInToken(Type addIn, Type addInAdapter, Type hostAdapter, IDictionary<AddInSegmentType, IDictionary<string, string>> qualificationData)
+        internal AddInToken(Type addIn, Type addInAdapter, Type hostAdapter, IDictionary<AddInSegmentType, IDictionary<string, string>> qualificationData, string[] probeFolders)
         {
+            _probeFolders = probeFolders;
             _addIn = addIn;
             _addInAdapter = addInAdapter;
             _hostAdapter = hostAdapter;
@@ -35,8 +37,12 @@ namespace System.AddIn.Hosting
 
         public T Activate<T>(AddInProcess process, AddInSecurityLevel level)
         {
-            var addIn = Activator.CreateInstance(_addIn);
-            var contract = Activator.CreateInstance(_addInAdapter, addIn);
+            if (process.ProcessId == -1)
+            {
+                process.Start();
+            }
+
+            var contract = process.Activator.Activate(_addIn.Assembly.Location, _addIn.FullName, _addInAdapter.Assembly.Location, _addInAdapter.FullName, _probeFolders);
             return (T)Activator.CreateInstance(_hostAdapter, contract);
         }
     }

@@ -1,5 +1,6 @@
 // Stand-in for System.AddIn.Pipeline.ContractHandle: a host-side adapter holds one to keep its contract alive for as
-// long as the adapter lives; in one process holding the reference does that.
+// long as the adapter lives; the contracts have no remoting lease that ends them (see ContractBase), so holding the
+// reference does that.
 using System.AddIn.Contract;
 
 namespace System.AddIn.Pipeline
