@@ -11,6 +11,7 @@ using Common.ManagedUtils;
 using DBXEngineWrapper;
 using FBPWrapper;
 using FBPWrapper.Contracts;
+using JALVIREX.Providers.MAF;
 
 namespace JALVIREX.AddInProcess.AutoCAD;
 
@@ -119,5 +120,6 @@ internal static class Program
 		sc.AddSingleton<IPropertyMgr, PropertyMgr>();
 		sc.AddCommonManagedUtils();
 		sc.AddDBXEngineWrapper();
+		sc.AddProvidersMAF();
 	}
 }

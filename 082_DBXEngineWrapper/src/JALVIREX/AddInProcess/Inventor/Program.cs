@@ -11,6 +11,7 @@ using DBXEngineWrapper;
 using Common.ManagedUtils;
 using FBPWrapper;
 using FBPWrapper.Contracts;
+using JALVIREX.Providers.MAF;
 
 namespace JALVIREX.AddInProcess.Inventor;
 
@@ -118,5 +119,6 @@ internal static class Program
         collection.AddSingleton<IPropertyMgr, PropertyMgr>();
         collection.AddCommonManagedUtils();
         collection.AddDBXEngineWrapper();
+        collection.AddProvidersMAF();
     }
 }
