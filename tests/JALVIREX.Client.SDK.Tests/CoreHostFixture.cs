@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Threading.Tasks;
 using JALVIREX.Client.SDK;
@@ -12,7 +13,10 @@ namespace JALVIREX.Client.SDK.Tests
     /// </summary>
     public sealed class CoreHostFixture : IDisposable
     {
-        public static readonly string[] AddIns = { "OMV", "VRED" };
+        public static readonly string[] AddIns = { "OMV", "VRED", "AutoCAD", "Inventor" };
+
+        /// <summary>Add-in processes whose project is a numbered part rather than JALVIREX.AddInProcess.&lt;Name&gt;.</summary>
+        private static readonly Dictionary<string, string> Parts = new Dictionary<string, string> { ["AutoCAD"] = "076_DBXEngineWrapper", ["Inventor"] = "082_DBXEngineWrapper" };
 
         public CoreHostFixture()
         {
@@ -22,7 +26,7 @@ namespace JALVIREX.Client.SDK.Tests
                 repo = Path.GetDirectoryName(repo.TrimEnd(Path.DirectorySeparatorChar));
             foreach (var name in AddIns)
             {
-                var source = Path.Combine(repo, "JALVIREX.AddInProcess." + name, "bin", "Debug");
+                var source = Path.Combine(repo, Parts.TryGetValue(name, out var part) ? part : "JALVIREX.AddInProcess." + name, "bin", "Debug");
                 var target = Path.Combine(Root, "AddInProcess", name);
                 Directory.CreateDirectory(target);
                 foreach (var file in Directory.GetFiles(source))

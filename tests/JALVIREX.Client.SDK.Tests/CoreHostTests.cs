@@ -8,7 +8,7 @@ using Xunit;
 
 namespace JALVIREX.Client.SDK.Tests
 {
-    /// <summary>The core as a client starts it, with the OMV and VRED add-in processes next to it.</summary>
+    /// <summary>The core as a client starts it, with the OMV, VRED, AutoCAD and Inventor add-in processes next to it.</summary>
     public class CoreHostTests : IClassFixture<CoreHostFixture>
     {
         private readonly CoreHostFixture _host;
@@ -31,7 +31,8 @@ namespace JALVIREX.Client.SDK.Tests
                 .Select(p => $"{p.DisplayName}|{string.Join(",", p.References.SupportedExtensions.Value)}|{p.References.Priority.Value}")
                 .OrderBy(s => s);
 
-            Assert.Equal(new[] { "Autodesk VRED\u00ae plugin for JALVIREX|.vpb|1", "OMVProvider|.omv|1" }, providers);
+            Assert.Equal(new[] { "Autodesk Inventor\u00ae plugin for JALVIREX|.iam,.ipt,.idw,.ipn,.dwg,.ipj|1", "Autodesk VRED\u00ae plugin for JALVIREX|.vpb|1",
+                "Contoso AutoCAD\u00ae plugin for JALVIREX|.dwg,.dst|1", "OMVProvider|.omv|1" }, providers);
         }
 
         [Fact]
@@ -85,13 +86,36 @@ namespace JALVIREX.Client.SDK.Tests
             var result = api.FileReferenceApi.GetReferences(job, new Dictionary<string, string>(), new OperationCancellationToken { Id = "job" });
             var unknown = api.FilePropertyApi.GetFileProperties(Write("api.unknown", "x"), new Dictionary<string, string>());
 
-            Assert.Equal(new[] { "Autodesk VRED\u00ae plugin for JALVIREX", "OMVProvider" }, providers);
+            Assert.Equal(new[] { "Autodesk Inventor\u00ae plugin for JALVIREX", "Autodesk VRED\u00ae plugin for JALVIREX", "Contoso AutoCAD\u00ae plugin for JALVIREX", "OMVProvider" }, providers);
             Assert.Equal(StatusCode.Ok, result.Status.Code);
             var map = Assert.Single(result.GetFileReferencesMap);
             Assert.Equal(job, map.FileName);
             Assert.Equal(Path.Combine(_host.Root, "part.stl"), Assert.Single(map.ReferenceResult.FileReferences).FullPath);
             Assert.False(unknown.Success);
             Assert.Contains(nameof(NoAvailableProviderException), unknown.Exception);
+        }
+
+        [Fact]
+        public void CadAddIns_ReadDrawingAndAssemblyReferencesAndProperties_AndRepathADrawingReference()
+        {
+            const string Summary = "{F29F85E0-4FF9-1068-AB91-08002B27B3D9}";
+            Write("base.dwg", "TYPE Acad");
+            var moved = Path.Combine(_host.Root, "moved", "base.dwg");
+            var drawing = Write("plan.dwg", "TYPE Acad", "VERSION AC1032", "XREF 1A|Xref|0|1|base.dwg", "PROP " + Summary + "|Title|String|Ground floor");
+            var part = Write("bolt.ipt", "VERSION 28", "PROP {32853F0F-3444-11D1-9E93-0060B03C1CA6}|5|Part Number|String|P-100");
+            var assembly = Write("top.iam", "VERSION 28", $"REF 1|0|{part}|{part}||{part}|0|");
+            IJalvirexApi api = _host.Api;
+            var none = new Dictionary<string, string>();
+
+            FileReference Reference(string file) => Assert.Single(Assert.Single(api.FileReferenceApi.GetReferences(file, none).GetFileReferencesMap).ReferenceResult.FileReferences);
+            string Property(string file, string id) => api.FilePropertyApi.GetFileProperties(file, none).FileProperties.Single(p => p.PropId == id).Value as string;
+
+            Assert.Equal(Path.Combine(_host.Root, "base.dwg"), Reference(drawing).FullPath);
+            Assert.True(Core.References.UpdateReferences(drawing, new[] { new JALVIREX.Core.FileReferences.FileReferenceIn("1A", moved) }, none).Success);
+            Assert.Equal(moved, Reference(drawing).FullPath);
+            Assert.Equal(part, Reference(assembly).FullPath);
+            Assert.Equal("Ground floor", Property(drawing, "Title"));
+            Assert.Equal("P-100", Property(part, "Part Number"));
         }
     }
 }
