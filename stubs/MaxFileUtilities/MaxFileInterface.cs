@@ -12,7 +12,7 @@ namespace MaxFileUtilities
         /// <summary>Replaces the scene's dependencies; a file that doesn't exist yet becomes a new scene.</summary>
         public static void UpdateExternalDependencies(string fileName, ExternalDependency[] dependencies)
         {
-            SceneFile scene = File.Exists(fileName) ? SceneFile.Read(fileName) : new SceneFile();
+            SceneFile scene = File.Exists(SceneFile.OnDisk(fileName)) ? SceneFile.Read(fileName) : new SceneFile();
             scene.Dependencies = new System.Collections.Generic.List<ExternalDependency>(dependencies);
             scene.Write(fileName);
         }

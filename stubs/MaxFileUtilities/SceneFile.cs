@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using MaxFileUtilities.DataModel;
 using Newtonsoft.Json;
 
@@ -19,7 +20,7 @@ namespace MaxFileUtilities
             SceneFile scene;
             try
             {
-                scene = JsonConvert.DeserializeObject<SceneFile>(File.ReadAllText(fileName));
+                scene = JsonConvert.DeserializeObject<SceneFile>(File.ReadAllText(OnDisk(fileName)));
             }
             catch (JsonException ex)
             {
@@ -28,6 +29,23 @@ namespace MaxFileUtilities
             return scene ?? throw new Exception("MFU_E_NOTMAXFILE");
         }
 
-        public void Write(string fileName) => File.WriteAllText(fileName, JsonConvert.SerializeObject(this));
+        public void Write(string fileName) => File.WriteAllText(OnDisk(fileName), JsonConvert.SerializeObject(this));
+
+        /// <summary>
+        /// The path as it is on disk, each part matched without regard to case as Windows' file system matches it;
+        /// parts that match nothing are kept as given.
+        /// </summary>
+        public static string OnDisk(string path)
+        {
+            string parent = Path.GetDirectoryName(path);
+            if (File.Exists(path) || Directory.Exists(path) || string.IsNullOrEmpty(parent))
+                return path;
+            parent = OnDisk(parent);
+            string name = Path.GetFileName(path);
+            string match = Directory.Exists(parent)
+                ? Directory.EnumerateFileSystemEntries(parent).FirstOrDefault(e => string.Equals(Path.GetFileName(e), name, StringComparison.OrdinalIgnoreCase))
+                : null;
+            return match ?? Path.Combine(parent, name);
+        }
     }
 }

@@ -4,6 +4,8 @@ using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.SDK.Common;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
 using JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference;
+using MaxFileUtilities;
+using MaxFileUtilities.DataModel;
 using Xunit;
 
 namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.Tests
@@ -25,6 +27,22 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.Tests
 
             Assert.Equal("Invalid file signature", result.Exception.Message);
             Assert.Empty(result.References);
+        }
+
+        [Fact]
+        public void GetReferences_SceneInAFolderWithCapitals_IsFoundAsWindowsFindsIt()
+        {
+            // The provider lowercases the scene's path, which Windows' file system doesn't mind.
+            string folder = Directory.CreateDirectory(Path.Combine(_dir, "Scenes")).FullName;
+            string texture = Path.Combine(folder, "Brick.png");
+            File.WriteAllText(texture, "png");
+            string scene = Path.Combine(folder, "House.max");
+            MaxFileInterface.UpdateExternalDependencies(scene, new[] { new ExternalDependency { assetId = Guid.NewGuid(), assetType = "Bitmap", fileName = texture } });
+
+            GetReferencesResult result = new FileReferenceProvider().GetReferences(new SourceFile(scene), (ProviderPropertyManagerInstance)null);
+
+            Assert.Null(result.Exception);
+            Assert.Equal(texture, Assert.Single(result.References).Path);
         }
     }
 }
