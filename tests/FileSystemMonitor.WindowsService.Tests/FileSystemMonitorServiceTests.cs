@@ -1,7 +1,9 @@
 using System;
 using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Net;
 using System.Net.Sockets;
 using System.ServiceModel;
@@ -93,6 +95,29 @@ public sealed class FileSystemMonitorServiceTests : IDisposable
         Assert.Equal(EventType.edit, received.Event);
         Assert.Equal(StageType.post, received.Stage);
         Assert.Equal(Process.GetCurrentProcess().Id, received.ProcessArgsData.Id);
+    }
+
+    [Fact]
+    public void AClientHearsOfFilesCreatedChangedRenamedAndDeletedOnDisk()
+    {
+        var events = new Events();
+        var client = new FsmClient(_configuration, events, false, null);
+        var folder = Directory.CreateDirectory(Path.Combine(_root, "site")).FullName;
+        client.ExecuteMethod(c => WithFiniteTimeout(c).SetMonitorFolders(new[] { new Service.Sdk.FileSystemMonitorService.MonitorFolder { Path = folder, Recurse = true } }));
+
+        var path = Path.Combine(folder, "plan.dwg");
+        File.WriteAllText(path, "v1");
+        // Mono's File.Move links and unlinks; mv renames.
+        Process.Start("mv", path + " " + path + ".old").WaitForExit();
+        File.Delete(path + ".old");
+
+        var seen = new List<EventType>();
+        while (!seen.Contains(EventType.delete) && events.Received.TryTake(out var received, TimeSpan.FromSeconds(20)))
+        {
+            seen.Add(received.Event);
+        }
+
+        Assert.Equal(new[] { EventType.create, EventType.edit, EventType.delete, EventType.rename }, seen.Distinct().OrderBy(e => e).ToArray());
     }
 
     [Fact]

@@ -1,7 +1,8 @@
 // Stand-in for the EaseFilter filter driver SDK's FilterAPI (FilterControl library), with the members the file
-// system monitor (113) calls. There is no kernel driver here: the file I/O a driver would see is handed in
-// through DeliverMessage, and the stand-in passes it on as the driver would: only while installed and started,
-// only for paths under the file filter rules, never for excluded process ids.
+// system monitor (113) calls. There is no kernel driver here: the file I/O a driver would see comes from watching
+// the rules' folders (FilterAPI.Watchers.cs) or is handed in through DeliverMessage, and the stand-in passes it on
+// as the driver would: only while installed and started, only for paths under the file filter rules, never for
+// excluded process ids.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -66,6 +67,7 @@ namespace EaseFilter.FilterControl
             lock (Lock)
             {
                 Rules.Clear();
+                StopWatching();
                 return true;
             }
         }
@@ -82,6 +84,7 @@ namespace EaseFilter.FilterControl
             lock (Lock)
             {
                 Rules.Add(new Regex(pattern, RegexOptions.IgnoreCase | RegexOptions.Singleline));
+                Watch(filterMask);
                 return true;
             }
         }
