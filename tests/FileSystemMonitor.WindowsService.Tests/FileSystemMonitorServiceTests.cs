@@ -111,13 +111,14 @@ public sealed class FileSystemMonitorServiceTests : IDisposable
         Process.Start("mv", path + " " + path + ".old").WaitForExit();
         File.Delete(path + ".old");
 
-        var seen = new List<EventType>();
-        while (!seen.Contains(EventType.delete) && events.Received.TryTake(out var received, TimeSpan.FromSeconds(20)))
+        // The service's callbacks may arrive in any order.
+        var seen = new SortedSet<EventType>();
+        while (seen.Count < 4 && events.Received.TryTake(out var received, TimeSpan.FromSeconds(20)))
         {
             seen.Add(received.Event);
         }
 
-        Assert.Equal(new[] { EventType.create, EventType.edit, EventType.delete, EventType.rename }, seen.Distinct().OrderBy(e => e).ToArray());
+        Assert.Equal(new[] { EventType.create, EventType.edit, EventType.delete, EventType.rename }, seen.ToArray());
     }
 
     [Fact]

@@ -27,6 +27,7 @@ namespace EaseFilter.FilterControl
             return bytes;
         });
 
+        private static readonly object DeliveryLock = new object();
         private static long _messageId;
 
         [DllImport("libc")]
@@ -83,14 +84,14 @@ namespace EaseFilter.FilterControl
         {
             var file = new FileInfo(path);
             var exists = file.Exists || Directory.Exists(path);
-            DeliverMessage(new MessageSendData
+            var message = new MessageSendData
             {
                 MessageId = (uint)Interlocked.Increment(ref _messageId),
                 FsContext = new IntPtr(context),
                 MessageType = (uint)type,
                 TransactionTime = DateTime.Now.ToFileTime(),
                 FileSize = file.Exists ? file.Length : 0,
-                FileAttributes = exists ? (uint)File.GetAttributes(path) : 0,
+                FileAttributes = exists ? (uint)file.Attributes : 0,
                 CreateStatus = createStatus,
                 InfoClass = (uint)infoClass,
                 Status = (uint)NtStatus.Status.Success,
@@ -98,7 +99,13 @@ namespace EaseFilter.FilterControl
                 Sid = UserSid.Value,
                 DataBufferLength = (uint)(data?.Length ?? 0),
                 DataBuffer = data,
-            });
+            };
+
+            // The watcher raises its events on several threads at once; a driver sends one message after another.
+            lock (DeliveryLock)
+            {
+                DeliverMessage(message);
+            }
         }
     }
 }
