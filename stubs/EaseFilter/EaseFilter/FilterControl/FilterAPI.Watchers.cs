@@ -1,5 +1,5 @@
 // Stand-in for the EaseFilter filter driver SDK's FilterAPI: in place of the kernel driver, the folder each file
-// filter rule names (or its nearest existing parent) is watched with a FileSystemWatcher, and what it sees goes
+// filter rule names is watched with a FileSystemWatcher when it exists, and what it sees goes
 // through DeliverMessage as the messages the driver sends: a created file or folder as POST_CREATE (FILE_CREATED),
 // a written file as POST_CACHE_WRITE (a folder's own changes are not sent), a rename as PRE_ and
 // POST_SET_INFORMATION (FileRenameInformation, the new name in the data buffer) and a delete as
@@ -38,12 +38,7 @@ namespace EaseFilter.FilterControl
         {
             var wildcard = filterMask.IndexOfAny(new[] { '*', '?' });
             var folder = Path.GetDirectoryName(wildcard < 0 ? filterMask : filterMask.Substring(0, wildcard));
-            while (!string.IsNullOrEmpty(folder) && !Directory.Exists(folder))
-            {
-                folder = Path.GetDirectoryName(folder);
-            }
-
-            if (string.IsNullOrEmpty(folder) || Watchers.ContainsKey(folder))
+            if (string.IsNullOrEmpty(folder) || !Directory.Exists(folder) || Watchers.ContainsKey(folder))
             {
                 return;
             }
