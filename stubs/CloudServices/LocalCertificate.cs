@@ -11,6 +11,7 @@ namespace CloudServices
     public static class LocalCertificate
     {
         private static readonly object Gate = new object();
+        private static bool _trusted;
 
         public static void Ensure(int port)
         {
@@ -18,17 +19,36 @@ namespace CloudServices
             {
                 var folder = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ".mono", "httplistener");
                 Directory.CreateDirectory(folder);
-                var cer = Path.Combine(folder, port + ".cer");
-                var pvk = Path.Combine(folder, port + ".pvk");
-                if (File.Exists(cer) && File.Exists(pvk))
+                // One certificate serves every port and every process: cert-sync leaves the store holding just the
+                // certificates it is given, so each process trusts the same one once. The first process to move its
+                // new certificate into place makes the one that all use.
+                var shared = Path.Combine(folder, "127.0.0.1");
+                if (!Directory.Exists(shared))
                 {
-                    return;
+                    var made = shared + "." + Process.GetCurrentProcess().Id;
+                    Directory.CreateDirectory(made);
+                    Run("makecert", $"-r -n CN=127.0.0.1 -sv \"{made}/cert.pvk\" \"{made}/cert.cer\"");
+                    try
+                    {
+                        Directory.Move(made, shared);
+                    }
+                    catch (IOException) when (Directory.Exists(shared))
+                    {
+                        Directory.Delete(made, true);
+                    }
                 }
 
-                Run("makecert", $"-r -n CN=127.0.0.1 -sv \"{pvk}\" \"{cer}\"");
-                var pem = Path.Combine(folder, port + ".pem");
-                File.WriteAllText(pem, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(File.ReadAllBytes(cer), Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n", Encoding.ASCII);
-                Run("cert-sync", $"--user \"{pem}\"");
+                if (!_trusted)
+                {
+                    var pem = shared + "." + Process.GetCurrentProcess().Id + ".pem";
+                    File.WriteAllText(pem, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(File.ReadAllBytes(shared + "/cert.cer"), Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n", Encoding.ASCII);
+                    Run("cert-sync", $"--user \"{pem}\"");
+                    File.Delete(pem);
+                    _trusted = true;
+                }
+
+                File.Copy(shared + "/cert.cer", Path.Combine(folder, port + ".cer"), true);
+                File.Copy(shared + "/cert.pvk", Path.Combine(folder, port + ".pvk"), true);
             }
         }
 
