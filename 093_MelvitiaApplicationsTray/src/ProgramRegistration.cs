@@ -57,7 +57,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Utilities.Logging.PerformanceLogFactory>();
         serviceCollection.AddSingleton<Autodesk.Common.Logging.ILogger, Utilities.Logging.SerilogLogger>();
         serviceCollection.AddSingleton<JALVIREX.Client.SDK.IJalvirexApi, Melvitia.Core.Jalvirex.JalvirexApi>();
-        serviceCollection.AddSingleton<IWorkspaceLocationProvider>(sp => (IWorkspaceLocationProvider)sp.GetRequiredService<IWorkspaceLocationManager>());
+        serviceCollection.AddSingleton<IWorkspaceLocationProvider, Melvitia.Server.Core.WorkspaceLocationProvider>();
         serviceCollection.AddSingleton<IInventorProjectResolver, InventorProjectResolver>();
         serviceCollection.AddSingleton<InventorProjectUserSelectionLocator>();
         serviceCollection.AddSingleton<InventorProjectWorkspaceLocator>();
@@ -181,6 +181,8 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaServicesBridge>(sp => sp.GetRequiredService<Melvitia.Server.Core.MelvitiaServicesBridge>());
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IConnectivityReporter>(sp => sp.GetRequiredService<Melvitia.Server.Core.MelvitiaServicesBridge>());
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.IChangeWorkspaceFromTrayMenuPresenter, Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.ChangeWorkspaceFromTrayMenuPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IChangeWorkspaceStartupPresenter, Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.ChangeWorkspaceStartupPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMoveLeftoverWorkspacePresenter, Melvitia.Applications.Tray.Presenters.WorkspaceLocationManagerPresenters.MoveLeftoverWorkspacePresenter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IReferenceExplorerPresenter, Melvitia.Applications.Tray.Presenters.ReferenceExplorerPresenter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Utilities.ILaunchDarklyFactory, Melvitia.Applications.Tray.Utilities.LaunchDarklyFactory>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IJalvirexConfiguration, Melvitia.Applications.Tray.Implementations.JalvirexConfiguration>();
@@ -263,6 +265,20 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.LiteDatabase.ILiteDatabaseFactory, Melvitia.LiteDatabase.LiteDatabaseFactory>();
         serviceCollection.AddSingleton<Melvitia.VirtualFileSystem.CloudFileApi.ICfapiSyncFilter, CfapiSyncFilterBridge>();
         serviceCollection.AddSingleton<Melvitia.Derivative.IDerivativeConnection, Melvitia.Derivative.DerivativeConnection>();
+        serviceCollection.AddSingleton<Microsoft.Extensions.Options.IConfigureOptions<Autodesk.Derivatives.Client.DerivativesThreeLeggedOptions>, DerivativeConfigurationOptions>();
+        serviceCollection.AddDerivativesClientThreeLegged();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.ITranslationWorkflowFactory, Melvitia.Derivative.Workflows.TranslationWorkflowFactory>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Handlers.ITranslationWorkflowHandler, Melvitia.Derivative.Workflows.Handlers.SvfTranslationHandler>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Handlers.ITranslationWorkflowHandler, Melvitia.Derivative.Workflows.Handlers.AtfxTranslationHandler>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Interfaces.IDerivativeExceptionHandler, Melvitia.Derivative.Workflows.Handlers.DerivativeExceptionHandler>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Interfaces.IExportBuilder, Melvitia.Derivative.Workflows.Handlers.AtfxExportBuilder>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Interfaces.IAtfxTranslationRegistrar, Melvitia.Derivative.Workflows.Handlers.AtfxTranslationRegistrar>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Interfaces.IStatusMonitor, Melvitia.Derivative.Workflows.Handlers.AtfxStatusMonitor>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Workflows.Interfaces.IFileProcessor, Melvitia.Derivative.Workflows.Handlers.AtfxFileProcessor>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Services.IDerivativeRegionService, Melvitia.Derivative.Services.DerivativeRegionService>();
+        serviceCollection.AddSingleton<Melvitia.Derivative.Services.IDerivativeUtilityService, Melvitia.Derivative.Services.DerivativeUtilityService>();
+        // The Fusion drive's settings; the L2FS remote file system registered above picks them by its drive type.
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.IRemoteFileSystemSettings, FusionRemoteFileSystemSettings>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IFileSystemOutOfProcess, Melvitia.VirtualFileSystem.CloudFileApi.FileSystemOutOfProcess>();
         Autodesk.FileTransfer.Client.MainServiceCollectionExtensions.AddFileTransferClient(serviceCollection);
         serviceCollection.AddSingleton<Melvitia.VirtualFileSystem.CloudFileApi.IVirtualFileSystemSettings, VirtualFileSystemSettings>();
@@ -277,6 +293,16 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ISyncStoreSettings, SyncStoreSettings>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IFeatureFlagToAnalyticsConverter, Melvitia.Common.Utilities.FeatureFlags.FeatureFlagToAnalyticsConverter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDriveDataSetAdderFactory, Melvitia.Applications.Tray.Dialogs.DataIngestion.DriveDataSetAdderFactory>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDriveDataSetAdderConfiguration, Melvitia.Applications.Tray.Dialogs.DataIngestion.DriveDataSetAdderConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ILocalReferenceUpdater, Melvitia.Core.Jalvirex.JalvirexLocalReferenceUpdater>();
+        serviceCollection.AddSingleton<Melvitia.Core.DataIngestion.IDragDropDataIngestionPresenter, Melvitia.Applications.Tray.Presenters.DragDropDataIngestionPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Core.IRenameWizardPresenter, Melvitia.Applications.Tray.Dialogs.RenameWizard.RenameWizardPresenter>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.INamingStandardValidatorAnalytics, Melvitia.Applications.Tray.Dialogs.RenameWizard.NamingStandardValidatorAnalytics>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.IRuleFormatBuilder, Melvitia.Applications.Tray.Dialogs.RenameWizard.RuleFormatBuilder>();
+        serviceCollection.AddSingleton<Melvitia.Core.JobProcessor.IScanProjectWorkspaceJobSettings, Melvitia.Applications.Tray.Utilities.ScanProjectWorkspaceJobSettings>();
+        serviceCollection.AddSingleton<Melvitia.Core.Migrations.INamingStandardsMigrationConfiguration, Melvitia.Applications.Tray.Migrations.NamingStandardsMigrationConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IOperatingSystemBehaviors, Melvitia.Common.Windows.OperatingSystemBehaviors>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IUserIdentitySnapshot, Melvitia.Applications.Tray.Utilities.UserIdentitySnapshot>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDataSetGathererFactory, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataSetGathererFactory>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDataIngestionFileDialogPresenters, Melvitia.Applications.Tray.Dialogs.DataIngestion.DataIngestionFileDialogPresenters>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Commands.IDataIngestionWizardCommand, Melvitia.Applications.Tray.Commands.DataIngestionWizardCommand>();
@@ -316,6 +342,9 @@ internal static partial class Program {
         // The engine's notifications are published through it; no handler of them is in the engine yet.
         serviceCollection.AddMediatR(cfg => cfg.RegisterServicesFromAssembly(typeof(Melvitia.Core.IUserSettings).Assembly));
 
-        return serviceCollection.BuildServiceProvider();
+        var serviceProvider = serviceCollection.BuildServiceProvider();
+        // The tray's culture is set before any service reads it (the add-in loader takes it when built).
+        serviceProvider.GetRequiredService<ICultureInfoProvider>().Initialize();
+        return serviceProvider;
     }
 }

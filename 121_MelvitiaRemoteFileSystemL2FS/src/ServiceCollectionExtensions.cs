@@ -72,6 +72,7 @@ namespace Melvitia.RemoteFileSystem.L2FS
             // returns the last one added.
             serviceCollection.AddSingleton<IL2FSMetaDataSerializer, L2FSMetaDataSerializer>();
             serviceCollection.AddSingleton<IRemoteFileSystemCurrencyFactory, RemoteFileSystemCurrencyFactory>();
+            serviceCollection.AddSingleton<IPropertiesCreator, PropertiesCreator>();
 
             serviceCollection.AddSingleton<ISyncClientFactory, SyncClientFactory>();
 

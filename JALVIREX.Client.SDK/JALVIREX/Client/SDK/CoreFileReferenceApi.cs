@@ -11,5 +11,8 @@ namespace JALVIREX.Client.SDK
 
         public GetReferencesResults GetReferences(string file, IDictionary<string, string> properties, OperationCancellationToken cancellationToken = null, bool goDeep = false)
             => m_Service.GetFileReferences(file, properties, cancellationToken, goDeep);
+
+        public UpdateReferencesResult UpdateFileReferences(string file, FileReferenceIn[] referencesToBeUpdated, IDictionary<string, string> properties)
+            => m_Service.UpdateFileReferences(file, referencesToBeUpdated, properties);
     }
 }

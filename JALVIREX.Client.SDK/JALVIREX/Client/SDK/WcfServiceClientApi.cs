@@ -17,6 +17,9 @@ namespace JALVIREX.Client.SDK
         public GetReferencesResults GetReferences(string file, IDictionary<string, string> properties, OperationCancellationToken cancellationToken = null, bool goDeep = false)
             => m_Service.GetFileReferences(file, ToProperties(properties), cancellationToken, goDeep);
 
+        public UpdateReferencesResult UpdateFileReferences(string file, FileReferenceIn[] referencesToBeUpdated, IDictionary<string, string> properties)
+            => m_Service.UpdateFileReferences(file, referencesToBeUpdated, ToProperties(properties));
+
         public GetFilePropertiesResult GetFileProperties(string file, IDictionary<string, string> properties)
             => m_Service.GetFileProperties(file, ToProperties(properties));
 
