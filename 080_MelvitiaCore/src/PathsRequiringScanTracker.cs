@@ -37,10 +37,33 @@ namespace Melvitia.Core
 
 		public bool ScanNeeded => _paths.Any(p => p.Value == PathScanUrgency.UserActivity);
 
+		/// <summary>
+		/// Listens to the workspace's activity hints; the hints that tell of a local change to an
+		/// item's content or place trigger a scan.
+		/// </summary>
+		public PathsRequiringScanTracker(IWorkspaceActivityHintDispatcher hintDispatcher, IWorkspaceActivityIgnoreCache ignoreCache,
+			IScanningPathIgnoreFilter scanningPathIgnoreFilter, IFileSystem fileSystem)
+		{
+			Check.IsNotNull(hintDispatcher, nameof(hintDispatcher));
+			Check.IsNotNull(ignoreCache, nameof(ignoreCache));
+			Check.IsNotNull(scanningPathIgnoreFilter, nameof(scanningPathIgnoreFilter));
+			Check.IsNotNull(fileSystem, nameof(fileSystem));
+
+			_hintDispatcher = hintDispatcher;
+			_ignoreCache = ignoreCache;
+			_scanningPathIgnoreFilter = scanningPathIgnoreFilter;
+			_fileSystem = fileSystem;
+			_paths = new ConcurrentDictionary<FileSystemPath, PathScanUrgency>();
+			HintTypesThatTriggerScan = new[]
+			{
+				WorkspaceActivityEventType.Created, WorkspaceActivityEventType.Modified, WorkspaceActivityEventType.DataModified,
+				WorkspaceActivityEventType.Deleted, WorkspaceActivityEventType.MovedIntoScope, WorkspaceActivityEventType.MovedOutOfScope,
+			};
+			_hintDispatcher.WorkspaceActivity += HintDispatcher_WorkspaceActivity;
+		}
+
 		public void Dispose()
 		{
-			// HintTypesThatTriggerScan and the subscription are set outside this listing; this
-			// only detaches the handler.
 			_hintDispatcher.WorkspaceActivity -= HintDispatcher_WorkspaceActivity;
 		}
 

@@ -33,7 +33,8 @@ public sealed class MelvitiaSyncRoot : IMelvitiaSyncRoot
            && syncRootId.StartsWith(IdPrefix, StringComparison.OrdinalIgnoreCase)
            && syncRootId.EndsWith(IdPostfix, StringComparison.OrdinalIgnoreCase);
 
-    private static string CurrentUserSid()
+    /// <summary>The current user's SID; where the system gives none (Mono), the user name.</summary>
+    public static string CurrentUserSid()
     {
         try
         {

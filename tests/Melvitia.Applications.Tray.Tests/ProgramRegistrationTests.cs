@@ -1,0 +1,54 @@
+using System.Linq;
+using System.Threading.Tasks;
+using System.Xml.Linq;
+using Melvitia.Applications.Tray.SingleSignOn;
+using Melvitia.Applications.Tray.Utilities;
+using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Utilities.DependencyInjection;
+using Melvitia.RemoteFileSystem.Contracts;
+using Melvitia.RemoteFileSystem.Forma;
+using Melvitia.RemoteFileSystem.L2FS;
+using Melvitia.Server.Core.Service;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Melvitia.Applications.Tray.Tests;
+
+public class ProgramRegistrationTests
+{
+    /// <summary>
+    /// Runs without the test's synchronization context, as the tray's Main builds its container before any
+    /// UI context exists (some services start loops that never end, which the test's context would wait for).
+    /// </summary>
+    [Fact]
+    public Task TheStartsServicesThatNeedNoWpfAreBuiltFromTheTraysOwnRegistrations() => Task.Run(() =>
+    {
+        PointServiceHostsAtThisMachine();
+        using var services = Program.RegisterDependencies();
+
+        Assert.NotNull(services.GetRequiredService<IIsOkToRunConstraint>());
+        Assert.NotNull(services.GetRequiredService<IUserConfigurationValidator>());
+        Assert.NotNull(services.GetRequiredService<ILoginManager>());
+        Assert.NotNull(services.GetRequiredService<IDataSourceConnectorLoader>());
+        Assert.NotNull(services.GetRequiredService<IMelvitiaServices>());
+        var factories = services.GetRequiredService<IDriveTypeServiceSelector<IRemoteFileSystemFactory>>();
+        Assert.IsType<L2FSRemoteFileSystemFactory>(factories.Select("Autodesk.DataSourceType.Fusion"));
+        Assert.IsType<FormaRemoteFileSystemFactory>(factories.Select("Autodesk.DataSourceType.BIMDocs"));
+        var remoteFileSystems = services.GetRequiredService<IDriveTypeServiceSelector<IRemoteFileSystem>>();
+        Assert.Equal("Autodesk.DataSourceType.Fusion", remoteFileSystems.Select("Autodesk.DataSourceType.Fusion").RemoteFileSystemType);
+        Assert.Equal("Autodesk.DataSourceType.BIMDocs", remoteFileSystems.Select("Autodesk.DataSourceType.BIMDocs").RemoteFileSystemType);
+    });
+
+    /// <summary>The tray ships its service hosts empty, for the user to fill in; here they name this machine.</summary>
+    private static void PointServiceHostsAtThisMachine()
+    {
+        var path = typeof(Program).Assembly.Location + ".config";
+        var configuration = XDocument.Load(path);
+        foreach (var setting in configuration.Descendants("add").Where(s => ((string)s.Attribute("key")).EndsWith(".Production")
+                     && !((string)s.Attribute("key")).Contains(".Path.") && ((string)s.Attribute("value")).Length == 0))
+        {
+            setting.SetAttributeValue("value", "127.0.0.1");
+        }
+        configuration.Save(path);
+    }
+}
