@@ -2,7 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Drawing;
+using System.Globalization;
 using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using Melvitia.Applications.Tray.Dialogs;
@@ -13,6 +16,7 @@ using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Applications.Tray.Updates;
 using Melvitia.Applications.Tray.Utilities.Logging;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Utilities.Configuration;
 using Melvitia.Common.Utilities.Controls;
 using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.Utils.LoggingInterfaces;
@@ -94,6 +98,29 @@ namespace Melvitia.Applications.Tray.Utilities
             Add(TrayCommands.JalvirexSettingsConsole, TrayCommands.JalvirexSettingsConsole, () =>
                 JalvirexUtilities.LaunchFileOperationsSystemSettingConsole(_jalvirexConfiguration.ServiceTrailingEndPointSegment, System.IO.Path.GetDirectoryName(TrayConfigurationSettings.JalvirexSettingsConsoleExe)));
             Add(TrayCommands.MessageViewer, Resources.LaunchNewMessageViewer, () => Process.Start(_serilogSettings.LogFileLocation.Value));
+            Add(TrayCommands.SendFeedback, Resources.SendFeedbackMenuItemText, () => SendFeedbackPageLauncher.ShowFeedbackPage(
+                TrayConfigurationSettings.SendFeedbackUserVoicePageUrl, TrayConfigurationSettings.TrayPrivacyPolicyUrl,
+                _loginManager.DisplayName, _loginManager.EmailAddress, CultureInfo.CurrentUICulture.Name));
+            Add(TrayCommands.PrivacySettings, Resources.CustomerInvolvementProgramMenuItemText, () => new AdpOptInPresenter().DisplayOptInDialog());
+
+            // The sign-in environment is shown (not clicked) outside production, as its command is.
+            var signOnEnvironment = Add(TrayCommands.SignOnEnvironment, TrayConfigurationSettings.EnvironmentFriendlyName ?? _loginManager.Environment.ToString(), () => { });
+            signOnEnvironment.Enabled = false;
+            signOnEnvironment.Visible = _loginManager.Environment != Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment.Production;
+
+            // Shift-click items: their commands click them while hidden.
+            Add(TrayCommands.DiagnosticsMode, Resources.DiagnosticModeMenuItemText, () => Process.Start(TrayConfigurationSettings.DiagnosticsExe)).Visible = false;
+            Add(TrayCommands.JalvirexTestHarness, Resources.JALVIREXTestHarness, () => Process.Start(TrayConfigurationSettings.JalvirexTestHarnessExe)).Visible = false;
+            Add(TrayCommands.ProcessViewer, Resources.DMProcessViewerItemText, () => Process.Start(TrayConfigurationSettings.DmProcessViewerExe)).Visible = false;
+
+            // Crash-report tests: shown only when the settings turn the test mode on, as their commands are.
+            var cerTestMode = ExeConfigurationManager.GetAppSetting("CER.Test.Enabled");
+            var cerTestEnabled = !string.IsNullOrEmpty(cerTestMode) && !cerTestMode.Equals("false", StringComparison.OrdinalIgnoreCase);
+            Add(TrayCommands.CrashTask, "CER Crash Task", () => Task.Run(() => throw new InvalidOperationException(TrayCommands.CrashTask))).Visible = cerTestEnabled;
+            Add(TrayCommands.CrashThread, "CER CrashThread", () => new Thread(() => throw new InvalidOperationException(TrayCommands.CrashThread)).Start()).Visible = cerTestEnabled;
+            Add(TrayCommands.CrashUIThread, "CER Crash UI Thread", () => throw new InvalidOperationException(TrayCommands.CrashUIThread)).Visible = cerTestEnabled;
+            Add(TrayCommands.CrashDispatcher, "CER Crash Dispatcher", () => _dispatcher.BeginInvoke(new Action(() => throw new InvalidOperationException(TrayCommands.CrashDispatcher)))).Visible = cerTestEnabled;
+            Add(TrayCommands.GarbageCollect, "CER Garbage Collect", () => GC.Collect()).Visible = cerTestEnabled;
         }
 
         public IEnumerable<ToolStripItem> MenuItems => _menuItems;
