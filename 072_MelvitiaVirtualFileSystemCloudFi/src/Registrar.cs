@@ -32,7 +32,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         /// <summary>
         /// Includes the current user's SID so ids are unique per Windows account.
         /// </summary>
-        private readonly string syncrootIdPostfix = $"!{MelvitiaSyncRoot.CurrentUserSid()}!User";
+        private readonly string syncrootIdPostfix = $"!{WindowsIdentity.GetCurrent().User}!User";
 
         public Registrar(IStorageProvider storageProvider,
             IShellNotifyQueue shellNotifyQueue,

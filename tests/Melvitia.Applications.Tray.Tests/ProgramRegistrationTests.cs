@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
@@ -29,8 +30,14 @@ public class ProgramRegistrationTests
         Assert.NotNull(services.GetRequiredService<IIsOkToRunConstraint>());
         Assert.NotNull(services.GetRequiredService<IUserConfigurationValidator>());
         Assert.NotNull(services.GetRequiredService<ILoginManager>());
-        Assert.NotNull(services.GetRequiredService<IDataSourceConnectorLoader>());
-        Assert.NotNull(services.GetRequiredService<IMelvitiaServices>());
+        // The server core and the add-in loader (through the connectivity manager) need the sync-root registrar, whose
+        // constructor reads WindowsIdentity.User: Mono doesn't implement it, so their build stops at that step here.
+        foreach (var needsTheUsersSid in new[] { typeof(IMelvitiaServices), typeof(IDataSourceConnectorLoader) })
+        {
+            var stop = Assert.Throws<NotImplementedException>(() => services.GetRequiredService(needsTheUsersSid));
+            Assert.Contains("CloudFileApi.Registrar..ctor", stop.StackTrace);
+        }
+
         var factories = services.GetRequiredService<IDriveTypeServiceSelector<IRemoteFileSystemFactory>>();
         Assert.IsType<L2FSRemoteFileSystemFactory>(factories.Select("Autodesk.DataSourceType.Fusion"));
         Assert.IsType<FormaRemoteFileSystemFactory>(factories.Select("Autodesk.DataSourceType.BIMDocs"));

@@ -33,8 +33,7 @@ public sealed class MelvitiaSyncRoot : IMelvitiaSyncRoot
            && syncRootId.StartsWith(IdPrefix, StringComparison.OrdinalIgnoreCase)
            && syncRootId.EndsWith(IdPostfix, StringComparison.OrdinalIgnoreCase);
 
-    /// <summary>The current user's SID; where the system gives none (Mono), the user name.</summary>
-    public static string CurrentUserSid()
+    private static string CurrentUserSid()
     {
         try
         {
