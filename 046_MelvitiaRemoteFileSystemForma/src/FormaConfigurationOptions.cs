@@ -19,13 +19,12 @@ namespace Melvitia.RemoteFileSystem.Forma
         /// <param name="externalConfig">
         /// Partial configuration that needs to be overriden.
         /// </param>
-        public FormaConfigurationOptions(IFormaExternalConfiguration externalConfig, IDesktopAuthenticator desktopAuthenticator, IExpectedExceptionDisplayFormatter exceptionDisplayFormatter) : base(Options.DefaultName, options => ConfigureOptions(options, externalConfig, desktopAuthenticator, exceptionDisplayFormatter))
+        public FormaConfigurationOptions(IFormaExternalConfiguration externalConfig, IDesktopAuthenticator desktopAuthenticator, IExpectedExceptionDisplayFormatter exceptionDisplayFormatter) : base(null, options => ConfigureOptions(options, externalConfig, desktopAuthenticator, exceptionDisplayFormatter))
         {
         }
 
         /// <summary>
-        /// Runs for the default-named options only, so named Forma configurations are left
-        /// unconfigured by this class.
+        /// Runs for every name: the handlers read the default options, the client those named after it.
         /// </summary>
         private static void ConfigureOptions(FormaThreeLeggedServiceConfiguration options, IFormaExternalConfiguration externalConfig, IDesktopAuthenticator desktopAuthenticator, IExpectedExceptionDisplayFormatter exceptionDisplayFormatter)
         {

@@ -28,7 +28,8 @@ public static class ServiceCollectionExtensions
                          .AddHttpMessageHandler(GetRequestExceptionHandler)
                          .AddCommonThreeLeggedRetryHandling(tokenRefresher);
 
-        serviceCollection.AddSingleton<FormaClient>();
+        // The client's constructor binds its HttpClient parameter to the named client configured above.
+        serviceCollection.AddSingleton(sp => ActivatorUtilities.CreateInstance<FormaClient>(sp, sp.GetRequiredService<IHttpClientFactory>().CreateClient(FormaClient.ClientName)));
     }
 
     /// <summary>

@@ -35,8 +35,6 @@ namespace Autodesk.HttpClient.Forma.Tests
                 o.DesktopAuthenticator = new Authenticator();
             });
             services.AddFormaThreeLegged(_ => "refreshed-token");
-            // What the client's binding attribute asks for: the HttpClient named after the client.
-            services.AddTransient(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient(FormaClient.ClientName));
             _client = services.BuildServiceProvider().GetRequiredService<FormaClient>();
         }
 

@@ -37,7 +37,6 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
                 o.DesktopAuthenticator = new Authenticator();
             });
             services.AddFormaThreeLegged(_ => "refreshed-token");
-            services.AddTransient(sp => sp.GetRequiredService<IHttpClientFactory>().CreateClient(FormaClient.ClientName));
             _client = services.BuildServiceProvider().GetRequiredService<FormaClient>();
         }
 
