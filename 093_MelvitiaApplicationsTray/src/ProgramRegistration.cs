@@ -22,7 +22,7 @@ namespace Melvitia.Applications.Tray;
 /// tray's classes, each under the interfaces its users ask for.
 /// </summary>
 internal static partial class Program {
-    private static ServiceProvider RegisterDependencies() {
+    internal static ServiceProvider RegisterDependencies() {
         var serviceCollection = new ServiceCollection();
         RegisterOtlpTelemetryProvidersIfConfigured(serviceCollection);
 
@@ -310,6 +310,12 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IFolderExpander, Melvitia.Applications.Tray.Dialogs.DataIngestion.FolderExpander>();
         serviceCollection.AddSingleton<IAsyncDuplicateLockFactory, Melvitia.Common.Utilities.Threading.AsyncDuplicateLockFactory>();
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IAutomationNotifications, Melvitia.Automation.Notifications.AutomationNotifications>();
+        // The automation server's waits see every notification the mediator publishes.
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.NotificationWaiter>();
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.INotificationWaiter>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
+        serviceCollection.AddSingleton<MediatR.INotificationHandler<MediatR.INotification>>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IActivityContextCarrier, Melvitia.Automation.Notifications.ActivityContextCarrier>();
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IPerformanceTestMetricsRecorder, Melvitia.Automation.Notifications.PerformanceTestMetricsRecorder>();
         serviceCollection.AddSingleton<IFileSystemIgnoreTriggeredEvents, Melvitia.Common.Utilities.IO.FileSystemIgnoreTriggeredEvents>();
         // The tray icon is made when the program runs; notifications reach it once it exists.
         serviceCollection.AddSingleton<Melvitia.Common.Utilities.Interfaces.ITrayNotification, TrayNotification>();

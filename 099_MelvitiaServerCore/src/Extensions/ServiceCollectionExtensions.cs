@@ -34,6 +34,8 @@ namespace Melvitia.Server.Core.Extensions
             serviceCollection.AddSingleton<PendingTasks.IPendingTaskTestWatcherFactory, PendingTasks.PendingTaskTestWatcherFactory>();
             serviceCollection.AddSingleton<Service.IAdminServicesUtilities, Service.AdminServicesUtilitiesWrapper>();
             serviceCollection.AddSingleton<Service.AutomationService.IAutomationServiceHost, Service.AutomationService.AutomationServiceHostWrapper>();
+            serviceCollection.AddSingleton<DesktopConnector.Automation.Sdk.Server.IAutomationServer, DesktopConnector.Automation.Sdk.Server.AutomationServerEntryPoint>();
+            serviceCollection.AddSingleton<DesktopConnector.Automation.Sdk.Server.AutomationServerImplementation>();
         }
     }
 }

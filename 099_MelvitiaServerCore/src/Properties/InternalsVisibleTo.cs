@@ -1,3 +1,4 @@
 using System.Runtime.CompilerServices;
 
 [assembly: InternalsVisibleTo("Melvitia.Server.Core.Tests")]
+[assembly: InternalsVisibleTo("Melvitia.Applications.Tray.Tests")]

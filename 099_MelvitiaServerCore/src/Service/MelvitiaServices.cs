@@ -55,6 +55,7 @@ using LogType = Autodesk.Common.Logging.LogType;
 using FileSystemMonitorServiceStatusEventArgs = Melvitia.Server.Core.WorkspaceMonitor.FileSystemMonitorServiceStatusEventArgs;
 using FileSystemMonitor.Service.Sdk;
 using Autodesk.Extensions.OpenTracing;
+using DesktopConnector.Automation.Sdk.Server;
 
 namespace Melvitia.Server.Core.Service
 {
@@ -80,6 +81,7 @@ namespace Melvitia.Server.Core.Service
         private readonly IPendingTaskTestWatcherFactory _pendingTaskTestWatcherFactory;
         private readonly IAdminServicesUtilities _adminServicesUtilities;
         private readonly IAutomationServiceHost _automationServiceHost;
+        private readonly IAutomationServer _automationServer;
         private IDesktopConnectorServiceInternal _desktopConnectorServiceInternal;
         private IAutomationService _automationService;
         private IMelvitiaWorkspaceMonitor _melvitiaWorkspaceMonitor;
@@ -111,7 +113,8 @@ namespace Melvitia.Server.Core.Service
             IFileSystemMonitorConfigurationUpdaterFactory fsmConfigUpdaterFactory,
             IPendingTaskTestWatcherFactory pendingTaskTestWatcherFactory,
             IAdminServicesUtilities adminServicesUtilities,
-            IAutomationServiceHost automationServiceHost)
+            IAutomationServiceHost automationServiceHost,
+            IAutomationServer automationServer)
         {
             _userSettings = userSettings;
             _fileSystem = fileSystem;
@@ -128,6 +131,7 @@ namespace Melvitia.Server.Core.Service
             _pendingTaskTestWatcherFactory = pendingTaskTestWatcherFactory;
             _adminServicesUtilities = adminServicesUtilities;
             _automationServiceHost = automationServiceHost;
+            _automationServer = automationServer;
 
             JobProcessor = jobProcessor;
             Analytics = analytics;
@@ -209,6 +213,7 @@ namespace Melvitia.Server.Core.Service
                 _desktopConnectorServiceInternal = await _melvitiaServicesFactory.CreateDesktopConnectorServiceInternalAsync(context, facilities, connectorLoader).ConfigureAwait(false);
 
                 _automationService = await _automationServiceHost.StartServiceAsync(_desktopConnectorServiceInternal).ConfigureAwait(false);
+                _automationServer.Start();
             }
 
             using (new LogStartupInformationStepDisposable(_coreLogger, "Initialize PendingTasksManager (Platform)"))
@@ -525,7 +530,7 @@ namespace Melvitia.Server.Core.Service
             // null-checked members can still reach it after a stop.
             _desktopConnectorServiceInternal?.Shutdown(sessionEnding);
             var automationServiceStopTask = _automationServiceHost.StopServiceAsync();
-            await Task.WhenAll(automationServiceStopTask).ConfigureAwait(false);
+            await Task.WhenAll(automationServiceStopTask, _automationServer.StopAsync()).ConfigureAwait(false);
         }
 
         public ServiceStats GetStats()
