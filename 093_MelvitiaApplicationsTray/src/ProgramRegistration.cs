@@ -22,7 +22,7 @@ namespace Melvitia.Applications.Tray;
 /// tray's classes, each under the interfaces its users ask for.
 /// </summary>
 internal static partial class Program {
-    internal static ServiceProvider RegisterDependencies() {
+    private static ServiceProvider RegisterDependencies() {
         var serviceCollection = new ServiceCollection();
         RegisterOtlpTelemetryProvidersIfConfigured(serviceCollection);
 
