@@ -22,7 +22,7 @@ namespace Melvitia.Applications.Tray;
 /// tray's classes, each under the interfaces its users ask for.
 /// </summary>
 internal static partial class Program {
-    private static ServiceProvider RegisterDependencies() {
+    internal static ServiceProvider RegisterDependencies() {
         var serviceCollection = new ServiceCollection();
         RegisterOtlpTelemetryProvidersIfConfigured(serviceCollection);
 
@@ -283,6 +283,7 @@ internal static partial class Program {
         Autodesk.FileTransfer.Client.MainServiceCollectionExtensions.AddFileTransferClient(serviceCollection);
         serviceCollection.AddSingleton<Melvitia.VirtualFileSystem.CloudFileApi.IVirtualFileSystemSettings, VirtualFileSystemSettings>();
         serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.Forma.IFormaExternalConfiguration, FormaExternalConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.Forma.ActivityService.IActivityServiceExternalConfiguration, ActivityServiceExternalConfiguration>();
         serviceCollection.AddSingleton<Melvitia.Core.Troubleshooting.LocalScan.IScanTroubleshootingCategoryFactory, Melvitia.Core.Troubleshooting.LocalScan.ScanTroubleshootingCategoryFactory>();
         serviceCollection.AddSingleton<Melvitia.Core.Migrations.IVersionTracker, Melvitia.Applications.Tray.Migrations.VersionTracker>();
         serviceCollection.AddSingleton<Melvitia.Core.Migrations.ICWMigrationConfiguration, Melvitia.Applications.Tray.Migrations.CWMigrationConfiguration>();

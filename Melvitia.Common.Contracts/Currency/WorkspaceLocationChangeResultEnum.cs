@@ -25,7 +25,6 @@ public enum WorkspaceLocationChangeResultEnum
     InvalidPath,
     RequiresAdminFlowInstructions,
     RequiresAdministrator,
-    NoChange,
     CurrentWorkspaceIsUnreachableDirectory,
     CurrentWorkspaceIsInaccessibleDirectory,
     UnsyncedDataInWorkspace,
@@ -40,4 +39,6 @@ public enum WorkspaceLocationChangeResultEnum
     PendingWorkspaceIsDirectoryJunction,
     WorkspaceDirectoryIsNotEmpty,
     VirtualDriveError,
+    // The server core answers NoChange where the tray asks for NotChangingWorkspaceLocation: one value.
+    NoChange = NotChangingWorkspaceLocation,
 }
