@@ -23,7 +23,7 @@ namespace Melvitia.AddIns.Host.Maf.Tests
     public class ConnectorLoadingTests
     {
         [Fact]
-        public async Task LoadFactoryInstances_ActivatesTheDriveConnectorThroughThePipeline()
+        public async Task LoadFactoryInstances_ActivatesTheDiskAndDriveConnectorsThroughThePipeline()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
             // The connector reads its services' addresses from Settings.xml beside it; none ships.
@@ -41,10 +41,13 @@ namespace Melvitia.AddIns.Host.Maf.Tests
             var factories = (await loader.LoadFactoryInstancesAsync(new FolderPath(Path.GetTempPath()), new Host())).ToList();
             try
             {
-                // Its id and type are the connector's answer to GetInformation, asked through the host view.
-                var drive = Assert.Single(factories);
-                Assert.Equal(ADriveId, drive.UniqueId);
-                Assert.Equal("Autodesk.DataSourceType.Drive", drive.ConnectorType);
+                // The disk and the drive connector; each answers through its host view: its id and type come from its
+                // GetInformation, its tray menus from a call the host wraps.
+                var byId = factories.ToDictionary(f => f.UniqueId);
+                Assert.Equal(2, byId.Count);
+                Assert.Equal("Autodesk.DataSourceType.Disk", byId[DiskId].ConnectorType);
+                Assert.Equal("Autodesk.DataSourceType.Drive", byId[ADriveId].ConnectorType);
+                Assert.All(factories, f => Assert.Empty(f.GetCustomTrayMenus()));
             }
             finally
             {
@@ -62,6 +65,8 @@ namespace Melvitia.AddIns.Host.Maf.Tests
             Assert.Equal("Drive", token.Name);
             Assert.Equal(ADriveId, new QualificationDataReader(token, new[] { ADriveId }).UniqueId);
         }
+
+        private static readonly Guid DiskId = new Guid("FB56F0D8-9804-4876-97B7-45A33F989B46");
 
         private static readonly Guid ADriveId = new Guid("E964FEB4-53A9-46D0-B2E7-E78E37F1A67F");
 

@@ -1,7 +1,7 @@
 // Stand-in for System.AddIn.Hosting.AddInStore: finds the add-ins that have a whole pipeline to a host view. Each call
 // reads the segments from the folders under the pipeline root (HostSideAdapters, Contracts, AddInSideAdapters,
 // AddInViews) and the add-ins from each subfolder of <root>/AddIns and of every add-in folder given, loading them into
-// the host's process (Assembly.LoadFrom; nothing is cached, so no Update or Rebuild is needed), and pairs them by the
+// the host's process (by name, the host's own copy first; nothing is cached, so no Update or Rebuild is needed), and pairs them by the
 // attributes they carry: an add-in ([AddIn]) derives from an add-in view ([AddInBase]); an add-in-side adapter
 // ([AddInAdapter]) is built from that view and implements a contract ([AddInContract]); a host-side adapter
 // ([HostAdapter]) is built from that contract and is the host view asked for. An assembly a segment needs that isn't
@@ -115,7 +115,10 @@ namespace System.AddIn.Hosting
                 Assembly assembly;
                 try
                 {
-                    assembly = Loaded(AssemblyName.GetAssemblyName(file).Name) ?? Assembly.LoadFrom(file);
+                    // Loaded by name, so the host's own copy of an assembly (found beside it) wins over an add-in folder's,
+                    // as when the host loads it itself; the others come from these folders.
+                    var name = AssemblyName.GetAssemblyName(file);
+                    assembly = Loaded(name.Name) ?? Assembly.Load(name);
                 }
                 catch (BadImageFormatException)
                 {
