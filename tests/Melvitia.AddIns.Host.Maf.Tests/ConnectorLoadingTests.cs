@@ -56,14 +56,17 @@ namespace Melvitia.AddIns.Host.Maf.Tests
         }
 
         [Fact]
-        public void QualificationDataReader_ReadsTheUniqueIdTheDriveSourceCarries()
+        public void QualificationDataReader_ReadsTheUniqueIdsOfTheirFactoriesTheSourcesCarry()
         {
             var root = AppDomain.CurrentDomain.BaseDirectory;
 
             var token = Assert.Single(AddInStore.FindAddIns(typeof(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IOnlineDriveDataSource), root, root));
+            // The disk source is every drive's workspace; the core finds it under the disk factory's id.
+            var disk = Assert.Single(AddInStore.FindAddIns(typeof(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.IWorkspaceDataSource), root, root));
 
             Assert.Equal("Drive", token.Name);
             Assert.Equal(ADriveId, new QualificationDataReader(token, new[] { ADriveId }).UniqueId);
+            Assert.Equal(DiskId, new QualificationDataReader(disk, new[] { DiskId }).UniqueId);
         }
 
         private static readonly Guid DiskId = new Guid("FB56F0D8-9804-4876-97B7-45A33F989B46");
