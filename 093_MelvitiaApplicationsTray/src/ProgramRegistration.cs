@@ -279,6 +279,8 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Derivative.Services.IDerivativeUtilityService, Melvitia.Derivative.Services.DerivativeUtilityService>();
         // The Fusion drive's settings; the L2FS remote file system registered above picks them by its drive type.
         serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.IRemoteFileSystemSettings, FusionRemoteFileSystemSettings>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions.IL2FSExternalConfiguration, L2FSExternalConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions.ICommonWorkspaceExternalConfiguration, CommonWorkspaceExternalConfiguration>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IFileSystemOutOfProcess, Melvitia.VirtualFileSystem.CloudFileApi.FileSystemOutOfProcess>();
         Autodesk.FileTransfer.Client.MainServiceCollectionExtensions.AddFileTransferClient(serviceCollection);
         serviceCollection.AddSingleton<Melvitia.VirtualFileSystem.CloudFileApi.IVirtualFileSystemSettings, VirtualFileSystemSettings>();

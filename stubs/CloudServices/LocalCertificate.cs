@@ -1,9 +1,11 @@
 // Stand-in for the cloud services: the TLS certificate of an https stand-in on 127.0.0.1. Mono's HttpListener
-// serves TLS with ~/.config/.mono/httplistener/{port}.cer/.pvk; the certificate is made with Mono's makecert
-// and added to the current user's Mono trust store with cert-sync, so clients accept it.
+// serves TLS with ~/.config/.mono/httplistener/{port}.cer/.pvk; the certificate is made with Mono's makecert, its
+// subject naming the port (the store files certificates by subject), and added with every other port's to the current
+// user's Mono trust store with cert-sync, so clients accept it.
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Linq;
 using System.Text;
 
 namespace CloudServices
@@ -20,15 +22,17 @@ namespace CloudServices
                 Directory.CreateDirectory(folder);
                 var cer = Path.Combine(folder, port + ".cer");
                 var pvk = Path.Combine(folder, port + ".pvk");
-                if (File.Exists(cer) && File.Exists(pvk))
+                if (!File.Exists(cer) || !File.Exists(pvk))
                 {
-                    return;
+                    Run("makecert", $"-r -n \"CN=127.0.0.1, OU=Port {port}\" -sv \"{pvk}\" \"{cer}\"");
                 }
 
-                Run("makecert", $"-r -n CN=127.0.0.1 -sv \"{pvk}\" \"{cer}\"");
                 var pem = Path.Combine(folder, port + ".pem");
                 File.WriteAllText(pem, "-----BEGIN CERTIFICATE-----\n" + Convert.ToBase64String(File.ReadAllBytes(cer), Base64FormattingOptions.InsertLineBreaks) + "\n-----END CERTIFICATE-----\n", Encoding.ASCII);
-                Run("cert-sync", $"--user \"{pem}\"");
+                // cert-sync makes the store hold exactly the bundle's certificates, so the bundle names every port's.
+                var bundle = Path.Combine(folder, "bundle.crt");
+                File.WriteAllText(bundle, string.Concat(Directory.GetFiles(folder, "*.pem").Select(File.ReadAllText)), Encoding.ASCII);
+                Run("cert-sync", $"--user \"{bundle}\"");
             }
         }
 

@@ -3,6 +3,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
     using Autodesk.HttpClient;
     using Autodesk.HttpClient.Common;
     using Autodesk.HttpClient.L2FS;
+    using Autodesk.HttpClient.Common.ServiceConfiguration;
     using Microsoft.Extensions.Options;
     using System;
 
@@ -11,6 +12,15 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
     /// </summary>
     internal class L2FSConfigurationOptions : IConfigureOptions<L2FSThreeLeggedServiceConfiguration>
     {
+        private readonly IL2FSExternalConfiguration externalConfiguration;
+        private readonly IDesktopAuthenticator desktopAuthenticator;
+
+        public L2FSConfigurationOptions(IL2FSExternalConfiguration externalConfiguration, IDesktopAuthenticator desktopAuthenticator)
+        {
+            this.externalConfiguration = externalConfiguration;
+            this.desktopAuthenticator = desktopAuthenticator;
+        }
+
         /// <summary>
         /// Runs when the options are first resolved and overrides AdminAccount whatever the host
         /// configured, so every client built from these options acts for the signed-in user.
@@ -19,6 +29,9 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
         {
             if (configuration is null)
                 throw new ArgumentNullException(nameof(configuration));
+
+            configuration.BasePath = this.externalConfiguration.L2FSBasePath;
+            configuration.DesktopAuthenticator = this.desktopAuthenticator;
 
             // An unset region defaults to US; a region supplied earlier in the options pipeline is
             // kept.
