@@ -40,9 +40,9 @@ namespace CloudServices
             Blobs = new BlobStore(this);
             _l2fs = new L2fsService(this);
             _cw = new CommonWorkspaceService(this);
-            _docs = new DocsService(this);
             Oss = new OssService(this);
             _dm = new DmService(this);
+            _docs = new DocsService(this, _dm);
             _a360 = new A360Service(this, _dm);
             _wip = new WipService(this);
             _derivatives = new DerivativeService();

@@ -103,6 +103,7 @@ namespace CloudServices
                 ["hubId"] = (string)body["hubId"],
                 ["rootFolderUrn"] = (string)root["id"],
                 ["extensionType"] = "projects:autodesk.bim360:Project",
+                ["bimProjectType"] = "BIM360",
                 ["scopes"] = new JArray("b360project.read"),
             }, user), HttpStatusCode.Created);
         }
@@ -154,7 +155,11 @@ namespace CloudServices
         }
 
         private JObject AddFolder(string project, string parent, string name, string user)
-            => Add("folders", "urn:adsk.wipprod:fs.folder:co." + NewId(), new JObject { ["name"] = name, ["parentFolderUrn"] = parent, ["project"] = project, ["hidden"] = false }, user);
+        {
+            var id = "urn:adsk.wipprod:fs.folder:co." + NewId();
+            var webView = $"{_server.BaseAddress}docs/projects/{project}/folders/{Uri.EscapeDataString(id)}";
+            return Add("folders", id, new JObject { ["name"] = name, ["parentFolderUrn"] = parent, ["project"] = project, ["hidden"] = false, ["webView"] = webView }, user);
+        }
 
         private JObject AddVersion(JObject item, string name, string storageUrn, string extensionType, JToken refs, string user)
         {

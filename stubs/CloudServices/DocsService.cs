@@ -1,5 +1,6 @@
 // Stand-in for the cloud services: ACC Docs / Forma routes under projects/{p}/ (folders:batch-get, documents:batch-get,
-// documents:move, documents:rename, documents:process), answered from the folders and documents it holds.
+// documents:move, documents:rename, documents:process), answered from the folders and documents it holds; documents:move
+// also moves and renames the data-management side's items (dm/), which are the same documents.
 // plus naming standards (v1 and cde-naming-standards), folder custom attribute definitions (paged) with their constraints,
 // definitions by id (custom-attribute-definitions:batch-get) and the list values of one (.../{id}/items, searched and sorted).
 // Folders, documents, naming standards and attribute definitions are added with POST {acc|forma}/projects/{p}/folders,
@@ -15,14 +16,16 @@ namespace CloudServices
     public sealed class DocsService
     {
         private readonly CloudServer _server;
+        private readonly DmService _dm;
         private readonly Dictionary<string, JObject> _folders = new Dictionary<string, JObject>();
         private readonly Dictionary<string, JObject> _documents = new Dictionary<string, JObject>();
         private readonly HashSet<string> _processed = new HashSet<string>();
         private readonly Dictionary<string, List<JObject>> _lists = new Dictionary<string, List<JObject>>();
 
-        public DocsService(CloudServer server)
+        public DocsService(CloudServer server, DmService dm)
         {
             _server = server;
+            _dm = dm;
         }
 
         public Response Handle(Request request)
@@ -181,7 +184,7 @@ namespace CloudServices
         private Response Move(string project, Request request)
         {
             var target = request.Query["targetFolder"];
-            if (!_folders.ContainsKey(project + "|" + target))
+            if (!_folders.ContainsKey(project + "|" + target) && _dm.Entity(target) == null)
             {
                 return Response.NotFound("Folder " + target);
             }
@@ -190,6 +193,12 @@ namespace CloudServices
             var errors = new JArray();
             foreach (JObject item in (JArray)request.Json)
             {
+                if (_dm.Entity((string)item["urn"]) is JObject dmItem)
+                {
+                    results.Add(MoveDmItem(dmItem, target, (string)item["name"]));
+                    continue;
+                }
+
                 if (!_documents.TryGetValue(project + "|" + (string)item["urn"], out var doc))
                 {
                     errors.Add(new JObject { ["code"] = "NOT_FOUND", ["title"] = "Not found", ["detail"] = $"{item["urn"]} does not exist" });
@@ -203,6 +212,19 @@ namespace CloudServices
             }
 
             return Response.Json(new JObject { ["results"] = results, ["errors"] = errors });
+        }
+
+        /// <summary>A document of the data-management side (an item under dm/): its item moves and its tip version takes the name.</summary>
+        private JObject MoveDmItem(JObject item, string target, string name)
+        {
+            var tip = _dm.Of("versions").Where(v => (string)v["attributes"]["itemUrn"] == (string)item["id"]).OrderBy(v => (int)v["attributes"]["versionNumber"]).Last();
+            item["attributes"]["parentFolderUrn"] = target;
+            tip["attributes"]["name"] = item["attributes"]["tipVersion"]["name"] = name ?? (string)tip["attributes"]["name"];
+            return new JObject
+            {
+                ["urn"] = item["id"], ["name"] = tip["attributes"]["name"], ["parentFolderUrn"] = target, ["tipVersionUrn"] = tip["id"],
+                ["includedVersion"] = new JObject { ["storageUrn"] = tip["attributes"]["storageId"] },
+            };
         }
 
         private Response Rename(string project, JObject body)

@@ -6,6 +6,7 @@ using System;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Security.Cryptography.X509Certificates;
 using System.Text;
 
 namespace CloudServices
@@ -22,9 +23,10 @@ namespace CloudServices
                 Directory.CreateDirectory(folder);
                 var cer = Path.Combine(folder, port + ".cer");
                 var pvk = Path.Combine(folder, port + ".pvk");
-                if (!File.Exists(cer) || !File.Exists(pvk))
+                var subject = $"CN=127.0.0.1, OU=Port {port}";
+                if (!File.Exists(cer) || !File.Exists(pvk) || !new X509Certificate(cer).Subject.Contains($"OU=Port {port}"))
                 {
-                    Run("makecert", $"-r -n \"CN=127.0.0.1, OU=Port {port}\" -sv \"{pvk}\" \"{cer}\"");
+                    Run("makecert", $"-r -n \"{subject}\" -sv \"{pvk}\" \"{cer}\"");
                 }
 
                 var pem = Path.Combine(folder, port + ".pem");
