@@ -2,18 +2,13 @@ using System;
 using System.ComponentModel;
 using System.Drawing;
 using System.IO;
-using System.Linq;
-using System.Net;
-using System.Net.Sockets;
 using System.Threading;
 using System.Threading.Tasks;
-using CloudServices;
 using DesktopConnector.Automation.Sdk.Proxies;
 using DesktopConnector.Automation.Sdk.Server;
 using Grpc.Core;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Common.Utilities.Configuration;
 using Melvitia.Server.Core;
 using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.WorkspaceMonitor;
@@ -27,8 +22,16 @@ namespace Melvitia.Applications.Tray.Tests;
 /// The engine as the tray's runtime starts it, on the tray's own container, signed in through the IDSDK
 /// stand-in and pointed at the cloud stand-in; only the WPF progress dialog is replaced by a reporter.
 /// </summary>
+[Collection(nameof(TrayFixture))]
 public sealed class EngineStartTests
 {
+    private readonly TrayFixture _tray;
+
+    public EngineStartTests(TrayFixture tray)
+    {
+        _tray = tray;
+    }
+
     private sealed class JobReporter : IJobReporter
     {
         public void MonitorJob(Task job, string jobId, string dataSourceName, Icon dataSourceIcon, string fileName, bool isOnDemand, bool blockExit, CancellationTokenSource cancellationToken) { }
@@ -42,13 +45,7 @@ public sealed class EngineStartTests
     [Fact]
     public async Task The_engine_starts_signed_in_serves_the_automation_sdk_and_stops()
     {
-        using var server = new CloudServer(FreePort(), https: true);
-        server.Start();
-        var workspace = Path.Combine(Path.GetTempPath(), "tray-engine-" + Guid.NewGuid().ToString("N"), "Workspace");
-        PointSettingsAt(server.BaseAddress.Authority, workspace);
-        Environment.SetEnvironmentVariable("IDSDK_TOKEN", "user-token");
-
-        using var provider = Program.RegisterDependencies();
+        var provider = _tray.Provider;
         var login = provider.GetRequiredService<ILoginManager>();
         await login.InitializeAsync();
         Assert.True(login.IsAuthenticated());
@@ -60,8 +57,9 @@ public sealed class EngineStartTests
         var start = await Record.ExceptionAsync(() => services.StartAsync(new JobReporter(), provider.GetRequiredService<IDataSourceConnectorLoader>()));
         Assert.IsType<Win32Exception>(start);
         Assert.Contains("StartDepdendentWindowsServices", start.StackTrace);
-        Assert.True(Directory.Exists(workspace));
+        Assert.True(Directory.Exists(_tray.Workspace));
         Assert.True(services.IsOnline());
+        Assert.Equal(Melvitia.Common.Utilities.Net.ConnectivityState.Online, provider.GetRequiredService<Melvitia.Common.Contracts.Interfaces.IConnectivityManager>().QueryConnectivity());
         Assert.False(services.IsInitialized);
 
         // The next steps of the start, in their order: the workspace monitor holds a WPF window (the file
@@ -76,47 +74,8 @@ public sealed class EngineStartTests
         await channel.ShutdownAsync();
 
         await services.StopAsync();
-        await login.Shutdown();
         await Assert.ThrowsAsync<RpcException>(async () =>
             await new AutomationService.AutomationServiceClient(new Channel("127.0.0.1", port, ChannelCredentials.Insecure))
                 .GetFeatureFlagsAsync(new GetFeatureFlagsRequest(), deadline: DateTime.UtcNow.AddSeconds(5)));
-    }
-
-    /// <summary>Every service host the tray reads, for the "Test" sign-in environment, names the stand-in.</summary>
-    private static void PointSettingsAt(string host, string workspace)
-    {
-        ExeConfigurationManager.HostExePath = typeof(Program).Assembly.Location;
-        var configuration = ExeConfigurationManager.GetHostExeCurrentConfiguration();
-        void Set(string key, string value)
-        {
-            configuration.AppSettings.Settings.Remove(key);
-            configuration.AppSettings.Settings.Add(key, value);
-        }
-
-        Set("Tray.SingleSignOn.Environment", "Test");
-        foreach (var (service, path) in new[] { ("L2FS", "l2fs"), ("CommonWorkspace", "cw"), ("FileSync", "forma"), ("ForgeDm", "dm"), ("Derivative", "derivatives"), ("Storage", "oss/v2"), ("ActivityService", "activity") })
-        {
-            Set(service + ".Client.Host.Test", host);
-            Set(service + ".Client.Path.Test", path);
-        }
-        foreach (var region in new[] { "US", "EMEA", "AUS" })
-        {
-            Set("ModelDerivative.Client.Path." + region + ".Test", "md");
-        }
-        Set("FileTransferUtility.DirectS3ApiBase.Test", "https://" + host);
-        Set("FileTransferUtility.DirectS3ApiPath.Test", "oss/v2");
-        Set("Forma.AccProjectHostPrefix.Test", "https://" + host + "/docs");
-        Set("Core.WorkspaceDirectory", workspace);
-        configuration.Save();
-        ExeConfigurationManager.HostExePath = typeof(Program).Assembly.Location;
-    }
-
-    private static int FreePort()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        var port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        return port;
     }
 }
