@@ -1,0 +1,62 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Threading.Tasks;
+using Autodesk.Common.IO;
+using Melvitia.Common.Contracts.Currency;
+using Melvitia.Common.Contracts.Interfaces;
+using Microsoft.Extensions.DependencyInjection;
+using Xunit;
+
+namespace Melvitia.Applications.Tray.Tests;
+
+/// <summary>
+/// The tray's connector loader, from the tray's own container, finds the drive data-source factories in the add-in
+/// pipeline laid out next to the tests as in the tray's folder, activates each in its add-in process through the
+/// pipeline and reaches it through its host view.
+/// </summary>
+[Collection(nameof(TrayFixture))]
+public sealed class ConnectorLoadingTests
+{
+    private static readonly Guid DiskId = new("FB56F0D8-9804-4876-97B7-45A33F989B46");
+    private static readonly Guid ADriveId = new("E964FEB4-53A9-46D0-B2E7-E78E37F1A67F");
+    private readonly TrayFixture _tray;
+
+    public ConnectorLoadingTests(TrayFixture tray)
+    {
+        _tray = tray;
+    }
+
+    private sealed class Host : IHostInformation
+    {
+        public Version VersionNumber => new(1, 0);
+        public string Bitness => "64";
+        public string Ring => "Production";
+        public SingleSignOnEnvironment SingleSignOnEnvironment => SingleSignOnEnvironment.Production;
+    }
+
+    [Fact]
+    public async Task The_tray_loads_the_disk_and_drive_connectors_through_the_add_in_pipeline()
+    {
+        // The drive connector reads its services' addresses from Settings.xml beside it; none ships.
+        System.IO.File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddIns", "ADrive", "Settings.xml"),
+            "<Settings><Setting Key=\"DriveMicroserviceURI\" Value=\"https://" + _tray.Server.BaseAddress.Authority + "/drive\" /></Settings>");
+        var loader = _tray.Provider.GetRequiredService<IDataSourceConnectorLoader>();
+
+        var factories = (await loader.LoadFactoryInstancesAsync(new FolderPath(Path.GetTempPath()), new Host())).ToList();
+        try
+        {
+            // Each answers through its host view: its id and type come from its GetInformation, its tray menus from a
+            // call the host wraps.
+            var byId = factories.ToDictionary(f => f.UniqueId);
+            Assert.Equal(2, byId.Count);
+            Assert.Equal("Autodesk.DataSourceType.Disk", byId[DiskId].ConnectorType);
+            Assert.Equal("Autodesk.DataSourceType.Drive", byId[ADriveId].ConnectorType);
+            Assert.All(factories, f => Assert.Empty(f.GetCustomTrayMenus()));
+        }
+        finally
+        {
+            factories.ForEach(f => f.Shutdown());
+        }
+    }
+}
