@@ -1,6 +1,4 @@
-using System.Linq;
 using System.Threading.Tasks;
-using System.Xml.Linq;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Applications.Tray.Utilities;
 using Melvitia.Common.Contracts.Interfaces;
@@ -14,8 +12,16 @@ using Xunit;
 
 namespace Melvitia.Applications.Tray.Tests;
 
+[Collection(nameof(TrayFixture))]
 public class ProgramRegistrationTests
 {
+    private readonly TrayFixture _tray;
+
+    public ProgramRegistrationTests(TrayFixture tray)
+    {
+        _tray = tray;
+    }
+
     /// <summary>
     /// Runs without the test's synchronization context, as the tray's Main builds its container before any
     /// UI context exists (some services start loops that never end, which the test's context would wait for).
@@ -23,8 +29,7 @@ public class ProgramRegistrationTests
     [Fact]
     public Task TheStartsServicesThatNeedNoWpfAreBuiltFromTheTraysOwnRegistrations() => Task.Run(() =>
     {
-        PointServiceHostsAtThisMachine();
-        using var services = Program.RegisterDependencies();
+        var services = _tray.Provider;
 
         Assert.NotNull(services.GetRequiredService<IIsOkToRunConstraint>());
         Assert.NotNull(services.GetRequiredService<IUserConfigurationValidator>());
@@ -38,17 +43,4 @@ public class ProgramRegistrationTests
         Assert.Equal("Autodesk.DataSourceType.Fusion", remoteFileSystems.Select("Autodesk.DataSourceType.Fusion").RemoteFileSystemType);
         Assert.Equal("Autodesk.DataSourceType.BIMDocs", remoteFileSystems.Select("Autodesk.DataSourceType.BIMDocs").RemoteFileSystemType);
     });
-
-    /// <summary>The tray ships its service hosts empty, for the user to fill in; here they name this machine.</summary>
-    private static void PointServiceHostsAtThisMachine()
-    {
-        var path = typeof(Program).Assembly.Location + ".config";
-        var configuration = XDocument.Load(path);
-        foreach (var setting in configuration.Descendants("add").Where(s => ((string)s.Attribute("key")).EndsWith(".Production")
-                     && !((string)s.Attribute("key")).Contains(".Path.") && ((string)s.Attribute("value")).Length == 0))
-        {
-            setting.SetAttributeValue("value", "127.0.0.1");
-        }
-        configuration.Save(path);
-    }
 }
