@@ -282,6 +282,8 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Derivative.Services.IDerivativeUtilityService, Melvitia.Derivative.Services.DerivativeUtilityService>();
         // The Fusion drive's settings; the L2FS remote file system registered above picks them by its drive type.
         serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.IRemoteFileSystemSettings, FusionRemoteFileSystemSettings>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions.IL2FSExternalConfiguration, L2FSExternalConfiguration>();
+        serviceCollection.AddSingleton<Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions.ICommonWorkspaceExternalConfiguration, CommonWorkspaceExternalConfiguration>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IFileSystemOutOfProcess, Melvitia.VirtualFileSystem.CloudFileApi.FileSystemOutOfProcess>();
         Autodesk.FileTransfer.Client.MainServiceCollectionExtensions.AddFileTransferClient(serviceCollection);
         serviceCollection.AddSingleton<Melvitia.VirtualFileSystem.CloudFileApi.IVirtualFileSystemSettings, VirtualFileSystemSettings>();
@@ -340,6 +342,12 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IFolderExpander, Melvitia.Applications.Tray.Dialogs.DataIngestion.FolderExpander>();
         serviceCollection.AddSingleton<IAsyncDuplicateLockFactory, Melvitia.Common.Utilities.Threading.AsyncDuplicateLockFactory>();
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IAutomationNotifications, Melvitia.Automation.Notifications.AutomationNotifications>();
+        // The automation server's waits see every notification the mediator publishes.
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.NotificationWaiter>();
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.INotificationWaiter>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
+        serviceCollection.AddSingleton<MediatR.INotificationHandler<MediatR.INotification>>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IActivityContextCarrier, Melvitia.Automation.Notifications.ActivityContextCarrier>();
+        serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IPerformanceTestMetricsRecorder, Melvitia.Automation.Notifications.PerformanceTestMetricsRecorder>();
         serviceCollection.AddSingleton<IFileSystemIgnoreTriggeredEvents, Melvitia.Common.Utilities.IO.FileSystemIgnoreTriggeredEvents>();
         // The tray icon is made when the program runs; notifications reach it once it exists.
         serviceCollection.AddSingleton<Melvitia.Common.Utilities.Interfaces.ITrayNotification, TrayNotification>();

@@ -4,3 +4,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Melvitia.AddIns.Host.Maf.Tests")]
 // The tray program registers the add-in host classes in its composition root.
 [assembly: InternalsVisibleTo("Melvitia.Applications.Tray")]
+// The tray's tests build the connector loader as the tray's registration does.
+[assembly: InternalsVisibleTo("Melvitia.Applications.Tray.Tests")]

@@ -1,0 +1,81 @@
+using System;
+using System.ComponentModel;
+using System.Drawing;
+using System.IO;
+using System.Threading;
+using System.Threading.Tasks;
+using DesktopConnector.Automation.Sdk.Proxies;
+using DesktopConnector.Automation.Sdk.Server;
+using Grpc.Core;
+using Melvitia.Applications.Tray.SingleSignOn;
+using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Server.Core;
+using Melvitia.Server.Core.Service;
+using Melvitia.Server.Core.WorkspaceMonitor;
+using Microsoft.Extensions.DependencyInjection;
+using Microsoft.Win32;
+using Xunit;
+
+namespace Melvitia.Applications.Tray.Tests;
+
+/// <summary>
+/// The engine as the tray's runtime starts it, on the tray's own container, signed in through the IDSDK
+/// stand-in and pointed at the cloud stand-in; only the WPF progress dialog is replaced by a reporter.
+/// </summary>
+[Collection(nameof(TrayFixture))]
+public sealed class EngineStartTests
+{
+    private readonly TrayFixture _tray;
+
+    public EngineStartTests(TrayFixture tray)
+    {
+        _tray = tray;
+    }
+
+    private sealed class JobReporter : IJobReporter
+    {
+        public void MonitorJob(Task job, string jobId, string dataSourceName, Icon dataSourceIcon, string fileName, bool isOnDemand, bool blockExit, CancellationTokenSource cancellationToken) { }
+        public void MonitorPrivateJob(Task job, nint parentWindowHandle, string jobId, string title, string dataSourceName, Icon dataSourceIcon, string fileName, bool shouldParentToWindow, CancellationTokenSource cancellationToken) { }
+        public void UpdateJobProgress(string jobId, int percentComplete) { }
+        public void SetJobStepDescription(string jobId, string stepDescription) { }
+        public void SetJobThumbnail(string jobId, Icon icon, Task<Bitmap> getThumbnailTask) { }
+        public bool HasBlockingJobs() => false;
+    }
+
+    [Fact]
+    public async Task The_engine_starts_signed_in_serves_the_automation_sdk_and_stops()
+    {
+        var provider = _tray.Provider;
+        var login = provider.GetRequiredService<ILoginManager>();
+        await login.InitializeAsync();
+        Assert.True(login.IsAuthenticated());
+
+        var services = provider.GetRequiredService<IMelvitiaServices>();
+        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
+        // Mono has no service control manager: the start stops where it asks AdminServices.exe to start the
+        // file system monitor's Windows service, after the workspace and the connectivity state are set up.
+        var start = await Record.ExceptionAsync(() => services.StartAsync(new JobReporter(), provider.GetRequiredService<IDataSourceConnectorLoader>()));
+        Assert.IsType<Win32Exception>(start);
+        Assert.Contains("StartDepdendentWindowsServices", start.StackTrace);
+        Assert.True(Directory.Exists(_tray.Workspace));
+        Assert.True(services.IsOnline());
+        Assert.Equal(Melvitia.Common.Utilities.Net.ConnectivityState.Online, provider.GetRequiredService<Melvitia.Common.Contracts.Interfaces.IConnectivityManager>().QueryConnectivity());
+        Assert.False(services.IsInitialized);
+
+        // The next steps of the start, in their order: the workspace monitor holds a WPF window (the file
+        // actions list), which Mono can't load, and the data sources, pending tasks and monitoring need it;
+        // the automation SDK server doesn't.
+        Assert.Throws<TypeLoadException>(() => provider.GetRequiredService<IMelvitiaWorkspaceMonitorFactory>().Create());
+        provider.GetRequiredService<IAutomationServer>().Start();
+        var port = (int)Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\Melvitia\Ports").GetValue("Automation");
+        var channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
+        var flags = await new AutomationService.AutomationServiceClient(channel).GetFeatureFlagsAsync(new GetFeatureFlagsRequest(), deadline: DateTime.UtcNow.AddSeconds(30));
+        Assert.Contains(nameof(IFeatureFlags.S3ConfiguredRetries), flags.FeatureFlags.Keys);
+        await channel.ShutdownAsync();
+
+        await services.StopAsync();
+        await Assert.ThrowsAsync<RpcException>(async () =>
+            await new AutomationService.AutomationServiceClient(new Channel("127.0.0.1", port, ChannelCredentials.Insecure))
+                .GetFeatureFlagsAsync(new GetFeatureFlagsRequest(), deadline: DateTime.UtcNow.AddSeconds(5)));
+    }
+}
