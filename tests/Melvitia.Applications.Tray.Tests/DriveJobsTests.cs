@@ -10,9 +10,7 @@ using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Core;
-using Melvitia.Core.Drive;
 using Melvitia.RemoteFileSystem.Contracts;
-using Melvitia.VirtualFileSystem.Contracts;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json.Linq;
 using Xunit;
@@ -22,7 +20,7 @@ namespace Melvitia.Applications.Tray.Tests;
 
 /// <summary>
 /// The drives' jobs on the tray's own container, signed in and pointed at the cloud stand-in, as far as Mono carries
-/// them: a drive's scope (its sync root, hydration, sync jobs) holds the tray's WPF troubleshooting window.
+/// them: mounting a drive (its sync root, hydration, sync jobs) needs the sync-root registrar, which Mono can't build.
 /// </summary>
 [Collection(nameof(TrayFixture))]
 public sealed class DriveJobsTests
@@ -58,33 +56,21 @@ public sealed class DriveJobsTests
     }
 
     [Fact]
-    public async Task Entitled_drives_light_up_and_list_their_hubs_and_projects_up_to_the_drive_scope()
+    public async Task Each_drive_type_lists_its_hubs_and_projects_up_to_the_drive_mounter()
     {
-        var workspace = Path.Combine(Path.GetTempPath(), "tray-drives-" + Guid.NewGuid().ToString("N"));
         var hub = await SeedAsync("cw/hubs", new { hubName = "Design hub", source = "fusion" });
         await SeedAsync("cw/projects", new { projectName = "Bridge", hubUrn = (string)hub["id"], source = "fusion", sourceId = "urn:root", l2fsUrl = _tray.Server.BaseAddress + "l2fs/collections/c1/filesystems/fs1" });
-        var provider = await SignedInTrayAsync();
-
-        // Only the Fusion hub is there: the Docs drive is not entitled; a later pass, once a Docs hub is there, is.
-        var lightup = provider.GetRequiredService<IMountedDriveLightup>();
-        var entitled = provider.GetRequiredService<IEntitledDriveTypes>();
-        await lightup.StartAsync(provider.GetRequiredService<IDriveMounter>(), new FolderPath(workspace), CancellationToken.None);
-        Assert.True(entitled.HasEntitlement(Fusion));
-        Assert.False(entitled.HasEntitlement(Docs));
         var docsHub = await SeedAsync("dm/_hubs", new { name = "Docs hub", edition = "bim" });
         await SeedAsync("dm/_projects", new { hubId = (string)docsHub["data"]["id"], name = "Tower" });
-        await lightup.LightupAsync(CancellationToken.None);
-        Assert.True(entitled.HasEntitlement(Docs));
+        var provider = await SignedInTrayAsync();
+
+        // Lighting the entitled drives up mounts them through the sync-root registrar, whose constructor reads
+        // WindowsIdentity.User, which Mono doesn't implement: the drive mounter stops at that step here.
+        Assert.Contains("CloudFileApi.Registrar..ctor", Assert.Throws<NotImplementedException>(() => provider.GetRequiredService<IDriveMounter>()).StackTrace);
 
         var drives = provider.GetRequiredService<IRemoteFileSystemResolver>();
         Assert.Equal("Bridge", (await ProjectAsync(drives.GetRemoteFileSystem(Fusion), "Design hub")).Name.Value);
         Assert.Equal("Tower", (await ProjectAsync(drives.GetRemoteFileSystem(Docs), "Docs hub")).Name.Value);
-
-        // Mounting builds the drive's scope, which holds the tray's troubleshooting presenter and its WPF window.
-        var fusion = drives.GetRemoteFileSystem(Fusion);
-        var mount = await Record.ExceptionAsync(() => provider.GetRequiredService<IVirtualFileSystemMounter>().MountAsync(fusion.DisplayName,
-            new FolderPath(Path.Combine(workspace, fusion.FolderName.Value)), fusion.IconPath, fusion.DataSourceId, Fusion, fusion.ImmutableUniqueId, VirtualFileSystemType.None));
-        Assert.Contains("TroubleshootingPresenter", Assert.IsType<TypeLoadException>(mount).Message);
     }
 
     [Fact]

@@ -1,7 +1,5 @@
 using System;
-using System.ComponentModel;
 using System.Drawing;
-using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using DesktopConnector.Automation.Sdk.Proxies;
@@ -43,37 +41,31 @@ public sealed class EngineStartTests
     }
 
     [Fact]
-    public async Task The_engine_starts_signed_in_serves_the_automation_sdk_and_stops()
+    public async Task The_engine_start_signs_in_serves_the_automation_sdk_and_stops_as_far_as_Mono_carries_it()
     {
         var provider = _tray.Provider;
         var login = provider.GetRequiredService<ILoginManager>();
         await login.InitializeAsync();
         Assert.True(login.IsAuthenticated());
 
-        var services = provider.GetRequiredService<IMelvitiaServices>();
-        SynchronizationContext.SetSynchronizationContext(new SynchronizationContext());
-        // Mono has no service control manager: the start stops where it asks AdminServices.exe to start the
-        // file system monitor's Windows service, after the workspace and the connectivity state are set up.
-        var start = await Record.ExceptionAsync(() => services.StartAsync(new JobReporter(), provider.GetRequiredService<IDataSourceConnectorLoader>()));
-        Assert.IsType<Win32Exception>(start);
-        Assert.Contains("StartDepdendentWindowsServices", start.StackTrace);
-        Assert.True(Directory.Exists(_tray.Workspace));
-        Assert.True(services.IsOnline());
-        Assert.Equal(Melvitia.Common.Utilities.Net.ConnectivityState.Online, provider.GetRequiredService<Melvitia.Common.Contracts.Interfaces.IConnectivityManager>().QueryConnectivity());
-        Assert.False(services.IsInitialized);
+        // The server core needs the sync-root registrar, whose constructor reads WindowsIdentity.User, which Mono
+        // doesn't implement: the engine can't be built here, so its start (StartAsync) stops at that step.
+        var core = Assert.Throws<NotImplementedException>(() => provider.GetRequiredService<IMelvitiaServices>());
+        Assert.Contains("CloudFileApi.Registrar..ctor", core.StackTrace);
 
-        // The next steps of the start, in their order: the workspace monitor holds a WPF window (the file
-        // actions list), which Mono can't load, and the data sources, pending tasks and monitoring need it;
-        // the automation SDK server doesn't.
+        // The steps of the start that don't need the server core, in their order: the workspace monitor holds a WPF
+        // window (the file actions list), which Mono can't load; the automation SDK server starts and stops as
+        // StartAsync and StopAsync start and stop it.
         Assert.Throws<TypeLoadException>(() => provider.GetRequiredService<IMelvitiaWorkspaceMonitorFactory>().Create());
-        provider.GetRequiredService<IAutomationServer>().Start();
+        var automation = provider.GetRequiredService<IAutomationServer>();
+        automation.Start();
         var port = (int)Registry.CurrentUser.OpenSubKey(@"Software\Autodesk\Melvitia\Ports").GetValue("Automation");
         var channel = new Channel("127.0.0.1", port, ChannelCredentials.Insecure);
         var flags = await new AutomationService.AutomationServiceClient(channel).GetFeatureFlagsAsync(new GetFeatureFlagsRequest(), deadline: DateTime.UtcNow.AddSeconds(30));
         Assert.Contains(nameof(IFeatureFlags.S3ConfiguredRetries), flags.FeatureFlags.Keys);
         await channel.ShutdownAsync();
 
-        await services.StopAsync();
+        await automation.StopAsync();
         await Assert.ThrowsAsync<RpcException>(async () =>
             await new AutomationService.AutomationServiceClient(new Channel("127.0.0.1", port, ChannelCredentials.Insecure))
                 .GetFeatureFlagsAsync(new GetFeatureFlagsRequest(), deadline: DateTime.UtcNow.AddSeconds(5)));
