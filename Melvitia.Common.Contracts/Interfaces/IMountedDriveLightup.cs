@@ -1,13 +1,10 @@
-using System.Threading;
-using System.Threading.Tasks;
-using Autodesk.Common.IO;
+using Autodesk.Common.Exceptions;
+using Autodesk.Extensions;
+using Melvitia.Common.Contracts.FileSystem.Common;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
-/// <summary>Mounts a drive for each enabled remote file system the signed-in user is entitled to.</summary>
 public interface IMountedDriveLightup
 {
-    Task StartAsync(IDriveMounter driveMounter, FolderPath workspaceParentFolder, CancellationToken ct);
 
-    Task LightupAsync(CancellationToken ct);
 }
