@@ -34,9 +34,6 @@ internal static partial class Program {
         serviceCollection.AddRemoteFileSystemCommon();
         serviceCollection.AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");
         serviceCollection.AddFormaRemoteFileSystem();
-        // FormaClient names its HttpClient by MDAIoCClientBinding, which this container doesn't read.
-        serviceCollection.AddSingleton(sp => ActivatorUtilities.CreateInstance<Autodesk.HttpClient.Forma.FormaClient>(sp,
-            sp.GetRequiredService<System.Net.Http.IHttpClientFactory>().CreateClient(Autodesk.HttpClient.Forma.FormaClient.ClientName)));
         serviceCollection.AddModelDerivativeThreeLeggedOptionsUs();
         serviceCollection.AddModelDerivativeThreeLeggedOptionsEmea();
         serviceCollection.AddModelDerivativeThreeLeggedOptionsAus();
