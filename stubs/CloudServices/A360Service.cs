@@ -1,6 +1,7 @@
 // Stand-in for the cloud services: the JSON:API routes under a360/ (GET hubs with filter[edition] and page[size]/page[number],
-// hubs/{id}, hubs/{id}/projects paged, projects/{id}, folders/{id}, folders/{id}/contents, items/{id}, versions/{id}),
-// answered from the hubs, projects, folders, items and versions the data-management routes hold.
+// hubs/{id}, hubs/{id}/projects paged, projects/{id}, folders/{id}, folders/{id}/contents, items/{id}, items/{id}/versions paged
+// (latest first), items/{id}/tip, items/{id}/parent, versions/{id}), answered from the hubs, projects, folders, items and versions
+// the data-management routes hold; unknown routes and ids as JSON:API errors.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -25,7 +26,7 @@ namespace CloudServices
             var s = request.Segments;
             if (request.Method != "GET" || s.Length < 2)
             {
-                return Response.NotFound("Route");
+                return NoRoute();
             }
 
             if (s.Length == 2 && s[1] == "hubs")
@@ -49,8 +50,17 @@ namespace CloudServices
                 return Found(s[2], s[1], out var entity) ?? Response.Json(new JObject { ["data"] = Resource(entity) });
             }
 
-            return Response.NotFound("Route");
+            if (s.Length == 4 && s[1] == "items" && new[] { "versions", "tip", "parent" }.Contains(s[3]))
+            {
+                return Found(s[2], "items", out var item) ?? (s[3] == "versions"
+                    ? Page(request, _dm.Of("versions").Where(v => (string)v["attributes"]["itemUrn"] == (string)item["id"]).OrderByDescending(v => (int)v["attributes"]["versionNumber"]).ToList())
+                    : Response.Json(new JObject { ["data"] = Resource(_dm.Entity((string)(s[3] == "tip" ? item["attributes"]["tipVersion"]["id"] : item["attributes"]["parentFolderUrn"]))) }));
+            }
+
+            return NoRoute();
         }
+
+        private static Response NoRoute() => DmService.Error(HttpStatusCode.NotFound, "ERR_NOT_FOUND", "Route was not found");
 
         private Response Found(string id, string type, out JObject entity)
         {

@@ -26,7 +26,7 @@ namespace CloudServices
         {
             if (request.Method != "POST" || request.Segments.Length != 2)
             {
-                return Response.NotFound("Route");
+                return Error(HttpStatusCode.NotFound, "NOT_FOUND", "Route was not found");
             }
 
             var body = (JObject)request.Json;

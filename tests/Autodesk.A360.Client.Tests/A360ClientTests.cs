@@ -80,11 +80,34 @@ namespace Autodesk.A360.Client.Tests
         }
 
         [Fact]
-        public async Task MissingItemThrowsWithTheServiceError()
+        public async Task ItemListsItsVersionsLatestFirstWithTheLatestAsTipAndItsFolderAsParent()
+        {
+            var hub = await SeedAsync("_hubs", new { name = "Hub" });
+            var project = await SeedAsync("_projects", new { hubId = hub, name = "One" });
+            var root = (await _client.GetProject(new GetProjectRequest { ProjectId = project })).Body.Resources.Relationships.RootFolder.Data.Id;
+            var item = await SeedAsync("CreateItem", new { project, parentFolderUrn = root, versionName = "plan.dwg", storageUrn = "urn:adsk.objects:os.object:wip.dm.prod/plan" });
+            await SeedAsync("CreateAnyVersion", new { parentItemUrn = item, name = "plan.dwg", storageUrn = "urn:adsk.objects:os.object:wip.dm.prod/plan2" });
+            await SeedAsync("CreateAnyVersion", new { parentItemUrn = item, name = "plan3.dwg", storageUrn = "urn:adsk.objects:os.object:wip.dm.prod/plan3" });
+
+            var versions = (await _client.GetItemVersions(new GetItemVersionsRequest { ItemId = item })).Body.Resources;
+            var tip = (await _client.GetItemTip(new GetItemTipRequest { ItemId = item })).Body.Resources;
+            var parent = (await _client.GetItemParent(new GetItemParentRequest { ItemId = item })).Body.Resources;
+
+            Assert.Equal(new[] { 3, 2, 1 }, versions.Select(v => (int)v.Attributes.Version));
+            Assert.Equal("plan3.dwg", tip.Attributes.Name);
+            Assert.Equal(root, parent.Id);
+        }
+
+        [Fact]
+        public async Task MissingItemOrRouteThrowsWithTheServiceError()
         {
             var ex = await Assert.ThrowsAsync<A360Exception>(() => _client.GetItem(new GetItemRequest { ItemId = "urn:adsk.wipprod:dm.lineage:none" }));
+            var route = await Assert.ThrowsAsync<A360Exception>(() => _client.GetItemComments(new GetItemCommentsRequest { ItemId = "urn:adsk.wipprod:dm.lineage:none" }));
+
             Assert.Equal(404, ex.ErrorCode);
             Assert.Equal("ERR_NOT_FOUND", ex.A360Errors.Errors.Single().Code);
+            Assert.Equal(404, route.ErrorCode);
+            Assert.NotEmpty(route.A360Errors.Errors);
         }
     }
 }
