@@ -387,8 +387,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                             status = FileState.Failed;
                         }
 
-                        if (status != FileState.Failed &&
-                            status != FileState.NotProcessed)
+                        if (status != FileState.Failed)
                         {
                             var fileProp = new FilePropertyData(InventorUtils.PropSetIdToInventorSetId(prop.PropSetId), prop.PropId, prop.Name, type, newValue);
 

@@ -40,20 +40,22 @@ namespace FBPWrapper
                 .ToList();
 
         /// <summary>
-        /// Writes one property; with mustExist it fails when the file has no such property.
+        /// Writes one property, found by id or by name (the sets read by name are written by name); with
+        /// mustExist it fails when the file has no such property. A found property keeps its id and name.
         /// </summary>
         public bool WriteBack(IFilePropertyData property, bool mustExist)
         {
             if (_lines == null || !_readWrite)
                 return false;
-            string line = "PROP " + string.Join("|", property.PropertySetId, property.PropertyId, property.PropertyName, property.DataType, Convert.ToString(property.PropertyValue, CultureInfo.InvariantCulture));
-            int index = _lines.FindIndex(l => l.StartsWith("PROP " + property.PropertySetId + "|" + property.PropertyId + "|", StringComparison.OrdinalIgnoreCase));
+            string value = "|" + property.DataType + "|" + Convert.ToString(property.PropertyValue, CultureInfo.InvariantCulture);
+            int index = _lines.FindIndex(l => l.StartsWith("PROP " + property.PropertySetId + "|", StringComparison.OrdinalIgnoreCase) &&
+                l.Split('|').Skip(1).Take(2).Contains(property.PropertyId));
             if (index < 0 && mustExist)
                 return false;
             if (index < 0)
-                _lines.Add(line);
+                _lines.Add("PROP " + string.Join("|", property.PropertySetId, property.PropertyId, property.PropertyName) + value);
             else
-                _lines[index] = line;
+                _lines[index] = string.Join("|", _lines[index].Split('|').Take(3)) + value;
             File.WriteAllLines(_fileName, _lines);
             return true;
         }

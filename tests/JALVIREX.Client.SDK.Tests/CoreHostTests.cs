@@ -92,7 +92,10 @@ namespace JALVIREX.Client.SDK.Tests
             Assert.Equal(StatusCode.Ok, result.Status.Code);
             var map = Assert.Single(result.GetFileReferencesMap);
             Assert.Equal(job, map.FileName);
-            Assert.Equal(Path.Combine(_host.Root, "part.stl"), Assert.Single(map.ReferenceResult.FileReferences).FullPath);
+            var reference = Assert.Single(map.ReferenceResult.FileReferences);
+            Assert.Equal(Path.Combine(_host.Root, "part.stl"), reference.FullPath);
+            Assert.Equal(reference.FullPath, reference.Path);
+            Assert.Equal(reference.FullPath, Assert.Single(map.ReferenceResult.ComposedFileReferences).Path);
             Assert.False(unknown.Success);
             Assert.Contains(nameof(NoAvailableProviderException), unknown.Exception);
         }
@@ -118,6 +121,26 @@ namespace JALVIREX.Client.SDK.Tests
             Assert.Equal(part, Reference(assembly).FullPath);
             Assert.Equal("Ground floor", Property(drawing, "Title"));
             Assert.Equal("P-100", Property(part, "Part Number"));
+        }
+
+        [Fact]
+        public void InventorAddIn_WritesAPartNumberAndAnAssemblyCustomProperty()
+        {
+            var part = Write("nut.ipt", "VERSION 28", "PROP {32853F0F-3444-11D1-9E93-0060B03C1CA6}|5|Part Number|String|P-100");
+            var assembly = Write("frame.iam", "VERSION 28", "PROP {9929ADB8-6407-413E-B3DC-CB9AD2F564B7}|7|Cost|String|12");
+            IJalvirexApi api = _host.Api;
+            var none = new Dictionary<string, string>();
+
+            string Set(string file, string set, string id, string value)
+            {
+                var property = new FilePropertyIn { PropSetId = set, PropId = id, PropertyDataType = JALVIREX.AddIns.Contracts.DataTypeEnum.String, Value = value };
+                var result = api.FilePropertyApi.UpdateFileProperties(file, new[] { property }, none);
+                Assert.Equal(Service.Contracts.OperationStatus.Succeeded, Assert.Single(Assert.Single(result.UpdateFilePropertyProvidersResults).UpdatedFileProperties).Status);
+                return api.FilePropertyApi.GetFileProperties(file, none).FileProperties.Single(p => p.PropId == id).Value as string;
+            }
+
+            Assert.Equal("P-200", Set(part, "{32853F0F-3444-11D1-9E93-0060B03C1CA6}", "Part Number", "P-200"));
+            Assert.Equal("15", Set(assembly, "{D5CDD505-2E9C-101B-9397-08002B2CF9AE}", "Cost", "15"));
         }
     }
 }

@@ -95,6 +95,7 @@ namespace JALVIREX.Core.Extensions.CurrencyConverters
             return new Service.Contracts.FileReference
             {
                 RefId = reference.RefId,
+                Path = reference.Path,
                 StoredPath = reference.StoredPath,
                 FullPath = reference.FullPath,
                 UpdateSupported = reference.UpdateSupportType == AddIns.Contracts.UpdateSupport.True,
@@ -108,6 +109,7 @@ namespace JALVIREX.Core.Extensions.CurrencyConverters
             return new Service.Contracts.ComposedFileReference
             {
                 RefId = reference.RefId,
+                Path = reference.Path,
                 FullPath = reference.FullPath,
                 ComposedRfId = reference.ComposedRfId,
                 OperationProviderId = reference.OperationProviderId
