@@ -64,6 +64,9 @@ public sealed class ConnectorLoadingTests
             Assert.Equal(2, byId.Count);
             Assert.Equal("Autodesk.DataSourceType.Disk", byId[DiskId].ConnectorType);
             Assert.Equal("Autodesk.DataSourceType.Drive", byId[ADriveId].ConnectorType);
+            // Each runs from its own add-in folder, though the disk connector's assembly is laid out with the drive one's too.
+            Assert.Equal("Disk", Path.GetFileName(Path.GetDirectoryName(byId[DiskId].InstallLocation)));
+            Assert.Equal("ADrive", Path.GetFileName(Path.GetDirectoryName(byId[ADriveId].InstallLocation)));
             Assert.All(factories, f => Assert.Empty(f.GetCustomTrayMenus()));
         }
         finally

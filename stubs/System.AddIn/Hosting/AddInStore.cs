@@ -5,7 +5,9 @@
 // attributes they carry: an add-in ([AddIn]) derives from an add-in view ([AddInBase]); an add-in-side adapter
 // ([AddInAdapter]) is built from that view and implements a contract ([AddInContract]); a host-side adapter
 // ([HostAdapter]) is built from that contract and is the host view asked for. An assembly a segment needs that isn't
-// found otherwise is taken from those already loaded (by name), then from these folders.
+// found otherwise is taken from those already loaded (by name), then from these folders. An add-in folder's add-ins are
+// those of its assemblies that no other one there references (a referenced one is that one's dependency), so an add-in
+// whose assembly is laid out in several add-in folders comes from its own; its token activates it from there.
 using System.AddIn.Pipeline;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
@@ -51,8 +53,13 @@ namespace System.AddIn.Hosting
             var addInViews = TypesIn(segmentFolders[3]).Where(t => t.IsDefined(typeof(AddInBaseAttribute), false)).ToList();
 
             var tokens = new Collection<AddInToken>();
-            var addIns = addInFolders.SelectMany(TypesIn).Where(t => t.IsClass && !t.IsAbstract && t.IsDefined(typeof(AddInAttribute), false));
-            foreach (var addIn in addIns.Distinct())
+            var addIns = addInFolders.SelectMany(folder =>
+            {
+                var assemblies = AssembliesIn(folder);
+                var dependencies = new HashSet<string>(assemblies.SelectMany(a => a.Assembly.GetReferencedAssemblies()).Select(r => r.Name));
+                return assemblies.Where(a => !dependencies.Contains(a.Assembly.GetName().Name)).SelectMany(a => TypesOf(a.Assembly).Select(t => (Type: t, a.File)));
+            }).Where(a => a.Type.IsClass && !a.Type.IsAbstract && a.Type.IsDefined(typeof(AddInAttribute), false));
+            foreach (var (addIn, file) in addIns.GroupBy(a => a.Type).Select(g => g.First()))
             {
                 var pipeline = (from addInView in addInViews
                                 where addInView.IsAssignableFrom(addIn)
@@ -77,7 +84,7 @@ namespace System.AddIn.Hosting
                     [AddInSegmentType.AddInView] = QualificationDataOf(pipeline.addInView),
                     [AddInSegmentType.AddIn] = QualificationDataOf(addIn),
                 };
-                tokens.Add(new AddInToken(addIn, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData, probeFolders));
+                tokens.Add(new AddInToken(addIn, file, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData, new[] { Path.GetDirectoryName(file) }.Concat(probeFolders).ToArray()));
             }
 
             return tokens;
@@ -101,15 +108,17 @@ namespace System.AddIn.Hosting
         private static Assembly Loaded(string name) =>
             AppDomain.CurrentDomain.GetAssemblies().FirstOrDefault(a => a.GetName().Name == name);
 
-        /// <summary>The types of the assemblies in a folder that are built against System.AddIn or its contracts (only those can be segments or add-ins).</summary>
-        private static IEnumerable<Type> TypesIn(string folder)
+        private static IEnumerable<Type> TypesIn(string folder) => AssembliesIn(folder).SelectMany(a => TypesOf(a.Assembly));
+
+        /// <summary>The assemblies in a folder that are built against System.AddIn or its contracts (only those can hold segments or add-ins), with their files.</summary>
+        private static List<(Assembly Assembly, string File)> AssembliesIn(string folder)
         {
+            var assemblies = new List<(Assembly Assembly, string File)>();
             if (!Directory.Exists(folder))
             {
-                return Enumerable.Empty<Type>();
+                return assemblies;
             }
 
-            var types = new List<Type>();
             foreach (var file in Directory.GetFiles(folder, "*.dll"))
             {
                 Assembly assembly;
@@ -126,23 +135,26 @@ namespace System.AddIn.Hosting
                     continue;
                 }
 
-                if (!assembly.GetReferencedAssemblies().Any(r => r.Name == "System.AddIn" || r.Name == "System.AddIn.Contract"))
+                if (assembly.GetReferencedAssemblies().Any(r => r.Name == "System.AddIn" || r.Name == "System.AddIn.Contract"))
                 {
-                    continue;
-                }
-
-                try
-                {
-                    types.AddRange(assembly.GetTypes());
-                }
-                catch (ReflectionTypeLoadException ex)
-                {
-                    // Types whose own references can't be loaded here can't be segments; the others still count.
-                    types.AddRange(ex.Types.Where(t => t != null));
+                    assemblies.Add((assembly, file));
                 }
             }
 
-            return types;
+            return assemblies;
+        }
+
+        private static IEnumerable<Type> TypesOf(Assembly assembly)
+        {
+            try
+            {
+                return assembly.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                // Types whose own references can't be loaded here can't be segments; the others still count.
+                return ex.Types.Where(t => t != null);
+            }
         }
     }
 }
