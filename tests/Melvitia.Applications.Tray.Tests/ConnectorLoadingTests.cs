@@ -1,4 +1,5 @@
 using System;
+using System.AddIn.Hosting;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -73,5 +74,15 @@ public sealed class ConnectorLoadingTests
         {
             factories.ForEach(f => f.Shutdown());
         }
+    }
+
+    [Fact]
+    public void The_bridges_file_the_tray_ships_lists_the_bridges_laid_out_in_its_add_in_pipeline()
+    {
+        // The core loads the bridges the file lists (by name and version) and reports each one found that it doesn't list.
+        var listed = new Melvitia.Server.Core.Configuration.ConfigurationManager().DataSourceBridge.LoadDataSourceBridgeConfiguration();
+        var laidOut = AddInStore.FindAddIns(typeof(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.IDataSourceBridge), AppDomain.CurrentDomain.BaseDirectory);
+
+        Assert.Equal(laidOut.Select(t => (t.Name, t.Version)), listed.Select(b => (b.BridgeName, b.Version)));
     }
 }
