@@ -1,4 +1,5 @@
 using System;
+using System.AddIn.Hosting;
 using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
@@ -64,11 +65,24 @@ public sealed class ConnectorLoadingTests
             Assert.Equal(2, byId.Count);
             Assert.Equal("Autodesk.DataSourceType.Disk", byId[DiskId].ConnectorType);
             Assert.Equal("Autodesk.DataSourceType.Drive", byId[ADriveId].ConnectorType);
+            // Each runs from its own add-in folder, though the disk connector's assembly is laid out with the drive one's too.
+            Assert.Equal("Disk", Path.GetFileName(Path.GetDirectoryName(byId[DiskId].InstallLocation)));
+            Assert.Equal("ADrive", Path.GetFileName(Path.GetDirectoryName(byId[ADriveId].InstallLocation)));
             Assert.All(factories, f => Assert.Empty(f.GetCustomTrayMenus()));
         }
         finally
         {
             factories.ForEach(f => f.Shutdown());
         }
+    }
+
+    [Fact]
+    public void The_bridges_file_the_tray_ships_lists_the_bridges_laid_out_in_its_add_in_pipeline()
+    {
+        // The core loads the bridges the file lists (by name and version) and reports each one found that it doesn't list.
+        var listed = new Melvitia.Server.Core.Configuration.ConfigurationManager().DataSourceBridge.LoadDataSourceBridgeConfiguration();
+        var laidOut = AddInStore.FindAddIns(typeof(Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.IDataSourceBridge), AppDomain.CurrentDomain.BaseDirectory);
+
+        Assert.Equal(laidOut.Select(t => (t.Name, t.Version)), listed.Select(b => (b.BridgeName, b.Version)));
     }
 }
