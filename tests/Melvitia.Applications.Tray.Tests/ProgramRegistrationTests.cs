@@ -1,7 +1,9 @@
 using System;
 using System.Threading.Tasks;
+using Melvitia.Applications.Tray.Implementations;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Applications.Tray.Utilities;
+using Melvitia.Common.Contracts.Currency;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Common.Utilities.DependencyInjection;
 using Melvitia.RemoteFileSystem.Contracts;
@@ -50,4 +52,17 @@ public class ProgramRegistrationTests
         Assert.Equal("Autodesk.DataSourceType.Fusion", remoteFileSystems.Select("Autodesk.DataSourceType.Fusion").RemoteFileSystemType);
         Assert.Equal("Autodesk.DataSourceType.BIMDocs", remoteFileSystems.Select("Autodesk.DataSourceType.BIMDocs").RemoteFileSystemType);
     });
+
+    /// <summary>The kinds the import, the sync engine, the upload's gatherer and the reference explorer ask for.</summary>
+    [Theory]
+    [InlineData(InventorProjectResolverType.X86)]
+    [InlineData(InventorProjectResolverType.Remote)]
+    [InlineData(InventorProjectResolverType.COM)]
+    [InlineData(InventorProjectResolverType.InventorActiveDocument)]
+    public Task EachInventorResolverKindACallerAsksForIsBuilt(InventorProjectResolverType kind) => Task.Run(() =>
+        Assert.IsType<InventorProjectResolver>(_tray.Provider.GetRequiredService<IInventorProjectResolverFactory>().Create(kind)));
+
+    [Fact]
+    public Task TheTestSignInEnvironmentReadsAsTest() => Task.Run(() =>
+        Assert.Equal(SingleSignOnEnvironment.Test, _tray.Provider.GetRequiredService<ILoginManager>().Environment));
 }

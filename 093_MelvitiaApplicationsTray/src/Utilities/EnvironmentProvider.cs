@@ -9,6 +9,6 @@ namespace Melvitia.Applications.Tray.Utilities
     /// </summary>
     internal sealed class EnvironmentProvider : IEnvironmentProvider
     {
-        public SingleSignOnEnvironment Environment => (SingleSignOnEnvironment)Melvitia.Server.Core.Utils.ConfigurationSettings.SingleSignOnEnvironment;
+        public SingleSignOnEnvironment Environment => Melvitia.Server.Core.Utils.ConfigurationSettings.SingleSignOnEnvironment;
     }
 }

@@ -479,26 +479,7 @@ namespace Melvitia.Server.Core.DataSourceHost
     /// </summary>
     private async Task<Dictionary<Guid, ConnectorFactoryAddinTokenPair>> LoadAvailableProvidersAsync()
     {
-      SingleSignOnEnvironment ssoEnvironment;
-      // Only the three known SSO environments are mapped to the contract enum. Any other value
-      // stops provider loading with an exception.
-      switch (ConfigurationSettings.SingleSignOnEnvironment)
-      {
-        case Core.SingleSignOn.SingleSignOnEnvironment.Development:
-          ssoEnvironment = SingleSignOnEnvironment.Development;
-          break;
-
-        case Core.SingleSignOn.SingleSignOnEnvironment.Production:
-          ssoEnvironment = SingleSignOnEnvironment.Production;
-          break;
-
-        case Core.SingleSignOn.SingleSignOnEnvironment.Staging:
-          ssoEnvironment = SingleSignOnEnvironment.Staging;
-          break;
-
-        default:
-          throw new InvalidOperationException();
-      }
+      SingleSignOnEnvironment ssoEnvironment = ConfigurationSettings.SingleSignOnEnvironment;
 
       var info = new HostInformation(
               !string.IsNullOrEmpty(_facilities.HostApplication.VersionInfo.ProductVersion) ? new Version(_facilities.HostApplication.VersionInfo.ProductVersion) : null,

@@ -1,5 +1,5 @@
 using Melvitia.Server.Core.Utils;
-using Melvitia.Server.Core.SingleSignOn;
+using Melvitia.Common.Contracts.Currency;
 
 namespace Melvitia.Server.Core.Host
 {

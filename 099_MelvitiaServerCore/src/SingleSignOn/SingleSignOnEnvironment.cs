@@ -1,7 +1,7 @@
 namespace Melvitia.Server.Core.SingleSignOn
 {
     /// <summary>
-    /// Sign-in environment read from the setting Tray.SingleSignOn.Environment (by name, ignoring case).
+    /// Nothing reads this one: Tray.SingleSignOn.Environment is read as the contracts' enum, which also has Test.
     /// </summary>
     public enum SingleSignOnEnvironment
     {

@@ -14,7 +14,7 @@ using Melvitia.Common.Utilities.Parsers;
 using Microsoft.Win32;
 
 using MelvitiaConfigurationManager = Melvitia.Common.Utilities.Configuration.ExeConfigurationManager;
-using Melvitia.Server.Core.SingleSignOn;
+using SingleSignOnEnvironment = Melvitia.Common.Contracts.Currency.SingleSignOnEnvironment;
 using Convert = System.Convert;
 
 namespace Melvitia.Server.Core.Utils

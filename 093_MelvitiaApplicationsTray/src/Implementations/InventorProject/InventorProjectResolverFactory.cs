@@ -32,10 +32,17 @@ namespace Melvitia.Applications.Tray.Implementations.InventorProject
             InventorProjectResolver resolver;
             switch (type)
             {
+                // Import (X86), the upload's data-set gatherer (COM) and the reference explorer
+                // (InventorActiveDocument) run in a dialog, with the user at hand to pick the project.
                 case InventorProjectResolverType.UserSelection:
+                case InventorProjectResolverType.X86:
+                case InventorProjectResolverType.COM:
+                case InventorProjectResolverType.InventorActiveDocument:
                     resolver = new InventorProjectResolver(_jalvirexApi, new SingleEnumerable<IInventorProjectLocator>(_userSelectedLocator.Value));
                     break;
+                // The sync engine's refresher (Remote) runs with no user at hand and no window.
                 case InventorProjectResolverType.WorkspacePath:
+                case InventorProjectResolverType.Remote:
                     resolver = new InventorProjectResolver(_jalvirexApi, new SingleEnumerable<IInventorProjectLocator>(_workspaceLocator.Value));
                     break;
                 case InventorProjectResolverType.WorkspacePathOrUserSelection:
