@@ -20,33 +20,18 @@ namespace Melvitia.FileSystem.Common.Contracts.WorkspaceScan
 
         public enum OperationType
         {
-            None,
             Unknown,
             Add,
             Copy,
-            Created,
             Delete,
-            Deleted,
             Dehydrate,
-            Dehydrated,
             Download,
-            Downloaded,
-            DownloadedAndDeleted,
-            ExistInRemote,
-            FilesDifferSameName,
             Identity,
             InitializeFolder,
-            MarkedForDelete,
-            Modified,
             Move,
-            Moved,
-            NotPublished,
             PartialFetch,
-            ReferencesDifferIdButSameName,
             Rename,
             Update,
-            Uploaded,
-            UploadedAndDeleted,
             CloudUnsyncableExclude,
         }
 

@@ -70,9 +70,9 @@ public class WorkspaceScanResult : IWorkspaceScanResult
         _convertedEntities = _compareWorkspaceResult.PathToObjectStatusList
             .SelectMany(kvp => ConvertObjectStatusesToEntities(kvp.Key, kvp.Value))
             .Concat(_compareWorkspaceResult.RequestedDownloads
-                .Select(x => new WorkspaceScanFile(x, IWorkspaceScanResult.ItemState.WaitingForSync, IWorkspaceScanResult.OperationType.Downloaded)))
+                .Select(x => new WorkspaceScanFile(x, IWorkspaceScanResult.ItemState.WaitingForSync, IWorkspaceScanResult.OperationType.Download)))
             .Concat(_compareWorkspaceResult.RequestedDehydrations
-                .Select(x => new WorkspaceScanFile(x, IWorkspaceScanResult.ItemState.WaitingForSync, IWorkspaceScanResult.OperationType.Dehydrated)))
+                .Select(x => new WorkspaceScanFile(x, IWorkspaceScanResult.ItemState.WaitingForSync, IWorkspaceScanResult.OperationType.Dehydrate)))
             .Concat(_compareWorkspaceResult.DuplicateWorkspaceItemsToRemove
                 .Select(x => ConvertDuplicateToEntity(x)))
             .ToList();
@@ -88,11 +88,11 @@ public class WorkspaceScanResult : IWorkspaceScanResult
     {
         if (duplicateToRemove.EntityToRemove is IWorkspaceGatheredFile file)
         {
-            return new WorkspaceScanFile(file.FullPath, IWorkspaceScanResult.ItemState.Duplicated, IWorkspaceScanResult.OperationType.None);
+            return new WorkspaceScanFile(file.FullPath, IWorkspaceScanResult.ItemState.Duplicated, IWorkspaceScanResult.OperationType.Unknown);
         }
         if (duplicateToRemove.EntityToRemove is IWorkspaceGatheredFolder folder)
         {
-            return new WorkspaceScanFolder(folder.FullPath, IWorkspaceScanResult.ItemState.Invalid, IWorkspaceScanResult.OperationType.None);
+            return new WorkspaceScanFolder(folder.FullPath, IWorkspaceScanResult.ItemState.Invalid, IWorkspaceScanResult.OperationType.Unknown);
         }
         throw new InvalidOperationException("Unsupported entity type in duplicate removal.");
     }
@@ -129,15 +129,15 @@ public class WorkspaceScanResult : IWorkspaceScanResult
             out IWorkspaceScanResult.OperationType opType)
     {
         itemState = IWorkspaceScanResult.ItemState.Unknown;
-        opType = IWorkspaceScanResult.OperationType.None;
+        opType = IWorkspaceScanResult.OperationType.Unknown;
         isFile = false;
         // An in-sync item has no diff record, so it is always reported as Synced with operation
-        // Modified.
+        // Update.
         if (objectStatus is CompareWorkspaceResult.ObjectStatus.InSync inSync)
         {
             isFile = IsType(inSync.Value, typeof(SyncFile));
             itemState = IWorkspaceScanResult.ItemState.Synced;
-            opType = IWorkspaceScanResult.OperationType.Modified;
+            opType = IWorkspaceScanResult.OperationType.Update;
             return true;
         }
 
@@ -149,17 +149,17 @@ public class WorkspaceScanResult : IWorkspaceScanResult
             _ => throw new InvalidOperationException("Invalid object status of type " + objectStatus.GetType().Name + ".")
         };
 
-        // Invalid statuses carry no diff record, so they keep isFile false and operation None, and
+        // Invalid statuses carry no diff record, so they keep isFile false and operation Unknown, and
         // are reported as folders.
         if (diffRecord is not null)
         {
             isFile = IsType(diffRecord.Object.SyncObject, typeof(SyncFile));
             opType = diffRecord switch
             {
-                DiffRecord.Create => IWorkspaceScanResult.OperationType.Created,
-                DiffRecord.Delete => IWorkspaceScanResult.OperationType.Deleted,
-                DiffRecord.Modify => IWorkspaceScanResult.OperationType.Modified,
-                DiffRecord.Move => IWorkspaceScanResult.OperationType.Moved,
+                DiffRecord.Create => IWorkspaceScanResult.OperationType.Add,
+                DiffRecord.Delete => IWorkspaceScanResult.OperationType.Delete,
+                DiffRecord.Modify => IWorkspaceScanResult.OperationType.Update,
+                DiffRecord.Move => IWorkspaceScanResult.OperationType.Move,
                 _ => throw new InvalidOperationException("Invalid DiffRecord of type " + objectStatus.GetType().Name + ".")
             };
         }

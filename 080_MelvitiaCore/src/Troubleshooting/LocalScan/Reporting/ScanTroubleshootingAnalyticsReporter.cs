@@ -89,6 +89,12 @@ namespace Melvitia.Core.Troubleshooting.LocalScan.Reporting
                 { IWorkspaceScanResult.OperationType.PartialFetch, AnalyticsCustomMetrics.Metric21 },
                 { IWorkspaceScanResult.OperationType.InitializeFolder, AnalyticsCustomMetrics.Metric22 },
                 { IWorkspaceScanResult.OperationType.Unknown, AnalyticsCustomMetrics.Metric23 },
+                // The operations the tray's scan view also names: a rename counts as a move (the scan
+                // records it as one), the rest, which have no slot, as unknown.
+                { IWorkspaceScanResult.OperationType.Rename, AnalyticsCustomMetrics.Metric16 },
+                { IWorkspaceScanResult.OperationType.Download, AnalyticsCustomMetrics.Metric23 },
+                { IWorkspaceScanResult.OperationType.Dehydrate, AnalyticsCustomMetrics.Metric23 },
+                { IWorkspaceScanResult.OperationType.CloudUnsyncableExclude, AnalyticsCustomMetrics.Metric23 },
             };
 
         private readonly IScanTroubleshootingReporter _reporter;
