@@ -1,10 +1,14 @@
 using System;
+using System.IO;
+using System.Threading;
+using Autodesk.Common.IO;
 using System.Windows.Forms;
 using System.Windows.Threading;
 using Melvitia.Applications.Tray.Commands;
 using Melvitia.Applications.Tray.Dialogs;
 using Melvitia.Applications.Tray.Interfaces;
 using Melvitia.Applications.Tray.Presenters;
+using Melvitia.Applications.Tray.ShellBoost;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Applications.Tray.Updates;
 using Melvitia.Applications.Tray.Utilities;
@@ -14,6 +18,7 @@ using Melvitia.Common.Utilities.Controls;
 using Melvitia.Common.Utilities.ExtensionMethods;
 using Melvitia.Core;
 using Melvitia.Core.AttentionManager;
+using Melvitia.Server.Core;
 using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.Utils.LoggingInterfaces;
 
@@ -37,6 +42,13 @@ namespace Melvitia.Applications.Tray
         private readonly IAttentionManager _attentionManager;
         private readonly IUserSettings _userSettings;
         private readonly ICoreLogger _coreLogger;
+        private readonly MelvitiaServicesBridge _melvitiaServicesBridge;
+        private readonly IDriveMounterBridge _driveMounterBridge;
+        private readonly IDriveMounter _driveMounter;
+        private readonly Melvitia.VirtualFileSystem.Contracts.IVirtualFileSystemMounter _virtualFileSystemMounter;
+        private readonly IMountedDriveLightup _mountedDriveLightup;
+        private readonly IFeatureFlags _featureFlags;
+        private readonly Melvitia.Common.Utilities.Interfaces.IFileSystemUtils _fileSystemUtils;
 
         public DesktopConnectorTrayRuntime(
             ITrayMenuItemsFactory trayMenuItemsFactory,
@@ -50,7 +62,14 @@ namespace Melvitia.Applications.Tray
             IDataSourceConnectorLoader dataSourceConnectorLoader,
             IAttentionManager attentionManager,
             IUserSettings userSettings,
-            ICoreLogger coreLogger)
+            ICoreLogger coreLogger,
+            MelvitiaServicesBridge melvitiaServicesBridge,
+            IDriveMounterBridge driveMounterBridge,
+            IDriveMounter driveMounter,
+            Melvitia.VirtualFileSystem.Contracts.IVirtualFileSystemMounter virtualFileSystemMounter,
+            IMountedDriveLightup mountedDriveLightup,
+            IFeatureFlags featureFlags,
+            Melvitia.Common.Utilities.Interfaces.IFileSystemUtils fileSystemUtils)
         {
             _trayMenuItemsFactory = trayMenuItemsFactory;
             _legacyCommandRouter = legacyCommandRouter;
@@ -64,6 +83,13 @@ namespace Melvitia.Applications.Tray
             _attentionManager = attentionManager;
             _userSettings = userSettings;
             _coreLogger = coreLogger;
+            _melvitiaServicesBridge = melvitiaServicesBridge;
+            _driveMounterBridge = driveMounterBridge;
+            _driveMounter = driveMounter;
+            _virtualFileSystemMounter = virtualFileSystemMounter;
+            _mountedDriveLightup = mountedDriveLightup;
+            _featureFlags = featureFlags;
+            _fileSystemUtils = fileSystemUtils;
         }
 
         public void Run()
@@ -88,6 +114,7 @@ namespace Melvitia.Applications.Tray
 
             var jobReporter = new JobReporter(new MultipleJobProgressDialog());
             _melvitiaServices.StartAsync(jobReporter, _dataSourceConnectorLoader).WaitSynchronously();
+            ConnectDrives();
             menuItems.SetData(_melvitiaServices, processIcon);
             _ = new CreateDriveMenuCoordinator(_melvitiaServices.CreatableDriveNotifier, processIcon, menuItems);
             trayIconManager.Connect(_melvitiaServices.PendingTasksManager, _melvitiaServices.JobProcessor);
@@ -102,6 +129,22 @@ namespace Melvitia.Applications.Tray
             _melvitiaServices.StopAsync().WaitSynchronously();
             _loginManager.Shutdown().WaitSynchronously();
             TrayNotification.Current = null;
+        }
+
+        /// <summary>
+        /// After the engine's start: the connectivity bridge, the shell and file-system mounters,
+        /// then the drives the user is entitled to. The shell's data (thumbnails, namespace
+        /// extensions) goes under the product's folder.
+        /// </summary>
+        private void ConnectDrives()
+        {
+            _melvitiaServicesBridge.Initialize(_melvitiaServices);
+            var logger = _coreLogger.Logger;
+            var appData = new FolderPath(new Melvitia.Common.Utilities.Reset.Utils.ResetLocations().ProductFolder);
+            var shellMounter = new Melvitia.ShellBoost.ShellBoostBootstrap(logger, new ShellHostApplication(_melvitiaServices.DesktopConnectorService, logger, appData),
+                _featureFlags, new FolderPath(Path.Combine(appData, "Temp", "NamespaceExtensions")), _fileSystemUtils);
+            _driveMounterBridge.ConnectToShellAsync(shellMounter, _virtualFileSystemMounter).WaitSynchronously();
+            _mountedDriveLightup.StartAsync(_driveMounter, new FolderPath(_melvitiaServices.WorkspaceManager.WorkspacePath), CancellationToken.None).WaitSynchronously();
         }
     }
 }

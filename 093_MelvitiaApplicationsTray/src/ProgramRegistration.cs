@@ -232,7 +232,9 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IInventorProjectResolverFactory, Melvitia.Applications.Tray.Implementations.InventorProject.InventorProjectResolverFactory>();
         serviceCollection.AddSingleton<Melvitia.Server.Core.Utils.IAdministratorSettings, Melvitia.Server.Core.Utils.AdministratorSettings>();
         serviceCollection.AddSingleton<Melvitia.Common.Utilities.FileCollector.IAllProductLogsCollector, Melvitia.DiagnosticLogs.AllProductLogsCollector>();
-        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDriveMounter, Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDriveMounter>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>());
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveMounterBridge>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>());
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IBadDriveCleanupPresenter, Melvitia.Applications.Tray.Presenters.BadDriveCleanupPresenter>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaRegistry, Melvitia.Common.Windows.MelvitiaRegistry>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveErrorHandlerFactory, Melvitia.Applications.Tray.ShellBoost.DriveErrorHandlerFactory>();

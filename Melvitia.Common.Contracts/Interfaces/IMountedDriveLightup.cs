@@ -1,10 +1,12 @@
-using Autodesk.Common.Exceptions;
-using Autodesk.Extensions;
-using Melvitia.Common.Contracts.FileSystem.Common;
+using System.Threading;
+using System.Threading.Tasks;
+using Autodesk.Common.IO;
 
 namespace Melvitia.Common.Contracts.Interfaces;
 
 public interface IMountedDriveLightup
 {
+    Task StartAsync(IDriveMounter driveMounter, FolderPath workspaceParentFolder, CancellationToken ct);
 
+    Task LightupAsync(CancellationToken ct);
 }
