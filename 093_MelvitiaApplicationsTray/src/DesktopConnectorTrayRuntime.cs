@@ -132,19 +132,19 @@ namespace Melvitia.Applications.Tray
         }
 
         /// <summary>
-        /// After the engine's start: the connectivity bridge, the shell and file-system mounters,
-        /// then the drives the user is entitled to. The shell's data (thumbnails, namespace
-        /// extensions) goes under the product's folder.
+        /// After the engine's start: the connectivity bridge, then the drives the user is entitled
+        /// to, whose mounts the drive mounter bridge queues until the shell and file-system mounters
+        /// connect. The shell's data (thumbnails, namespace extensions) goes under the product's folder.
         /// </summary>
         private void ConnectDrives()
         {
             _melvitiaServicesBridge.Initialize(_melvitiaServices);
+            _mountedDriveLightup.StartAsync(_driveMounter, new FolderPath(_melvitiaServices.WorkspaceManager.WorkspacePath), CancellationToken.None).WaitSynchronously();
             var logger = _coreLogger.Logger;
             var appData = new FolderPath(new Melvitia.Common.Utilities.Reset.Utils.ResetLocations().ProductFolder);
             var shellMounter = new Melvitia.ShellBoost.ShellBoostBootstrap(logger, new ShellHostApplication(_melvitiaServices.DesktopConnectorService, logger, appData),
                 _featureFlags, new FolderPath(Path.Combine(appData, "Temp", "NamespaceExtensions")), _fileSystemUtils);
             _driveMounterBridge.ConnectToShellAsync(shellMounter, _virtualFileSystemMounter).WaitSynchronously();
-            _mountedDriveLightup.StartAsync(_driveMounter, new FolderPath(_melvitiaServices.WorkspaceManager.WorkspacePath), CancellationToken.None).WaitSynchronously();
         }
     }
 }
