@@ -301,7 +301,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDriveDataSetAdderConfiguration, Melvitia.Applications.Tray.Dialogs.DataIngestion.DriveDataSetAdderConfiguration>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ILocalReferenceUpdater, Melvitia.Core.Jalvirex.JalvirexLocalReferenceUpdater>();
         serviceCollection.AddSingleton<Melvitia.Core.DataIngestion.IDragDropDataIngestionPresenter, Melvitia.Applications.Tray.Presenters.DragDropDataIngestionPresenter>();
-        serviceCollection.AddSingleton<Melvitia.Core.IRenameWizardPresenter, Melvitia.Applications.Tray.Dialogs.RenameWizard.RenameWizardPresenter>();
+        serviceCollection.AddScoped<Melvitia.Core.IRenameWizardPresenter, Melvitia.Applications.Tray.Dialogs.RenameWizard.RenameWizardPresenter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.INamingStandardValidatorAnalytics, Melvitia.Applications.Tray.Dialogs.RenameWizard.NamingStandardValidatorAnalytics>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.IRuleFormatBuilder, Melvitia.Applications.Tray.Dialogs.RenameWizard.RuleFormatBuilder>();
         serviceCollection.AddSingleton<Melvitia.Core.JobProcessor.IScanProjectWorkspaceJobSettings, Melvitia.Applications.Tray.Utilities.ScanProjectWorkspaceJobSettings>();
