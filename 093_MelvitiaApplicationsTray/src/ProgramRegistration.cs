@@ -87,6 +87,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<ResetScannedCacheOnContinuableExceptionHandler>();
         serviceCollection.AddSingleton<Presenters.StorageFailureHandler>();
         serviceCollection.AddSingleton<Presenters.SettingsSaveFailureHandler>();
+        serviceCollection.AddSingleton<Implementations.AutodeskCommonConfiguration>();
 
         // The home menu and the toolbar.
         serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SignInCommand>();

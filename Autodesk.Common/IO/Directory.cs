@@ -45,8 +45,9 @@ public static class Directory
             throw new ArgumentNullException(nameof(path));
         if (folder == null)
             throw new ArgumentNullException(nameof(folder));
-        var key = PathRules.FullKey(path);
-        var folderKey = PathRules.FullKey(folder);
+        var expand = IOSettings.DirectoryIsDescendentOfDefaultForExpandEnvironmentVariables;
+        var key = PathRules.FullKey(expand ? Environment.ExpandEnvironmentVariables(path) : path);
+        var folderKey = PathRules.FullKey(expand ? Environment.ExpandEnvironmentVariables(folder) : folder);
         return PathRules.IsStrictlyUnder(key, folderKey) || (orSame && PathRules.Compare(key, folderKey) == 0);
     }
 

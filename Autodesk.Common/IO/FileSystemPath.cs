@@ -3,7 +3,8 @@ using System;
 namespace Autodesk.Common.IO;
 
 /// <summary>
-/// A full path of a file or folder. The text is kept as given; two paths are equal when they name
+/// A full path of a file or folder. The text is kept as given (its %NAME% environment variables
+/// expanded when <see cref="IOSettings.ExpandEnvironmentVariablesInFileSystemPaths"/> is set); two paths are equal when they name
 /// the same location: case, separator kind, a trailing separator and the extended-length prefix
 /// (\\?\) don't count.
 /// </summary>
@@ -22,7 +23,7 @@ public class FileSystemPath : IFileSystemPath, IEquatable<FileSystemPath>, IComp
             throw new ArgumentException("A path can't be empty.", nameof(value));
         if (PathRules.RemoveExtendedPrefix(value).IndexOfAny(InvalidChars) >= 0)
             throw new ArgumentException($"The path '{value}' holds a character that a path can't hold.", nameof(value));
-        Value = value;
+        Value = IOSettings.ExpandEnvironmentVariablesInFileSystemPaths ? Environment.ExpandEnvironmentVariables(value) : value;
     }
 
     public string Value { get; }

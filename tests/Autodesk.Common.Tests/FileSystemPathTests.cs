@@ -20,6 +20,23 @@ public class FileSystemPathTests
     }
 
     [Fact]
+    public void EnvironmentVariablesAreExpandedAsIOSettingsSay()
+    {
+        Environment.SetEnvironmentVariable("FSP_TEST_HOME", "/home/u");
+        IOSettings.ExpandEnvironmentVariablesInFileSystemPaths = IOSettings.DirectoryIsDescendentOfDefaultForExpandEnvironmentVariables = true;
+        try
+        {
+            Assert.Equal("/home/u/DC", new FolderPath("%FSP_TEST_HOME%/DC").Value);
+            Assert.True(Directory.IsDescendentOf("%FSP_TEST_HOME%/DC", "/home/u"));
+        }
+        finally
+        {
+            IOSettings.ExpandEnvironmentVariablesInFileSystemPaths = IOSettings.DirectoryIsDescendentOfDefaultForExpandEnvironmentVariables = false;
+        }
+        Assert.Equal("%FSP_TEST_HOME%/DC", new FolderPath("%FSP_TEST_HOME%/DC").Value);
+    }
+
+    [Fact]
     public void DifferentPathsAreNotEqual()
     {
         Assert.NotEqual(new FolderPath(@"C:\Work\a"), new FolderPath(@"C:\Work\ab"));

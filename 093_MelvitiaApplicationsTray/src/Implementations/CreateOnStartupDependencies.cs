@@ -29,7 +29,8 @@ namespace Melvitia.Applications.Tray.Implementations
          TrayContextMenuRegistrar trayContextMenuRegistrar,
          ResetScannedCacheOnContinuableExceptionHandler resetScannedCacheOnContinuableExceptionHandler,
          StorageFailureHandler storageFailureHandler,
-         SettingsSaveFailureHandler settingsSaveFailureHandler)
+         SettingsSaveFailureHandler settingsSaveFailureHandler,
+         AutodeskCommonConfiguration autodeskCommonConfiguration)
       {
          // The checks only make sure every dependency was built; nothing is stored, so their
          // lifetimes are owned by the container.
@@ -46,6 +47,7 @@ namespace Melvitia.Applications.Tray.Implementations
          Check.IsNotNull(resetScannedCacheOnContinuableExceptionHandler, nameof(resetScannedCacheOnContinuableExceptionHandler));
          Check.IsNotNull(storageFailureHandler, nameof(storageFailureHandler));
          Check.IsNotNull(settingsSaveFailureHandler, nameof(settingsSaveFailureHandler));
+         Check.IsNotNull(autodeskCommonConfiguration, nameof(autodeskCommonConfiguration));
       }
    }
 }
