@@ -10,13 +10,13 @@ namespace Melvitia.Common.Utilities.Tests;
 public class FileSystemWatcherExTests
 {
     [Fact]
-    public void Created_IsRaisedWithThePathOfANewFile()
+    public void Created_IsRaisedWithThePathOfANewFile_InAFolderMadeAfterTheWatcher()
     {
         var folder = Path.Combine(Path.GetTempPath(), "fswex-" + Guid.NewGuid().ToString("N"));
-        Directory.CreateDirectory(folder);
         try
         {
             using var watcher = new FileSystemWatcherExFactory().Create(folder);
+            Directory.CreateDirectory(folder);
             using var created = new ManualResetEventSlim();
             string? reported = null;
             watcher.Created += (sender, e) =>

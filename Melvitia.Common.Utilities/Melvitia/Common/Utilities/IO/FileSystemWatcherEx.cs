@@ -7,15 +7,17 @@ namespace Melvitia.Common.Utilities.IO;
 /// <summary>
 /// A file system watcher of one folder whose events carry ExtendedFileSystemEventArgs. The
 /// extended properties (file id, modification time) are left out (null): this watcher reads
-/// nothing more than the path the system reports.
+/// nothing more than the path the system reports. The folder needs to exist only once events are
+/// turned on (a drive's folder monitor is made before the drive's registration creates its folder).
 /// </summary>
 public sealed class FileSystemWatcherEx : IFileSystemWatcherEx
 {
-    private readonly FileSystemWatcher _watcher;
+    private readonly FileSystemWatcher _watcher = new FileSystemWatcher();
+    private readonly string _path;
 
     public FileSystemWatcherEx(string path)
     {
-        _watcher = new FileSystemWatcher(path);
+        _path = path ?? throw new ArgumentNullException(nameof(path));
         _watcher.Created += (sender, e) => Created?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
         _watcher.Changed += (sender, e) => Changed?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
         _watcher.Deleted += (sender, e) => Deleted?.Invoke(this, new ExtendedFileSystemEventArgs(e.ChangeType, e.FullPath, null));
@@ -36,7 +38,15 @@ public sealed class FileSystemWatcherEx : IFileSystemWatcherEx
     public bool EnableRaisingEvents
     {
         get => _watcher.EnableRaisingEvents;
-        set => _watcher.EnableRaisingEvents = value;
+        set
+        {
+            if (value)
+            {
+                _watcher.Path = _path;
+            }
+
+            _watcher.EnableRaisingEvents = value;
+        }
     }
 
     public bool IncludeSubdirectories
