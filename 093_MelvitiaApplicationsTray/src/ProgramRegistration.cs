@@ -87,6 +87,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<ResetScannedCacheOnContinuableExceptionHandler>();
         serviceCollection.AddSingleton<Presenters.StorageFailureHandler>();
         serviceCollection.AddSingleton<Presenters.SettingsSaveFailureHandler>();
+        serviceCollection.AddSingleton<Implementations.AutodeskCommonConfiguration>();
 
         // The home menu and the toolbar.
         serviceCollection.AddSingleton<System.Windows.Input.ICommand, Commands.SignInCommand>();
@@ -232,7 +233,9 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IInventorProjectResolverFactory, Melvitia.Applications.Tray.Implementations.InventorProject.InventorProjectResolverFactory>();
         serviceCollection.AddSingleton<Melvitia.Server.Core.Utils.IAdministratorSettings, Melvitia.Server.Core.Utils.AdministratorSettings>();
         serviceCollection.AddSingleton<Melvitia.Common.Utilities.FileCollector.IAllProductLogsCollector, Melvitia.DiagnosticLogs.AllProductLogsCollector>();
-        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDriveMounter, Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>();
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>();
+        serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IDriveMounter>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>());
+        serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveMounterBridge>(sp => sp.GetRequiredService<Melvitia.Applications.Tray.ShellBoost.DriveMounterBridge>());
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Presenters.IBadDriveCleanupPresenter, Melvitia.Applications.Tray.Presenters.BadDriveCleanupPresenter>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.IMelvitiaRegistry, Melvitia.Common.Windows.MelvitiaRegistry>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.ShellBoost.IDriveErrorHandlerFactory, Melvitia.Applications.Tray.ShellBoost.DriveErrorHandlerFactory>();
@@ -299,7 +302,7 @@ internal static partial class Program {
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.DataIngestion.IDriveDataSetAdderConfiguration, Melvitia.Applications.Tray.Dialogs.DataIngestion.DriveDataSetAdderConfiguration>();
         serviceCollection.AddSingleton<Melvitia.Common.Contracts.Interfaces.ILocalReferenceUpdater, Melvitia.Core.Jalvirex.JalvirexLocalReferenceUpdater>();
         serviceCollection.AddSingleton<Melvitia.Core.DataIngestion.IDragDropDataIngestionPresenter, Melvitia.Applications.Tray.Presenters.DragDropDataIngestionPresenter>();
-        serviceCollection.AddSingleton<Melvitia.Core.IRenameWizardPresenter, Melvitia.Applications.Tray.Dialogs.RenameWizard.RenameWizardPresenter>();
+        serviceCollection.AddScoped<Melvitia.Core.IRenameWizardPresenter, Melvitia.Applications.Tray.Dialogs.RenameWizard.RenameWizardPresenter>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.INamingStandardValidatorAnalytics, Melvitia.Applications.Tray.Dialogs.RenameWizard.NamingStandardValidatorAnalytics>();
         serviceCollection.AddSingleton<Melvitia.Applications.Tray.Dialogs.RenameWizard.IRuleFormatBuilder, Melvitia.Applications.Tray.Dialogs.RenameWizard.RuleFormatBuilder>();
         serviceCollection.AddSingleton<Melvitia.Core.JobProcessor.IScanProjectWorkspaceJobSettings, Melvitia.Applications.Tray.Utilities.ScanProjectWorkspaceJobSettings>();
