@@ -7,6 +7,4 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public interface IMountedDriveLightup
 {
     Task StartAsync(IDriveMounter driveMounter, FolderPath workspaceParentFolder, CancellationToken ct);
-
-    Task LightupAsync(CancellationToken ct);
 }
