@@ -64,23 +64,7 @@ namespace Autodesk.A360.Client.Tests
         }
 
         [Fact]
-        public async Task VersionIsReadByItsId()
-        {
-            var hub = await SeedAsync("_hubs", new { name = "Hub" });
-            var project = await SeedAsync("_projects", new { hubId = hub, name = "One" });
-            var root = (await _client.GetProject(new GetProjectRequest { ProjectId = project })).Body.Resources.Relationships.RootFolder.Data.Id;
-            var item = await SeedAsync("CreateItem", new { project, parentFolderUrn = root, versionName = "plan.dwg", storageUrn = "urn:adsk.objects:os.object:wip.dm.prod/plan" });
-            var tip = (await _client.GetItem(new GetItemRequest { ItemId = item })).Body.Resources.Relationships.Tip.Data.Id;
-
-            var version = (await _client.GetVersion(new GetVersionRequest { VersionId = Uri.EscapeDataString(tip) })).Body.Resources;
-
-            Assert.EndsWith("?version=1", tip);
-            Assert.Equal("plan.dwg", version.Attributes.Name);
-            Assert.Equal(item, version.Relationships.Item.Data.Id);
-        }
-
-        [Fact]
-        public async Task ItemListsItsVersionsLatestFirstWithTheLatestAsTipAndItsFolderAsParent()
+        public async Task ItemListsItsVersionsLatestFirstWithTheLatestAsTipReadByItsIdAndItsFolderAsParent()
         {
             var hub = await SeedAsync("_hubs", new { name = "Hub" });
             var project = await SeedAsync("_projects", new { hubId = hub, name = "One" });
@@ -91,10 +75,12 @@ namespace Autodesk.A360.Client.Tests
 
             var versions = (await _client.GetItemVersions(new GetItemVersionsRequest { ItemId = item })).Body.Resources;
             var tip = (await _client.GetItemTip(new GetItemTipRequest { ItemId = item })).Body.Resources;
+            var version = (await _client.GetVersion(new GetVersionRequest { VersionId = Uri.EscapeDataString(tip.Id) })).Body.Resources;
             var parent = (await _client.GetItemParent(new GetItemParentRequest { ItemId = item })).Body.Resources;
 
             Assert.Equal(new[] { 3, 2, 1 }, versions.Select(v => (int)v.Attributes.Version));
-            Assert.Equal("plan3.dwg", tip.Attributes.Name);
+            Assert.Equal("plan3.dwg", version.Attributes.Name);
+            Assert.Equal(item, version.Relationships.Item.Data.Id);
             Assert.Equal(root, parent.Id);
         }
 

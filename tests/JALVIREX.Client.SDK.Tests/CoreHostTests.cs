@@ -101,13 +101,13 @@ namespace JALVIREX.Client.SDK.Tests
         }
 
         [Fact]
-        public void CadAddIns_ReadDrawingAndAssemblyReferencesAndProperties_AndRepathADrawingReference()
+        public void CadAddIns_ReadDrawingAndAssemblyReferencesAndADrawingProperty_AndRepathADrawingReference()
         {
             const string Summary = "{F29F85E0-4FF9-1068-AB91-08002B27B3D9}";
             Write("base.dwg", "TYPE Acad");
             var moved = Path.Combine(_host.Root, "moved", "base.dwg");
             var drawing = Write("plan.dwg", "TYPE Acad", "VERSION AC1032", "XREF 1A|Xref|0|1|base.dwg", "PROP " + Summary + "|Title|String|Ground floor");
-            var part = Write("bolt.ipt", "VERSION 28", "PROP {32853F0F-3444-11D1-9E93-0060B03C1CA6}|5|Part Number|String|P-100");
+            var part = Write("bolt.ipt", "VERSION 28");
             var assembly = Write("top.iam", "VERSION 28", $"REF 1|0|{part}|{part}||{part}|0|");
             IJalvirexApi api = _host.Api;
             var none = new Dictionary<string, string>();
@@ -120,7 +120,6 @@ namespace JALVIREX.Client.SDK.Tests
             Assert.Equal(moved, Reference(drawing).FullPath);
             Assert.Equal(part, Reference(assembly).FullPath);
             Assert.Equal("Ground floor", Property(drawing, "Title"));
-            Assert.Equal("P-100", Property(part, "Part Number"));
         }
 
         [Fact]

@@ -8,7 +8,6 @@ using Grpc.Core;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Common.Contracts.Interfaces;
 using Melvitia.Server.Core;
-using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
@@ -48,12 +47,8 @@ public sealed class EngineStartTests
         await login.InitializeAsync();
         Assert.True(login.IsAuthenticated());
 
-        // The server core needs the sync-root registrar, whose constructor reads WindowsIdentity.User, which Mono
-        // doesn't implement: the engine can't be built here, so its start (StartAsync) stops at that step.
-        var core = Assert.Throws<NotImplementedException>(() => provider.GetRequiredService<IMelvitiaServices>());
-        Assert.Contains("CloudFileApi.Registrar..ctor", core.StackTrace);
-
-        // The steps of the start that don't need the server core, in their order: the workspace monitor holds a WPF
+        // The server core can't be built here (ProgramRegistrationTests shows its build stop at WindowsIdentity.User),
+        // so StartAsync stops at that step. The steps of the start that don't need the server core, in their order: the workspace monitor holds a WPF
         // window (the file actions list), which Mono can't load; the automation SDK server starts and stops as
         // StartAsync and StopAsync start and stop it.
         Assert.Throws<TypeLoadException>(() => provider.GetRequiredService<IMelvitiaWorkspaceMonitorFactory>().Create());
