@@ -14,13 +14,6 @@ namespace CSharpDemo.Tests
         [Fact]
         public void TheWindowListsTheFilesCreatedChangedRenamedAndDeletedInItsFolderUntilItIsClosed()
         {
-            Process xvfb = null;
-            if (string.IsNullOrEmpty(Environment.GetEnvironmentVariable("DISPLAY")))
-            {
-                xvfb = Process.Start(new ProcessStartInfo("Xvfb", "-displayfd 1 -nolisten tcp") { UseShellExecute = false, RedirectStandardOutput = true });
-                Environment.SetEnvironmentVariable("DISPLAY", ":" + xvfb.StandardOutput.ReadLine());
-            }
-
             var folder = Directory.CreateDirectory(Path.Combine(Path.GetTempPath(), "demo-" + Guid.NewGuid().ToString("N"))).FullName;
             var demo = new Thread(() => typeof(FilterDemo).Assembly.EntryPoint.Invoke(null, new object[] { new[] { folder } }));
             demo.SetApartmentState(ApartmentState.STA);
@@ -50,7 +43,6 @@ namespace CSharpDemo.Tests
             finally
             {
                 Directory.Delete(folder, true);
-                xvfb?.Kill();
             }
         }
     }

@@ -1,13 +1,10 @@
 using System;
-using System.Drawing;
-using System.Threading;
 using System.Threading.Tasks;
 using DesktopConnector.Automation.Sdk.Proxies;
 using DesktopConnector.Automation.Sdk.Server;
 using Grpc.Core;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Server.Core;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
@@ -17,7 +14,7 @@ namespace Melvitia.Applications.Tray.Tests;
 
 /// <summary>
 /// The engine as the tray's runtime starts it, on the tray's own container, signed in through the IDSDK
-/// stand-in and pointed at the cloud stand-in; only the WPF progress dialog is replaced by a reporter.
+/// stand-in and pointed at the cloud stand-in.
 /// </summary>
 [Collection(nameof(TrayFixture))]
 public sealed class EngineStartTests
@@ -27,16 +24,6 @@ public sealed class EngineStartTests
     public EngineStartTests(TrayFixture tray)
     {
         _tray = tray;
-    }
-
-    private sealed class JobReporter : IJobReporter
-    {
-        public void MonitorJob(Task job, string jobId, string dataSourceName, Icon dataSourceIcon, string fileName, bool isOnDemand, bool blockExit, CancellationTokenSource cancellationToken) { }
-        public void MonitorPrivateJob(Task job, nint parentWindowHandle, string jobId, string title, string dataSourceName, Icon dataSourceIcon, string fileName, bool shouldParentToWindow, CancellationTokenSource cancellationToken) { }
-        public void UpdateJobProgress(string jobId, int percentComplete) { }
-        public void SetJobStepDescription(string jobId, string stepDescription) { }
-        public void SetJobThumbnail(string jobId, Icon icon, Task<Bitmap> getThumbnailTask) { }
-        public bool HasBlockingJobs() => false;
     }
 
     [Fact]

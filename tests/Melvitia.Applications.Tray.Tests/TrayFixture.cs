@@ -20,15 +20,12 @@ public sealed class TrayFixture : ICollectionFixture<TrayFixture>, IDisposable
     {
         Server = new CloudServer(443, https: true);
         Server.Start();
-        Workspace = Path.Combine(Path.GetTempPath(), "tray-engine-" + Guid.NewGuid().ToString("N"), "Workspace");
-        PointSettingsAt(Server.BaseAddress.Authority, Workspace);
+        PointSettingsAt(Server.BaseAddress.Authority, Path.Combine(Path.GetTempPath(), "tray-engine-" + Guid.NewGuid().ToString("N"), "Workspace"));
         Environment.SetEnvironmentVariable("IDSDK_TOKEN", "user-token");
         Provider = Program.RegisterDependencies();
     }
 
     public CloudServer Server { get; }
-
-    public string Workspace { get; }
 
     public ServiceProvider Provider { get; }
 
