@@ -1,14 +1,10 @@
 using System;
-using System.Drawing;
-using System.Threading;
 using System.Threading.Tasks;
 using DesktopConnector.Automation.Sdk.Proxies;
 using DesktopConnector.Automation.Sdk.Server;
 using Grpc.Core;
 using Melvitia.Applications.Tray.SingleSignOn;
 using Melvitia.Common.Contracts.Interfaces;
-using Melvitia.Server.Core;
-using Melvitia.Server.Core.Service;
 using Melvitia.Server.Core.WorkspaceMonitor;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Win32;
@@ -18,7 +14,7 @@ namespace Melvitia.Applications.Tray.Tests;
 
 /// <summary>
 /// The engine as the tray's runtime starts it, on the tray's own container, signed in through the IDSDK
-/// stand-in and pointed at the cloud stand-in; only the WPF progress dialog is replaced by a reporter.
+/// stand-in and pointed at the cloud stand-in.
 /// </summary>
 [Collection(nameof(TrayFixture))]
 public sealed class EngineStartTests
@@ -30,16 +26,6 @@ public sealed class EngineStartTests
         _tray = tray;
     }
 
-    private sealed class JobReporter : IJobReporter
-    {
-        public void MonitorJob(Task job, string jobId, string dataSourceName, Icon dataSourceIcon, string fileName, bool isOnDemand, bool blockExit, CancellationTokenSource cancellationToken) { }
-        public void MonitorPrivateJob(Task job, nint parentWindowHandle, string jobId, string title, string dataSourceName, Icon dataSourceIcon, string fileName, bool shouldParentToWindow, CancellationTokenSource cancellationToken) { }
-        public void UpdateJobProgress(string jobId, int percentComplete) { }
-        public void SetJobStepDescription(string jobId, string stepDescription) { }
-        public void SetJobThumbnail(string jobId, Icon icon, Task<Bitmap> getThumbnailTask) { }
-        public bool HasBlockingJobs() => false;
-    }
-
     [Fact]
     public async Task The_engine_start_signs_in_serves_the_automation_sdk_and_stops_as_far_as_Mono_carries_it()
     {
@@ -48,12 +34,8 @@ public sealed class EngineStartTests
         await login.InitializeAsync();
         Assert.True(login.IsAuthenticated());
 
-        // The server core needs the sync-root registrar, whose constructor reads WindowsIdentity.User, which Mono
-        // doesn't implement: the engine can't be built here, so its start (StartAsync) stops at that step.
-        var core = Assert.Throws<NotImplementedException>(() => provider.GetRequiredService<IMelvitiaServices>());
-        Assert.Contains("CloudFileApi.Registrar..ctor", core.StackTrace);
-
-        // The steps of the start that don't need the server core, in their order: the workspace monitor holds a WPF
+        // The server core can't be built here (ProgramRegistrationTests shows its build stop at WindowsIdentity.User),
+        // so StartAsync stops at that step. The steps of the start that don't need the server core, in their order: the workspace monitor holds a WPF
         // window (the file actions list), which Mono can't load; the automation SDK server starts and stops as
         // StartAsync and StopAsync start and stop it.
         Assert.Throws<TypeLoadException>(() => provider.GetRequiredService<IMelvitiaWorkspaceMonitorFactory>().Create());
