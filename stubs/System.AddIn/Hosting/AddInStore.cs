@@ -69,21 +69,14 @@ namespace System.AddIn.Hosting
                                 where contract.IsAssignableFrom(addInAdapter)
                                 from hostAdapter in hostAdapters
                                 where IsBuiltFrom(hostAdapter, contract)
-                                select new { addInView, addInAdapter, contract, hostAdapter }).FirstOrDefault();
+                                select new { addInAdapter, hostAdapter }).FirstOrDefault();
                 if (pipeline == null)
                 {
                     continue;
                 }
 
-                var qualificationData = new Dictionary<AddInSegmentType, IDictionary<string, string>>
-                {
-                    [AddInSegmentType.HostViewOfAddIn] = QualificationDataOf(hostViewOfAddIn),
-                    [AddInSegmentType.HostSideAdapter] = QualificationDataOf(pipeline.hostAdapter),
-                    [AddInSegmentType.Contract] = QualificationDataOf(pipeline.contract),
-                    [AddInSegmentType.AddInSideAdapter] = QualificationDataOf(pipeline.addInAdapter),
-                    [AddInSegmentType.AddInView] = QualificationDataOf(pipeline.addInView),
-                    [AddInSegmentType.AddIn] = QualificationDataOf(addIn),
-                };
+                // Only the add-in's own segment is read (116's QualificationDataReader).
+                var qualificationData = new Dictionary<AddInSegmentType, IDictionary<string, string>> { [AddInSegmentType.AddIn] = QualificationDataOf(addIn) };
                 tokens.Add(new AddInToken(addIn, file, pipeline.addInAdapter, pipeline.hostAdapter, qualificationData, new[] { Path.GetDirectoryName(file) }.Concat(probeFolders).ToArray()));
             }
 

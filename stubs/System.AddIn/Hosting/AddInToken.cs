@@ -41,7 +41,7 @@ namespace System.AddIn.Hosting
 
         public AssemblyName AssemblyName => AssemblyName.GetAssemblyName(_addInFile);
 
-        /// <summary>The names and values each segment of the add-in's pipeline carries, by segment.</summary>
+        /// <summary>The names and values the add-in's segment carries (AddInSegmentType.AddIn).</summary>
         public IDictionary<AddInSegmentType, IDictionary<string, string>> QualificationData { get; }
 
         public T Activate<T>(AddInProcess process, AddInSecurityLevel level)
