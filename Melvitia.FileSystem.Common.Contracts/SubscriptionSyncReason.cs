@@ -4,15 +4,17 @@ namespace Melvitia.FileSystem.Common.Contracts
     public enum SubscriptionSyncReason
     {
         Normal,
-        FirstSync,
+        // A subscription's first sync (no sync token yet): produced as InitialSync, read as FirstSync and TokenMissing.
         InitialSync,
+        FirstSync = InitialSync,
+        TokenMissing = InitialSync,
         IncrementalUpdate,
         ResetSync,
+        // A resubscribe's sync: produced as Resubscribe, read as TokenReSubscribe and SubscribeResync.
         Resubscribe,
-        SubscribeResync,
+        SubscribeResync = Resubscribe,
+        TokenReSubscribe = Resubscribe,
         UserRequestedReset,
-        TokenMissing,
-        TokenReSubscribe,
         ProjectCreation,
         ProjectRename,
     }

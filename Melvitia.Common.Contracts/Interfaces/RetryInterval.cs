@@ -7,5 +7,6 @@ public enum RetryInterval
     Aggressive,
     Normal,
     Immediate,
-    Default,
+    // An exception that names no interval retries at the normal one (the job processor handles Normal).
+    Default = Normal,
 }

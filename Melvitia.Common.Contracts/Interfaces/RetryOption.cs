@@ -2,20 +2,22 @@ namespace Melvitia.Common.Contracts.Interfaces;
 
 public enum RetryOption
 {
-    RetryNotAllowed,
+    // No retry: produced as NoRetry, DoNotRetry, RetryNotAllowed and Disabled; the home screen checks NoRetryOption.
+    NoRetry,
+    NoRetryOption = NoRetry,
+    DoNotRetry = NoRetry,
+    RetryNotAllowed = NoRetry,
+    Disabled = NoRetry,
     RetryAllowed,
-    Disabled,
-    DoNotRetry,
     CanRetry,
     Ignore,
+    // An automatic retry: the job processor produces AutomaticRetry, the failure details check AutoRetry.
     AutomaticRetry,
-    NoRetry,
+    AutoRetry = AutomaticRetry,
     ManualRetry,
-    AutoRetry,
     RetryAsNew,
     RetryAsOriginal,
     OneRetry,
-    NoRetryOption,
     Decide,
     RetryBasedOnSpecificity,
 }

@@ -3,8 +3,9 @@ namespace Melvitia.Common.Utilities.Net;
 public enum ConnectivityState
 {
     Unknown,
-    Connected,
-    Disconnected,
+    // The connectivity manager sets Online and Offline; its readers check Connected and Disconnected too: one value each.
     Online,
-    Offline
+    Connected = Online,
+    Offline,
+    Disconnected = Offline,
 }

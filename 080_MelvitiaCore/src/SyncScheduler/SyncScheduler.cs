@@ -329,6 +329,26 @@ namespace Melvitia.Core.SyncScheduler
         private DateTime _previousAnalyticsTimestamp;
         private readonly IFeatureFlags.FeatureFlag[] _featureFlagsForAnalytics;
 
+        /// <summary>
+        /// Reports at most once a day, the scheduler's one-day activity window; no experiment flag
+        /// bears on the schedule, so the experiments dimension names none.
+        /// </summary>
+        public SyncSchedulerAnalyticsRecorder(IAnalytics analytics, IFeatureFlags featureFlags, IFeatureFlagToAnalyticsConverter featureFlagToAnalyticsConverter, IIdleProvider idleProvider)
+        {
+            Check.IsNotNull(analytics, nameof(analytics));
+            Check.IsNotNull(featureFlags, nameof(featureFlags));
+            Check.IsNotNull(featureFlagToAnalyticsConverter, nameof(featureFlagToAnalyticsConverter));
+            Check.IsNotNull(idleProvider, nameof(idleProvider));
+
+            _analytics = analytics;
+            _featureFlags = featureFlags;
+            _featureFlagToAnalyticsConverter = featureFlagToAnalyticsConverter;
+            _idleProvider = idleProvider;
+            _lockObject = new object();
+            _analyticsRecordingInterval = TimeSpan.FromDays(1);
+            _featureFlagsForAnalytics = new IFeatureFlags.FeatureFlag[0];
+        }
+
         internal void SetPreviousAnalyticsTimestamp(DateTime time)
         {
             _previousAnalyticsTimestamp = time;
