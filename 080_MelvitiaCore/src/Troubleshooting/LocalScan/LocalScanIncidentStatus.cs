@@ -6,10 +6,10 @@ namespace Melvitia.Core.Troubleshooting.LocalScan
         Unknown,
         Missing,
         Queued,
-        InProgress,
+        InProgress = Queued,
         Error,
         Conflict,
-        PendingConflict,
+        PendingConflict = Conflict,
         ActionNeeded,
         Duplicate
     }
