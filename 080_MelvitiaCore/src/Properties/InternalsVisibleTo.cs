@@ -8,3 +8,5 @@ using System.Runtime.CompilerServices;
 [assembly: InternalsVisibleTo("Melvitia.Applications.Tray")]
 // The automation server's tests build it with the core's local-scan troubleshooting source.
 [assembly: InternalsVisibleTo("DesktopConnector.Automation.Sdk.Server.Tests")]
+// The tray's tests join the core's lock tracker to the tray's automation notifications.
+[assembly: InternalsVisibleTo("Melvitia.Applications.Tray.Tests")]
