@@ -7,7 +7,7 @@ public enum ShellPropertyDataType
     Single,
     Boolean,
     DateTime,
-    Image,
-    DateAndTime,
-    Integer,
+    Image = Binary,
+    DateAndTime = DateTime,
+    Integer = Single,
 }
