@@ -4,5 +4,5 @@ namespace Melvitia.Common.Contracts.Interfaces;
 public enum DesktopNotificationType
 {
     MoveOrRenameToAnotherDrive,
-    FolderMoveOutErrorOnDesktop,
+    FolderMoveOutErrorOnDesktop = MoveOrRenameToAnotherDrive,
 }
