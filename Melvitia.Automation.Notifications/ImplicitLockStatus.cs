@@ -4,10 +4,10 @@ namespace Melvitia.Automation.Notifications
     public enum ImplicitLockStatus
     {
         NotLocked,
-        MonitoredAccess,
+        MonitoredAccess = NotLocked,
         ObtainAttempted,
-        ImplicitlyLocked,
+        ImplicitlyLocked = ObtainAttempted,
         ReleaseAttempted,
-        ImplicitlyUnlocked,
+        ImplicitlyUnlocked = ReleaseAttempted,
     }
 }
