@@ -5,6 +5,6 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector.Identity
     {
         Normal,
         Offline,
-        Workspace,
+        Workspace = Normal,
     }
 }
