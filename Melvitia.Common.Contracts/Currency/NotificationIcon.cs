@@ -5,6 +5,6 @@ public enum NotificationIcon
     None,
     Info,
     Warning,
-    Warn,
+    Warn = Warning,
     Error,
 }
