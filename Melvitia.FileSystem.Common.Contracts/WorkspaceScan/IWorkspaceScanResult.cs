@@ -14,7 +14,7 @@ namespace Melvitia.FileSystem.Common.Contracts.WorkspaceScan
             Untracked,
             Invalid,
             Duplicated,
-            DuplicatesSameId,
+            DuplicatesSameId = Duplicated,
             IllegalInFileSystemTarget,
         }
 
