@@ -9,8 +9,9 @@ namespace Melvitia.Automation.Notifications
 {
     /// <summary>
     /// Handles every published notification and completes the waits whose predicates it
-    /// satisfies. Register it as a singleton for both <see cref="INotificationWaiter"/> and
-    /// <c>INotificationHandler&lt;INotification&gt;</c>, so the waits see what the mediator publishes.
+    /// satisfies. Register it as a singleton for <see cref="INotificationWaiter"/> and
+    /// <see cref="NotificationWaiterHandler{TNotification}"/> as <c>INotificationHandler&lt;&gt;</c>, so the waits see
+    /// what the mediator publishes.
     /// </summary>
     public sealed class NotificationWaiter : INotificationWaiter, INotificationHandler<INotification>
     {

@@ -345,7 +345,7 @@ internal static partial class Program {
         // The automation server's waits see every notification the mediator publishes.
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.NotificationWaiter>();
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.INotificationWaiter>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
-        serviceCollection.AddSingleton<MediatR.INotificationHandler<MediatR.INotification>>(sp => sp.GetRequiredService<Melvitia.Automation.Notifications.NotificationWaiter>());
+        serviceCollection.AddSingleton(typeof(MediatR.INotificationHandler<>), typeof(Melvitia.Automation.Notifications.NotificationWaiterHandler<>));
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IActivityContextCarrier, Melvitia.Automation.Notifications.ActivityContextCarrier>();
         serviceCollection.AddSingleton<Melvitia.Automation.Notifications.IPerformanceTestMetricsRecorder, Melvitia.Automation.Notifications.PerformanceTestMetricsRecorder>();
         serviceCollection.AddSingleton<IFileSystemIgnoreTriggeredEvents, Melvitia.Common.Utilities.IO.FileSystemIgnoreTriggeredEvents>();

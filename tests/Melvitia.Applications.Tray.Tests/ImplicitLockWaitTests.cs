@@ -12,7 +12,6 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.CloudFileApi;
 using Microsoft.Extensions.DependencyInjection;
-using MediatR;
 using Xunit;
 
 namespace Melvitia.Applications.Tray.Tests;
@@ -40,12 +39,7 @@ public class ImplicitLockWaitTests
     [Fact]
     public Task The_waits_end_on_the_lock_managers_and_the_lock_trackers_notifications() => Task.Run(async () =>
     {
-        // The tray registers its waiter as the handler of every INotification (ProgramRegistration), but the
-        // mediator looks handlers up by the published type and the container has no variance: the waiter is handed the
-        // lock notifications here as that registration means it to be.
-        var waiter = _tray.Provider.GetRequiredService<NotificationWaiter>();
-        var notifications = new AutomationNotifications(new Mediator(
-            new ServiceCollection().AddSingleton<INotificationHandler<LocalFileLockStatusUpdated>>(waiter).BuildServiceProvider()));
+        var notifications = _tray.Provider.GetRequiredService<IAutomationNotifications>();
         var server = _tray.Provider.GetRequiredService<AutomationServerImplementation>();
         var manager = new ImplicitLockManager(AnsweringStandIn.Create<IImplicitLocker>(), AnsweringStandIn.Create<IVirtualFileSystemDispatcher>(),
             NoOpLogger.Instance, AnsweringStandIn.Create<ISyncStatusEnabled>(), AnsweringStandIn.Create<IAuthenticator>(), notifications);
