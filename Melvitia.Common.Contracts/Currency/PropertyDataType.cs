@@ -3,8 +3,6 @@ namespace Melvitia.Common.Contracts.Currency;
 public enum PropertyDataType
 {
     String,
-    Integer,
-    Number,
     Boolean,
     DateTime,
     DateTimeOffset,
@@ -12,4 +10,9 @@ public enum PropertyDataType
     Decimal,
     ImageInfo,
     BinaryBlob,
+    // A drive's number columns: the core's size and local-state icon (Number) and the Docs drive's version number
+    // (Integer) are one state with the server's Decimal, the one number type the tray maps to a shell number column
+    // (read by the shell extension as a whole number).
+    Number = Decimal,
+    Integer = Decimal,
 }
