@@ -2,7 +2,8 @@
 // JSON body, answered with JSON:API documents computed from the hubs, projects, folders, items, versions and references
 // it holds; errors as {errors:[{status,code,title,detail}]}. The user is the bearer token. Hubs and projects are added with
 // POST dm/_hubs {name, edition} and POST dm/_projects {hubId, name} (the stand-in's own seeding routes); a project gets a root folder
-// with a "Project Files" top folder.
+// with a "Project Files" top folder. Every change (added, changed, reserved, deleted) gets the next number of a change counter,
+// which the Docs desktop-sync routes read as their sync token; deleted folders and items are kept with their project's root.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -16,6 +17,8 @@ namespace CloudServices
         private readonly CloudServer _server;
         private readonly Dictionary<string, JObject> _entities = new Dictionary<string, JObject>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, List<JObject>> _refs = new Dictionary<string, List<JObject>>(StringComparer.OrdinalIgnoreCase);
+        private readonly List<JObject> _deleted = new List<JObject>();
+        private long _changes;
 
         public DmService(CloudServer server)
         {
@@ -203,6 +206,8 @@ namespace CloudServices
                 return Error(HttpStatusCode.Conflict, "FOLDER_NOT_EMPTY", "The folder is not empty");
             }
 
+            entity["root"] = RootOf(entity);
+            _deleted.Add(Changed(entity));
             _entities.Remove((string)entity["id"]);
             return Response.Empty();
         }
@@ -219,7 +224,7 @@ namespace CloudServices
             attributes["reservedUserId"] = reserve ? user : null;
             attributes["reservedUserName"] = reserve ? user : null;
             attributes["reservedTime"] = reserve ? (JToken)DateTimeOffset.UtcNow : null;
-            return Document(Resource(item));
+            return Document(Resource(Changed(item)));
         }
 
         private Response ListRefs(JObject body)
@@ -254,15 +259,39 @@ namespace CloudServices
             attributes["createTime"] = now;
             attributes["lastModifiedTime"] = now;
             var entity = new JObject { ["type"] = type, ["id"] = id, ["attributes"] = attributes };
-            _entities[id] = entity;
+            _entities[id] = Changed(entity);
             return entity;
         }
 
-        private static JObject Touch(JObject entity, string name, JToken value)
+        private JObject Touch(JObject entity, string name, JToken value)
         {
             entity["attributes"][name] = value;
             entity["attributes"]["lastModifiedTime"] = DateTimeOffset.UtcNow;
+            return Changed(entity);
+        }
+
+        /// <summary>The number of the last change made.</summary>
+        internal long Changes => _changes;
+
+        /// <summary>The folders and items deleted so far, each with its "change" number and its project's "root" folder.</summary>
+        internal IEnumerable<JObject> Deleted => _deleted;
+
+        /// <summary>Stamps the entity with the next change number (kept beside its attributes, never answered).</summary>
+        internal JObject Changed(JObject entity)
+        {
+            entity["change"] = ++_changes;
             return entity;
+        }
+
+        /// <summary>The root folder a folder or item is under (a project's root folder has no parent), or null.</summary>
+        internal string RootOf(JObject entity)
+        {
+            while (entity != null && (string)entity["attributes"]["parentFolderUrn"] is string parent)
+            {
+                entity = Entity(parent);
+            }
+
+            return (string)entity?["id"];
         }
 
         internal IEnumerable<JObject> Of(string type) => _entities.Values.Where(e => (string)e["type"] == type);

@@ -3,6 +3,11 @@
 // also moves and renames the data-management side's items (dm/), which are the same documents.
 // plus naming standards (v1 and cde-naming-standards), folder custom attribute definitions (paged) with their constraints,
 // definitions by id (custom-attribute-definitions:batch-get) and the list values of one (.../{id}/items, searched and sorted).
+// The desktop sync of a project (projects/{id without "b."}/folders:desktop-sync, documents:desktop-sync, permissions:desktop-sync,
+// POST {syncToken, limit}, and api:desktop-sync-status, POST [{syncToken, referenceId}]) answers from the data-management side:
+// the folders under the DM project's root folder, its items as documents with their tip version, and full access to each folder.
+// The sync token is the DM change counter: a blank token gets everything, a token only what changed or was deleted after it
+// (one page, never overwrite); the status reports moreData where something changed after the token.
 // Folders, documents, naming standards and attribute definitions are added with POST {acc|forma}/projects/{p}/folders,
 // .../documents, .../naming-standards and .../folders/{urn}/custom-attribute-definitions (the stand-in's own seeding routes).
 using System;
@@ -129,6 +134,12 @@ namespace CloudServices
                     return Rename(project, (JObject)request.Json);
                 case "documents:process":
                     return Process(project, (JObject)request.Json);
+                case "folders:desktop-sync":
+                case "documents:desktop-sync":
+                case "permissions:desktop-sync":
+                    return DesktopSync(s[2], s[3].Split(':')[0], (string)request.Json["syncToken"]);
+                case "api:desktop-sync-status":
+                    return DesktopSyncStatus(s[2], (JArray)request.Json);
                 default:
                     return Response.NotFound("Route");
             }
@@ -217,8 +228,9 @@ namespace CloudServices
         /// <summary>A document of the data-management side (an item under dm/): its item moves and its tip version takes the name.</summary>
         private JObject MoveDmItem(JObject item, string target, string name)
         {
-            var tip = _dm.Of("versions").Where(v => (string)v["attributes"]["itemUrn"] == (string)item["id"]).OrderBy(v => (int)v["attributes"]["versionNumber"]).Last();
+            var tip = Tip(item);
             item["attributes"]["parentFolderUrn"] = target;
+            _dm.Changed(item);
             tip["attributes"]["name"] = item["attributes"]["tipVersion"]["name"] = name ?? (string)tip["attributes"]["name"];
             return new JObject
             {
@@ -226,6 +238,100 @@ namespace CloudServices
                 ["includedVersion"] = new JObject { ["storageUrn"] = tip["attributes"]["storageId"] },
             };
         }
+
+        private JObject Tip(JObject item) => _dm.Of("versions").Where(v => (string)v["attributes"]["itemUrn"] == (string)item["id"]).OrderBy(v => (int)v["attributes"]["versionNumber"]).Last();
+
+        /// <summary>The project's root folder on the data-management side (its id is the DM project's without "b.").</summary>
+        private string DmRoot(string projectId)
+            => (string)(_dm.Entity("b." + projectId) ?? _dm.Entity(projectId))?["attributes"]?["rootFolderUrn"];
+
+        /// <summary>The folders (or items, for documents) of the project changed after the token, and those deleted after it.</summary>
+        private void Changes(string root, string stream, long since, out List<JObject> current, out List<JObject> deleted)
+        {
+            var type = stream == "documents" ? "items" : "folders";
+            long Change(JObject e) => type == "items" ? Math.Max((long)e["change"], (long)_dm.Entity((string)e["attributes"]["tipVersion"]["id"])["change"]) : (long)e["change"];
+            current = _dm.Of(type).Where(e => (string)e["id"] != root && _dm.RootOf(e) == root && Change(e) > since).ToList();
+            deleted = _dm.Deleted.Where(e => (string)e["type"] == type && (string)e["root"] == root && (long)e["change"] > since).ToList();
+        }
+
+        private Response DesktopSync(string projectId, string stream, string syncToken)
+        {
+            var root = DmRoot(projectId);
+            if (root == null)
+            {
+                return Response.NotFound("Project " + projectId);
+            }
+
+            Changes(root, stream, long.TryParse(syncToken, out var since) ? since : 0, out var current, out var deleted);
+            Func<JObject, JObject> shape = stream == "documents" ? (Func<JObject, JObject>)DesktopDocument : stream == "permissions" ? (Func<JObject, JObject>)DesktopPermission : f => DesktopFolder(f, root);
+            return Response.Json(new JObject
+            {
+                ["current"] = new JObject { ["data"] = new JArray(current.Select(shape)) },
+                ["deleted"] = new JObject { ["data"] = new JArray(deleted.Select(shape)) },
+                ["moreData"] = false,
+                ["overwrite"] = false,
+                ["nextSyncToken"] = _dm.Changes.ToString(),
+            });
+        }
+
+        private Response DesktopSyncStatus(string projectId, JArray streams)
+        {
+            var root = DmRoot(projectId);
+            if (root == null)
+            {
+                return Response.NotFound("Project " + projectId);
+            }
+
+            return Response.Json(new JObject
+            {
+                ["results"] = new JArray(streams.Select(t =>
+                {
+                    Changes(root, (string)t["referenceId"], long.TryParse((string)t["syncToken"], out var since) ? since : 0, out var current, out var deleted);
+                    return new JObject { ["syncToken"] = t["syncToken"], ["referenceId"] = t["referenceId"], ["moreData"] = current.Count + deleted.Count > 0, ["overwrite"] = false };
+                })),
+                ["errors"] = new JArray(),
+            });
+        }
+
+        private static JObject DesktopFolder(JObject folder, string root)
+        {
+            var a = folder["attributes"];
+            return new JObject
+            {
+                ["urn"] = folder["id"], ["name"] = a["name"], ["parentUrn"] = a["parentFolderUrn"], ["isRoot"] = false, ["isTop"] = (string)a["parentFolderUrn"] == root,
+                ["hidden"] = a["hidden"], ["createdAt"] = Time(a["createTime"]), ["createdByName"] = a["createUserName"],
+                ["updatedAt"] = Time(a["lastModifiedTime"]), ["updatedByName"] = a["createUserName"],
+            };
+        }
+
+        private JObject DesktopDocument(JObject item)
+        {
+            var a = item["attributes"];
+            var tip = _dm.Entity((string)a["tipVersion"]["id"]);
+            var v = tip["attributes"];
+            return new JObject
+            {
+                ["urn"] = item["id"], ["name"] = v["name"], ["parentFolderUrn"] = a["parentFolderUrn"], ["tipVersionUrn"] = tip["id"], ["hidden"] = false,
+                ["createdAt"] = Time(a["createTime"]), ["createdBy"] = a["createUserId"], ["createdByName"] = a["createUserName"],
+                ["updatedAt"] = Time(v["lastModifiedTime"]), ["updatedBy"] = v["createUserId"], ["updatedByName"] = v["createUserName"],
+                ["reserved"] = a["reserved"], ["reservedBy"] = a["reservedUserId"], ["reservedByName"] = a["reservedUserName"], ["reservedAt"] = Time(a["reservedTime"]),
+                ["includedVersion"] = new JObject
+                {
+                    ["urn"] = tip["id"], ["name"] = v["name"], ["storageUrn"] = v["storageId"], ["storageSize"] = v["storageSize"],
+                    ["versionNumber"] = v["versionNumber"], ["revision"] = v["versionNumber"], ["createdAt"] = Time(v["createTime"]), ["createdByName"] = v["createUserName"],
+                    ["updatedAt"] = Time(v["lastModifiedTime"]), ["updatedByName"] = v["createUserName"],
+                },
+            };
+        }
+
+        /// <summary>The stand-in keeps no folder permissions: every folder grants every action.</summary>
+        private static JObject DesktopPermission(JObject folder) => new JObject
+        {
+            ["urn"] = folder["id"], ["folderId"] = folder["id"], ["name"] = folder["attributes"]["name"],
+            ["actions"] = new JArray("VIEW", "DOWNLOAD", "PUBLISH_MARKUP", "COLLABORATE", "PUBLISH", "EDIT", "CONTROL"),
+        };
+
+        private static string Time(JToken time) => time == null || time.Type == JTokenType.Null ? null : ((DateTimeOffset)time).ToString("O");
 
         private Response Rename(string project, JObject body)
         {
