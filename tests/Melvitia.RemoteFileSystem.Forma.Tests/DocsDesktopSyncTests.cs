@@ -15,12 +15,14 @@ using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma.FileSync;
 using Microsoft.Extensions.DependencyInjection;
+using Melvitia.Applications.Tray.Tests;
 using Newtonsoft.Json.Linq;
 using Xunit;
 
 namespace Melvitia.RemoteFileSystem.Forma.Tests
 {
-    /// <summary>The Docs drive's sync client (046) on the desktop-sync routes of the stand-in, for a project seeded on its data-management side.</summary>
+    /// <summary>The Docs drive's sync client (046) on the desktop-sync routes of the stand-in, for a project seeded on its data-management side:
+    /// a subscription's first sync, then what its tokens see.</summary>
     public sealed class DocsDesktopSyncTests : IDisposable
     {
         private readonly CloudServer _server = CloudServer.StartOnFreePort();
@@ -90,7 +92,7 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
         }
 
         [Fact]
-        public async Task FirstSyncListsTheProjectsFoldersAndDocumentsAndATokenOnlyWhatChangedAfterIt()
+        public async Task FirstSyncGivesTheProjectsFoldersAndDocumentsAsAFullFirstSyncAndATokenOnlyWhatChangedAfterIt()
         {
             var hub = (string)(await PostAsync("dm/_hubs", new { name = "Docs hub", edition = "bim" }))["id"];
             var project = await PostAsync("dm/_projects", new { hubId = hub, name = "Tower" });
@@ -107,23 +109,31 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             var authenticator = new Authenticator();
             var api = new SyncClientApi(services.BuildServiceProvider().GetRequiredService<Autodesk.HttpClient.Contracts.IHttpClientFactory>(), authenticator,
                 new Settings(_server.BaseAddress), new SynchronizationFactory(), new SystemWrapper(), NoOpLogger.Instance, projectId);
-            using var helper = new SyncClientApiHelper(authenticator, api);
-            var updates = new SyncUpdateFactory().CreateSyncUpdates(await helper.GetFolderSyncResponsesAsync(string.Empty, CancellationToken.None), string.Empty,
-                await helper.GetDocumentSyncResponsesAsync(string.Empty, CancellationToken.None), string.Empty);
-            var factory = new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards());
+            var helper = new SyncClientApiHelper(authenticator, api);
+            ISyncResponse published = null;
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
+            // The first sync of a new subscription: no token yet, so its reason is the initial sync.
+            using var client = new SyncClient(helper, new SyncUpdateFactory(), authenticator, new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()),
+                AnsweringStandIn.Create<MediatR.IMediator>(), subscriber, NoOpLogger.Instance, AnsweringStandIn.Create<IRemotePermissionsConsumer>(), "Autodesk.DataSourceType.BIMDocs",
+                new FileSystemId("hub", string.Empty), new FileSystemId(new SyncObjectId(root), string.Empty), false, string.Empty, projectId,
+                AnsweringStandIn.Create<Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy>());
 
-            var folderResponse = updates.FolderSyncUpdate.UrnToCurrent.Values.Single();
-            var folder = factory.CreateRemoteFolder(folderResponse, folderResponse.ParentUrn, projectId, "user-1", root, new FileSystemId(new SyncObjectId(root), string.Empty));
+            Assert.True(await client.SyncAsync(CancellationToken.None));
+
+            // The subscription listener initializes the subscription (SubscriptionInitializedAsync) on this response.
+            Assert.Equal(SyncResponseType.Full.Reason.FirstSync, Assert.IsType<SyncResponseType.Full>(published.ResponseType).SyncReason);
+            var folder = published.CurrentFolders.Single();
             Assert.Equal("Project Files", folder.Name.ToString());
             Assert.Equal(root, folder.ParentId.UniqueId.Value);
-            var file = factory.CreateRemoteFile(updates.DocumentSyncUpdate.UrnToCurrent.Values.Single(), projectId, "user-1", root);
+            var file = published.CurrentFiles.Single();
             Assert.Equal("hello-tower.txt", file.Name.ToString());
             Assert.Equal(item, file.Id.UniqueId.Value);
             Assert.Equal(top, file.ParentId.UniqueId.Value);
             Assert.Equal(28, file.FileSize);
 
-            var folderToken = updates.FolderSyncUpdate.NextSyncToken;
-            var documentToken = updates.DocumentSyncUpdate.NextSyncToken;
+            var first = JObject.Parse(((SyncResponseType.Full)published.ResponseType).SyncToken);
+            var folderToken = (string)first["FoldersSyncToken"];
+            var documentToken = (string)first["DocumentsSyncToken"];
             var unchanged = await helper.GetSyncStatusesAsync(folderToken, documentToken, null, CancellationToken.None);
             Assert.False(unchanged.FolderStatus.Update || unchanged.DocumentStatus.Update);
 
