@@ -50,6 +50,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Tests
             var children = _workspace.GetChildren(Context(), Folder("Project"), false);
 
             Assert.Equal(new[] { "Drawings", "plan.dwg" }, children.Select(c => c.Name).OrderBy(n => n, StringComparer.Ordinal).ToArray());
+            // Listed online, a workspace's folders and files can be renamed and moved.
+            Assert.All(children, c => Assert.True(c.CanRename && c.CanMove, c.Name));
             var plan = children.Single(c => c.Name == "plan.dwg");
             Assert.False(plan.IsContainer);
             Assert.Equal(Path.Combine(_root, "Project", "plan.dwg").ToUpperInvariant(), plan.Id);
