@@ -41,7 +41,8 @@ namespace Melvitia.RemoteFileSystem.Contracts
                 IsOverwrite,
                 FirstSync,
                 ResetSync,
-                ChangedRemotely
+                // The server could not continue from the sync token (a reset or overwrite): sent as ChangedRemotely, read as ResetSync.
+                ChangedRemotely = ResetSync
             }
         }
     }

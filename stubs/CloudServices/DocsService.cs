@@ -7,7 +7,8 @@
 // POST {syncToken, limit}, and api:desktop-sync-status, POST [{syncToken, referenceId}]) answers from the data-management side:
 // the folders under the DM project's root folder, its items as documents with their tip version, and full access to each folder.
 // The sync token is the DM change counter: a blank token gets everything, a token only what changed or was deleted after it
-// (one page, never overwrite); the status reports moreData where something changed after the token.
+// (one page); a token it never issued (not a number, or past the counter) is answered with overwrite, the server's reset;
+// the status reports moreData where something changed after the token.
 // Folders, documents, naming standards and attribute definitions are added with POST {acc|forma}/projects/{p}/folders,
 // .../documents, .../naming-standards and .../folders/{urn}/custom-attribute-definitions (the stand-in's own seeding routes).
 using System;
@@ -262,16 +263,24 @@ namespace CloudServices
                 return Response.NotFound("Project " + projectId);
             }
 
-            Changes(root, stream, long.TryParse(syncToken, out var since) ? since : 0, out var current, out var deleted);
+            bool overwrite = !Issued(syncToken, out var since);
+            Changes(root, stream, since, out var current, out var deleted);
             Func<JObject, JObject> shape = stream == "documents" ? (Func<JObject, JObject>)DesktopDocument : stream == "permissions" ? (Func<JObject, JObject>)DesktopPermission : f => DesktopFolder(f, root);
             return Response.Json(new JObject
             {
                 ["current"] = new JObject { ["data"] = new JArray(current.Select(shape)) },
                 ["deleted"] = new JObject { ["data"] = new JArray(deleted.Select(shape)) },
                 ["moreData"] = false,
-                ["overwrite"] = false,
+                ["overwrite"] = overwrite,
                 ["nextSyncToken"] = _dm.Changes.ToString(),
             });
+        }
+
+        /// <summary>A blank token, or a change number this server has reached.</summary>
+        private bool Issued(string syncToken, out long since)
+        {
+            since = 0;
+            return string.IsNullOrEmpty(syncToken) || (long.TryParse(syncToken, System.Globalization.NumberStyles.None, System.Globalization.CultureInfo.InvariantCulture, out since) && since <= _dm.Changes);
         }
 
         private Response DesktopSyncStatus(string projectId, JArray streams)
@@ -286,8 +295,9 @@ namespace CloudServices
             {
                 ["results"] = new JArray(streams.Select(t =>
                 {
-                    Changes(root, (string)t["referenceId"], long.TryParse((string)t["syncToken"], out var since) ? since : 0, out var current, out var deleted);
-                    return new JObject { ["syncToken"] = t["syncToken"], ["referenceId"] = t["referenceId"], ["moreData"] = current.Count + deleted.Count > 0, ["overwrite"] = false };
+                    bool overwrite = !Issued((string)t["syncToken"], out var since);
+                    Changes(root, (string)t["referenceId"], since, out var current, out var deleted);
+                    return new JObject { ["syncToken"] = t["syncToken"], ["referenceId"] = t["referenceId"], ["moreData"] = current.Count + deleted.Count > 0, ["overwrite"] = overwrite };
                 })),
                 ["errors"] = new JArray(),
             });

@@ -401,7 +401,13 @@ namespace CloudServices
         private Response Sync(L2fsFileSystem fs, JObject body)
         {
             var token = (string)body["syncToken"];
-            long since = token == null ? 0 : long.Parse(token, CultureInfo.InvariantCulture);
+            long since = 0;
+            if (token != null && (!long.TryParse(token, NumberStyles.None, CultureInfo.InvariantCulture, out since) || since > fs.Seq))
+            {
+                // a token this server never issued: it cannot continue from it and asks the client to clear its local data
+                return Response.Json(new JObject { ["current"] = new JArray(), ["deleted"] = new JArray(), ["nextSyncToken"] = null, ["moreData"] = false, ["clearLocalData"] = true, ["indexComplete"] = true });
+            }
+
             int limit = Math.Min((int?)body["limit"] ?? 1000, _server.MaxPageSize);
             var changed = fs.Items.Values.Where(i => i.Seq > since && i.Id != fs.RootId && !(token == null && i.Deleted)).OrderBy(i => i.Seq).ToList();
             var batch = changed.Take(limit).ToList();
@@ -412,7 +418,7 @@ namespace CloudServices
                 ["deleted"] = new JArray(batch.Where(i => i.Deleted).Select(i => new JObject { ["id"] = i.Id, ["type"] = i.Type })),
                 ["nextSyncToken"] = nextToken.ToString(CultureInfo.InvariantCulture),
                 ["moreData"] = changed.Count > batch.Count,
-                ["clearLocalData"] = token == null,
+                ["clearLocalData"] = false,
                 ["indexComplete"] = true,
             });
         }

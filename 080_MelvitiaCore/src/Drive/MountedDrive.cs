@@ -357,11 +357,11 @@ namespace Melvitia.Core.Drive
         {
             try
             {
-                // Start and completion are raised with null args. Any failure, including
+                // Start and completion are raised with the file. Any failure, including
                 // cancellation, raises DownloadFailed and is then rethrown unchanged.
-                DownloadStarted?.Invoke(this, null);
+                DownloadStarted?.Invoke(this, new FileSystemItemEventArgs(filePath));
                 await _dispatcher.DownloadFileToStreamAsync(executionContext, filePath, fileSystemId, outputStream, true, ct).ConfigureAwait(false);
-                DownloadCompleted?.Invoke(this, null);
+                DownloadCompleted?.Invoke(this, new FileSystemItemEventArgs(filePath));
             }
             catch (Exception ex)
             { 
