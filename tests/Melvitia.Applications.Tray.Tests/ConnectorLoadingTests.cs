@@ -47,9 +47,7 @@ public sealed class ConnectorLoadingTests
     [Fact]
     public async Task The_tray_loads_the_disk_and_drive_connectors_through_the_add_in_pipeline()
     {
-        // The drive connector reads its services' addresses from Settings.xml beside it; none ships.
-        System.IO.File.WriteAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "AddIns", "ADrive", "Settings.xml"),
-            "<Settings><Setting Key=\"DriveMicroserviceURI\" Value=\"https://" + _tray.Server.BaseAddress.Authority + "/drive\" /></Settings>");
+        // The drive connector reads the Settings.xml laid out beside it as it ships, its addresses not filled in.
         // Built as the tray's registration builds it, from the tray's container; its connectivity manager is the server
         // core's, which Mono can't build (072's Registrar reads WindowsIdentity.User), so here one answers online.
         var loader = ActivatorUtilities.CreateInstance<DataSourceConnectorLoaderMaf>(_tray.Provider,

@@ -3,6 +3,7 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
+using System.Xml.Linq;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices;
 using Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn;
 using Autodesk.Extensions.Conversion;
@@ -59,14 +60,18 @@ namespace Melvitia.Connector.ADrive.Tests
             public bool LogOut() => false;
         }
 
-        /// <summary>The connector reads the service's address from Settings.xml beside its assembly.</summary>
+        /// <summary>
+        /// The connector reads the service's address from the Settings.xml shipped beside its assembly; it is filled in
+        /// with the stand-in's, as a user fills in a setting.
+        /// </summary>
         private (DriveMicroServiceHubCache Hubs, ServerSettings Settings) Connect(ISingleSignOnService sso)
         {
             lock (SettingsLock)
             {
-                var folder = Path.GetDirectoryName(typeof(ServerSettings).Assembly.Location);
-                File.WriteAllText(Path.Combine(folder, "Settings.xml"),
-                    $"<Settings><Setting Key=\"DriveMicroserviceURI\" Value=\"{new Uri(_server.BaseAddress, "drive")}\" /><Setting Key=\"HubRefreshInterval\" Value=\"15\" /></Settings>");
+                var file = Path.Combine(Path.GetDirectoryName(typeof(ServerSettings).Assembly.Location), "Settings.xml");
+                var shipped = XDocument.Load(file);
+                shipped.Root.Elements("Setting").Single(s => (string)s.Attribute("Key") == "DriveMicroserviceURI").SetAttributeValue("Value", new Uri(_server.BaseAddress, "drive"));
+                shipped.Save(file);
                 var services = new ServiceCollection().AddDriveMicroServiceThreeLegged(sso).BuildServiceProvider();
                 var settings = new ServerSettings();
                 var driveService = services.GetRequiredService<IDriveMicroService>();
