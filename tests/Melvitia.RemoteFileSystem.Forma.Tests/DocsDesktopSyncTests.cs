@@ -136,6 +136,8 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             var documentToken = (string)first["DocumentsSyncToken"];
             var unchanged = await helper.GetSyncStatusesAsync(folderToken, documentToken, null, CancellationToken.None);
             Assert.False(unchanged.FolderStatus.Update || unchanged.DocumentStatus.Update);
+            // A token the server never issued (as after its reset) is answered with an overwrite.
+            Assert.True((await helper.GetSyncStatusesAsync("999", documentToken, null, CancellationToken.None)).HasOverwrite);
 
             await PostAsync("dm/CreateFolder", new { project = projectId, parentFolderUrn = top, name = "Plans" });
             var changed = await helper.GetSyncStatusesAsync(folderToken, documentToken, null, CancellationToken.None);

@@ -8,9 +8,14 @@ using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.HttpClient.L2FS;
 using Autodesk.HttpClient.L2FS.Requests;
 using CloudServices;
+using Melvitia.Applications.Tray.Tests;
+using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.RemoteFileSystem.Common.Permissions;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.L2FS;
 using Melvitia.RemoteFileSystem.L2FS.Permissions;
+using Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSync;
+using Melvitia.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
 using Xunit;
 
@@ -62,6 +67,30 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
             var permission = Assert.Single(permissions);
             Assert.Equal(response.Permissions.Single().Id, permission.FolderId);
             Assert.Equal(CanonicalFilePermission.FullControl, permission.Permission);
+        }
+
+        [Fact]
+        public async Task AProjectsFirstSyncGivesItsFolderAndBothFilesAsAFirstSync()
+        {
+            var bridge = await BridgeProjectSeed.SeedAsync(_server.BaseAddress, "c1", "fs1");
+            // The project as the drive lists it: its id is the file system's root folder (the project's sourceId).
+            var projectId = L2FSMetaData.CreateProjectId("hub-1", new ProjectId("project-1"), string.Empty, bridge.RootId, bridge.L2fsUrl);
+            ISyncResponse published = null;
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
+            var settings = AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0]));
+            // A new subscription's first sync: no token yet.
+            using var client = new SyncClient(_client, NoOpLogger.Instance, AnsweringStandIn.Create<IAuthenticator>(), subscriber, new ProjectInfoCache(),
+                new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), settings), AnsweringStandIn.Create<IPermissionsSyncPolicy>(),
+                AnsweringStandIn.Create<IRemotePermissionsConsumer>(), new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty),
+                "Autodesk.DataSourceType.Fusion", projectId, false, null);
+
+            Assert.True(await client.SyncAsync(CancellationToken.None));
+
+            Assert.Equal(SyncResponseType.Full.Reason.FirstSync, Assert.IsType<SyncResponseType.Full>(published.ResponseType).SyncReason);
+            var drawings = Assert.Single(published.CurrentFolders);
+            Assert.Equal(("Drawings", bridge.RootId), (drawings.Name.Value, drawings.ParentId.UniqueId.Value));
+            Assert.Equal(new[] { ("bridge-notes.txt", bridge.RootId), ("plan.txt", bridge.DrawingsId) },
+                published.CurrentFiles.Select(f => (f.Name.Value, f.ParentId.UniqueId.Value)).OrderBy(f => f.Item1));
         }
 
         [Fact]
