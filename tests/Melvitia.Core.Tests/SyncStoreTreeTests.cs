@@ -1,10 +1,13 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
+using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using LiteDB;
 using Melvitia.Common.Utilities.Synchronization;
 using Melvitia.FileSystem.Common.Contracts;
+using Melvitia.RemoteFileSystem.Contracts;
 using SyncEngine;
 using SyncEngine.Model;
 using SyncEngine.Model.Store;
@@ -90,6 +93,29 @@ namespace Melvitia.Core.Tests
                 new ISyncFile[] { File("f", Root, "f.txt", 2) }, Array.Empty<ISyncFolder>(), Array.Empty<SyncObjectId>(), Array.Empty<SyncObjectId>(), first));
             Assert.IsType<DiffRecord.Modify>(Assert.Single(operations.DiffCommit(first, second, store)));
         }
+        [Fact]
+        public void A_file_in_a_subfolder_is_found_by_its_full_path_as_the_engine_takes_it_under_the_workspace()
+        {
+            var operations = new SyncOperations();
+            using var syncStore = CreateStore();
+            using (var store = syncStore.LockStore())
+            {
+                operations.InitStore(store);
+                var initial = (ObjectHash)store.GetLocalCommitHash();
+                var drawings = Folder("drawings", Root, "Drawings");
+                Commit(store, operations, initial, new SyncOperations.CreateUpdatedTreeRequest(
+                    new ISyncFile[] { File("plan", drawings.Id, "plan.txt", 1) }, new ISyncFolder[] { drawings }, Array.Empty<SyncObjectId>(), Array.Empty<SyncObjectId>(), initial));
+            }
+            var access = new SyncStoreAccess(DispatchProxy.Create<IRemoteFileSystem, RemoteSyncActivityLoggerTests.Silent>(), new FolderRelativePath(string.Empty),
+                new FileSystemId(Root, string.Empty), syncStore, operations, new SyncObjectFactory(), NoOpLogger.Instance);
+
+            // SyncManager takes a placed file's path relative to the workspace, as a created placeholder's notification gives it.
+            var workspace = Path.Combine(Path.GetTempPath(), "DC");
+            var relative = Autodesk.Common.IO.Directory.RelativePathFromFullPath(workspace, Path.Combine(workspace, "Drawings", "plan.txt"));
+
+            Assert.Equal(new SyncObjectId("plan"), access.GetFileSystemObjectInformation(new RelativePath(relative))?.FileId.UniqueId);
+        }
+
         [Fact]
         public void Items_under_an_unknown_folder_are_orphaned_and_placed_items_are_not()
         {
