@@ -85,7 +85,7 @@ public static class Directory
         return result;
     }
 
-    /// <summary>The path relative to the root folder, or null when it doesn't lie under it or is longer than <paramref name="maxPathLength"/>.</summary>
+    /// <summary>The path relative to the root folder (the full path's own text, separators as given), or null when it doesn't lie under it or is longer than <paramref name="maxPathLength"/>.</summary>
     public static string? TryGetRelativePathFromFullPath(string rootFolder, string fullPath, int maxPathLength = int.MaxValue)
     {
         if (rootFolder == null)
@@ -98,7 +98,7 @@ public static class Directory
             return string.Empty;
         if (!PathRules.IsStrictlyUnder(key, rootKey))
             return null;
-        var relative = key.Substring(rootKey.Length).TrimStart('\\');
+        var relative = PathRules.RemoveExtendedPrefix(fullPath).Substring(rootKey.Length, key.Length - rootKey.Length).TrimStart(PathRules.Separators);
         return relative.Length > maxPathLength ? null : relative;
     }
 
