@@ -222,18 +222,19 @@ namespace CloudServices
                 return Response.Error(HttpStatusCode.NotFound, "FS_UPLOAD_NOT_FOUND", "The upload does not exist or has expired");
             }
 
+            var withUrls = (bool?)body["uploadWithSignedUrl"] ?? false;
             if (uploadId == null)
             {
-                uploadId = _server.Blobs.NewUpload();
+                uploadId = withUrls ? _server.Blobs.NewUpload() : Guid.NewGuid().ToString("N");
                 fs.Uploads[uploadId] = DateTimeOffset.UtcNow.AddHours(24);
             }
 
             var urlExpiry = DateTimeOffset.UtcNow + _server.SignedUrlLifetime;
-            var withUrls = (bool?)body["uploadWithSignedUrl"] ?? false;
             var urls = withUrls ? _server.Blobs.PartUrls(uploadId, (int?)body["firstPart"] ?? 1, (int?)body["parts"] ?? 1, urlExpiry) : new List<string>();
             return Response.Json(new JObject
             {
-                ["storageId"] = uploadId,
+                // without signed URLs the client puts the bytes into this OSS object itself
+                ["storageId"] = withUrls ? uploadId : $"urn:adsk.objects:os.object:l2fs.{fs.Id}/{uploadId}",
                 ["uploadId"] = uploadId,
                 ["urlExpiration"] = urlExpiry,
                 ["uploadExpiration"] = fs.Uploads[uploadId],
@@ -243,8 +244,10 @@ namespace CloudServices
 
         private Response CompleteUpload(L2fsFileSystem fs, JObject body, string user)
         {
-            var uploadId = (string)body["uploadId"] ?? (string)body["storageId"];
-            if (uploadId == null || !fs.Uploads.TryGetValue(uploadId, out var expiry) || !_server.Blobs.HasUpload(uploadId))
+            var storageId = (string)body["storageId"];
+            var uploadId = (string)body["uploadId"] ?? storageId?.Substring(storageId.LastIndexOf('/') + 1);
+            var stored = storageId != null && storageId != uploadId ? _server.Oss.Content(storageId) : null;
+            if (uploadId == null || !fs.Uploads.TryGetValue(uploadId, out var expiry) || (stored == null && !_server.Blobs.HasUpload(uploadId)))
             {
                 return Response.Error(HttpStatusCode.NotFound, "FS_UPLOAD_NOT_FOUND", "The upload does not exist");
             }
@@ -286,7 +289,7 @@ namespace CloudServices
             }
 
             fs.Uploads.Remove(uploadId);
-            var blobId = _server.Blobs.Complete(uploadId);
+            var blobId = stored != null ? _server.Blobs.Put(stored) : _server.Blobs.Complete(uploadId);
             file.Name = name;
             file.ParentId = parentId ?? file.ParentId;
             var version = new L2fsVersion
