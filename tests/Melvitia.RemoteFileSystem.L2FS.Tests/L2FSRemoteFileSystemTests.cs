@@ -1,19 +1,24 @@
 using System;
+using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
+using Autodesk.FileTransfer.Client;
 using Autodesk.HttpClient.Common.HttpClientHandlers;
 using Autodesk.HttpClient.Common.ServiceConfiguration;
 using Autodesk.HttpClient.L2FS;
 using Autodesk.HttpClient.L2FS.Requests;
 using CloudServices;
 using Melvitia.Applications.Tray.Tests;
+using Melvitia.Common.Contracts.FileSystem.Common;
+using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Common.Permissions;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.L2FS;
 using Melvitia.RemoteFileSystem.L2FS.Permissions;
+using Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations;
 using Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSync;
 using Melvitia.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
@@ -21,14 +26,15 @@ using Xunit;
 
 namespace Melvitia.RemoteFileSystem.L2FS.Tests
 {
-    /// <summary>The L2FS drive's own rules, on answers of the stand-in server on 127.0.0.1.</summary>
+    /// <summary>The L2FS drive's own rules, on answers of the https stand-in server on 127.0.0.1:443 (OSS addresses are https on the default port).</summary>
     public sealed class L2FSRemoteFileSystemTests : IDisposable
     {
-        private readonly CloudServer _server = CloudServer.StartOnFreePort();
+        private readonly CloudServer _server = new CloudServer(443, https: true);
         private readonly IL2FSClient _client;
 
         public L2FSRemoteFileSystemTests()
         {
+            _server.Start();
             var services = new ServiceCollection();
             services.AddSingleton<ILogger>(NoOpLogger.Instance);
             services.AddSingleton<IRequestIdFallbackProvider, RequestIds>();
@@ -72,25 +78,56 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
         [Fact]
         public async Task AProjectsFirstSyncGivesItsFolderAndBothFilesAsAFirstSync()
         {
-            var bridge = await BridgeProjectSeed.SeedAsync(_server.BaseAddress, "c1", "fs1");
-            // The project as the drive lists it: its id is the file system's root folder (the project's sourceId).
-            var projectId = L2FSMetaData.CreateProjectId("hub-1", new ProjectId("project-1"), string.Empty, bridge.RootId, bridge.L2fsUrl);
-            ISyncResponse published = null;
-            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
-            var settings = AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0]));
-            // A new subscription's first sync: no token yet.
-            using var client = new SyncClient(_client, NoOpLogger.Instance, AnsweringStandIn.Create<IAuthenticator>(), subscriber, new ProjectInfoCache(),
-                new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), settings), AnsweringStandIn.Create<IPermissionsSyncPolicy>(),
-                AnsweringStandIn.Create<IRemotePermissionsConsumer>(), new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty),
-                "Autodesk.DataSourceType.Fusion", projectId, false, null);
-
-            Assert.True(await client.SyncAsync(CancellationToken.None));
+            var (bridge, published, _) = await FirstSyncAsync();
 
             Assert.Equal(SyncResponseType.Full.Reason.FirstSync, Assert.IsType<SyncResponseType.Full>(published.ResponseType).SyncReason);
             var drawings = Assert.Single(published.CurrentFolders);
             Assert.Equal(("Drawings", bridge.RootId), (drawings.Name.Value, drawings.ParentId.UniqueId.Value));
             Assert.Equal(new[] { ("bridge-notes.txt", bridge.RootId), ("plan.txt", bridge.DrawingsId) },
                 published.CurrentFiles.Select(f => (f.Name.Value, f.ParentId.UniqueId.Value)).OrderBy(f => f.Item1));
+        }
+
+        [Fact]
+        public async Task ANewFileInASyncedProjectsFolderIsUploadedAndDownloadsBack()
+        {
+            var (_, published, cache) = await FirstSyncAsync();
+            var local = Path.GetTempFileName();
+            File.WriteAllText(local, "new drawing");
+            var transfer = new ServiceCollection().AddFileTransferClient(new ClientConfiguration(_ => Task.FromResult("user-token"), () => { }, "127.0.0.1", "oss/v2"))
+                .BuildServiceProvider().GetRequiredService<Autodesk.FileTransfer.Client.Contracts.IFileTransferClient>();
+            var requestIds = new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty);
+
+            // Through the L2FS drive's own create (storage upload through OSS), then its own download.
+            var created = await new CreateFileImplementation(cache, new L2FSFileUpload(_client, new Melvitia.Common.Utilities.IO.FileSystem(), transfer), CurrencyFactory())
+                .ExecuteAsync(published.CurrentFolders.Single().Id, new FileSystemName("new.txt"), new Autodesk.Common.IO.FilePath(local), Array.Empty<IFileSystemReference>(), Array.Empty<IFileSystemReference>(), requestIds, CancellationToken.None);
+            using var downloaded = new MemoryStream();
+            await new DownloadFileImplementation(cache, _client, transfer, new FileTransferWebClient(AnsweringStandIn.Create<IExpectedExceptionDisplayFormatter>()))
+                .ExecuteAsync(created.ResultFile.Id, downloaded, requestIds, CancellationToken.None);
+            File.Delete(local);
+
+            Assert.Equal("new.txt", created.ResultFile.Name.Value);
+            Assert.Equal("new drawing", System.Text.Encoding.UTF8.GetString(downloaded.ToArray()));
+        }
+
+        private static RemoteFileSystemCurrencyFactory CurrencyFactory() =>
+            new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0])));
+
+        /// <summary>Bridge's project seeded on the stand-in, and a new subscription's first sync of it (no token yet).</summary>
+        private async Task<(BridgeProjectSeed Bridge, ISyncResponse Published, ProjectInfoCache Cache)> FirstSyncAsync()
+        {
+            var bridge = await BridgeProjectSeed.SeedAsync(_server.BaseAddress, "c1", "fs1");
+            // The project as the drive lists it: its id is the file system's root folder (the project's sourceId).
+            var projectId = L2FSMetaData.CreateProjectId("hub-1", new ProjectId("project-1"), string.Empty, bridge.RootId, bridge.L2fsUrl);
+            ISyncResponse published = null;
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
+            var cache = new ProjectInfoCache();
+            using var client = new SyncClient(_client, NoOpLogger.Instance, AnsweringStandIn.Create<IAuthenticator>(), subscriber, cache,
+                CurrencyFactory(), AnsweringStandIn.Create<IPermissionsSyncPolicy>(),
+                AnsweringStandIn.Create<IRemotePermissionsConsumer>(), new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty),
+                "Autodesk.DataSourceType.Fusion", projectId, false, null);
+
+            Assert.True(await client.SyncAsync(CancellationToken.None));
+            return (bridge, published, cache);
         }
 
         [Fact]
