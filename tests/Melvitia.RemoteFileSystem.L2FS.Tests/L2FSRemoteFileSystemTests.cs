@@ -109,6 +109,24 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
             Assert.Equal("new drawing", System.Text.Encoding.UTF8.GetString(downloaded.ToArray()));
         }
 
+        [Fact]
+        public async Task AnUnreachableServerFailsTheDrivesClientWithAnExpectedExceptionThatTheSyncLoopHandles()
+        {
+            // The L2FS client as the drive's registration configures it (121's options), its server out of reach.
+            var services = new ServiceCollection();
+            services.AddSingleton<ILogger>(NoOpLogger.Instance);
+            services.AddSingleton<IRequestIdFallbackProvider, RequestIds>();
+            services.AddSingleton(AnsweringStandIn.Create<ConfigurationOptions.IL2FSExternalConfiguration>(("get_" + nameof(ConfigurationOptions.IL2FSExternalConfiguration.L2FSBasePath), _ => new Uri("https://127.0.0.1:1/l2fs/"))));
+            services.AddSingleton<IDesktopAuthenticator>(new Authenticator());
+            services.AddSingleton(AnsweringStandIn.Create<IExpectedExceptionDisplayFormatter>());
+            services.AddSingleton<Microsoft.Extensions.Options.IConfigureOptions<L2FSThreeLeggedServiceConfiguration>, ConfigurationOptions.L2FSConfigurationOptions>();
+            services.AddL2FSThreeLegged(_ => "refreshed-token");
+            var client = services.BuildServiceProvider().GetRequiredService<IL2FSClient>();
+
+            var ex = await Assert.ThrowsAsync<ExpectedHttpException>(() => client.SyncFileSystemAsync(new SyncFileSystemRequest(new L2FSContext("c1", "fs1")), CancellationToken.None));
+            Assert.IsAssignableFrom<Melvitia.Common.Contracts.Interfaces.IExpectedException>(ex);
+        }
+
         private static RemoteFileSystemCurrencyFactory CurrencyFactory() =>
             new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0])));
 

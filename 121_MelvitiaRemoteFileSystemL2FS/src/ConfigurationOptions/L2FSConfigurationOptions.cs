@@ -4,6 +4,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
     using Autodesk.HttpClient.Common;
     using Autodesk.HttpClient.L2FS;
     using Autodesk.HttpClient.Common.ServiceConfiguration;
+    using Melvitia.Common.Utilities.Exceptions;
     using Microsoft.Extensions.Options;
     using System;
 
@@ -14,11 +15,13 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
     {
         private readonly IL2FSExternalConfiguration externalConfiguration;
         private readonly IDesktopAuthenticator desktopAuthenticator;
+        private readonly IExpectedExceptionDisplayFormatter exceptionDisplayFormatter;
 
-        public L2FSConfigurationOptions(IL2FSExternalConfiguration externalConfiguration, IDesktopAuthenticator desktopAuthenticator)
+        public L2FSConfigurationOptions(IL2FSExternalConfiguration externalConfiguration, IDesktopAuthenticator desktopAuthenticator, IExpectedExceptionDisplayFormatter exceptionDisplayFormatter)
         {
             this.externalConfiguration = externalConfiguration;
             this.desktopAuthenticator = desktopAuthenticator;
+            this.exceptionDisplayFormatter = exceptionDisplayFormatter;
         }
 
         /// <summary>
@@ -32,6 +35,8 @@ namespace Melvitia.RemoteFileSystem.L2FS.ConfigurationOptions
 
             configuration.BasePath = this.externalConfiguration.L2FSBasePath;
             configuration.DesktopAuthenticator = this.desktopAuthenticator;
+            // Every HTTP failure on this client becomes an expected exception, which the sync loop and jobs handle.
+            configuration.ExceptionWrapper = (request, ex) => ExpectedExceptionWrapper.WrapHttpResponseExceptions("L2FS", request, ex, this.exceptionDisplayFormatter);
 
             // An unset region defaults to US; a region supplied earlier in the options pipeline is
             // kept.
