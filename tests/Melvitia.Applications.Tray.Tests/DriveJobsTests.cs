@@ -41,10 +41,11 @@ public sealed class DriveJobsTests
         return _tray.Provider;
     }
 
-    private async Task<JObject> SeedAsync(string path, object body)
+    /// <summary>Seeds the cloud stand-in through its own routes.</summary>
+    internal static async Task<JObject> SeedAsync(TrayFixture tray, string path, object body)
     {
         using var http = new HttpClient();
-        var response = await http.PostAsync(new Uri(_tray.Server.BaseAddress, path), new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json"));
+        var response = await http.PostAsync(new Uri(tray.Server.BaseAddress, path), new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json"));
         response.EnsureSuccessStatusCode();
         return JObject.Parse(await response.Content.ReadAsStringAsync());
     }
@@ -58,10 +59,10 @@ public sealed class DriveJobsTests
     [Fact]
     public async Task Each_drive_type_lists_its_hubs_and_projects_up_to_the_drive_mounter()
     {
-        var hub = await SeedAsync("cw/hubs", new { hubName = "Design hub", source = "fusion" });
-        await SeedAsync("cw/projects", new { projectName = "Bridge", hubUrn = (string)hub["id"], source = "fusion", sourceId = "urn:root", l2fsUrl = _tray.Server.BaseAddress + "l2fs/collections/c1/filesystems/fs1" });
-        var docsHub = await SeedAsync("dm/_hubs", new { name = "Docs hub", edition = "bim" });
-        await SeedAsync("dm/_projects", new { hubId = (string)docsHub["data"]["id"], name = "Tower" });
+        var hub = await SeedAsync(_tray, "cw/hubs", new { hubName = "Design hub", source = "fusion" });
+        await SeedAsync(_tray, "cw/projects", new { projectName = "Bridge", hubUrn = (string)hub["id"], source = "fusion", sourceId = "urn:root", l2fsUrl = _tray.Server.BaseAddress + "l2fs/collections/c1/filesystems/fs1" });
+        var docsHub = await SeedAsync(_tray, "dm/_hubs", new { name = "Docs hub", edition = "bim" });
+        await SeedAsync(_tray, "dm/_projects", new { hubId = (string)docsHub["data"]["id"], name = "Tower" });
         var provider = await SignedInTrayAsync();
 
         // Lighting the entitled drives up mounts them through the sync-root registrar, whose constructor reads
@@ -76,8 +77,8 @@ public sealed class DriveJobsTests
     [Fact]
     public async Task The_Docs_drive_creates_a_folder_uploads_downloads_renames_and_deletes_a_file_in_a_project()
     {
-        var hub = await SeedAsync("dm/_hubs", new { name = "Site hub", edition = "bim" });
-        await SeedAsync("dm/_projects", new { hubId = (string)hub["data"]["id"], name = "Tower" });
+        var hub = await SeedAsync(_tray, "dm/_hubs", new { name = "Site hub", edition = "bim" });
+        await SeedAsync(_tray, "dm/_projects", new { hubId = (string)hub["data"]["id"], name = "Tower" });
         var provider = await SignedInTrayAsync();
         var drive = provider.GetRequiredService<IRemoteFileSystemResolver>().GetRemoteFileSystem(Docs);
         var local = Path.GetTempFileName();

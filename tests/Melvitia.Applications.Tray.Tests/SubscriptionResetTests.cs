@@ -1,7 +1,5 @@
 using System;
 using System.Linq;
-using System.Net.Http;
-using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Melvitia.Applications.Tray.SingleSignOn;
@@ -15,7 +13,6 @@ using Melvitia.Server.Core;
 using Melvitia.Server.Core.Service;
 using Melvitia.Tests.Shared;
 using Microsoft.Extensions.DependencyInjection;
-using Newtonsoft.Json.Linq;
 using Xunit;
 using ExecutionContext = Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext;
 
@@ -36,20 +33,12 @@ public sealed class SubscriptionResetTests
         _tray = tray;
     }
 
-    private async Task<JObject> SeedAsync(string path, object body)
-    {
-        using var http = new HttpClient();
-        var response = await http.PostAsync(new Uri(_tray.Server.BaseAddress, path), new StringContent(JObject.FromObject(body).ToString(), Encoding.UTF8, "application/json"));
-        response.EnsureSuccessStatusCode();
-        return JObject.Parse(await response.Content.ReadAsStringAsync());
-    }
-
     [Fact]
     public async Task A_sync_from_a_token_the_server_never_issued_resets_the_subscription_and_the_resubscribe_lists_the_project_again()
     {
         var bridge = await BridgeProjectSeed.SeedAsync(_tray.Server.BaseAddress, "c2", "fs2");
-        var hubSeed = await SeedAsync("cw/hubs", new { hubName = "Bridge hub", source = "fusion" });
-        await SeedAsync("cw/projects", new { projectName = "Bridge", hubUrn = (string)hubSeed["id"], source = "fusion", sourceId = bridge.RootId, l2fsUrl = bridge.L2fsUrl });
+        var hubSeed = await DriveJobsTests.SeedAsync(_tray, "cw/hubs", new { hubName = "Bridge hub", source = "fusion" });
+        await DriveJobsTests.SeedAsync(_tray, "cw/projects", new { projectName = "Bridge", hubUrn = (string)hubSeed["id"], source = "fusion", sourceId = bridge.RootId, l2fsUrl = bridge.L2fsUrl });
         var provider = _tray.Provider;
         await provider.GetRequiredService<ILoginManager>().InitializeAsync();
         // The engine's start hands the server core, which Mono can't build (072's Registrar reads WindowsIdentity.User), to

@@ -16,11 +16,6 @@ namespace Melvitia.Core.Tests
 {
     public class LocalFileCreatedTests
     {
-        public class NoRemoteFileSystem : DispatchProxy
-        {
-            protected override object Invoke(MethodInfo targetMethod, object[] args) => null;
-        }
-
         [Fact]
         public void A_new_file_saved_into_a_project_subfolder_is_an_upload_of_its_own_name()
         {
@@ -29,7 +24,7 @@ namespace Melvitia.Core.Tests
             using var store = new SyncStoreLiteDb(new LiteDB.LiteDatabase(new MemoryStream()), root, new SyncTreeModelFactory(), new SynchronizationFactory(), NoOpLogger.Instance);
             using (var actions = store.LockStore())
                 operations.InitStore(actions);
-            var access = new SyncStoreAccess(DispatchProxy.Create<IRemoteFileSystem, NoRemoteFileSystem>(), new FolderRelativePath(Path.Combine("Docs hub", "Tower")),
+            var access = new SyncStoreAccess(DispatchProxy.Create<IRemoteFileSystem, RemoteSyncActivityLoggerTests.Silent>(), new FolderRelativePath(Path.Combine("Docs hub", "Tower")),
                 new FileSystemId("root", "r"), store, operations, new SyncObjectFactory(), NoOpLogger.Instance);
             access.AddLocalFolder(new ExecutionContext(), new FolderRelativePath(string.Empty), new FileSystemName("Project Files"), new FileSystemId("folder", "f"));
 
