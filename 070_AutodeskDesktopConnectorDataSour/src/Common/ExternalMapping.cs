@@ -5,7 +5,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Common
 {
     /// <summary>
     /// Maps a folder outside the workspace (Source) to a folder of the drive (Destination); a
-    /// mapping without a source catches every outside path.
+    /// mapping without a source (given back as "*") catches every outside path.
     /// </summary>
     public class ExternalMapping
     {
@@ -21,7 +21,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Common
         }
 
         internal ExternalMapping(ProviderViews.ExternalMapping mapping)
-            : this(string.IsNullOrEmpty(mapping.SourcePath) ? null : new FolderPath(mapping.SourcePath),
+            : this(string.IsNullOrEmpty(mapping.SourcePath) || mapping.SourcePath == "*" ? null : new FolderPath(mapping.SourcePath),
                    new FolderRelativePath(mapping.RelativePath ?? string.Empty))
         {
         }
