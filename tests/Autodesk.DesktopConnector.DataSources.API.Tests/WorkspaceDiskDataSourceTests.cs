@@ -23,10 +23,13 @@ namespace Autodesk.DesktopConnector.DataSources.API.Tests
         {
             Directory.CreateDirectory(Path.Combine(_root, "Project", "Drawings"));
             File.WriteAllText(Path.Combine(_root, "Project", "plan.dwg"), "plan");
-            _workspace.Initialize(Context(), new Views.ProviderInitializationInformation(_root, _root, _icons, Guid.NewGuid(), "Workspace", new HostServices(new HostLogger()),
-                null, null, null, null, new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online,
-                DateTime.MinValue, Views.SingleSignOnEnvironment.Production));
+            Initialize(_workspace, null);
         }
+
+        private void Initialize(WorkspaceDataSourceBootstrap workspace, Views.ExternalMapping[] externalMappings) =>
+            workspace.Initialize(Context(), new Views.ProviderInitializationInformation(_root, _root, _icons, Guid.NewGuid(), "Workspace", new HostServices(new HostLogger()),
+                externalMappings, null, null, null, new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online,
+                DateTime.MinValue, Views.SingleSignOnEnvironment.Production));
 
         public void Dispose()
         {
@@ -86,6 +89,19 @@ namespace Autodesk.DesktopConnector.DataSources.API.Tests
             Assert.Contains(after.State, s => s.Key == "CFileMetaProperty:PartNumber" && s.Value == "P-7");
             Assert.Contains(after.State, s => s.Key == "FileName" && s.Value == plan);
             Assert.Equal(serverTime, File.GetLastWriteTime(plan));
+        }
+
+        [Fact]
+        public void HostsCatchAllMapping_ReachesTheDiskSourceAsAMappingWithoutASource()
+        {
+            // The temporary disk provider as the host initializes it (DataSourceHost.CreateTemporaryDiskProvider):
+            // its external mappings end with the catch-all, source "*", which puts every outside path under "Related data\".
+            var disk = new DiskDataSourceBootstrap();
+            Initialize(disk, new[] { new Views.ExternalMapping("*", @"Related data\") });
+
+            var mapping = Assert.Single(disk.Implementation.Configuration.WorkspaceExternalMappings);
+            Assert.Null(mapping.Source);
+            Assert.Equal(@"Related data\", mapping.Destination.Value);
         }
 
         private sealed class WorkspaceBootstrap : WorkspaceDataSourceBootstrap
