@@ -23,12 +23,12 @@ namespace Autodesk.DesktopConnector.DataSources.API.Tests
         {
             Directory.CreateDirectory(Path.Combine(_root, "Project", "Drawings"));
             File.WriteAllText(Path.Combine(_root, "Project", "plan.dwg"), "plan");
-            Initialize(_workspace, null);
+            Initialize(_workspace, null, null);
         }
 
-        private void Initialize(WorkspaceDataSourceBootstrap workspace, Views.ExternalMapping[] externalMappings) =>
+        private void Initialize(WorkspaceDataSourceBootstrap workspace, Views.ExternalMapping[] externalMappings, Views.ExternalMapping[] providerMappings) =>
             workspace.Initialize(Context(), new Views.ProviderInitializationInformation(_root, _root, _icons, Guid.NewGuid(), "Workspace", new HostServices(new HostLogger()),
-                externalMappings, null, null, null, new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online,
+                externalMappings, providerMappings, null, null, new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online,
                 DateTime.MinValue, Views.SingleSignOnEnvironment.Production));
 
         public void Dispose()
@@ -95,13 +95,15 @@ namespace Autodesk.DesktopConnector.DataSources.API.Tests
         public void HostsCatchAllMapping_ReachesTheDiskSourceAsAMappingWithoutASource()
         {
             // The temporary disk provider as the host initializes it (DataSourceHost.CreateTemporaryDiskProvider):
-            // its external mappings end with the catch-all, source "*", which puts every outside path under "Related data\".
+            // its external mappings end with the catch-all, source "*", which puts every outside path under "Related data\";
+            // a drive's provider mappings (ConfigurationManager.ComputeProviderMappings) end with the same catch-all.
             var disk = new DiskDataSourceBootstrap();
-            Initialize(disk, new[] { new Views.ExternalMapping("*", @"Related data\") });
+            Initialize(disk, new[] { new Views.ExternalMapping("*", @"Related data\") }, new[] { new Views.ExternalMapping("*", @"Related data\") });
 
             var mapping = Assert.Single(disk.Implementation.Configuration.WorkspaceExternalMappings);
             Assert.Null(mapping.Source);
             Assert.Equal(@"Related data\", mapping.Destination.Value);
+            Assert.Null(Assert.Single(disk.Implementation.Configuration.DrivePathMappings).Source);
         }
 
         private sealed class WorkspaceBootstrap : WorkspaceDataSourceBootstrap

@@ -5,7 +5,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Common
 {
     /// <summary>
     /// Maps a path of the provider (Source) to a folder of the drive (Destination); a mapping
-    /// without a source catches every other path.
+    /// without a source (given back as "*") catches every other path.
     /// </summary>
     public class DriveMapping
     {
@@ -21,7 +21,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Common
         }
 
         internal DriveMapping(ProviderViews.ExternalMapping mapping)
-            : this(string.IsNullOrEmpty(mapping.SourcePath) ? null : new FolderRelativePath(mapping.SourcePath),
+            : this(string.IsNullOrEmpty(mapping.SourcePath) || mapping.SourcePath == "*" ? null : new FolderRelativePath(mapping.SourcePath),
                    new FolderRelativePath(mapping.RelativePath ?? string.Empty))
         {
         }
