@@ -394,7 +394,7 @@ namespace Melvitia.Core
 
             // A store that was found empty is treated like a first sync and queues a remote sync
             // for this folder.
-            if (isFullSync || isResubscribe)
+            if (isFullSync || isResubscribe || addRemoteSyncResult == SyncStoreAccess.AddRemoteSyncResult.StoreEmpty)
             {
                 TriggerRemoteSync(item.SubscriptionFolderPath);
             }

@@ -353,6 +353,7 @@ namespace Melvitia.Core
         {
             HadChanges,
             NoChanges,
+            StoreEmpty,
         }
 
         public AddRemoteSyncResult AddRemoteSync(ISyncResponse syncResponse, bool isFullSync)
@@ -419,7 +420,7 @@ namespace Melvitia.Core
                 if (remoteState == null)
                 {
                     // If there is no existing server state then there is nothing to apply a delta on top of.
-                    return AddRemoteSyncResult.NoChanges;
+                    return AddRemoteSyncResult.StoreEmpty;
                 }
 
                 /*
