@@ -398,6 +398,12 @@ namespace Melvitia.Core
             {
                 TriggerRemoteSync(item.SubscriptionFolderPath);
             }
+            // A plain update that changed the stored server tree refreshes the jobs, whose
+            // refresher queues a remote sync when there are changes to apply locally.
+            else if (addRemoteSyncResult == SyncStoreAccess.AddRemoteSyncResult.HadChanges)
+            {
+                TriggerRefreshJobs(false);
+            }
 
             // Calculate LongPaths
             var projectFolder = Path.Combine(_rootFolderPath.Value, item.SubscriptionFolderPath.Value);
