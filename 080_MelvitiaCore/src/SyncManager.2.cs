@@ -394,9 +394,15 @@ namespace Melvitia.Core
 
             // A store that was found empty is treated like a first sync and queues a remote sync
             // for this folder.
-            if (isFullSync || isResubscribe)
+            if (isFullSync || isResubscribe || addRemoteSyncResult == SyncStoreAccess.AddRemoteSyncResult.StoreEmpty)
             {
                 TriggerRemoteSync(item.SubscriptionFolderPath);
+            }
+            // A plain update that changed the stored server tree refreshes the jobs, whose
+            // refresher queues a remote sync when there are changes to apply locally.
+            else if (addRemoteSyncResult == SyncStoreAccess.AddRemoteSyncResult.HadChanges)
+            {
+                TriggerRefreshJobs(false);
             }
 
             // Calculate LongPaths
