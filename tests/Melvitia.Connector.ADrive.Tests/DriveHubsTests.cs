@@ -20,7 +20,7 @@ namespace Melvitia.Connector.ADrive.Tests
     /// </summary>
     public sealed class DriveHubsTests : IDisposable
     {
-        private static readonly object SettingsLock = new object();
+        internal static readonly object SettingsLock = new object();
         private readonly CloudServer _server = CloudServer.StartOnFreePort();
 
         public void Dispose() => _server.Dispose();
