@@ -1,8 +1,11 @@
 // Stand-in for the GrpcDotNetNamedPipes package (not served here): serves the bound gRPC methods on
 // 127.0.0.1 with Grpc.Core, on a free port published under the pipe's name (see PipeEndpoint).
 // As with the real package, services may be bound after Start: the server then serves again, with
-// all bound methods, on a new port that it publishes, and the old server ends once its calls are done.
+// all bound methods, on a new port that it publishes; the old server is killed when this one is
+// disposed. Until then Grpc.Core's exit hook kills it: a server shut down gracefully instead waits for
+// its clients to close their connections, and Grpc.Core's threads then kept the process from exiting.
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using Grpc.Core;
@@ -14,6 +17,7 @@ namespace GrpcDotNetNamedPipes
         private readonly string _pipeName;
         private readonly Binder _binder;
         private Server _server;
+        private readonly List<Server> _previous = new List<Server>();
 
         public NamedPipeServer(string pipeName)
         {
@@ -47,7 +51,10 @@ namespace GrpcDotNetNamedPipes
                 _server.Ports.Add(new ServerPort("127.0.0.1", ServerPort.PickUnused, ServerCredentials.Insecure));
                 _server.Start();
                 File.WriteAllText(PipeEndpoint.PortFile(_pipeName), _server.Ports.First().BoundPort.ToString());
-                previous?.ShutdownAsync();
+                if (previous != null)
+                {
+                    _previous.Add(previous);
+                }
             }
         }
 
@@ -58,6 +65,8 @@ namespace GrpcDotNetNamedPipes
                 return;
             }
             File.Delete(PipeEndpoint.PortFile(_pipeName));
+            System.Threading.Tasks.Task.WaitAll(_previous.Select(s => s.KillAsync()).ToArray());
+            _previous.Clear();
             // Calls in flight (such as the reply to a shut-down request) finish first; a call that
             // doesn't end within a few seconds is cancelled.
             if (!_server.ShutdownAsync().Wait(TimeSpan.FromSeconds(5)))
