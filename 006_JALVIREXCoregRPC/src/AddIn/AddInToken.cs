@@ -134,6 +134,7 @@ namespace JALVIREX.Core.gRPC.AddIn
                 {
                     throw new InvalidOperationException($"{nameof(AddInProcess)} exited prematurely unexpectedly during token activation: {_info.Name}");
                 }
+                addInProcess.Process = process;
                 if (!WaitForProcessStartup(addInProcess, coreCallback, processExitedCancellationTokenSource.Token))
                 {
                     string processName = System.IO.Path.GetFileName(_info.ExeRelativePath);
