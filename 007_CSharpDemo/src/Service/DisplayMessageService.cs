@@ -222,7 +222,7 @@ namespace CSharpDemo.Service
                 // the constructor accepts null.
                 return new NetTcpServiceBindingDetails(endpoint,
                     new TcpEndpointPorts(this.Port.Value), this.XmlNamespace,
-                    SecurityMode.Transport, TcpClientCredentialType.None);
+                    SecurityMode.Transport, TcpClientCredentialType.Windows);
             }
             // Any binding other than Tcp falls through to named pipes, and the port is ignored in
             // that case.
