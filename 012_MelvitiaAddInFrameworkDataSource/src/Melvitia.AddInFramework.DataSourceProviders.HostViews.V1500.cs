@@ -154,11 +154,18 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
                     // the exception overhead.
                     // The msdn documentation says that the ExtractIcon function will
                     // return 1 if the path doesn't represent an icon file.
-                    if (tempPtr == IntPtr.Zero)
+                    if (tempPtr == IntPtr.Zero || tempPtr == new IntPtr(1))
                     {
                         return null;
                     }
-                    return System.Drawing.Icon.FromHandle(tempPtr);
+                    try
+                    {
+                        return (System.Drawing.Icon)System.Drawing.Icon.FromHandle(tempPtr).Clone();
+                    }
+                    finally
+                    {
+                        NativeMethods.DestroyIcon(tempPtr);
+                    }
                 }
                 else
                 {
@@ -176,6 +183,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500
 
             [DllImport("shell32.dll", EntryPoint = "ExtractIcon")]
             public static extern IntPtr ExtractIcon(IntPtr hInst, string lpszExeFileName, int nIconIndex);
+
+            [DllImport("user32.dll", SetLastError = true)]
+            [return: MarshalAs(UnmanagedType.Bool)]
+            public static extern bool DestroyIcon(IntPtr hIcon);
         }
     }
 
