@@ -35,11 +35,11 @@ namespace Autodesk.Data.Model
 				if(string.IsNullOrEmpty(Scope))
 				{
 					// The scope parameter is appended only when a scope is given.
-					strPostData = "client_id=" + Key + "&client_secret=" + SecretKey + "&grant_type=client_credentials";
+					strPostData = "client_id=" + WebUtility.UrlEncode(Key) + "&client_secret=" + WebUtility.UrlEncode(SecretKey) + "&grant_type=client_credentials";
 				}
 				else
 				{
-					strPostData = "client_id=" + Key + "&client_secret=" + SecretKey + "&grant_type=client_credentials" + "&scope=" + Scope;
+					strPostData = "client_id=" + WebUtility.UrlEncode(Key) + "&client_secret=" + WebUtility.UrlEncode(SecretKey) + "&grant_type=client_credentials" + "&scope=" + WebUtility.UrlEncode(Scope);
 				}
 
 				// ContentLength below must equal this byte count, so it is taken from the encoded
