@@ -469,7 +469,7 @@ namespace Autodesk.Data
             FileInfo objFileInfo = new FileInfo(FilePath);
             // The file is opened for writing with shared read/write access so the range writers
             // and any reader can use it at the same time.
-            objDownloadParameters.IOStreamArray = new Stream[] { objFileInfo.Open(FileMode.OpenOrCreate, FileAccess.Write, FileShare.ReadWrite) };
+            objDownloadParameters.IOStreamArray = new Stream[] { objFileInfo.Open(FileMode.Create, FileAccess.Write, FileShare.ReadWrite) };
 
 
             Task<Result> T = DownloadMTAsync(objDownloadParameters);
@@ -944,6 +944,10 @@ namespace Autodesk.Data
                     // its place.
                     Task<DownloadRangeParameter> objFinishedTask = Task.WhenAny<DownloadRangeParameter>(lstWorkerTasks.ToArray()).Result;
                     lstWorkerTasks.Remove(objFinishedTask);
+                    if (!blnContinue)
+                    {
+                        continue;
+                    }
                     objResult = objFinishedTask.Result.Result;
                     if (objResult.Code == (int)HttpStatusCode.OK || objResult.Code == (int)HttpStatusCode.PartialContent)
                     {
@@ -979,9 +983,11 @@ namespace Autodesk.Data
                             //Token expired - authenticate again
                             AuthenticationFunctionResult = objDownloadParameter.AuthenticationFunction();
                             objFinishedTask.Result.AuthenticationFunction = () => { return AuthenticationFunctionResult; };
+                            objFinishedTask.Result.Token = null;
                             foreach (DownloadRangeParameter objPendingRange in lstDownloadRangeParameters)
                             {
                                 objPendingRange.AuthenticationFunction = () => { return AuthenticationFunctionResult; };
+                                objPendingRange.Token = null;
                             }
                             blnRetry = true;
                         }
@@ -1974,7 +1980,7 @@ namespace Autodesk.Data
                     // 5,242,880-byte chunk, the first range is sent as "bytes 0-5242879/12000000"
                     // and the last as "bytes 10485760-11999999/12000000". The Session-Id on the
                     // next line ties all ranges of one object into a single resumable session.
-                    objRequest.Headers.Add("Content-Range", "bytes " + objUploadRangeParameter.ByteRange.StartPosition + "-" + (objUploadRangeParameter.ByteRange.EndPosition - 1) + "/" + objUploadRangeParameter.IOStreamArray[0].Length); //required by the API Gateway to support resumable uploads.  Not needed for <5 MB objects
+                    objRequest.Headers.Add("Content-Range", "bytes " + objUploadRangeParameter.ByteRange.StartPosition + "-" + (objUploadRangeParameter.ByteRange.EndPosition - 1) + "/" + objUploadRangeParameter.IOStreamArray[objUploadRangeParameter.ByteRange.FileIndex].Length); //required by the API Gateway to support resumable uploads.  Not needed for <5 MB objects
                     objRequest.Headers.Add("Session-Id", objUploadRangeParameter.UploadSessionID);
                 }
 
