@@ -5,14 +5,14 @@ namespace OSS_SDK
     public static class TaskExtensions
     {
         /// <summary>
-        /// DurationInSeconds is passed straight to Wait, which takes milliseconds, so 5 waits 5 ms.
+        /// DurationInSeconds is converted to milliseconds before being passed to Wait.
         /// On timeout the result is default(T), such as null or 0, rather than an exception.
         /// </summary>
         public static Task<T> WithTimeout<T>(this Task<T> objTask, int DurationInSeconds)
         {
             return Task.Factory.StartNew<T>(() =>
             {
-                if (objTask.Wait((int)DurationInSeconds)) return objTask.Result;
+                if (objTask.Wait((int)DurationInSeconds * 1000)) return objTask.Result;
                 return default(T);
             });
         }
