@@ -133,7 +133,7 @@ namespace JALVIREX.SDK.Common
                     // The filter is lazy; Any and First below each enumerate it again, which is
                     // fine for the in-memory definition list.
                     filePropDefs = knownPropertyConfig.FilePropDefs
-                        .Where(v => v.Id.Equals(propId))
+                        .Where(v => v != null && v.Id.Equals(propId))
                         .Where(v => v.DataType == dataType);
                 }
                 // No definition matching both ID and data type: fall back to the set's default
