@@ -120,7 +120,7 @@ namespace Autodesk
             StartingPosition = 0;
 
             //Copy the file into our buffer.
-            aryFileBuffer = FileContents;
+            aryFileBuffer = (byte[])FileContents.Clone();
 
 
             for (long i = 0; i <= BlockSize - 1; i++)
@@ -199,7 +199,7 @@ namespace Autodesk
 
         public void RollBlock()
         {
-            if ((aryFileBuffer.Length - lngNextFileBufferBytePosition) > BlockSize)
+            if ((intFileBufferBytesRead - lngNextFileBufferBytePosition) > BlockSize)
             {
                 //If we're good to roll for an entire block, just do that.
                 System.Buffer.BlockCopy(aryFileBuffer, (int)lngNextFileBufferBytePosition, aryBytes, 0, BlockSize);
@@ -210,7 +210,7 @@ namespace Autodesk
             else
             {
                 //Calculate the number of bytes that need to be written over, these bytes will be stored in the beginning areas of the next data block.
-                int intLeftOvers = (int)(aryFileBuffer.Length - lngNextFileBufferBytePosition);
+                int intLeftOvers = (int)(intFileBufferBytesRead - lngNextFileBufferBytePosition);
                 int intNewBytes = (int)(BlockSize - intLeftOvers);
 
                 //Copy the remaining data from the old data block into the new one exactly as it sits in order to not lose I/O
@@ -249,6 +249,7 @@ namespace Autodesk
             {
                 var objReaderWriter = new FileInfo(FilePath);
                 objReaderWriter.IsReadOnly = false;
+                InputFileStream.Close();
                 InputFileStream = objReaderWriter.OpenWrite();
 
                 foreach (var j in PositionsToZeroOut)
@@ -259,7 +260,8 @@ namespace Autodesk
             }
             catch (Exception ex)
             {
-
+                InputFileStream.Close();
+                throw;
             }
 
             InputFileStream.Seek(0, SeekOrigin.Begin);
@@ -343,12 +345,12 @@ namespace Autodesk
                 DateTime objModifiedDate = File.GetLastWriteTime(InputObjectPath);
 
                 FileStream objF3DStream = new FileStream(InputObjectPath, FileMode.Open, FileAccess.Read);
-                FileStream objDataStream = new FileStream(DataObjectOutputPath, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream objDataStream = new FileStream(DataObjectOutputPath, FileMode.Create, FileAccess.Write);
                 FileStream objHeaderStream = null;
 
                 if (!String.IsNullOrEmpty(HeaderObjectOutputPath))
                 {
-                    objHeaderStream = new FileStream(HeaderObjectOutputPath, FileMode.OpenOrCreate, FileAccess.Write);
+                    objHeaderStream = new FileStream(HeaderObjectOutputPath, FileMode.Create, FileAccess.Write);
                 }
 
                 DeconstructF3DFile(objF3DStream, objHeaderStream, objDataStream, ref CRCArray);
@@ -401,7 +403,7 @@ namespace Autodesk
 
             public void PostProcess(string InputDataObjectPath, string InputHeaderObjectPath, string OutputObjectPath)
             {
-                FileStream objResultStream = new FileStream(OutputObjectPath, FileMode.OpenOrCreate, FileAccess.Write);
+                FileStream objResultStream = new FileStream(OutputObjectPath, FileMode.Create, FileAccess.Write);
 
                 FileStream objHeaderStream = new FileStream(InputHeaderObjectPath, FileMode.OpenOrCreate, FileAccess.Read);
                 FileStream objDataStream = new FileStream(InputDataObjectPath, FileMode.OpenOrCreate, FileAccess.Read);
@@ -708,7 +710,7 @@ namespace Autodesk
                     {
                         //Record the final amount of bytes that will be used in our header calculations.
                         int intDifference = (int)(objF3DFileStream.Length - objF3DFileStream.Position);
-                        objResult.HeaderFileSize += intDifference;
+                        objResult.HeaderFileSize += intDifference + byteHeaderStruct.Length;
 
 
                         boolContinue = false;
