@@ -510,6 +510,7 @@ namespace Autodesk
             }
             intPercentDone = new int[2];
             objResult = CommonFunctions.CreateTempFolder(TempFolderPath);
+            bool blnTempFolderCreated = objResult.Code == 0;
             if (objResult.Code == 0)
             {
                 TempFolderPath = objResult.Description;
@@ -679,7 +680,7 @@ namespace Autodesk
             }
             // The temp folder is removed only when checksums are held in memory, because nothing
             // else needs it afterwards.
-            if (UseMemoryForStrongChecksum)
+            if (UseMemoryForStrongChecksum && blnTempFolderCreated)
             {
                 try
                 {
@@ -703,6 +704,7 @@ namespace Autodesk
             intPercentDone = new int[2];
             Result objResult = new Result();
             objResult = CommonFunctions.CreateTempFolder(TempFolderPath);
+            bool blnTempFolderCreated = objResult.Code == 0;
             if (objResult.Code == 0)
             {
                 TempFolderPath = objResult.Description;
@@ -789,7 +791,7 @@ namespace Autodesk
                         StrongChecksum[] aryNewStrongChecksums = new StrongChecksum[(int)BlockCount + 1];
                         if (aryStrongChecksums != null)
                         {
-                            Array.Copy(aryStrongChecksums, aryNewStrongChecksums, aryStrongChecksums.Length);
+                            Array.Copy(aryStrongChecksums, aryNewStrongChecksums, Math.Min(aryStrongChecksums.Length, aryNewStrongChecksums.Length));
                         }
                         aryStrongChecksums = aryNewStrongChecksums;
                     }
@@ -866,7 +868,7 @@ namespace Autodesk
                 objResult.Code = -1;
                 objResult.Description = e.Message;
             }
-            if (UseMemoryForStrongChecksum)
+            if (UseMemoryForStrongChecksum && blnTempFolderCreated)
             {
                 try
                 {
@@ -941,19 +943,24 @@ namespace Autodesk
         /// <summary>
         /// Runs as each worker finishes. Only the last one, found when every flag in
         /// BackgroundWorkerIsFinished is set, merges the outputs, zips them and raises an event.
-        /// Any exception in here is swallowed.
+        /// An exception in here is reported through CreateChecksumsCompleteWithErrors.
         /// </summary>
         private void BackgroundCreateSignatureCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             try
             {
                 CreateChecksumResult objResult = (CreateChecksumResult)e.Result;
-                ResultsList.Add((CreateChecksumResult)e.Result);
+                bool blnAllFinished;
+                lock (ResultsList)
+                {
+                    ResultsList.Add((CreateChecksumResult)e.Result);
 
-                // ThreadNumber is the worker's position in the list, so it selects that worker's
-                // flag.
-                BackgroundWorkerIsFinished[(int)objResult.ThreadNumber] = true;
-                if (CreateChecksumComplete == true)
+                    // ThreadNumber is the worker's position in the list, so it selects that worker's
+                    // flag.
+                    BackgroundWorkerIsFinished[(int)objResult.ThreadNumber] = true;
+                    blnAllFinished = CreateChecksumComplete;
+                }
+                if (blnAllFinished == true)
                 {
                     if (File.Exists(OutputFilePath))
                     {
@@ -1026,7 +1033,7 @@ namespace Autodesk
                                 // the Ionic levels they are cast to.
                                 objZipFile.CompressionLevel = (Ionic.Zlib.CompressionLevel)CompressionLevel;
                                 objZipFile.AddFile(SignatureHeaderPath, ".");
-                                objZipFile.AddFile(OutputFilePath, ".");
+                                objZipFile.AddFile(OutputFilePath + ".000", ".");
                             }
                             objZipFile.UseZip64WhenSaving = Zip64Option.AsNecessary;
                             objZipFile.Save();
@@ -1084,6 +1091,16 @@ namespace Autodesk
             }
             catch (Exception ex)
             {
+                CompletedWithErrors = true;
+                Completed = true;
+                CreateChecksumsCompleteWithErrorsEventHandler objErrorEvent = CreateChecksumsCompleteWithErrorsEvent;
+                if (objErrorEvent != null)
+                {
+                    Signature.ChecksumCompleteEventArgs objErrorEventArgs = new Signature.ChecksumCompleteEventArgs();
+                    objErrorEventArgs.ResultsList = ResultsList;
+                    objErrorEventArgs.OutputZipFilePath = OutputFilePath;
+                    objErrorEvent(this, objErrorEventArgs);
+                }
             }
         }
 
