@@ -171,7 +171,7 @@ namespace JALVIREX.AddIns.FileServices.Inventor
 
                     foreach (var omittedPropSet in omittedPropSets)
                     {
-                        GetPropertiesByProperSetId(propMgr, omittedPropSet, fileProps, propertyCfg,
+                        GetPropertiesByProperSetId(propMgr, InventorUtils.PropSetIdToInventorSetId(omittedPropSet), fileProps, propertyCfg,
                             providerId);
                     }
                 }
