@@ -470,11 +470,13 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                             OpenFile(fileRefMgr, file.FileName);
 
                             Dictionary<string, IReferenceFileCacheEntry> redirectionIdAndRefCacheTable = fileRefMgr.GetCacheReferencedFiles();
+                            HashSet<int> reportedProjectFileRefIndexes = new HashSet<int>();
                             foreach (KeyValuePair<string, IReferenceFileCacheEntry> item in redirectionIdAndRefCacheTable)
                             {
                                 // For each cache entry only the first matching incoming reference
                                 // is handled; the break statements end the inner loop once a
-                                // result is recorded or a repath is queued.
+                                // result for a matching reference is recorded or a repath is queued.
+                                // The project file reference is reported once and does not end it.
                                 for (int i = 0; i < originalRefs.Count; i++)
                                 {
                                     IFileReference originalRef = originalRefs.ElementAt(i);
@@ -486,6 +488,11 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                     // entry is being examined.
                                     if (originalRef.RefId.Equals(FileReferenceIds.ProjectFileAsReference, StringComparison.InvariantCultureIgnoreCase))
                                     {
+                                        if (!reportedProjectFileRefIndexes.Add(i))
+                                        {
+                                            continue;
+                                        }
+
                                         // FMR bug for CloseAllDBs() where we had to output importat file path as a result so that we must reset to original importat file once finished:
                                         // When we call CloseAllDBs(), FMR resets an importante file to the previous version. 
                                         // It could be a newer version saved already within the session.
@@ -544,7 +551,10 @@ namespace JALVIREX.AddIns.FileServices.Inventor
                                     if (isRefUpdateResultDetermined)
                                     {
                                         updFileReferences.Add(_fileOperationProviderTypesFactory.CreateUpdatedFileReference(originalRef, updStatus, updMsg, null));
-                                        break;
+                                        if (!originalRef.RefId.Equals(FileReferenceIds.ProjectFileAsReference, StringComparison.InvariantCultureIgnoreCase))
+                                        {
+                                            break;
+                                        }
                                     }
                                 }
                             }
