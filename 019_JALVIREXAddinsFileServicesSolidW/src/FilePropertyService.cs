@@ -321,7 +321,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
                     }
                     else
                     {
-                        var customProp = new CustomProperty(fileSourceProperty.DisplayName, customInfoTypeEnumVal,
+                        var customProp = new CustomProperty(existingCustomProp.Name, customInfoTypeEnumVal,
                             newPropValue);
                         docHelper.m_document.SetCustomProperty(customProp);
                         fileProps.Add(CreateUpdatedFileProperty(fileSourceProperty, FileState.Updated, string.Empty, null));
