@@ -98,13 +98,13 @@ namespace JALVIREX.Addins.FileServices.AutoCAD.SheetSet
         }
 
         /// <summary>
-        /// A path containing a colon counts as absolute. A relative path is only computed when both
+        /// A path containing a colon or starting with two backslashes counts as absolute. A relative path is only computed when both
         /// paths share a root; otherwise only FileName is rewritten and Relative_FileName keeps its
         /// old value.
         /// </summary>
         private static void UpdateReferencePaths(string dir, XmlNodeList sheets, string refId, string refFilePath)
         {
-            bool isFullPath = refFilePath.Contains(":");
+            bool isFullPath = refFilePath.Contains(":") || refFilePath.StartsWith(@"\\", StringComparison.Ordinal);
             string filePath = (isFullPath) ? refFilePath : Path.GetFullPath(Path.Combine(dir, refFilePath));
             string relativePath = null;
             if (isFullPath)
