@@ -200,7 +200,7 @@ namespace JALVIREX.Testing.TestPlugins.FileProperties.ViewModels
                             propItems.Add(property);
                         }
                         HasAnyResultErrors = apiResult.HasInvalidProperties;
-                        this.FileProperties = new ObservableCollection<FileProperty>(propItems);
+                        this.FileProperties = new ObservableCollection<FileProperty>(this.FileProperties.Concat(propItems));
                     }
                     if (resultProperties == null)
                     {
