@@ -18,7 +18,7 @@ namespace Autodesk.HttpClient.L2FS
 
             Name = definition[0];
             // Version.Parse needs at least major.minor; "1" or a non-numeric part throws
-            // ArgumentException or FormatException, which TryParse below does not catch.
+            // ArgumentException or FormatException, which TryParse below catches.
             Version = Version.Parse(definition[1]);
         }
 
@@ -33,7 +33,7 @@ namespace Autodesk.HttpClient.L2FS
                 schema = new Schema(schemaString);
                 return true;
             }
-            catch (ArgumentOutOfRangeException)
+            catch (Exception e) when (e is ArgumentException || e is FormatException || e is OverflowException || e is NullReferenceException)
             {
                 schema = null;
                 return false;
