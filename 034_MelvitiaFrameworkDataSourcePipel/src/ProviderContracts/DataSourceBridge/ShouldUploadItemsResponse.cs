@@ -35,6 +35,10 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             ShouldUploadItemsResponse item = (ShouldUploadItemsResponse)obj;
             // Items are compared pairwise in order, each by its source item, so the same skips in
             // a different order count as unequal.
+            if (this.ItemsToSkip == null || item.ItemsToSkip == null)
+            {
+                return this.ItemsToSkip == item.ItemsToSkip;
+            }
             return this.ItemsToSkip.SequenceEqual(item.ItemsToSkip);
         }
 
@@ -59,7 +63,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         public override int GetHashCode()
         {
-            return this.ItemsToSkip.GetHashCode();
+            return this.ItemsToSkip == null ? 0 : this.ItemsToSkip.Length;
         }
     }
 }
