@@ -91,8 +91,8 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
 
             Command item = (Command)obj;
             // Commands are equal by Id alone, so display state, image and children are ignored,
-            // and Id must be non-null on this instance.
-            return this.Id.Equals(item.Id);
+            // and a null Id equals only another null Id.
+            return string.Equals(this.Id, item.Id);
         }
 
         /// <summary>
@@ -117,7 +117,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         public override int GetHashCode()
         {
             // The hash is the Id's hash, consistent with Equals.
-            return this.Id.GetHashCode();
+            return this.Id == null ? 0 : this.Id.GetHashCode();
         }
     }
 }
