@@ -42,6 +42,11 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             DownloadResponse item = (DownloadResponse)obj;
             // The pairs are compared in order, so the same properties listed in another order
             // count as unequal.
+            if (this.VersionIdentityProperties == null || item.VersionIdentityProperties == null)
+            {
+                return this.VersionIdentityProperties == item.VersionIdentityProperties;
+            }
+
             return this.VersionIdentityProperties.SequenceEqual(item.VersionIdentityProperties);
         }
 
@@ -69,7 +74,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             // A default-constructed response has a null array, and it hashes to 0.
             if (this.VersionIdentityProperties != null)
             {
-                return this.VersionIdentityProperties.GetHashCode();
+                return this.VersionIdentityProperties.Aggregate(17, (h, p) => unchecked(h * 31 + EqualityComparer<KeyValuePair>.Default.GetHashCode(p)));
             }
 
             return 0;
