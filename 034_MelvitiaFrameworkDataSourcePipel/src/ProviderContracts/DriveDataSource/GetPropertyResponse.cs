@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
@@ -40,6 +41,11 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             GetPropertyResponse item = (GetPropertyResponse)obj;
             // The comparison is pairwise and in order, so identical properties returned in a
             // different order compare unequal.
+            if (this.ItemProperties == null || item.ItemProperties == null)
+            {
+                return this.ItemProperties == item.ItemProperties;
+            }
+
             return this.ItemProperties.SequenceEqual(item.ItemProperties);
         }
 
@@ -64,7 +70,12 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         public override int GetHashCode()
         {
-            return this.ItemProperties.GetHashCode();
+            if (this.ItemProperties == null)
+            {
+                return 0;
+            }
+
+            return this.ItemProperties.Aggregate(17, (hash, property) => unchecked(hash * 31 + EqualityComparer<PropertyValue>.Default.GetHashCode(property)));
         }
     }
 }
