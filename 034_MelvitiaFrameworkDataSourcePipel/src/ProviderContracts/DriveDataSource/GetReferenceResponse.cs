@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
@@ -64,9 +65,19 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
 
             GetReferenceResponse item = (GetReferenceResponse)obj;
             // MissingReferences and ItemsAlreadyInTargetWorkspace take no part in equality, and
-            // the compared arrays must be non-null on this instance.
-            return this.Items.SequenceEqual(item.Items) && this.References.SequenceEqual(item.References) &&
-                this.ReferenceErrors.SequenceEqual(item.ReferenceErrors);
+            // a null array is equal only to another null array.
+            return ArrayEquals(this.Items, item.Items) && ArrayEquals(this.References, item.References) &&
+                ArrayEquals(this.ReferenceErrors, item.ReferenceErrors);
+        }
+
+        private static bool ArrayEquals<T>(T[] first, T[] second)
+        {
+            if (first == null || second == null)
+            {
+                return first == null && second == null;
+            }
+
+            return first.SequenceEqual(second);
         }
 
         /// <summary>
@@ -90,7 +101,19 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         public override int GetHashCode()
         {
-            return this.Items.GetHashCode();
+            unchecked
+            {
+                int hash = 17;
+                if (this.Items != null)
+                {
+                    foreach (ItemContract element in this.Items)
+                    {
+                        hash = (hash * 31) + EqualityComparer<ItemContract>.Default.GetHashCode(element);
+                    }
+                }
+
+                return hash;
+            }
         }
     }
 }
