@@ -130,6 +130,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             IconFile iconFile,
             KeyValuePair[] state,
             KeyValuePair[] properties)
+            : this()
         {
             this.Name = name;
             this.ToolTip = toolTip;
