@@ -44,6 +44,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             string propertyDefinitionId, 
             Object value, 
             Object displayValue)
+            : this()
         {
             this.ItemId = itemId;
             this.PropertyDefinitionId = propertyDefinitionId;
