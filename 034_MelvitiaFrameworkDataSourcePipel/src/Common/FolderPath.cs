@@ -20,8 +20,8 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Com
         /// <param name="value">The folder path.</param>
         public FolderPath( string value )
         {
-            // Stored as given. ProviderInitializationInformation.Equals reads this Value and needs
-            // it non-null.
+            // Stored as given. ProviderInitializationInformation.Equals compares this Value, a
+            // null one equal only to another null one.
             Value = value;
         }
     }

@@ -155,13 +155,14 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
 
             ProviderInitializationInformation item = (ProviderInitializationInformation)obj;
 
-            // RootPath and TemporaryDirectory.Value must be non-null. SequenceEqual throws
-            // ArgumentNullException if either ExternalMappings array is null. Mappings are
+            // Null values compare equal only to null values. Mappings are
             // compared in order with ExternalMapping.Equals, so the same mappings in a different
             // order compare unequal.
-            return RootPath.Equals(item.RootPath)
-                   && TemporaryDirectory.Value.Equals(item.TemporaryDirectory.Value)
-                   && (ExternalMappings.SequenceEqual(item.ExternalMappings));
+            return string.Equals(RootPath, item.RootPath)
+                   && string.Equals(TemporaryDirectory.Value, item.TemporaryDirectory.Value)
+                   && (ExternalMappings == null || item.ExternalMappings == null
+                       ? ExternalMappings == item.ExternalMappings
+                       : ExternalMappings.SequenceEqual(item.ExternalMappings));
         }
 
         public static bool operator == (ProviderInitializationInformation item1, ProviderInitializationInformation item2)
