@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.Remoting.Contexts;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
@@ -59,7 +60,10 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             OfflineComputedChanges item = (OfflineComputedChanges)obj;
             // Only the changed paths and the errors are compared element by element in order, so
             // RelativeFoldersPaths takes no part in equality.
-            return this.RelativePaths.SequenceEqual(item.RelativePaths) && this.Exceptions.SequenceEqual(item.Exceptions);
+            return this.RelativePaths.SequenceEqual(item.RelativePaths)
+                && ((this.Exceptions == null || item.Exceptions == null)
+                    ? this.Exceptions == item.Exceptions
+                    : this.Exceptions.SequenceEqual(item.Exceptions));
         }
 
         /// <summary>
@@ -85,10 +89,10 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         {
             // The null checks keep hashing working on a default-constructed struct, whose arrays
             // are all null.
-            int changeItemsHash = (this.RelativePaths == null) ? 0 : this.RelativePaths.GetHashCode();
-            int exceptionsHash = (this.Exceptions == null) ? 0 : this.Exceptions.GetHashCode();
+            int changeItemsHash = (this.RelativePaths == null) ? 0 : this.RelativePaths.Aggregate(17, (h, p) => unchecked(h * 31 + EqualityComparer<RelativePath>.Default.GetHashCode(p)));
+            int exceptionsHash = (this.Exceptions == null) ? 0 : this.Exceptions.Aggregate(17, (h, e) => unchecked(h * 31 + EqualityComparer<OfflineComputedChangeError>.Default.GetHashCode(e)));
 
-            return (changeItemsHash + exceptionsHash);
+            return unchecked(changeItemsHash + exceptionsHash);
         }
     }
 }
