@@ -123,7 +123,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
             // reported.
             if (uFlags.HasFlag(CMF.CMF_DEFAULTONLY))
             {
-                return DragDropInteropHelper.ReturnSuccess(0, idCmdFirst);
+                return DragDropInteropHelper.ReturnSuccess(0, 0);
             }
 
             return BuildContextMenu(hmenu, indexMenu, idCmdFirst);
@@ -210,7 +210,7 @@ namespace Melvitia.ShellExtensions.DragDropHandler
             // With no commands nothing is inserted and the result code is zero.
             if (!toolStripMenuItems.Any())
             {
-                return DragDropInteropHelper.ReturnSuccess(0, idCmdFirst);
+                return DragDropInteropHelper.ReturnSuccess(0, 0);
             }
 
             var currentIdCmd = idCmdFirst;
