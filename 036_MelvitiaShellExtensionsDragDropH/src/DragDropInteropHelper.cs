@@ -229,6 +229,8 @@ namespace Melvitia.ShellExtensions.DragDropHandler
 
             for (uint iMenu = 0; iMenu < menuCount; iMenu++)
             {
+                itemInfo.cch = 0;
+                itemInfo.dwTypeData = default;
                 if (_user32.GetMenuItemInfo(hmenu, iMenu, true, ref itemInfo))
                 {
                     // Items with no text are skipped, so a separator or text-less item can never
