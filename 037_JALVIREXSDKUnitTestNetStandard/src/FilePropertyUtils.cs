@@ -287,9 +287,9 @@ namespace JALVIREX.SDK.UnitTest.NetStandard
                             Assert.AreEqual(0, String.Compare(currentException, currentUpdFileProp.Exception.Message, CultureInfo.InvariantCulture, CompareOptions.IgnoreSymbols), string.Format(message, "Exception", baselineMatchingUpdatedFileProp.Exception, currentUpdFileProp.Exception));
                         }
 
-                        // Only the TypeCode of the two statuses is compared, so any two values
-                        // whose types share a TypeCode pass whatever their values.
-                        Assert.IsTrue(baselineMatchingUpdatedFileProp.Status.GetTypeCode().Equals(currentUpdFileProp.Status.GetTypeCode()), string.Format(message, "Status", baselineMatchingUpdatedFileProp.Status, currentUpdFileProp.Status));
+                        // The two statuses are compared by value: the baseline's OperationStatus and the
+                        // contract's FileState list the same states in the same order.
+                        Assert.IsTrue((int)baselineMatchingUpdatedFileProp.Status == (int)currentUpdFileProp.Status, string.Format(message, "Status", baselineMatchingUpdatedFileProp.Status, currentUpdFileProp.Status));
 
                         // Properties whose description mentions read-only skip the full
                         // comparison; the match is case-sensitive, and a null description throws.
