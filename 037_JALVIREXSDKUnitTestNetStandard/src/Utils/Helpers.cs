@@ -42,24 +42,35 @@ namespace JALVIREX.SDK.UnitTest.NetStandard.Utils
             // The out value stays null whenever false is returned.
             outputObj = default(T);
             XmlSerializer ser = new XmlSerializer(typeof(T));
-            // CloseInput makes disposing the reader also close the stream opened by File.OpenRead.
-            using (XmlReader reader = XmlReader.Create(File.OpenRead(path), new XmlReaderSettings { CloseInput = true }))
+            try
             {
-                // CanDeserialize only checks the root element; a matching root with a malformed
-                // body still throws, which the catch below turns into false.
-                if (!ser.CanDeserialize(reader))
+                // CloseInput makes disposing the reader also close the stream opened by File.OpenRead.
+                using (XmlReader reader = XmlReader.Create(File.OpenRead(path), new XmlReaderSettings { CloseInput = true }))
                 {
-                    return false;
+                    // CanDeserialize only checks the root element; a matching root with a malformed
+                    // body still throws, which the catch below turns into false.
+                    if (!ser.CanDeserialize(reader))
+                    {
+                        return false;
+                    }
+                    try
+                    {
+                        outputObj = (T)ser.Deserialize(reader);
+                        return true;
+                    }
+                    catch (InvalidOperationException)
+                    {
+                        return false;
+                    }
                 }
-                try
-                {
-                    outputObj = (T)ser.Deserialize(reader);
-                    return true;
-                }
-                catch (InvalidOperationException)
-                {
-                    return false;
-                }
+            }
+            catch (IOException)
+            {
+                return false;
+            }
+            catch (XmlException)
+            {
+                return false;
             }
         }
 
