@@ -117,7 +117,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
                         // type, so one id can carry a separate definition for each data type.
                         filePropDefEnum = knownPropertySet
                             .FilePropDefs
-                            .Where(v => v.Id.Equals(propId))
+                            .Where(v => v != null && v.Id.Equals(propId))
                             .Where(v => v.DataType == dataType);
                     }
 
