@@ -49,7 +49,7 @@ namespace Autodesk.Runtime
                 try
                 {
                     objResult = FunctionToRetry();
-                    if (objResult.GetType() == typeof(Result))
+                    if (objResult != null && objResult.GetType() == typeof(Result))
                     {
                         //We have a result, so we can check the result code!!
                         if (((Result)objResult).Code < 0 && intRetries > 0)
