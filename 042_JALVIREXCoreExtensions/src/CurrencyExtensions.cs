@@ -88,7 +88,7 @@ namespace JALVIREX.Core.Extensions
             {
                 exceptionMessage = ex.Message;
                 // With a call stack, only a ProviderException appends its inner exception, in full
-                // through ToString. Any other exception returns just its own Message.
+                // through ToString. Any other exception returns its full ToString text.
                 if (includeCallStack == true)
                 {
                     // Should be a part of exception mesage
@@ -97,6 +97,7 @@ namespace JALVIREX.Core.Extensions
                         exceptionMessage += Environment.NewLine + ex.InnerException.ToString();
                         return exceptionMessage;
                     }
+                    exceptionMessage = ex.ToString();
                 }
                 else
                 {
