@@ -155,9 +155,14 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                         using (var stream = part.GetStream())
                         {
                             imageBinaryContent = new byte[stream.Length];
-                            // A single Read may return fewer bytes than requested; the return
-                            // value is not checked.
-                            stream.Read(imageBinaryContent, 0, imageBinaryContent.Length);
+                            // A single Read may return fewer bytes than requested, so reading
+                            // continues until the buffer is full or the stream ends.
+                            int offset = 0;
+                            int read;
+                            while (offset < imageBinaryContent.Length && (read = stream.Read(imageBinaryContent, offset, imageBinaryContent.Length - offset)) > 0)
+                            {
+                                offset += read;
+                            }
                         }
                     }
                 }
