@@ -582,10 +582,9 @@ namespace Melvitia.RemoteFileSystem.Forma
             // No ConfigureAwait(false) is applied here, unlike the other awaits in this class, so
             // the continuation may resume on the captured context.
             RemoteFile getFileResponse = await _forgeDm.GetFileAsync(requestContext, fileId, ct);
-            // The unreserve call is made when the file already shows Unlocked or an admin override
-            // is allowed; a file locked by someone else without override is returned as-is with no
-            // request sent.
-            if (getFileResponse.LockInformation.LockStatus == FileLockStatus.Unlocked || allowAdminOverride)
+            // The unreserve call is made when the file is locked by the user or an admin override
+            // is allowed; any other file without override is returned as-is with no request sent.
+            if (getFileResponse.LockInformation.LockStatus == FileLockStatus.LockedByMe || allowAdminOverride)
             {
                 RemoteFile unReserveItemResponse = await _forgeDm.UnReserveItemAsync(requestContext, fileId, ct).ConfigureAwait(false);
                 return new SingleFileResponse(unReserveItemResponse);
