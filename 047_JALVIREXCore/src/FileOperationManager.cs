@@ -157,6 +157,8 @@ namespace JALVIREX.Core
                 {
                     logObj.EndEventType = EventType.Error;
                     logObj.EndMessage = e.ToString();
+                    InitializationStatus = InitializationStatus.Failed;
+                    CoreOperationManager.FireInitializeEvent(e.ToString());
                     // Every failure is logged on the end entry and rethrown wrapped in a generic
                     // exception.
                     throw new Exception(Resource.FomInitFailed, e);
