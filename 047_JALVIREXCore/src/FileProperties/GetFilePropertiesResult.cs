@@ -145,11 +145,10 @@ namespace JALVIREX.Core.FileProperties
 
         internal void AddResultProperty(ProviderPropertyResult resultProp)
         {
-            // The check runs against the backing field, which before first access is the empty
-            // constructor dictionary. Adding through the property then replaces that field with
-            // the built dictionary, and the new entry goes into the built one. A name already in
-            // the built dictionary therefore throws on Add instead of being skipped.
-            if (resultProp != null && !m_returnPropsDict.ContainsKey(resultProp.Name))
+            // The check runs through the property, so the dictionary is built before the lookup
+            // and the new entry goes into the built one. A name already in the built dictionary
+            // is therefore skipped.
+            if (resultProp != null && !ResultPropertiesDictionary.ContainsKey(resultProp.Name))
             {
                 ResultPropertiesDictionary.Add(resultProp.Name, resultProp);
             }
