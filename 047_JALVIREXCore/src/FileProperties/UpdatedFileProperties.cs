@@ -77,9 +77,16 @@ namespace JALVIREX.Core.FileProperties
             Exception = ex;
             // A null list becomes empty, so the lazy getters below can enumerate it safely.
             UpdateFilePropertyProvidersResults = updateProvidersResults ?? new List<UpdateFilePropertiesServiceResult>();
-            // Unlike GetFilePropertiesResult, this constructor never scans the provider results.
-            // The flag stays false even when a provider threw or a property update failed.
+            // The flag is set when a provider threw or a property update failed.
             ProviderFailureOccurred = false;
+            foreach (var providerResult in UpdateFilePropertyProvidersResults)
+            {
+                if (providerResult != null && (providerResult.Exception != null || providerResult.UpdatedFilePropertyFailureOccurred))
+                {
+                    ProviderFailureOccurred = true;
+                    break;
+                }
+            }
         }
 
         /// <summary>
@@ -152,10 +159,9 @@ namespace JALVIREX.Core.FileProperties
 
         internal void AddResultProperty(ProviderPropertyResult resultProp)
         {
-            // The duplicate check reads the backing field, which is still the empty constructor
-            // dictionary before first access. Add then targets the built dictionary, so an
-            // existing name there throws rather than being skipped.
-            if (resultProp != null && !m_returnPropsDict.ContainsKey(resultProp.Name))
+            // The duplicate check and Add both use the built dictionary, so an existing name
+            // there is skipped.
+            if (resultProp != null && !ResultPropertiesDictionary.ContainsKey(resultProp.Name))
             {
                 ResultPropertiesDictionary.Add(resultProp.Name, resultProp);
             }
