@@ -118,6 +118,7 @@ namespace JALVIREX.Core.FileReferences
             m_Exceptions = new ConcurrentBag<string>();
             m_StartTime = DateTime.UtcNow;
             m_RootFileExtension = Path.GetExtension(file);
+            m_UpdatedProviders = null;
 
             GetReferencesResults result = null;
             var time = ExecuteAndLogTime(() =>
