@@ -14,7 +14,7 @@ namespace JALVIREX.Core.Logging
 
         public bool IsEnabled => JALVIREX.Logger.JalvirexRollingLog.Instance.RollingLogConfiguration.Enabled;
 
-        private readonly ConcurrentDictionary<Guid, LogMessageBeginAndEnd> _loggedMessages = new ConcurrentDictionary<Guid, LogMessageBeginAndEnd>();
+        private readonly ConcurrentDictionary<Guid, LogMessage> _loggedMessages = new ConcurrentDictionary<Guid, LogMessage>();
 
         public CoreLogger(Category callingCategory, Category category, string subcategory)
         {
@@ -53,6 +53,8 @@ namespace JALVIREX.Core.Logging
             var msg = JALVIREX.Logger.JalvirexRollingLog.Instance.LogMessageBegin(message, category, subCategory, eventType, properties,
                 memberName, sourceFilePath, sourceLineNumber);
 
+            _loggedMessages.TryAdd(msg.Id, msg);
+
             return msg.Id;
         }
 
@@ -62,7 +64,9 @@ namespace JALVIREX.Core.Logging
         /// </summary>
         public void LogMessageEnd(Guid id, string message, TraceEventType? eventType, DateTime? endTimeUtc, IDictionary<string, object> properties)
         {
-            JALVIREX.Logger.JalvirexRollingLog.Instance.LogMessageEnd(null, message, new EventType(eventType.Value), properties,
+            LogMessage beganMessage;
+            _loggedMessages.TryRemove(id, out beganMessage);
+            JALVIREX.Logger.JalvirexRollingLog.Instance.LogMessageEnd(beganMessage, message, new EventType(eventType.Value), properties,
                 endTimeUtc);
         }
 
