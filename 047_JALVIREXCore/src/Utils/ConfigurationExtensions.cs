@@ -135,6 +135,10 @@ namespace JALVIREX.Core.Utils
             if (config.FileReferenceServiceCfg != null)
                 ConsolidateData(config.FileReferenceServiceCfg, saved.References);
 
+            // File property services.
+            if (config.FilePropertyServiceCfg != null)
+                ConsolidateData(config.FilePropertyServiceCfg, saved.FileProperties);
+
             // Runs after the service sections so that provider-level saved properties are merged
             // last. Unknown saved ids survive the merge and are removed by the filter on the next
             // line.
