@@ -489,7 +489,7 @@ namespace Autodesk.SOLLETRO.ZenroVia
                 totalArea += pair.Value;
             }
 
-            uint compositeCurveNumber = 0;
+            double compositeCurveNumber = 0.0;
 
             bool bGood = false;
             foreach (KeyValuePair<BelretecHydroProperties, double> pair in propertyAreaPairs)
@@ -516,10 +516,10 @@ namespace Autodesk.SOLLETRO.ZenroVia
                             if (cnResult.Result == true)
                             {
                                 double newWeight = (propertyArea / totalArea) * cnResult.CompositeCurveNumber;
-                                // Each weighted term is truncated before it is summed, so the
-                                // composite can fall a few units below the true weighted mean. For
-                                // example, 0.5 * 75 + 0.5 * 81 gives 37 + 40 = 77, not 78.
-                                compositeCurveNumber += (uint)newWeight;
+                                // Each weighted term is summed without truncation, so the
+                                // composite is the true weighted mean. For example, 0.5 * 75 +
+                                // 0.5 * 81 gives 37.5 + 40.5 = 78.
+                                compositeCurveNumber += newWeight;
                                 bGood = true;
                             }
                             else
