@@ -681,10 +681,10 @@ namespace Autodesk.SOLLETRO.ZenroVia
 
         public override bool Equals(object obj)
         {
-            // The cast throws for an object of another type and dereferences null. Comparison is
+            // Null or an object of another type compares unequal. Comparison is
             // by reference on the dictionaries, not by content.
-            BelretecIDFData other = (BelretecIDFData)obj;
-            return RainfallData.Equals(other.RainfallData);
+            BelretecIDFData other = obj as BelretecIDFData;
+            return other != null && RainfallData.Equals(other.RainfallData);
         }
 
         public override int GetHashCode()
