@@ -29,15 +29,15 @@ namespace Autodesk.SOLLETRO.ZenroVia
             // Each nested test guards a later division and reports which one failed. G starts at
             // 0.0 and F comes from the caller, so these tests use those starting values, not the
             // ones computed below.
-            if (System.Math.Abs(Sx - 0.0) < 0.0001)
+            if (System.Math.Abs(Sx - 0.0) >= 0.0001)
             {
-                if (System.Math.Abs(SXX - 0.0) < 0.0001)
+                if (System.Math.Abs(SXX - 0.0) >= 0.0001)
                 {
-                    if (System.Math.Abs(T - 0.0) < 0.0001)
+                    if (System.Math.Abs(T - 0.0) >= 0.0001)
                     {
-                        if (System.Math.Abs(G - C7()) < 0.0001)
+                        if (System.Math.Abs(G - C7()) >= 0.0001)
                         {
-                            if (System.Math.Abs((C7() + (F / ((C7() / G) - C7())))) < 0.0001)
+                            if (System.Math.Abs((C7() + (F / ((C7() / G) - C7())))) >= 0.0001)
                             {
                                 L = WW + X * (Sx / Sx);
                                 if (Q <= 0.0)
