@@ -221,14 +221,15 @@ namespace VREDProvider
         }
 
         /// <summary>
-        /// Whether the bare file name exists is checked against the working directory; when it does
-        /// not, the reference is placed beside the scene file. The stored path is always just the
+        /// A path that exists is kept; otherwise whether the bare file name exists is checked against
+        /// the working directory, and when it does not, the reference is placed beside the scene
+        /// file. The stored path is always just the
         /// file name.
         /// </summary>
         private void AddFileReference(List<FileReference> references, string fileName, string path)
         {
             var localFile = System.IO.Path.GetFileName(path);
-            if (!System.IO.File.Exists(localFile))
+            if (!System.IO.File.Exists(path) && !System.IO.File.Exists(localFile))
             {
                 // the path might have included the filename, let's try just the path
                 var sourcePath = System.IO.Path.GetDirectoryName(fileName);
