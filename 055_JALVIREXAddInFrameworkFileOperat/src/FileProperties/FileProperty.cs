@@ -180,9 +180,8 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts.FileP
                     return false;
 
             FileProperty compare = (FileProperty)obj;
-            // Value is compared with ==, which for object is reference equality, so boxed values
-            // such as two separately boxed 5s differ.
-            return this.PropId == compare.PropId && this.PropSetId == compare.PropSetId && this.PropertyDataType == compare.PropertyDataType && this.Value == compare.Value;
+            // Value is compared with Object.Equals, so separately boxed equal values match.
+            return this.PropId == compare.PropId && this.PropSetId == compare.PropSetId && this.PropertyDataType == compare.PropertyDataType && Object.Equals(this.Value, compare.Value);
         }
 
         /// <summary>
@@ -206,9 +205,8 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts.FileP
         /// </summary>
         public override int GetHashCode()
         {
-            // Hash ignores Value and throws for a null PropId or PropSetId, even though Equals
-            // accepts nulls.
-            return this.PropId.GetHashCode() + this.PropSetId.GetHashCode() + this.PropertyDataType.GetHashCode();
+            // Hash ignores Value; a null PropId or PropSetId hashes as zero.
+            return (this.PropId == null ? 0 : this.PropId.GetHashCode()) + (this.PropSetId == null ? 0 : this.PropSetId.GetHashCode()) + this.PropertyDataType.GetHashCode();
         }
 
     }
