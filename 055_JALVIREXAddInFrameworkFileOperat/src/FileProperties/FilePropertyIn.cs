@@ -72,8 +72,8 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts.FileP
 
             FilePropertyIn compare = (FilePropertyIn)obj;
             // Only PropId decides equality, so the same id in different property sets compares
-            // equal; a null PropId throws.
-            return this.PropId.Equals(compare.PropId);
+            // equal; two null PropIds compare equal.
+            return string.Equals(this.PropId, compare.PropId);
         }
 
         /// <summary>
@@ -97,9 +97,8 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts.FileP
         /// </summary>
         public override int GetHashCode()
         {
-            // Hash includes PropSetId and data type, which Equals ignores; a null PropId or
-            // PropSetId throws.
-            return this.PropId.GetHashCode() + this.PropSetId.GetHashCode() + this.PropertyDataType.GetHashCode();
+            // Hash uses only PropId, as Equals does; a null PropId hashes to zero.
+            return this.PropId == null ? 0 : this.PropId.GetHashCode();
         }
 
     }
