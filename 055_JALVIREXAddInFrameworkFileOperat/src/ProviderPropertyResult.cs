@@ -95,7 +95,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts
             }
             ProviderPropertyResult prop = (ProviderPropertyResult)obj;
             // Only Name and Value decide equality; IsGlobal and Status are ignored.
-            return this.Name.Equals(prop.Name) && this.Value.Equals(prop.Value);
+            return string.Equals(this.Name, prop.Name) && string.Equals(this.Value, prop.Value);
         }
 
         /// <summary>
@@ -119,8 +119,8 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderContracts
         /// </summary>
         public override int GetHashCode()
         {
-            // Hashes the same fields as Equals; a null Name or Value throws.
-            return this.Value.GetHashCode() + this.Name.GetHashCode();
+            // Hashes the same fields as Equals; a null Name or Value counts as zero.
+            return (this.Value == null ? 0 : this.Value.GetHashCode()) + (this.Name == null ? 0 : this.Name.GetHashCode());
         }
     }
 }
