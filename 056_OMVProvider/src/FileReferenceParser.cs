@@ -55,7 +55,7 @@ namespace OMVProvider
             {
                 // Strips everything up to and including the keyword and its whitespace. For
                 // example, "  CADFILENAME   part.stl " becomes "part.stl".
-                string filename = Regex.Replace(text, $"^[\\s\\S]*{ref_id}\\s+", "").Trim();
+                string filename = Regex.Replace(text, $"^[\\s\\S]*{ref_id}\\s+", "", RegexOptions.IgnoreCase).Trim();
 
                 // The key is the keyword itself, so callers can tell which of the three kinds of
                 // reference was found.
