@@ -6,6 +6,7 @@ using JALVIREX.Providers.Contracts.SDK;
 using System;
 using System.Collections.Generic;
 using System.Resources;
+using System.Threading;
 
 namespace JALVIREX.AddIns.FileOperationProviders.Inventor.FileProperty
 {
@@ -22,10 +23,10 @@ namespace JALVIREX.AddIns.FileOperationProviders.Inventor.FileProperty
         private readonly IFilePropertyServiceSingleton _filePropertyServiceSingleton;
 
         /// <summary>
-        /// Holds the thumbnail from the most recent GetFileProperties call. Because the provider is
-        /// a singleton, this value is shared by all callers.
+        /// Holds the thumbnail from the most recent GetFileProperties call on the current thread.
+        /// Because the provider is a singleton, each thread keeps its own value.
         /// </summary>
-        private byte[] _thumbnailBytes;
+        private readonly ThreadLocal<byte[]> _thumbnailBytes = new ThreadLocal<byte[]>();
 
         public InventorFilePropertyProvider(
             IProviderIdentity providerIdentity,
@@ -58,10 +59,10 @@ namespace JALVIREX.AddIns.FileOperationProviders.Inventor.FileProperty
 
             // Cleared first so a failed or empty read never leaves the previous file's thumbnail
             // behind.
-            _thumbnailBytes = null;
+            _thumbnailBytes.Value = null;
             if (result.Exception == null && result.FileProperties != null)
             {
-                _thumbnailBytes = _filePropertyUtility.GetFileThumbnailBytes(result.FileProperties);
+                _thumbnailBytes.Value = _filePropertyUtility.GetFileThumbnailBytes(result.FileProperties);
             }
 
             return result;
@@ -70,9 +71,9 @@ namespace JALVIREX.AddIns.FileOperationProviders.Inventor.FileProperty
         public IUpdateFilePropertiesResult UpdateFileProperties(ISourceFile file, IEnumerable<IFileProperty> fileProperties, IProviderPropertyManager propertyManager, IFilePropertyCfgMgr filePropertyConfiguration) => _filePropertyServiceSingleton.GetInstance().UpdateFileProperties(file, fileProperties, filePropertyConfiguration, ProviderId);
 
         /// <summary>
-        /// The file name is not used; this returns whatever the last GetFileProperties call stored,
-        /// or null if that read failed or nothing was read yet.
+        /// The file name is not used; this returns whatever the last GetFileProperties call on this
+        /// thread stored, or null if that read failed or nothing was read yet.
         /// </summary>
-        public byte[] GetThumbnailPropertyValueFromFile(string fileName) => _thumbnailBytes;
+        public byte[] GetThumbnailPropertyValueFromFile(string fileName) => _thumbnailBytes.Value;
     }
 }
