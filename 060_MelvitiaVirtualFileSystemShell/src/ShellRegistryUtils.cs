@@ -11,7 +11,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
         /// <summary>
         /// Writing DWORD 1 under NewStartPanel hides the icon for that CLSID; deleting the value
-        /// restores the default, so "visible" here means the value is set.
+        /// restores the default, so "visible" here means the value is absent.
         /// </summary>
         internal static void SetDesktopVisibilityForShellExtension(Guid clsid, bool visible)
         {
@@ -24,7 +24,7 @@ namespace Melvitia.VirtualFileSystem.Shell
                     return;
                 }
 
-                if (visible)
+                if (!visible)
                 {
                     key.SetValue(clsidStr, (int)1, RegistryValueKind.DWord);
                 }
