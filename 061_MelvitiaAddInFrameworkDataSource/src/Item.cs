@@ -158,7 +158,7 @@ public Item(
 /// </summary>
 /// <param name="src"></param>
 public Item(Item src)
-    : this(src.Id, src.Name, src.RelativePath, src.LastModifiedTime, src.CreateTime, src.IsContainer, src.IsAddressable, src.IsDownloadable, src.IconFile, src.State, src.Properties) {
+    : this(src.Id, src.Name, src.ToolTip, src.RelativePath, src.LastModifiedTime, src.CreateTime, src.IsContainer, src.IsAddressable, src.IsDownloadable, src.CanRename, src.CanDelete, src.CanMove, src.CanCreate, src.IconFile, src.State, src.Properties) {
    if (src.State != null) {
       this.State = (new List<KeyValuePair>(src.State)).ToArray();
    }
