@@ -95,7 +95,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
                 return 0;
             }
 
-            return ParentItemId.GetHashCode() + ReferenceId.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(ParentItemId) + StringComparer.OrdinalIgnoreCase.GetHashCode(ReferenceId);
         }
     }
 }
