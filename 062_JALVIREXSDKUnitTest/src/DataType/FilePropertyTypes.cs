@@ -125,13 +125,23 @@ namespace JALVIREX.SDK.UnitTest.DataType
         /// XML element name differs from the property name; the test data files use
         /// ProviderProperty.
         /// </summary>
-        [XmlElement("ProviderProperty")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair<string, string>> Props
         {
             // Get and set convert lists between local and NetStandard pair types, so changing the
             // returned list does not change the stored one.
             get => InternalImpl.Props?.Select(TypeConversionFactory.FromNetStandard).ToList();
             set => InternalImpl.Props = value?.Select(TypeConversionFactory.ToNetStandard).ToList();
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("ProviderProperty")]
+        public SerializableKeyValuePair<string, string>[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
 
         /// <summary>
