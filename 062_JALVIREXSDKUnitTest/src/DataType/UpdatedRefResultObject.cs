@@ -59,7 +59,7 @@ namespace JALVIREX.SDK.UnitTest.DataType
         /// <summary>
         /// Gets or sets list of <see cref="Utils.SerializableKeyValuePair{TKey,TVal}"/>
         /// </summary>
-        [XmlElement("Property")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair> Props
         {
             // The getter returns a new list on each call, so Add on it is lost; set the whole list
@@ -71,6 +71,16 @@ namespace JALVIREX.SDK.UnitTest.DataType
                 ? null
                 : new List<NetStandard.Utils.SerializableKeyValuePair<string, string>>(
                     value.Select(TypeConversionFactory.ToNetStandard));
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("Property")]
+        public SerializableKeyValuePair[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
         
         /// <summary>
