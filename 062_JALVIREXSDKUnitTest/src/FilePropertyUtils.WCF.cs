@@ -289,9 +289,9 @@ namespace JALVIREX.SDK.UnitTest
                         }
 
 
-                        // GetTypeCode gives the same code for any two values of one enum, so this
-                        // does not compare the status values themselves.
-                        Assert.IsTrue(expUpdFileProp.Status.GetTypeCode().Equals(actUpdFileProp.Status.GetTypeCode()), string.Format(failMessageFormat, "Status", expUpdFileProp.Status, actUpdFileProp.Status));
+                        // Status values are compared by name, so the baseline and contract enum
+                        // types may differ as long as member names match.
+                        Assert.IsTrue(expUpdFileProp.Status.ToString().Equals(actUpdFileProp.Status.ToString()), string.Format(failMessageFormat, "Status", expUpdFileProp.Status, actUpdFileProp.Status));
                         //if description contains read-only then the file property would not be updated
                         if (!actUpdFileProp.Description.Contains("read-only"))
                         {
