@@ -16,13 +16,15 @@ namespace JALVIREX.SDK.UnitTest.ProviderTests
         /// </summary>
         private readonly NetStandard.ProviderTests.ProviderFileReferenceServiceTestTemplate<T> _impl;
 
+        private readonly Dictionary<EventHandler<UpdateReferenceEventArgs>, EventHandler<NetStandard.ProviderTests.UpdateReferenceEventArgs>> _wrappers = new();
+
         /// <summary>
         /// Event called upon update references with post validations
         /// </summary>
         public event EventHandler<UpdateReferenceEventArgs> UpdateReferencePostValidationEvent
         {
-            // Each add and remove builds a new wrapper delegate, so remove cannot match the
-            // delegate made by add and a handler once added stays attached.
+            // Add and remove share one cached wrapper delegate per handler, so remove matches
+            // the delegate made by add.
             add => _impl.UpdateReferencePostValidationEvent += ConvertEventHandler(value);
             remove => _impl.UpdateReferencePostValidationEvent -= ConvertEventHandler(value);
         }
@@ -43,11 +45,14 @@ namespace JALVIREX.SDK.UnitTest.ProviderTests
         private EventHandler<NetStandard.ProviderTests.UpdateReferenceEventArgs> ConvertEventHandler(EventHandler<UpdateReferenceEventArgs> handler)
         {
             if (handler == null) return null;
+            if (_wrappers.TryGetValue(handler, out var existing)) return existing;
 
             // Only FileName is copied into the local args type; other data on the inner args does
             // not reach subscribers.
-            return (object sender, NetStandard.ProviderTests.UpdateReferenceEventArgs e) => 
+            EventHandler<NetStandard.ProviderTests.UpdateReferenceEventArgs> wrapper = (object sender, NetStandard.ProviderTests.UpdateReferenceEventArgs e) => 
                 handler(sender, new UpdateReferenceEventArgs(e.FileName));
+            _wrappers[handler] = wrapper;
+            return wrapper;
         }
 
         public ProviderFileReferenceServiceTestTemplate(IFileOperationProviderTypesFactory providerTypesFactory)
