@@ -8,7 +8,7 @@ namespace Melvitia.Applications.AppHandler
         internal static void DisplayBubble(string message)
         {
             // Each call makes a new visible tray icon, which disposes itself only once the balloon
-            // is closed.
+            // is closed or clicked.
             var box = new NotifyIcon()
             {
                 Visible = true,
@@ -16,6 +16,12 @@ namespace Melvitia.Applications.AppHandler
                 BalloonTipText = message
             };
             box.BalloonTipClosed += (sender, args) =>
+            {
+                var notifyBox = sender as NotifyIcon;
+                if (notifyBox != null)
+                    notifyBox.Dispose();
+            };
+            box.BalloonTipClicked += (sender, args) =>
             {
                 var notifyBox = sender as NotifyIcon;
                 if (notifyBox != null)
