@@ -299,9 +299,9 @@ namespace Melvitia.RemoteFileSystem.AccDocs
 			var requestContext = new RequestContext(_authenticator, executionContext);
 			var fileMetaData = fileId.ToFileMetaData();
 
-			// Names ending in "*.meta" with a literal asterisk are taken as lineage files and
+			// Names ending in ".meta" are taken as lineage files and
 			// always use the path without attributes, even when attributes are supplied.
-			const string acceptableLineage = "*.meta";
+			const string acceptableLineage = ".meta";
 			var isLineage = newName.Value.EndsWith(acceptableLineage, StringComparison.OrdinalIgnoreCase);
 
 			// An empty attribute list also takes the path without attributes; attributes is
