@@ -61,7 +61,7 @@ namespace Autodesk.PresentationCore.Controls
             {
                 var diameter = Math.Min(ActualWidth, ActualHeight);
                 // The circle fits the shorter side less a 20 margin: 50 by 80 gives 30.
-                LayoutRoot.Width = LayoutRoot.Height = diameter - 20;
+                LayoutRoot.Width = LayoutRoot.Height = Math.Max(0, diameter - 20);
             }
         }
 
