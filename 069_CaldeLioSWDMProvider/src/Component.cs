@@ -193,11 +193,12 @@ namespace CaldeLio.SWDMProvider
             }
             catch (MissingMethodException mex)
             {
-                // Closing before returning releases the document opened above; wrappedDoc is still
-                // returned but the closed document is not handed back by the catch itself.
+                // Closing before returning releases the document opened above; null is returned
+                // instead of the closed document.
                 if (wrappedDoc != null)
                 {
                     wrappedDoc.Close();
+                    wrappedDoc = null;
                 }
 
                 myLogger.Error(mex);
