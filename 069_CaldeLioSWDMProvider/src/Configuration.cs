@@ -119,7 +119,7 @@ namespace CaldeLio.SWDMProvider
         public CustomProperty[] GetCustomProperties()
         {
             //zero count out, no try/catch required
-            if(swConfiguration.GetCustomPropertyCount() == 0) return Array.Empty<CustomProperty>();
+            if(swConfiguration == null || swConfiguration.GetCustomPropertyCount() == 0) return Array.Empty<CustomProperty>();
 
             // The four out arrays are parallel: index i of each describes the same property, which
             // the loop below relies on.
