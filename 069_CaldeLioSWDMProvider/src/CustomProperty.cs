@@ -194,9 +194,11 @@ namespace CaldeLio.SWDMProvider
                 return (double)intResult;
             }
             double result;
-            // NumberStyles.Any accepts thousands separators, currency symbols and exponents, so
-            // "1,000" parses as 1000.
-            if (!double.TryParse(value, NumberStyles.Any, CultureInfo.InvariantCulture.NumberFormat, out result))
+            // The invariant form with a decimal point and exponent is tried first; other text is
+            // then read with the user's regional number format, so "2,5" on a comma-decimal
+            // locale parses as 2.5 and "1,000" on a point-decimal locale parses as 1000.
+            if (!double.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture.NumberFormat, out result)
+                && !double.TryParse(value, NumberStyles.Any, CultureInfo.GetCultureInfo((int)GetUserDefaultLCID()).NumberFormat, out result))
             {
                 throw new FormatException("String \"" + value + "\" was not recognized as a valid Number.");
             }
