@@ -367,17 +367,19 @@ namespace CaldeLio.SWDMProvider
             }
             // For parts, references that resolve to assemblies count as external geometry
             // references and can be filtered out. Other document types are never filtered.
-            if (!includeExtGeomRefs && myDocumentType == SwDmDocumentType.swDmDocumentPart)
-            {
-                externalReferences = (from string str in externalReferences
-                                      where (getDocumentType(str) != SwDmDocumentType.swDmDocumentAssembly)
-                                      select str).ToArray();
-            }
-            // status and optional are indexed in step with externalReferences. After the assembly
-            // filter shortens that list, position i may no longer match the same entry in these
-            // arrays.
+            // status and optional are indexed in step with externalReferences, and the assembly
+            // filter shortens all three together so position i keeps matching the same entry.
             int[] status = (int[])oStatus;
             bool[] optional = (bool[])oOptional;
+            if (!includeExtGeomRefs && myDocumentType == SwDmDocumentType.swDmDocumentPart)
+            {
+                int[] keep = Enumerable.Range(0, externalReferences.Length)
+                    .Where(k => getDocumentType(externalReferences[k]) != SwDmDocumentType.swDmDocumentAssembly)
+                    .ToArray();
+                externalReferences = keep.Select(k => externalReferences[k]).ToArray();
+                status = keep.Select(k => status[k]).ToArray();
+                optional = keep.Select(k => optional[k]).ToArray();
+            }
             int refCount = externalReferences.Length;
             var resultList = new ExternalReference[refCount];
             // Reopens the file by a relative path to get references as they are stored. Each found
