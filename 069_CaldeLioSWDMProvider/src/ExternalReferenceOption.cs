@@ -36,7 +36,7 @@ namespace CaldeLio.SWDMProvider
             {
                 // Reference equality check; assigning the cached wrapper again skips writing it
                 // back to the underlying option.
-                if (value == mySearchOption) return;
+                if (value != null && value == mySearchOption) return;
                 if (value == null)
                 {
                     mySearchOption = null;
