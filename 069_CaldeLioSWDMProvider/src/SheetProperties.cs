@@ -74,9 +74,8 @@ namespace CaldeLio.SWDMProvider
             // FirstAngle is true only when |props[5]| is within epsilon of 1.
             FirstAngle = (1.0 - Math.Abs(props[5])) < epsilon;
             TemplateSize = (DwgTemplateSize)Convert.ToInt32(props[6]);
-            // This reads props[5], the same element used for FirstAngle, and props[7] is never
-            // read; any non-zero value gives true.
-            TemplateVisisble = Convert.ToBoolean(props[5]);
+            // This reads props[7]; any non-zero value gives true.
+            TemplateVisisble = Convert.ToBoolean(props[7]);
             return true;
         }
     }
