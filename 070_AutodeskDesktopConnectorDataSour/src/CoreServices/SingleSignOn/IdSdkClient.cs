@@ -5,7 +5,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn
 {
     /// <summary>
     /// Wraps the static identity SDK client. The constructor initialises the SDK and registers
-    /// product configuration for both production and staging.
+    /// product configuration for production and, when staging settings are given, staging.
     /// </summary>
     internal class IdSdkClient : IIdSdkClient
     {
@@ -17,8 +17,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn
 
         /// <summary>
         /// Any failing SDK result throws, so a half-configured client is never returned.
-        /// StagingSettings must not be null here, even though SingleSignOnInitializationSettings
-        /// allows it.
+        /// StagingSettings may be null, as SingleSignOnInitializationSettings allows; staging
+        /// configuration is then skipped.
         /// </summary>
         public IdSdkClient(SingleSignOnInitializationSettings initializationSettings)
         {
@@ -32,13 +32,16 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices.SingleSignOn
                 _buildId,
                 idsdk_server.idsdk_server_production));
 
-            Client.ThrowIfNotSuccess(Client.SetProductConfig(
-                initializationSettings.StagingSettings.ClientId,
-                initializationSettings.OAuth2Scopes,
-                _productLineCode,
-                _releaseId,
-                _buildId,
-                idsdk_server.idsdk_server_staging));
+            if (initializationSettings.StagingSettings != null)
+            {
+                Client.ThrowIfNotSuccess(Client.SetProductConfig(
+                    initializationSettings.StagingSettings.ClientId,
+                    initializationSettings.OAuth2Scopes,
+                    _productLineCode,
+                    _releaseId,
+                    _buildId,
+                    idsdk_server.idsdk_server_staging));
+            }
         }
 
         public Uri SignUrlForBrowser(Uri url)
