@@ -73,6 +73,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
                 }
 
                 var fInfo = new FileInfo(filePath);
+                var originalWriteTime = fInfo.LastWriteTime;
                 // The read-only flag is cleared so the service can write to the file.
                 if (fInfo.IsReadOnly)
                 {
@@ -84,7 +85,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.DiskConnector
                 // write time is put back so the rewrite does not look like a user edit.
                 var updifo = new FileInfo(filePath);
                 updifo.IsReadOnly = false;
-                updifo.LastWriteTime = fInfo.LastWriteTime;
+                updifo.LastWriteTime = originalWriteTime;
             }
             catch (Exception ex)
             {
