@@ -71,7 +71,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
 
         /// <summary>
         /// Same hash rule as Reference: 0 for null id or empty parent, otherwise the sum of the two
-        /// case-sensitive hashes.
+        /// case-insensitive hashes.
         /// </summary>
         public override int GetHashCode()
         {
@@ -80,8 +80,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 return 0;
             }
 
-            var childHashCode = ParentItemId.GetHashCode();
-            var referenceIdHashCode = ReferenceId.GetHashCode();
+            var childHashCode = StringComparer.OrdinalIgnoreCase.GetHashCode(ParentItemId);
+            var referenceIdHashCode = StringComparer.OrdinalIgnoreCase.GetHashCode(ReferenceId);
             return childHashCode + referenceIdHashCode;
         }
     }
