@@ -99,11 +99,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSource
                 return 0;
             }
 
-            // Uses case-sensitive string hashes while Equals ignores case, so ids differing only
-            // in case may hash apart. Summing two hashes can overflow; unchecked int arithmetic
-            // wraps.
-            var childHashCode = ParentItemId.GetHashCode();
-            var referenceIdHashCode = ReferenceId.GetHashCode();
+            // Uses case-insensitive string hashes to match Equals. Summing two hashes can overflow;
+            // unchecked int arithmetic wraps.
+            var childHashCode = StringComparer.OrdinalIgnoreCase.GetHashCode(ParentItemId);
+            var referenceIdHashCode = StringComparer.OrdinalIgnoreCase.GetHashCode(ReferenceId);
             return childHashCode + referenceIdHashCode;
         }
     }
