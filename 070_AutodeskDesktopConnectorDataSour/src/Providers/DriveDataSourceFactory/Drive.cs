@@ -114,8 +114,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// </summary>
         public override int GetHashCode()
         {
-            var h1 = string.IsNullOrEmpty(DisplayName) ? 0 : DisplayName.GetHashCode();
-            var h2 = string.IsNullOrEmpty(UserId) ? 0 : UserId.GetHashCode();
+            var h1 = string.IsNullOrEmpty(DisplayName) ? 0 : System.StringComparer.CurrentCultureIgnoreCase.GetHashCode(DisplayName);
+            var h2 = string.IsNullOrEmpty(UserId) ? 0 : System.StringComparer.CurrentCultureIgnoreCase.GetHashCode(UserId);
             return h1 + h2;
         }
     }
