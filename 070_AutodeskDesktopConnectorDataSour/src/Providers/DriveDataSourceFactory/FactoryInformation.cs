@@ -1,6 +1,7 @@
 using Autodesk.DesktopConnector.DataSources.API.Common;
 using System;
 using System.Reflection;
+using System.Runtime.CompilerServices;
 
 namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFactory
 {
@@ -15,6 +16,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// <param name="uniqueId">Unique identifier of the service.</param>
         /// <param name="associatedOfflineUniqueId">Unique identifier of the offline service associated with the service.</param>
         /// <param name="capabilities">Information about service capabilities.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public FactoryInformation(string displayName, string description, Icon defaultIcon, string dataSourceType, Guid uniqueId, Guid associatedOfflineUniqueId, FactoryCapabilities capabilities)
         {
             DisplayName = displayName;
@@ -24,10 +26,9 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
             UniqueId = uniqueId;
             AssociatedOfflineUniqueId = associatedOfflineUniqueId;
             Capabilities = capabilities;
-            // GetExecutingAssembly is the assembly holding this class, which is this API library
-            // and not the plug-in. Every factory therefore reports the same location. The value is
-            // set only here, because the setter is private.
-            ConnectorLocation = Assembly.GetExecutingAssembly().Location;
+            // GetCallingAssembly is the assembly that constructs this instance, which is the plug-in.
+            // When reached through the short constructor, that constructor sets the value again.
+            ConnectorLocation = Assembly.GetCallingAssembly().Location;
         }
 
         /// <summary>Initializes a new <see cref="FactoryInformation" /> instance.</summary>
@@ -35,8 +36,10 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         /// <param name="description">Description of the service.</param>
         /// <param name="dataSourceType">Data source type of the service.</param>
         /// <param name="uniqueId">Unique identifier of the service.</param>
+        [MethodImpl(MethodImplOptions.NoInlining)]
         public FactoryInformation(string displayName, string description, string dataSourceType, Guid uniqueId) : this(displayName, description, (Icon)null, dataSourceType, uniqueId, Guid.Empty, new FactoryCapabilities())
         {
+            ConnectorLocation = Assembly.GetCallingAssembly().Location;
         }
 
         /// <summary>Converts to provider view.</summary>
@@ -86,7 +89,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceFac
         public FactoryCapabilities Capabilities { get; set; }
 
         /// <summary>Location of the file implementing the factory.</summary>
-        /// <value>A string with the location of the executing assembly.</value>
+        /// <value>A string with the location of the assembly that created this instance.</value>
         public string ConnectorLocation { get; private set; }
     }
 }
