@@ -204,7 +204,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
                         // Fire-and-forget: the caller does not wait, cancellation is swallowed and
                         // any other exception is surfaced by the helper.
-                        ScanAndProcessPlaceholdersAsync(workspaceLocation, ct).IgnoreCancellationException()
+                        Task.Run(() => ScanAndProcessPlaceholdersAsync(workspaceLocation, ct)).IgnoreCancellationException()
                             .AwaitTaskToPropagateExceptions();
                     }
                 }
