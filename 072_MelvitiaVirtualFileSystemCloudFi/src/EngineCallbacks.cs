@@ -284,7 +284,8 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     var placeholderAttributes = placeholder.GetPlaceholderAttributes();
                     // Check for placeholder state here and convert. In the use-case of sideloading dotnet assemblies, the state would default to Partial
                     var trackedFileSystemObjectInfo = _dispatcher.GetLocallyTrackedFileInfo(new FileSystemPath(path), out var longPath);
-                    Autodesk.Common.Exceptions.ExceptionUtils.GetNonNullOrThrow(longPath, nameof(longPath), nameof(OnFileSystemModifiedNotificationAsync));
+                    if (trackedFileSystemObjectInfo is not null)
+                        Autodesk.Common.Exceptions.ExceptionUtils.GetNonNullOrThrow(longPath, nameof(longPath), nameof(OnFileSystemModifiedNotificationAsync));
 
                     bool isFile = !placeholderAttributes.HasFlag(PlaceholderAttributes.Directory);
 
