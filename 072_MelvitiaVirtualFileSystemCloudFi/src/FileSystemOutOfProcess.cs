@@ -340,9 +340,10 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                 process.Start();
 
                 // Both streams are read to the end before waiting, so the child cannot stall on a
-                // full output pipe; standard error is read only after standard output closes.
+                // full output pipe; standard error is read alongside standard output.
+                var standardErrorTask = process.StandardError.ReadToEndAsync();
                 var standardOutput = process.StandardOutput.ReadToEnd();
-                var standardError = process.StandardError.ReadToEnd();
+                var standardError = standardErrorTask.Result;
                 // The wait result is recorded but not checked, and the timeout applies only after
                 // both streams have closed.
                 var exited = process.WaitForExit(timeoutInMs);
@@ -352,21 +353,22 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         }
 
         /// <summary>
-        /// Completes when the process exits; the handler reads any remaining output, then disposes
+        /// Completes when the process exits; the handler collects the output read while it ran, then disposes
         /// the process it owns. No timeout applies here.
         /// </summary>
         private static Task<ProcessRunResult> RunProcessAsync(string fileName, string arguments)
         {
             var process = SetupProcessWithoutWindow(fileName, arguments);
-            process.EnableRaisingEvents = true;
+            Task<string> standardOutputTask = null;
+            Task<string> standardErrorTask = null;
 
             // Continuations run asynchronously so awaiting code does not run inside the process
             // Exited handler.
             var tcs = new TaskCompletionSource<ProcessRunResult>(TaskCreationOptions.RunContinuationsAsynchronously);
             process.Exited += (sender, eventArgs) =>
             {
-                var standardOutput = process.StandardOutput.ReadToEnd();
-                var standardError = process.StandardError.ReadToEnd();
+                var standardOutput = standardOutputTask.Result;
+                var standardError = standardErrorTask.Result;
 
                 var result = new ProcessRunResult(fileName, arguments, true, standardOutput, standardError, process.ExitCode);
                 tcs.SetResult(result);
@@ -374,6 +376,9 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             };
 
             process.Start();
+            standardOutputTask = process.StandardOutput.ReadToEndAsync();
+            standardErrorTask = process.StandardError.ReadToEndAsync();
+            process.EnableRaisingEvents = true;
 
             return tcs.Task;
         }
