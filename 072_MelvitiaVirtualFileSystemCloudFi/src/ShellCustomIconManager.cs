@@ -45,9 +45,9 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
             // The file is marked Hidden and System so Explorer keeps it out of normal listings.
             _fileSystemIgnoreTriggeredEvents.SetAttributes(desktopIni, FileAttributes.Hidden | FileAttributes.System);
             // Explorer reads desktop.ini only in folders that carry the System attribute, so
-            // without this step the icon is not shown; this call replaces the folder's other
-            // attributes.
-            _fileSystemIgnoreTriggeredEvents.SetAttributes(folderPath, FileAttributes.System);
+            // without this step the icon is not shown; the folder's other attributes are
+            // kept.
+            _fileSystemIgnoreTriggeredEvents.SetAttributes(folderPath, File.GetAttributes(folderPath) | FileAttributes.System);
         }
 
         public void ResetFolderIcon(string folderPath)
