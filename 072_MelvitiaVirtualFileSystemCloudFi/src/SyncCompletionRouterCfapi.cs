@@ -104,7 +104,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                     // Reread after the identity or conversion step so the checks below see the
                     // state those calls produced.
                     attributes = placeholder.GetPlaceholderAttributes();
-                    if (attributes.HasFlag(global::CloudFileApi.PlaceholderAttributes.Pinned) && attributes.HasFlag(global::CloudFileApi.PlaceholderAttributes.InSync))
+                    if (attributes.HasFlag(global::CloudFileApi.PlaceholderAttributes.Unpinned) && attributes.HasFlag(global::CloudFileApi.PlaceholderAttributes.InSync))
                     {
                         // Runs on the event thread and blocks it until dehydration finishes.
                         placeholder.DehydratePlaceholderAsync().WaitSynchronously();
