@@ -201,7 +201,13 @@ namespace CloudFileApi {
 			// raised right after connecting are not lost.
 			SubscribeEvents();
 			_notificationProcessor.Start();
-			ConnectSyncRoot();
+			try {
+				ConnectSyncRoot();
+			} catch {
+				_notificationProcessor.Stop();
+				UnsubscribeEvents();
+				throw;
+			}
 			// Started is set only after every step succeeds; if connecting throws, the engine
 			// stays not started and Start can be called again.
 			StartFolderMonitors();
