@@ -21,8 +21,8 @@ public static class IPlaceholderExtensions
         // Any exception from Delete becomes false, so callers get no failure details.
         try
         {
-            // Both flags are always passed as false here, whatever the caller supplied.
-            placeholder.Delete(false, false);
+            // Both flags are passed through as the caller supplied them.
+            placeholder.Delete(recursive, sendToRecycleBin);
 
             return true;
         }
