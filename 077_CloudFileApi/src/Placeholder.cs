@@ -690,6 +690,11 @@ namespace CloudFileApi
                 createInfo = builder.GenerateNativePlaceholderCreateInfo(metadata, basicInfo.FileAttributes);
 
                 shellItemType = ShellItemType.Folder;
+
+                if (onDemandPopulation)
+                {
+                    convertFlags |= CF_CONVERT_FLAGS.CF_CONVERT_FLAG_ENABLE_ON_DEMAND_POPULATION;
+                }
             }
             else
             {
