@@ -62,11 +62,18 @@ namespace CloudFileApi
                         // Important to flush to make hydrations visible on final flush without closing process.
                         // Flush after last item in queue, otherwise we make too many calls to SHChangeNotify.
                         bool shouldFlush = ActionQueue.IsEmpty || (i % INCREMENTAL_FLUSH_COUNT) == 0;
-                        action.Execute(
-                            shouldFlush
-                                ? Shell32.SHCNF.SHCNF_FLUSH
-                                : Shell32.SHCNF.SHCNF_IDLIST
-                        );
+                        try
+                        {
+                            action.Execute(
+                                shouldFlush
+                                    ? Shell32.SHCNF.SHCNF_FLUSH
+                                    : Shell32.SHCNF.SHCNF_IDLIST
+                            );
+                        }
+                        catch (Exception ex) when (!(ex is OperationCanceledException))
+                        {
+                            // A failing action is skipped so the worker keeps serving later items.
+                        }
 
                         i++;
                     }
