@@ -78,9 +78,9 @@ namespace CloudFileApi
 
             // Paths are escaped so characters such as backslashes and dots match literally.
             string joined = string.Join("|", SyncRoots.Select(x => Regex.Escape(x.Path.Value)));
-            // The pattern is only anchored at the start, so a prefix match counts. For example, a
-            // root of C:\Sync also matches C:\Sync2\file.
-            _virtualSyncRootRegex = new Regex($"^({joined})", RegexOptions.Compiled |
+            // The pattern is anchored at the start and a root must end at a separator or the end of
+            // the path. For example, a root of C:\Sync does not match C:\Sync2\file.
+            _virtualSyncRootRegex = new Regex($@"^({joined})(?:$|[\\/]|(?<=[\\/]))", RegexOptions.Compiled |
                                                               RegexOptions.CultureInvariant |
                                                               RegexOptions.IgnoreCase);
         }
