@@ -42,21 +42,20 @@ namespace Melvitia.Server.WorkspaceMonitor
                 return false;
             }
 
-            // HashSet.Equals compares references, so two instances are only equal when they share
-            // the same set objects, even if the contents match.
-            return this.FileExtensions.Equals(filters.FileExtensions) &&
-                   this.FileNames.Equals(filters.FileNames) &&
-                   this.FileNameContains.Equals(filters.FileNameContains) &&
-                   this.PathContains.Equals(filters.PathContains) &&
+            // The sets are compared by contents, so two instances with matching filters are equal.
+            return this.FileExtensions.SetEquals(filters.FileExtensions) &&
+                   this.FileNames.SetEquals(filters.FileNames) &&
+                   this.FileNameContains.SetEquals(filters.FileNameContains) &&
+                   this.PathContains.SetEquals(filters.PathContains) &&
                    this.AllowFilesWithoutExtension == filters.AllowFilesWithoutExtension;
         }
 
         public override int GetHashCode()
         {
-            return this.FileExtensions.GetHashCode() + 
-                    this.FileNames.GetHashCode() +
-                    this.FileNameContains.GetHashCode() +
-                    this.PathContains.GetHashCode() +
+            return this.FileExtensions.Count.GetHashCode() + 
+                    this.FileNames.Count.GetHashCode() +
+                    this.FileNameContains.Count.GetHashCode() +
+                    this.PathContains.Count.GetHashCode() +
                     this.AllowFilesWithoutExtension.GetHashCode();
         }
     }
