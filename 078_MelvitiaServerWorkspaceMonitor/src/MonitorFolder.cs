@@ -64,13 +64,13 @@ namespace Melvitia.Server.WorkspaceMonitor
                 return false;
             }
 
-            // Equality ignores case, yet GetHashCode is case-sensitive.
+            // Equality ignores case, as does GetHashCode.
             return mf.MonitorPath.Equals(this.MonitorPath, StringComparison.OrdinalIgnoreCase);
         }
 
         public override int GetHashCode()
         {
-            return this.MonitorPath.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.MonitorPath);
         }
     }
 }
