@@ -718,6 +718,10 @@ namespace Melvitia.Server.WorkspaceMonitor
             {
                 throw new ArgumentException("Specified configuration file does not exist: " + path, "path");
             }
+            if (!IsEnabled)
+            {
+                return;
+            }
             _FSMServiceClient.ExecuteMethod(client => client.SetConfigurationLocation(path));
         }
 
@@ -728,6 +732,10 @@ namespace Melvitia.Server.WorkspaceMonitor
         /// <param name="logLevel">The level to log, choose from [DEBUG, INFO, WARN, ERROR, FATAL].</param>
         public void ConfigureLogLevels(bool enableLogging, string logLevel)
         {
+            if (!IsEnabled)
+            {
+                return;
+            }
             this._FSMServiceClient.ExecuteMethod(client => client.ConfigureLogging(enableLogging, logLevel));
         }
 
@@ -2994,8 +3002,7 @@ namespace Melvitia.Server.WorkspaceMonitor
                 {
                     return false;
                 }
-                // Equality is by path, ignoring case. GetHashCode, however, is case-sensitive, so
-                // two paths differing only in case compare equal but can hash differently.
+                // Equality is by path, ignoring case, as is GetHashCode.
                 return (comparedTo.FileName.Equals(FileName, StringComparison.OrdinalIgnoreCase));
             }
 
@@ -3007,7 +3014,7 @@ namespace Melvitia.Server.WorkspaceMonitor
             /// </returns>
             public override int GetHashCode()
             {
-                return FileName.GetHashCode();
+                return StringComparer.OrdinalIgnoreCase.GetHashCode(FileName);
             }
 
             #region Nested Constants
