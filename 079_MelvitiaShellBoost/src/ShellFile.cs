@@ -180,7 +180,7 @@ namespace Melvitia.ShellBoost
             var fileInfo = new FileInfo(filepath);
             // Only hidden files that exist go through the helper process. All other files use the
             // base streaming behaviour.
-            if (fileInfo.Attributes.HasFlag(FileAttributes.Hidden) && fileInfo.Exists)
+            if (fileInfo.Exists && fileInfo.Attributes.HasFlag(FileAttributes.Hidden))
             {
                 var executeLocation = Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
                 // The helper executable is resolved from this assembly's directory. The path is
