@@ -120,6 +120,7 @@ namespace Melvitia.Core.AttentionManager
             }
 
             bool hasRefreshedSuccessfully = false;
+            bool refreshReleased = false;
 
             try
             {
@@ -149,6 +150,8 @@ namespace Melvitia.Core.AttentionManager
                     {
                         if (!_refreshNeeded)
                         {
+                            _refreshing = false;
+                            refreshReleased = true;
                             break;
                         }
                     }
@@ -156,9 +159,12 @@ namespace Melvitia.Core.AttentionManager
             }
             finally
             {
-                lock (_refreshGate)
+                if (!refreshReleased)
                 {
-                    _refreshing = false;
+                    lock (_refreshGate)
+                    {
+                        _refreshing = false;
+                    }
                 }
             }
 
