@@ -69,7 +69,7 @@ namespace Melvitia.Core
                 collection.DeleteMany(x => x.ParentId == parentPath.Value);
                 // Deleting before inserting means a parent keeps only its newest child, even when
                 // the same child is added again.
-                collection.Insert(new Record(null, child, parentPath.Value, parentId.FileSystemId.MetaData, _fileReferenceMetaSerializer.Serialize(parentId.ReferenceData)));
+                collection.Insert(new Record(null, child.Value, parentPath.Value, parentId.FileSystemId.MetaData, _fileReferenceMetaSerializer.Serialize(parentId.ReferenceData)));
             }, "add back reference in");
         }
 
