@@ -62,7 +62,8 @@ internal sealed class TroubleshootingMenuFacilitator : IPartialMenuFacilitator, 
             }
 
             // Only the first selected item decides which subscription the dialog is opened for.
-            var path1 = selection.FirstOrDefault().Value;
+            // An empty selection is treated as the workspace root.
+            var path1 = selection.Select(p => p.Value).FirstOrDefault() ?? _troubleshootingMenuFacilitatorSettings.WorkspaceLocation;
             var fileRelativePath = Directory.TryGetRelativePathFromFullPath(_troubleshootingMenuFacilitatorSettings.WorkspaceLocation, path1);
             // The subscription comes from the out parameter; the dialog is shown with whatever it
             // holds, whether or not the path validated.
