@@ -9,6 +9,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.VirtualFileSystem.Contracts;
 using System;
 using System.Collections.Generic;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Threading;
@@ -164,9 +165,16 @@ namespace Melvitia.Core.Drive
         /// </summary>
         private async void Authenticator_LoginStatusChanged(object sender, EventArgs e)
         {
-            if (_authenticator.IsAuthenticated())
+            try
             {
-                await LightupAsync(CancellationToken.None).ConfigureAwait(false);
+                if (_authenticator.IsAuthenticated())
+                {
+                    await LightupAsync(CancellationToken.None).ConfigureAwait(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                Trace.TraceError($"Drive lightup after login status change failed: {ex}");
             }
         }
 
