@@ -33,7 +33,7 @@ namespace Melvitia.Core.JobProcessor
         {
             // The elapsed time is measured on the local clock from the incident's creation time.
             // The cast drops the fraction, so 2.9 becomes 2.
-            long timerMilliseconds = (long)(DateTime.Now - incident.CreateTime).TotalSeconds;
+            long timerMilliseconds = (long)(DateTime.Now - incident.CreateTime).TotalMilliseconds;
 
             // Each response gets a fresh GUID, so two answers to the same incident are recorded as
             // separate events.
