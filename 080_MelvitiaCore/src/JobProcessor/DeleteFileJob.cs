@@ -103,7 +103,7 @@ namespace Melvitia.Core.JobProcessor
             {
                 analyticsData.AddCustomMetric(
                     Common.Contracts.Currency.AnalyticsCustomMetrics.SizeInGB,
-                    _fileSize.Value);
+                    _fileSize.Value / 1024 / 1024 / 1024);
             }
 
             return analyticsData;
