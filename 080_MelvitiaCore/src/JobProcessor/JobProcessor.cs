@@ -657,7 +657,7 @@ namespace Melvitia.Core.JobProcessor
 
                 // Only a completed job leaves the set here; a job that errored stays in it in
                 // Error state, and FatalHandler removes fatal jobs.
-                _jobSet = _jobSet.Remove(job);
+                ImmutableInterlocked.Update(ref _jobSet, set => set.Remove(job));
             }
             catch (OperationCanceledException ex)
             {
@@ -742,7 +742,7 @@ namespace Melvitia.Core.JobProcessor
             JobFailureDetails failureDetails = new JobFailureDetails(job.Family, job.UniqueId, job.ValueId, ex.Message, string.Empty, RetryOption.NoRetry, TimeSpan.Zero, IsoNonComplianceType.None, Common.Contracts.Interfaces.SeverityLevel.Error);
             job.Fatal(failureDetails);
             jobException = ex;
-            _jobSet = _jobSet.Remove(job);
+            ImmutableInterlocked.Update(ref _jobSet, set => set.Remove(job));
         }
     }
 }
