@@ -10,6 +10,7 @@ namespace Melvitia.Core.JobProcessor
     using Melvitia.Core.SubscriptionManager;
     using Microsoft.Extensions.Options;
     using System;
+    using System.Collections.Concurrent;
     using System.Collections.Generic;
     using System.IO;
     using System.Linq;
@@ -36,9 +37,11 @@ namespace Melvitia.Core.JobProcessor
         private readonly IStartupScanSettledEvents _startupScanSettledNotifier;
 
         /// <summary>
-        /// True until unapplied permission changes have been replayed after application startup.
+        /// Drive types whose unapplied permission changes have been replayed after application
+        /// startup; each drive type is replayed once.
         /// </summary>
-        private bool _needsStartupPermissionsCheck = true;
+        private readonly ConcurrentDictionary<string, bool> _startupCheckedDriveTypes =
+            new ConcurrentDictionary<string, bool>(StringComparer.Ordinal);
 
         /// <summary>
         /// True once the startup scan loop has settled. Startup checks are deferred until this is true
@@ -106,9 +109,9 @@ namespace Melvitia.Core.JobProcessor
             _logger.Log(LogType.Info, "RefreshJobsAsync: driveType={driveType}, totalSubscriptions={total}, subscribedForDrive={subscribed}",
                 driveType, allSubscriptions.Count, subscribedInfosForDrive.Count);
 
-            // The startup replay waits for the scan to settle, and it only ever runs once, because
-            // the flag is cleared even when recovery throws.
-            if (_needsStartupPermissionsCheck && _startupScanSettled)
+            // The startup replay waits for the scan to settle, and it only ever runs once per drive
+            // type, because the drive type is recorded even when recovery throws.
+            if (_startupScanSettled && !_startupCheckedDriveTypes.ContainsKey(driveType))
             {
                 var subscribedForDrive = subscribedInfosForDrive
                     .Select(info => info.Subscription)
@@ -131,7 +134,7 @@ namespace Melvitia.Core.JobProcessor
 
                 // If cancellation escapes above, this line is skipped, so the replay is tried
                 // again on a later refresh.
-                _needsStartupPermissionsCheck = false;
+                _startupCheckedDriveTypes.TryAdd(driveType, true);
             }
 
             // When paused, no jobs are set and the tracker is not consumed, so pending changes
