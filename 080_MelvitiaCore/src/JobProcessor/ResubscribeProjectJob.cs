@@ -101,10 +101,12 @@ namespace Melvitia.Core.JobProcessor
                                                                           _listener,
                                                                           _remotePermissionsConsumer).ConfigureAwait(false);
 
-            // Blocks the thread with no timeout and ignores cancellationToken; the job waits until
-            // one event is signalled. Index 0 is completion and 1 is failure, matching the array
-            // order.
-            var i = WaitHandle.WaitAny(new WaitHandle[] {_syncComplete, _syncFailed});
+            // Blocks the thread with no timeout; the job waits until one event is signalled or
+            // cancellationToken is cancelled. Index 0 is completion, 1 is failure and 2 is
+            // cancellation, matching the array order.
+            var i = WaitHandle.WaitAny(new WaitHandle[] {_syncComplete, _syncFailed, cancellationToken.WaitHandle});
+            if (i == 2)
+                cancellationToken.ThrowIfCancellationRequested();
             if (i == 1) // syncFailed
             {
                 // A failure signal without a response gives no exception to wrap, so it is
