@@ -168,8 +168,8 @@ namespace Melvitia.Core.JobProcessor
             // find the local drive corresponding with the project path
             Melvitia.VirtualFileSystem.Contracts.IMountedDrive mountedDrive = _driveSelector.FindDriveByPath(projectPath);
 
-            // This source is never cancelled, so the scan ignores the job's cancellationToken.
-            using (var cancellationTokenSource = new CancellationTokenSource())
+            // This source is linked to the job's cancellationToken, so cancelling the job cancels the scan.
+            using (var cancellationTokenSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationToken))
             {
                 // Scanning while initial remote updates are still pending is refused with a single
                 // retry at minor severity.
