@@ -120,10 +120,14 @@ namespace Melvitia.Core.JobProcessor
             var resultTask = _remoteFileSystem.CreateRemoteFileSystemSubscriberAsync(Subscription.FolderIds, Subscription.SyncToken, false, _listener, _remotePermissionsConsumer);
             await resultTask.ConfigureAwait(false);
 
-            // WaitAny has no timeout and ignores the cancellation token, so the job blocks until
-            // the listener raises either OnSyncComplete or OnSyncFailed. If both are already
+            // WaitAny has no timeout, so the job blocks until the listener raises either
+            // OnSyncComplete or OnSyncFailed, or the job is cancelled. If both are already
             // signalled, WaitAny returns the lower index, so a completed sync wins over a failure.
-            var waitResult = WaitHandle.WaitAny(new WaitHandle[] { _syncComplete, _syncFailed });
+            var waitResult = WaitHandle.WaitAny(new WaitHandle[] { _syncComplete, _syncFailed, cancellationToken.WaitHandle });
+            if (waitResult == 2)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+            }
 
             // WaitAny returns the array index of the signalled handle, so 1 means _syncFailed.
             // Reordering the array would invert this check.
