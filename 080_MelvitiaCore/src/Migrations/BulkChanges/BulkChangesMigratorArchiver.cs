@@ -43,9 +43,18 @@ namespace Melvitia.Core.Migrations.BulkChanges
             // moved is skipped and the rest still go.
             MoveDirectoryContentsRecursive(projectRoot, archivedProjectPath);
 
-            // Deleting recursively removes whatever is left, including files skipped with the
-            // cloud-provider error, so those are lost rather than archived.
-            _fileSystem.DirectoryDelete(projectRoot, true);
+            // The project folder is only deleted when no files are left in it, so files skipped
+            // with the cloud-provider error stay in place rather than being lost.
+            if (!ContainsFiles(projectRoot))
+            {
+                _fileSystem.DirectoryDelete(projectRoot, true);
+            }
+        }
+
+        private bool ContainsFiles(string dir)
+        {
+            return _fileSystem.GetDirectoryFiles(dir).Any()
+                || _fileSystem.GetSubDirectories(dir).Any(ContainsFiles);
         }
 
         private void MoveDirectoryContentsRecursive(string sourceDir, string destDir)
