@@ -325,13 +325,13 @@ namespace Melvitia.Core.Migrations.CWMigration
         }
 
         /// <summary>
-        /// Subscriptions with fewer than two folders return an empty local path rather than their
+        /// Subscriptions with no folders return an empty local path rather than their
         /// folder path.
         /// </summary>
         internal static string ResolveLocalPath(ISubscription subscription)
         {
             var folders = subscription.Folders.ToList();
-            if (folders.Count < 2)
+            if (folders.Count < 1)
                 return string.Empty;
 
             return ((RelativePath)subscription.SubscriptionFolderPath).Value;
