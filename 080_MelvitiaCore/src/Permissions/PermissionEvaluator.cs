@@ -130,9 +130,11 @@ internal sealed class PermissionEvaluator : IPermissionEvaluator, IFilePermissio
                 // were already repointed above.
                 foreach (var oldUrn in previousEntry.UrnToRelativePath.Keys.Where(oldUrn => !urnToRelativePath.ContainsKey(oldUrn)))
                 {
-                    // If another subscription has since claimed this URN, removing it here drops
-                    // that subscription's index entry too.
-                    _byFolderUrn.TryRemove(oldUrn, out _);
+                    // If another subscription has since claimed this URN, its index entry is kept.
+                    if (_byFolderUrn.TryGetValue(oldUrn, out var current) && ReferenceEquals(current, previousEntry))
+                    {
+                        _byFolderUrn.TryRemove(oldUrn, out _);
+                    }
                 }
             }
         }
@@ -157,9 +159,12 @@ internal sealed class PermissionEvaluator : IPermissionEvaluator, IFilePermissio
 
             foreach (var urn in removed.UrnToRelativePath.Keys)
             {
-                // Drops each URN regardless of which entry it currently points to, so a URN shared
-                // with another subscription is unindexed as well.
-                _byFolderUrn.TryRemove(urn, out _);
+                // Drops only URNs that still point to the removed entry, so a URN shared
+                // with another subscription stays indexed under it.
+                if (_byFolderUrn.TryGetValue(urn, out var current) && ReferenceEquals(current, removed))
+                {
+                    _byFolderUrn.TryRemove(urn, out _);
+                }
             }
         }
 
