@@ -101,14 +101,22 @@ namespace Melvitia.Core
             }
 
             var store = new SyncStoreRocksDb(this.GetStoreLocation(driveType, storeKey), subscriptionFolderId.UniqueId, _syncStoreStateCache, _logger);
-            // Both stores stay locked for the whole copy, so neither one changes while
-            // InitStoreFrom runs.
-            using (var oldStore = sourceStore.LockStore(nameof(CreateStoreFrom)))
-            using (var newStore = store.LockStore(nameof(CreateStoreFrom)))
+            try
             {
-                _syncOperations.InitStoreFrom(oldStore, newStore);
+                // Both stores stay locked for the whole copy, so neither one changes while
+                // InitStoreFrom runs.
+                using (var oldStore = sourceStore.LockStore(nameof(CreateStoreFrom)))
+                using (var newStore = store.LockStore(nameof(CreateStoreFrom)))
+                {
+                    _syncOperations.InitStoreFrom(oldStore, newStore);
 
-                return store;
+                    return store;
+                }
+            }
+            catch
+            {
+                this.DeleteStore(driveType, storeKey, store);
+                throw;
             }
         }
 
