@@ -73,14 +73,14 @@ namespace Melvitia.Core.SubscriptionManager
                 // Reusing the existing DbId makes the upsert replace the record for this CW
                 // project instead of adding a second one.
                 var existing = col.FindOne(m => m.CwProjectId == cwProjectId);
-                // Any previously stored OldSubscriptionUniqueId is overwritten with null here, so
-                // calling this after SetOldSubscriptionUniqueId drops the backward-compat link.
+                // Any previously stored OldSubscriptionUniqueId is carried over here, so calling
+                // this after SetOldSubscriptionUniqueId keeps the backward-compat link.
                 var dbModel = new FormaProjectIdMappingDbModel(
                     dbId: existing?.DbId,
                     cwProjectId: cwProjectId,
                     forgeDmProjectId: forgeDmProjectId,
                     forgeDmHubId: forgeDmHubId,
-                    oldSubscriptionUniqueId: null);
+                    oldSubscriptionUniqueId: existing?.OldSubscriptionUniqueId);
                 col.Upsert(dbModel);
             }, "add or update mapping in");
         }
