@@ -222,8 +222,8 @@ namespace Melvitia.Core.SubscriptionManager
     {
       var project = projectsAndHubs.GetProject(projectIdToSubscribe);
 
-      // Archived projects are refused here even though TryCreateSubscriptionForProject may still
-      // build a subscription for one.
+      // Archived projects are refused here, and TryCreateSubscriptionForProject builds no
+      // subscription for one.
       if (project == null
           || project.Archived)
       {
@@ -304,6 +304,7 @@ namespace Melvitia.Core.SubscriptionManager
 
       var project = projectsAndHubs.GetProject(projectId);
       if (project == null
+          || project.Archived
           || project.DriveType == null)
       {
         return null;
