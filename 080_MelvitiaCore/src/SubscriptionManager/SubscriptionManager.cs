@@ -1421,7 +1421,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
         }
 
         // Only publish SubscriptionAdded for new subscriptions, not resubscriptions
-        if (!isResubscribe)
+        if (!isResubscribe && stateChange is { New: SubscriptionState.Subscribed })
         {
             await _mediator.Publish(new SubscriptionAdded(driveType, subscription.SubscriptionName)).ConfigureAwait(false);
         }
