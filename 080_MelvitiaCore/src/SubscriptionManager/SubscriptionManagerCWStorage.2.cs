@@ -677,7 +677,9 @@ namespace Melvitia.Core.SubscriptionManager
                 new[] { (ISubscriptionFolder)hubSubFolder, projectSubFolder },
                 state?.State ?? SubscriptionState.SubscribePending,
                 null,
-                proj.GetLastSyncTime(),
+                state != null && state.LastSyncTicks != 0
+                    ? new DateTime(state.LastSyncTicks, DateTimeKind.Utc)
+                    : proj.GetLastSyncTime(),
                 proj.Flags,
                 state?.SyncToken,
                 proj.SyncDbGuid);
