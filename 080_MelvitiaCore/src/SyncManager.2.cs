@@ -96,9 +96,8 @@ namespace Melvitia.Core
         private void ConnectSubscription(ISubscription subscription)
         {
             var subscriptionInfo = _subscriptionInfoFactory.Create(subscription, _rootFolderPath, this);
-            // TryAdd keeps an entry that already exists for this folder path, so the info just
-            // created is dropped in that case.
-            _subscriptionRootPathToSubscriptionInfo.TryAdd(subscription.SubscriptionFolderPath, subscriptionInfo);
+            // The info just created replaces any entry that already exists for this folder path.
+            _subscriptionRootPathToSubscriptionInfo[subscription.SubscriptionFolderPath] = subscriptionInfo;
         }
 
         private async Task InitializeNewSubscription(SubscriptionProcessedEventArgs args)
