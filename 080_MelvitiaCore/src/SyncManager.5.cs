@@ -160,7 +160,7 @@ namespace Melvitia.Core
             else
             {
                 FileSystemId? sourceFileSystemId = sourceSubscriptionInfo.SyncStoreAccess
-                    .FindSharedFileSystemId(new FileRelativePath(sourceFilePath));
+                    .FindSharedFileSystemId(new FileRelativePath(sourceRelativePath));
 
                 if (sourceFileSystemId == null)
                 {
@@ -203,7 +203,7 @@ namespace Melvitia.Core
             else
             {
                 FileSystemId? sourceFileSystemId = sourceSubscriptionInfo.SyncStoreAccess
-                    .FindSharedFileSystemId(new FileRelativePath(sourceFolderPath));
+                    .FindSharedFileSystemId(new FolderRelativePath(sourceRelativePath));
 
                 if (sourceFileSystemId == null)
                 {
