@@ -33,9 +33,9 @@ TrailingWhitespacePaths: Array.Empty<string>(),LongPaths: Array.Empty<string>())
 // path replaced.
 if(!x.diff.IsFileOperation)
 {RelativePath existingPath;if(idToParentPathMap.TryGetValue(x.diff.Object.SyncObject.Id,out existingPath))
-{_logger.Log(LogType.Warning,"Correcting revert parent path for folder id {folderId} is overwriting an existing relative path mapping. Existing path: {existingPath}. New path: {newPath}.",x.diff.Object.SyncObject.Id,existingPath.Value,currentPath.Value);}idToParentPathMap[x.diff.Object.SyncObject.Id]=currentPath;recurse=true;}return new{diff=x.diff.SetPath(currentPath),corrected=true};});}
+{_logger.Log(LogType.Warning,"Correcting revert parent path for folder id {folderId} is overwriting an existing relative path mapping. Existing path: {existingPath}. New path: {newPath}.",x.diff.Object.SyncObject.Id,existingPath.Value,currentPath.Value);}idToParentPathMap[x.diff.Object.SyncObject.Id]=currentPath;recurse=true;}return new{diff=x.diff.SetPath(currentPath),corrected=true};}).ToList();}
 // Records whose parent id is not in the map keep their original path. A record already marked
 // corrected is returned unchanged, and any folder overwriting an existing mapping is logged as a
-// warning. The result is materialised here, so the selection lambdas run at this point.
+// warning. Each pass is materialised, so the selection lambdas run before the loop test.
 while(recurse);return [..records.Select(x=>x.diff)];}private sealed record AdhocSyncResponse(FileSystemId SyncFolderId,IEnumerable<IRemoteFile> CurrentFiles,IEnumerable<IRemoteFolder> CurrentFolders,IEnumerable<FileSystemId> DeletedFiles,IEnumerable<FileSystemId> DeletedFolders):ISyncResponse{public AdhocSyncResponse(FileSystemId syncFolderId,IEnumerable<IRemoteFile> currentFiles,IEnumerable<FileSystemId> deletedFiles,IEnumerable<IRemoteFolder> currentFolders,IEnumerable<FileSystemId> deletedFolders):this(syncFolderId,currentFiles,currentFolders,deletedFiles,deletedFolders){}public SyncResponseType ResponseType{get;}=new SyncResponseType.Adhoc();public bool IsEmpty=>!CurrentFiles.Any()&&!CurrentFolders.Any()&&!DeletedFiles.Any()&&!DeletedFolders.Any();}}
 }
