@@ -135,7 +135,7 @@ namespace Melvitia.Core.SyncScheduler
                 HashSet<ISyncSchedule> pendingSyncsForFolder;
                 if (_pendingSyncEvents.TryGetValue(syncFolderId.UniqueId, out pendingSyncsForFolder))
                 {
-                    TimeSpan newSyncDelay = GetNextSyncTime(driveType, syncFolderId);
+                    TimeSpan newSyncDelay = GetNextSyncTimeInternal(driveType, syncFolderId);
                     // Only schedules created here are adjusted; a schedule whose delay really
                     // changes is woken through its UpdateEvent.
                     foreach (var syncSchedule in pendingSyncsForFolder.OfType<SyncSchedule>())
