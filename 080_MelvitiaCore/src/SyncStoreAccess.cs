@@ -746,7 +746,7 @@ namespace Melvitia.Core
                 syncFile.ProviderMetadata,
                 new FileInfo(filePath).Name,
                 fileSize,
-                0,
+                syncFile.Version + 1,
                 syncFile.CreatedAt,
                 lastModifiedDate);
 
