@@ -137,6 +137,8 @@ namespace Melvitia.Core
             }
             catch
             {
+                liteDbStore?.Dispose();
+
                 if (rocksDbStore == null)
                 {
                     // If CreateStoreFrom failed, the RocksDB store is opened here just so that its
