@@ -103,6 +103,7 @@ namespace Melvitia.Core.Utils
                     {
                         // We've already decided on this folder, either deliberately or by accident.  In neither case should we alter the decision.
                         newSubscriptionFolder = candidateFolder.ChangeName(existingFolder.Name);
+                        candidateFolderPath = new RelativePath(Path.Combine(parentPath, (RelativePath)existingFolder.Name));
                     }
                     else
                     {
