@@ -20,14 +20,16 @@ namespace Melvitia.Core.Utils
             // Whitespace keys are rejected, so the file name never comes from an empty key.
             Check.IsNotNullOrWhitespace(storeKey, nameof(storeKey));
             // Base64 lets arbitrary key text become a file name, though the Base64 alphabet can
-            // include '/'.
+            // include '/', which puts the store in a folder below the drive-type folder.
             var base64Key = Convert.ToBase64String(System.Text.Encoding.UTF8.GetBytes(storeKey));
             var path = Path.Combine(parentFolder, driveType);
-            // Creates the drive-type subfolder on every call. It has no effect when the folder
-            // already exists.
-            Directory.CreateDirectory(path);
+            var storePath = Path.Combine(path, base64Key + extension);
+            // Creates the folder that holds the store on every call, including one that a '/' in
+            // the key adds, so stores already kept there keep their paths. It has no effect when
+            // the folder already exists.
+            Directory.CreateDirectory(Path.GetDirectoryName(storePath));
             // The result is parentFolder/driveType/<base64 key><extension>, one file for each key.
-            return new FilePath(Path.Combine(path, base64Key + extension));
+            return new FilePath(storePath);
         }
 
         /// <summary>
