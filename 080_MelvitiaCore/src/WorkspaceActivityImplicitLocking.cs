@@ -117,8 +117,15 @@ namespace Melvitia.Core
                     {
                         // Lock records are refreshed before the icon, so the icon reflects the
                         // updated state.
-                        _lockTracker.UpdateLocks(hint.Hint.Path, false);
-                        await _iconEnforcer.EnforceLockIconIfNeededAsync(hint.Hint);
+                        try
+                        {
+                            _lockTracker.UpdateLocks(hint.Hint.Path, false);
+                            await _iconEnforcer.EnforceLockIconIfNeededAsync(hint.Hint);
+                        }
+                        catch (Exception)
+                        {
+                            // A failed update for one hint does not stop processing of later hints.
+                        }
                     }
                 }
 
