@@ -70,6 +70,7 @@ namespace Melvitia.Core
                         _logger.Log(LogType.Critical, null, null, ex, "Failed to initialize FileSystemWatcherEx for path {rootScanPath}", rootScanPath.Value);
                         throw new WorkspaceScanInvalidatedException("Failed to initialize FileSystemWatcherEx", ex, rootScanPath);
                     }
+                    using var fsWatcherScope = fsWatcherWrapper;
 
                     // Only changed paths under the project root count as hints. The length check
                     // rules out a shorter path that happens to match the start of the root. Paths
@@ -78,6 +79,9 @@ namespace Melvitia.Core
                     var hintPaths = pathsRequiringScanTracker?.AllChangedPaths
                         .Where(path => path.Value.Length >= rootScanPath.Value.Length 
                                        && path.Value.StartsWith(rootScanPath.Value, StringComparison.OrdinalIgnoreCase)
+                                       && (path.Value.Length == rootScanPath.Value.Length
+                                           || rootScanPath.Value.EndsWith(Path.DirectorySeparatorChar.ToString())
+                                           || path.Value[rootScanPath.Value.Length] == Path.DirectorySeparatorChar)
                                        && !(_scanningPathIgnoreFilter as ImmutableScanningPathIgnoreFilter)!.HasMatch(path)).ToImmutableList();
                     workspaceScanAnalyticsData.HintPathCount = hintPaths?.Count;
 
