@@ -363,7 +363,7 @@ namespace Melvitia.Core
             }
 
             // First pass swaps replaced folders in. Second pass rebuilds every CreateOrReplace
-            // item so a ParentId that names a replaced folder points at its temporary ID. For
+            // folder so a ParentId that names a replaced folder points at its temporary ID. For
             // example, if folder A becomes T, a child with ParentId A gets ParentId T.
             var updatedValues = modifiedObjects.Select(item =>
                 {
@@ -378,13 +378,12 @@ namespace Melvitia.Core
                 {
                     switch (item.PlaceholderOperation)
                     {
-                        case PlaceholderOperation.CreateOrReplace:
+                        case PlaceholderOperation.CreateOrReplace when item.SyncObject is SyncFolder:
                             SyncObjectId parentId;
                             if (replacedMapping.ContainsKey(item.SyncObject.ParentId))
                             {
-                                // The switch sends every CreateOrReplace item here, so the one
-                                // whose parent was remapped is cast to SyncFolder, not just items
-                                // that are folders.
+                                // Only CreateOrReplace items that are folders reach here, so the
+                                // cast to SyncFolder is safe.
                                 parentId = replacedMapping[(item.SyncObject as SyncFolder).ParentId];
                             }
                             else
