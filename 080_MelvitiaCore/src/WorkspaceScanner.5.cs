@@ -151,7 +151,9 @@ namespace Melvitia.Core
                     {
                         // If the match id is already encountered, another object owns that
                         // identity. Temporary ids are never adopted.
-                        if (modifiedObject.PossibleMatch is not null && !encounteredObjectIds.Contains(modifiedObject.PossibleMatch.Id) && !FileSystemId.IsTemporaryUniqueId(modifiedObject.PossibleMatch.Id))
+                        // An entry already replaced while re-pointing a parent folder's children
+                        // is no longer in the list and is skipped.
+                        if (modifiedObject.PossibleMatch is not null && modifiedObjects.Contains(modifiedObject) && !encounteredObjectIds.Contains(modifiedObject.PossibleMatch.Id) && !FileSystemId.IsTemporaryUniqueId(modifiedObject.PossibleMatch.Id))
                         {
                             modifiedObjects.Remove(modifiedObject);
                             if (modifiedObject.SyncObject is SyncFile file)
