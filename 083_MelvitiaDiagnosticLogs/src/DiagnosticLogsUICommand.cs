@@ -272,7 +272,14 @@ namespace Melvitia.DiagnosticLogs
             CastCallbackData(taskDialog.CallbackData).Create += async (activeTaskDialog) =>
             {
                 var handle = activeTaskDialog.Handle;
-                await task;
+                try
+                {
+                    await task;
+                }
+                catch (Exception)
+                {
+                    // The task's outcome is read by Execute after the dialog closes.
+                }
                 if (handle == _activeTaskDialog?.Handle)
                     activeTaskDialog.ClickButton(ID_OK); // user hasn't closed this dialog yet
             };
