@@ -22,8 +22,8 @@ namespace Melvitia.DiagnosticLogs
             var localAppData = Path.Combine(
                 Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData),
                 "Autodesk");
-            // Directory.GetDirectories throws if the Autodesk folder is missing, which fails the
-            // constructor itself; a folder matching two patterns is collected twice.
+            // A missing Autodesk folder yields no subdirectories; a folder matching two patterns
+            // is collected twice.
             var subDirs = GetSubDirectories(
                 path: localAppData,
                 subDirSearchPatterns: new[]
@@ -49,6 +49,10 @@ namespace Melvitia.DiagnosticLogs
         private static IEnumerable<string> GetSubDirectories(string path, params string[] subDirSearchPatterns)
         {
             IEnumerable<string> fileDirs = Enumerable.Empty<string>();
+            if (!Directory.Exists(path))
+            {
+                return fileDirs;
+            }
             foreach (string subDirPattern in subDirSearchPatterns)
             {
                 var matchingFileDirs = Directory.GetDirectories(path, subDirPattern);
