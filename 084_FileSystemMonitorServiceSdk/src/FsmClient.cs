@@ -93,6 +93,7 @@ namespace FileSystemMonitor.Service.Sdk
                 // retried once.
                 if (isServiceAvailable)
                 {
+                    isServiceAvailable = false;
                     // test the service is really running - for some reason we've seen that, on several machines, 
                     // the service object gets into a state where invoking methods fails with EndpointNotFoundException,
                     // and recreating a new service object seems to fix the problem
