@@ -135,11 +135,19 @@ namespace FileSystemMonitor.Service.Sdk.Internal
             finally
             {
                 // schedule the next check
-                if (_timer != null)
+                var timer = _timer;
+                if (timer != null)
                 {
                     // Rescheduled in finally so polling continues even when a StatusChanged
                     // handler throws.
-                    _timer.Change(_pollInternalMSecs, Timeout.Infinite);
+                    try
+                    {
+                        timer.Change(_pollInternalMSecs, Timeout.Infinite);
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        // Dispose ran concurrently; polling has stopped.
+                    }
                 }
             }
         }
