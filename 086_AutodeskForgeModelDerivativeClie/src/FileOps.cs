@@ -14,12 +14,13 @@ namespace Autodesk.Forge.Model.Derivative.Client
         }
 
         /// <summary>
-        /// Only the last segment of the name is kept, so every file lands directly in the
-        /// directory; for example "a/b/c.svf" becomes "directory/c.svf".
+        /// The relative structure of the name is kept under the directory, without the URN's
+        /// prefix up to its last colon; for example "urn:adsk.viewing:fs.file:a/b/c.svf" becomes
+        /// "directory/a/b/c.svf".
         /// </summary>
         public string GeneratePath(string directory, string fullname)
         {
-            return Path.Combine(directory, Path.GetFileName(fullname));
+            return Path.Combine(directory, fullname.Substring(fullname.LastIndexOf(':') + 1));
         }
 
         /// <summary>
@@ -27,6 +28,9 @@ namespace Autodesk.Forge.Model.Derivative.Client
         /// </summary>
         public Stream CreateFile(string path)
         {
+            var dir = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(dir))
+                Directory.CreateDirectory(dir);
             return File.Create(path);
         }
     }

@@ -135,8 +135,8 @@ namespace Autodesk.Forge.Model.Derivative.Client
 
             foreach (var element in derivative.Assets)
             {
-                // Each asset goes into the same flat directory, so assets with the same file name
-                // overwrite one another.
+                // Each asset keeps its relative folders under the destination, so assets with the
+                // same file name in different folders do not overwrite one another.
                 path = _fileOps.GeneratePath(destination, element);
                 using (Stream file = _fileOps.CreateFile(path))
                 {
