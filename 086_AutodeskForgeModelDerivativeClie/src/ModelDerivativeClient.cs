@@ -188,7 +188,7 @@ namespace Autodesk.Forge.Model.Derivative.Client
                 .AddPathFragment("designdata")
                 .AddPathFragment(request.Urn.ToString().SafeUrlEncode_RFC6920())
                 .AddPathFragment("manifest")
-                .AddPathFragment(request.DerivativeUrn.ToString())
+                .AddPathFragment(Uri.EscapeDataString(request.DerivativeUrn.ToString()))
                 .QueryItem("scopes", request.Scopes)
                 .SendingNoBody
                 .WithHeader("Range", request.Range?.ToString())
