@@ -310,10 +310,9 @@ namespace SyncEngine.Model.Store
 
             public override int GetHashCode()
             {
-                // Name is hashed with default string hashing, but Equals compares names ignoring
-                // case. Two equal items whose names differ only in case can therefore hash
-                // differently.
-                return HashCodeHelper.GetHashCode(Name, StringId, Type, Hash);
+                // Name is hashed ignoring case, matching the name comparison in Equals.
+                var nameHash = Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
+                return HashCodeHelper.GetHashCode(nameHash, StringId, Type, Hash);
             }
 
             public override bool Equals(object obj)
