@@ -43,7 +43,7 @@ namespace SyncEngine
                 /// <returns>A hash code for the specified object.</returns>
                 public int GetHashCode(DiffRecord obj)
                 {
-                    return (obj.GetType().Name, obj.Path, obj.Object.Hash, obj.Object.ParentHash).GetHashCode();
+                    return (obj.GetType().Name, obj.Object.Hash, obj.Object.ParentHash).GetHashCode();
                 }
             }
 
