@@ -101,7 +101,7 @@ namespace SyncEngine
         /// <summary>
         /// Builds and writes only the root tree; child folders are written by CreateFolderTreeItem.
         /// Returns the root hash and the ids of input folders and files that were not placed
-        /// directly under the root.
+        /// anywhere under the root.
         /// </summary>
         internal static CreateTreeResponse CreateTreeInternal(
             IReadOnlyCollection<ISyncFolder> projectFolders,
@@ -116,7 +116,7 @@ namespace SyncEngine
 
             foreach (var folder in groupedFolders.GetListOrEmpty(store.TreeObjectRootId))
             {
-                objectsSeen.Add(folder.Id);
+                MarkPlaced(folder.Id);
                 items.Add(CreateFolderTreeItem(folder, groupedFolders, groupedFiles, store));
             }
 
@@ -139,12 +139,22 @@ namespace SyncEngine
             ThrowIfDuplicates(tree);
             var objectHash = store.WriteObject(tree);
 
-            // objectsSeen holds only root-level folders and root files, so every deeper object is
-            // also reported as absent here, together with any whose parent never appears.
+            // objectsSeen holds every folder and file reachable from the root, so only objects
+            // whose parent never appears are reported as absent here.
             var allIds = projectFolders.Select(x => x.Id).Concat(groupedFiles.Values.SelectMany(v => v.Select(z => z.Id)));
             var absentObjects = allIds.Where(e => !objectsSeen.Contains(e)).ToList();
 
             return new CreateTreeResponse(objectHash, absentObjects);
+
+            void MarkPlaced(SyncObjectId folderId)
+            {
+                if (!objectsSeen.Add(folderId))
+                    return;
+                if (groupedFiles.TryGetValue(folderId, out var nestedFiles))
+                    objectsSeen.UnionWith(nestedFiles.Select(x => x.Id));
+                foreach (var childFolder in groupedFolders.GetListOrEmpty(folderId))
+                    MarkPlaced(childFolder.Id);
+            }
         }
 
         private static void ThrowIfDuplicates(SyncStoreTree tree)
