@@ -35,7 +35,7 @@ namespace SyncEngine
             {
                 return (x is DiffRecord.Move) || (x is DiffRecord.Create);
             })
-            .GroupBy(x => x.Path)
+            .GroupBy(x => x.Path, System.StringComparer.OrdinalIgnoreCase)
             .Where(x => x.Count() == 2)
             .ToDictionary(x => x.Key, x => x.ToList(), System.StringComparer.OrdinalIgnoreCase);
             HashSet<DiffRecord.Move> processedMoves = new HashSet<DiffRecord.Move>();
@@ -548,10 +548,19 @@ namespace SyncEngine
 
                         match = childPath;
                     }
-                    else if (child.Type == TreeItemType.Tree &&
-                             !IsIdMatch(child.Hash, childPath, out match))
+                    else if (child.Type == TreeItemType.Tree)
                     {
-                        return false;
+                        bool found = IsIdMatch(child.Hash, childPath, out var subMatch);
+                        if (subMatch.IsSet && (!found || match.IsSet))
+                        {
+                            match = subMatch;
+                            return false;
+                        }
+
+                        if (found)
+                        {
+                            match = subMatch;
+                        }
                     }
                 }
 
