@@ -127,7 +127,7 @@ namespace SyncEngine
                         {
                             RecursiveSearch(child.Hash, name + "\\" + child.Name, new SyncObjectId?(storeTree.Id));
                         }
-                        else if (child.Type == TreeItemType.File && parentId != null && searchTerms.Contains(child.Id))
+                        else if (child.Type == TreeItemType.File && searchTerms.Contains(child.Id))
                         {
                             objectHash = new ObjectHash(child.Hash);
                             SyncStoreFile storeFile = storeReader.ReadObject<SyncStoreFile>(objectHash);
@@ -168,7 +168,7 @@ namespace SyncEngine
                             // LookupObjectIdsByHash.
                             RecursiveSearch(child.Hash, child.Name, new SyncObjectId?(storeTree.Id));
                         }
-                        else if (child.Type == TreeItemType.File && parentId != null && searchTerms.Contains(child.Id))
+                        else if (child.Type == TreeItemType.File && searchTerms.Contains(child.Id))
                         {
                             objectHash = new ObjectHash(child.Hash);
                             SyncStoreFile storeFile = storeReader.ReadObject<SyncStoreFile>(objectHash);
