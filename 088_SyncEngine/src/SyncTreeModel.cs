@@ -69,11 +69,18 @@ namespace SyncEngine
 
                 foreach (var item in tree.Objects)
                 {
-                    // Add throws on a duplicate key, so an item hash listed twice across the
-                    // loaded trees stops construction.
-                    listedItemLookup.Add(item.Hash, item);
+                    // An item hash listed more than once across the loaded trees keeps the first
+                    // item and parent seen in walk order.
+                    if (!listedItemLookup.ContainsKey(item.Hash))
+                    {
+                        listedItemLookup.Add(item.Hash, item);
+                    }
+
                     treeToItems[currentHash].Add(item.Hash);
-                    parentLookup.Add(item.Hash, currentHash);
+                    if (!parentLookup.ContainsKey(item.Hash))
+                    {
+                        parentLookup.Add(item.Hash, currentHash);
+                    }
                     if (item.Type == TreeItemType.Tree)
                     {
                         treesToLoad.Enqueue(item.Hash);
