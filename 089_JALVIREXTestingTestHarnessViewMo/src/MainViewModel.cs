@@ -1172,7 +1172,7 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
                         // Provider properties, file operations and IsInitialized are set on the UI
                         // thread because they raise property-changed notifications and set
                         // SelectedFileOperation, which rebuilds the plugin view.
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             LoadProviderProperties();
                             LoadFileOperations();
@@ -1184,7 +1184,7 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
                     }
                     catch (Exception exc)
                     {
-                        Application.Current.Dispatcher.Invoke(new Action(() =>
+                        Application.Current.Dispatcher.BeginInvoke(new Action(() =>
                         {
                             JalvirexRollingLog.Instance.LogError(exc.ToString());
                             HandleException(exc);
@@ -1622,14 +1622,16 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
                     SelectedFileOperation = operationIdentifier;
                     break;
 
-                // The tags match GetReferencesTag, and each one selects reference depth through
-                // OnGetReferences.
+                // The tags match GetReferencesTag, and each one sets the reference depth and
+                // selects the File References operation.
                 case "First Level":
-                    OnGetReferences(false);
+                    GetReferencesDeep = false;
+                    SelectedFileOperation = "File References";
                     break;
 
                 case "All Levels":
-                    OnGetReferences(true);
+                    GetReferencesDeep = true;
+                    SelectedFileOperation = "File References";
                     break;
 
                 default:
