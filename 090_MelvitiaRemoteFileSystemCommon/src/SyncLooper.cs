@@ -199,7 +199,7 @@ namespace Melvitia.RemoteFileSystem.Common
                 _projectAvailable = false;
             }
 
-            if (reasonNotUser || exceptionNotFoundOrBadRequest)
+            if ((reasonNotUser || exceptionNotFoundOrBadRequest) && !cancellationToken.IsCancellationRequested)
             {
                 _taskCancellation?.Cancel();
             }
@@ -263,6 +263,7 @@ namespace Melvitia.RemoteFileSystem.Common
         }
         public void Dispose()
         {
+            _taskCancellation?.Cancel();
             ReleaseResources();
             _taskCancellation?.Dispose();
         }
