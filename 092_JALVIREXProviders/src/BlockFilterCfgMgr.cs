@@ -148,9 +148,9 @@ namespace JALVIREX.Providers
                             {
                                 foreach (var existCfg in existCfgs)
                                 {
-                                    // Entries are re-added under their stored GUID text rather
-                                    // than the normalized key used at load.
-                                    m_blockFilterDict.Add(existCfg.GUID, existCfg);
+                                    // Entries are re-added under the same normalized key used
+                                    // at load.
+                                    m_blockFilterDict.Add(this.FormatGuidString(existCfg.GUID.ToUpper()), existCfg);
                                 }
                             }
                             else
