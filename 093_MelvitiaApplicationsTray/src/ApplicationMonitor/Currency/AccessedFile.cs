@@ -65,11 +65,11 @@ namespace Melvitia.Applications.Tray.ApplicationMonitor.Currency
         }
 
         /// <summary>
-        /// The hash uses the case-sensitive path value, while Equals ignores case.
+        /// The hash uses the path value ignoring case, matching Equals.
         /// </summary>
         public override int GetHashCode()
         {
-            return FullPath.Value.GetHashCode();
+            return StringComparer.OrdinalIgnoreCase.GetHashCode(FullPath.Value);
         }
     }
 }
