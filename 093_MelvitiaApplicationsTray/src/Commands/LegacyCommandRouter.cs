@@ -81,7 +81,7 @@ namespace Melvitia.Applications.Tray.Commands
                 return;
             }
 
-            var visible = menuItem.Visible;
+            var visible = menuItem.Available;
 
             try
             {
