@@ -40,6 +40,7 @@ namespace Melvitia.Applications.Tray.Controls.ToolbarControl
             // Deferred query: buttons, and the ActivityToolbarCommand wrappers routing through the
             // router, are created only when the loop below enumerates it.
             var actionableCommands = commands.OfType<IRenderedCommand>()
+                .Where(renderedCommand => renderedCommand.IconSource != null)
                 .Select(actionableCommand => new ToolbarButtonViewModel(
                     actionableCommand.GetToolbarDisplayName(),
                     new ActivityToolbarCommand(actionableCommand, router),
