@@ -39,6 +39,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
         /// every second does not reload the same file.
         /// </summary>
         private IEnumerable<FileSystemPath>? _currentSelection;
+        private FolderPath? _currentParentPath;
         private ViewType _viewType;
         private StaticMessageViewModel _staticMessageViewModel;
         /// <summary>
@@ -137,6 +138,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
             }
 
             _currentSelection = selectedFilesAndFolders;
+            _currentParentPath = parentPath;
             // The old content is cleared and disposed before any await, so a stale property view
             // never stays visible under the new selection.
             ViewType = ViewType.Loading;
@@ -212,6 +214,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
 
         private async Task LoadContentFromSelectedFileAsync(IMountedDrive drive, FileSystemPath selectedFile)
         {
+            var selection = _currentSelection;
             var selectedFileInfo = new FileInfo(selectedFile);
             var title = selectedFileInfo.Name;
             // No extended info means the drive has no record of the file yet, shown as not synced.
@@ -238,6 +241,11 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
             }
             catch (Exception ex) when (ex is Common.Contracts.Interfaces.IExpectedException)
             {
+                if (!ReferenceEquals(selection, _currentSelection))
+                {
+                    return;
+                }
+
                 SetUdaStaticMessage(StaticMessageKind.HttpError, errorMessage: ex.Message);
                 SetStaticViewContent(Resources.DataExplorerHttpErrorTitle, ex.Message, Resources.HigSystemError);
                 return;
@@ -260,6 +268,12 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
             {
                 var icon = ThumbnailAndIconUtilities.GetIconAsBitmapSource(selectedFileInfo.Extension, ThumbnailAndIconUtilities.IconSize.Large);
                 thumbnailImage = icon;
+            }
+
+            // A newer selection arrived while loading; its content must not be replaced.
+            if (!ReferenceEquals(selection, _currentSelection))
+            {
+                return;
             }
 
             SetPropertyViewContent(title, itemProperties, thumbnailImage);
@@ -361,10 +375,36 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
         /// </summary>
         private void GlobalController_StateChanged(object? sender, EventArgs e)
         {
-            var currentSelection = _currentSelection?.ToImmutableArray() ?? [];
+            if (_currentSelection is null)
+            {
+                // No selection has arrived yet; the getting-started message stays unless the
+                // global state is invalid.
+                ShowInitialContent();
+                return;
+            }
+
+            var currentSelection = _currentSelection.ToImmutableArray();
             _currentSelection = null;
             // Not awaited, since an event handler cannot await.
-            SetSelectionAsync(null, currentSelection);
+            SetSelectionAsync(_currentParentPath, currentSelection);
+        }
+
+        private void ShowInitialContent()
+        {
+            if (!_globalController.IsValid)
+            {
+                var invalidDetail = _globalController.GetInvalidStateDetails()
+                    .GetNonNullOrThrow(nameof(InvalidStateDetails), nameof(GlobalController_StateChanged));
+                SetUdaStaticMessage(StaticMessageKind.InvalidGlobalState);
+                SetStaticViewContent(invalidDetail.Title, invalidDetail.Message, invalidDetail.Bitmap);
+                return;
+            }
+
+            var driveName = GetDriveName();
+            var message = string.Format(CultureInfo.CurrentCulture, Resources.DataExplorerGettingStartedMessage, driveName);
+            SetUdaStaticMessage(StaticMessageKind.GettingStarted, driveName);
+            StaticMessageViewModel = new StaticMessageViewModel(Resources.DataExplorerGettingStartedTitle, message, Resources.EmptyStateFirstUse, Resources.DataExplorerGettingStartedDetails);
+            ViewType = ViewType.StaticMessageView;
         }
 
         private void OnPropertyChanged([CallerMemberName] string? propertyName = null)
