@@ -140,9 +140,8 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
             Check.IsNotNull(paths, nameof(paths));
             try
             {
-                // Cancellation of the expansion is swallowed here. The catch below handles only a
-                // PathTooLongException thrown before the first await; later ones are handled
-                // inside the implementation.
+                // Cancellation of the expansion is swallowed here. A PathTooLongException from
+                // validation or expansion is handled inside the implementation.
                 return SetLocalDataLocationImplAsync(paths).IgnoreCancellationException();
             }
             catch (PathTooLongException pathTooLongException)
@@ -154,20 +153,20 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
 
         private async Task SetLocalDataLocationImplAsync(IEnumerable<FileSystemPath> paths)
         {
-            LocationValidationResult validationResult = _locationValidator.ValidateSourceWithMessage(paths);
-            if (!validationResult.IsValidLocation)
-            {
-                ReportLocationSelectionError(validationResult.ErrorContent);
-                return;
-            }
-
             try
             {
+                LocationValidationResult validationResult = _locationValidator.ValidateSourceWithMessage(paths);
+                if (!validationResult.IsValidLocation)
+                {
+                    ReportLocationSelectionError(validationResult.ErrorContent);
+                    return;
+                }
+
                 await ExpandLocalDataSetAsync(paths);
-                // An empty or missing model keeps the previous LocalDataLocation, so Upload stays
-                // in its former state.
+                // An empty or missing model clears LocalDataLocation, so Upload is disabled.
                 if (_model?.IsEmpty ?? true)
                 {
+                    LocalDataLocation = new LocalDataLocation();
                     return;
                 }
                 LocalDataLocation = new LocalDataLocation(paths);
