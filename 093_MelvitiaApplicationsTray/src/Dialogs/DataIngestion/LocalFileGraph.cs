@@ -180,9 +180,10 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
             // When oldVertex was itself a resolution, the chain is traced back to the first
             // missing path. For example, A missing, resolved to B, then B replaced by C, gives A
             // mapped to C and C mapped back to A.
-            if (GetVertexStatus(oldVertex) == VertexStatus.Resolved)
+            if (GetVertexStatus(oldVertex) == VertexStatus.Resolved
+                && _resolvedToMissingFilePaths.TryGetValue(oldVertex, out FilePath tracedMissingFilePath))
             {
-                missingFilePath = _resolvedToMissingFilePaths[oldVertex];
+                missingFilePath = tracedMissingFilePath;
             }
 
             _missingToResolvedFilePaths[missingFilePath] = newVertex;
