@@ -178,14 +178,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
         throw new ArgumentOutOfRangeException(nameof(options), "DisplayCleanupPeriod in options must be a positive time span");
       }
 
-      loginManager.LoginStatusChanged += (sender, args) =>
-      {
-        InvokePropertyChangedEvent(nameof(IsLoggedIn));
-        if (!IsLoggedIn)
-        {
-          IsToolbarVisible = false;
-        }
-      };
+      loginManager.LoginStatusChanged += LoginManager_LoginStatusChanged;
 
       // Binding-list mutations must happen on the UI thread.
       _userInterfaceContext.ExecuteOnUIThread(() =>
@@ -226,6 +219,15 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
       _activityDisplaySummary.GetNonNullOrThrow(nameof(_activityDisplaySummary));
     }
 
+    private void LoginManager_LoginStatusChanged(object sender, bool args)
+    {
+      InvokePropertyChangedEvent(nameof(IsLoggedIn));
+      if (!IsLoggedIn)
+      {
+        IsToolbarVisible = false;
+      }
+    }
+
     private void SubscribeEvents()
     {
       _jobProcessor.StatusChanged += JobProcessor_StatusChanged;
@@ -255,6 +257,7 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
       _subscriptionManager.SubscriptionProcessing -= SubscriptionManager_SubscriptionProcessing;
       _subscriptionManager.SubscriptionProcessed -= SubscriptionManager_SubscriptionProcessed;
       _subscriptionManager.SubscriptionRemoved -= SubscriptionManager_SubscriptionRemoved;
+      _loginManager.LoginStatusChanged -= LoginManager_LoginStatusChanged;
     }
 
     public ICommand SelectProjectCommand { get; set; }
@@ -658,15 +661,16 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay
 
           JobContextMenuManager.AddOrUpdate(job.UniqueId, job.GetOrderedCommands());
         }
-        else if (job.State is JobState.Error && !_errorJobMapping.ContainsKey(job.ValueId) && job.State is JobState.Error state)
+        else if (job.State is JobState.Error && !_errorJobMapping.ContainsKey(job.ValueId) && !_warningJobMapping.ContainsKey(job.ValueId) && job.State is JobState.Error state)
         {
           AddErrorOrWarningJob(job, state, icon);
         }
       }
 
-      // The total covers every file-transfer job in the set, whatever its state. JobEnded then
-      // subtracts from it as running transfers finish.
+      // The total covers every file-transfer job for this drive's type in the set, whatever its
+      // state. JobEnded then subtracts from it as running transfers finish.
       _bytesRemaining = jobSet
+        .Where(j => IsJobForThisDriveType(j))
         .OfType<IFileTransferJob>()
         .Sum(j => j.SizeInBytes)
       ;
