@@ -122,7 +122,7 @@ namespace Melvitia.Applications.Tray.Dialogs
                 SizeToContent = SizeToContent.WidthAndHeight;
                 // A window the user hid is shown again for regular jobs but stays hidden for
                 // on-demand jobs; those are brought up by double-clicking the process icon.
-                if (Visibility == Visibility.Visible || (Visibility == Visibility.Hidden && !isOnDemand))
+                if (Visibility == Visibility.Visible || ((Visibility == Visibility.Hidden || Visibility == Visibility.Collapsed) && !isOnDemand))
                 {
                     Show();
                 }
@@ -310,7 +310,7 @@ namespace Melvitia.Applications.Tray.Dialogs
                 {
                     _viewModel.ActivateOnDemandJobs();
 
-                    if (Visibility == Visibility.Hidden)
+                    if (Visibility == Visibility.Hidden || Visibility == Visibility.Collapsed)
                     {
                         Show();
                         Activate();
@@ -338,11 +338,11 @@ namespace Melvitia.Applications.Tray.Dialogs
             if (AnchorToBottomRightOfDesktop)
             {
                 var workArea = SystemParameters.WorkArea;
-                // Uses Width and Height, not ActualWidth and ActualHeight. For example, a work
+                // Uses ActualWidth and ActualHeight, not Width and Height. For example, a work
                 // area ending at 1920 by 1040 and a 400 by 300 window puts the window at Left 1520
                 // and Top 740.
-                Left = workArea.Right - Width;
-                Top = workArea.Bottom - Height;
+                Left = workArea.Right - ActualWidth;
+                Top = workArea.Bottom - ActualHeight;
             }
         }
     }
