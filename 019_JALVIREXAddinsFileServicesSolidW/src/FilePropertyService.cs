@@ -393,7 +393,7 @@ namespace JALVIREX.Addins.FileServices.SolidWorks
 
             if (knownPropSetdefinition != null && knownPropSetdefinition.FilePropDefs != null)
             {
-                foreach (var filePropDef in knownPropSetdefinition.FilePropDefs)
+                foreach (var filePropDef in knownPropSetdefinition.FilePropDefs.Where(x => x != null))
                 {
                     var result = propertyCfg.GetFilePropertyDefinition(filePropDef.Id, knownPropSetdefinition.PropSetId, filePropDef.DataType, providerId);
                     if (result.Success)
