@@ -296,7 +296,7 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
                 {
                     if (propSet != null && propSet.FilePropDefs != null)
                     {
-                        IEnumerable<FilePropDef> standardPropDefs = propSet.FilePropDefs.Where(x => x.Classification == ClassificationEnum.Standard);
+                        IEnumerable<FilePropDef> standardPropDefs = propSet.FilePropDefs.Where(x => x != null && x.Classification == ClassificationEnum.Standard);
                         if (standardPropDefs != null && standardPropDefs.Any())
                         {
                             foreach (FilePropDef propDef in standardPropDefs)
