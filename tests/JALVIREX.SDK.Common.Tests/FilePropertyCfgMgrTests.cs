@@ -59,5 +59,46 @@ namespace JALVIREX.SDK.Common.Tests
                 File.Delete(file);
             }
         }
+
+        /// <summary>
+        /// A definition without a data type is left out of its set; the set's other properties are
+        /// still found.
+        /// </summary>
+        [Fact]
+        public void DefinitionWithoutDataTypeDoesNotBreakLookupsInItsSet()
+        {
+            var file = Path.GetTempFileName();
+            File.WriteAllText(file, $@"<FilePropertyCfg>
+  <PropertyConfiguration>
+    <KnownPropertySets>
+      <PropertySet id=""{SummarySet}"">
+        <DefaultFilePropDefAttributes rw=""Read"" classification=""Standard"" />
+        <FilePropDefs>
+          <FilePropDef id=""4"" displayName=""Author"" />
+          <FilePropDef id=""2"" dataType=""String"" displayName=""Title"" />
+        </FilePropDefs>
+      </PropertySet>
+    </KnownPropertySets>
+    <UnknownPropertySet supported=""false"" />
+    <CustomProperties supported=""false"" />
+  </PropertyConfiguration>
+</FilePropertyCfg>");
+            try
+            {
+                var sc = new ServiceCollection();
+                sc.AddProvidersGrpcFactories();
+                sc.AddProviderForLegacyMAFProvider();
+                sc.AddSdkCommon();
+                var cfgMgr = sc.BuildServiceProvider().GetRequiredService<ISdkTypesFactory>().CreateFilePropertyCfgMgr(file, null);
+
+                var title = cfgMgr.GetFilePropertyDefinition("2", SummarySet, DataTypeEnum.String);
+                Assert.True(title.Success);
+                Assert.Equal("Title", title.FilePropertyDefinition.DisplayName);
+            }
+            finally
+            {
+                File.Delete(file);
+            }
+        }
     }
 }
