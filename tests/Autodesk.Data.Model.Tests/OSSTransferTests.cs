@@ -50,6 +50,28 @@ namespace Autodesk.Data.Model.Tests
         }
 
         [Fact]
+        public void MultiStreamResumableUploadDownloadsEachObjectBack()
+        {
+            var small = Enumerable.Range(0, 1000).Select(i => (byte)i).ToArray();
+            var large = Enumerable.Range(0, 3000).Select(i => (byte)(i * 3)).ToArray();
+            var upload = OSS.Upload(new UploadParameter
+            {
+                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "a.dwg", "b.dwg" }, IOStreamArray = new Stream[] { new MemoryStream(small), new MemoryStream(large) },
+                ChunkSize = 1024, ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
+            });
+            var target = new MemoryStream();
+            var download = OSS.Download(new DownloadParameter
+            {
+                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "b.dwg" }, IOStreamArray = new Stream[] { target },
+                ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
+            });
+
+            Assert.Equal((int)HttpStatusCode.OK, upload.Code);
+            Assert.Equal((int)HttpStatusCode.OK, download.Code);
+            Assert.Equal(large, target.ToArray());
+        }
+
+        [Fact]
         public void DeletedObjectIsNotFound()
         {
             OSS.Upload(new UploadParameter
