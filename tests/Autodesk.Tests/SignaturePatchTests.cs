@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Xunit;
 
 namespace Autodesk.Tests
@@ -33,6 +34,28 @@ namespace Autodesk.Tests
 
             Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
             Assert.True(new FileInfo(PathOf("v2.patch")).Length < changed.Length / 4);
+        }
+
+        [Fact]
+        public void ArchiveSplitInMemoryKeepsItsDataAndTrailingDirectory()
+        {
+            var content = new byte[5000];
+            for (int i = 0; i < content.Length; i++) content[i] = (byte)"drawing "[i % 8];
+            byte[] archive;
+            using (var zip = new Ionic.Zip.ZipFile())
+            using (var stream = new MemoryStream())
+            {
+                zip.AddEntry("body.bin", content);
+                zip.Save(stream);
+                archive = stream.ToArray();
+            }
+
+            byte[] data = null, header = new byte[0];
+            uint[] crcs = null;
+            new Difference.F3D().PreProcess(archive, ref data, ref crcs, ref header);
+
+            Assert.Equal(content, data);
+            Assert.Equal(archive.Skip(archive.Length - 22), header.Skip(header.Length - 22));
         }
 
         [Fact]
