@@ -18,6 +18,15 @@ namespace Autodesk.Model.Results.Tests
         }
 
         [Fact]
+        public void RetryAction2_ReturnsANullResultWithoutRetrying()
+        {
+            int calls = 0;
+            Assert.Null(RetryUtility.RetryAction2(() => { calls++; return null; }, 5, 0));
+
+            Assert.Equal(1, calls);
+        }
+
+        [Fact]
         public void RetryAction_RethrowsWhenRetriesRunOut()
         {
             int calls = 0;
