@@ -48,9 +48,10 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             }
 
             CommandContext item = (CommandContext)obj;
-            // Items are compared element by element in order, Container by its own Equals, and the
-            // handle by value.
-            return this.Items.SequenceEqual(item.Items) && this.Container.Equals(item.Container) && this.ParentHwnd == item.ParentHwnd;
+            // Items are compared element by element in order (a null array equals only another null
+            // array), Container by its own Equals, and the handle by value.
+            return (this.Items == null || item.Items == null ? this.Items == item.Items : this.Items.SequenceEqual(item.Items))
+                && this.Container.Equals(item.Container) && this.ParentHwnd == item.ParentHwnd;
         }
 
         /// <summary>
@@ -74,7 +75,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         public override int GetHashCode()
         {
-            return this.Items.GetHashCode();
+            return this.Items == null ? 0 : this.Items.Length;
         }
     }
 }
