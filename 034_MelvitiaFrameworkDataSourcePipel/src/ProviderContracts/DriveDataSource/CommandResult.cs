@@ -61,9 +61,11 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
             }
 
             CommandResult item = (CommandResult)obj;
-            // Created is compared element by element, while Updated and Deleted are compared with
-            // array Equals, and Status and FullReload are compared by value.
-            return this.Created.SequenceEqual(item.Created) && this.Updated.Equals(item.Updated) && this.Deleted.Equals(item.Deleted) && this.Status == item.Status && this.FullReload == item.FullReload;
+            // Created is compared element by element (a null array equals only another null array),
+            // while Updated and Deleted are compared with array Equals, and Status and FullReload
+            // are compared by value.
+            return (this.Created == null || item.Created == null ? this.Created == item.Created : this.Created.SequenceEqual(item.Created))
+                && object.Equals(this.Updated, item.Updated) && object.Equals(this.Deleted, item.Deleted) && this.Status == item.Status && this.FullReload == item.FullReload;
         }
 
         /// <summary>
@@ -87,8 +89,10 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         public override int GetHashCode()
         {
-            // The hash combines the three item arrays and leaves out Status and FullReload.
-            return this.Created.GetHashCode() + this.Updated.GetHashCode() + this.Deleted.GetHashCode();
+            // The hash combines the three item arrays (Created by its length, as it is compared by
+            // content) and leaves out Status and FullReload.
+            return (this.Created == null ? 0 : this.Created.Length) + (this.Updated == null ? 0 : this.Updated.GetHashCode())
+                + (this.Deleted == null ? 0 : this.Deleted.GetHashCode());
         }
     }
 }
