@@ -65,7 +65,7 @@ namespace JALVIREX.Core.FileReferences
 
         internal void AddResultProperty(ProviderPropertyResult resultProp)
         {
-            if (resultProp != null && !m_returnPropsDict.ContainsKey(resultProp.Name))
+            if (resultProp != null && !ResultPropertiesDictionary.ContainsKey(resultProp.Name))
             {
                 ResultPropertiesDictionary.Add(resultProp.Name, resultProp);
             }
