@@ -80,7 +80,7 @@ namespace JALVIREX.SDK.UnitTest.DataType
         /// <summary>
         /// The XML element here is named Property, not ProviderProperty as in the update cases.
         /// </summary>
-        [XmlElement("Property")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair<string, string>> Props
         {
             // Returns a new list on each read; changes to it are not written back.
@@ -91,6 +91,16 @@ namespace JALVIREX.SDK.UnitTest.DataType
             set => InternalImpl.Props = value == null
                 ? null
                 : new List<NetStandard.Utils.SerializableKeyValuePair<string, string>>(value.Select(TypeConversionFactory.ToNetStandard));
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("Property")]
+        public SerializableKeyValuePair<string, string>[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
 
         /// <summary>
