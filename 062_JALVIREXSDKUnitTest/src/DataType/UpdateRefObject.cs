@@ -41,7 +41,7 @@ namespace JALVIREX.SDK.UnitTest.DataType
         /// <summary>
         /// Gets or sets list of <see cref="Utils.SerializableKeyValuePair{TKey,TVal}"/>
         /// </summary>
-        [XmlElement("Property")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair> Props
         {
             // Like Refs, the getter returns a fresh list on every call; calling Add on it is lost,
@@ -53,6 +53,16 @@ namespace JALVIREX.SDK.UnitTest.DataType
                 ? null
                 : new List<NetStandard.Utils.SerializableKeyValuePair<string, string>>(
                     value.Select(TypeConversionFactory.ToNetStandard));
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("Property")]
+        public SerializableKeyValuePair[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
         
         /// <summary>
