@@ -56,7 +56,7 @@ namespace JALVIREX.SDK.UnitTest.DataType
             set => InternalImpl.Name = value;
         }
 
-        [XmlElement("ProviderProperty")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair<string, string>> Props
         {
             // A new list is returned on every read; edit a copy and assign it back to keep the
@@ -68,6 +68,16 @@ namespace JALVIREX.SDK.UnitTest.DataType
             set => InternalImpl.Props = value == null
                 ? null
                 : new List<NetStandard.Utils.SerializableKeyValuePair<string, string>>(value.Select(TypeConversionFactory.ToNetStandard));
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("ProviderProperty")]
+        public SerializableKeyValuePair<string, string>[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
 
         [XmlElement("Exception")]
