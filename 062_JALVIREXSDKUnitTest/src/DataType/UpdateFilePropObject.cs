@@ -40,7 +40,7 @@ namespace JALVIREX.SDK.UnitTest.DataType
             set => InternalImpl.FilePath = value;
         }
 
-        [XmlElement("ProviderProperty")]
+        [XmlIgnore]
         public List<SerializableKeyValuePair<string, string>> Props
         {
             // Each get builds a new converted list, so adding items to the returned list does not
@@ -54,6 +54,16 @@ namespace JALVIREX.SDK.UnitTest.DataType
             set => InternalImpl.Props = value == null
                 ? null
                 : new List<NetStandard.Utils.SerializableKeyValuePair<string, string>>(value.Select(TypeConversionFactory.ToNetStandard));
+        }
+
+        /// <summary>
+        /// XML form of Props; an array is read whole and then set, so the loaded items are stored.
+        /// </summary>
+        [XmlElement("ProviderProperty")]
+        public SerializableKeyValuePair<string, string>[] PropsXml
+        {
+            get => Props?.ToArray();
+            set => Props = value?.ToList();
         }
 
         [XmlElement("FileProperties")]
