@@ -52,6 +52,25 @@ namespace Autodesk.SOLLETRO.ZenroVia.Tests
         }
 
         [Fact]
+        public void RunoffByWtCurveNumber_UsesWeightedMeanCurveNumber()
+        {
+            // Half CN 75, half CN 81: composite 78, S = 1000 / 78 - 10 = 2.8205, Ia = 0.5641;
+            // Q = (3 - 0.5641)^2 / (3 - 0.5641 + 2.8205) = 1.1288 in.
+            var soil = BelretecHydroProperties.eHydrologicalSoilGroups.kB;
+            var pairs = new List<KeyValuePair<BelretecHydroProperties, double>>
+            {
+                new KeyValuePair<BelretecHydroProperties, double>(new BelretecHydroProperties(2, 75, 0, 0, soil, 0, 0), 1.0),
+                new KeyValuePair<BelretecHydroProperties, double>(new BelretecHydroProperties(2, 81, 0, 0, soil, 0, 0), 1.0),
+            };
+            var runoff = new DoubleValue(0.0, eUnits.kInches);
+            CalculationResult result = new BelretecHydrologyCalculations()
+                .RunoffByWtCurveNumberAssumedInitial(new DoubleValue(3.0, eUnits.kInches), pairs, runoff);
+
+            Assert.True(result.Result);
+            Assert.Equal(1.1288, runoff.CurValue, 4);
+        }
+
+        [Fact]
         public void TravelTimeChannelFlow_UsesManningVelocity()
         {
             // R = 10 / 10 = 1 ft, V = 1.49 * 1 * 0.1 / 0.05 = 2.98 ft/s, 2980 ft take 1000 s.
