@@ -130,14 +130,14 @@ namespace Autodesk.SOLLETRO.ZenroVia
         };
 
         /// <summary>
-        /// Compares every field by value, so no tolerance applies to the doubles. The cast throws
-        /// for objects of another type, and null throws on the field access.
+        /// Compares every field by value, so no tolerance applies to the doubles. Null or an
+        /// object of another type compares unequal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            BelretecHydroProperties comparedTo = (BelretecHydroProperties)obj;
+            BelretecHydroProperties comparedTo = obj as BelretecHydroProperties;
 
-            return (m_AntecedentWetnessConditions.Equals(comparedTo.m_AntecedentWetnessConditions) &&
+            return comparedTo != null && (m_AntecedentWetnessConditions.Equals(comparedTo.m_AntecedentWetnessConditions) &&
                     m_CurveNumber.Equals(comparedTo.m_CurveNumber) &&
                     m_ImperviousAreaPercent.Equals(comparedTo.m_ImperviousAreaPercent) &&
                     m_ManningsCoefficient.Equals(comparedTo.m_ManningsCoefficient) &&
