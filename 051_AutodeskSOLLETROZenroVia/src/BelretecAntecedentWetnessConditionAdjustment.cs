@@ -62,13 +62,12 @@ namespace Autodesk.SOLLETRO.ZenroVia
 
         #region Methods
         /// <summary>
-        /// The cast throws for an object of another type, and passing null throws on the field
-        /// access.
+        /// Null or an object of another type compares unequal.
         /// </summary>
         public override bool Equals(object obj)
         {
-            BelretecAntecedentWetnessConditionAdjustment comparedTo = (BelretecAntecedentWetnessConditionAdjustment)obj;
-            return (m_Condition1.Equals(comparedTo.m_Condition1) &&
+            BelretecAntecedentWetnessConditionAdjustment comparedTo = obj as BelretecAntecedentWetnessConditionAdjustment;
+            return comparedTo != null && (m_Condition1.Equals(comparedTo.m_Condition1) &&
                     m_Condition2.Equals(comparedTo.m_Condition2) &&
                     m_Condition3.Equals(comparedTo.m_Condition3));
         }
