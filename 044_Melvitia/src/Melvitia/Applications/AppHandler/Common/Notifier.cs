@@ -12,9 +12,14 @@ namespace Melvitia.Applications.AppHandler.Common
                 Icon = System.Drawing.SystemIcons.Warning,
                 BalloonTipText = message
             };
-            // The icon disposes itself when the balloon closes; if the balloon never closes, the
+            // The icon disposes itself when the balloon closes or is clicked; otherwise the
             // icon stays until the process exits.
             notifyIcon.BalloonTipClosed += (sender, args) =>
+            {
+                var icon = sender as NotifyIcon;
+                icon?.Dispose();
+            };
+            notifyIcon.BalloonTipClicked += (sender, args) =>
             {
                 var icon = sender as NotifyIcon;
                 icon?.Dispose();
