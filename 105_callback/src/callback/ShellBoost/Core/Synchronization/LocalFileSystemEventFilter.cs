@@ -185,8 +185,8 @@ namespace callback.ShellBoost.Core.Synchronization
         /// <inheritdoc />
         public override int GetHashCode()
         {
-            // Null parts add nothing, so a def with no criteria hashes to zero. The hash is built
-            // from the raw path strings, while Equals compares them ignoring case.
+            // Null parts add nothing, so a def with no criteria hashes to zero. The paths are
+            // hashed ignoring case, as Equals compares them.
             var hashCode = 0;
             if (Action.HasValue)
             {
@@ -194,11 +194,11 @@ namespace callback.ShellBoost.Core.Synchronization
             }
             if (Path != null)
             {
-                hashCode ^= Path.GetHashCode();
+                hashCode ^= StringComparer.OrdinalIgnoreCase.GetHashCode(Path);
             }
             if (OldPath != null)
             {
-                hashCode ^= OldPath.GetHashCode();
+                hashCode ^= StringComparer.OrdinalIgnoreCase.GetHashCode(OldPath);
             }
             return hashCode;
         }
