@@ -130,7 +130,7 @@ namespace FileSystemMonitor.Core
             return monitorFolder.MonitorPath.Equals(MonitorPath, StringComparison.OrdinalIgnoreCase);
         }
 
-        public override int GetHashCode() => MonitorPath.GetHashCode();
+        public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(MonitorPath);
 
         #endregion OverridenMethods
 
