@@ -114,4 +114,14 @@ public sealed class WorkspaceMonitorTests : IDisposable
         File.Delete(path);
         Assert.DoesNotContain(path, _monitor.GetOpenFiles());
     }
+
+    [Fact]
+    public void ADisabledMonitorTakesAConfigurationFileAndLogLevelsWithoutTheService()
+    {
+        var configuration = Path.Combine(_folder, "FileSystemMonitor.config");
+        File.WriteAllText(configuration, "<configuration />");
+
+        _monitor.SetConfigurationLocation(configuration);
+        _monitor.ConfigureLogLevels(true, "INFO");
+    }
 }
