@@ -133,5 +133,28 @@ namespace Melvitia.Core.Tests
 
             Assert.Equal(new[] { lost.Id }, response.OrphanedObjectIds);
         }
+
+        [Fact]
+        public void A_file_in_the_root_folder_is_found_by_its_id_like_a_nested_one()
+        {
+            var operations = new SyncOperations();
+            using var syncStore = CreateStore();
+            using var store = syncStore.LockStore();
+            operations.InitStore(store);
+            var initial = (ObjectHash)store.GetLocalCommitHash();
+            var docs = Folder("docs", Root, "Docs");
+            var nested = File("nested", docs.Id, "nested.txt", 1);
+            var top = File("top", Root, "top.txt", 1);
+            var commit = Commit(store, operations, initial, new SyncOperations.CreateUpdatedTreeRequest(
+                new ISyncFile[] { nested, top }, new ISyncFolder[] { docs }, Array.Empty<SyncObjectId>(), Array.Empty<SyncObjectId>(), initial));
+
+            var paths = operations.LookupObjectIdsByHash(new[] { nested.Id, top.Id }, commit.Value, store);
+            var objects = operations.LookupObjectsById(new[] { nested.Id, top.Id }, commit.Value, store);
+
+            Assert.Equal(new[] { nested.Id, top.Id }, paths.Keys.OrderBy(k => k.Value, StringComparer.Ordinal));
+            var found = Assert.IsType<SyncFile>(objects[top.Id]);
+            Assert.Equal("top.txt", found.Name);
+            Assert.Equal(Root, found.ParentId);
+        }
     }
 }
