@@ -36,17 +36,10 @@ namespace Autodesk.Data.Model.Tests
                 OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "plan.dwg" }, IOStreamArray = new Stream[] { new MemoryStream(content) },
                 ChunkSize = 1024, ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
             });
-            var target = new MemoryStream();
-            var download = OSS.Download(new DownloadParameter
-            {
-                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "plan.dwg" }, IOStreamArray = new Stream[] { target },
-                ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
-            });
 
             Assert.Equal((int)HttpStatusCode.OK, upload.Code);
             Assert.Equal(3, _server.Log.Count(l => l.StartsWith("PUT /oss/v2/buckets/wip.dm.prod/objects/plan.dwg/resumable", StringComparison.Ordinal)));
-            Assert.Equal((int)HttpStatusCode.OK, download.Code);
-            Assert.Equal(content, target.ToArray());
+            Assert.Equal(content, DownloadBack("plan.dwg"));
         }
 
         [Fact]
@@ -59,16 +52,22 @@ namespace Autodesk.Data.Model.Tests
                 OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "a.dwg", "b.dwg" }, IOStreamArray = new Stream[] { new MemoryStream(small), new MemoryStream(large) },
                 ChunkSize = 1024, ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
             });
+
+            Assert.Equal((int)HttpStatusCode.OK, upload.Code);
+            Assert.Equal(large, DownloadBack("b.dwg"));
+        }
+
+        /// <summary>Downloads an object of the bucket; the download must succeed.</summary>
+        private byte[] DownloadBack(string objectKey)
+        {
             var target = new MemoryStream();
             var download = OSS.Download(new DownloadParameter
             {
-                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "b.dwg" }, IOStreamArray = new Stream[] { target },
+                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { objectKey }, IOStreamArray = new Stream[] { target },
                 ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
             });
-
-            Assert.Equal((int)HttpStatusCode.OK, upload.Code);
             Assert.Equal((int)HttpStatusCode.OK, download.Code);
-            Assert.Equal(large, target.ToArray());
+            return target.ToArray();
         }
 
         [Fact]

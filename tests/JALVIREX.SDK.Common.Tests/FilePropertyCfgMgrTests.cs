@@ -21,30 +21,12 @@ namespace JALVIREX.SDK.Common.Tests
         [Fact]
         public void DefinitionsComeFromTheConfigurationFile()
         {
-            var file = Path.GetTempFileName();
-            File.WriteAllText(file, $@"<FilePropertyCfg>
-  <PropertyConfiguration>
-    <KnownPropertySets>
-      <PropertySet id=""{SummarySet}"">
-        <DataTypes><DataType name=""String"" /></DataTypes>
+            WithCfgMgr(@"<DataTypes><DataType name=""String"" /></DataTypes>
         <DefaultFilePropDefAttributes rw=""Read"" classification=""Standard"" />
         <FilePropDefs>
           <FilePropDef id=""2"" dataType=""String"" rw=""ReadAndWrite"" displayName=""Title"" />
-        </FilePropDefs>
-      </PropertySet>
-    </KnownPropertySets>
-    <UnknownPropertySet supported=""false"" />
-    <CustomProperties supported=""false"" />
-  </PropertyConfiguration>
-</FilePropertyCfg>");
-            try
+        </FilePropDefs>", cfgMgr =>
             {
-                var sc = new ServiceCollection();
-                sc.AddProvidersGrpcFactories();
-                sc.AddProviderForLegacyMAFProvider();
-                sc.AddSdkCommon();
-                var cfgMgr = sc.BuildServiceProvider().GetRequiredService<ISdkTypesFactory>().CreateFilePropertyCfgMgr(file, null);
-
                 var title = cfgMgr.GetFilePropertyDefinition("2", SummarySet, DataTypeEnum.String);
                 Assert.True(title.Success);
                 Assert.Equal("Title", title.FilePropertyDefinition.DisplayName);
@@ -53,11 +35,7 @@ namespace JALVIREX.SDK.Common.Tests
                 var unknown = cfgMgr.GetFilePropertyDefinition("5", "{00000000-0000-0000-0000-000000000001}", DataTypeEnum.String);
                 Assert.False(unknown.Success);
                 Assert.NotNull(unknown.Exception);
-            }
-            finally
-            {
-                File.Delete(file);
-            }
+            });
         }
 
         /// <summary>
@@ -67,16 +45,30 @@ namespace JALVIREX.SDK.Common.Tests
         [Fact]
         public void DefinitionWithoutDataTypeDoesNotBreakLookupsInItsSet()
         {
+            WithCfgMgr(@"<DefaultFilePropDefAttributes rw=""Read"" classification=""Standard"" />
+        <FilePropDefs>
+          <FilePropDef id=""4"" displayName=""Author"" />
+          <FilePropDef id=""2"" dataType=""String"" displayName=""Title"" />
+        </FilePropDefs>", cfgMgr =>
+            {
+                var title = cfgMgr.GetFilePropertyDefinition("2", SummarySet, DataTypeEnum.String);
+                Assert.True(title.Success);
+                Assert.Equal("Title", title.FilePropertyDefinition.DisplayName);
+            });
+        }
+
+        /// <summary>
+        /// Writes a configuration whose only known set is the summary set with the given body, and
+        /// checks the configuration object that the SDK's factory makes of it.
+        /// </summary>
+        private static void WithCfgMgr(string summarySetBody, Action<IFilePropertyCfgMgr> check)
+        {
             var file = Path.GetTempFileName();
             File.WriteAllText(file, $@"<FilePropertyCfg>
   <PropertyConfiguration>
     <KnownPropertySets>
       <PropertySet id=""{SummarySet}"">
-        <DefaultFilePropDefAttributes rw=""Read"" classification=""Standard"" />
-        <FilePropDefs>
-          <FilePropDef id=""4"" displayName=""Author"" />
-          <FilePropDef id=""2"" dataType=""String"" displayName=""Title"" />
-        </FilePropDefs>
+        {summarySetBody}
       </PropertySet>
     </KnownPropertySets>
     <UnknownPropertySet supported=""false"" />
@@ -89,11 +81,7 @@ namespace JALVIREX.SDK.Common.Tests
                 sc.AddProvidersGrpcFactories();
                 sc.AddProviderForLegacyMAFProvider();
                 sc.AddSdkCommon();
-                var cfgMgr = sc.BuildServiceProvider().GetRequiredService<ISdkTypesFactory>().CreateFilePropertyCfgMgr(file, null);
-
-                var title = cfgMgr.GetFilePropertyDefinition("2", SummarySet, DataTypeEnum.String);
-                Assert.True(title.Success);
-                Assert.Equal("Title", title.FilePropertyDefinition.DisplayName);
+                check(sc.BuildServiceProvider().GetRequiredService<ISdkTypesFactory>().CreateFilePropertyCfgMgr(file, null));
             }
             finally
             {

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Threading.Tasks;
 
@@ -22,6 +23,19 @@ public class AnsweringStandIn : DispatchProxy
             standIn._answers[method] = answer;
         }
         return proxy;
+    }
+
+    /// <summary>
+    /// Builds T through its one constructor, with a stand-in for each parameter that <paramref name="given"/> holds no
+    /// value for.
+    /// </summary>
+    public static T Build<T>(params object[] given)
+    {
+        var create = typeof(AnsweringStandIn).GetMethod(nameof(Create))!;
+        var ctor = typeof(T).GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Single();
+        var args = ctor.GetParameters().Select(p => given.FirstOrDefault(p.ParameterType.IsInstanceOfType)
+            ?? create.MakeGenericMethod(p.ParameterType).Invoke(null, new object[] { Array.Empty<(string, Func<object[], object>)>() })).ToArray();
+        return (T)ctor.Invoke(args);
     }
 
     protected override object? Invoke(MethodInfo targetMethod, object[] args)

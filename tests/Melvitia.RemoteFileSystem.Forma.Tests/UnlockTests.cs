@@ -1,6 +1,4 @@
 using System;
-using System.Linq;
-using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.Common.Logging;
@@ -28,13 +26,7 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             var forgeDm = AnsweringStandIn.Create<IForgeDmClientExtended>(
                 (nameof(IForgeDmClientExtended.GetFileAsync), _ => Task.FromResult(File(status))),
                 (nameof(IForgeDmClientExtended.UnReserveItemAsync), _ => { unreserved = true; return Task.FromResult(File(FileLockStatus.Unlocked)); }));
-            var create = typeof(AnsweringStandIn).GetMethod(nameof(AnsweringStandIn.Create));
-            var arguments = typeof(RemoteFileSystem).GetConstructors().Single().GetParameters()
-                .Select(p => p.ParameterType == typeof(IForgeDmClientExtended) ? forgeDm
-                    : p.ParameterType == typeof(ILogger) ? NoOpLogger.Instance
-                    : create.MakeGenericMethod(p.ParameterType).Invoke(null, new object[] { Array.Empty<(string, Func<object[], object>)>() }))
-                .ToArray();
-            var fileSystem = (RemoteFileSystem)Activator.CreateInstance(typeof(RemoteFileSystem), arguments);
+            var fileSystem = AnsweringStandIn.Build<RemoteFileSystem>(forgeDm, NoOpLogger.Instance);
 
             await fileSystem.UnlockFileAsync(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty, FileId, false, CancellationToken.None);
             return unreserved;

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.Linq;
-using System.Reflection;
 using System.Threading.Tasks;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
@@ -20,16 +18,6 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi.Tests
     {
         private static readonly string Workspace = Path.Combine(Path.GetTempPath(), "ws-" + Guid.NewGuid().ToString("N"));
 
-        /// <summary>Builds T with a stand-in for each parameter that <paramref name="given"/> doesn't hold.</summary>
-        private static T Build<T>(params object[] given)
-        {
-            var create = typeof(AnsweringStandIn).GetMethod(nameof(AnsweringStandIn.Create));
-            var ctor = typeof(T).GetConstructors(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).Single();
-            var args = ctor.GetParameters().Select(p => given.FirstOrDefault(p.ParameterType.IsInstanceOfType)
-                ?? create.MakeGenericMethod(p.ParameterType).Invoke(null, new object[] { Array.Empty<(string, Func<object[], object>)>() })).ToArray();
-            return (T)ctor.Invoke(args);
-        }
-
         private static IPlaceholderFactory Opening(PlaceholderAttributes attributes, List<string> calls) =>
             AnsweringStandIn.Create<IPlaceholderFactory>((nameof(IPlaceholderFactory.OpenPlaceholder), _ => AnsweringStandIn.Create<IPlaceholder>(
                 (nameof(IPlaceholder.GetPlaceholderAttributes), _ => attributes),
@@ -45,7 +33,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi.Tests
                 queued.Add(((FilePath)a[1]).Value);
                 return null;
             }));
-            var callbacks = Build<EngineCallbacks>(NoOpLogger.Instance, dispatcher, Opening(PlaceholderAttributes.None, new List<string>()));
+            var callbacks = AnsweringStandIn.Build<EngineCallbacks>(NoOpLogger.Instance, dispatcher, Opening(PlaceholderAttributes.None, new List<string>()));
             var modified = AnsweringStandIn.Create<IModifiedFileSystemNotification>(
                 ("get_" + nameof(IFileSystemNotification.Path), _ => path), ("get_" + nameof(IFileSystemNotification.Name), _ => "notes.txt"));
 
@@ -64,7 +52,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi.Tests
                 ("add_" + nameof(IFileSystemItemSyncedEventManager.FileSystemItemSynced), a => synced = (EventHandler<FileSystemItemSyncedEventArgs>)a[0]));
             var settings = AnsweringStandIn.Create<IDriveSettings>(("get_" + nameof(IDriveSettings.WorkspaceLocation), _ => new FolderPath(Workspace)));
             var calls = new List<string>();
-            using (Build<SyncCompletionRouterCfapi>(NoOpLogger.Instance, events, settings,
+            using (AnsweringStandIn.Build<SyncCompletionRouterCfapi>(NoOpLogger.Instance, events, settings,
                 Opening(pin | PlaceholderAttributes.Placeholder | PlaceholderAttributes.InSync, calls)))
             {
                 synced(this, new FileSystemItemSyncedEventArgs(new FileSystemPath(Path.Combine(Workspace, "plan.dwg")), new FileSystemId("f-1", string.Empty), true));

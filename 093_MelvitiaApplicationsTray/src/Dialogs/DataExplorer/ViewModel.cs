@@ -148,12 +148,8 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
 
             // The checks run in a fixed order (global state, drive, count, folder); the first that
             // fails decides the message shown.
-            if (!_globalController.IsValid)
+            if (ShowInvalidGlobalState(nameof(SetSelectionAsync)))
             {
-                var invalidDetail = _globalController.GetInvalidStateDetails()
-                    .GetNonNullOrThrow(nameof(InvalidStateDetails), nameof(SetSelectionAsync));
-                SetUdaStaticMessage(StaticMessageKind.InvalidGlobalState);
-                SetStaticViewContent(invalidDetail.Title, invalidDetail.Message, invalidDetail.Bitmap);
                 return;
             }
 
@@ -389,14 +385,27 @@ namespace Melvitia.Applications.Tray.Dialogs.DataExplorer
             SetSelectionAsync(_currentParentPath, currentSelection);
         }
 
+        /// <summary>
+        /// Shows the global state's message when that state is invalid, and says whether it did.
+        /// </summary>
+        private bool ShowInvalidGlobalState(string caller)
+        {
+            if (_globalController.IsValid)
+            {
+                return false;
+            }
+
+            var invalidDetail = _globalController.GetInvalidStateDetails()
+                .GetNonNullOrThrow(nameof(InvalidStateDetails), caller);
+            SetUdaStaticMessage(StaticMessageKind.InvalidGlobalState);
+            SetStaticViewContent(invalidDetail.Title, invalidDetail.Message, invalidDetail.Bitmap);
+            return true;
+        }
+
         private void ShowInitialContent()
         {
-            if (!_globalController.IsValid)
+            if (ShowInvalidGlobalState(nameof(GlobalController_StateChanged)))
             {
-                var invalidDetail = _globalController.GetInvalidStateDetails()
-                    .GetNonNullOrThrow(nameof(InvalidStateDetails), nameof(GlobalController_StateChanged));
-                SetUdaStaticMessage(StaticMessageKind.InvalidGlobalState);
-                SetStaticViewContent(invalidDetail.Title, invalidDetail.Message, invalidDetail.Bitmap);
                 return;
             }
 
