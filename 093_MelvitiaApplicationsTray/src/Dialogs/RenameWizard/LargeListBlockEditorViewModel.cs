@@ -178,7 +178,7 @@ namespace Melvitia.Applications.Tray.Dialogs.RenameWizard
                 // The offset is the number already loaded, so pages follow on without gaps if the
                 // total is stable.
                 var page = await _provider
-                    .SearchAsync(NormalizeQuery(SearchText), SearchResults.Count, _pageSize, CancellationToken.None)
+                    .SearchAsync(NormalizeQuery(ActiveSearchTerm), SearchResults.Count, _pageSize, CancellationToken.None)
                     .ConfigureAwait(true);
 
                 AppendPage(page);
