@@ -125,11 +125,11 @@ namespace Melvitia.Applications.Tray.Dialogs.RenameWizard
         {
             try
             {
-                // This flag is overwritten further down, so the final result is set only by the
-                // combined checks.
+                // An empty optional block is valid and skips the remaining checks.
                 if (string.IsNullOrWhiteSpace(Value) && IsOptional)
                 {
                     IsBlockInvalid = false;
+                    return true;
                 }
 
                 var isHasValue = ValidateHasValue();
