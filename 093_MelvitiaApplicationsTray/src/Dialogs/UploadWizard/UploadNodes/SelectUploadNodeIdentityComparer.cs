@@ -14,8 +14,8 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard.UploadNodes
             x.Status == y.Status;
 
         /// <summary>
-        /// Hashes the file system item rather than the origin path that Equals compares.
+        /// Hashes the origin path, checked state and status that Equals compares.
         /// </summary>
-        public int GetHashCode(ISelectUploadNode obj) => (obj.FileSystemItem, obj.IsChecked, obj.Status).GetHashCode();
+        public int GetHashCode(ISelectUploadNode obj) => (obj.OriginPath, obj.IsChecked, obj.Status).GetHashCode();
     }
 }
