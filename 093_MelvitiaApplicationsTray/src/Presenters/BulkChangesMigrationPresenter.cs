@@ -81,9 +81,8 @@ namespace Melvitia.Applications.Tray.Presenters
                     // through the window's dispatcher.
                     void MigrationStateCallback(object sender, EventArgs eventArgs)
                     {
-                        // If the state is already complete before this handler is attached,
-                        // nothing here fires. The window would then stay open until Changed is
-                        // raised again.
+                        // This is also called once right after attaching, in case the state was
+                        // already complete before the handler was attached.
                         if (e.MigrationState.Attempted >= e.MigrationState.Total || e.MigrationState.LastFailure != null)
                         {
                             migratingWindow.Dispatcher.BeginInvoke(new Action(() => { migratingWindow.Close(); }));
@@ -93,6 +92,7 @@ namespace Melvitia.Applications.Tray.Presenters
                     // This is attached before ShowDialog because ShowDialog blocks until the
                     // window closes. The handler is the only thing shown here that closes it.
                     e.MigrationState.Changed += MigrationStateCallback;
+                    MigrationStateCallback(this, EventArgs.Empty);
 
                     migratingWindow.ShowDialog();
 
