@@ -141,6 +141,7 @@ namespace Melvitia.Applications.Tray.Presenters
             // example, with a limit of 5, saving 6 projects reopens it with the same view model.
             do
             {
+                subscribedProjects = 0;
                 _dialog = new ProjectSelectionDialog(viewModel);
                 _dialog.SetupWpfWindowToHostInWinforms();
 
