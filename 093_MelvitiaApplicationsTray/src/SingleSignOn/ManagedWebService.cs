@@ -146,19 +146,22 @@ namespace Melvitia.Applications.Tray.SingleSignOn
                 return false;
             }
             _loginInProgress = true;
+            try
+            {
+                // The result is returned unchanged; the token refresh and logging below depend on
+                // IsLoginValid, not on this value.
+                var loginResult = _managedAdWebService.LogIn();
 
-            // The result is returned unchanged; the token refresh and logging below depend on
-            // IsLoginValid, not on this value.
-            var loginResult = _managedAdWebService.LogIn();
+                RefreshOAuth2TokenIfLoggedIn();
+                LogUserInfo();
 
-            RefreshOAuth2TokenIfLoggedIn();
-            LogUserInfo();
-
-            // Not reset on exception: if LogIn or the logging throws, the flag stays true and
-            // every later LogIn returns false.
-            _loginInProgress = false;
-
-            return loginResult;
+                return loginResult;
+            }
+            finally
+            {
+                // Cleared even if LogIn or the logging throws, so a later LogIn can run.
+                _loginInProgress = false;
+            }
         }
 
         private void RefreshOAuth2TokenIfLoggedIn()
