@@ -411,7 +411,7 @@ namespace Melvitia.Applications.Tray.Updates
                     localizedStringTable = new PublicFileDownloader(localizedInstructionsUri, proxyWrapper, new UpdateDigitalSignatureVerifier()).DownloadFile();
                     if (localizedStringTable.Result != DownloadFileResult.Success)
                     {
-                        _logger.Log(LogType.Warning, null, null, localizedStringTable.Error, "Unable to download localized updater XML from {localizedUri}. Falling back to English version.", localizedInstructionsString);
+                        _logger?.Log(LogType.Warning, null, null, localizedStringTable.Error, "Unable to download localized updater XML from {localizedUri}. Falling back to English version.", localizedInstructionsString);
                     }
                 }
             }
