@@ -88,8 +88,8 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
 
                 GenericType logType = GetLogType(logEvent);
                 string messageTemplate = logEvent.MessageTemplate.Text;
-                // A non-string AdpCategory still returns true, so its null value is passed through
-                // as the category.
+                // A non-string AdpCategory still returns true, so its invariant-culture text is
+                // passed through as the category.
                 string category = TryGetProperty(logEvent, "AdpCategory", out string? cat)
                     ? cat!
                     : "PerformanceReport";
@@ -113,7 +113,7 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
 
         /// <summary>
         /// Requested names with no matching scalar property are skipped. A scalar that is not a
-        /// string is sent with a null value.
+        /// string is sent as its invariant-culture text.
         /// </summary>
         private static IEnumerable<Tuple<string, string>> GetAdpRequestedProperties(LogEvent logEvent)
         {
@@ -152,8 +152,8 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
         {
             GenericType type;
 
-            // Verbose, Debug, Information and Fatal all map to Information. Only Warning and Error
-            // keep their own type.
+            // Verbose, Debug and Information all map to Information. Warning keeps its own type,
+            // and Error and Fatal map to Error.
             switch (logEvent.Level)
             {
                 case LogEventLevel.Warning:
@@ -161,6 +161,7 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
                     break;
 
                 case LogEventLevel.Error:
+                case LogEventLevel.Fatal:
                     type = GenericType.Error;
                     break;
 
@@ -200,7 +201,7 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
             if (logEvent.Properties.TryGetValue(propertyName, out var value)
                 && value is ScalarValue scalarValue)
             {
-                result = scalarValue.Value as string;
+                result = scalarValue.Value == null ? null : Convert.ToString(scalarValue.Value, CultureInfo.InvariantCulture);
                 return true;
             }
 
