@@ -169,11 +169,14 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
                 }
             }
 
-            // The source's properties are copied after the new ones, so the source wins when a key
-            // appears in both.
+            // The source's properties are copied after the new ones, but only for keys not already
+            // set, so the new value wins when a key appears in both.
             foreach (KeyValuePair<string, string> kvp in sourceLogger._contextProperties)
             {
-                _contextProperties[kvp.Key] = kvp.Value;
+                if (!_contextProperties.ContainsKey(kvp.Key))
+                {
+                    _contextProperties[kvp.Key] = kvp.Value;
+                }
             }
 
             tags ??= Array.Empty<string>();
