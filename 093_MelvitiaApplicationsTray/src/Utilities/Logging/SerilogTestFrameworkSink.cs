@@ -46,13 +46,13 @@ namespace Melvitia.Applications.Tray.Utilities.Logging
             // For example, for a template "Downloading file {FilePath}", this would add a key-value pair ("FilePath", <filename>) to the list.
             foreach (KeyValuePair<string, LogEventPropertyValue> property in logEvent.Properties)
             {
-                // A scalar that is not a string, such as a number, becomes null here and is not
-                // converted to text.
+                // A scalar that is not a string, such as a number, is converted to text with its
+                // ToString; a null scalar stays null.
                 string? propertyValueAsString = null;
 
                 if (property.Value is ScalarValue scalarValue)
                 {
-                    propertyValueAsString = scalarValue.Value as string;
+                    propertyValueAsString = scalarValue.Value?.ToString();
                 }
                 else
                 {
