@@ -492,9 +492,10 @@ namespace Melvitia.Applications.Tray.ViewModels
 
         private async void ApplyAllCommand_Execute(object commandArguments)
         {
+            var coreTasks = PendingTasks.Select(t => t.CoreTask).ToList();
             await Task.Run(() =>
             {
-                _pendingActionsManager.ApplyPendingTasks(ParentWindowHandle, PendingTasks.Select(t => t.CoreTask));
+                _pendingActionsManager.ApplyPendingTasks(ParentWindowHandle, coreTasks);
             });             
         }
 
