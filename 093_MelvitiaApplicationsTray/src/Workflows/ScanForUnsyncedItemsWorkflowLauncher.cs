@@ -122,7 +122,7 @@ namespace Melvitia.Applications.Tray.Workflows
 
                             bool anyUnsynced = results.UnsyncFiles.Any() ||
                                                results.UnsyncFolders.Any() ||
-                                               results.UntrackedFiles.Any();
+                                               results.UntrackedFiles.Any(f => _syncFilter.AvoidSync(new FileSystemPath(f)) != true);
                             if (anyUnsynced == false)
                             {
                                 // Excluded and unfinished-hydration data are ignored on this path.
