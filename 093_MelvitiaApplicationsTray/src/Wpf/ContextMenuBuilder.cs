@@ -177,14 +177,18 @@ namespace Melvitia.Applications.Tray.Wpf
 
         private static void RefreshMenuItem(MenuItem menuItem)
         {
-            // Sub-menus built from a CerClickCommand carry a rendered command as Tag, so only the
-            // item itself refreshes, not its children.
+            // Sub-menus built from a CerClickCommand carry a rendered command as Tag, so the item
+            // itself refreshes and then its children.
             if (menuItem.Tag is IRenderedCommand command)
             {
                 menuItem.Visibility = command.IsVisible() ? Visibility.Visible : Visibility.Collapsed;
                 menuItem.Header = command.GetName();
                 menuItem.IsEnabled = command.CanExecute(null);
                 menuItem.IsChecked = command.GetChecked();
+                if (command is CerClickCommand)
+                {
+                    RefreshMenuItems(menuItem.Items);
+                }
             }
             else if (menuItem.Tag is ContainerCommand)
             {
