@@ -249,13 +249,19 @@ namespace Melvitia.ReferenceExplorer.Dialogs
             }
             catch (Exception ex) when (ex is OperationCanceledException || ex is LocalReferenceGatheringException)
             {
-                ViewerState = ViewerState.Empty;
-                TitleBar = string.Empty;
+                if (_fileOpenTokenSource == fileOpenTokenSource)
+                {
+                    ViewerState = ViewerState.Empty;
+                    TitleBar = string.Empty;
+                }
             }
 
-            // Cleared on every non-throwing exit so a later cancel finds no source. If an uncaught
-            // exception escapes, this line is skipped.
-            _fileOpenTokenSource = null;
+            // Cleared on every non-throwing exit, unless a newer load has replaced it, so a later
+            // cancel finds no source. If an uncaught exception escapes, this line is skipped.
+            if (_fileOpenTokenSource == fileOpenTokenSource)
+            {
+                _fileOpenTokenSource = null;
+            }
         }
 
         private bool CanOpen(object commandParam) => ViewerState != ViewerState.Loading;
