@@ -76,10 +76,10 @@ internal class PropertyDefinition
     }
 
     /// <summary>
-    /// Id.GetHashCode is case-sensitive while Equals is not, so "A.b" and "a.B" can hash
-    /// differently, and a null Id throws here.
+    /// Id is hashed case-insensitively to match Equals, so "A.b" and "a.B" hash
+    /// the same; a null Id hashes to zero.
     /// </summary>
-    public override int GetHashCode() => Id.GetHashCode();
+    public override int GetHashCode() => Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
 }
 
 /// <summary>
