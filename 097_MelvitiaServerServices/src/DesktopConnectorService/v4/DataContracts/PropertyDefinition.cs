@@ -60,13 +60,12 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4.DataContracts
         }
 
         /// <summary>
-        /// Id.GetHashCode is case-sensitive, so "Size" and "SIZE" compare equal but can hash
-        /// differently, which hash-based collections rely on not happening; a null Id also throws
-        /// here.
+        /// Hashes Id ignoring case, so "Size" and "SIZE" compare equal and hash alike, as
+        /// hash-based collections rely on; a null Id hashes to zero.
         /// </summary>
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
         }
     }
 }
