@@ -770,14 +770,17 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
             var faultDetail = new Melvitia.Server.Services.DesktopConnectorService.v6.DataContracts.ProviderFault();
 
             // Details carries the full exception text, including the stack, to the client. Reason
-            // is replaced for authentication errors just below.
+            // and Details are replaced for authentication errors just below.
             faultDetail.Details = ex.ToString();
             faultDetail.Provider = ex.ProviderName;
             faultDetail.Reason = ex.Message;
 
             // hide the original message (which may contain token information)
             if (ex.IsAuthenticationError)
+            {
                 faultDetail.Reason = Core.Service.DesktopConnectorService.vtip.MessageStrings.AuthenticationFailedErrorMessage;
+                faultDetail.Details = faultDetail.Reason;
+            }
 
             return faultDetail;
         }
