@@ -23,7 +23,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
 
     /// <summary>
     /// One instance serves all calls at once (Single + Multiple), so fields such as _webServiceInfo
-    /// are shared across concurrent requests and are not guarded by any lock here.
+    /// are shared across concurrent requests; _webServiceInfo is updated under _webServiceInfoLock.
     /// </summary>
     [System.ServiceModel.ServiceBehavior(Namespace=Namespace, Name=Name, EnsureOrderedDispatch=false, UseSynchronizationContext=false, IgnoreExtensionDataObject=false, MaxItemsInObjectGraph=2147483647, IncludeExceptionDetailInFaults=true, ValidateMustUnderstand=true, InstanceContextMode=InstanceContextMode.Single, ConcurrencyMode=ConcurrencyMode.Multiple, AutomaticSessionShutdown=true, ConfigurationName="DesktopConnectorService", AddressFilterMode=AddressFilterMode.Exact)]
     internal sealed class DesktopConnectorService: WcfServiceBase, IDesktopConnectorService
@@ -41,6 +41,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
         internal const int MinorVersion = 9;
 
         private Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataContracts.DesktopConnectorWebServiceInfo _webServiceInfo = null;
+        private readonly object _webServiceInfoLock = new object();
         private const string ExceptionPrefix = "v7.DesktopConnectorService error: ";
 
         public DesktopConnectorService(Core.Service.DesktopConnectorService.vtip.IDesktopConnectorService tipService)
@@ -439,25 +440,28 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
 
                     // The web service is started only on the first call; later calls reuse the
                     // same endpoint and only renew the token once it has expired.
-                    if (_webServiceInfo is null)
+                    lock (_webServiceInfoLock)
                     {
-                        _webServiceInfo = hs.StartWebService(tipContext, typeof(IDesktopConnectorService), this);
-                    }
-                    else
-                    {
-                        // An expired token is replaced with a fresh GUID in "D" format (e.g.
-                        // 8-4-4-4-12 hex digits) while the endpoint is kept, so clients must fetch
-                        // the info again after expiry.
-                        if (DateTime.Now >= _webServiceInfo.TokenValidUntil)
-                            _webServiceInfo =
-                                new
-                                    Core.Service.DesktopConnectorService.vtip.DataContracts.
-                                    DesktopConnectorWebServiceInfo(
-                                    Guid.NewGuid().ToString("D", CultureInfo.InvariantCulture),
-                                    _webServiceInfo.Endpoint);
-                    }
+                        if (_webServiceInfo is null)
+                        {
+                            _webServiceInfo = hs.StartWebService(tipContext, typeof(IDesktopConnectorService), this);
+                        }
+                        else
+                        {
+                            // An expired token is replaced with a fresh GUID in "D" format (e.g.
+                            // 8-4-4-4-12 hex digits) while the endpoint is kept, so clients must fetch
+                            // the info again after expiry.
+                            if (DateTime.Now >= _webServiceInfo.TokenValidUntil)
+                                _webServiceInfo =
+                                    new
+                                        Core.Service.DesktopConnectorService.vtip.DataContracts.
+                                        DesktopConnectorWebServiceInfo(
+                                        Guid.NewGuid().ToString("D", CultureInfo.InvariantCulture),
+                                        _webServiceInfo.Endpoint);
+                        }
 
-                    return new DataContracts.DesktopConnectorWebServiceInfo(_webServiceInfo);
+                        return new DataContracts.DesktopConnectorWebServiceInfo(_webServiceInfo);
+                    }
                 },
                 "GetWebServiceInfo");
         }
