@@ -13,7 +13,7 @@ namespace Melvitia.Derivative.Services
 				throw new System.ArgumentException("Output path cannot be null or empty", nameof(outputPath));
 			}
 			(string directory, string fileName) = ExtractPathComponents(outputPath);
-			return Path.Combine(directory, fileName);
+			return Path.Combine(directory, Path.GetFileNameWithoutExtension(fileName));
 		}
 
 		public (string directory, string fileName) ExtractPathComponents(string path)
