@@ -87,6 +87,8 @@ public sealed class AtfxFileProcessor : IFileProcessor
             return (false, outputPath);
         }
 
+        using var body = response.Body;
+
         // FileMode.Create overwrites an existing file of the same name; the file is opened only
         // after a body has arrived.
         using var fileStream = new FileStream(fullOutputPath, FileMode.Create,
@@ -94,7 +96,7 @@ public sealed class AtfxFileProcessor : IFileProcessor
 
         // 81920 bytes is the stream default buffer size; passing it explicitly is needed only to
         // reach the overload that takes the token.
-        await response.Body.CopyToAsync(fileStream, 81920, cancellationToken).ConfigureAwait(false);
+        await body.CopyToAsync(fileStream, 81920, cancellationToken).ConfigureAwait(false);
         await fileStream.FlushAsync(cancellationToken).ConfigureAwait(false);
 
         return (true, fullOutputPath);
