@@ -33,6 +33,8 @@ namespace Melvitia.Server.Core.Configuration
         {
             _instance = new DataSourceInstanceAdmin();
             _rootItem = null;
+            this.ProviderSettings = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
+            this.SecureProviderSettings = new ConcurrentDictionary<string, string>(StringComparer.OrdinalIgnoreCase);
         }
 
         /// <summary>
