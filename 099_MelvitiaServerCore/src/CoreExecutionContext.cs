@@ -352,13 +352,13 @@ namespace Melvitia.Server.Core
             {
                 get
                 {
-                    if (this.ExternalApplicationVersion == null)
+                    if (string.IsNullOrEmpty(this.ExternalApplicationVersion))
                     {
                         return null;
                     }
 
-                    // Version parsing throws on a string it cannot parse, and the empty string
-                    // supplied when the process has no product version is one such case.
+                    // Version parsing throws on a string it cannot parse, so the empty string
+                    // supplied when the process has no product version is handled above.
                     return new Version(ExternalApplicationVersion);
                 }
             }
