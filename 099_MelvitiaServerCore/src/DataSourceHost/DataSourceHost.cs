@@ -1033,6 +1033,10 @@ namespace Melvitia.Server.Core.DataSourceHost
     internal void RemoveProvider(Guid providerId)
     {
       _dataSourceProviderInstances.TryRemove(providerId, out _);
+      foreach (string permanentId in _providersByPermanentId.Where(kvp => kvp.Value.Id == providerId).Select(kvp => kvp.Key).ToList())
+      {
+        _providersByPermanentId.Remove(permanentId);
+      }
       // Ids of factories and of provider instances share this method, so one call can remove
       // either kind.
       if (_availableDataSourceProviders.ContainsKey(providerId))
@@ -1628,15 +1632,12 @@ namespace Melvitia.Server.Core.DataSourceHost
         // Shutdown old process
         DataSourceHost.CatchAllExceptionsAndLogWarning(() => bridgeWrapper.Process.Shutdown(), "Error attempting to shutdown process before repair.  This is an attempt to clean things up before we replace the malfunctioning addin process and is not completely unexpected.");
 
-        IAddInProcess process = AddInUtils.CreateAddInProcessWithRetryStart();
-
         var loader = new HostBridgeLoader(this, _logger);
-        // The loader starts its own add-in process inside LoadBridge. The process created just
-        // above is the one stored on the wrapper, so the wrapper's Process and its Bridge may
-        // refer to different processes.
+        // The loader starts its own add-in process inside LoadBridge. That process is the one
+        // stored on the wrapper, so the wrapper's Process and its Bridge refer to the same process.
         BridgeWrapper bridge = loader.LoadBridge(executionContext.ToHostViewsContext(), bridgeWrapper.Token!)!;
         bridgeWrapper.Bridge = bridge;
-        bridgeWrapper.Process = process.AddInProcess;
+        bridgeWrapper.Process = bridge.Process;
 
         WriteAddInProcessIdentity(bridgeWrapper.Process.ProcessId, DataSourceHost.DATA_SOURCE_BRIDGE_TYPE_NAME, bridgeWrapper.Token!.Name, "", Array.Empty<string>());
       }
