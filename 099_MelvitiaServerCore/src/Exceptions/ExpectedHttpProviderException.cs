@@ -65,7 +65,7 @@ namespace Melvitia.Server.Core.Exceptions
                 }
 
                 // Add the fields as CustomProperties
-                var customProperties = CustomProperties.ToList();
+                var customProperties = CustomProperties?.ToList() ?? new List<KeyValuePair<string, string>>();
                 if (HttpRequest != null)
                 {
                     customProperties.Add(new KeyValuePair<string, string>(HttpRequestKey, HttpRequest));
