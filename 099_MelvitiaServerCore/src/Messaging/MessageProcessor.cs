@@ -249,9 +249,9 @@ namespace Melvitia.Server.Core.Messaging
 
             if (showBalloon)
             {
-                // ex.Message is read without a null check, so a null ex with showBalloon true
-                // throws here after logging.
-                TrayNotifier.ShowBalloonForException(ex, bubbleMessage: ex.Message);
+                // ex.Message is read with a null-conditional, so a null ex gives a null bubble
+                // message.
+                TrayNotifier.ShowBalloonForException(ex, bubbleMessage: ex?.Message);
             }
         }
     }
