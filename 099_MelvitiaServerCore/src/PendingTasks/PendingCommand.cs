@@ -88,7 +88,7 @@ namespace Melvitia.Server.Core.PendingTasks
         {
             // Only the sync command is known to upload its items; for any other command a warning
             // is logged and nothing is reported.
-            switch (Command.Id)
+            switch (Command?.Id)
             {
                 case "Platform.Sync":
                     return PendingTaskFiles.Select(p => p.RelativePath);
@@ -96,7 +96,7 @@ namespace Melvitia.Server.Core.PendingTasks
                     {
                         Logger?.Log(LogType.Warning,
                             "Found a Pending Task for Command {CommandName}. The potential upload list will not reflect any files for this command",
-                            Command.Id);
+                            Command?.Id);
 
                         return Array.Empty<RelativePath>();
                     }
