@@ -80,7 +80,7 @@ namespace Melvitia.Server.Core
                         var currentProcess = AttemptToGetProcessById(processId);
 
                         // If zero, then wait for a max of 5 seconds for process to finish loading.
-                        if (currentProcess == null)
+                        if (currentProcess == null || currentProcess.MainWindowHandle == IntPtr.Zero)
                         {
                             // Up to 10 tries at 500 ms each, about 5 seconds in total, matching
                             // the open file name against window titles when the process id no
@@ -88,6 +88,13 @@ namespace Melvitia.Server.Core
                             for (var i = 0; i < 10; i++)
                             {
                                 Thread.Sleep(500);
+                                if (currentProcess != null && !currentProcess.HasExited)
+                                {
+                                    currentProcess.Refresh();
+                                    if (currentProcess.MainWindowHandle != IntPtr.Zero)
+                                        break;
+                                    continue;
+                                }
                                 // A null fileName yields a null name here, and the exception that
                                 // follows is caught and logged.
                                 currentProcess = AttemptToGetProcessWithOpenFile(processName, Path.GetFileName(fileName));
