@@ -178,6 +178,7 @@ namespace Melvitia.Server.Core.Providers.Commands
                 if (!coreItem.ProviderItem.IsNull && !providerDeletedDictionary.ContainsKey(key))
                 {
                     workspaceOnlyDeletedItems.Add(coreItem);
+                    continue;
                 }
                 else if (!offlineDrive)
                 {
