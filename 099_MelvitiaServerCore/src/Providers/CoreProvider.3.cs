@@ -85,8 +85,7 @@ namespace Melvitia.Server.Core.Providers
                 executeTask.Start();
                 try
                 {
-                    executeTask.Wait();
-                    return executeTask.Result;
+                    return executeTask.GetAwaiter().GetResult();
                 }
                 catch (OperationCanceledException)
                 {
@@ -95,8 +94,7 @@ namespace Melvitia.Server.Core.Providers
                     // null instead of an exception reaching the caller.
                     try
                     {
-                        executeTask.Wait();
-                        return executeTask.Result;
+                        return executeTask.GetAwaiter().GetResult();
                     }
                     catch (OperationCanceledException)
                     {
@@ -563,9 +561,13 @@ namespace Melvitia.Server.Core.Providers
         public IEnumerable<CoreItemLocalState> GetLocalState(CoreExecutionContext executionContext, IEnumerable<CoreItem> items)
         {
             var result = new List<CoreItemLocalState>();
-            // Unlike IsLocalStateCached, the selected bridge is used without a null check, so a
-            // provider with no workspace or no matching bridge fails here.
+            // As in IsLocalStateCached, a provider with no workspace or no matching bridge yields
+            // no local states.
             var selectedBridge = SelectBridge(executionContext, Workspace, BridgeOperation.GetLocalState);
+            if (selectedBridge == null)
+            {
+                return result;
+            }
             foreach (var item in items)
             {
                 LocalState localState = selectedBridge.Bridge.GetLocalState(executionContext.ToHostViewsContext(), selectedBridge.SourceVelvaNix, item.ProviderItem, selectedBridge.DestinationVelvaNix, item.WorkspaceItem);
