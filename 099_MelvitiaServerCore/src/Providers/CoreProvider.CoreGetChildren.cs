@@ -300,14 +300,14 @@ namespace Melvitia.Server.Core.Providers
                 {
                     foreach (KeyValuePair valuePair in item.State)
                     {
-                        // Only the key's presence with a parsable boolean matters;
-                        // "HasMetadata=false" still returns true.
+                        // The first parsable boolean for the key decides the result;
+                        // "HasMetadata=false" returns false.
                         if (valuePair.Key.Equals("HasMetadata", StringComparison.OrdinalIgnoreCase))
                         {
                             bool? hasMetadata = BooleanTryParse(valuePair.Value);
                             if (hasMetadata.HasValue)
                             {
-                                result = true;
+                                result = hasMetadata.Value;
                                 break;
                             }
                         }
