@@ -250,7 +250,7 @@ namespace Melvitia.Server.Core.Providers
 
             public void SetJobStepDescription(string stepDescription)
             {
-                _jobReporter.SetJobStepDescription(JobId, stepDescription);
+                _jobReporter?.SetJobStepDescription(JobId, stepDescription);
             }
 
             /// <summary>
