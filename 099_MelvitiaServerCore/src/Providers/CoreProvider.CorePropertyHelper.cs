@@ -323,10 +323,9 @@ namespace Melvitia.Server.Core.Providers
                 bool matches = Is(propValue.Value, propDef);
                 if (!matches)
                 {
-                    // propValue.Value.GetType() throws if the value is null and the cast failed,
-                    // so this path relies on a non-null value.
+                    // A null value that failed the cast is reported with "null" as its type.
                     message = string.Format(CultureInfo.CurrentCulture, "Property Definition: {0}\r\nExpected Data Type: {1}\r\nActual Data Type: {2}",
-                        propValue.PropertyDefinitionId, propDef.ValueDataType.ToString(), propValue.Value.GetType().Name);
+                        propValue.PropertyDefinitionId, propDef.ValueDataType.ToString(), propValue.Value?.GetType().Name ?? "null");
                 }
 
                 return matches;
@@ -365,8 +364,8 @@ namespace Melvitia.Server.Core.Providers
             }
 
             /// <summary>
-            /// Only InvalidCastException counts as a type mismatch. A NullReferenceException from
-            /// unboxing null, or the InvalidOperationException for an unhandled type, escapes to
+            /// InvalidCastException, and NullReferenceException from unboxing null, count as a
+            /// type mismatch. The InvalidOperationException for an unhandled type escapes to
             /// the caller.
             /// </summary>
             private static bool Is(object value, PropertyDefinition propDef)
@@ -377,6 +376,10 @@ namespace Melvitia.Server.Core.Providers
                     Cast(value, propDef);
                 }
                 catch (InvalidCastException)
+                {
+                    isType = false;
+                }
+                catch (NullReferenceException)
                 {
                     isType = false;
                 }
