@@ -386,7 +386,7 @@ namespace Melvitia.Server.Core.Providers
             if (Workspace == null)
             {
                 //nothing to compare with
-                return providerItems.ToDictionary(i => i.RelativePath.Value, i => CreateCoreItem(i));
+                return providerItems.Where(i => i.IsNull == false).ToDictionary(i => i.RelativePath.Value, i => CreateCoreItem(i));
             }
 
             var workspaceItems = Workspace.GetItemsByPaths(executionContext, relativePaths);
