@@ -43,10 +43,9 @@ namespace Melvitia.Server.Core.Providers
                 // item will never get set to open because we only call that method for open items.
 
                 // The levels are setup in order from low to high as we traverse down the graph. See the comment in computing the levels to see why that is.
-                for (var i = levels.LevelCount; i >= 0; i--)
+                for (var i = levels.LevelCount - 1; i >= 0; i--)
                 {
-                    // The loop starts at LevelCount, one past the usual last index, so the Levels
-                    // indexer must tolerate that value.
+                    // The loop starts at the last level index, LevelCount - 1.
                     foreach (var node in levels[i])
                     {
                         var path = node.Item.RelativePathOfItem;
@@ -134,20 +133,19 @@ namespace Melvitia.Server.Core.Providers
                 public bool IsABrokenChild { get; set; }
 
                 /// <summary>
-                /// Hashes the item's own path upper-cased, while Equals compares RelativePathOfItem
-                /// trimmed of backslashes; nodes whose item is null all hash to 0, so they still
-                /// meet in one bucket.
+                /// Hashes RelativePathOfItem trimmed of backslashes and upper-cased, as Equals
+                /// compares it; nodes with no path all hash to 0.
                 /// </summary>
                 public override int GetHashCode()
                 {
-                    if (_item.RelativePath.Value == null)
+                    if (RelativePathOfItem == null || RelativePathOfItem.Value == null)
                     {
                         return 0;
                     }
 
                     // ToUpperInvariant matches the OrdinalIgnoreCase compare in Equals closely
                     // enough that equal paths give equal hashes, e.g. "A\b.ipt" and "a\B.IPT".
-                    return _item.RelativePath.Value.ToUpperInvariant().GetHashCode();
+                    return RelativePathOfItem.Value.Trim('\\').ToUpperInvariant().GetHashCode();
                 }
 
                 /// <summary>
