@@ -64,11 +64,11 @@ namespace Melvitia.Server.Core.Providers
                 var key = item.Key;
                 if (destinationRelativePath != null)
                 {
-                    // This removes as many characters as the untrimmed destination string holds.
-                    // For "\Sub\" that is five characters, which can be more than the prefix
-                    // "Sub\" actually added. The prefix is assumed to sit at the start of every
+                    // This removes as many characters as the trimmed destination string holds.
+                    // For "\Sub\" that is the three characters of "Sub", with the separator
+                    // trimmed afterwards. The prefix is assumed to sit at the start of every
                     // returned key.
-                    var newPath = key.Value.Remove(0, destinationRelativePath.Length).TrimStart('\\');
+                    var newPath = key.Value.Remove(0, destinationRelativePath.Trim('\\').Length).TrimStart('\\');
                     key = new Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.RelativePath(newPath);
                 }
 
