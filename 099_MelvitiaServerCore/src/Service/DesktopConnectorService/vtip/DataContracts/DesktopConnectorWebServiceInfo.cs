@@ -24,9 +24,9 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataContract
         }
 
         [DataMember]
-        public string Token { get; }
+        public string Token { get; private set; }
         [DataMember]
-        public Uri Endpoint { get; }
+        public Uri Endpoint { get; private set; }
         public DateTime TokenValidUntil { get; }
     }
     
@@ -43,6 +43,6 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip.DataContract
         }
         
         [DataMember]
-        public int ProjectSubscriptionLimit { get; }
+        public int ProjectSubscriptionLimit { get; private set; }
     }
 }
