@@ -36,7 +36,8 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
             // Looks up every selected path in one call; the values are the paired source items
             // handed to the export.
-            var sourceItems = sourceProvider.GetItemsByPaths(executionContext, pathsOfItemsToCopy.Select(p => p.Value)).Values;
+            var sourceItems = sourceProvider.GetItemsByPaths(executionContext, pathsOfItemsToCopy.Select(p => p.Value)).Values
+                .Where(i => pathsOfItemsToCopy.Contains(new RelativePath((string)i.RelativePath))).ToList();
             // The parent folder is taken from the first path only, so every path is expected to
             // share that parent. An empty path list throws here.
             var sourceFolderPath = (new RelativePath(pathsOfItemsToCopy.First().Value)).GetParentFolder();
@@ -47,9 +48,11 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var providerCommandContext = new CoreCommandContext(
                 sourceItems.ToArray(), sourceFolder, executionContext.ParentWindowHandle, sourceProvider.Workspace.Root.Id, true, false);
 
-            // Falls back to the provider's root path when the destination has no workspace id, so
-            // a container that exists only in the primary provider still has a target folder.
-            var destinationRelativeFolderPath = destinationContainer.WorkspaceItem.Id ?? GetRootPath(destinationProvider);
+            // A container that exists only in the primary provider gets its workspace folder created
+            // from its relative path; the provider's root path is used when no folder id is found.
+            var destinationRelativeFolderPath = (destinationContainer.WorkspaceItem.IsNull && !destinationContainer.ProviderItem.IsNull && destinationProvider.Workspace != null
+                ? destinationProvider.Workspace.GetOrCreateFolder(executionContext, (string)destinationContainer.ProviderItem.RelativePath).ProviderItem.Id
+                : destinationContainer.WorkspaceItem.Id) ?? GetRootPath(destinationProvider);
             var exportResult = ExportFiles(executionContext, sourceProvider, sourceItems, providerCommandContext, destinationRelativeFolderPath, progressMonitor);
             // A null export result becomes an empty CommandResult rather than an error.
             return exportResult == null ? new CommandResult() : ProviderResultToCommandResult(destinationProvider, exportResult);
