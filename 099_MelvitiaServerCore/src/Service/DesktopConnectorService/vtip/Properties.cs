@@ -56,7 +56,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         public override int GetHashCode()
         {
-            return Id.GetHashCode();
+            return Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
         }
     }
 
@@ -133,14 +133,14 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         }
 
         [DataMember]
-        public Guid DataSourceId { get; }
+        public Guid DataSourceId { get; private set; }
         [DataMember]
-        public string RelativePath { get; }
+        public string RelativePath { get; private set; }
         [DataMember]
-        public string PropertyDefinitionId { get; }
+        public string PropertyDefinitionId { get; private set; }
         [DataMember]
-        public object Value { get; }
+        public object Value { get; private set; }
         [DataMember]
-        public object DisplayValue { get; }
+        public object DisplayValue { get; private set; }
     }
 }
