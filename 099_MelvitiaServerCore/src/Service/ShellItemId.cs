@@ -5,8 +5,8 @@ using System.Linq;
 namespace Melvitia.Server.Core.Service
 {
     /// <summary>
-    /// Equality compares the bytes themselves, but GetHashCode uses ArraySegment, which hashes the
-    /// array reference and range; equal items taken from different arrays can hash differently.
+    /// Equality and GetHashCode both use the bytes themselves, so equal items taken from different
+    /// arrays hash the same.
     /// </summary>
     internal sealed class ShellItemId : IEquatable<ShellItemId>
     {
@@ -90,7 +90,12 @@ namespace Melvitia.Server.Core.Service
 
         public override int GetHashCode()
         {
-            return _bytes.GetHashCode();
+            int hash = 17;
+            foreach (byte b in Bytes)
+            {
+                hash = unchecked(hash * 31 + b);
+            }
+            return hash;
         }
 
         public override string ToString()
