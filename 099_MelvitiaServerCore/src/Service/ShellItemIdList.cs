@@ -17,9 +17,9 @@ namespace Melvitia.Server.Core.Service
             {
                 throw new ArgumentNullException(nameof(pidlBytes));                
             }
-            // Ten bytes is the smallest accepted input; smaller arrays are rejected before any
-            // item is read.
-            if (pidlBytes.Length < 10)
+            // Two bytes (the terminator alone) is the smallest accepted input; smaller arrays are
+            // rejected before any item is read.
+            if (pidlBytes.Length < 2)
             {
                 throw new ArgumentOutOfRangeException(nameof(pidlBytes));
             }
