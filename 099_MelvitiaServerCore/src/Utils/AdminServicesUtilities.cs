@@ -91,11 +91,11 @@ namespace Melvitia.Server.Core.Utils
 
             try
             {
-                // Only FileNotFoundException is caught; any other start failure propagates to the
-                // caller.
+                // Only FileNotFoundException and Win32Exception are caught; any other start failure
+                // propagates to the caller.
                 adminServicesExecutable = System.Diagnostics.Process.Start(adminServicesExecutableStartInfo);
             }
-            catch (System.IO.FileNotFoundException fnfe)
+            catch (Exception fnfe) when (fnfe is System.IO.FileNotFoundException || fnfe is System.ComponentModel.Win32Exception)
             {
                 status = StatusType.Exception;
                 errorMessage = fnfe.Message;
