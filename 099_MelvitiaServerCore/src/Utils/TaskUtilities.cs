@@ -41,6 +41,10 @@ namespace Melvitia.Server.Core.Utils
                 task.Wait(cancellationToken);
                 return task.Result;
             }
+            catch (AggregateException e) when (e.InnerException is OperationCanceledException)
+            {
+                return resultForCancellation;
+            }
             catch (OperationCanceledException)
             {
                 // The second wait uses the same token, which is already cancelled, so it completes
@@ -58,9 +62,9 @@ namespace Melvitia.Server.Core.Utils
                 catch (AggregateException e)
                 {
                     // A task that was itself cancelled surfaces as an AggregateException wrapping
-                    // the cancellation; only an exact OperationCanceledException type is treated
-                    // as cancellation, not subclasses.
-                    if (e.InnerException != null && e.InnerException.GetType().Equals(typeof(OperationCanceledException))) { return resultForCancellation; }
+                    // the cancellation; an OperationCanceledException or any subclass is treated
+                    // as cancellation.
+                    if (e.InnerException is OperationCanceledException) { return resultForCancellation; }
                     throw;
                 }
             }
