@@ -275,15 +275,16 @@ namespace Melvitia.Server.Core.Utils
                 if (methodInfo != null)
                 {
                     attribs = methodInfo.GetCustomAttributes(typeof(OperationIndexAttribute), true);
-                    if (attribs.Length > 0) { return; }
-
-                    foreach (Type implementingInterfaceType in allImplementingInterfaceTypes)
+                    if (attribs.Length == 0)
                     {
-                        MethodInfo methodInfoInImplementingInterfaces = implementingInterfaceType.GetMethod(operationName);
-                        if (methodInfoInImplementingInterfaces != null)
+                        foreach (Type implementingInterfaceType in allImplementingInterfaceTypes)
                         {
-                            attribs = methodInfoInImplementingInterfaces.GetCustomAttributes(typeof(OperationIndexAttribute), true);
-                            break;
+                            MethodInfo methodInfoInImplementingInterfaces = implementingInterfaceType.GetMethod(operationName);
+                            if (methodInfoInImplementingInterfaces != null)
+                            {
+                                attribs = methodInfoInImplementingInterfaces.GetCustomAttributes(typeof(OperationIndexAttribute), true);
+                                break;
+                            }
                         }
                     }
                 }
@@ -298,15 +299,16 @@ namespace Melvitia.Server.Core.Utils
                     if (propertyInfo != null)
                     {
                         attribs = propertyInfo.GetCustomAttributes(typeof(OperationIndexAttribute), true);
-                        if (attribs.Length > 0) { return; }
-
-                        foreach (Type implementingInterfaceType in allImplementingInterfaceTypes)
+                        if (attribs.Length == 0)
                         {
-                            PropertyInfo propertyInfoInImplementingInterfaces = implementingInterfaceType.GetProperty(operationName);
-                            if (propertyInfoInImplementingInterfaces != null)
+                            foreach (Type implementingInterfaceType in allImplementingInterfaceTypes)
                             {
-                                attribs = propertyInfoInImplementingInterfaces.GetCustomAttributes(typeof(OperationIndexAttribute), true);
-                                break;
+                                PropertyInfo propertyInfoInImplementingInterfaces = implementingInterfaceType.GetProperty(operationName);
+                                if (propertyInfoInImplementingInterfaces != null)
+                                {
+                                    attribs = propertyInfoInImplementingInterfaces.GetCustomAttributes(typeof(OperationIndexAttribute), true);
+                                    break;
+                                }
                             }
                         }
                     }
