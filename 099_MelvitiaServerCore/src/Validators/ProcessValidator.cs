@@ -66,6 +66,11 @@ namespace Melvitia.Server.Core.Validators
                 _logger?.Warning(ERROR_PROCESS_NOT_RUNNING, processId);
                 return false;
             }
+            catch (System.ComponentModel.Win32Exception) // the main module of the process could not be read
+            {
+                _logger?.Warning(ERROR_PROCESS_NOT_VALID, processId);
+                return false;
+            }
 
             if (!CheckDigitalSignature(fileName))
             {
