@@ -149,6 +149,7 @@ namespace Autodesk.FileTransfer.Client
             long readOffset = 0L;
             long totalSize = 0L;
             bool hashPartHeaderRead = false;
+            bool restartedWithoutProgress = false;
             ContentDispositionHeaderValue metadata = null;
             ContentRangeHeaderValue expectedRange = null;
             EntityTagHeaderValue expectedSha1Hash = null;
@@ -190,8 +191,9 @@ namespace Autodesk.FileTransfer.Client
 
                     // The readOffset now refers to the end of read of the chunk.
                     readOffset += length;
+                    restartedWithoutProgress = false;
                 }
-                catch (S3ServiceApiException s3Exception) when (s3Exception.ErrorCode == 403)
+                catch (S3ServiceApiException s3Exception) when (s3Exception.ErrorCode == 403 && !restartedWithoutProgress)
                 {
                     // The presigned url has expired.
 
@@ -205,6 +207,7 @@ namespace Autodesk.FileTransfer.Client
                     downloadStreamHasher = _fileTransferClientInternalFactory.CreateDownloadStreamHasher(destination);
                     readOffset = 0L;
                     hashPartHeaderRead = false;
+                    restartedWithoutProgress = true;
 
                     // Expire the cached signed urls and fetch a new one.
                     signedUrlProvider.Advance();
