@@ -157,9 +157,11 @@ namespace Autodesk.FileTransfer.Client.Source
         private async Task HandoffToRefreshedBatchAsync(int currentPartNumber)
         {
             if (_refreshTask == null) return;
-            // A faulted fetch rethrows here and leaves _refreshTask set, so every later call
-            // rethrows the same error.
-            var (newUrls, newExpiry) = await _refreshTask.ConfigureAwait(false);
+            // The task is cleared before the await, so a faulted fetch rethrows only once and
+            // the next call starts afresh.
+            var refreshTask = _refreshTask;
+            _refreshTask = null;
+            var (newUrls, newExpiry) = await refreshTask.ConfigureAwait(false);
 
             // The background fetch starts its batch at the part number that was current when
             // it was launched, so the first URLs in the new batch may cover parts that were
