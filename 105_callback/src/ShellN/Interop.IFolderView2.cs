@@ -91,14 +91,13 @@ namespace ShellN
             out bool pfAscending);
 
         /// <summary>
-        /// propvar is declared as a reference to an array, which does not match a single native
-        /// PROPVARIANT pointer.
+        /// propvar is a class, so it is passed as a single native PROPVARIANT pointer.
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
         HRESULT SetViewProperty(
             IntPtr pidl,
             ref PropertyKey propkey,
-            ref PropVariant[] propvar);
+            [In] PropVariant propvar);
 
         /// <summary>
         /// PropVariant is a class here, so passing it In, Out lets the callee fill the caller's
