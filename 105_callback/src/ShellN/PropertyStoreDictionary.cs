@@ -115,11 +115,11 @@ internal class PropertyStoreDictionary : IDictionary<PropertyKey, object>, IEdit
       // the unapplied items stay queued and _edited is not reset.
       foreach (var item in _edited.ToArray())
       {
-        using (var pv = new PropVariant(item.Item2))
+        using (var pv = ReferenceEquals(item.Item2, Type.Missing) ? null : new PropVariant(item.Item2))
         {
           var ptr = item.Item1;
-          _ps.SetValue(ref ptr, pv).ThrowOnError();
-          // Type.Missing entries go through the PropVariant constructor like any other value.
+          _ps.SetValue(ref ptr, pv ?? PropVariant.Empty).ThrowOnError();
+          // Type.Missing entries are written as an empty PropVariant, as Remove does.
           _edited.Remove(item);
         }
       }
