@@ -143,9 +143,9 @@ namespace callback.ShellBoost.Core.Client
 			var result = NativeProxy.GetNativeAssemblyName(ToNativeProxyArchitecture(architecture), directoryPath, throwIfNotFound, false);
 			if (result != null)
 			{
-				// The Guid is taken from the second dot-separated part of the returned name, for
+				// The Guid is taken from the second dot-separated part of the returned file name, for
 				// example name.{guid}.dll.
-				var items = result.Split('.');
+				var items = Path.GetFileName(result).Split('.');
 				if (items.Length > 1)
 				{
 					// If that part does not parse, id stays Guid.Empty and the path is still
