@@ -24,7 +24,7 @@ namespace callback.ShellBoost.Core.Client
 		/// RegionInfo for "en-US" reports the name "US".
 		/// </summary>
 		private static readonly Lazy<bool> _isNetCore =
-		new Lazy<bool>(() => new RegionInfo("en-US").Name.EqualsIgnoreCase("US"), true);
+		new Lazy<bool>(() => !new RegionInfo("en-US").Name.EqualsIgnoreCase("US"), true);
 	}
 
 }
