@@ -154,6 +154,11 @@ namespace callback.ShellBoost.Core.Client {
             {
                 PatchIds(targetFilePath);
             }
+
+            if (!DontPatchResources)
+            {
+                PatchResources(targetFilePath);
+            }
         }
 
         /// <summary>
