@@ -61,6 +61,7 @@ namespace callback.ShellBoost.Core.Ipc
             info.FileId = basic.FileId;
             info.SyncRootFileId = basic.SyncRootFileId;
             info.FileIdentity = new byte[basic.FileIdentityLength];
+            Marshal.Copy(IntPtr.Add(ptr, _fileIdentityBasicOffset), info.FileIdentity, 0, basic.FileIdentityLength);
             return info;
         }
 
@@ -77,6 +78,7 @@ namespace callback.ShellBoost.Core.Ipc
             info.FileId = standard.FileId;
             info.SyncRootFileId = standard.SyncRootFileId;
             info.FileIdentity = new byte[standard.FileIdentityLength];
+            Marshal.Copy(IntPtr.Add(ptr, _fileIdentityStandardOffset), info.FileIdentity, 0, standard.FileIdentityLength);
             return info;
         }
     }
