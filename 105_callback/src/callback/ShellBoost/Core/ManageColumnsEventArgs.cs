@@ -151,7 +151,8 @@ namespace callback.ShellBoost.Core
             existing.HasChanged = false;
             existing.IsNew = false;
 
-            return _columns.Remove(existing);
+            // A shown column stays in the list flagged as deleted so HasChanged and Reset see it.
+            return existing.IsDeleted || _columns.Remove(existing);
         }
     }
 }
