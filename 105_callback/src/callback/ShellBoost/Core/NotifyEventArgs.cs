@@ -25,6 +25,10 @@ namespace callback.ShellBoost.Core
                 // for extended events, the client needs to look at the attached payload to
                 // identify the specific event
                 ExtendedEventData = idList[0].Payload;
+                if (ExtendedEventData != null && ExtendedEventData.Length >= sizeof(int))
+                {
+                    ExtendedEvent = (SHCNEE)BitConverter.ToInt32(ExtendedEventData, 0);
+                }
             }
         }
 
