@@ -1326,6 +1326,9 @@ namespace callback.ShellBoost.Core
                     return hr.Value;
                 }
 
+                // The data object now owns the descriptor HGLOBAL.
+                hFileGroupDescriptor = IntPtr.Zero;
+
                 //
                 // CFSTR_FILECONTENTS
                 //
@@ -1384,8 +1387,8 @@ namespace callback.ShellBoost.Core
             }
             catch (Exception e)
             {
-                // The descriptor HGLOBAL is freed only if an exception is thrown, and even then it
-                // may already belong to the data object.
+                // The descriptor HGLOBAL is freed only if an exception is thrown before the data
+                // object took it; afterwards the handle is zero and nothing is freed.
                 Marshal.FreeHGlobal(hFileGroupDescriptor);
                 if (throwOnError)
                 {
