@@ -476,9 +476,9 @@ namespace callback.ShellBoost.Core
 
             this.CheckRoot();
 
-            var parentIdList = idList.Parent;
+            var parentIdList = this.IdList;
             ShellFolder folder = this;
-            // The loop starts at the parent's id count, so only the ids past the parent are
+            // The loop starts at this root's id count, so only the ids past the root are
             // resolved against this folder. Each id before the last must resolve to a ShellFolder
             // for the walk to go on.
             for (int i = parentIdList.IdCount; i < idList.IdCount; i++) // start after parent
