@@ -52,9 +52,8 @@ namespace callback.ShellBoost.Core {
 				throw new ArgumentNullException("location");
 			}
 			var key = mode == RegistrationMode.Machine ? Registry.LocalMachine : Registry.CurrentUser;
-			// The key is opened for writing even though it is only read here, so this check needs
-			// write access.
-			using( var k = key.OpenSubKey(Path.Combine(@"Software\Microsoft\Windows\CurrentVersion\Explorer", location, "NameSpace"), true) ) {
+			// The key is opened read-only since it is only read here.
+			using( var k = key.OpenSubKey(Path.Combine(@"Software\Microsoft\Windows\CurrentVersion\Explorer", location, "NameSpace"), false) ) {
 				if( k == null ) {
 					return false;
 				}
