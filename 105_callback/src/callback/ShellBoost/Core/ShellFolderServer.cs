@@ -3279,7 +3279,7 @@ namespace callback.ShellBoost.Core
                             // the low 32 bits. Sorted 2 and display 1 give 0x0000000200000001.
                             // When both are negative nothing is set and the request keeps the
                             // HResult it came with.
-                            e.Value = (long)sortedColumn << 32 | displayColumn;
+                            e.Value = (long)sortedColumn << 32 | (uint)displayColumn;
                             e.HResult = 0;
                         }
                         break;
