@@ -96,7 +96,22 @@ namespace callback.ShellBoost.Core
         public ShellMenuItem this[int index]
         {
             get { return _list[index]; }
-            set { _list[index] = value; }
+            set
+            {
+                CheckReadOnly();
+                var old = _list[index];
+                _list[index] = value;
+
+                var menu = Menu;
+                if (menu != null)
+                {
+                    if (old != null)
+                        menu._byId.Remove(old.Id);
+
+                    if (value != null && !value.IsSeparator && !(value is ShellMenuSendToItem))
+                        menu._byId[value.Id] = value;
+                }
+            }
         }
 
         /// <summary>
