@@ -1496,7 +1496,7 @@ namespace callback.ShellBoost.Core.Synchronization
             if (!ProcessEvents) return;
             if (MultiPointSynchronizer.IsStateReadOnly) return;
 
-            _events.AddRange(eventArgs.Events);
+            _events?.AddRange(eventArgs.Events);
             // Only the first event is logged, so eventArgs.Events must hold at least one event.
             Log(TraceLevel.Verbose, eventArgs.Events[0]);
 
@@ -2229,7 +2229,7 @@ namespace callback.ShellBoost.Core.Synchronization
             }
 
             // Check if target doesn't already exist
-            var existing = GetEntryByName(entry.ParentId, entry.Name);
+            var existing = GetEntryByName(parentId, entry.Name);
             if (existing != null && existing.Id != entry.Id)
             {
                 Log(TraceLevel.Warning, "Moving entry " + entry.Trace(true) + " is conflicting with existing state entry " + existing.Trace(true) + ". Retrying.");
