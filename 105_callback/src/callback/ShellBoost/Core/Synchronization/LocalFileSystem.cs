@@ -232,7 +232,7 @@ namespace callback.ShellBoost.Core.Synchronization
                                         Log(TraceLevel.Info, "Creating missing parent entry for deleted job change " + c.Trace() + ".", nameof(OnJobChanged));
 
                                         var context = epSynchronizer.MultiPointSynchronizer.NewContext(null, null, null);
-                                        CreateEntry(context, parentPath, parentEntry);
+                                        CreateEntry(context, Path.Combine(DirectoryPath, parentPath), parentEntry);
                                     }
                                 }
                             }
@@ -882,7 +882,23 @@ namespace callback.ShellBoost.Core.Synchronization
             {
                 if (!options.CanCreate) return;
 
-                CreateEntry(context, fullPath, entry);
+                if (options.IsTemporary && !IOUtilities.PathIsChild(DirectoryPath, fullPath, true))
+                {
+                    // Temporary entries outside the sync root are not watched, so they are created directly.
+                    fullPath.FileCreateDirectory(true);
+                    if (entry.IsDirectory)
+                    {
+                        DirectoryCreate(fullPath, true);
+                    }
+                    else
+                    {
+                        FileCreate(fullPath, true);
+                    }
+                }
+                else
+                {
+                    CreateEntry(context, fullPath, entry);
+                }
 
                 fsEntry = FileSystemEntry.FromPath(fullPath, throwOnError: false);
             }
