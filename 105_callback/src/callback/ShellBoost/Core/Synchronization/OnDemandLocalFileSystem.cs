@@ -307,7 +307,7 @@ namespace callback.ShellBoost.Core.Synchronization
 
             // "*" selects every other endpoint. Otherwise identifiers are matched ordinally and
             // ignore case.
-            Boolean wildcard = Options.SynchronizationStateEndPointSynchronizerIdentifiers.Contains("*");
+            Boolean wildcard = Options.SynchronizationStateEndPointSynchronizerIdentifiers?.Contains("*") ?? true;
             if (!(wildcard))
             {
                 otherEndpoints = otherEndpoints.Where((ep)=>(Options.SynchronizationStateEndPointSynchronizerIdentifiers.Contains(ep.Identifier, StringComparer.OrdinalIgnoreCase))).ToArray();
@@ -1213,7 +1213,7 @@ namespace callback.ShellBoost.Core.Synchronization
                 callbackContext.CancellationToken = cancellationToken;
                 try
                 {
-                    await HydrateDataAsync(callbackContext, relativePath, requiredFileOffset, requiredLength, output).ConfigureAwait(false);
+                    errorCode = await HydrateDataAsync(callbackContext, relativePath, requiredFileOffset, requiredLength, output).ConfigureAwait(false);
                 }
                 catch (Exception ex)
                 {
@@ -2497,8 +2497,8 @@ namespace callback.ShellBoost.Core.Synchronization
                 if ((String.IsNullOrWhiteSpace(iconResource)))
                 {
                     iconResource =  Process.GetCurrentProcess().MainModule.FileName + ",-32512";
-                    key.SetValue("IconResource", iconResource);
                 }
+                key.SetValue("IconResource", iconResource);
                 STORAGE_PROVIDER_INFO_FLAGS flags = STORAGE_PROVIDER_INFO_FLAGS.SPIF_NONE;
                 if ((registration.AllowItemAvailability))
                 {
