@@ -75,26 +75,33 @@ namespace callback.ShellBoost.Core.Synchronization
             if (other == null) throw new ArgumentNullException(nameof(other));
 
             // When either side has no source event, its own EventTime stands in, so queried events
-            // and sourced events can still be ordered together.
+            // and sourced events can still be ordered together. At equal times, queried events sort
+            // ahead of sourced events.
             if (Event == null)
             {
                 if (other.Event == null)
                     return EventTime.CompareTo(other.EventTime);
                 else
-                    return EventTime.CompareTo(other.Event.EventTime);
+                {
+                    int c = EventTime.CompareTo(other.Event.EventTime);
+                    return c != 0 ? c : -1;
+                }
             }
             else
             {
                 if (other.Event == null)
-                    return Event.EventTime.CompareTo(other.EventTime);
+                {
+                    int c = Event.EventTime.CompareTo(other.EventTime);
+                    return c != 0 ? c : 1;
+                }
                 else
                 {
-                    // Two sourced events of different types are ordered by the numeric value of
-                    // their type before time, so every event of a lower type sorts ahead whatever
-                    // its time.
-                    if (Event.Type == other.Event.Type)
-                        return Event.EventTime.CompareTo(other.Event.EventTime);
-                    else return ((int)Event.Type).CompareTo((int)other.Event.Type);
+                    // Two sourced events are ordered by time first, and by the numeric value of
+                    // their type only when their times are equal.
+                    int c = Event.EventTime.CompareTo(other.Event.EventTime);
+                    if (c != 0)
+                        return c;
+                    return ((int)Event.Type).CompareTo((int)other.Event.Type);
                 }
             }
         }
