@@ -41,6 +41,6 @@ namespace callback.ShellBoost.Core
         /// <summary>
         /// Gets the 64-bit unsigned integer represented by the shell identifier.
         /// </summary>
-        public ulong Value { get { return (ulong)base.Value; } }
+        public ulong Value { get { return base.Value is long ? unchecked((ulong)(long)base.Value) : (ulong)base.Value; } }
     }
 }
