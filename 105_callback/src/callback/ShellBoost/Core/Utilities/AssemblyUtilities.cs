@@ -184,8 +184,10 @@ namespace callback.ShellBoost.Core.Utilities
         {
             assembly = assembly ?? Assembly.GetExecutingAssembly();
 
-            // Gives null when the assembly carries no AssemblyVersionAttribute.
-            Attribute attribute = assembly.GetCustomAttribute(typeof(AssemblyVersionAttribute));
+            // The compiler keeps AssemblyVersionAttribute only in the assembly name, so the
+            // version is read from there.
+            Version assemblyVersion = assembly.GetName().Version;
+            Attribute attribute = assemblyVersion != null ? new AssemblyVersionAttribute(assemblyVersion.ToString()) : null;
             if (attribute != null)
             {
                 AssemblyVersionAttribute versionAttribute = null;
