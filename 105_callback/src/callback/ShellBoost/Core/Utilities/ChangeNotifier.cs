@@ -1,4 +1,5 @@
 using System;
+using System.Runtime.InteropServices;
 using System.Windows.Forms;
 
 namespace callback.ShellBoost.Core.Utilities
@@ -24,6 +25,7 @@ namespace callback.ShellBoost.Core.Utilities
             /// cannot clash with system messages.
             /// </summary>
             private const int WM_SHELL_NOTIFY = WM_APP + 1;
+            internal const int WM_CLOSE_NOTIFIER = WM_APP + 2;
 
             private readonly uint _registrationId;
             private readonly ShellItemIdList _idlist;
@@ -65,6 +67,13 @@ namespace callback.ShellBoost.Core.Utilities
 
             protected override void WndProc(ref Message m)
             {
+                if (m.Msg == WM_CLOSE_NOTIFIER)
+                {
+                    DestroyHandle();
+                    Application.ExitThread();
+                    return;
+                }
+
                 if (m.Msg == WM_SHELL_NOTIFY)
                 {
                     System.IntPtr hLock = ShellUtilities.ChangeNotificationLock(m.WParam, m.LParam.ToInt32(), out var idlist1, out var idlist2, out var evt);
@@ -96,16 +105,19 @@ namespace callback.ShellBoost.Core.Utilities
             IdList = idList;
 
             // The window and its message loop live on a thread-pool thread, so Notify handlers run
-            // on that thread. Application.Run does not return, so Wait normally ends at the
-            // timeout. A constructor exception thrown before then surfaces here as an
+            // on that thread. Application.Run does not return before Dispose, so Wait normally
+            // ends at the timeout. A constructor exception thrown before then surfaces here as an
             // AggregateException. _window may still be null after this returns, which is why
-            // Dispose uses ?.
+            // Dispose checks it for null.
             System.Threading.Tasks.Task.Run(() =>
             {
                 _window = new NotifyWindow(this, idList?.IdList, recursive, events, RegisterFlags);
                 Application.Run();
             }).Wait(waitForErrorTimeout);
         }
+
+        [DllImport("user32.dll")]
+        private static extern bool PostMessage(System.IntPtr hWnd, int msg, System.IntPtr wParam, System.IntPtr lParam);
 
         public event System.EventHandler<ChangeNotifyEventArgs> Notify;
 
@@ -127,9 +139,13 @@ namespace callback.ShellBoost.Core.Utilities
             {
                 if (disposing)
                 {
-                    // The window is destroyed only on an explicit Dispose. The finalizer path
-                    // never touches it.
-                    _window?.DestroyHandle();
+                    // The window is destroyed only on an explicit Dispose, by its own thread when
+                    // it takes the posted message, which also ends that thread's message loop. The
+                    // finalizer path never touches it.
+                    if (_window != null)
+                    {
+                        PostMessage(_window.Handle, NotifyWindow.WM_CLOSE_NOTIFIER, System.IntPtr.Zero, System.IntPtr.Zero);
+                    }
                 }
 
                 _disposedValue = true;
