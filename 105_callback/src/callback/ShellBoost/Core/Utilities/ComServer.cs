@@ -493,7 +493,7 @@ namespace callback.ShellBoost.Core.Utilities {
         /// <summary>
         /// Chooses the registry view by process bitness. A 32-bit process opens the 64-bit view
         /// when the class is there, and a 64-bit process opens the 32-bit view when the class is
-        /// there. Otherwise it uses the process's default view. The caller disposes the key, which
+        /// only there. Otherwise it uses the process's default view. The caller disposes the key, which
         /// may be null.
         /// </summary>
         public virtual RegistryKey OpenClassIdKey(string path = null, bool writable = false) {
@@ -510,7 +510,7 @@ namespace callback.ShellBoost.Core.Utilities {
                     // Disposing the base key does not close the subkey that was opened from it.
                     return key.OpenSubKey(keyPath, writable);
                 }
-            } else if (InRegistry32 && IntPtr.Size == 8) {
+            } else if (InRegistry32 && !InRegistry64 && IntPtr.Size == 8) {
                 using (var key = RegistryKey.OpenBaseKey(RegistryHive.ClassesRoot, RegistryView.Registry32)) {
                     return key.OpenSubKey(keyPath, writable);
                 }
