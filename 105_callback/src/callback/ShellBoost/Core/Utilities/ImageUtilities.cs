@@ -260,10 +260,10 @@ namespace callback.ShellBoost.Core.Utilities
 
                     Rectangle destRect;
 
-                    // The source's longer side fills the target and the other side is centred. For
-                    // example, 300x200 into 256x256 gives a height of 256*200/300 = 170 at y =
-                    // (256-170)/2 = 43.
-                    if (source.Height > source.Width)
+                    // The source side that limits the fit fills the target and the other side is
+                    // centred. For example, 300x200 into 256x256 gives a height of 256*200/300 =
+                    // 170 at y = (256-170)/2 = 43.
+                    if ((long)source.Height * target.Width > (long)source.Width * target.Height)
                     {
                         var sourceWidth = target.Height * source.Width / source.Height;
                         destRect = new Rectangle((target.Width - sourceWidth) / 2, 0, sourceWidth, target.Height);
