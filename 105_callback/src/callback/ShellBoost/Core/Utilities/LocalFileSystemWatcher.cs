@@ -527,18 +527,22 @@ namespace callback.ShellBoost.Core.Utilities {
             // resource is released at most once, even if Stop runs on two threads. Pending I/O is
             // cancelled and the handle closed before the OVERLAPPED and buffer that the pending
             // read refers to are freed.
-            var directoryHandle = Interlocked.Exchange(ref _directoryHandle, IntPtr.Zero);
-            if(directoryHandle != IntPtr.Zero) {
-                CancelIoEx(directoryHandle, IntPtr.Zero);
-                CloseHandle(directoryHandle);
-            }
-            var overlapped = Interlocked.Exchange(ref _overlapped, IntPtr.Zero);
-            if(overlapped != IntPtr.Zero) {
-                Marshal.FreeHGlobal(overlapped);
-            }
-            var buffer = Interlocked.Exchange(ref _buffer, IntPtr.Zero);
-            if(buffer != IntPtr.Zero) {
-                Marshal.FreeHGlobal(buffer);
+            // The lock waits for a notification being processed to finish before its buffer and
+            // OVERLAPPED are released.
+            lock(SyncObject) {
+                var directoryHandle = Interlocked.Exchange(ref _directoryHandle, IntPtr.Zero);
+                if(directoryHandle != IntPtr.Zero) {
+                    CancelIoEx(directoryHandle, IntPtr.Zero);
+                    CloseHandle(directoryHandle);
+                }
+                var overlapped = Interlocked.Exchange(ref _overlapped, IntPtr.Zero);
+                if(overlapped != IntPtr.Zero) {
+                    Marshal.FreeHGlobal(overlapped);
+                }
+                var buffer = Interlocked.Exchange(ref _buffer, IntPtr.Zero);
+                if(buffer != IntPtr.Zero) {
+                    Marshal.FreeHGlobal(buffer);
+                }
             }
 
             // Buffered events are dropped without being raised. The timer is kept, and its next
@@ -581,6 +585,7 @@ namespace callback.ShellBoost.Core.Utilities {
                     ProcessNotification();
                 } catch(Exception ex) {
                     Log(TraceLevel.Error, "Error: " + ex, nameof(SafeProcessNotification));
+                    ReadChanges(false);
                 }
             }
         }
@@ -591,6 +596,7 @@ namespace callback.ShellBoost.Core.Utilities {
             // Walks a chain of entries. Each entry's NextEntryOffset gives the distance to the
             // next one, and the last entry has 0.
             var buffer = _buffer;
+            if(buffer == IntPtr.Zero) return;
             string oldPath = null;
             ulong? pOldId = null;
             while(true) {
@@ -936,8 +942,11 @@ namespace callback.ShellBoost.Core.Utilities {
                     // Buffer too small warning.
                     instance.Log(TraceLevel.Warning, $"Too many changes at once in directory.", nameof(CompletionRoutine));
                     instance.OnBufferTooSmall(instance, EventArgs.Empty);
-                } else
-                    instance.SafeProcessNotification();
+                } else {
+                    lock(SyncObject) {
+                        instance.SafeProcessNotification();
+                    }
+                }
             }
         }
         #endregion // Private Methods
