@@ -267,6 +267,11 @@ namespace callback.ShellBoost.Core.Utilities
 
 			// Appended segments are not validated again, and the IsUnc, IsDrive and other flags
 			// stay those of this path.
+			if (result._list.Count == 2 && result._list[0].Length == 0 && result._list[1].Length == 0)
+			{
+				result._list.RemoveAt(1);
+			}
+
 			result._list.AddRange(other._list);
 			result.ResetFullPath();
 
