@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -39,7 +40,17 @@ namespace callback.ShellBoost.Core.Utilities
 			// can throw for processes this one cannot access.
 			foreach (var process in Process.GetProcessesByName("explorer"))
 			{
-				if (process.MainModule.FileName.EqualsIgnoreCase(explorerPath))
+				string fileName;
+				try
+				{
+					fileName = process.MainModule.FileName;
+				}
+				catch (Win32Exception)
+				{
+					continue;
+				}
+
+				if (fileName.EqualsIgnoreCase(explorerPath))
 					yield return process;
 			}
 		}
