@@ -227,7 +227,18 @@ namespace callback.ShellBoost.Core.Utilities
 
 			string explorerPath = Path.Combine(Environment.GetEnvironmentVariable("windir"), "explorer.exe");
 
-			return process.MainModule.FileName.EqualsIgnoreCase(explorerPath);
+			try
+			{
+				return process.MainModule.FileName.EqualsIgnoreCase(explorerPath);
+			}
+			catch (Win32Exception)
+			{
+				return false;
+			}
+			catch (InvalidOperationException)
+			{
+				return false;
+			}
 		}
 
 		public static IReadOnlyList<Process> GetLockingProcesses(string filePath)
