@@ -220,6 +220,7 @@ namespace callback.ShellBoost.Core.Utilities
             if (path == null) throw new ArgumentNullException("path");
 
             var settings = new SHFOLDERCUSTOMSETTINGS();
+            settings.dwSize = Marshal.SizeOf<SHFOLDERCUSTOMSETTINGS>();
             settings.dwMask = this._mask;
 
             if (this._mask.HasFlag(FCSM.FCSM_CLSID))
