@@ -182,6 +182,9 @@ namespace callback.ShellBoost.Core.Utilities
 		public static System.Windows.Media.Imaging.BitmapSource GetStockBitmap(StockIconId id, SHGSI flags = (SHGSI) SHGSI_ICON | SHGSI.SHGSI_SMALLICON)
 		{
 			IntPtr iconHandle = GetStockIconHandle(id, flags);
+			if (iconHandle == IntPtr.Zero)
+				return null;
+
 			System.Windows.Media.Imaging.BitmapSource image =
 				System.Windows.Interop.Imaging.CreateBitmapSourceFromHIcon(iconHandle, System.Windows.Int32Rect.Empty, null);
 			ShellUtilities.DestroyIcon(iconHandle);
