@@ -29,6 +29,8 @@ namespace callback.ShellBoost.Core.Utilities
 
         public bool SetValue(ushort id, string str)
         {
+            // Use to load data if required
+            var _ = Data;
             if (str == null)
             {
                 if (!_strings.Remove(id))
