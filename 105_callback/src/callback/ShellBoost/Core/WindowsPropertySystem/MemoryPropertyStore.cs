@@ -481,14 +481,15 @@ namespace callback.ShellBoost.Core.WindowsPropertySystem {
 			IPersistStream store = (IPersistStream)mps._store;
 			NativeStream ns = new NativeStream(stream);
 
-			// Without throwing, a failed load still returns the store, possibly empty or partly
-			// filled, never null.
+			// Without throwing, a failed load returns null.
 			if (throwOnError)
 				store.Load(ns);
 			else {
 				try {
 					store.Load(ns);
-				} catch { }
+				} catch {
+					return null;
+				}
 			}
 
 			return mps;
