@@ -604,7 +604,7 @@ namespace callback.ShellBoost.Core.WindowsShell
         {
             // Items are converted lazily as enumeration proceeds, so errors appear while
             // iterating, not when this method is called.
-            return EnumObjectsPidls(hwnd, flags, throwOnError).Select(p => ShellItemIdList.FromPointer(p, Int32.MaxValue, false));
+            return EnumObjectsPidls(hwnd, flags, throwOnError).Select(p => ShellItemIdList.FromPointer(p, Int32.MaxValue, true));
         }
 
         /// <summary>
@@ -638,10 +638,9 @@ namespace callback.ShellBoost.Core.WindowsShell
                 IntPtr[] ptrs = new IntPtr[1];
                 HRESULT hr = enumerator.Next(1, ptrs, IntPtr.Zero);
                 hr.ThrowOnError(throwOnError);
-                // S_FALSE marks the end of the list; a failure that does not throw is not IsFalse
-                // and would loop, so callers with throwOnError false depend on Next returning
-                // S_FALSE.
-                if (hr.IsFalse)
+                // S_FALSE marks the end of the list; a failure that does not throw also ends
+                // the enumeration.
+                if (hr.IsFalse || hr.IsError)
                     break;
                 // Each yielded pointer is allocated by the enumerator and not freed here; the
                 // caller owns it.
