@@ -160,7 +160,15 @@ namespace callback.ShellBoost.Core.WindowsShell
                 // A real file path wins over the shell properties, so such items get the same
                 // values as FromFileInfo would give.
                 if (!string.IsNullOrWhiteSpace(path))
-                    return FromFilePath(path);
+                {
+                    var fd = FromFilePath(path);
+                    if (Directory.Exists(path))
+                    {
+                        fd.dwFlags |= FD.FD_ATTRIBUTES;
+                        fd.dwFileAttributes = new DirectoryInfo(path).Attributes;
+                    }
+                    return fd;
+                }
 
                 // Without a file system path, the normal display name stands in for the file name.
                 var result = new FILEDESCRIPTOR
