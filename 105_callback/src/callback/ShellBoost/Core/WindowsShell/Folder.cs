@@ -315,8 +315,8 @@ namespace callback.ShellBoost.Core.WindowsShell
                 }
                 catch
                 {
-                    // An exception from Next is ignored and Next is called again.
-                    continue;
+                    // An exception from Next ends the enumeration.
+                    break;
                 }
 
                 var child = FromItem(item, false);
