@@ -842,11 +842,11 @@ namespace callback.ShellBoost.Core.WindowsShell
                     Marshal.WriteInt32(
                         ptr, Marshal.OffsetOf(typeof(OLECMDTEXT), nameof(OLECMDTEXT.cwActual)).ToInt32(),
                         text.cwActual);
-                    // cwBuf receives the byte size of the whole buffer, not a character count of
-                    // rgwz, so the value passed is larger than the space rgwz actually has.
+                    // cwBuf receives the character count of rgwz, which matches the space
+                    // allocated for it after the header.
                     Marshal.WriteInt32(
                         ptr, Marshal.OffsetOf(typeof(OLECMDTEXT), nameof(OLECMDTEXT.cwBuf)).ToInt32(),
-                        size);
+                        text.cwActual);
 
                     hr = ctarget.QueryStatus(commandGroup, 1, cmd, ptr);
                     hr.ThrowOnError(throwOnError);
