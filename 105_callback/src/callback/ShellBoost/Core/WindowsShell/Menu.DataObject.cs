@@ -147,28 +147,29 @@ namespace callback.ShellBoost.Core.WindowsShell
 				}
 				try
 				{
-					int idCmdFirst = cm.QueryContextMenu(menuHandle, 0, 0, 0x7FFF, options.QueryContextMenuFlags).ThrowOnError(throwOnError);
+					int idCmdFirst = cm.QueryContextMenu(menuHandle, 0, 1, 0x7FFF, options.QueryContextMenuFlags).ThrowOnError(throwOnError);
 					// A negative value is a failed HRESULT returned when throwOnError is false.
 					if (idCmdFirst < 0) { return idCmdFirst; }
 
 					if (options.ExtractMenu)
 					{
 						menuTemp = new Menu((ShellN.IContextMenu2)cm);
-						ExtractMenu(menuTemp, menuTemp._items, menuHandle, false, (ShellN.IContextMenu2)cm, throwOnError: true);
+						ExtractMenu(menuTemp, menuTemp._items, menuHandle, false, (ShellN.IContextMenu2)cm, throwOnError: true, firstCommandId: 1);
 					}
 
 					if (options.InvokeCommandShow != 0)
 					{
 						var tpm = options.TrackPopupMenuFlags;
 						// TPM_RETURNCMD makes the call return the chosen id instead of posting a
-						// WM_COMMAND; 0 means nothing was chosen.
+						// WM_COMMAND; 0 means nothing was chosen, so command ids start at 1 and the verb offset
+						// is id - 1.
 						tpm |= TPM.TPM_RETURNCMD;
 						int id = ShellUtilities.TrackPopupMenu(menuHandle, tpm, options.TrackPopupMenuX, options.TrackPopupMenuY, 0, handle, IntPtr.Zero);
 						if (id != 0)
 						{
 							var info = new ShellN.CMINVOKECOMMANDINFOEX();
 							info.cbSize = Marshal.SizeOf<ShellN.CMINVOKECOMMANDINFOEX>();
-							info.lpVerb = (IntPtr)id;
+							info.lpVerb = (IntPtr)(id - 1);
 							info.hwnd = handle;
 							info.nShow = options.InvokeCommandShow;
 							// Unicode, icon and hotkey flags are cleared because the matching

@@ -512,9 +512,10 @@ namespace callback.ShellBoost.Core.WindowsShell
 
 		/// <summary>
 		/// Copies each native item, recursing into submenus, into MenuItem objects; a failed item
-		/// lookup throws or skips that item.
+		/// lookup throws or skips that item. Item ids are command offsets from firstCommandId, the
+		/// first id given to QueryContextMenu.
 		/// </summary>
-		private static void ExtractMenu(Menu menu, IList<MenuItem> items, IntPtr menuHandle, bool includeBitmaps, ShellN.IContextMenu2 cm, bool throwOnError = true)
+		private static void ExtractMenu(Menu menu, IList<MenuItem> items, IntPtr menuHandle, bool includeBitmaps, ShellN.IContextMenu2 cm, bool throwOnError = true, int firstCommandId = 0)
 		{
 			int itemCount = ShellUtilities.GetMenuItemCount(menuHandle);
 
@@ -545,11 +546,11 @@ namespace callback.ShellBoost.Core.WindowsShell
 				var item = new MenuItem(menu);
 				if (info.hSubMenu != IntPtr.Zero)
 				{
-					ExtractMenu(menu, item._items, info.hSubMenu, includeBitmaps, cm, throwOnError);
+					ExtractMenu(menu, item._items, info.hSubMenu, includeBitmaps, cm, throwOnError, firstCommandId);
 				}
 
 				item.Text = info.dwTypeData;
-				item.Id = info.wID;
+				item.Id = info.wID - firstCommandId;
 				item.Type = info.fType;
 				item.State = info.fState;
 				// Index is the position within this list, counting only items that were added.
