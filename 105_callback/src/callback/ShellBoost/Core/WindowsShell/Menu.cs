@@ -241,9 +241,9 @@ namespace callback.ShellBoost.Core.WindowsShell
 						}
 					}
 
-					// Nothing was created, so the folder is removed; with a caller's TargetPath
-					// this deletes that folder too.
-					if (result == null)
+					// Nothing was created, so a temporary folder is removed; a caller's TargetPath
+					// is left in place.
+					if (result == null && temp)
 					{
 						IOUtilities.DirectoryDelete(options.TargetPath, recursive: true, throwOnError: false);
 					}
@@ -253,9 +253,9 @@ namespace callback.ShellBoost.Core.WindowsShell
 			}
 			catch
 			{
-				// Any failure removes the target folder, including a caller-supplied one, before
-				// rethrowing or returning null.
-				if (options.TargetPath != null)
+				// Any failure removes a temporary target folder, but not a caller-supplied one,
+				// before rethrowing or returning null.
+				if (temp && options.TargetPath != null)
 				{
 					IOUtilities.DirectoryDelete(options.TargetPath, recursive: true, throwOnError: false);
 				}
