@@ -21,8 +21,8 @@ namespace callback.ShellBoost.Core.WindowsShell
 			_comServer = new Lazy<ComServer>(() => this.Clsid is Guid g ? ComServer.FromClsid(g) : null);
 			_dropHandlerComServer = new Lazy<ComServer>(() => this.DropHandler is Guid g ? ComServer.FromClsid(g) : null);
 
-			this.FileExtension = Path.GetExtension(this.FilePath);
-			this.FileNameWithoutExtension = Path.GetFileNameWithoutExtension(this.FilePath);
+			this.FileExtension = Path.GetExtension(base.FilePath);
+			this.FileNameWithoutExtension = Path.GetFileNameWithoutExtension(base.FilePath);
 			// Reads the extension's default value of the form CLSID\{guid} and keeps the guid if
 			// it parses.
 			if (ComServer.GetClassesRootValue<String>(this.FileExtension, null, null) is String text)
@@ -84,22 +84,12 @@ namespace callback.ShellBoost.Core.WindowsShell
 
 			this.Validate();
 
-			String base_file_ext_key;
-			// HKLM is opened without a Classes prefix, so the extension key is written at the hive
-			// root.
-			if (hive == RegistryHive.LocalMachine)
-			{
-				base_file_ext_key =
-					this.FileExtension;
-			}
-			else
-			{
-				base_file_ext_key =
-					Path.Combine(
-						"SOFTWARE",
-						"Classes",
-						this.FileExtension);
-			}
+			// Both hives take the extension key under SOFTWARE\Classes.
+			String base_file_ext_key =
+				Path.Combine(
+					"SOFTWARE",
+					"Classes",
+					this.FileExtension);
 
 			using (var root_key = RegistryKey.OpenBaseKey(hive, view))
 			{
@@ -156,20 +146,11 @@ namespace callback.ShellBoost.Core.WindowsShell
 
 			this.Validate();
 
-			String base_file_ext_key;
-			if (hive == RegistryHive.LocalMachine)
-			{
-				base_file_ext_key =
-					this.FileExtension;
-			}
-			else
-			{
-				base_file_ext_key =
-					Path.Combine(
-						"SOFTWARE",
-						"Classes",
-						this.FileExtension);
-			}
+			String base_file_ext_key =
+				Path.Combine(
+					"SOFTWARE",
+					"Classes",
+					this.FileExtension);
 
 			using (var root_key = RegistryKey.OpenBaseKey(hive, view))
 			{
