@@ -200,6 +200,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                         // A cast that fails leaves _bitmap null, so the lookup is repeated on each
                         // later call rather than cached as a failure.
                         _bitmap = Marshal.GetObjectForIUnknown(bitmapHandle) as ShellN.ISharedBitmap;
+                        Marshal.Release(bitmapHandle);
                     }
                 }
                 finally
@@ -244,6 +245,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                     if (bitmapHandle != IntPtr.Zero)
                     {
                         bitmap = Marshal.GetObjectForIUnknown(bitmapHandle) as ShellN.ISharedBitmap;
+                        Marshal.Release(bitmapHandle);
                     }
                 }
                 // The bitmap may be null here even on success; LoadBitmap fetches it by Id later
@@ -299,6 +301,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                     if (bitmapHandle != IntPtr.Zero)
                     {
                         bitmap = Marshal.GetObjectForIUnknown(bitmapHandle) as ShellN.ISharedBitmap;
+                        Marshal.Release(bitmapHandle);
                     }
                 }
                 // The instance keeps the original size hint, so a later lazy load asks the cache
