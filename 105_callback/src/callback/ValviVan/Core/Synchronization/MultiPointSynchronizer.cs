@@ -265,6 +265,7 @@ namespace callback.ValviVan.Core.Synchronization
             {
                 var done = _stopped.WaitOne(waitTimeout);
                 IsStarted = false;
+                OnStopped(this, System.EventArgs.Empty);
                 return done;
             }
             else
@@ -676,6 +677,22 @@ namespace callback.ValviVan.Core.Synchronization
                 catch (Exception e)
                 {
                     Log(TraceLevel.Warning, "Error running jobs loop: " + e?.ToString());
+
+                    // Pauses before the next pass, so a repeating failure does not spin the loop.
+                    bool stopLoop;
+                    try
+                    {
+                        stopLoop = _disposedValue || WaitHandle.WaitAny(handles, EventsGroupingTimeout) == 0;
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                        stopLoop = true;
+                    }
+
+                    if (stopLoop)
+                    {
+                        break;
+                    }
                 }
             }
 
@@ -1114,7 +1131,10 @@ namespace callback.ValviVan.Core.Synchronization
                 {
                     // Stop is given CompletionOnDisposeWaitTimeout for the job loop to end before
                     // the resources it uses are disposed.
-                    Stop(CompletionOnDisposeWaitTimeout);
+                    if (!IsStateReadOnly)
+                    {
+                        Stop(CompletionOnDisposeWaitTimeout);
+                    }
 
                     ContentMover?.Dispose();
                     _stop?.Dispose();
@@ -1496,7 +1516,7 @@ namespace callback.ValviVan.Core.Synchronization
 
         private static bool IsAllDots(string fileName) => !fileName.Any(c => c != '.');
 
-        internal static int MinimumEndPointCount = short.MaxValue;
+        internal static int MinimumEndPointCount = 2;
 
 
         private class StateLogger : ILogger
