@@ -815,7 +815,8 @@ namespace nsoftware.core
                 throw new CoreException(MYERR_FILE_EXISTS, "File \"" + filename + "\" exists and Overwrite is set to false.");
             }
             else if (!outfile.Exists()) {
-                outfile.Mkdirs();
+                string parentDir = Path.GetDirectoryName(Path.GetFullPath(filename));
+                if (!string.IsNullOrEmpty(parentDir)) Directory.CreateDirectory(parentDir);
             }
             try {
                 oStream = new BufferedOutputStream(new FileOutputStream(filename));
@@ -2112,7 +2113,8 @@ namespace nsoftware.core
                         string s = ent.ToString();
                         if (s.StartsWith("#", StringComparison.Ordinal))
                         {
-                            int num = int.Parse(Converter.GetSubstring(s, 1));
+                            string numStr = Converter.GetSubstring(s, 1);
+                            int num = numStr.StartsWith("x", StringComparison.OrdinalIgnoreCase) ? int.Parse(numStr.Substring(1), NumberStyles.HexNumber) : int.Parse(numStr);
                             res.Append(ConvertFromUtf32(num));
                         }
                         else if (Converter.GetEqualsIgnoreCase(s, "lt")) {
@@ -2235,12 +2237,20 @@ namespace nsoftware.core
         {
             byte[] buf = new byte[2048];
             int read;
+            System.Text.Decoder utf8Dec = System.Text.Encoding.UTF8.GetDecoder();
+            char[] chars = new char[System.Text.Encoding.UTF8.GetMaxCharCount(buf.Length)];
+            int charCount;
+            byte[] decoded;
             while ((read = iStream.Read(buf, 0, buf.Length)) > 0)
             {
                 HandleProgress();
-                byte[] decoded = System.Text.Encoding.Convert(System.Text.Encoding.UTF8, Converter.GetDefaultEncoding(), buf, 0, read);
+                charCount = utf8Dec.GetChars(buf, 0, read, chars, 0, false);
+                decoded = Converter.GetDefaultEncoding().GetBytes(chars, 0, charCount);
                 oStream.Write(decoded, 0, decoded.Length);
             }
+            charCount = utf8Dec.GetChars(buf, 0, 0, chars, 0, true);
+            decoded = Converter.GetDefaultEncoding().GetBytes(chars, 0, charCount);
+            oStream.Write(decoded, 0, decoded.Length);
         }
 
         private void UTF8Encode()
@@ -2644,7 +2654,7 @@ namespace nsoftware.core
                 {
                     hmacName = "HMACRIPEMD160";
                 }
-                else if (Converter.GetEqualsIgnoreCase(ALG_SHA, hashAlgorithms[0]) && hashAlgorithms.Length == 2)
+                else if (Converter.GetEqualsIgnoreCase(ALG_SHA, hashAlgorithms[0]) && hashAlgorithms.Length >= 2)
                 {
                     hashAlgAdv = 2;
                     if (Converter.GetEqualsIgnoreCase("224", hashAlgorithms[1])) {
