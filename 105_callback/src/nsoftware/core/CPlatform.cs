@@ -382,7 +382,7 @@ namespace nsoftware.core {
 				System.IO.Stream stream = inputStream.BaseStream;
 				// Streams that cannot report their length or position fall back to Available(),
 				// and then to 0. Only IOException is caught here.
-				length = stream.Length - stream.Position;
+				length = stream.CanSeek ? stream.Length - stream.Position : inputStream.Available();
 			}
 			catch (System.IO.IOException)
 			{
