@@ -211,6 +211,8 @@ namespace nsoftware.core {
 			{
 				// Takes the later of the last space and the last tab. If neither exists, i is -1.
 				int i = System.Math.Max(result.LastIndexOf(Constant.SPACEB), result.LastIndexOf(Constant.TABB));
+				if (i < 0)
+					return lastHeaderLineLength;
 				// Try to fold in the middle of text, not WSP or new-line.
 				for (int j = i - 1; j > 0; j--)
 				{
@@ -339,7 +341,9 @@ namespace nsoftware.core {
 						encodedWords.Set(Constant.SPACEB);
 					}
 					catch (System.Exception)
-					{}
+					{
+						break;
+					}
 				}
 			}
 		}
@@ -645,9 +649,9 @@ namespace nsoftware.core {
 				buffer.Append(DOT).Append(DOT);
 				begin = 1;
 			}
-			// The > 0 test is correct because a match at index 0 would start with LF, not a dot
-			// already handled above.
-			while ((end = value.IndexOf(CRLF_DOT, begin)) > 0)
+			// A match at any index, including 0, is an LF followed by a dot that must be
+			// doubled.
+			while ((end = value.IndexOf(CRLF_DOT, begin)) >= 0)
 			{
 				buffer.Append(value.GetBytes(begin, end)).Append(CRLF_DOT).Append(DOT);
 				begin = end + 2;
