@@ -156,7 +156,7 @@ namespace nsoftware.core
             {
                 int lentoread = len;
 
-                if (filesize > 0L)
+                if ((filesize > 0L) && (filename.IndexOf("?", StringComparison.Ordinal) > 0))
                 {
                     // Caps each chunk at the room left in the current part, e.g. size 100, 70
                     // written, 50 pending gives 30 now and 20 in the next part.
@@ -170,7 +170,7 @@ namespace nsoftware.core
                 bytecount += lentoread;
                 // Switches as soon as a part is full, so a write ending exactly on the limit
                 // already opens the next, possibly empty, part.
-                if ((filesize > 0L) && (bytecount >= filesize))
+                if ((filesize > 0L) && (bytecount >= filesize) && (filename.IndexOf("?", StringComparison.Ordinal) > 0))
                 {
                     GetNewStream(filename);
                 }
@@ -188,7 +188,7 @@ namespace nsoftware.core
         {
             // The single-byte path switches before writing rather than after, so a full part is
             // only replaced once another byte arrives.
-            if ((filesize > 0L) && (bytecount >= filesize))
+            if ((filesize > 0L) && (bytecount >= filesize) && (filename.IndexOf("?", StringComparison.Ordinal) > 0))
             {
                 GetNewStream(filename);
             }
