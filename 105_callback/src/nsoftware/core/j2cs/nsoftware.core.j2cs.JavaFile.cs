@@ -145,7 +145,7 @@ namespace nsoftware.core.j2cs
             return path;
         }
 
-        public string ToString()
+        public override string ToString()
         {
 			if (file != null)
 				return file.FullName;
