@@ -11,5 +11,6 @@ public sealed record NamingStandardSchemaField(int AttributeId, bool Optional)
   /// On the wire this flag is named "fieldAttrOptional".
   /// </summary>
   [JsonPropertyName("fieldAttrOptional")]
+  [Newtonsoft.Json.JsonProperty("fieldAttrOptional")]
   public bool Optional { get; init; } = Optional;
 }
