@@ -93,7 +93,7 @@ namespace JALVIREX.Testing.Common
             {
                 var eachResult = results.FilePropertyProviderResults[i];
                 //find the node with file name
-                var sourceObj = FindPropResultObjByFileName(xmlData, GetRelativePathExceptFontFiles(AssemblyInfo.AssemblyDirectory, results.FileName));
+                var sourceObj = FindPropResultObjByFileName(xmlData, GetRelativePathExceptFontFiles(AssemblyInfo.AssemblyDirectory, results.FileName), i);
                 //if node not found, fail 
                 Assert.IsNotNull(sourceObj, $"Source file '{results.FileName}' is not in the baseline.");
                 // For these three known failures only the stable phrase is checked, because the
@@ -191,11 +191,12 @@ namespace JALVIREX.Testing.Common
             // result has more.
             Assert.IsTrue(xmlData.GetFilePropObjs.Count() == results.FilePropertyProviderResults.Count(), $"{Path.GetFileName(results.FileName)}: Expecting {xmlData.GetFilePropObjs.Count()} Property Results but current result only has {results.FilePropertyProviderResults.Count()}.");
         }
-        private static GetFilePropObject FindPropResultObjByFileName(GetFilePropObjectList xmlData, string fileName)
+        private static GetFilePropObject FindPropResultObjByFileName(GetFilePropObjectList xmlData, string fileName, int index)
         {
-            // Paths are matched without case, which fits Windows paths. Returns null when no entry
-            // matches.
-            return Array.Find(xmlData.GetFilePropObjs, x => x.FilePath.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
+            // Paths are matched without case, which fits Windows paths. The baseline holds one node
+            // per provider result under the same path, so the index picks the provider's own node;
+            // returns null when there is no such node.
+            return xmlData.GetFilePropObjs.Where(x => x.FilePath.Equals(fileName, StringComparison.InvariantCultureIgnoreCase)).ElementAtOrDefault(index);
         }
         private static FileProperty? FindFilePropByDisplayNamePropID(GetFilePropObject obj, string displayName, string propID, string propSetID)
         {
@@ -332,7 +333,7 @@ namespace JALVIREX.Testing.Common
             {
                 var eachResult = results.UpdateFilePropertyProvidersResults[i];
                 //find the node with file name
-                var sourceObj = FindPropResultObjByFileName(xmlData, GetRelativePathExceptFontFiles(AssemblyInfo.AssemblyDirectory, results.FileName));
+                var sourceObj = FindPropResultObjByFileName(xmlData, GetRelativePathExceptFontFiles(AssemblyInfo.AssemblyDirectory, results.FileName), i);
                 //if node not found, fail 
                 Assert.IsNotNull(sourceObj, $"Source file '{results.FileName}' is not in the baseline.");
 
@@ -360,9 +361,9 @@ namespace JALVIREX.Testing.Common
                 }
             }
         }
-        private static UpdatedFilePropResultObject FindPropResultObjByFileName(UpdatedFilePropResultObjectList xmlData, string fileName)
+        private static UpdatedFilePropResultObject FindPropResultObjByFileName(UpdatedFilePropResultObjectList xmlData, string fileName, int index)
         {
-            return Array.Find(xmlData.UpdatedFilePropResultObjs, x => x.FilePath.Equals(fileName, StringComparison.InvariantCultureIgnoreCase));
+            return xmlData.UpdatedFilePropResultObjs.Where(x => x.FilePath.Equals(fileName, StringComparison.InvariantCultureIgnoreCase)).ElementAtOrDefault(index);
         }
 
         private static void compareUpdatedFileProperties(JALVIREX.Service.Contracts.UpdatedFileProperty result, UpdatedFileProperty expected)
