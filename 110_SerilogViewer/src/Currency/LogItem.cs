@@ -73,7 +73,7 @@ namespace SerilogViewer.Currency
 				// this value.
 				this.Properties["Level"] = this.Level;
 			}
-			if(this.Exception != null)
+			if(this.Exception != null && this.Properties != null)
 			{
 				Properties["Exception"] = this.Exception;
 			}
