@@ -45,6 +45,15 @@ namespace FileSystemMonitor.Core.EaseFilter
 		{
 			lock (this._resetDataLock)
 			{
+				foreach (var oldIncludedId in this._includedProcIds)
+				{
+					FilterAPI.RemoveIncludeProcessId(Convert.ToUInt32(oldIncludedId));
+				}
+				foreach (var oldExcludedId in this._excludedProcIds)
+				{
+					FilterAPI.RemoveExcludeProcessId(Convert.ToUInt32(oldExcludedId));
+				}
+
 				this._filterAttemptedProcIds_toProcess = new ConcurrentDictionary<int, ProcessInfo>();
 				this._includedProcIds = new ConcurrentSet<int>();
 				this._excludedProcIds = new ConcurrentSet<int>();
@@ -499,9 +508,16 @@ namespace FileSystemMonitor.Core.EaseFilter
 			}
 			finally
 			{
-				if (this._processCleanupTimer != null)
+				var timer = this._processCleanupTimer;
+				if (timer != null)
 				{
-					this._processCleanupTimer.Change(ProcessMgr._processCleanupTimerInterval * 1000, Timeout.Infinite);
+					try
+					{
+						timer.Change(ProcessMgr._processCleanupTimerInterval * 1000, Timeout.Infinite);
+					}
+					catch (ObjectDisposedException)
+					{
+					}
 				}
 			}
 		}
