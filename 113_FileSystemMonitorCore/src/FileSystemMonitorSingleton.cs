@@ -10,6 +10,7 @@ using System.Collections.Generic;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
+using System.Threading;
 
 namespace FileSystemMonitor.Core
 {
@@ -29,8 +30,8 @@ namespace FileSystemMonitor.Core
 
         private FileSystemMonitorSingleton()
         {
-            // An exception thrown here escapes from the Lazy factory, and Lazy caches it. Instance
-            // then keeps rethrowing it.
+            // An exception thrown here escapes from the Lazy factory. Instance then installs a fresh
+            // Lazy so that the next access builds the monitor again.
             _configuration = Configuration.GetConfiguration(_configurationFilePath);
 
             _filterDriverAPINotifications = new FilterDriverAPINotifications(this);
@@ -92,7 +93,24 @@ namespace FileSystemMonitor.Core
         private static Lazy<FileSystemMonitorSingleton> _lazy = new
            Lazy<FileSystemMonitorSingleton>(() => new FileSystemMonitorSingleton());
 
-        public static FileSystemMonitorSingleton Instance => _lazy.Value;
+        public static FileSystemMonitorSingleton Instance
+        {
+            get
+            {
+                var lazy = _lazy;
+                try
+                {
+                    return lazy.Value;
+                }
+                catch
+                {
+                    // A failed construction is not kept, so a later access tries again.
+                    Interlocked.CompareExchange(ref _lazy,
+                        new Lazy<FileSystemMonitorSingleton>(() => new FileSystemMonitorSingleton()), lazy);
+                    throw;
+                }
+            }
+        }
 
         public static void DisposeInstance(bool uninstallFilterDriver)
         {
