@@ -112,7 +112,14 @@ namespace FileSystemMonitor.Core.Internal
             }
             finally
             {
-                _checkLoggedInMachineUsersTimer.Change(_checkLoggedInMachineUsersTimerInterval * 1000, Timeout.Infinite);
+                var timer = _checkLoggedInMachineUsersTimer;
+                try
+                {
+                    timer?.Change(_checkLoggedInMachineUsersTimerInterval * 1000, Timeout.Infinite);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
     }
