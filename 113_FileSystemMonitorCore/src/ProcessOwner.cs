@@ -71,11 +71,11 @@ namespace FileSystemMonitor.Core
             }
 
             // Owner is compared without case, so "1234-Alice" equals "1234-alice"; GetHashCode
-            // hashes the Id with case, so owners differing only in case can hash apart.
+            // hashes the Id without case as well, so equal owners hash alike.
             return processOwner.Id.Equals(Id, StringComparison.OrdinalIgnoreCase);
         }
 
-        public override int GetHashCode() => Id.GetHashCode();
+        public override int GetHashCode() => StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
 
         #endregion OverridenMethods
     }
