@@ -440,7 +440,7 @@ namespace Melvitia.Connector.Forge.Common.Connections
                 {
                     RequestId = requestId,
                     Urn = folderUrn,
-                    IncludeHidden = false,
+                    IncludeHidden = true,
                 };
 
                 return PagingClient.GetFolderContents(request, cancellationToken).GetSynchronousResult();
