@@ -88,9 +88,8 @@ namespace Melvitia.Connector.Forge.Common.FileTransfer
 
             var client = _fileTransferClientFactory.CreateFileTransferClient(CreateClientConfiguration());
 
-            // OpenOrCreate does not truncate, so an existing file longer than the download keeps
-            // its old trailing bytes.
-            using var fileStream = new FileStream(filePath, FileMode.OpenOrCreate);
+            // Create truncates an existing file, so no old trailing bytes remain after the download.
+            using var fileStream = new FileStream(filePath, FileMode.Create);
             Logger?.Log(LogType.Debug, new[]
                 {
                     new KeyValuePair<string, string>("BucketName", bucketName),
