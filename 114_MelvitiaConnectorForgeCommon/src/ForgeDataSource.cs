@@ -887,7 +887,7 @@ namespace Melvitia.Connector.Forge.Common
 				ConvertOrganizedReferencedItemsToHubReferencedItems(childReferences, hubItem.HubDatasource);
 				ConvertOrganizedReferencedItemsToHubReferencedItems(circularReferencesToUploadedItem, hubItem.HubDatasource);
 				var hubDataSource = hubItem.HubDatasource;
-				var uploadResponse = hubDataSource.Upload(executionContext, parentFolder, filePath, itemExistence, childReferences, circularReferencesToUploadedItem, versionIdentityProperties);
+				var uploadResponse = hubDataSource.Upload(executionContext, hubItem.Item, filePath, itemExistence, childReferences, circularReferencesToUploadedItem, versionIdentityProperties);
 
 				// Adjust Throttling params
 				_throttlingManager.FileUploaded();
@@ -1024,6 +1024,10 @@ namespace Melvitia.Connector.Forge.Common
 				if (hubResponse.References != null)
 				{
 					references.AddRange(hubResponse.References);
+				}
+				if (hubResponse.MissingReferences != null)
+				{
+					missingReferences.AddRange(hubResponse.MissingReferences);
 				}
 			}
 			return new GetReferenceResponse(referencedItems, references, missingReferences, referenceErrors);
@@ -1297,7 +1301,7 @@ namespace Melvitia.Connector.Forge.Common
 				return new TranslationResponse { Status = TranslationResponse.TranslationStatus.NotSupported };
 			}
 
-			return hubItem.HubDatasource.TranslateItem(executionContext, item, translationType, outputPath, customParameters);
+			return hubItem.HubDatasource.TranslateItem(executionContext, hubItem.Item, translationType, outputPath, customParameters);
 		}
 
 		public override LockResponse LockFile(ExecutionContext executionContext, Item item)
