@@ -424,9 +424,9 @@ namespace Melvitia.Connector.Forge.Common
                 var wipItems = wipConn.GetEntities(urns, executionContext?.GetRequestId(), cancellationToken);
 
                 itemList.AddRange(wipItems.Folders.Select(f => CreateItem(f, projectNameManager, cancellationToken, canDeleteFolders)));
-                // Every file gets the parent item's path unchanged, not a path with the file name
-                // added. The native Fusion and composite branches derive their final path from it.
-                itemList.AddRange(wipItems.VersionedFiles.Select(v => CreateItem(v, (string)parentItem.RelativePath)));
+                // Every file gets the parent item's path with the file name added. The native
+                // Fusion and composite branches derive their final path from it.
+                itemList.AddRange(wipItems.VersionedFiles.Select(v => CreateItemInParentLocation((string)parentItem.RelativePath, v)));
             }
 
             return itemList;
@@ -458,8 +458,7 @@ namespace Melvitia.Connector.Forge.Common
                 wipItems.VersionedFiles.ForEach(f => parentUrns.Add(f.Lineage.ParentFolderUrn));
 
                 var parentFolders = wipConn.GetEntities(parentUrns.ToArray(), executionContext?.GetRequestId(), cancellationToken).Folders
-                                    .Select(f => CreateItem(f, projectNameManager, cancellationToken, canDeleteFolders))
-                                    .ToDictionary(p => Autodesk.Extensions.Urn.FromString(p.Id), d => d);
+                                    .ToDictionary(f => Autodesk.Extensions.Urn.FromString(f.Urn.ToString()), f => CreateItem(f, projectNameManager, cancellationToken, canDeleteFolders));
 
                 foreach (var vl in wipItems.VersionedFiles)
                 {
