@@ -61,8 +61,8 @@ namespace Melvitia.Connector.Forge.Common.OSS
         private static void OssSdkUploadEntireObject(OssParamInfo ossParam, string requestId, CancellationToken cancellationToken)
         {
             // BuildUploadParam opens the file for reading with FileShare.ReadWrite, so another
-            // process may keep writing it during the upload; the stream is closed only after
-            // Upload returns.
+            // process may keep writing it during the upload; the stream is closed once Upload
+            // returns or throws.
             UploadParameter uParam = new UploadParameter();
             BuildUploadParam(ossParam, uParam, requestId, cancellationToken);
 
@@ -94,14 +94,19 @@ namespace Melvitia.Connector.Forge.Common.OSS
             ServiceCallWrapper.Execute(new Logger(), "Upload", ServiceNames.Data, null,
                 string.Empty, context, requestId, logRequest =>
                 {
-                    var result = Autodesk.Data.OSS.Upload(uParam);
-                    logRequest.TryingComplete();
-                    // Closing happens only when Upload returns; if Upload or TryingComplete
-                    // throws, the file stream stays open.
-                    uParam.IOStreamArray[0].Close();
-                    if (result.Code != (long)HttpStatusCode.OK)
+                    try
                     {
-                        ThrowOssException(result, new Uri(uParam.EndpointAddress));
+                        var result = Autodesk.Data.OSS.Upload(uParam);
+                        logRequest.TryingComplete();
+                        if (result.Code != (long)HttpStatusCode.OK)
+                        {
+                            ThrowOssException(result, new Uri(uParam.EndpointAddress));
+                        }
+                    }
+                    finally
+                    {
+                        // The file stream is closed even when Upload or TryingComplete throws.
+                        uParam.IOStreamArray[0].Close();
                     }
                 });
         }
@@ -176,9 +181,9 @@ namespace Melvitia.Connector.Forge.Common.OSS
         {
             BuildTransferParam(ossParam, uParam, requestId, cancellationToken);
 
-            // OpenOrCreate does not truncate, so if the existing file is longer than the download,
-            // its old trailing bytes remain after the stream is closed.
-            var stream = new FileStream(ossParam.Filepath, FileMode.OpenOrCreate, FileAccess.Write);
+            // Create truncates an existing file, so no old trailing bytes remain after the
+            // download.
+            var stream = new FileStream(ossParam.Filepath, FileMode.Create, FileAccess.Write);
             uParam.IOStreamArray = new Stream[] { stream };
         }
 
@@ -293,12 +298,18 @@ namespace Melvitia.Connector.Forge.Common.OSS
                 ServiceCallWrapper.Execute(new Logger(), "DownloadMT", ServiceNames.Data, null,
                     string.Empty, context, requestId, logRequest =>
                     {
-                        var result = Autodesk.Data.OSS.DownloadMT(dParam);
-                        logRequest.TryingComplete();
-                        dParam.IOStreamArray[0].Close();
-                        if (result.Code != (long)HttpStatusCode.OK)
+                        try
                         {
-                            ThrowOssException(result, new Uri(dParam.EndpointAddress));
+                            var result = Autodesk.Data.OSS.DownloadMT(dParam);
+                            logRequest.TryingComplete();
+                            if (result.Code != (long)HttpStatusCode.OK)
+                            {
+                                ThrowOssException(result, new Uri(dParam.EndpointAddress));
+                            }
+                        }
+                        finally
+                        {
+                            dParam.IOStreamArray[0].Close();
                         }
                     });
             };
