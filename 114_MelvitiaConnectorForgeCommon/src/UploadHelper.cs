@@ -58,7 +58,7 @@ namespace Melvitia.Connector.Forge.Common
 			// setting such as ".tmp,.bak" matches and "tmp" never does. The match ignores case, so
 			// ".TMP" is blocked as well. Spaces around commas are not trimmed and become part of
 			// the entry.
-			_blockUploadFileExtensions = new HashSet<string>(_providerSettings.BlockUploadFileExtensions.Split(','), StringComparer.OrdinalIgnoreCase);
+			_blockUploadFileExtensions = new HashSet<string>(_providerSettings.BlockUploadFileExtensions.Split(new[] { ',' }, StringSplitOptions.RemoveEmptyEntries), StringComparer.OrdinalIgnoreCase);
 		}
 
 		/// <summary>
