@@ -91,8 +91,9 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.FileReference
 
                 // The duplicate map is persisted in a named stream inside the scene file so
                 // UpdateReferences can move the hidden duplicates along with their reported
-                // reference.
-                if (duplicatedRefsDic.Count() > 0)
+                // reference. An empty map is written only over an earlier one, which it replaces.
+                MaxFileInterface.GetDataStreamLength(nFileName, DuplicatedRefStreamName, out uint storedMapLength);
+                if (duplicatedRefsDic.Count() > 0 || storedMapLength > 0)
                 {
                     string json = JsonConvert.SerializeObject(duplicatedRefsDic);
                     int stt = MaxFileInterface.WriteDataToStream(nFileName, DuplicatedRefStreamName, json);
