@@ -59,8 +59,8 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
 
             _requestIdBuilder = requestIdBuilder ?? throw new ArgumentNullException(nameof(requestIdBuilder));
 
-            // The token advances after every page, so a later sync resumes from the last page
-            // fetched, even if this one returned early.
+            // The token advances only once a sync has fetched all its pages, just before they are
+            // published with it, so a sync that fails part-way resumes from where it started.
             _currentSyncToken = syncToken;
             _cachedProjectInfo = CacheProjectInfoForSubscription(syncFolderId, projectInfoCacheWriter);
             _subscriptionL2fsContext = _cachedProjectInfo.ToContext();
@@ -89,21 +89,23 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
 
             var allDuplicateFileNames = new List<string>();
 
+            var syncToken = _currentSyncToken;
             SyncFileSystemResponse response;
             do
             {
                 // Pages are accumulated across the loop; nothing is published until the last page,
                 // except on a clear request.
                 response = await GetSyncFileSystemResponseAsync(_subscriptionL2fsContext,
-                                                                _currentSyncToken,
+                                                                syncToken,
                                                                 ct).ConfigureAwait(false);
-                _currentSyncToken = response.NextSyncToken;
+                syncToken = response.NextSyncToken;
 
                 // When the server asks to clear local data, only the clear flag is meaningful;
                 // items gathered from earlier pages are published with it and the sync reports
                 // false.
                 if (response.ClearLocalData)
                 {
+                    _currentSyncToken = syncToken;
                     await PublishSyncUpdatesAsync(
                               response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
                           .ConfigureAwait(continueOnCapturedContext: false);
@@ -139,6 +141,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
             LogSyncFilesAndFolders(stopWatch.Elapsed, files, deletedFiles, folders, deletedFolders);
 
             LogDuplicates(allDuplicateFileNames);
+            _currentSyncToken = syncToken;
             await PublishSyncUpdatesAsync(
                       response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
                   .ConfigureAwait(continueOnCapturedContext: false);
