@@ -82,9 +82,9 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 
         private static string FormatDate(DateTimeOffset dateTime)
         {
-            // The local DateTime part of the offset is used, so it is formatted in the current
-            // culture's long date and time patterns.
-            return dateTime.DateTime.ToLongDateString() + " " + dateTime.DateTime.ToLongTimeString();
+            // The time is converted to the local time zone and formatted in the current culture's
+            // long date and time patterns.
+            return dateTime.LocalDateTime.ToLongDateString() + " " + dateTime.LocalDateTime.ToLongTimeString();
         }
     }
 }
