@@ -63,7 +63,6 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
 
             // If the url ends in a slash, the launching path will have two slashes in it.
             // Fusion needs these in order to find the file in the correct hub.
-            hubUrl = hubUrl.TrimEnd('/');
 
 
             var fileMetaData = L2FSMetaData.DeserializeFileData(fileData);
