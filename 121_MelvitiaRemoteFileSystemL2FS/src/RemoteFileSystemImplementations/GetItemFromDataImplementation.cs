@@ -110,8 +110,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
         }
 
         /// <summary>
-        /// Only JsonSerializationException is caught; other JSON errors such as malformed text
-        /// still propagate to the caller.
+        /// JSON errors, including malformed text, are logged and yield null.
         /// </summary>
         private ExternalData TryDeserializeObject(string data)
         {
@@ -119,7 +118,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
             {
                 return JsonConvert.DeserializeObject<ExternalData>(data);
             }
-            catch (JsonSerializationException)
+            catch (JsonException)
             {
                 logger.Log(LogType.Error, "Failed to deserialize JSON data: {data}", data);
                 return null;
