@@ -83,6 +83,7 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
             IEnumerable<Task<RetrieveItemsByIdResponse>> itemTasks = validRelationships
                 .Select(r => r.ToFileId)
                 .WhereNotNull()
+                .Distinct(StringComparer.OrdinalIgnoreCase)
                 .ToList()
                 .Chunk(rowCount)
                 .Select(chunk => RetrieveItemsChunkAsync(chunk, projectInfo, requestId, cancellationToken))
