@@ -117,7 +117,8 @@ internal sealed class L2FSFileUpload : IL2FSFileUpload
 
         // Extracting a list of referenced file Ids to create relationships and splitting them
         // into chunks within the relationship creation limit
-        var referencedFileIdsList = referencedFileIds.Chunk(Relationship.RelationshipCreationLimitation).ToList();
+        var referencedFileIdsList = (referencedFileIds ?? Enumerable.Empty<IFileSystemReference>())
+            .Chunk(Relationship.RelationshipCreationLimitation).ToList();
 
         // Extracting the referencedFileIds and preparing relationship reference
         // to first chunk
@@ -195,7 +196,7 @@ internal sealed class L2FSFileUpload : IL2FSFileUpload
         }
 
         // Creating relationship based on input reference file list
-        if (circularReferenceParentFileIds.Any())
+        if (circularReferenceParentFileIds?.Any() == true)
         {
             // Parent references are reversed: each parent's version becomes the relationship
             // parent and the newly uploaded version is the child. They are chunked with the same
