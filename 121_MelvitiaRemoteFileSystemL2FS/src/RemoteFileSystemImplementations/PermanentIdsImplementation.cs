@@ -395,21 +395,24 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     {
       var projectInfo = this.projectInfoCacheReader.GetByProjectId(projectId);
 
-      // Within one project, item ids must be unique, because ToImmutableDictionary throws on
-      // duplicate keys. Two permanent ids that resolve to the same item, such as a project id and
-      // a folder id for the root folder, would fail here.
+      // Within one project, item ids are grouped so that two permanent ids resolving to the same
+      // item, such as a project id and a folder id for the root folder, map to one entry.
       var itemIdToPermanentIdMap = permanentIdItemInfos
-        .ToImmutableDictionary(i => i.ItemId, StringComparer.Ordinal);
+        .GroupBy(i => i.ItemId, StringComparer.Ordinal)
+        .ToImmutableDictionary(g => g.Key, g => g.First(), StringComparer.Ordinal);
 
       // Split into project root folder and other items
-      var items = permanentIdItemInfos.Select(i => i.ItemId).ToLookup(i => i == projectInfo.ProjectRootFolder);
+      var items = permanentIdItemInfos.Select(i => i.ItemId).Distinct(StringComparer.Ordinal).ToLookup(i => i == projectInfo.ProjectRootFolder);
       var projectRootFolderItemIds = items[true];
       var otherItemIds = items[false];
 
       // Create project root folder permanent ID mapping immediately
-      var projectRootFolderPermanentIdToFileSystemId = projectRootFolderItemIds
+      var projectRootFolderPermanentIdToFileSystemId = permanentIdItemInfos
+        .Where(i => i.ItemId == projectInfo.ProjectRootFolder)
+        .Select(i => i.PermanentId)
+        .Distinct(StringComparer.Ordinal)
         .ToImmutableDictionary(
-          i => itemIdToPermanentIdMap[i].PermanentId,
+          p => p,
           _ => GetFileSystemIdForProjectRootFolder(projectInfo),
           StringComparer.Ordinal);
 
@@ -477,9 +480,13 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
     private static bool IsLegacyFormat(IEnumerable<string> permanentIds)
     {
       // The first non-empty id decides the format for the whole batch, so a mix of legacy and
-      // current ids is parsed all one way. If every id is null or empty, permanentId is null and
-      // Convert.FromBase64String throws ArgumentNullException, which is not caught here.
+      // current ids is parsed all one way. If every id is null or empty, there is nothing to parse
+      // and the format does not matter.
       var permanentId = permanentIds.FirstOrDefault(id => !string.IsNullOrEmpty(id));
+      if (permanentId == null)
+      {
+        return false;
+      }
 
       try
       {
