@@ -22,8 +22,8 @@ namespace Melvitia.RemoteFileSystem.L2FS
     public static class ServiceCollectionExtensions
     {
         /// <summary>
-        /// Static flag, so it is shared by every service collection in the process; a second
-        /// collection will not receive the common handlers once the first has registered them.
+        /// Static flag, set on each call from whether the service collection passed in already
+        /// holds the common handlers.
         /// </summary>
         private static bool _commonHandlersRegistered = false;
 
@@ -35,8 +35,9 @@ namespace Melvitia.RemoteFileSystem.L2FS
         public static void AddL2FSRemoteFileSystem(this ServiceCollection serviceCollection, string remoteFileSystemType)
         {
             // The shared clients, option configurators and root-folder provider are registered
-            // only on the first call, so several remote file system types can be added without
-            // duplicate registrations.
+            // only on the first call for each service collection, so several remote file system
+            // types can be added without duplicate registrations.
+            _commonHandlersRegistered = serviceCollection.Any(d => d.ServiceType == typeof(IProjectRootFolderProvider));
             if (!_commonHandlersRegistered)
             {
                 serviceCollection.AddSingleton<IConfigureOptions<CommonWorkspaceThreeLeggedServiceConfiguration>, CommonWorkspaceConfigurationOptions>();
