@@ -72,8 +72,9 @@ namespace Melvitia.Applications.Tray.Presenters
                     .Build();
                 // Closes the progress window once every item has been attempted. The close is
                 // marshalled through the window's dispatcher because the count event may fire off
-                // the UI thread.
-                e.MigrationState.AttemptedCountChanged += delegate
+                // the UI thread. It is also called once right after attaching, in case every item
+                // was attempted before the handler was attached.
+                EventHandler<EventArgs> closeWhenAllAttempted = delegate
                 {
                     if (e.MigrationState.Attempted >= e.MigrationState.Total)
                     {
@@ -83,6 +84,8 @@ namespace Melvitia.Applications.Tray.Presenters
                         }));
                     }
                 };
+                e.MigrationState.AttemptedCountChanged += closeWhenAllAttempted;
+                closeWhenAllAttempted(this, EventArgs.Empty);
                 // A false result covers both the Cancel button and a manual close, so either one
                 // cancels the migration. A window closed by the handler above is not expected to
                 // report false here.
