@@ -102,7 +102,10 @@ namespace FileSystemMonitor.WindowsService
             }
             foreach (var property in sourceLogger._contextProperties)
             {
-                _contextProperties[property.Key] = property.Value;
+                if (!_contextProperties.ContainsKey(property.Key))
+                {
+                    _contextProperties[property.Key] = property.Value;
+                }
             }
 
             tags = tags ?? Enumerable.Empty<string>();
