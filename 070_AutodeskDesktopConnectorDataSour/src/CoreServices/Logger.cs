@@ -32,8 +32,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices
         }
 
         /// <summary>
-        /// Context properties passed in are written first and then overwritten by the source
-        /// logger's, so on a duplicate key the source logger's value wins.
+        /// Context properties passed in are written first and the source logger's fill in only the
+        /// keys not yet set, so on a duplicate key the value passed in wins.
         /// </summary>
         private Logger(Logger sourceLogger, IEnumerable<string> tags, IEnumerable<KeyValuePair<string, string>> contextProperties)
             : this(null, sourceLogger._logger)
@@ -42,7 +42,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.CoreServices
                 foreach (var tp in contextProperties)
                     _contextProperties[tp.Key] = tp.Value;
             foreach (var tp in sourceLogger._contextProperties)
-                _contextProperties[tp.Key] = tp.Value;
+                if (!_contextProperties.ContainsKey(tp.Key))
+                    _contextProperties[tp.Key] = tp.Value;
 
             if (tags == null)
                 tags = Enumerable.Empty<string>();
