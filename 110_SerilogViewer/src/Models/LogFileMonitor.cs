@@ -142,6 +142,10 @@ namespace SerilogViewer.Models
 								{
 									var logItem = Newtonsoft.Json.JsonConvert.DeserializeObject<LogItem>(jsonString);
 
+									// An entry written without properties gets an empty set, since the steps below
+									// and the window's filter read them.
+									logItem.Properties ??= new Dictionary<string, string>();
+
 									// Substitute the Message tokens with values.
 									logItem.ExpandProperties();
 
