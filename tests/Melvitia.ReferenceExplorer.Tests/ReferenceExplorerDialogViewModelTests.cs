@@ -61,15 +61,45 @@ namespace Melvitia.ReferenceExplorer.Tests
             Assert.False(viewModel.ExportCommand.CanExecute(null));
         }
 
+        [Fact]
+        public void A_cancelled_load_ending_late_leaves_the_next_load_running_and_cancellable()
+        {
+            SynchronizationContext.SetSynchronizationContext(_ui);
+            _view.FileToOpen = _files.Root.Path;
+            var loads = new BlockingCollection<CancellationToken>();
+            var firstMayEnd = new ManualResetEventSlim();
+            var calls = 0;
+            var viewModel = new ReferenceExplorerDialogViewModel(new Model((_, token) =>
+            {
+                loads.Add(token);
+                (Interlocked.Increment(ref calls) == 1 ? firstMayEnd.WaitHandle : token.WaitHandle).WaitOne();
+                return _files.Graph;
+            }), _view);
+
+            viewModel.OpenCommand.Execute(null);
+            Assert.True(loads.TryTake(out var first, 15000));
+            viewModel.CancelOpenCommand.Execute(null);
+            Assert.True(first.WaitHandle.WaitOne(15000));
+            viewModel.OpenCommand.Execute(null);
+            Assert.True(loads.TryTake(out var second, 15000));
+            firstMayEnd.Set();
+
+            Assert.False(_ui.RunUntil(() => viewModel.ViewerState != ViewerState.Loading, 1000));
+            viewModel.CancelOpenCommand.Execute(null);
+            Assert.True(second.WaitHandle.WaitOne(15000));
+        }
+
         sealed class Model : IReferenceGathererModel
         {
-            readonly Func<FilePath, ILocalReferenceGraph> _load;
+            readonly Func<FilePath, CancellationToken, ILocalReferenceGraph> _load;
 
-            public Model(Func<FilePath, ILocalReferenceGraph> load) => _load = load;
+            public Model(Func<FilePath, ILocalReferenceGraph> load) => _load = (path, _) => load(path);
+
+            public Model(Func<FilePath, CancellationToken, ILocalReferenceGraph> load) => _load = load;
 
             public IEnumerable<string> FileFilters => new[] { "Drawings (*.dwg)|*.dwg" };
 
-            public ILocalReferenceGraph LoadGraph(FilePath filePath, IntPtr parentWindowHandle, CancellationToken cancelToken) => _load(filePath);
+            public ILocalReferenceGraph LoadGraph(FilePath filePath, IntPtr parentWindowHandle, CancellationToken cancelToken) => _load(filePath, cancelToken);
         }
 
         sealed class View : IReferenceExplorerDialogView
