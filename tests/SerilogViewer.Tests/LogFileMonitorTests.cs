@@ -67,6 +67,18 @@ namespace SerilogViewer.Tests
 			Assert.Equal("Hello ann", monitor.Items[1].Message);
 		}
 
+		[Fact]
+		public void EntryWithAnExceptionButNoPropertiesIsListed()
+		{
+			File.WriteAllText(_logFile, "{\"Timestamp\":\"2024-05-01T10:00:00+00:00\",\"Level\":\"Error\",\"MessageTemplate\":\"Upload failed\"," +
+				"\"Exception\":\"System.IO.IOException: disk full\"}" + Environment.NewLine);
+			var monitor = new LogFileMonitor(_logFile);
+
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 1));
+			Assert.Equal("Upload failed", monitor.Items[0].Message);
+			Assert.Equal("System.IO.IOException: disk full", monitor.Items[0].Properties["Exception"]);
+		}
+
 		/// <summary>
 		/// Plays the window's UI thread: work posted to it runs, in order, on the test thread while it waits.
 		/// </summary>
