@@ -508,6 +508,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v3
       if (ex.IsAuthenticationError)
       {
         fault.Reason = MessageStrings.AuthenticationFailedErrorMessage;
+        fault.Details = fault.Reason;
       }
 
       return fault;
