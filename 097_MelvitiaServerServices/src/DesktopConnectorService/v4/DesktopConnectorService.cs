@@ -690,11 +690,12 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v4
                 Reason = ex.Message
             };
 
-            // For authentication errors, the reason sent to the client is a fixed message instead
-            // of the exception text. Details still carry the full ex.ToString().
+            // For authentication errors, the reason and details sent to the client are a fixed
+            // message instead of the exception text.
             if (ex.IsAuthenticationError)
             {
                 fault.Reason = MessageStrings.AuthenticationFailedErrorMessage;
+                fault.Details = fault.Reason;
             }
 
             return fault;
