@@ -641,9 +641,10 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5
             pf.Reason = ex.Message;
             if (ex.IsAuthenticationError)
             {
-                // Authentication failures replace the provider's message with a fixed user-facing
-                // string. The full exception text is still kept in Details.
+                // Authentication failures replace the provider's message and the full exception
+                // text with a fixed user-facing string.
                 pf.Reason = Core.Service.DesktopConnectorService.vtip.MessageStrings.AuthenticationFailedErrorMessage;
+                pf.Details = pf.Reason;
             }
             return pf;
         }
