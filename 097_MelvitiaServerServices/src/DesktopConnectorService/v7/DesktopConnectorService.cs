@@ -896,11 +896,12 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
                         Reason  = ex.Message
                     };
 
-            // Authentication failures replace the provider message with a fixed message string;
-            // Details still carries the full exception text.
+            // Authentication failures replace the provider message and the full exception text
+            // with a fixed message string.
             if( ex.IsAuthenticationError )
             {
                 pfault.Reason = MessageStrings.AuthenticationFailedErrorMessage;
+                pfault.Details = pfault.Reason;
             }
             return pfault;
         }
