@@ -773,11 +773,12 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2
                 Reason = ex.Message,
             };
 
-            // For authentication errors the provider's own message is replaced with a shared
-            // message string. Details still hold the full ex.ToString().
+            // For authentication errors the provider's own message and the full ex.ToString() are
+            // replaced with a shared message string.
             if (ex.IsAuthenticationError)
             {
                 providerFault.Reason = Melvitia.Server.Core.Service.DesktopConnectorService.vtip.MessageStrings.AuthenticationFailedErrorMessage;
+                providerFault.Details = providerFault.Reason;
             }
 
             return providerFault;
