@@ -532,11 +532,12 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 Reason = ex.Message
             };
 
-            // For authentication failures the raw provider message is replaced with the localized
-            // text, while the full exception is still kept in Details.
+            // For authentication failures the raw provider message and the full exception are
+            // replaced with the localized text.
             if (ex.IsAuthenticationError)
             {
                 result.Reason = Properties.Resources.AuthenticationFailedErrorMessage;
+                result.Details = result.Reason;
             }
 
             if (ex is ExpectedProviderException expected)
