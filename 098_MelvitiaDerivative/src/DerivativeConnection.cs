@@ -82,7 +82,7 @@ namespace Melvitia.Derivative
                 Height = height
             };
             var thumbnail = await _client.GetThumbnail(getThumbnailRequest, props, cancellationToken).ConfigureAwait(false);
-            var body = thumbnail.Body;
+            using var body = thumbnail.Body;
 
             if (body == null)
                 return null;
@@ -139,7 +139,7 @@ namespace Melvitia.Derivative
                 },
                 Urn = urn
             };
-            var content = _client.GetDerivativeContent(getContentRequest, null, cancellationToken).GetSynchronousResult().Body;
+            using var content = _client.GetDerivativeContent(getContentRequest, null, cancellationToken).GetSynchronousResult().Body;
             if (content == null)
             {
                 return false;
