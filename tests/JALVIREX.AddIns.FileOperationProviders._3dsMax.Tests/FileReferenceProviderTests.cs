@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews;
 using JALVIREX.SDK.Common;
 using JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.References;
@@ -43,6 +44,28 @@ namespace JALVIREX.AddIns.FileOperationProviders._3dsMax.Tests
 
             Assert.Null(result.Exception);
             Assert.Equal(texture, Assert.Single(result.References).Path);
+        }
+
+        [Fact]
+        public void UpdateReferences_SceneThatNoLongerHasDuplicates_MovesOnlyTheReferenceAsked()
+        {
+            string texture = Path.Combine(_dir, "brick.png");
+            string stone = Path.Combine(_dir, "stone.png");
+            File.WriteAllText(texture, "png");
+            File.WriteAllText(stone, "png");
+            string scene = Path.Combine(_dir, "house.max");
+            var first = new ExternalDependency { assetId = Guid.NewGuid(), assetType = "Bitmap", fileName = texture };
+            var second = new ExternalDependency { assetId = Guid.NewGuid(), assetType = "Bitmap", fileName = texture };
+            var provider = new FileReferenceProvider();
+            MaxFileInterface.UpdateExternalDependencies(scene, new[] { first, second });
+            provider.GetReferences(new SourceFile(scene), (ProviderPropertyManagerInstance)null);
+            second.fileName = stone;
+            MaxFileInterface.UpdateExternalDependencies(scene, new[] { first, second });
+            provider.GetReferences(new SourceFile(scene), (ProviderPropertyManagerInstance)null);
+
+            provider.UpdateReferences(new SourceFile(scene), new[] { new FileReferenceIn(first.assetId.ToString(), Path.Combine(_dir, "wall.png"), null) }, (ProviderPropertyManagerInstance)null);
+
+            Assert.Equal(stone, MaxFileInterface.GetExternalDependencies(scene).Single(d => d.assetId == second.assetId).fileName);
         }
     }
 }
