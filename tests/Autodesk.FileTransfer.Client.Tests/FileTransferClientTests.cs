@@ -1,6 +1,8 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Net;
+using System.Threading;
 using System.Threading.Tasks;
 using Autodesk.FileTransfer.Client;
 using Autodesk.FileTransfer.Client.Contracts;
@@ -67,6 +69,20 @@ namespace Autodesk.FileTransfer.Client.Tests
             Assert.Equal(403, (int)ex.Response.StatusCode);
             Assert.True(_server.Log.Count(l => l.StartsWith("GET /oss/v2/buckets/bucket/objects/late.bin/signeds3upload", StringComparison.Ordinal)) >= 2);
             Assert.Equal(2, _server.Log.Count(l => l.StartsWith("PUT /s3/uploads/", StringComparison.Ordinal)));
+        }
+
+        [Fact]
+        public async Task DownloadThatStorageKeepsRefusingIsStartedAgainOnceThenFails()
+        {
+            File.WriteAllBytes(_file, new byte[1000]);
+            var client = CreateClient();
+            await client.UploadFileAsync("bucket", "revoked.bin", _file, "test");
+            _server.InjectFault("/s3/blobs/", HttpStatusCode.Forbidden, int.MaxValue);
+            using var timeout = new CancellationTokenSource(TimeSpan.FromSeconds(30));
+
+            await Assert.ThrowsAsync<FileTransferClientException>(() => client.DownloadFileAsync("bucket", "revoked.bin", new MemoryStream(), "test", timeout.Token));
+
+            Assert.Equal(2, _server.Log.Count(l => l.StartsWith("GET /s3/blobs/", StringComparison.Ordinal)));
         }
     }
 }
