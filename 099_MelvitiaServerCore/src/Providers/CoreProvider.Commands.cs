@@ -203,7 +203,7 @@ namespace Melvitia.Server.Core.Providers
                 // duplicate key. The same path can appear in more than one of the created, updated
                 // and deleted lists.
                 var paths = allItems.Select(i => i.RelativePath).Distinct().ToArray();
-                var pathToWorkspaceItemsDictionary = _provider.Workspace.GetItemsByPaths(executionContext, paths).ToDictionary(wi => wi.RelativePath);
+                var pathToWorkspaceItemsDictionary = _provider.Workspace.GetItemsByPaths(executionContext, paths).Where(wi => wi.IsNull == false).ToDictionary(wi => wi.RelativePath);
 
                 // Creates a CoreItem for each item passed as parameter and sets its WorkspaceItem field based on the existence of the item
                 // on the Workspace.
