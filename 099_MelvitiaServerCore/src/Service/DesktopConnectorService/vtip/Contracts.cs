@@ -150,7 +150,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 fileDescriptors: Array.Empty<ClipboardDataObjectFileDescriptor>()) { }
 
         [DataMember]
-        public IList<string> PublicFilePaths { get; }
+        public IList<string> PublicFilePaths { get; private set; }
 
         [DataMember]
         public string PrivateData { get; private set; }
@@ -485,13 +485,13 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         }
 
         [DataMember]
-        public Result ItemResult { get; }
+        public Result ItemResult { get; private set; }
 
         [DataMember]
-        public Item Item { get; }
+        public Item Item { get; private set; }
 
         [DataMember]
-        public string WorkspacePath { get; }
+        public string WorkspacePath { get; private set; }
     }
 
     public sealed class ServerIdToItemResult
