@@ -19,6 +19,10 @@ namespace callback.ShellBoost.Core.Utilities
                 if (idl1 != null && idl1.Count> 0)
                 {
                     ExtendedEventData1 = idl1[0].Payload;
+                    if (ExtendedEventData1 != null && ExtendedEventData1.Length >= sizeof(int))
+                    {
+                        ExtendedEvent = (WindowsShell.SHCNEE)BitConverter.ToInt32(ExtendedEventData1, 0);
+                    }
                 }
                 if (idl2 != null && idl2.Count > 0)
                 {
