@@ -36,6 +36,12 @@ namespace ShellBoost.Core.Tests
         }
 
         [Fact]
+        public void UInt64Key_MadeFromItsValue_GivesItBack()
+        {
+            Assert.Equal(5UL, new UInt64KeyShellItemId(5).Value);
+        }
+
+        [Fact]
         public void NotAKeyId_GivesNullWithoutThrowing()
         {
             Assert.Null(KeyShellItemId.From(new byte[] { 6, 0, 1, 2, 3, 4 }, false));
