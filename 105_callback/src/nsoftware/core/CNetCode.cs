@@ -2257,12 +2257,20 @@ namespace nsoftware.core
         {
             byte[] buf = new byte[2048];
             int read;
+            System.Text.Decoder defaultDec = Converter.GetDefaultEncoding().GetDecoder();
+            char[] chars = new char[Converter.GetDefaultEncoding().GetMaxCharCount(buf.Length)];
+            int charCount;
+            byte[] encoded;
             while ((read = iStream.Read(buf, 0, buf.Length)) > 0)
             {
                 HandleProgress();
-                byte[] encoded = System.Text.Encoding.Convert(Converter.GetDefaultEncoding(), System.Text.Encoding.UTF8, buf, 0, read);
+                charCount = defaultDec.GetChars(buf, 0, read, chars, 0, false);
+                encoded = System.Text.Encoding.UTF8.GetBytes(chars, 0, charCount);
                 oStream.Write(encoded, 0, encoded.Length);
             }
+            charCount = defaultDec.GetChars(buf, 0, 0, chars, 0, true);
+            encoded = System.Text.Encoding.UTF8.GetBytes(chars, 0, charCount);
+            oStream.Write(encoded, 0, encoded.Length);
         }
 
         // PUNYCODE //
