@@ -127,6 +127,34 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
             Assert.IsAssignableFrom<Melvitia.Common.Contracts.Interfaces.IExpectedException>(ex);
         }
 
+        [Fact]
+        public async Task ASyncCancelledOnALaterPageResumesFromWhereItStarted()
+        {
+            var bridge = await BridgeProjectSeed.SeedAsync(_server.BaseAddress, "c1", "fs1");
+            _server.MaxPageSize = 1;
+            ISyncResponse published = null;
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
+            SyncClient Subscription(IL2FSClient client, string token) => new SyncClient(client, NoOpLogger.Instance, AnsweringStandIn.Create<IAuthenticator>(), subscriber, new ProjectInfoCache(),
+                CurrencyFactory(), AnsweringStandIn.Create<IPermissionsSyncPolicy>(),
+                AnsweringStandIn.Create<IRemotePermissionsConsumer>(), new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty),
+                "Autodesk.DataSourceType.Fusion", L2FSMetaData.CreateProjectId("hub-1", new ProjectId("project-1"), string.Empty, bridge.RootId, bridge.L2fsUrl), false, token);
+            // The second page's request is cancelled.
+            var pages = 0;
+            using var sync = Subscription(AnsweringStandIn.Create<IL2FSClient>((nameof(IL2FSClient.SyncFileSystemAsync), a => ++pages == 2
+                ? Task.FromCanceled<Autodesk.HttpClient.L2FS.Responses.SyncFileSystemResponse>(new CancellationToken(true))
+                : _client.SyncFileSystemAsync((SyncFileSystemRequest)a[0], (CancellationToken)a[1]))), null);
+
+            await Assert.ThrowsAnyAsync<OperationCanceledException>(() => sync.SyncAsync(CancellationToken.None));
+            Assert.True(await sync.SyncAsync(CancellationToken.None));
+
+            Assert.Equal("Drawings", Assert.Single(published.CurrentFolders).Name.Value);
+            Assert.Equal(2, published.CurrentFiles.Count());
+            // The published token is the one to resume from: a subscription started from it finds nothing new.
+            using var resumed = Subscription(_client, ((SyncResponseType.Full)published.ResponseType).SyncToken);
+            Assert.True(await resumed.SyncAsync(CancellationToken.None));
+            Assert.Empty(published.CurrentFiles);
+        }
+
         private static RemoteFileSystemCurrencyFactory CurrencyFactory() =>
             new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0])));
 
