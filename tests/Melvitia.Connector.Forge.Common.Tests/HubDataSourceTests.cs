@@ -10,8 +10,10 @@ using Autodesk.DM.Wip;
 using Autodesk.WipDm.Client;
 using Autodesk.WipDm.Client.Entities;
 using CloudServices;
+using Melvitia.Applications.Tray.Tests;
 using Melvitia.Connector.Forge.Common.Connections;
 using Melvitia.Connector.Forge.Common.FileTransfer;
+using Melvitia.Connector.Forge.Common.Settings;
 using Xunit;
 using ExecutionContext = Autodesk.DesktopConnector.DataSources.API.Common.ExecutionContext;
 using Folder = Autodesk.WipDm.Client.Entities.Folder;
@@ -103,6 +105,27 @@ namespace Melvitia.Connector.Forge.Common.Tests
             Assert.Equal("NOT_FOUND", ex.InternalErrorCode);
             Assert.Equal(System.Net.HttpStatusCode.NotFound, ((WipDmException)ex.InnerException).Response.StatusCode);
             Assert.Empty(_hub.GetChildren(new ExecutionContext(), FolderItem(project, "Project"), false));
+        }
+
+        [Fact]
+        public async Task ADownloadOverALongerFileLeavesOnlyTheDownloadedBytes()
+        {
+            // OSS addresses are https on the default port.
+            using var oss = new CloudServer(443, https: true);
+            oss.Start();
+            using (var http = new HttpClient())
+            {
+                (await http.PutAsync(new Uri(oss.BaseAddress, "oss/v2/buckets/wip/objects/plan.dwg"), new StringContent("new plan"))).EnsureSuccessStatusCode();
+            }
+            var path = System.IO.Path.GetTempFileName();
+            System.IO.File.WriteAllText(path, "an older and longer plan");
+            var settings = AnsweringStandIn.Create<IServerSettings>(("get_" + nameof(IServerSettings.DirectS3ApiBase), _ => "127.0.0.1"), ("get_" + nameof(IServerSettings.DirectS3ApiPath), _ => "oss/v2"));
+
+            await new DirectS3FileTransferer(new FileTransfererFactory(), new WipConnection(new Token(), new Uri(_server.BaseAddress, "wip/"), "test-"), settings)
+                .DownloadAsync(null, path, "wip", "plan.dwg", CancellationToken.None);
+
+            Assert.Equal("new plan", System.IO.File.ReadAllText(path));
+            System.IO.File.Delete(path);
         }
     }
 }
