@@ -369,9 +369,15 @@ namespace FileSystemMonitor.Core.EaseFilter
             }
             finally
             {
-                // The timer is not re-armed once Dispose has cleared the field.
-                if (_preparedFileStubCleanupTimer is not null)
-                    _preparedFileStubCleanupTimer.Change(_preparedFileStubCleanupTimerInterval * 1000, Timeout.Infinite);
+                // The timer is not re-armed once Dispose has cleared the field or disposed it.
+                var timer = _preparedFileStubCleanupTimer;
+                try
+                {
+                    timer?.Change(_preparedFileStubCleanupTimerInterval * 1000, Timeout.Infinite);
+                }
+                catch (ObjectDisposedException)
+                {
+                }
             }
         }
     }
