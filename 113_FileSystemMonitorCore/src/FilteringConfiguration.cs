@@ -477,10 +477,10 @@ namespace FileSystemMonitor.Core
         }
 
         /// <summary>
-        /// The hash uses Name with case while Equals ignores case, so names differing only in case
-        /// may land in different buckets.
+        /// The hash ignores the case of Name as Equals does, so names differing only in case land
+        /// in the same bucket.
         /// </summary>
-        public override int GetHashCode() => Name?.GetHashCode() ?? 0;
+        public override int GetHashCode() => Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
 
         #endregion BehaviorMethods
 
