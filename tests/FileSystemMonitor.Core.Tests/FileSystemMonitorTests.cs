@@ -114,4 +114,17 @@ public sealed class FileSystemMonitorTests : IDisposable
         Assert.Equal(Path.Combine(_root, "work", "kept.dwg"), reported.Path);
         Assert.Empty(_callback.Events);
     }
+
+    [Fact]
+    public void AMonitorWhoseConfigurationCouldNotBeReadIsBuiltOnceTheFileIsThere()
+    {
+        FileSystemMonitorSingleton.DisposeInstance(true);
+        var configuration = Path.Combine(_root, "FileSystemMonitorConfig.v3.xml");
+        var text = File.ReadAllText(configuration);
+        File.Delete(configuration);
+
+        Assert.ThrowsAny<Exception>(() => FileSystemMonitorSingleton.Instance);
+        File.WriteAllText(configuration, text);
+        Assert.NotSame(_monitor, FileSystemMonitorSingleton.Instance);
+    }
 }
