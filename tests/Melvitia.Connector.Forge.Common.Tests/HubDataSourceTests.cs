@@ -127,5 +127,28 @@ namespace Melvitia.Connector.Forge.Common.Tests
             Assert.Equal("new plan", System.IO.File.ReadAllText(path));
             System.IO.File.Delete(path);
         }
+
+        private sealed class Uploading : UploadHelper
+        {
+            public Uploading(IWipConnection connection, IServerSettings settings)
+                : base(new ExecutionContext(), connection, null, new Item("hub-root", "Hub", new RelativePath(string.Empty), DateTime.Now, DateTime.Now, true), settings, AnsweringStandIn.Create<IUploader>(), false)
+            {
+            }
+
+            // The upload's storage and WIP calls are not what is looked at here.
+            internal override UploadResponse AddVersion(IProjectNameManager projectNameManager, VersionedFile existingVersion, Item container, string fileName, string filePath, System.Collections.Generic.IEnumerable<ReferencedItem>? children, System.Collections.Generic.IEnumerable<ReferencedItem>? circularReferencesToUploadedItem, string title, CancellationToken cancellationToken)
+                => new UploadResponse();
+        }
+
+        [Fact]
+        public void AFileWithoutAnExtensionUploadsWhenNoExtensionIsBlocked()
+        {
+            var settings = AnsweringStandIn.Create<IServerSettings>(("get_" + nameof(IServerSettings.BlockUploadFileExtensions), _ => string.Empty));
+
+            var response = new Uploading(new WipConnection(new Token(), new Uri(_server.BaseAddress, "wip/"), "test-"), settings)
+                .Upload(new Item("project", "Project", new RelativePath("Project"), DateTime.Now, DateTime.Now, true), "README", new ExistingItemInformation(ExistingItemInformation.ItemExistence.Exists, null), null, null, null, CancellationToken.None, false);
+
+            Assert.NotNull(response);
+        }
     }
 }
