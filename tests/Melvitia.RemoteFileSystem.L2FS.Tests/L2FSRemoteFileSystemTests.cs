@@ -155,6 +155,17 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
             Assert.Empty(published.CurrentFiles);
         }
 
+        [Fact]
+        public void EachServiceCollectionGetsTheDrivesSharedRegistrations()
+        {
+            new ServiceCollection().AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");
+            var services = new ServiceCollection();
+
+            services.AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");
+
+            Assert.Contains(services, d => d.ServiceType == typeof(IProjectRootFolderProvider));
+        }
+
         private static RemoteFileSystemCurrencyFactory CurrencyFactory() =>
             new RemoteFileSystemCurrencyFactory(new PropertiesCreator(), AnsweringStandIn.Create<IRemoteFileSystemSettings>((nameof(IRemoteFileSystemSettings.GenerateNewNameBasedOnMimeType), a => a[0])));
 
