@@ -86,7 +86,7 @@ namespace Melvitia.Server.Services.AutodeskDriveService.v2.DataContracts
         /// </summary>
         public override int GetHashCode()
         {
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
+            return this.Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
         }
     }
 }
