@@ -62,11 +62,11 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v5.DataContracts
 
         /// <summary>
         /// Hashes with the same case-insensitive comparer as Equals, so equal definitions share a
-        /// bucket in a set or dictionary; a null Id makes this throw.
+        /// bucket in a set or dictionary; a null Id hashes to zero.
         /// </summary>
         public override int GetHashCode()
         {
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
+            return this.Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(this.Id);
         }
     }
 }
