@@ -322,7 +322,7 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
         {
             // The hash must use the same case-insensitive ordinal rule as Equals, or equal
             // definitions would land in different hash buckets.
-            return StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
+            return Id == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Id);
         }
     }
 
