@@ -64,7 +64,6 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations
             // If the url ends in a slash, the launching path will have two slashes in it.
             // Fusion needs these in order to find the file in the correct hub.
 
-
             var fileMetaData = L2FSMetaData.DeserializeFileData(fileData);
             // The extension is dropped, so "Bracket.f3d" is sent as "Bracket".
             string fileName = Path.GetFileNameWithoutExtension(fileMetaData.Name);
