@@ -12,7 +12,7 @@ using Melvitia.Core.SubscriptionManager;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Contracts.Responses;
-using Dependency = SyncEngine.ObjectHash;
+using SyncEngine;
 
 namespace Melvitia.Core.JobProcessor
 {
@@ -46,7 +46,7 @@ namespace Melvitia.Core.JobProcessor
 
         public string FolderName { get; }
 
-        public MoveFolderJob(FileSystemId folderId, FileSystemName originalFolderName, FolderPath newFolderPathAndName, Dependency folderHash,
+        public MoveFolderJob(FileSystemId folderId, FileSystemName originalFolderName, FolderPath newFolderPathAndName, ObjectHash folderHash,
             FileSystemId sourceParentId, Func<IFileSystemId> getTargetFolderId, IRemoteFileSystem remoteFileSystem,
             Action<IRemoteFolder> completionFunc, JobUndoConfiguration undoConfiguration, System.Collections.Generic.IEnumerable<IJob> dependencies,
             ISubscription subscription, Func<IFileSystemId, IFileSystemId> convertLocalToRemoteId)
