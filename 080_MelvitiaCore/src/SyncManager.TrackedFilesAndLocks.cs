@@ -280,8 +280,7 @@ namespace Melvitia.Core
             var (relativePath, subscriptionInfo) = GetSubscriptionInfoAndRelativePath(path);
             var syncStoreAccess = subscriptionInfo.SyncStoreAccess;
 
-            var isUnchanged = syncStoreAccess.CheckIfLocalItemIsUnchanged(executionContext, relativePath);
-            return isUnchanged;
+            return syncStoreAccess.CheckIfLocalItemIsUnchanged(executionContext, relativePath);
         }
 
         /// <inheritdoc />

@@ -1267,8 +1267,7 @@ namespace Melvitia.Core
                 tree + " tree updated by " + callerMemberName,
                 previousCommitHash,
                 response.TreeHash.Value);
-            ObjectHash writtenCommitHash = store.WriteObject(commit);
-            return writtenCommitHash;
+            return store.WriteObject(commit);
         }
 
         private void UpdateAndCommitLocalTree(
@@ -1512,8 +1511,7 @@ namespace Melvitia.Core
         private static ObjectHash GetRemoteCommitHash(ISyncStoreReader storeReader)
         {
             RemoteState remoteState = storeReader.GetRemoteState();
-            ObjectHash remoteCommitHash = remoteState.Commit;
-            return remoteCommitHash;
+            return remoteState.Commit;
         }
 
         #endregion

@@ -115,8 +115,7 @@ namespace Melvitia.Core
             {
                 // Sometimes there is an issue where we get back a SyncStore Exception because the database state is inconsistent.
                 // This exception is alright and we can try again.
-                var workspaceCompareResult = CompareWorkspaceInternal(scanSource, rootScanPath, syncStore, pathsRequiringScanTracker, pendingDeleteTracker, cancellationToken);
-                return workspaceCompareResult;
+                return CompareWorkspaceInternal(scanSource, rootScanPath, syncStore, pathsRequiringScanTracker, pendingDeleteTracker, cancellationToken);
             }
             catch (WorkspaceScanDatabaseInconsistentException)
             {
@@ -124,8 +123,7 @@ namespace Melvitia.Core
                 // without the list of paths flagged for scanning. It runs once only: if it throws
                 // WorkspaceScanDatabaseInconsistentException again, the exception reaches the
                 // caller.
-                var workspaceCompareResult = CompareWorkspaceInternal(scanSource, rootScanPath, syncStore, null, pendingDeleteTracker, cancellationToken);
-                return workspaceCompareResult;
+                return CompareWorkspaceInternal(scanSource, rootScanPath, syncStore, null, pendingDeleteTracker, cancellationToken);
             }
         }
     }

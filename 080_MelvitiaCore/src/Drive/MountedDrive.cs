@@ -275,9 +275,7 @@ namespace Melvitia.Core.Drive
                 : _fileSystem.DirectoryGetFileSystemEntries(parentFolderPath);
             var childFolders = children.Select(p => p.GetNonExtendedPath().ToFileSystemPath());
             // Children that local tracking does not know about are left out of the result.
-            var fileSystemInfos = _dispatcher.GetLocallyTrackedFileExtendedInfo(childFolders).Values;
-
-            return fileSystemInfos;
+            return _dispatcher.GetLocallyTrackedFileExtendedInfo(childFolders).Values;
         }
 
         private void ValidateFileSystemPath(FileSystemPath path, bool projectParentsAreLegal = true)

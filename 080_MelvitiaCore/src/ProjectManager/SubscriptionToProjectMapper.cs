@@ -45,8 +45,7 @@ namespace Melvitia.Core.ProjectManager
             }
 
             ICommonWorkspaceProjectInfo cwProjectInfo = _rfsCommonFactory.CreateCommonWorkspaceProjectInfo(cwProject.HubUrn, cwProject.Id, cwProject.SourceId);
-            bool isProjectMatch = rfs.IsProjectMatch(cwProjectInfo, subscription.FolderFileSystemId);
-            return isProjectMatch;
+            return rfs.IsProjectMatch(cwProjectInfo, subscription.FolderFileSystemId);
         }
 
         /// <summary>

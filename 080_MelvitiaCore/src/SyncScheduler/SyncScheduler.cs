@@ -165,8 +165,7 @@ namespace Melvitia.Core.SyncScheduler
         public TimeSpan GetNextSyncTime(string driveType, IFileSystemId syncFolderId)
         {
             UpdateAnalytics();
-            TimeSpan nextSync = GetNextSyncTimeInternal(driveType, syncFolderId);
-            return nextSync;
+            return GetNextSyncTimeInternal(driveType, syncFolderId);
         }
 
         private TimeSpan GetNextSyncTimeInternal(string driveType, IFileSystemId syncFolderId)

@@ -80,8 +80,7 @@ internal sealed class UploadReferencesForDropMenuFacilitator : IPartialDropMenuF
             // folders always offer it.
             if (_copyService.SourcePathsHaveSameParentFolder(selection))
             {
-                bool cannotUpload = !_copyService.ValidateDestinationPath(destinationPath, false);
-                return cannotUpload;
+                return !_copyService.ValidateDestinationPath(destinationPath, false);
             }
         }
 
