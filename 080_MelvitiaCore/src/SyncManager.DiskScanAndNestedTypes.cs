@@ -14,11 +14,11 @@ _logger.Log(LogType.Info,customLogProps,"Scan results for {path}",workspaceScanR
 {var subscriptionInfo=GetSubscriptionInfoFromFolderPath(projectFolderPath);
 // Only the concrete scan result carries the CompareWorkspaceResult that the repair needs, so any
 // other implementation is rejected before the store is locked.
-if(!(workspaceScanResult is SyncEngine.Scanning.WorkspaceScanResult sceanresult))throw new WorkspaceApplyScanInvalidResultException("The IWorkspaceScanResult provided was not of type WorkspaceScanResult", null);
+if(!(workspaceScanResult is SyncEngine.Scanning.WorkspaceScanResult scanResult))throw new WorkspaceApplyScanInvalidResultException("The IWorkspaceScanResult provided was not of type WorkspaceScanResult", null);
 
 // The store lock is held for the whole repair and released before the refresh is triggered, so the
 // refresh jobs start after the lock is freed.
-var localFolderProjectPath=new FolderPath(Path.Combine(_rootFolderPath,subscriptionInfo.SyncStoreAccess.SubscriptionPath.Value));var compareWorkspaceResult=sceanresult.CompareWorkspaceResult;using(var lockedStore=subscriptionInfo.SyncStoreAccess.Store.LockStore("ApplyWorkspaceScanResultAsync"))
+var localFolderProjectPath=new FolderPath(Path.Combine(_rootFolderPath,subscriptionInfo.SyncStoreAccess.SubscriptionPath.Value));var compareWorkspaceResult=scanResult.CompareWorkspaceResult;using(var lockedStore=subscriptionInfo.SyncStoreAccess.Store.LockStore("ApplyWorkspaceScanResultAsync"))
 {await _vfsComparer.RepairWorkspaceAsync(localFolderProjectPath,compareWorkspaceResult,lockedStore,pathsRequiringScanTracker,subscriptionInfo.DeleteTracker).ConfigureAwait(false);}TriggerRefreshJobs(0,fromLocalActivity: false);}internal class ApplyChangesToLocalResult{public ApplyChangesToLocalResult(State completionState,IEnumerable<DiffRecordWithCompletion> itemStatuses){CompletionState=completionState;ItemStatuses=itemStatuses;}public enum State{Failed,ShouldRecalculate,Succeeded}public State CompletionState{get;}public IEnumerable<DiffRecordWithCompletion> ItemStatuses{get;}}internal class DiffRecordWithCompletion{public DiffRecordWithCompletion(DiffRecord diffRecord){DiffRecord=diffRecord;}public DiffRecord DiffRecord{get;set;}public IApplyToDiskResult Result{get;set;}public bool IsComplete=>Result?.Success??false;}private sealed record SubscriptionProcessResult(bool SubscriptionFound,IEnumerable<string> TrailingWhitespacePaths,IEnumerable<string> LongPaths){public SubscriptionProcessResult (IEnumerable<string> TrailingWhitespacePaths,IEnumerable<string> LongPaths):this (
 SubscriptionFound:true,
 TrailingWhitespacePaths: TrailingWhitespacePaths,
