@@ -172,8 +172,8 @@ namespace Melvitia.Core
         internal static bool IsRetryable(Exception ex)
         {
             // An IOException is always retryable, and a LiteException only when its ErrorCode is
-            // 120; every other exception, including null, is not.
-            return ex is IOException || (ex as LiteException)?.ErrorCode == 120;
+            // LOCK_TIMEOUT; every other exception, including null, is not.
+            return ex is IOException || (ex as LiteException)?.ErrorCode == LiteException.LOCK_TIMEOUT;
         }
 
         private static StorageException WrapStorageException(string message, Exception innerException)

@@ -99,7 +99,7 @@ namespace Melvitia.Core.Drive.Menus
                     this._clipboardService.SetText(url);
                     return true;
                 }
-                catch (ExternalException ex) when (ex.ErrorCode == -2147221040)
+                catch (ExternalException ex) when (ex.ErrorCode == Vanara.PInvoke.HRESULT.CLIPBRD_E_CANT_OPEN)
                 {
                     this._logger.Log(LogType.Warning, Tags.Commands, null, ex, "{operation} failed to copy URL to clipboard; clipboard may be in use by another application", menuOptionId);
                     // A false result from the presenter means no retry, so the command fails.
