@@ -35,6 +35,7 @@ using Melvitia.Core.Properties;
 using Melvitia.Common.Contracts.FileSystem.Common;
 using Melvitia.FileSystem.Common.Contracts.WorkspaceScan;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.LongPath;
 using ExceptionUtils = Autodesk.Common.Exceptions.ExceptionUtils;
 
 namespace Melvitia.Core
@@ -321,7 +322,7 @@ namespace Melvitia.Core
                 // Paths longer than 260 characters are rejected before any server call. The
                 // failure still passes through the catch below, so LockFailed is raised for it
                 // too.
-                if (((FileSystemPath) filePath).Value.Length > 260)
+                if (((FileSystemPath) filePath).Value.Length > LongPathHelper.MaxPath)
                 {
                     var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(((FileSystemPath)filePath).Value).Name);
                     throw new ExpectedIOException(
@@ -367,7 +368,7 @@ namespace Melvitia.Core
             {
                 // This check runs on the path rebuilt from the root folder, not on any path the
                 // caller supplied, so the length that counts is the rebuilt one.
-                if (((FileSystemPath) filePath).Value.Length > 260)
+                if (((FileSystemPath) filePath).Value.Length > LongPathHelper.MaxPath)
                 {
                     var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(((FileSystemPath)filePath).Value).Name);
                     throw new ExpectedIOException(
