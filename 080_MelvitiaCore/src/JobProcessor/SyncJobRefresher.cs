@@ -849,7 +849,7 @@ namespace Melvitia.Core.JobProcessor
 
             if (!_fileSystem.FileExists(path.GetExtendedPath()))
             {
-                // The file must have been moved! (BUG-305862)
+                // The file must have been moved!
                 return true;
             }
 
