@@ -322,9 +322,9 @@ namespace Melvitia.Core
                 // Paths longer than 260 characters are rejected before any server call. The
                 // failure still passes through the catch below, so LockFailed is raised for it
                 // too.
-                if (((FileSystemPath) filePath).Value.Length > LongPathHelper.MaxPath)
+                if (filePath.Value.Length > LongPathHelper.MaxPath)
                 {
-                    var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(((FileSystemPath)filePath).Value).Name);
+                    var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(filePath.Value).Name);
                     throw new ExpectedIOException(
                         IOErrorCode.FolderNotReachable,
                         null,
@@ -368,9 +368,9 @@ namespace Melvitia.Core
             {
                 // This check runs on the path rebuilt from the root folder, not on any path the
                 // caller supplied, so the length that counts is the rebuilt one.
-                if (((FileSystemPath) filePath).Value.Length > LongPathHelper.MaxPath)
+                if (filePath.Value.Length > LongPathHelper.MaxPath)
                 {
-                    var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(((FileSystemPath)filePath).Value).Name);
+                    var exceptionDescription = string.Format(CultureInfo.CurrentCulture, Resources.LockLongPathErrorDescription, new FileInfo(filePath.Value).Name);
                     throw new ExpectedIOException(
                         IOErrorCode.FolderNotReachable,
                         null,

@@ -51,12 +51,12 @@ internal sealed class SyncOperationLeveler : ISyncOperationLeveler
         {
             // Build relative versions of the file paths for the graph
             string? parentRelative = Directory.TryGetRelativePathFromFullPath(
-                (FileSystemPath)_rootFolder,
-                (FileSystemPath)fileReference.Parent.Path);
+                _rootFolder,
+                fileReference.Parent.Path);
 
             string? childRelative = Directory.TryGetRelativePathFromFullPath(
-                (FileSystemPath)_rootFolder,
-                (FileSystemPath)fileReference.Child.Path);
+                _rootFolder,
+                fileReference.Child.Path);
 
             // A reference with either end not resolvable relative to the root folder is skipped
             // and adds no ordering constraint.
@@ -67,7 +67,7 @@ internal sealed class SyncOperationLeveler : ISyncOperationLeveler
 
             IFileReferenceMeta metadata = _fileReferenceMetaDataExtractor.ExtractReferenceMetadata(
                 fileReference,
-                ((FileSystemPath)_rootFolder).Value);
+                _rootFolder.Value);
 
             _fileReferenceGraph.AddEdge(
                 new RelativePath(parentRelative),

@@ -58,7 +58,7 @@ namespace Melvitia.Core
         private void HintDispatcher_WorkspaceActivity(object sender, WorkspaceActivityEventArgs e)
         {
             // Hints outside the configured root directory are ignored and never queued.
-            if (!Directory.IsDescendentOf((string)e.Hint.Path, (string)(FileSystemPath)_settings.RootDirectory))
+            if (!Directory.IsDescendentOf((string)e.Hint.Path, (string)_settings.RootDirectory))
             {
                 return;
             }

@@ -333,7 +333,7 @@ namespace Melvitia.Core
                             // id is still added to seenSyncObjectIds only on the first report.
                             if (seenRecords.Add(recordId))
                             {
-                                var value = new CompareWorkspaceResult.ObjectStatus.Pending(change, (FileSystemPath)scanPath);
+                                var value = new CompareWorkspaceResult.ObjectStatus.Pending(change, scanPath);
                                 AddObjectStatusForPath(mapPathToObjectStatuses, value.Path, value);
                                 seenSyncObjectIds.Add(change.Object.SyncObject.Id);
                             }
@@ -346,7 +346,7 @@ namespace Melvitia.Core
                             var recordId = GenerateRecordIdentifier(change);
                             if (seenRecords.Add(recordId))
                             {
-                                var value = new CompareWorkspaceResult.ObjectStatus.Untracked(change, (FileSystemPath)scanPath);
+                                var value = new CompareWorkspaceResult.ObjectStatus.Untracked(change, scanPath);
                                 AddObjectStatusForPath(mapPathToObjectStatuses, value.Path, value);
                                 seenSyncObjectIds.Add(change.Object.SyncObject.Id);
                             }
@@ -451,7 +451,7 @@ namespace Melvitia.Core
                             // Add*Statuses methods only if those statuses are meant to win.
                             if (seenRecords.Add(recordId))
                             {
-                                var value = new CompareWorkspaceResult.ObjectStatus.Invalid(move, (FileSystemPath)scanPath, move.Object.SyncObject);
+                                var value = new CompareWorkspaceResult.ObjectStatus.Invalid(move, scanPath, move.Object.SyncObject);
                                 AddObjectStatusForPath(mapPathToObjectStatuses, value.Path, value);
                                 seenSyncObjectIds.Add(move.Object.SyncObject.Id);
                             }

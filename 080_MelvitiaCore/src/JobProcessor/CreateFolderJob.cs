@@ -48,7 +48,7 @@ namespace Melvitia.Core.JobProcessor
             // The remote folder name is the last segment of the local path. For example,
             // "C:\Sync\Docs\Reports" gives "Reports". Only that name is sent; the parent is
             // supplied separately by id.
-            var folderInfo = new DirectoryInfo((string)(FileSystemPath)folderPath);
+            var folderInfo = new DirectoryInfo((string)folderPath);
             _folderName = new FileSystemName(folderInfo.Name);
             _remoteFileSystem = remoteFileSystem;
             _completionFunc = completionFunc;

@@ -96,6 +96,6 @@ internal sealed class TroubleshootingMenuFacilitator : IPartialMenuFacilitator, 
         public string DriveType => _driveSettings.DriveType;
 
         /// <inheritdoc/>
-        public string WorkspaceLocation => (string)(FileSystemPath)_driveSettings.WorkspaceLocation;
+        public string WorkspaceLocation => (string)_driveSettings.WorkspaceLocation;
     }
 }
