@@ -428,7 +428,7 @@ namespace Melvitia.Core
             // An unknown subscription here only logs a warning and returns unknown lock
             // information. It does not throw, which is different from the path-based
             // LockFileAsync.
-            var subscriptionInfoAndPath = TryGetSubscriptionInfo((IFileSystemPath)filePath);
+            var subscriptionInfoAndPath = TryGetSubscriptionInfo(filePath);
             if (subscriptionInfoAndPath != null)
             {
                 var (relativePath, subscriptionInfo) = subscriptionInfoAndPath.Value;

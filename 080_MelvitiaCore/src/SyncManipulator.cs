@@ -332,7 +332,7 @@ namespace Melvitia.Core
 			// after the shared commit has been set or the failure returned.
 			Task<SyncManipulationCompletionStatus> result = AcceptRemoteChangeIntoSharedStore(conflict,
 				"Resolved conflict with RestoreRemoteDeleteAsync");
-			((ISyncManagerTriggers)_syncLocalActions).TriggerRefreshJobs(true);
+			_syncLocalActions.TriggerRefreshJobs(true);
 			return result;
 		}
 
@@ -341,7 +341,7 @@ namespace Melvitia.Core
 		{
 			Task<SyncManipulationCompletionStatus> result = AcceptRemoteChangeIntoSharedStore(conflict,
 				"Resolved conflict with AcceptLocalDelete");
-			((ISyncManagerTriggers)_syncLocalActions).TriggerRefreshJobs(true);
+			_syncLocalActions.TriggerRefreshJobs(true);
 			return result;
 		}
 
@@ -513,7 +513,7 @@ namespace Melvitia.Core
 		{
 			Task<SyncManipulationCompletionStatus> result = AcceptRemoteChangeIntoSharedStore(conflict,
 				"Resolved conflict with UseLocalUpdate");
-			((ISyncManagerTriggers)_syncLocalActions).TriggerRefreshJobs(true);
+			_syncLocalActions.TriggerRefreshJobs(true);
 			return result;
 		}
 
@@ -522,7 +522,7 @@ namespace Melvitia.Core
 		{
 			Task<SyncManipulationCompletionStatus> result = AcceptRemoteChangeIntoSharedStore(conflict,
 				"Resolved conflict with UseLocalMove");
-			((ISyncManagerTriggers)_syncLocalActions).TriggerRefreshJobs(true);
+			_syncLocalActions.TriggerRefreshJobs(true);
 			return result;
 		}
 
