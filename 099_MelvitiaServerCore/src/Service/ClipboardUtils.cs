@@ -32,7 +32,7 @@ namespace Melvitia.Server.Core.Service
             var isDownloadable = false;
             var selectedCoreItemsWritable = new List<Providers.CoreItem>();
 
-            //Check if items are moveable [CFS-4219]
+            //Check if items are moveable
             foreach (var selectedItem in selectedItems)
             {
                 // Any container in the selection blocks the shell path list, so folders are never

@@ -158,7 +158,7 @@ namespace Melvitia.Server.Core.Service.AutomationService
 
         /// <summary>
         /// This method is called to inform the service when its done initializing. This is part of a workaround to handle the fact, that
-        /// the named pipe might not be available when we schedule a job to rename an item (DC-1763)
+        /// the named pipe might not be available when we schedule a job to rename an item
         /// </summary>
         public void InitializationCompleted()
         {
