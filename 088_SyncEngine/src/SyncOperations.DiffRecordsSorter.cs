@@ -182,10 +182,8 @@ namespace SyncEngine
             private IEnumerable<DiffRecord.Delete> GetDeleteDiffsWithParentIdAndMatchingName(SyncObjectId parentId, string name)
             {
                 // Filters the deletes of one parent by child name, ignoring case.
-                var filteredDeletes = _deleteDiffsByParentId[parentId]
+                return _deleteDiffsByParentId[parentId]
                     .Where(d => String.Equals(d.Object.SyncObject.Name, name, StringComparison.OrdinalIgnoreCase));
-
-                return filteredDeletes;
             }
 
             private IEnumerable<DiffRecord.Move> GetMoveDiffsWithMatchingPrevParentIdAndMatchingPreviousName(
@@ -194,10 +192,8 @@ namespace SyncEngine
             {
                 // Matches moves by the parent and name they had before moving, not by where they
                 // go.
-                var filteredMoves = _moveDiffsByPrevParentId[parentId]
+                return _moveDiffsByPrevParentId[parentId]
                     .Where(d => String.Equals(d.Prev.SyncObject.Name, name, StringComparison.OrdinalIgnoreCase));
-
-                return filteredMoves;
             }
 
             private IEnumerable<DiffRecord.Move> GetMoveDiffsWithMatchingId(SyncObjectId id)

@@ -74,8 +74,7 @@ namespace SyncEngine
             {
                 if (!idx.HasValue)
                 {
-                    IEnumerable<string> empty = Array.Empty<string>();
-                    return empty;
+                    return Array.Empty<string>();
                 }
                 return activeTreeModel.GetNamesFromRootToIndex(idx.Value);
             }).ToArray<IEnumerable<string>>();

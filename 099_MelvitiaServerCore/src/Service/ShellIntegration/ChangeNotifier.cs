@@ -201,8 +201,7 @@ namespace Melvitia.Server.Core.Service.ShellIntegration
             uint sfgaoIn = 0xA8000000u;
 
             var hr = NativeMethods.ParseDisplayName(name, IntPtr.Zero, out ppidl, sfgaoIn, out uint _);
-            var result = Tuple.Create(hr, ppidl);
-            return result;
+            return Tuple.Create(hr, ppidl);
         }
 
         private static bool Failed(int hr)

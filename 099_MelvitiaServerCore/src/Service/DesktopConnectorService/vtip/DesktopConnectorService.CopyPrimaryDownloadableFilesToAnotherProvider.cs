@@ -145,9 +145,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 moveResult.Merge(primaryMove);
             }
 
-            var result = ProviderResultToCommandResult(destinationProvider, moveResult);
-
-            return result;
+            return ProviderResultToCommandResult(destinationProvider, moveResult);
         }
 
         /// <summary>
@@ -183,9 +181,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 refreshRequested.AddRange(WorkspaceCoreItemsToPrimaryCoreItems(primaryProvider, workspaceResults.RefreshFolderContents));
             }
 
-            var result = new CoreCommandResult(created, updated, deleted, refreshRequested, workspaceResults.RefreshFolderContentsRecursively, workspaceResults.Status, workspaceResults.FullReload);
-
-            return result;
+            return new CoreCommandResult(created, updated, deleted, refreshRequested, workspaceResults.RefreshFolderContentsRecursively, workspaceResults.Status, workspaceResults.FullReload);
         }
 
 

@@ -517,8 +517,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         /// <see cref="IDesktopConnectorService.IsOnline" />
         public Boolean IsOnline()
         {
-            Boolean isUserOnline = _facilities.ConnectivityManager.ConnectivityState == ConnectivityState.Online;
-            return isUserOnline;
+            return _facilities.ConnectivityManager.ConnectivityState == ConnectivityState.Online;
         }
 
         #endregion

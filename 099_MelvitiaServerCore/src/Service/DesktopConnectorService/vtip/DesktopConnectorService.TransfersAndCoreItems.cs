@@ -171,8 +171,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 syncProjectFile: true);
             options.InventorProjectFile = inventorProjectFile;
 
-            var result = destinationProvider.Workspace.SendToProvider(executionContext, context, destinationProvider, items, options);
-            return result;
+            return destinationProvider.Workspace.SendToProvider(executionContext, context, destinationProvider, items, options);
         }
 
         /// <summary>
@@ -276,7 +275,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         /// </summary>
         private static CommandResult ProviderResultToCommandResult(ICoreProvider provider, CoreCommandResult providerResult, Func<ICoreProvider, IEnumerable<CoreItem>, Item[]> itemConverterFunc)
         {
-            var result = new CommandResult()
+            return new CommandResult()
             {
                 IsFullReloadRequired = providerResult.FullReload,
                 ItemsCreated = itemConverterFunc(provider, providerResult.Created),
@@ -285,8 +284,6 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 ItemsRequiringRefresh = itemConverterFunc(provider, providerResult.RefreshFolderContents),
                 RefreshItemsRecursively = providerResult.RefreshFolderContentsRecursively
             };
-
-            return result;
         }
 
         private static Item[] ProviderItemsToServiceItems(ICoreProvider provider, IEnumerable<CoreItem> coreItems)
@@ -311,12 +308,11 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 childCommands = command.ChildCommands.Select(CoreProviderCommandToWcfCommand);
             }
 
-            var result = new Command(command, childCommands)
+            return new Command(command, childCommands)
             {
                 IsEnabled = command.IsEnabled,
                 IsBeginningOfGroup = command.IsBeginningOfGroup
             };
-            return result;
         }
 
         private Dictionary<Guid, List<CoreItem>> ConvertIdsIntoItemsBucketedByDataSource(CoreExecutionContext executionContext, IEnumerable<ItemId> ids)
@@ -472,9 +468,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         internal IMountedDrive? GetDriveFromId(ItemId id)
         {
             var melvitiaId = id.ToMelvitiaId();
-            var drive = _driveSelector.FindDriveByInstanceId(melvitiaId.DataSourceId);
-
-            return drive;
+            return _driveSelector.FindDriveByInstanceId(melvitiaId.DataSourceId);
         }
 
         internal IMountedDrive? GetDriveFromId(IEnumerable<ItemId> ids)
@@ -551,7 +545,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
 
         static ProviderFault ProviderFaultFromException(ExpectedException ex)
         {
-            var result = new ProviderFault
+            return new ProviderFault
             {
                 Details = ex.ToString(),
                 Provider = string.Empty,
@@ -559,8 +553,6 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 ExpectedErrorCode = ex.ErrorCode,
                 ExpectedErrorSource = ex.ErrorSource
             };
-
-            return result;
         }
 
         static System.ServiceModel.FaultException<MelvitiaFault> CreateMelvitiaFaultExceptionFromException(Exception ex)
@@ -568,8 +560,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var fault = MelvitiaFaultFromException(ex);
             // The fault details are used as the fault reason, so the full exception text reaches
             // the client.
-            var result = new System.ServiceModel.FaultException<MelvitiaFault>(fault, fault.Details);
-            return result;
+            return new System.ServiceModel.FaultException<MelvitiaFault>(fault, fault.Details);
         }
 
         static MelvitiaFault MelvitiaFaultFromException(Exception ex)
