@@ -21,7 +21,7 @@ namespace SyncEngine
         public static implicit operator string(ObjectHash s) => s.ToString();
 
         [return: NotNullIfNotNull("s")]
-        public static implicit operator ObjectHash(string s) => s == null ? (ObjectHash)null : new ObjectHash((string)s);
+        public static implicit operator ObjectHash(string s) => s == null ? null : new ObjectHash(s);
 
         public override string ToString() => Value;
     }

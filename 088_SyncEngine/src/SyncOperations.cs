@@ -60,7 +60,7 @@ namespace SyncEngine
         {
             ISyncTreeModel activeTreeModel = storeReader.GetActiveTreeModel();
             SyncObjectId[] ids = objectIds.ToArray<SyncObjectId>();
-            System.Nullable<int>[] indices = ((IEnumerable<SyncObjectId>)ids).Select<SyncObjectId, int?>(new Func<SyncObjectId, int?>(activeTreeModel.LookupObjectIdAsModelIndex)).ToArray<int?>();
+            System.Nullable<int>[] indices = ids.Select<SyncObjectId, int?>(new Func<SyncObjectId, int?>(activeTreeModel.LookupObjectIdAsModelIndex)).ToArray<int?>();
             Dictionary<SyncObjectId, RelativePath> result = new Dictionary<SyncObjectId, RelativePath>();
             // When no id is found in the active tree model, the path lookups are skipped and an
             // empty map is returned; commitHash is not used here, only the active tree model.
@@ -70,7 +70,7 @@ namespace SyncEngine
             }
             // Each unknown id gets an empty name list so namePaths stays aligned index by index
             // with ids for the Zip below.
-            IEnumerable<string>[] namePaths = ((IEnumerable<int?>)indices).Select<int?, IEnumerable<string>>(delegate(int? idx)
+            IEnumerable<string>[] namePaths = indices.Select<int?, IEnumerable<string>>(delegate(int? idx)
             {
                 if (!idx.HasValue)
                 {
@@ -78,7 +78,7 @@ namespace SyncEngine
                 }
                 return activeTreeModel.GetNamesFromRootToIndex(idx.Value);
             }).ToArray<IEnumerable<string>>();
-            foreach (var pair in ((IEnumerable<SyncObjectId>)ids).Zip(namePaths, (SyncObjectId i, IEnumerable<string> p) => new
+            foreach (var pair in ids.Zip(namePaths, (SyncObjectId i, IEnumerable<string> p) => new
             {
                 id = i,
                 path = p
@@ -184,7 +184,7 @@ namespace SyncEngine
         {
             ObjectHash objHash = new ObjectHash(commitHash);
             SyncStoreCommit objectAndCheck = storeReader.ReadObject<SyncStoreCommit>(objHash);
-            ObjectHash treeHash = new ObjectHash((string)objectAndCheck.Tree);
+            ObjectHash treeHash = new ObjectHash(objectAndCheck.Tree);
             SyncStoreTree tree = storeReader.ReadObject<SyncStoreTree>(treeHash);
             treeOut = RecursiveSearch(tree);
             return treeOut != null;
@@ -228,7 +228,7 @@ namespace SyncEngine
         {
             ObjectHash objHash = new ObjectHash(commitHash);
             SyncStoreCommit objectAndCheck = storeReader.ReadObject<SyncStoreCommit>(objHash);
-            ObjectHash treeHash = new ObjectHash((string)objectAndCheck.Tree);
+            ObjectHash treeHash = new ObjectHash(objectAndCheck.Tree);
             SyncStoreTree treeModel = storeReader.ReadObject<SyncStoreTree>(treeHash);
             // One cached walker serves all paths so trees shared by several paths are read from
             // the store only once.

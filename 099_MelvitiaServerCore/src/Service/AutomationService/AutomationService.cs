@@ -173,7 +173,7 @@ namespace Melvitia.Server.Core.Service.AutomationService
         /// <param name="newName">The new name of the item</param>
         public void Rename(ExecutionContext executionContext, ItemId itemToRename, string newName)
         {
-            ((IDesktopConnectorService)_desktopConnectorService).Rename(executionContext, itemToRename, newName, true);
+            _desktopConnectorService.Rename(executionContext, itemToRename, newName, true);
         }
 
         /// <summary>Uploads items into the desired container (either a folder or a library).</summary>

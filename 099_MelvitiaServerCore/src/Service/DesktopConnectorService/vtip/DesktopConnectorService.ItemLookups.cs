@@ -305,7 +305,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
             var results = new Dictionary<string, ItemWithPermanentId>();
             var itemPermanentIds = permanentIds.Select(id => id.ItemId);
 
-            var result = await ((IReadOnlyMountedDrive)drive).GetItemsByPermanentIdsAsync(itemPermanentIds,  ct).ConfigureAwait(false);
+            var result = await drive.GetItemsByPermanentIdsAsync(itemPermanentIds,  ct).ConfigureAwait(false);
             foreach (var item in result)
             {
                 // The prefix comes from the drive type, so the returned ID has the same form the
@@ -433,7 +433,7 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
         private IEnumerable<ItemIdWithPermanentId> GetPermanentIds(IMountedDrive drive, IEnumerable<ItemId> itemIds)
         {
             var fileSystemPathToItemIds = ConvertIdsToPaths(drive, itemIds);
-            var results = ((IReadOnlyMountedDrive) drive).GetPermanentIdsForItems(fileSystemPathToItemIds.Keys);
+            var results = drive.GetPermanentIdsForItems(fileSystemPathToItemIds.Keys);
             var finalResults = new List<ItemIdWithPermanentId>();
             foreach (var key in fileSystemPathToItemIds.Keys)
             {
