@@ -297,7 +297,7 @@ namespace SyncEngine
         /// 260 is the default limit; the check is delegated to the active tree model.
         /// </summary>
         public bool TreeHasLongPath(string subscriptionRoot, string treeHash, ISyncStoreReader storeReader,
-            int maxPathLength = 260)
+            int maxPathLength = MaxPathDefault)
         {
             var tree = storeReader.GetActiveTreeModel();
 
@@ -305,7 +305,7 @@ namespace SyncEngine
         }
 
         public IEnumerable<string> TreeLongPaths(string subscriptionRoot, string treeHash, ISyncStoreReader storeReader,
-            int maxPathLength = 260)
+            int maxPathLength = MaxPathDefault)
         {
             var tree = storeReader.GetActiveTreeModel();
 
