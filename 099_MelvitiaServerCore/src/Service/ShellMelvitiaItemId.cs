@@ -70,11 +70,11 @@ namespace Melvitia.Server.Core.Service
         /// </summary>
         private static Guid ReadGuid(BinaryReader reader)
         {
-            int int32 = reader.ReadInt32();
-            short int16 = reader.ReadInt16();
-            short int161 = reader.ReadInt16();
-            byte[] numArray = reader.ReadBytes(8);
-            return new Guid(int32, int16, int161, numArray);
+            int data1 = reader.ReadInt32();
+            short data2 = reader.ReadInt16();
+            short data3 = reader.ReadInt16();
+            byte[] data4 = reader.ReadBytes(8);
+            return new Guid(data1, data2, data3, data4);
         }
 
         internal static ShellMelvitiaItemId Create(ShellItemId shellItemId)
