@@ -59,10 +59,10 @@ namespace Melvitia.Server.Core.Service.DesktopConnectorService.vtip
                 throw new InvalidOperationException("All provided item Ids should be from the same data source.");
 
             var dataSourceProvider = m_dataSourceManager.ProviderById(dataSourceInstanceId);
-            var req = dataSourceProvider.GetLocalState(coreContext, dataSourceItems);
+            var coreLocalStates = dataSourceProvider.GetLocalState(coreContext, dataSourceItems);
 
             var result = new List<ItemLocalState>();
-            foreach (var coreItemLocalState in req)
+            foreach (var coreItemLocalState in coreLocalStates)
             {
                 // Each provider result is looked up by its item, so the provider must return the
                 // same item instances, or equal ones, used as keys.
