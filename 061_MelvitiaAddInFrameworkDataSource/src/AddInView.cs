@@ -249,10 +249,10 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
     {
 
         [GeneratedCode("PipelineBuilder", "1.0.0.0")]
-        public interface IVelvaNix
+        public interface IBridgeProvider
         {
 
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation ProviderInformation
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeProviderInformation ProviderInformation
             {
                 get;
             }
@@ -271,11 +271,11 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
 
             void InitializeBridge(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ILogger logger);
 
-            bool SupportsProviders(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation);
+            bool SupportsProviders(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeProviderInformation source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeProviderInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation);
 
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items);
 
-            void UploadCompleted(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items);
+            void UploadCompleted(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider source, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items);
 
             /// <summary>
             /// Gets the local state of the item.
@@ -283,7 +283,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400
             /// <param name="primaryItem">Item to determine local state for.</param>
             /// <param name="workspaceItem">Corresponding item in workspace.</param>
             /// <returns>Local state of the file.</returns>
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix primaryProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem);
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.ExecutionContext executionContext, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider primaryProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem);
         }
 
         [GeneratedCode("PipelineBuilder", "1.0.0.0")]

@@ -7,12 +7,12 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges
     {
         void InitializeBridge(ExecutionContext executionContext, ILogger logger);
         
-        bool SupportsProviders(ExecutionContext executionContext, VelvaNixInformation source, VelvaNixInformation destination, BridgeOperation bridgeOperation);
+        bool SupportsProviders(ExecutionContext executionContext, BridgeProviderInformation source, BridgeProviderInformation destination, BridgeOperation bridgeOperation);
         
-        ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadableItem[] items);
+        ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadableItem[] items);
         
-        void UploadCompleted(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadedItem[] items);
+        void UploadCompleted(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadedItem[] items);
         
-        LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider, Item primaryItem, IVelvaNix workspaceProvider, Item workspaceItem);
+        LocalState GetLocalState(ExecutionContext executionContext, IBridgeProvider primaryProvider, Item primaryItem, IBridgeProvider workspaceProvider, Item workspaceItem);
     }
 }

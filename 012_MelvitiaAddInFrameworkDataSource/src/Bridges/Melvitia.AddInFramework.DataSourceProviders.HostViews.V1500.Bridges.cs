@@ -6,7 +6,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges
 
     [Serializable()]
     [GeneratedCode("PipelineBuilder", "1.0.0.0")]
-    public struct VelvaNixInformation
+    public struct BridgeProviderInformation
     {
 
         private string _name;
@@ -15,7 +15,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges
 
         private DataSourceCapabilities _capabilities;
 
-        public VelvaNixInformation(string name, string version, DataSourceCapabilities capabilities)
+        public BridgeProviderInformation(string name, string version, DataSourceCapabilities capabilities)
         {
             this._name = name;
             this._version = version;

@@ -36,22 +36,22 @@ namespace Melvitia.Server.Core.Providers
             RetryableProviderCall(executionContext, () => Bridge.InitializeBridge(executionContext, logger), "{0}");
         }
 
-        public bool SupportsProviders(ExecutionContext executionContext, VelvaNixInformation source, VelvaNixInformation destination, BridgeOperation bridgeOperation)
+        public bool SupportsProviders(ExecutionContext executionContext, BridgeProviderInformation source, BridgeProviderInformation destination, BridgeOperation bridgeOperation)
         {
             return RetryableProviderCall(executionContext, () => Bridge.SupportsProviders(executionContext, source, destination, bridgeOperation), "{0}");
         }
 
-        public ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadableItem[] items)
+        public ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadableItem[] items)
         {
             return RetryableProviderCall(executionContext, () => Bridge.ShouldUploadItems(executionContext, source, destination, relationship, items), "{0}");
         }
 
-        public void UploadCompleted(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadedItem[] items)
+        public void UploadCompleted(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadedItem[] items)
         {
             RetryableProviderCall(executionContext, () => Bridge.UploadCompleted(executionContext, source, destination, relationship, items), "{0}");
         }
 
-        public LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider, Item primaryItem, IVelvaNix workspaceProvider, Item workspaceItem)
+        public LocalState GetLocalState(ExecutionContext executionContext, IBridgeProvider primaryProvider, Item primaryItem, IBridgeProvider workspaceProvider, Item workspaceItem)
         {
             LocalState ret = RetryableProviderCall(executionContext, () => Bridge.GetLocalState(executionContext, primaryProvider, primaryItem, workspaceProvider, workspaceItem), "{0}");
 

@@ -30,8 +30,8 @@ namespace Melvitia.Server.Core.Providers
                     throw new ArgumentNullException(nameof(destination));
                 }
 
-                var sourceProviderInformation = CreateVelvaNixInformation(source);
-                var destinProviderInformation = CreateVelvaNixInformation(destination);
+                var sourceProviderInformation = CreateBridgeProviderInformation(source);
+                var destinProviderInformation = CreateBridgeProviderInformation(destination);
                 // The first bridge in the source's order that accepts this pair and operation
                 // wins, so that list order sets priority.
                 IDataSourceBridge bridge = source.Bridges.FirstOrDefault(b => b.SupportsProviders(executionContext,
@@ -48,8 +48,8 @@ namespace Melvitia.Server.Core.Providers
 
                 // The provider information built for the bridge test is kept with each provider,
                 // so the caller gets exactly what the bridge accepted.
-                var sourceWithProviderInformation = new CoreVelvaNix(source, sourceProviderInformation);
-                var destinationWithProviderInformation = new CoreVelvaNix(destination, destinProviderInformation);
+                var sourceWithProviderInformation = new CoreBridgeProvider(source, sourceProviderInformation);
+                var destinationWithProviderInformation = new CoreBridgeProvider(destination, destinProviderInformation);
                 return new SelectedBridgeWithProviderInformation(bridge, sourceWithProviderInformation, destinationWithProviderInformation);
             }
         }

@@ -235,7 +235,7 @@ namespace Melvitia.Server.Core.Providers
 
                         foreach(var coreItem in coreItems)
                         { 
-                            LocalState localState = bridgeInfo.Bridge.GetLocalState(executionContext.ToHostViewsContext(), bridgeInfo.SourceVelvaNix, coreItem.ProviderItem, bridgeInfo.DestinationVelvaNix, coreItem.WorkspaceItem);
+                            LocalState localState = bridgeInfo.Bridge.GetLocalState(executionContext.ToHostViewsContext(), bridgeInfo.SourceBridgeProvider, coreItem.ProviderItem, bridgeInfo.DestinationBridgeProvider, coreItem.WorkspaceItem);
 
                             // The provided common platform LocalState enumeration needs to be translated to store PropertyValue of the formatted enum strings
                             string enumLocalStateDisplay = LocalStateToPropertyDisplayValueString(localState);

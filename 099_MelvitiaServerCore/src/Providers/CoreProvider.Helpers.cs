@@ -570,7 +570,7 @@ namespace Melvitia.Server.Core.Providers
             }
             foreach (var item in items)
             {
-                LocalState localState = selectedBridge.Bridge.GetLocalState(executionContext.ToHostViewsContext(), selectedBridge.SourceVelvaNix, item.ProviderItem, selectedBridge.DestinationVelvaNix, item.WorkspaceItem);
+                LocalState localState = selectedBridge.Bridge.GetLocalState(executionContext.ToHostViewsContext(), selectedBridge.SourceBridgeProvider, item.ProviderItem, selectedBridge.DestinationBridgeProvider, item.WorkspaceItem);
 
                 result.Add(new CoreItemLocalState(item, localState));
             }
@@ -744,8 +744,8 @@ namespace Melvitia.Server.Core.Providers
             }
 
             LocalState localState = selectedBridge.Bridge.GetLocalState(executionContext.ToHostViewsContext(),
-                selectedBridge.SourceVelvaNix, coreItem.ProviderItem,
-                selectedBridge.DestinationVelvaNix, coreItem.WorkspaceItem);
+                selectedBridge.SourceBridgeProvider, coreItem.ProviderItem,
+                selectedBridge.DestinationBridgeProvider, coreItem.WorkspaceItem);
             // Only SyncCacheCurrent counts as cached; a missing bridge also counts as not cached.
             return localState == LocalState.Cached;
         }
@@ -757,9 +757,9 @@ namespace Melvitia.Server.Core.Providers
 
         internal static partial class BridgeSelector
         {
-            private static VelvaNixInformation CreateVelvaNixInformation(ICoreProvider provider)
+            private static BridgeProviderInformation CreateBridgeProviderInformation(ICoreProvider provider)
             {
-                return new VelvaNixInformation(provider.AddInName, provider.AddInVersion, provider.Capabilities);
+                return new BridgeProviderInformation(provider.AddInName, provider.AddInVersion, provider.Capabilities);
             }
         }
 

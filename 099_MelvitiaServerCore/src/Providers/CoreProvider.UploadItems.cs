@@ -420,7 +420,7 @@ namespace Melvitia.Server.Core.Providers
 
                 SelectedBridgeWithProviderInformation selectedBridge = sourceProvider.SelectBridge(executionContext, destinationProvider, BridgeOperation.Upload);
                 // The bag is copied to an array here, so items added later are not included.
-                selectedBridge?.Bridge?.UploadCompleted(executionContext.ToHostViewsContext(), selectedBridge.SourceVelvaNix, selectedBridge.DestinationVelvaNix, providerRelationship, items.ToArray());
+                selectedBridge?.Bridge?.UploadCompleted(executionContext.ToHostViewsContext(), selectedBridge.SourceBridgeProvider, selectedBridge.DestinationBridgeProvider, providerRelationship, items.ToArray());
             }
         }
     }

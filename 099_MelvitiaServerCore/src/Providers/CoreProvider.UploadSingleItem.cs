@@ -636,17 +636,17 @@ namespace Melvitia.Server.Core.Providers
     {
         public SelectedBridgeWithProviderInformation(
             IDataSourceBridge bridge,
-            IVelvaNix sourceVelvaNix,
-            IVelvaNix destinationVelvaNix
+            IBridgeProvider sourceBridgeProvider,
+            IBridgeProvider destinationBridgeProvider
         )
         {
             Bridge = bridge;
-            SourceVelvaNix = sourceVelvaNix;
-            DestinationVelvaNix = destinationVelvaNix;
+            SourceBridgeProvider = sourceBridgeProvider;
+            DestinationBridgeProvider = destinationBridgeProvider;
         }
 
         public IDataSourceBridge Bridge { get; private set; }
-        public IVelvaNix SourceVelvaNix { get; private set; }
-        public IVelvaNix DestinationVelvaNix { get; private set; }
+        public IBridgeProvider SourceBridgeProvider { get; private set; }
+        public IBridgeProvider DestinationBridgeProvider { get; private set; }
     }
 }

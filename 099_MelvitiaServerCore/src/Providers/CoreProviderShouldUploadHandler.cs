@@ -60,8 +60,8 @@ namespace Melvitia.Server.Core.Providers
                         if (selectedBridge != null && selectedBridge.Bridge != null && items.Any())
                         {
                             IDataSourceBridge bridge = selectedBridge.Bridge;
-                            IVelvaNix sourceProvider = selectedBridge.SourceVelvaNix;
-                            IVelvaNix destinationVelvaNix = selectedBridge.DestinationVelvaNix;
+                            IBridgeProvider sourceProvider = selectedBridge.SourceBridgeProvider;
+                            IBridgeProvider destinationBridgeProvider = selectedBridge.DestinationBridgeProvider;
 
                             List<UploadableItem> uploadableItems = new List<UploadableItem>();
                             foreach (Item item in items)
@@ -97,7 +97,7 @@ namespace Melvitia.Server.Core.Providers
 
                             // The bridge gets every item, found or not, together with how the two
                             // providers relate, and decides which to skip.
-                            ShouldUploadItemsResponse shouldUploadItemsResponse = bridge.ShouldUploadItems(executionContext.ToHostViewsContext(), sourceProvider, destinationVelvaNix, providerRelationship, possibleItemsToSkipArr);
+                            ShouldUploadItemsResponse shouldUploadItemsResponse = bridge.ShouldUploadItems(executionContext.ToHostViewsContext(), sourceProvider, destinationBridgeProvider, providerRelationship, possibleItemsToSkipArr);
 
                             perfLog?
                               .TagWith("Total Number of Files", possibleItemsToSkipArr.Length)

@@ -451,8 +451,8 @@ namespace Melvitia.Server.Core.Providers
                             someRealItem = intermediateItem;
                         }
 
-                        var localState = _bridge.Bridge.GetLocalState(_executionContext.ToHostViewsContext(), _bridge.SourceVelvaNix,
-                            sourceOfTruthItem, _bridge.DestinationVelvaNix,
+                        var localState = _bridge.Bridge.GetLocalState(_executionContext.ToHostViewsContext(), _bridge.SourceBridgeProvider,
+                            sourceOfTruthItem, _bridge.DestinationBridgeProvider,
                             intermediateItem);
                         result = ResultFromLocalState(localState, someRealItem, hasBrokenReferences);
                     }

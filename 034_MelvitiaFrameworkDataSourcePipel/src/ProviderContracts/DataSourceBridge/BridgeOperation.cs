@@ -9,11 +9,11 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
     public enum BridgeOperation
     {
         /// <summary>
-        /// Velvanix will be asked about whether an item should be uploaded to the source provider.
+        /// Bridge provider will be asked about whether an item should be uploaded to the source provider.
         /// </summary>
         Upload,
         /// <summary>
-        /// Velvanix will be asked for the local state of an item.
+        /// Bridge provider will be asked for the local state of an item.
         /// </summary>
         GetLocalState
     }

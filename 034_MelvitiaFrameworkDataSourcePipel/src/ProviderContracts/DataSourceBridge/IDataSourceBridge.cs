@@ -1,7 +1,7 @@
 using System.AddIn.Contract;
 using System.AddIn.Pipeline;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
-using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix;
+using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.Logger;
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
 
@@ -28,7 +28,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// <param name="destination">The destination provider.</param>
         /// <param name="bridgeOperation">The bridge operation.</param>
         /// <returns>true if the providers are supported, false otherwise.</returns>
-        bool SupportsProviders(ExecutionContext executionContext, VelvaNixInformation source, VelvaNixInformation destination, BridgeOperation bridgeOperation);
+        bool SupportsProviders(ExecutionContext executionContext, BridgeProviderInformation source, BridgeProviderInformation destination, BridgeOperation bridgeOperation);
 
         /// <summary>
         /// Asks the bridge whether the items should be uploaded.
@@ -39,7 +39,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// <param name="relationship">The relationship between the providers.</param>
         /// <param name="items">The items to be uploaded.</param>
         /// <returns>The response for the items.</returns>
-        ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadableItem[] items);
+        ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadableItem[] items);
 
         /// <summary>
         /// Notifies the bridge that the upload has completed.
@@ -49,7 +49,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// <param name="destination">The destination provider.</param>
         /// <param name="relationship">The relationship between the providers.</param>
         /// <param name="items">The uploaded items.</param>
-        void UploadCompleted(ExecutionContext executionContext, IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship, UploadedItem[] items);
+        void UploadCompleted(ExecutionContext executionContext, IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship, UploadedItem[] items);
 
         /// <summary>
         /// Gets the local state of an item.
@@ -60,6 +60,6 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// <param name="workspaceProvider">The workspace provider.</param>
         /// <param name="workspaceItem">The item in the workspace provider.</param>
         /// <returns>The local state of the item.</returns>
-        LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider, ItemContract primaryItem, IVelvaNix workspaceProvider, ItemContract workspaceItem);
+        LocalState GetLocalState(ExecutionContext executionContext, IBridgeProvider primaryProvider, ItemContract primaryItem, IBridgeProvider workspaceProvider, ItemContract workspaceItem);
     }
 }

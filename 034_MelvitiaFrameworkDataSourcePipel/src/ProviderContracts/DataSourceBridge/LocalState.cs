@@ -3,7 +3,7 @@ using System;
 namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DataSourceBridge
 {
     /// <summary>
-    /// Possible local state of an item. The velvanix will return one of these values depending on the upload status of that item.
+    /// Possible local state of an item. The bridge provider will return one of these values depending on the upload status of that item.
     /// </summary>
     [Serializable]
     public enum LocalState
@@ -37,7 +37,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
         /// </summary>
         Conflict,
         /// <summary>
-        /// The velvanix does not know about this item. The core will try the next velvanix in the list.
+        /// The bridge provider does not know about this item. The core will try the next bridge provider in the list.
         /// </summary>
         NotApplicable,
         /// <summary>

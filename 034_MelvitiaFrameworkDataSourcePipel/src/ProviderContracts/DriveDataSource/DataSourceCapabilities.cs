@@ -120,7 +120,7 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Pro
 
             DataSourceCapabilities item = (DataSourceCapabilities)obj;
 
-            // VelvaNixInformation.Equals calls this, so it inherits the same three-flag
+            // BridgeProviderInformation.Equals calls this, so it inherits the same three-flag
             // comparison.
             return References.Equals(item.References) && Upload.Equals(item.Upload)  && Download.Equals(item.Download);
         }

@@ -8,7 +8,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
     {
         /// <summary>Creates a new instance.</summary>
         /// <param name="dataSourceInformation">The structure containing general information about the data source.</param>
-        internal DataSourceInformation(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation dataSourceInformation)
+        internal DataSourceInformation(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeProviderInformation dataSourceInformation)
             : this()
         {
             Name = dataSourceInformation.Name;

@@ -14,11 +14,11 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         /// This object is supplied by the host. The wrapper only converts values between API and
         /// host types and never owns or disposes it.
         /// </summary>
-        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix _dataSource;
+        private readonly Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider _dataSource;
 
         /// <summary>Creates a new instance.</summary>
         /// <param name="dataSource">The bridged data source.</param>
-        internal DriveDataSource(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix dataSource)
+        internal DriveDataSource(Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider dataSource)
         {
             _dataSource = dataSource;
         }

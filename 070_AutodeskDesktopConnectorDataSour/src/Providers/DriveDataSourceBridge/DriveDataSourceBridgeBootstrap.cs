@@ -55,8 +55,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
             }, Implementation?.Logger, context);
         }
 
-        public bool SupportsProviders(ExecutionContext executionContext, VelvaNixInformation source,
-            VelvaNixInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation)
+        public bool SupportsProviders(ExecutionContext executionContext, BridgeProviderInformation source,
+            BridgeProviderInformation destination, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeOperation bridgeOperation)
         {
             // Each call wraps its work in ApiWrapper.Execute with the same context and logger, so
             // the host receives uniform handling of failures from the implementation.
@@ -69,7 +69,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         }
 
         public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.ShouldUploadItemsResponse ShouldUploadItems(ExecutionContext executionContext,
-            IVelvaNix source, IVelvaNix destination, ProviderRelationship relationship,
+            IBridgeProvider source, IBridgeProvider destination, ProviderRelationship relationship,
             Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadableItem[] items)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
@@ -83,8 +83,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         }
 
 
-        public void UploadCompleted(ExecutionContext executionContext, IVelvaNix source,
-            IVelvaNix destination, ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items)
+        public void UploadCompleted(ExecutionContext executionContext, IBridgeProvider source,
+            IBridgeProvider destination, ProviderRelationship relationship, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.UploadedItem[] items)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             // Source and destination providers are wrapped as DriveDataSource instances so the
@@ -96,8 +96,8 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DriveDataSourceBri
         }
 
 
-        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(ExecutionContext executionContext, IVelvaNix primaryProvider,
-            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, IVelvaNix workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem)
+        public Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.LocalState GetLocalState(ExecutionContext executionContext, IBridgeProvider primaryProvider,
+            Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item primaryItem, IBridgeProvider workspaceProvider, Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Item workspaceItem)
         {
             var context = new Common.ExecutionContext(HostInformation, DataSourceInstanceInformation, executionContext);
             // primaryItem and workspaceItem are converted with ToApi before the call; any null

@@ -4,28 +4,28 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
     using System.AddIn.Pipeline;
     using System.CodeDom.Compiler;
     
-    using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
-    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix;
+    using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider;
+    using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider;
     
     
     [GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-    public class IVelvaNixContractToViewAddInAdapter : ViewType
+    public class IBridgeProviderContractToViewAddInAdapter : ViewType
     {
         private ContractType _contract;
         
         private ContractHandle _handle;
         
-        public IVelvaNixContractToViewAddInAdapter(ContractType contract)
+        public IBridgeProviderContractToViewAddInAdapter(ContractType contract)
         {
             this._contract = contract;
             this._handle = new ContractHandle(contract);
         }
         
-        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.VelvaNixInformation ProviderInformation
+        public global::Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.BridgeProviderInformation ProviderInformation
         {
             get
             {
-                return VelvaNixInformationAddInAdapter.ContractToViewAdapter(this._contract.ProviderInformation);
+                return BridgeProviderInformationAddInAdapter.ContractToViewAdapter(this._contract.ProviderInformation);
             }
         }
         

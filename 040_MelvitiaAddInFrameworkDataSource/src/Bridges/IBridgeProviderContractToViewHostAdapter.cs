@@ -6,21 +6,21 @@ using Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges;
 namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges
 {
     [System.CodeDom.Compiler.GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-    public class IVelvaNixContractToViewHostAdapter : Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.IVelvaNix
+    public class IBridgeProviderContractToViewHostAdapter : Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.IBridgeProvider
     {
-        private global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix _contract;
+        private global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider _contract;
         private System.AddIn.Pipeline.ContractHandle _handle;
-        public IVelvaNixContractToViewHostAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix contract)
+        public IBridgeProviderContractToViewHostAdapter(global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider contract)
         {
             this._contract = contract;
             this._handle = new System.AddIn.Pipeline.ContractHandle(contract);
         }
         
-        public Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.VelvaNixInformation ProviderInformation
+        public Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges.BridgeProviderInformation ProviderInformation
         {
             get
             {
-                return Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges.VelvaNixInformationHostAdapter.ContractToViewAdapter(this._contract.ProviderInformation);
+                return Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges.BridgeProviderInformationHostAdapter.ContractToViewAdapter(this._contract.ProviderInformation);
             }
         }
         
@@ -39,7 +39,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges
             return Melvitia.AddInFramework.DataSourceProviders.HostAdapters.VersionInformationHostAdapter.ContractToViewAdapter(this._contract.GetVersionInformation(Melvitia.AddInFramework.DataSourceProviders.HostAdapters.ExecutionContextHostAdapter.ViewToContractAdapter(executionContext), Melvitia.AddInFramework.DataSourceProviders.HostAdapters.ItemHostAdapter.ViewToContractAdapter(item), localFileName, createDate, originalLastModifiedDate, currentLastModifiedDate, Melvitia.AddInFramework.DataSourceProviders.HostAdapters.KeyValuePairArrayHostAdapter.ViewToContractAdapter(propertiesFromDownload)));
         }
         
-        internal global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix GetSourceContract()
+        internal global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider GetSourceContract()
         {
             return this._contract;
         }

@@ -6,22 +6,22 @@ using System.Collections.Generic;
 using
     Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Common;
 using
-    Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix;
+    Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider;
 using
     Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
 
-namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix
+namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider
 {
     /// <summary>
-    /// Add-in contract for a velvanix: its identity, an open-ended method call, path lookup
+    /// Add-in contract for a bridge provider: its identity, an open-ended method call, path lookup
     /// and version lookup.
     /// </summary>
-    public interface IVelvaNix : IContract
+    public interface IBridgeProvider : IContract
     {
         /// <summary>
         /// Name, version and capabilities the provider reports to the host.
         /// </summary>
-        VelvaNixInformation ProviderInformation { get;  }
+        BridgeProviderInformation ProviderInformation { get;  }
 
         ///<summary>
         /// The method is used to execute other operations that this provider supports.

@@ -11,18 +11,18 @@ using System.Runtime.Remoting;
 namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges
 {
     [GeneratedCode("PipelineBuilder", "1.0.0.0")]
-    public class IVelvaNixViewToContractHostAdapter : ContractBase, Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix
+    public class IBridgeProviderViewToContractHostAdapter : ContractBase, Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider
     {
-        private IVelvaNix _view;
+        private IBridgeProvider _view;
 
-        public IVelvaNixViewToContractHostAdapter(IVelvaNix view)
+        public IBridgeProviderViewToContractHostAdapter(IBridgeProvider view)
         {
             _view = view;
         }
 
-        public Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.VelvaNixInformation ProviderInformation
+        public Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.BridgeProviderInformation ProviderInformation
         {
-            get { return VelvaNixInformationHostAdapter.ViewToContractAdapter(_view.ProviderInformation); }
+            get { return BridgeProviderInformationHostAdapter.ViewToContractAdapter(_view.ProviderInformation); }
         }
 
         public virtual Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] ExecuteMethod(Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.ExecutionContext executionContext, String method, Framework.DataSource.Pipeline.DataSourceProviderContracts.Common.KeyValuePair[] parameters)
@@ -40,7 +40,7 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostAdapters.Bridges
             return VersionInformationHostAdapter.ViewToContractAdapter(_view.GetVersionInformation(ExecutionContextHostAdapter.ContractToViewAdapter(executionContext), ItemHostAdapter.ContractToViewAdapter(item), localFileName, createDate, originalLastModifiedDate, currentLastModifiedDate, KeyValuePairArrayHostAdapter.ContractToViewAdapter(propertiesFromDownload)));
         }
 
-        internal IVelvaNix GetSourceView()
+        internal IBridgeProvider GetSourceView()
         {
             return _view;
         }

@@ -9,11 +9,11 @@ namespace Melvitia.Server.Core.Providers
     /// Exposes a core provider to bridges, giving each call a new CoreExecutionContext built from
     /// the caller's context.
     /// </summary>
-    internal class CoreVelvaNix : IVelvaNix
+    internal class CoreBridgeProvider : IBridgeProvider
     {
         private readonly ICoreProvider _provider;
 
-        public CoreVelvaNix(ICoreProvider provider, VelvaNixInformation providerInformation)
+        public CoreBridgeProvider(ICoreProvider provider, BridgeProviderInformation providerInformation)
         {
             if (provider == null)
                 throw new ArgumentNullException("provider");
@@ -22,7 +22,7 @@ namespace Melvitia.Server.Core.Providers
             ProviderInformation = providerInformation;
         }
 
-        public VelvaNixInformation ProviderInformation { get; private set; }
+        public BridgeProviderInformation ProviderInformation { get; private set; }
 
         public KeyValuePair[] ExecuteMethod(ExecutionContext executionContext, string method, KeyValuePair[] parameters)
         {

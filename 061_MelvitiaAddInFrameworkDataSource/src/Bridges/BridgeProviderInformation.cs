@@ -4,13 +4,13 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridge
 
     [Serializable]
     [System.CodeDom.Compiler.GeneratedCode("PipelineBuilder", "1.0.0.0")]
-    public struct VelvaNixInformation
+    public struct BridgeProviderInformation
     {
         private string _name;
         private string _version;
         private DataSourceCapabilities _capabilities;
 
-        public VelvaNixInformation(string name, string version, DataSourceCapabilities capabilities)
+        public BridgeProviderInformation(string name, string version, DataSourceCapabilities capabilities)
         {
             _name = name;
             _version = version;

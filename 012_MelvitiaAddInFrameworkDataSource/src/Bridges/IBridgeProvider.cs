@@ -4,9 +4,9 @@ namespace Melvitia.AddInFramework.DataSourceProviders.HostViews.V1500.Bridges
     using System.CodeDom.Compiler;
     
     [GeneratedCode("PipelineBuilder", "1.0.0.0")]
-    public interface IVelvaNix
+    public interface IBridgeProvider
     {
-        VelvaNixInformation ProviderInformation { get; }
+        BridgeProviderInformation ProviderInformation { get; }
         
         /// <summary>
         /// A generic method call for whatever you want

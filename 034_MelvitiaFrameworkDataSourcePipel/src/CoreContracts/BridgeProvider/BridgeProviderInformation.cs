@@ -1,14 +1,14 @@
 using Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.ProviderContracts.DriveDataSource;
 using System;
 
-namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix
+namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider
 {
     /// <summary>
-    /// Name, version and capabilities reported by a velvanix. Equality includes
+    /// Name, version and capabilities reported by a bridge provider. Equality includes
     /// Capabilities, whose own Equals compares only three flags.
     /// </summary>
     [Serializable]
-    public struct VelvaNixInformation
+    public struct BridgeProviderInformation
     {
         /// <summary>
         /// The display name of the provider.
@@ -21,14 +21,14 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Cor
         public string Version { get; set; }
 
         /// <summary>
-        /// The Capabilities of VelvaNix
+        /// The Capabilities of BridgeProvider
         /// </summary>
         public DataSourceCapabilities Capabilities { get; set; }
 
         /// <summary>
         /// Stores the arguments unchanged. Name and Version must be non-null for Equals to work.
         /// </summary>
-        public VelvaNixInformation(string name, string version, DataSourceCapabilities capabilities)
+        public BridgeProviderInformation(string name, string version, DataSourceCapabilities capabilities)
         {
             this.Name = name;
             this.Version = version;
@@ -40,22 +40,22 @@ namespace Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.Cor
 
         public override bool Equals(object obj)
         {
-            if (!(obj is VelvaNixInformation))
+            if (!(obj is BridgeProviderInformation))
                 return false;
 
-            VelvaNixInformation item = (VelvaNixInformation)obj;
+            BridgeProviderInformation item = (BridgeProviderInformation)obj;
 
             // Capabilities.Equals compares only References, Upload and Download, so providers that
             // differ only in other flags compare equal.
             return Name.Equals(item.Name) && Version.Equals(item.Version) && Capabilities.Equals(item.Capabilities);
         }
 
-        public static bool operator ==(VelvaNixInformation item1, VelvaNixInformation item2)
+        public static bool operator ==(BridgeProviderInformation item1, BridgeProviderInformation item2)
         {
             return item1.Equals(item2);
         }
 
-        public static bool operator !=(VelvaNixInformation item1, VelvaNixInformation item2)
+        public static bool operator !=(BridgeProviderInformation item1, BridgeProviderInformation item2)
         {
             return !item1.Equals(item2);
         }

@@ -4,24 +4,24 @@ namespace Melvitia.AddInFramework.DataSourceProviders.ProviderAdapters.Bridges
 	using System.AddIn.Pipeline;
 	using System.CodeDom.Compiler;
 
-	using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.IVelvaNix;
-	using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IVelvaNix;
+	using ContractType = Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.IBridgeProvider;
+	using ViewType = Melvitia.AddInFramework.DataSourceProviders.ProviderViews.V1400.Bridges.IBridgeProvider;
 
 	[GeneratedCodeAttribute("PipelineBuilder", "1.0.0.0")]
-	public class IVelvaNixViewToContractAddInAdapter : ContractBase, ContractType
+	public class IBridgeProviderViewToContractAddInAdapter : ContractBase, ContractType
 	{
 		private ViewType _view;
 
-		public IVelvaNixViewToContractAddInAdapter(ViewType view)
+		public IBridgeProviderViewToContractAddInAdapter(ViewType view)
 		{
 			this._view = view;
 		}
 
-		public global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.VelvaNix.VelvaNixInformation ProviderInformation
+		public global::Melvitia.Framework.DataSource.Pipeline.DataSourceProviderContracts.CoreContracts.BridgeProvider.BridgeProviderInformation ProviderInformation
 		{
 			get
 			{
-				return VelvaNixInformationAddInAdapter.ViewToContractAdapter(this._view.ProviderInformation);
+				return BridgeProviderInformationAddInAdapter.ViewToContractAdapter(this._view.ProviderInformation);
 			}
 		}
 
