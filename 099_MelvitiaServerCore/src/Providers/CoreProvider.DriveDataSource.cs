@@ -39,9 +39,7 @@ namespace Melvitia.Server.Core.Providers
                 var references = new List<Reference>();
                 var nonExistentReferences = new List<GetReferenceError>();
                 var missingReferenceReports = new List<MissingReference>();
-                var consolidatedResponse = new CoreReferenceGatherer.CoreReferenceResponse(allItems, references, nonExistentReferences, missingReferenceReports);
-
-                return consolidatedResponse;
+                return new CoreReferenceGatherer.CoreReferenceResponse(allItems, references, nonExistentReferences, missingReferenceReports);
             }
         }
 

@@ -44,8 +44,7 @@ namespace Melvitia.Server.Core.Providers
         public GetPropertyResponse GetPropertiesForItems(CoreExecutionContext executionContext, IEnumerable<CoreItem> coreItems, Identifier[] propertyDefinitionIds, GetPropertySettings settings, IPropertyHelper propertyHelper)
         {
             var helper = new CorePropertyHelper(this, Workspace, propertyHelper);
-            var response = helper.GetPropertiesForItems(executionContext, coreItems, propertyDefinitionIds, settings);
-            return response;
+            return helper.GetPropertiesForItems(executionContext, coreItems, propertyDefinitionIds, settings);
         }
 
         public PropertyDefinition[] GetProperties(CoreExecutionContext executionContext, IPropertyHelper propertyHelper) => CorePropertyHelper.GetAvailableProperties(executionContext, _configurationInstance, this, propertyHelper).ToArray();
@@ -509,8 +508,7 @@ namespace Melvitia.Server.Core.Providers
                 return response.Value;
             }
 
-            var result = _driveDataSource.LockFile(executionContext, item.ProviderItem);
-            return result;
+            return _driveDataSource.LockFile(executionContext, item.ProviderItem);
         }
 
         public LockResponse UnlockFile(CoreExecutionContext executionContext, CoreItem item)
@@ -521,8 +519,7 @@ namespace Melvitia.Server.Core.Providers
                 return response.Value;
             }
 
-            var result = _driveDataSource.UnlockFile(executionContext, item.ProviderItem);
-            return result;
+            return _driveDataSource.UnlockFile(executionContext, item.ProviderItem);
         }
 
         /// <summary>

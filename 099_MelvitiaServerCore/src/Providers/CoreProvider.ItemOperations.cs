@@ -147,9 +147,7 @@ namespace Melvitia.Server.Core.Providers
 		{
 			var partialDirectory = GetFirstNumberedNonExistSubdirectory(root, ref startingNumber);
 			Directory.CreateDirectory(partialDirectory);
-			var fullDirectory = Path.Combine(partialDirectory, name);
-
-			return fullDirectory;
+			return Path.Combine(partialDirectory, name);
 		}
 
 		/// <summary>
@@ -402,8 +400,7 @@ namespace Melvitia.Server.Core.Providers
 
 		public Item GetOrCreateFolderInternal(CoreExecutionContext executionContext, string relativePath)
 		{
-			var response = _driveDataSource.GetOrCreateFolder(executionContext, relativePath);
-			return response;
+			return _driveDataSource.GetOrCreateFolder(executionContext, relativePath);
 		}
 
 		Item ICoreProvider.NewFolder(CoreExecutionContext executionContext, Item parentFolder, string desiredPrefix, RelativePath[] existingItemsWithPrefix)
@@ -437,9 +434,7 @@ namespace Melvitia.Server.Core.Providers
 
 		internal DownloadResponse Download(CoreExecutionContext executionContext, Item itemToDownload, string path)
 		{
-			var response = _driveDataSource.Download(executionContext, itemToDownload, path);
-			
-			return response;
+			return _driveDataSource.Download(executionContext, itemToDownload, path);
 		}
 
 		public KeyValuePair[] ExecuteMethod(CoreExecutionContext executionContext, string method, KeyValuePair[] parameters)
@@ -499,16 +494,12 @@ namespace Melvitia.Server.Core.Providers
 
 		GetReferenceResponse ICoreProvider.GetReferences(CoreExecutionContext executionContext, Item[] items, SsoRequirement ssoRequirement)
 		{
-			var response = _driveDataSource.GetReferences(executionContext, items, ssoRequirement);
-			
-			return response;
+			return _driveDataSource.GetReferences(executionContext, items, ssoRequirement);
 		}
 
 		public GetPropertyResponse GetPropertiesForItemsInternal(CoreExecutionContext executionContext, Item[] items, Identifier[] propertyDefinitionIds, GetPropertySettings settings)
 		{
-			var response = _driveDataSource.GetPropertiesForItems(executionContext, items, propertyDefinitionIds, settings);
-			
-			return response;
+			return _driveDataSource.GetPropertiesForItems(executionContext, items, propertyDefinitionIds, settings);
 		}
 
 		public IEnumerable<PropertyDefinition> GetAvailableProperties(CoreExecutionContext executionContext, IPropertyHelper propertyHelper)

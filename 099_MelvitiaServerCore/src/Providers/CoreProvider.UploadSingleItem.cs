@@ -450,9 +450,7 @@ namespace Melvitia.Server.Core.Providers
                     circularReferencesToUploadedItem,
                     properties);
 
-                var nativeCommandResult = CommandResultFromUploadResponse(uploadResponse, provider);
-
-                return nativeCommandResult;
+                return CommandResultFromUploadResponse(uploadResponse, provider);
             }
 
             /// <summary>
@@ -476,8 +474,7 @@ namespace Melvitia.Server.Core.Providers
                     updated.Add(newItem);
                 }
 
-                var nativeCommandResult = new CoreCommandResult(created, updated, null, null, CommandStatus.Success, false);
-                return nativeCommandResult;
+                return new CoreCommandResult(created, updated, null, null, CommandStatus.Success, false);
             }
 
             private static void LogUploadSession(UploadItemsContext context, String sessionId, int totalUploadTime, int totalFilesUploaded, int filesAll)
