@@ -69,7 +69,7 @@ namespace Melvitia.Server.Core.Providers
             {
                 // The cast gives both branches of the conditional a common type. Without it the
                 // two concrete classes have no conversion between them.
-                return enableReferences ? new CoreReferenceGatherer(provider) : new NoReferenceGatherer() as ICoreReferenceGatherer;
+                return enableReferences ? new CoreReferenceGatherer(provider) : new NoReferenceGatherer();
             }
 
             private CoreReferenceGatherer(ICoreProvider provider)

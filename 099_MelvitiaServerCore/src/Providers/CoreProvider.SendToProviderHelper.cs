@@ -248,7 +248,7 @@ namespace Melvitia.Server.Core.Providers
                                 downloadResult = PerformDownload(executionContext, downloadableItemsToSend, operationDirectory, fixReferencesAfterDownloadFromPrimaryToWorkspace, progressMonitor);
                                 long downloadSize = downloadResult.Values.Sum(f => f.FileSize);
                                 statistics.TotalNumberOfBytesToTransfer += downloadSize;
-                                downloadLog?.TagWith("Destination Connector", destinationProvider.Name).TagWith("Total Number of Files", downloadableItemsToSend.Count<Item>()).TagWith("Total Size of File(s) in bytes", (double)downloadSize);
+                                downloadLog?.TagWith("Destination Connector", destinationProvider.Name).TagWith("Total Number of Files", downloadableItemsToSend.Count<Item>()).TagWith("Total Size of File(s) in bytes", downloadSize);
                             }
                             catch (Exception exception)
                             {
@@ -283,7 +283,7 @@ namespace Melvitia.Server.Core.Providers
                                                 ICoreProvider provider2 = GetPrimaryProvider(destinationProvider);
                                                 FixReferences(executionContext, provider, provider2, file.FileName, new RelativePath((string)file.ProviderItem.RelativePath), file.ProviderItem.IsAddressable, referenceBaseOverride, mappings.SourceVirtualMountPoint, brokenReferences.ToArray<Reference>(), workspacePath, gathererResponse.AllItemsById, mappings);
                                                 System.IO.FileInfo info = new System.IO.FileInfo(file.FileName);
-                                                fixLog?.TagWith("Destination Connector", destinationProvider.Name).TagWith("File Extension", info.GetAnalyticsFileExtension()).TagWith("Total Size of File(s) in bytes", (double)info.Length).TagWith("Number Of References Being Fixed", brokenReferences.Count);
+                                                fixLog?.TagWith("Destination Connector", destinationProvider.Name).TagWith("File Extension", info.GetAnalyticsFileExtension()).TagWith("Total Size of File(s) in bytes", info.Length).TagWith("Number Of References Being Fixed", brokenReferences.Count);
                                             }
                                         }
                                     }
@@ -319,7 +319,7 @@ namespace Melvitia.Server.Core.Providers
                                 try
                                 {
                                     sendToResult = CoreUploader.UploadItems(executionContext, uploadContext);
-                                    uploadLog?.TagWith("Total Number of Files", sendToResult.Created.Count<CoreItem>()).TagWith("Total Size of File(s) in bytes", (double)sendToResult.Statistics.TotalNumberOfBytesToTransfer);
+                                    uploadLog?.TagWith("Total Number of Files", sendToResult.Created.Count<CoreItem>()).TagWith("Total Size of File(s) in bytes", sendToResult.Statistics.TotalNumberOfBytesToTransfer);
                                 }
                                 catch (Exception exception)
                                 {

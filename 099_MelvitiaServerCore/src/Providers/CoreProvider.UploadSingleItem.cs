@@ -130,7 +130,7 @@ namespace Melvitia.Server.Core.Providers
                         .TagWith("Destination Connector", destinationProvider.Name)
                         .TagWith("HostApplicationName", executionContext.ExternalApplication?.ExternalApplicationNameForLogging)
                         .TagWith("File Extension", uploadedFileInfo.GetAnalyticsFileExtension())
-                        .TagWith("Total Size of File(s) in bytes", (double)(uploadedFileInfo.Exists ? uploadedFileInfo.Length : 0))
+                        .TagWith("Total Size of File(s) in bytes", uploadedFileInfo.Exists ? uploadedFileInfo.Length : 0)
                         .TagWith("Total Number of References", childrenForUpload != null ? childrenForUpload.Count() : 0);
                 }
                 catch (Exception ex)

@@ -458,7 +458,7 @@ namespace Melvitia.Server.Core.Providers
                     }
 
                     var itemToUse = intermediateItem;
-                    var providerToUse = (ICoreProvider)_providerWorkspace;
+                    var providerToUse = _providerWorkspace;
                     var resultBrokenChild = node.LeftItem.IsABrokenChild;
                     // The returned node carries the item, provider and broken-child flag of the
                     // side the decision picked; the workspace side is the default.
