@@ -12,7 +12,7 @@ namespace Melvitia.VirtualFileSystem.Shell
         /// <summary>
         /// The menu ID is stored in Tag so the chosen item can be mapped back to its option.
         /// </summary>
-        internal static ShellMenuItem ToZenteVanMenu(this IMenuOption menu, ShellMenu parentMenu)
+        internal static ShellMenuItem ToCBFSShellMenu(this IMenuOption menu, ShellMenu parentMenu)
         {
             return new ShellMenuItem(parentMenu, menu.DisplayName)
             {

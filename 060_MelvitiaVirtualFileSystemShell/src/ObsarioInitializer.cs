@@ -7,7 +7,7 @@ namespace Melvitia.VirtualFileSystem.Shell
     using Autodesk.Common.Windows.Security;
     using Autodesk.Extensions;
 
-    using callback.ZenteVan;
+    using callback.CBFSShell;
     using callback.ShellBoost.Core;
 
     using Melvitia.Common.Utilities;

@@ -9,7 +9,7 @@ namespace Melvitia.VirtualFileSystem.Shell
     using Autodesk.Common.Windows.Security;
     using Autodesk.Extensions;
 
-    using callback.ZenteVan;
+    using callback.CBFSShell;
     using callback.ShellBoost.Core;
 
     using Melvitia.Common.Utilities;
@@ -61,7 +61,7 @@ namespace Melvitia.VirtualFileSystem.Shell
                 // that step is skipped.
                 logger.Log(LogType.Error, e, "Failed to obtain OBSARIO license information for drive {driveName}. Skipping unregistration. Full error: {exceptionMessage}", driveName, e.Message);
             }
-            catch (ZenteVanCbshellboostException e)
+            catch (CBFSShellCbshellboostException e)
             {
                 // Also thrown when nothing was registered, so it is logged as a warning rather
                 // than an error.

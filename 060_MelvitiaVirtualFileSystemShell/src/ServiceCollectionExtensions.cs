@@ -14,7 +14,7 @@ namespace Melvitia.VirtualFileSystem.Shell
         /// Scoped services are per drive scope, so each mounted drive gets its own root cache, item
         /// cache and server; the singletons are shared by all drives.
         /// </summary>
-        public static void AddZenteVan(this IServiceCollection serviceCollection)
+        public static void AddCBFSShell(this IServiceCollection serviceCollection)
         {
             serviceCollection.AddScoped<INseServer, VfsShellServer>();
 

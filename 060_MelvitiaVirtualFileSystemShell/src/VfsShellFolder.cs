@@ -581,7 +581,7 @@ namespace Melvitia.VirtualFileSystem.Shell
             // item is invoked.
             foreach (IMenuOption menu in _menuFacilitator.GetMenus(assets))
             {
-                ShellMenuItem item = menu.ToZenteVanMenu(appendMenu);
+                ShellMenuItem item = menu.ToCBFSShellMenu(appendMenu);
                 appendMenu.Items.Add(item);
             }
         }

@@ -5,7 +5,7 @@ using Directory = System.IO.Directory;
 using File = System.IO.File;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
-using callback.ZenteVan;
+using callback.CBFSShell;
 using Melvitia.Common.Shell;
 using Melvitia.Common.Utilities.Configuration;
 using Xunit;
@@ -39,7 +39,7 @@ namespace Melvitia.VirtualFileSystem.Shell.Tests
         {
             var initializer = new ObsarioInitializer(new TestOptions(MappedDrive, Path.GetTempPath()));
 
-            Assert.Throws<ZenteVanCbshellboostException>(() => initializer.Initialize());
+            Assert.Throws<CBFSShellCbshellboostException>(() => initializer.Initialize());
         }
 
         [Fact]

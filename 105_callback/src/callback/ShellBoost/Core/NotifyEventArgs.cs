@@ -5,7 +5,7 @@ using callback.ShellBoost.Core.WindowsPropertySystem;
 namespace callback.ShellBoost.Core
 {
     /// <summary>
-    /// Provides data for <see cref="ZenteVanExtension.Notify">ShellExtension notify</see> event.
+    /// Provides data for <see cref="CBFSShellExtension.Notify">ShellExtension notify</see> event.
     /// </summary>
     public sealed class NotifyEventArgs : EventArgs, IWithIdList
     {

@@ -2,7 +2,7 @@ using System;
 using System.Globalization;
 using System.Runtime.Serialization;
 using callback.ShellBoost.Core.WindowsShell;
-using callback.ZenteVan;
+using callback.CBFSShell;
 
 namespace callback.ShellBoost.Core
 {
@@ -12,7 +12,7 @@ namespace callback.ShellBoost.Core
     /// </summary>
     ///
     [Serializable]
-    public class ShellBoostException : ZenteVanException
+    public class ShellBoostException : CBFSShellException
     {
         /// <summary>
         /// Follows the "SHB" + digits + ":" layout that GetCode parses, so Code on an exception

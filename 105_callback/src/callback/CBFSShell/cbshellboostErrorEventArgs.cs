@@ -1,6 +1,6 @@
 using System;
 
-namespace callback.ZenteVan {
+namespace callback.CBFSShell {
 	/// <summary>
 	/// This event is fired when errors occur.
 	/// </summary>

@@ -1,5 +1,5 @@
 using System;
-namespace callback.ZenteVan
+namespace callback.CBFSShell
 { 
 	/// <summary>
 	/// Shell attribute flags, namespace locations and error codes.
@@ -56,11 +56,11 @@ namespace callback.ZenteVan
 		/// <summary>
 		/// Error codes carried by the exceptions and error events.
 		/// </summary>
-		public const int ZENTEVAN_ERR_CANT_LOAD_PROXY = 20;
-		public const int ZENTEVAN_ERR_PROXY_VERSION_MISMATCH = 28;
-		public const int ZENTEVAN_ERR_NOT_INSTALLED = 55;
-		public const int ZENTEVAN_ERR_INSTALL_FAILED = 56;
-		public const int ZENTEVAN_ERR_UNINSTALL_FAILED = 57;
+		public const int CBFSSHELL_ERR_CANT_LOAD_PROXY = 20;
+		public const int CBFSSHELL_ERR_PROXY_VERSION_MISMATCH = 28;
+		public const int CBFSSHELL_ERR_NOT_INSTALLED = 55;
+		public const int CBFSSHELL_ERR_INSTALL_FAILED = 56;
+		public const int CBFSSHELL_ERR_UNINSTALL_FAILED = 57;
 
 		public Constants() { }
 	}

@@ -2,16 +2,16 @@ using System;
 using nsoftware.core;
 using System.Runtime.Serialization;
 
-namespace callback.ZenteVan {
+namespace callback.CBFSShell {
 	[Serializable()]
-	public class ZenteVanException : System.SystemException {
+	public class CBFSShellException : System.SystemException {
 		/// <summary>
 		/// The code stays at -1 unless the exception wraps a CoreException or is restored from
 		/// serialized data.
 		/// </summary>
 		private int code = -1;
 
-		protected ZenteVanException(SerializationInfo si, StreamingContext sc) : base(si, sc) {
+		protected CBFSShellException(SerializationInfo si, StreamingContext sc) : base(si, sc) {
 			// Restores the code saved by GetObjectData under the key "code".
 			code = (int)si.GetValue("code", typeof(int));
 		}
@@ -34,17 +34,17 @@ namespace callback.ZenteVan {
 			return e;
 		}
 
-		public ZenteVanException() {}
+		public CBFSShellException() {}
 
-		public ZenteVanException(string msg) : this(msg, null) {}
+		public CBFSShellException(string msg) : this(msg, null) {}
 
-		internal ZenteVanException(CoreException e) : this(e.GetMessage(), e) {}
+		internal CBFSShellException(CoreException e) : this(e.GetMessage(), e) {}
 
 		/// <summary>
 		/// The code is taken from the outer CoreException, while the inner exception is set to its
 		/// unwrapped cause.
 		/// </summary>
-		public ZenteVanException(string msg, Exception e) : 
+		public CBFSShellException(string msg, Exception e) : 
 			base(msg, GetOriginalException(e)) {
 
 			if (e != null && e is CoreException) {

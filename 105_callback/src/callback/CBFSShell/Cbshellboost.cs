@@ -6,7 +6,7 @@ using nsoftware;
 using nsoftware.core;
 using System.Security.AccessControl;
 
-namespace callback.ZenteVan {
+namespace callback.CBFSShell {
 [DefaultEvent("OnError")]
 public class Cbshellboost : Component, ICbshellboostEvents {
   #region Event delegates
@@ -280,19 +280,19 @@ public class Cbshellboost : Component, ICbshellboostEvents {
   [Browsable(true)]
   [DesignerSerializationVisibility(DesignerSerializationVisibility.Visible)]
   public long Attributes {
-    // Each accessor wraps a CoreException from the core object in ZenteVanCbshellboostException
+    // Each accessor wraps a CoreException from the core object in CBFSShellCbshellboostException
     // so that callers see a single exception type.
     get {
           try {
           return obj.GetAttributes();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetAttributes(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -306,14 +306,14 @@ public class Cbshellboost : Component, ICbshellboostEvents {
     get {
           try {
           return obj.GetDisplayName();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetDisplayName(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -327,14 +327,14 @@ public class Cbshellboost : Component, ICbshellboostEvents {
     get {
           try {
           return obj.GetIconLocation();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetIconLocation(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -348,14 +348,14 @@ public class Cbshellboost : Component, ICbshellboostEvents {
     get {
           try {
           return obj.GetNamespaceLocation();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetNamespaceLocation(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -369,14 +369,14 @@ public class Cbshellboost : Component, ICbshellboostEvents {
     get {
           try {
           return obj.GetPathToDLL();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetPathToDLL(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -390,14 +390,14 @@ public class Cbshellboost : Component, ICbshellboostEvents {
     get {
           try {
           return obj.GetPerUserInstallation();
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
     set {
       
           try {
           obj.SetPerUserInstallation(value);
-          } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+          } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
 
     }
   }
@@ -412,29 +412,29 @@ if (configurationString == "BuildInfo") return "22.0.8433";
 if (configurationString == "MajorVersion") return "22";
     try {
     return obj.Do_Config(configurationString);
-    } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+    } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
   }
     
 
   public void Initialize() {
     try {
     obj.Do_Initialize();
-    } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+    } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
   }
     
   public void Install() {
     try {
     obj.Do_Install();
-    } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+    } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
   }
     
   public void Uninstall() {
     try {
     obj.Do_Uninstall();
-    } catch (CoreException exc) { throw new ZenteVanCbshellboostException(exc); }
+    } catch (CoreException exc) { throw new CBFSShellCbshellboostException(exc); }
   }
     
   #endregion
 };
 
-} // end namespace callback.ZenteVan
+} // end namespace callback.CBFSShell

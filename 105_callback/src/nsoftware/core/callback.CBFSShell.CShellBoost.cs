@@ -2,7 +2,7 @@ namespace nsoftware.core {
 using System;
 using System.Text;
 using Microsoft.Win32;
-using callback.ZenteVan;
+using callback.CBFSShell;
 using callback.ShellBoost.Core;
 using callback.ShellBoost.Core.Client;
 

@@ -2,25 +2,25 @@ using System;
 using System.Runtime.Serialization;
 using nsoftware.core;
 
-namespace callback.ZenteVan {
+namespace callback.CBFSShell {
 	/// <summary>
-	/// A ZenteVan-specific <c>Exception</c>.
+	/// A CBFSShell-specific <c>Exception</c>.
 	/// </summary>
 	/// <remarks>
 	/// <para>When a method call fails, an instance of this exception will
 	/// be thrown, detailing the nature of the error.</para>
 	/// </remarks>
 	[Serializable()]
-	public class ZenteVanCbshellboostException : ZenteVanException {
-		public ZenteVanCbshellboostException() {}
+	public class CBFSShellCbshellboostException : CBFSShellException {
+		public CBFSShellCbshellboostException() {}
 
-		public ZenteVanCbshellboostException(string msg) : 
+		public CBFSShellCbshellboostException(string msg) : 
 			base(msg) {}
 
-		public ZenteVanCbshellboostException(string msg, Exception e) : 
+		public CBFSShellCbshellboostException(string msg, Exception e) : 
 			base(msg, e) {}
 
-		protected ZenteVanCbshellboostException(SerializationInfo info, StreamingContext context) : 
+		protected CBFSShellCbshellboostException(SerializationInfo info, StreamingContext context) : 
 			base(info, context) {}
 
 		[System.Security.SecurityCritical]
@@ -31,7 +31,7 @@ namespace callback.ZenteVan {
 		/// <summary>
 		/// Keeps the CoreException message and code.
 		/// </summary>
-		internal ZenteVanCbshellboostException(CoreException ex) : base(ex) {}
+		internal CBFSShellCbshellboostException(CoreException ex) : base(ex) {}
 
 	}
 }
