@@ -64,7 +64,7 @@ namespace Melvitia.VirtualFileSystem.Shell
             // Install.
             shell.Install(); // Registers the ShellBoost component
             shell.Initialize(); // Creates the namespace
-            // hot fix MM-3395: make libs that we redirect from OBSARIO as invisible (temporary solution until we fix this problem properly)
+            // hot fix: make libs that we redirect from OBSARIO as invisible (temporary solution until we fix this problem properly)
             callback.ShellBoost.Core.Client.NativeProxy.DllSearchPattern = "a^";
             initialized = true;
         }
