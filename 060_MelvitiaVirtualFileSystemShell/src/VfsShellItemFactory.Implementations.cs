@@ -115,8 +115,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
             if (isFolder)
             {
-                ShellFolder childFolder = _shellItemFactory.CreateFolder(parent, item, this);
-                return childFolder;
+                return _shellItemFactory.CreateFolder(parent, item, this);
             }
 
             return _shellItemFactory.CreateFile(parent, item);
@@ -131,8 +130,7 @@ namespace Melvitia.VirtualFileSystem.Shell
                 itemInfo = new ExclusivelyOnDiskItemExtendedInformation(fullPath, nameStr, isFolder);
             }
 
-            VfsShellItem item = new VfsShellItem(itemInfo.Name.Value, itemInfo);
-            return item;
+            return new VfsShellItem(itemInfo.Name.Value, itemInfo);
         }
     }
 

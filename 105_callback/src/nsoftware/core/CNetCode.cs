@@ -2700,8 +2700,7 @@ namespace nsoftware.core
         {
             KeyedHashAlgorithm hmac = CryptoTools.CreateHMAC(hmacName);
             CryptoTools.SetKey(hmac, hmacKey);
-            byte[] res = hmac.ComputeHash(iStream);
-            return res;
+            return hmac.ComputeHash(iStream);
         }
 
         private string GetYHeader(int part, int line, long size, string fileName)

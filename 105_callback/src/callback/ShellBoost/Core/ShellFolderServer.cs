@@ -166,8 +166,7 @@ namespace callback.ShellBoost.Core
             string path = RootPath;
             if (path == null)
                 return null;
-            var idl = ShellUtilities.GetIdList(path, null, false);
-            return idl;
+            return ShellUtilities.GetIdList(path, null, false);
         }
 
         private static string GetRootPath()

@@ -209,8 +209,7 @@ namespace callback.ShellBoost.Core
             {
                 items = Task.Run(async () => await WindowsUtilities.DoModelessAsync(() =>
                 {
-                    var i = ShellUtilities.ExtractNewMenu(true, true);
-                    return i;
+                    return ShellUtilities.ExtractNewMenu(true, true);
                 })).Result;
             }
 

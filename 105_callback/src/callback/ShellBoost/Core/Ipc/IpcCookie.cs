@@ -56,8 +56,7 @@ namespace callback.ShellBoost.Core.Ipc
         {
             // Atomic so concurrent callers never get the same value.
             long cookieValue = Interlocked.Increment(ref _counter);
-            IpcCookie cookie = new IpcCookie(type, cookieValue, _currentProcessId);
-            return cookie;
+            return new IpcCookie(type, cookieValue, _currentProcessId);
         }
 
         public static IpcCookie Create(OnDemandDataObject value)

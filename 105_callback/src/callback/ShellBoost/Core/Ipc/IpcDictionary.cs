@@ -154,8 +154,7 @@ namespace callback.ShellBoost.Core.Ipc
                 return null;
             }
 
-            var result = new IpcDictionary(dict);
-            return result;
+            return new IpcDictionary(dict);
         }
 
         public int Count

@@ -57,8 +57,7 @@ namespace callback.ShellBoost.Core.Utilities {
                     classesRootKey.Dispose();
                 }
             }
-            var result = dicetionary.Values.OrderBy(k => k.DisplayName).ToList().AsReadOnly();
-            return result;
+            return dicetionary.Values.OrderBy(k => k.DisplayName).ToList().AsReadOnly();
         }
 
         /// <summary>
@@ -129,8 +128,7 @@ namespace callback.ShellBoost.Core.Utilities {
                     var clsid = GetValueAsGuid(subKey);
                     if (!clsid.HasValue)
                         continue;
-                    var result = FromClsid(clsid.Value);
-                    return result;
+                    return FromClsid(clsid.Value);
                 }
             }
             return null;

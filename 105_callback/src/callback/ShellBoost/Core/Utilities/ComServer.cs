@@ -548,8 +548,7 @@ namespace callback.ShellBoost.Core.Utilities {
             var value = key.GetValue(valueName);
             if (typeof(T) == typeof(bool) && value is string)
                 return (T)(object)true;
-            var result = Conversions.ChangeType(value, defaultValue);
-            return result;
+            return Conversions.ChangeType(value, defaultValue);
         }
 
         protected Guid? GetValueAsGuid(string valueName = null) {

@@ -242,8 +242,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                 var relativePidl2 = relativeIdList2?.CopyToPointer() ?? default;
                 try
                 {
-                    var compared = this.CompareRelativeIdLists(relativePidl1, relativePidl2, comparison, throwOnError);
-                    return compared;
+                    return this.CompareRelativeIdLists(relativePidl1, relativePidl2, comparison, throwOnError);
                 }
                 finally
                 {
