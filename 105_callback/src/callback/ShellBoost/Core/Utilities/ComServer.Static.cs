@@ -33,7 +33,7 @@ namespace callback.ShellBoost.Core.Utilities {
         /// from the first view that yields it, and the result is sorted by DisplayName.
         /// </summary>
         static IReadOnlyList<ComServer> GetAll() {
-            Dictionary<Guid, ComServer> dicetionary = new Dictionary<Guid, ComServer>();
+            Dictionary<Guid, ComServer> dictionary = new Dictionary<Guid, ComServer>();
             foreach (var classesRootKey in EnumerateClassesRootKeys("CLSID")) {
                 if (classesRootKey == null)
                     continue;
@@ -43,11 +43,11 @@ namespace callback.ShellBoost.Core.Utilities {
                         if (Guid.TryParse(s, out Guid clsid)) {
                             // Skips ids already added from the 64-bit view so a duplicate key does
                             // not throw in Add.
-                            if (dicetionary.ContainsKey(clsid))
+                            if (dictionary.ContainsKey(clsid))
                                 continue;
                             var value = FromClsid(clsid);
                             if (value != null) {
-                                dicetionary.Add(clsid, value);
+                                dictionary.Add(clsid, value);
                             }
                         }
                     }
@@ -57,7 +57,7 @@ namespace callback.ShellBoost.Core.Utilities {
                     classesRootKey.Dispose();
                 }
             }
-            return dicetionary.Values.OrderBy(k => k.DisplayName).ToList().AsReadOnly();
+            return dictionary.Values.OrderBy(k => k.DisplayName).ToList().AsReadOnly();
         }
 
         /// <summary>
