@@ -52,7 +52,7 @@ namespace Melvitia.VirtualFileSystem.Shell
 
             // IMPORTANT: do this before doing ShellFolderServer.Start, because it's that method what adds the
             // specific hooking you need. If you do this afterwards, the hooking won't have GUID and won't know
-            // which features of the ShellFolergServer to use, which includes the custom OLE drag&drop.
+            // which features of the ShellFolderServer to use, which includes the custom OLE drag&drop.
             if (_x64NativeProxy == null)
             {
                 // The proxy is kept across Dismount and reused on a later Mount, so it is only

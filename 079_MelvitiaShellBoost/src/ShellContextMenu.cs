@@ -12,7 +12,7 @@ namespace Melvitia.ShellBoost
     {
         private const string cdxDriveClass = @"ConnectedDesktopDrive";
         private const string targetLnkClassId = @"{0AFACED1-E828-11D1-9187-B532F1E9575D}";
-        private const string cdxMenuHanlderKeyName = @"ConnectedDesktopContextMenu";
+        private const string cdxMenuHandlerKeyName = @"ConnectedDesktopContextMenu";
 
         public static void Register()
         {
@@ -60,14 +60,14 @@ namespace Melvitia.ShellBoost
                 using var driveClassSubKey = classes.CreateSubKey(driveClass, true);
                 using var driveClassShellExSubKey = driveClassSubKey.CreateSubKey("shellex", true);
                 using var contextMenuSubKey = driveClassShellExSubKey.CreateSubKey("ContextMenuHandlers", true);
-                using var comectedDesktopSubKey = contextMenuSubKey.CreateSubKey(cdxMenuHanlderKeyName, true);
+                using var connectedDesktopSubKey = contextMenuSubKey.CreateSubKey(cdxMenuHandlerKeyName, true);
                 if (shouldSpecifyCanUseForDirectory)
                 {
                     driveClassSubKey.SetValue("CanUseForDirectory", "", RegistryValueKind.String);
                 }
 
                 // This value must match the CLSID written in RegisterContextMenuShellExtension.
-                comectedDesktopSubKey.SetValue("", @"{C1ED5B9D-977E-41F4-A328-005EAB6ABEC2}");
+                connectedDesktopSubKey.SetValue("", @"{C1ED5B9D-977E-41F4-A328-005EAB6ABEC2}");
             }, "");
         }
 
@@ -79,7 +79,7 @@ namespace Melvitia.ShellBoost
                 using var targetLnkFileClassIdSubKey = clsidSubKey.CreateSubKey(classId, true);
                 using var shellexSubKey = targetLnkFileClassIdSubKey.CreateSubKey("shellex", true);
                 using var contextMenuHandlersSubKey = shellexSubKey.CreateSubKey("ContextMenuHandlers", true);
-                using var connectedDesktopSubKey = contextMenuHandlersSubKey.CreateSubKey(cdxMenuHanlderKeyName, true);
+                using var connectedDesktopSubKey = contextMenuHandlersSubKey.CreateSubKey(cdxMenuHandlerKeyName, true);
                 connectedDesktopSubKey.SetValue("", @"{C1ED5B9D-977E-41F4-A328-005EAB6ABEC2}");
             }, "");
         }
@@ -114,7 +114,7 @@ namespace Melvitia.ShellBoost
                 using var targetLnkFilesClassIdKey = classesSubKey.OpenSubKey(targetLnkClassId, true);
                 using var shellexKey = targetLnkFilesClassIdKey.OpenSubKey("shellex", true);
                 using var contextMenuHandlersKey = shellexKey.OpenSubKey("ContextMenuHandlers", true);
-                contextMenuHandlersKey.DeleteSubKeyTree(cdxMenuHanlderKeyName, false);
+                contextMenuHandlersKey.DeleteSubKeyTree(cdxMenuHandlerKeyName, false);
             }, "");
         }
     }
