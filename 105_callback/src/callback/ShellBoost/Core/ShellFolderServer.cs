@@ -1079,13 +1079,13 @@ namespace callback.ShellBoost.Core
                         // 0x80070002 is the Win32 file-not-found code, used when neither parse
                         // succeeds. A folder that cannot be resolved gives path-not-found,
                         // 0x80070003, below.
-                        e.HResult = unchecked((int)0x80070002);
+                        e.HResult = ShellUtilities.E_FILE_NOT_FOUND;
                     }
                 }
             }
             else
             {
-                e.HResult = unchecked((int)0x80070003);
+                e.HResult = ShellUtilities.E_PATH_NOT_FOUND;
             }
         }
 
@@ -1188,12 +1188,12 @@ namespace callback.ShellBoost.Core
                                 return;
                             }
                         }
-                        e.HResult = unchecked((int)0x80070002);
+                        e.HResult = ShellUtilities.E_FILE_NOT_FOUND;
                         LogNotFound(e.IdList, false, null, e.HResult);
                     }
                     else
                     {
-                        e.HResult = unchecked((int)0x80070003);
+                        e.HResult = ShellUtilities.E_PATH_NOT_FOUND;
                         LogNotFound(e.IdList, false, null, e.HResult);
                     }
                 }
@@ -1281,12 +1281,12 @@ namespace callback.ShellBoost.Core
                                 return;
                             }
                         }
-                        e.HResult = unchecked((int)0x80070002);
+                        e.HResult = ShellUtilities.E_FILE_NOT_FOUND;
                         LogNotFound(e.IdList, false, null, e.HResult);
                     }
                     else
                     {
-                        e.HResult = unchecked((int)0x80070003);
+                        e.HResult = ShellUtilities.E_PATH_NOT_FOUND;
                         LogNotFound(e.IdList, false, null, e.HResult);
                     }
                 }
@@ -2028,7 +2028,7 @@ namespace callback.ShellBoost.Core
             folder.OnGetDataObjectEvent(this, newEvent);
             if (newEvent.DontUseDefaultDataObjects)
             {
-                e.HResult = unchecked((int)0x80004002);
+                e.HResult = ShellUtilities.E_NOINTERFACE;
             }
             else if (newEvent.DataObjects.Count > 0 && newEvent.DataObjects[0].Parent != null)
             {
@@ -2171,7 +2171,7 @@ namespace callback.ShellBoost.Core
                 edit++;
             }
             if (foundIndex < 0)
-                return unchecked((int)0x80004005);
+                return ShellUtilities.E_FAIL;
 
             // All items are deselected first so that only the found item ends up selected. Only
             // the SelectItem result is returned.
@@ -3330,7 +3330,7 @@ namespace callback.ShellBoost.Core
                 // gives E_FAIL (0x80004005).
                 if (e.ColumnIndex >= folder.Columns.Count)
                 {
-                    e.HResult = unchecked((int)0x80004005);
+                    e.HResult = ShellUtilities.E_FAIL;
                 }
                 else
                 {

@@ -234,7 +234,7 @@ namespace callback.ShellBoost.Core
             // same code used for the Moniker of a missing file.
             content = GetContent();
             if (content == null)
-                return unchecked((int)0x80070002);
+                return ShellUtilities.E_FILE_NOT_FOUND;
             return HResults.S_OK;
         }
 
@@ -772,7 +772,7 @@ namespace callback.ShellBoost.Core
                 }
                 else
                 {
-                    value = unchecked((int)0x80070002);
+                    value = ShellUtilities.E_FILE_NOT_FOUND;
                 }
                 return true;
             }

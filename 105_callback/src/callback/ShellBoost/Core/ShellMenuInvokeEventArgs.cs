@@ -11,7 +11,7 @@ namespace callback.ShellBoost.Core
         {
             // Starts as a failure code. ShellMenu.Invoke counts the event as handled only after a
             // handler sets HResult to S_OK.
-            HResult = unchecked((int)0x80004001);
+            HResult = HResults.E_NOTIMPL;
         }
 
         public ShellFolder Folder { get; internal set; }

@@ -19,7 +19,7 @@ namespace callback.ShellBoost.Core
         internal ShellOperationEventArgs()
         {
             // The result stays E_NOTIMPL unless a handler assigns HResult.
-            HResult = unchecked((int)0x80004001); // E_NOTIMPL
+            HResult = HResults.E_NOTIMPL;
         }
 
         public ShellItem Item { get; internal set; }

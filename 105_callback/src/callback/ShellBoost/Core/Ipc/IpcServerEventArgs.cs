@@ -25,7 +25,7 @@ namespace callback.ShellBoost.Core.Ipc
             _clientProcess = new Lazy<Process>(LoadProcess);
             // Stays E_NOTIMPL unless a handler sets it, so a request nobody handles reports not
             // implemented.
-            HResult = unchecked((int)0x80004001); // E_NOTIMPL
+            HResult = HResults.E_NOTIMPL;
 
             // This runs before any subclass constructor body, so subclass members such as Output
             // are still unassigned when the context is published.

@@ -62,12 +62,12 @@ namespace callback.ShellBoost.Core.WindowsShell
 				if (item == null)
 				{
 					// E_FAIL when the item or its data object cannot be obtained.
-					return unchecked((int)0x80004005);
+					return ShellUtilities.E_FAIL;
 				}
 			}
 
 			var dataObject = item.GetDataObject(null, throwOnError);
-			if (dataObject == null) { return unchecked((int)0x80004005); }
+			if (dataObject == null) { return ShellUtilities.E_FAIL; }
 
 			return CreateContextMenu(clsid, dataObject, out menu, options, throwOnError);
 		}
@@ -96,7 +96,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 			// other handlers receive the data object itself.
 			if (clsid == CLSID_NewMenu)
 			{
-				hr = unchecked((int)0x80004005);
+				hr = ShellUtilities.E_FAIL;
 				var item = Item.FromDataObject(dataObject, DATAOBJ_GET_ITEM_FLAGS.DOGIF_DEFAULT);
 				if (item == null) { return hr; }
 				item.WithPointer(ptr => hr = init.Initialize(ptr, null, IntPtr.Zero).ThrowOnError(throwOnError));

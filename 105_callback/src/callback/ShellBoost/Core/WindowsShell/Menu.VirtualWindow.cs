@@ -54,7 +54,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 				{
 					// Associations are resolved for exactly one item; any other count gives
 					// E_INVALIDARG.
-					if (cidl != 1 || apidl == null || apidl[0] == IntPtr.Zero) return unchecked((ShellN.HRESULT)0x80070057);
+					if (cidl != 1 || apidl == null || apidl[0] == IntPtr.Zero) return ShellN.HRESULT.E_INVALIDARG;
 					var hr = ShellUtilities.SHCreateItemFromIDList(apidl[0], typeof(ShellN.IShellItem).GUID, out var si);
 					if (hr != ShellN.HRESULT.S_OK) return hr;
 					hr = ((ShellUtilities.IShellItem)si).BindToHandler(null, ShellUtilities.BHID_AssociationArray, riid, out ppv);
@@ -63,7 +63,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 				else if (riid == typeof(System.Runtime.InteropServices.ComTypes.IDataObject).GUID)
 					return ShellDataObject.SHCreateDataObject(_pidl, cidl, apidl, null, riid, out ppv);
 				else
-					return unchecked((ShellN.HRESULT)0x80004002);
+					return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			public ShellN.HRESULT GetAttributesOf(int cidl, [MarshalAs(UnmanagedType.LPArray, SizeParamIndex = 0)] IntPtr[] apidl, ref SFGAO rgfInOut)
@@ -98,19 +98,19 @@ namespace callback.ShellBoost.Core.WindowsShell
 			public ShellN.HRESULT QueryService([MarshalAs(UnmanagedType.LPStruct)] Guid siid, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, out object ppvObj)
 			{
 				ppvObj = IntPtr.Zero;
-				return unchecked((ShellN.HRESULT)0x80004002);
+				return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			public ShellN.HRESULT BindToObject(IntPtr pidl, System.Runtime.InteropServices.ComTypes.IBindCtx pbc, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv)
 			{
 				ppv = null;
-				return unchecked((ShellN.HRESULT)0x80004002);
+				return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			public ShellN.HRESULT BindToStorage(IntPtr pidl, System.Runtime.InteropServices.ComTypes.IBindCtx pbc, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv)
 			{
 				ppv = null;
-				return unchecked((ShellN.HRESULT)0x80004002);
+				return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			/// <summary>
@@ -121,26 +121,26 @@ namespace callback.ShellBoost.Core.WindowsShell
 			public ShellN.HRESULT CreateViewObject(IntPtr hwndOwner, [MarshalAs(UnmanagedType.LPStruct)] Guid riid, [MarshalAs(UnmanagedType.IUnknown)] out object ppv)
 			{
 				ppv = null;
-				return unchecked((ShellN.HRESULT)0x80004002);
+				return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			public ShellN.HRESULT EnumObjects(IntPtr hwnd, SHCONTF grfFlags, out ShellN.IEnumIDList ppenumIDList)
 			{
 				ppenumIDList = null;
-				return unchecked((ShellN.HRESULT)0x80004002);
+				return ShellN.HRESULT.E_NOINTERFACE;
 			}
 
 			public ShellN.HRESULT ParseDisplayName(IntPtr hwnd, System.Runtime.InteropServices.ComTypes.IBindCtx pbc, [MarshalAs(UnmanagedType.LPWStr)] string pszDisplayName, out int pchEaten, out IntPtr ppidl, IntPtr pdwAttributes)
 			{
 				pchEaten = 0;
 				ppidl = IntPtr.Zero;
-				return unchecked((ShellN.HRESULT)0x80004001);
+				return ShellN.HRESULT.E_NOTIMPL;
 			}
 
 			public ShellN.HRESULT SetNameOf(IntPtr hwnd, IntPtr pidl, [MarshalAs(UnmanagedType.LPWStr)] string pszName, SHGDNF uFlags, out IntPtr ppidlOut)
 			{
 				ppidlOut = IntPtr.Zero;
-				return unchecked((ShellN.HRESULT)0x80004005);
+				return ShellN.HRESULT.E_FAIL;
 			}
 
 			public ShellN.HRESULT GetClassID(out Guid pClassID)
@@ -149,7 +149,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 				return (ShellN.HRESULT)0;
 			}
 
-			public ShellN.HRESULT SetIDList(byte[] pidl) => unchecked((ShellN.HRESULT)0x80004005);
+			public ShellN.HRESULT SetIDList(byte[] pidl) => ShellN.HRESULT.E_FAIL;
 
 			public ShellN.HRESULT ContextSensitiveHelp(bool fEnterMode) => (ShellN.HRESULT)0;
 
@@ -170,7 +170,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 						Marshal.StructureToPtr(new ShellN.STRRET_32(), pName, false);
 					}
 				}
-				return unchecked((ShellN.HRESULT)0x80004005);
+				return ShellN.HRESULT.E_FAIL;
 			}
 
 			/// <summary>

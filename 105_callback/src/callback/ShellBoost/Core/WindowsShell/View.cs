@@ -490,7 +490,7 @@ namespace callback.ShellBoost.Core.WindowsShell
             if (cm == null)
             {
                 if (throwOnError) throw new NotSupportedException();
-                return unchecked((int)0x80070032); // Not Supported
+                return ShellUtilities.ERROR_NOT_SUPPORTED;
             } 
 
             var columnsArray = columns.ToArray();
@@ -553,7 +553,7 @@ namespace callback.ShellBoost.Core.WindowsShell
                 if (cm == null)
                 {
                     if (throwOnError) throw new NotSupportedException();
-                    return unchecked((int)0x80070032); // Not Supported
+                    return ShellUtilities.ERROR_NOT_SUPPORTED;
                 } 
                 return SetColumn(cm, column).ThrowOnError(throwOnError);
             }
