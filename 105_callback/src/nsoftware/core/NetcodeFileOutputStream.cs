@@ -135,7 +135,7 @@ namespace nsoftware.core
         }
         public override void Write(byte[] b)
         {
-            Write(b, 0, (int)b.Length);
+            Write(b, 0, b.Length);
         }
         public override void Write(byte[] b, int off, int len)
         {

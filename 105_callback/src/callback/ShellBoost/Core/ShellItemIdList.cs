@@ -122,7 +122,7 @@ namespace callback.ShellBoost.Core
                 IntPtr cur = ptr;
                 while (true)
                 {
-                    long remaining = (long)bytes.Length - (cur.ToInt64() - ptr.ToInt64());
+                    long remaining = bytes.Length - (cur.ToInt64() - ptr.ToInt64());
                     if (remaining < sizeof(int))
                         break;
 
@@ -142,7 +142,7 @@ namespace callback.ShellBoost.Core
                     cur += size;
 
                     long read = cur.ToInt64() - ptr.ToInt64();
-                    if (read == (long)bytes.Length)
+                    if (read == bytes.Length)
                         break;
                 }
             }

@@ -272,7 +272,7 @@ namespace callback.ShellBoost.Core.Utilities
                 int timestampOffset = BitConverter.ToInt32(buffer, offset + 8);
                 DateTime dateTime = new DateTime(1970, 1, 1, 0, 0, 0, DateTimeKind.Utc);
                 // A stored value of 3600 gives one hour after the epoch, still in UTC.
-                dateTime = dateTime.AddSeconds((double)timestampOffset);
+                dateTime = dateTime.AddSeconds(timestampOffset);
                 // The conversion uses this machine's time zone, so the same file gives different
                 // results on machines in different zones.
                 dateTime = dateTime.ToLocalTime();
