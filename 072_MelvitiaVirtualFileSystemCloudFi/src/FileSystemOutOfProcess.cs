@@ -21,7 +21,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         private const int TimeoutInMsDefault = 500;
         private const string _cmdSpecialCharacters = "^&|<>()%!\"";
 
-        private int TimeoutInMs { get; set; } = 500;
+        private int TimeoutInMs { get; set; } = TimeoutInMsDefault;
 
         /// <summary>
         /// Captures one cmd.exe run; only a zero exit code counts as success, whatever appears on

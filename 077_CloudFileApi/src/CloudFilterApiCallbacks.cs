@@ -106,7 +106,7 @@ namespace CloudFileApi
             if (!_folderMonitorController.Enabled)
             {
                _logger.Log(LogType.Information, "CFAPI disabled. Skipping {function}", MethodBase.GetCurrentMethod()?.Name ?? "");
-               statusCode = unchecked((int)0xC000CF11);
+               statusCode = CfapiStatus.STATUS_CLOUD_FILE_NETWORK_UNAVAILABLE;
                return;
             }
 
@@ -171,7 +171,7 @@ namespace CloudFileApi
             if (executeResult.Failed)
             {
                _logger.Log(LogType.Error, "CfExecute TRANSFER_PLACEHOLDERS failed for {path}: {hresult}", fullPath, executeResult);
-               statusCode = unchecked((int)0xC000CF12);
+               statusCode = CfapiStatus.STATUS_CLOUD_FILE_UNSUCCESSFUL;
                return;
             }
 
@@ -193,7 +193,7 @@ namespace CloudFileApi
          catch (Exception e) when (!e.IsKnownProgrammingException())
          {
             _logger.Log(LogType.Error, null, null, e, "Exception occurred responding to the fetch placeholders request for {VolumeDosName}\\{NormalizedPath}", callbackInfo.VolumeDosName, callbackInfo.NormalizedPath);
-            statusCode = unchecked((int)0xC000CF12);
+            statusCode = CfapiStatus.STATUS_CLOUD_FILE_UNSUCCESSFUL;
          }
          finally
          {
@@ -252,7 +252,7 @@ namespace CloudFileApi
             if (!_folderMonitorController.Enabled)
             {
                _logger.Log(LogType.Information, "CFAPI disabled. Skipping {function}", MethodBase.GetCurrentMethod()?.Name ?? "");
-               statusCode = unchecked((int)0xC000CF11);
+               statusCode = CfapiStatus.STATUS_CLOUD_FILE_NETWORK_UNAVAILABLE;
                return;
             }
 
@@ -362,7 +362,7 @@ namespace CloudFileApi
          catch (Exception e) when (!e.IsKnownProgrammingException())
          {
             _logger.Log(LogType.Error, null, null, e, "Exception occurred responding to a OnFetchData request for {VolumeDosName}\\{NormalizedPath}", callbackInfo.VolumeDosName, callbackInfo.NormalizedPath);
-            statusCode = unchecked((int)0xC000CF12);
+            statusCode = CfapiStatus.STATUS_CLOUD_FILE_UNSUCCESSFUL;
          }
          finally
          {
@@ -614,7 +614,7 @@ namespace CloudFileApi
             CF_OPERATION_INFO opInfo = callbackInfo.MakeOperationInfo(CF_OPERATION_TYPE.CF_OPERATION_TYPE_ACK_RENAME);
             CF_OPERATION_PARAMETERS opParams = CF_OPERATION_PARAMETERS.Create(new CF_OPERATION_PARAMETERS.ACKRENAME
             {
-               CompletionStatus = (NTStatus)(isSuccessful ? 0 : unchecked((int)0xC000CF0A)),
+               CompletionStatus = (NTStatus)(isSuccessful ? 0 : CfapiStatus.STATUS_CLOUD_FILE_NOT_SUPPORTED),
                Flags = 0
             });
             string fullPath = callbackInfo.VolumeDosName.GetFullPath(callbackInfo.NormalizedPath);
@@ -668,17 +668,17 @@ namespace CloudFileApi
          switch (placeholderStatus)
          {
             case HydratePlaceholderStatus.Success: return 0;
-            case HydratePlaceholderStatus.Cancelled: return unchecked((int)0xC000CF1B);
-            case HydratePlaceholderStatus.TimedOut: return unchecked((int)0xC000CF1F);
-            case HydratePlaceholderStatus.AccessDenied: return unchecked((int)0xC000CF18);
-            case HydratePlaceholderStatus.NotSupported: return unchecked((int)0xC000CF0A);
-            case HydratePlaceholderStatus.AuthenticationFailed: return unchecked((int)0xC000CF0F);
-            case HydratePlaceholderStatus.NetworkUnreachable: return unchecked((int)0xC000CF11);
-            case HydratePlaceholderStatus.OfflineMode: return unchecked((int)0xC000CF01);
-            case HydratePlaceholderStatus.ErrorCannotHydrateTemporaryPlaceholder: return unchecked((int)0xC000CF07);
-            case HydratePlaceholderStatus.GenericError: return unchecked((int)0xC000CF12);
-            case HydratePlaceholderStatus.PlaceholderResized: return unchecked((int)0xC000CF12);
-            case HydratePlaceholderStatus.DiskFull: return unchecked((int)0xC000007F); //STATUS_DISK_FULL
+            case HydratePlaceholderStatus.Cancelled: return CfapiStatus.STATUS_CLOUD_FILE_REQUEST_CANCELED;
+            case HydratePlaceholderStatus.TimedOut: return CfapiStatus.STATUS_CLOUD_FILE_REQUEST_TIMEOUT;
+            case HydratePlaceholderStatus.AccessDenied: return CfapiStatus.STATUS_CLOUD_FILE_ACCESS_DENIED;
+            case HydratePlaceholderStatus.NotSupported: return CfapiStatus.STATUS_CLOUD_FILE_NOT_SUPPORTED;
+            case HydratePlaceholderStatus.AuthenticationFailed: return CfapiStatus.STATUS_CLOUD_FILE_AUTHENTICATION_FAILED;
+            case HydratePlaceholderStatus.NetworkUnreachable: return CfapiStatus.STATUS_CLOUD_FILE_NETWORK_UNAVAILABLE;
+            case HydratePlaceholderStatus.OfflineMode: return CfapiStatus.STATUS_CLOUD_FILE_PROVIDER_NOT_RUNNING;
+            case HydratePlaceholderStatus.ErrorCannotHydrateTemporaryPlaceholder: return CfapiStatus.STATUS_NOT_A_CLOUD_FILE;
+            case HydratePlaceholderStatus.GenericError: return CfapiStatus.STATUS_CLOUD_FILE_UNSUCCESSFUL;
+            case HydratePlaceholderStatus.PlaceholderResized: return CfapiStatus.STATUS_CLOUD_FILE_UNSUCCESSFUL;
+            case HydratePlaceholderStatus.DiskFull: return CfapiStatus.STATUS_DISK_FULL;
             default: throw new ArgumentOutOfRangeException(nameof(placeholderStatus));
          }
       }

@@ -47,7 +47,7 @@ namespace CloudFileApi
                // Shutting Down, no more requests.
                IRequestInfo earlyReturn = _requestInfoFactory.Create(request.NormalizedPath);
                earlyReturn.Cancel();
-               earlyReturn.Complete(unchecked((NTStatus)(int)0xC000CF1B)); // STATUS_CLOUD_FILE_REQUEST_CANCELED
+               earlyReturn.Complete((NTStatus)CfapiStatus.STATUS_CLOUD_FILE_REQUEST_CANCELED);
                return (false, earlyReturn);
             }
 
