@@ -22,13 +22,13 @@ namespace Melvitia.Derivative.Services
 			{
 				return (directory: string.Empty, fileName: string.Empty);
 			}
-			string text = Path.GetDirectoryName(path);
-			if (text == null)
+			string directory = Path.GetDirectoryName(path);
+			if (directory == null)
 			{
-				text = string.Empty;
+				directory = string.Empty;
 			}
-			string item2 = Path.GetFileName(path) ?? string.Empty;
-			return (directory: text, fileName: item2);
+			string fileName = Path.GetFileName(path) ?? string.Empty;
+			return (directory: directory, fileName: fileName);
 		}
 	}
 }

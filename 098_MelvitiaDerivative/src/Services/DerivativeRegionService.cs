@@ -30,10 +30,10 @@ namespace Melvitia.Derivative.Services
 			{
 				Urn = urn
 			};
-			string text = (await _client.GetEndpoints(request, null, cancellationToken).ConfigureAwait(continueOnCapturedContext: false))?.Body?.Apigee?.Headers?.Region;
-			string text2 = ((!string.IsNullOrEmpty(text)) ? text.Trim() : DerivativeConstants.DefaultRegion);
-			_regionCache.TryAdd(urn, text2);
-			return text2;
+			string reportedRegion = (await _client.GetEndpoints(request, null, cancellationToken).ConfigureAwait(continueOnCapturedContext: false))?.Body?.Apigee?.Headers?.Region;
+			string region = ((!string.IsNullOrEmpty(reportedRegion)) ? reportedRegion.Trim() : DerivativeConstants.DefaultRegion);
+			_regionCache.TryAdd(urn, region);
+			return region;
 		}
 	}
 }

@@ -48,8 +48,8 @@ namespace Melvitia.Derivative.Services
 
 		private static string LastSegment(string? urn)
 		{
-			string text = Uri.UnescapeDataString(urn ?? string.Empty);
-			return text.Substring(text.LastIndexOfAny(new[] { '/', ':' }) + 1);
+			string unescapedUrn = Uri.UnescapeDataString(urn ?? string.Empty);
+			return unescapedUrn.Substring(unescapedUrn.LastIndexOfAny(new[] { '/', ':' }) + 1);
 		}
 	}
 }

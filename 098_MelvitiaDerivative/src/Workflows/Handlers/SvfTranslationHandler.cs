@@ -123,8 +123,8 @@ namespace Melvitia.Derivative.Workflows.Handlers
 			bool allLanded = true;
 			foreach (DesignTreeResourceNode resource in resources)
 			{
-				string text = _utilityService.GenerateResourcePath(outputPath, resource.Urn);
-				if (!await DownloadSingleResourceAsync(urn, resource.Urn, text, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
+				string resourcePath = _utilityService.GenerateResourcePath(outputPath, resource.Urn);
+				if (!await DownloadSingleResourceAsync(urn, resource.Urn, resourcePath, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false))
 				{
 					allLanded = false;
 					break;
@@ -143,15 +143,15 @@ namespace Melvitia.Derivative.Workflows.Handlers
 
 		private static HashSet<string> SnapshotExistingFiles(string outputPath)
 		{
-			HashSet<string> hashSet = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
+			HashSet<string> existingFiles = new HashSet<string>(StringComparer.OrdinalIgnoreCase);
 			if (!string.IsNullOrEmpty(outputPath) && Directory.Exists(outputPath))
 			{
 				foreach (string item in Directory.EnumerateFiles(outputPath, "*", SearchOption.AllDirectories))
 				{
-					hashSet.Add(item);
+					existingFiles.Add(item);
 				}
 			}
-			return hashSet;
+			return existingFiles;
 		}
 
 		private void RemovePartialOutput(string outputPath, HashSet<string> preExistingFiles)
@@ -161,28 +161,28 @@ namespace Melvitia.Derivative.Workflows.Handlers
 				return;
 			}
 			string[] files = Directory.GetFiles(outputPath, "*", SearchOption.AllDirectories);
-			foreach (string text in files)
+			foreach (string file in files)
 			{
-				if (preExistingFiles.Contains(text))
+				if (preExistingFiles.Contains(file))
 				{
 					continue;
 				}
 				try
 				{
-					File.Delete(text);
+					File.Delete(file);
 				}
 				catch (Exception ex) when (ex is IOException || ex is UnauthorizedAccessException)
 				{
-					_logger.Log(LogType.Warning, null, null, ex, "Failed to remove partial SVF output file {0} after a dropped resource", text);
+					_logger.Log(LogType.Warning, null, null, ex, "Failed to remove partial SVF output file {0} after a dropped resource", file);
 				}
 			}
 		}
 
 		private async Task<bool> DownloadSingleResourceAsync(string urn, string resourceUrn, string outputPath, IDictionary<string, object> properties, CancellationToken cancellationToken)
 		{
-			bool? flag = await IsResourceAvailableAsync(urn, resourceUrn, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
-			_logger.Log(LogType.Debug, null, null, null, "SVF HEAD check available={0} resource={1}", flag?.ToString() ?? "unknown", resourceUrn);
-			if (flag == false)
+			bool? available = await IsResourceAvailableAsync(urn, resourceUrn, properties, cancellationToken).ConfigureAwait(continueOnCapturedContext: false);
+			_logger.Log(LogType.Debug, null, null, null, "SVF HEAD check available={0} resource={1}", available?.ToString() ?? "unknown", resourceUrn);
+			if (available == false)
 			{
 				_logger.Log(LogType.Warning, null, null, null, "SVF download skipped — derivative not immediately available (HEAD 202 or timeout) for resource {0}", resourceUrn);
 				return false;
