@@ -78,9 +78,9 @@ namespace AdminServices
             while (true)
             {
                 List<ServiceController> runningServices = GetRunningServices(servicesWithNormalStartup);
-                foreach (ServiceController svcntroller in runningServices)
+                foreach (ServiceController runningService in runningServices)
                 {
-                    servicesWithNormalStartup.Remove(svcntroller);
+                    servicesWithNormalStartup.Remove(runningService);
                 }
 
                 // Polls once a second. The loop always runs at least one check, so a zero wait

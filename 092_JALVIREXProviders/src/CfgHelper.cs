@@ -180,11 +180,11 @@ namespace JALVIREX.Providers
                 // *.DWG" becomes ".dwg"; repeats are kept once.
                 foreach (string str in cfgDefaultValue.Split(','))
                 {
-                    string str2 = str.ToLower(CultureInfo.CurrentCulture).Trim();
-                    str2 = str2.TrimStart(new[] { '*' });
-                    if (!cfgDefaultOptionValues.Contains(str2))
+                    string optionValue = str.ToLower(CultureInfo.CurrentCulture).Trim();
+                    optionValue = optionValue.TrimStart(new[] { '*' });
+                    if (!cfgDefaultOptionValues.Contains(optionValue))
                     {
-                        cfgDefaultOptionValues.Add(str2);
+                        cfgDefaultOptionValues.Add(optionValue);
                     }
                 }
             }

@@ -179,11 +179,11 @@ namespace JALVIREX.Providers
                                             prop.PropSetId == propSet.PropSetId &&
                                             prop.PropertyDataType == propDefDataType))
                                 {
-                                    IFilePropertyDefinitionResult fpdr = FilePropertyConfiguration.GetFilePropertyDefinition(
+                                    IFilePropertyDefinitionResult definitionResult = FilePropertyConfiguration.GetFilePropertyDefinition(
                                         propDef.Id, propSet.PropSetId, propDefDataType, _propertyProvider.ProviderId);
 
-                                    IFileProperty fileProperty = fpdr.FilePropertyDefinition;
-                                    if (fpdr.Success)
+                                    IFileProperty fileProperty = definitionResult.FilePropertyDefinition;
+                                    if (definitionResult.Success)
                                     {
                                         fileProperties.Add(fileProperty);
                                     }

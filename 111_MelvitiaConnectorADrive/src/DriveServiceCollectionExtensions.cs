@@ -62,8 +62,8 @@ namespace Melvitia.Connector.ADrive
             // before concurrency control.
             pipeline.AddHandlerFirst(concurrencyControlHandler);
 
-            var atggEdmExceptionParser = new DriveMicroServiceExceptionParser();
-            var tracingPipelineHandler = new HttpRequestTranslationHandler("DriveMicroService", atggEdmExceptionParser);
+            var exceptionParser = new DriveMicroServiceExceptionParser();
+            var tracingPipelineHandler = new HttpRequestTranslationHandler("DriveMicroService", exceptionParser);
             pipeline.AddHandlerFirst(tracingPipelineHandler);
         }
     }

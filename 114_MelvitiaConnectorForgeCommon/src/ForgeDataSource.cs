@@ -582,22 +582,22 @@ namespace Melvitia.Connector.Forge.Common
 				selectionContext = new CommandContext(hubItem.Items,
 													selectionContext.CurrentFolder,
 													selectionContext.ParentWindowHandle);
-				var result1 = hubItem.HubDatasource.ExecuteCommand(executionContext, commandId, selectionContext);
+				var hubResult = hubItem.HubDatasource.ExecuteCommand(executionContext, commandId, selectionContext);
 				// Items returned by the hub are in hub paths and are rewritten to organized paths
 				// before returning.
-				if (result1.Created != null)
+				if (hubResult.Created != null)
 				{
-					result1.Created = ConvertHubItemsToOrganizedItems(result1.Created, hubItem);
+					hubResult.Created = ConvertHubItemsToOrganizedItems(hubResult.Created, hubItem);
 				}
-				if (result1.Deleted != null)
+				if (hubResult.Deleted != null)
 				{
-					result1.Deleted = ConvertHubItemsToOrganizedItems(result1.Deleted, hubItem);
+					hubResult.Deleted = ConvertHubItemsToOrganizedItems(hubResult.Deleted, hubItem);
 				}
-				if (result1.Updated != null)
+				if (hubResult.Updated != null)
 				{
-					result1.Updated = ConvertHubItemsToOrganizedItems(result1.Updated, hubItem);
+					hubResult.Updated = ConvertHubItemsToOrganizedItems(hubResult.Updated, hubItem);
 				}
-				return result1;
+				return hubResult;
 			}
 			throw new NotImplementedException();
 		}

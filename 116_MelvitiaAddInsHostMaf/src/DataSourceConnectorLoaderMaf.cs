@@ -70,9 +70,9 @@ namespace Melvitia.AddIns.Host.Maf
             {
                 // These legacy factory names are matched case-insensitively, while the required
                 // "Disk Factory" check below is case-sensitive.
-                var value1 = t.Name.Equals("Fusion Factory", StringComparison.OrdinalIgnoreCase);
-                var value2 = t.Name.Equals("Autodesk Docs Connector Factory", StringComparison.OrdinalIgnoreCase);
-                var result = value1 || value2;
+                var isFusionFactory = t.Name.Equals("Fusion Factory", StringComparison.OrdinalIgnoreCase);
+                var isDocsConnectorFactory = t.Name.Equals("Autodesk Docs Connector Factory", StringComparison.OrdinalIgnoreCase);
+                var result = isFusionFactory || isDocsConnectorFactory;
                 if (result)
                 {
                     _logger?.Log(LogType.Warning, "Running directory includes legacy addin {addinName}. Skipping loading this addin", t.Name);

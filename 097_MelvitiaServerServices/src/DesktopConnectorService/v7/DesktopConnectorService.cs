@@ -879,17 +879,17 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
         private static FaultException<DataContracts.ProviderFault> FaultFromProviderException(Melvitia.Server.Core.Exceptions.ProviderException ex, string errorFormatString)
         {
             var fault = ProviderFaultFromException(ex);
-            string t = fault.Reason;
+            string reason = fault.Reason;
             // With a format string, the reason is inserted at {0}; for example "Open failed: {0}"
             // with reason "denied" gives "Open failed: denied".
             if (!string.IsNullOrEmpty(errorFormatString))
-                t = string.Format(CultureInfo.CurrentCulture, errorFormatString, fault.Reason);
-            return new FaultException<DataContracts.ProviderFault>(fault, t);
+                reason = string.Format(CultureInfo.CurrentCulture, errorFormatString, fault.Reason);
+            return new FaultException<DataContracts.ProviderFault>(fault, reason);
         }
 
         private static DataContracts.ProviderFault ProviderFaultFromException(Melvitia.Server.Core.Exceptions.ProviderException ex)
         {
-            DataContracts.ProviderFault pfault = new DataContracts.ProviderFault
+            DataContracts.ProviderFault fault = new DataContracts.ProviderFault
                     {
                         Details  = ex.ToString(),
                         Provider = ex.ProviderName,
@@ -900,10 +900,10 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7
             // with a fixed message string.
             if( ex.IsAuthenticationError )
             {
-                pfault.Reason = MessageStrings.AuthenticationFailedErrorMessage;
-                pfault.Details = pfault.Reason;
+                fault.Reason = MessageStrings.AuthenticationFailedErrorMessage;
+                fault.Details = fault.Reason;
             }
-            return pfault;
+            return fault;
         }
 
         private static DataContracts.MelvitiaFault MelvitiaFaultFromException(Exception ex)

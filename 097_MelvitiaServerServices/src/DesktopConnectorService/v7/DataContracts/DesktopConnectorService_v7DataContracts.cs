@@ -238,12 +238,12 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v7.DataContracts
         {
             // The projects and hubs are materialized into lists here, so each Select runs exactly
             // once, at construction.
-            List<Project> list = new List<Project>();
-            list.AddRange(response.Projects.Select(x => new Project(x)));
-            this.Projects = new ReadOnlyEnumerable<Project>(list);
-            List<Hub> list2 = new List<Hub>();
-            list2.AddRange(response.Hubs.Select(x => new Hub(x)));
-            this.Hubs = new ReadOnlyEnumerable<Hub>(list2);
+            List<Project> projects = new List<Project>();
+            projects.AddRange(response.Projects.Select(x => new Project(x)));
+            this.Projects = new ReadOnlyEnumerable<Project>(projects);
+            List<Hub> hubs = new List<Hub>();
+            hubs.AddRange(response.Hubs.Select(x => new Hub(x)));
+            this.Hubs = new ReadOnlyEnumerable<Hub>(hubs);
             this.Result = response.Result;
         }
 
