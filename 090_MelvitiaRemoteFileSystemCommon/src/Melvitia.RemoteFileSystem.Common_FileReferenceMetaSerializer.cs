@@ -10,8 +10,7 @@ namespace Melvitia.RemoteFileSystem.Common
             // Metadata is serialized as a JSON array of Key/Value objects, the shape Deserialize
             // reads back.
             var kvps = (IEnumerable<KeyValuePair<string, object>>)metaData.Metadata;
-            var str = JsonConvert.SerializeObject(kvps);
-            return str;
+            return JsonConvert.SerializeObject(kvps);
         }
 
         public Contracts.IFileReferenceMeta Deserialize(string jsonStr)

@@ -83,8 +83,7 @@ namespace Autodesk.FileTransfer.Client
         {
             try
             {
-                T result = await action().ConfigureAwait(false);
-                return result;
+                return await action().ConfigureAwait(false);
             }
             catch (RetryAfterBrokenCircuitException retryAfterBrokenCircuitException)
             {

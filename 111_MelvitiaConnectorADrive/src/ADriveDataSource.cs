@@ -372,8 +372,7 @@ namespace Melvitia.Connector.ADrive
             var userInfo = GetUserInfoFromCache();
             // SingleOrDefault throws if more than one hub is owned by the logged-in user; zero
             // matches gives null.
-            var result = hubs.SingleOrDefault(x => IsMyDataHubDetail(x, userInfo));
-            return result;
+            return hubs.SingleOrDefault(x => IsMyDataHubDetail(x, userInfo));
         }
 
         private static bool IsMyDataHubDetail(IHubDetails hubDetails, UserInfo loggedInUserInfo)

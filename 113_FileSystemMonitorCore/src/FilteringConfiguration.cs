@@ -576,8 +576,7 @@ namespace FileSystemMonitor.Core
             public object Clone()
             {
                 // No state is carried, so the clone is always a fresh empty instance.
-                var pv = new ProcessVersion();
-                return pv;
+                return new ProcessVersion();
             }
         }
         #endregion ChildClasses

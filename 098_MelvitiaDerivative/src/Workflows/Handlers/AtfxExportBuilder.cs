@@ -103,7 +103,6 @@ public sealed class AtfxExportBuilder : IExportBuilder
             ["advanced"] = options
         };
 
-        var parse = new JObject { ["to"] = new JArray { toObject } };
-        return parse;
+        return new JObject { ["to"] = new JArray { toObject } };
     }
 }
