@@ -109,7 +109,7 @@ namespace CaldeLio.SWDMProvider
             // The "as" cast gives null when the object does not also implement
             // SwDMConfiguration12, and every null-guarded member then falls back to its empty
             // result.
-            swConfiguration = (object)swConfigurationPar as SolidWorks.Interop.swdocumentmgr.SwDMConfiguration12;
+            swConfiguration = swConfigurationPar as SolidWorks.Interop.swdocumentmgr.SwDMConfiguration12;
         }
 
         /// <summary>

@@ -197,7 +197,7 @@ namespace CaldeLio.SWDMProvider
                 if (this.myMgr != null)
                 {
                     // A non-string value from the API throws here and the empty default is kept.
-                    result = (string)this.myMgr.GetActiveConfigurationName();
+                    result = this.myMgr.GetActiveConfigurationName();
                 }
             }
             catch (Exception exception)

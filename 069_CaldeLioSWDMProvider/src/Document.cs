@@ -1285,7 +1285,7 @@ namespace CaldeLio.SWDMProvider
                 myLogger.Start();
                 if (swDocument != null)
                 {
-                    result = (object)swDocument.GetViews();
+                    result = swDocument.GetViews();
                 }
             }
             catch (Exception Ex)
