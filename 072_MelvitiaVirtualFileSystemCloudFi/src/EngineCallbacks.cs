@@ -194,10 +194,10 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
 
             if (trackedFileInfo.IsFolder)
             {
-                using (var oldPlacehHolder = _placeholderFactory.TryOpenPlaceholder(moved.OldPath))
+                using (var oldPlaceholder = _placeholderFactory.TryOpenPlaceholder(moved.OldPath))
                 {
                     // Noop path
-                    if (oldPlacehHolder != null && oldPlacehHolder.TryGetPlaceholderInfo(out var oldPlaceholderInfo) && oldPlaceholderInfo.FileId == moved.OldFileId)
+                    if (oldPlaceholder != null && oldPlaceholder.TryGetPlaceholderInfo(out var oldPlaceholderInfo) && oldPlaceholderInfo.FileId == moved.OldFileId)
                     {
                         Logger.Log(LogType.Debug, null, null, null, "noop Folder move detected.:  '{OldPath}'->'{NewPath}'", moved.OldPath, moved.Path);
                         // Work around: When moving a synced file in the same directory, we get PLACEHOLDER_INFO with "in_sync==0",
@@ -206,7 +206,7 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
                         if (_dispatcher.CheckIfLocalItemIsUnchanged(ExecutionContext.Empty, moved.OldPath.ToFileSystemPath()))
                         {
                             Logger.Log(LogType.Debug, null, null, null, "Marking folder as in sync: '{OldPath}'", moved.OldPath);
-                            oldPlacehHolder.SetInSync(true);
+                            oldPlaceholder.SetInSync(true);
                         }
                         return;
                     }
@@ -248,11 +248,11 @@ namespace Melvitia.VirtualFileSystem.CloudFileApi
         {
             if (_dispatcher.CheckIfLocalItemIsUnchanged(ExecutionContext.Empty, path))
             {
-                using (var placehHolder = _placeholderFactory.TryOpenPlaceholder(path))
+                using (var placeholder = _placeholderFactory.TryOpenPlaceholder(path))
                 {
-                    if (placehHolder is null)
+                    if (placeholder is null)
                         return;
-                    placehHolder.SetInSync(true);
+                    placeholder.SetInSync(true);
                 }
             }
         }

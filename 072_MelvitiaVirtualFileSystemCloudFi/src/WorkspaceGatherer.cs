@@ -471,14 +471,14 @@ internal class WorkspaceGatherer : IWorkspaceGatherer
 
     public async Task ExcludePlaceholderAsync(FilePath filePath)
     {
-        bool handleSucceded = HandleOpenPlaceholderExceptions(() =>
+        bool handleSucceeded = HandleOpenPlaceholderExceptions(() =>
         {
             using IPlaceholder placeholder = _placeholderFactory.OpenPlaceholder(filePath);
             placeholder.SetPinStateToExcluded();
         }, filePath, "excluding a placeholder");
         // The lock and compliance properties are reset only after the pin state was set to
         // excluded. If that step fails, both properties are left as they were.
-        if (!handleSucceded)
+        if (!handleSucceeded)
         {
             return;
         }

@@ -159,9 +159,9 @@ namespace CloudFileApi
         /// </summary>
         private void LogAvoidance(string fileName, string extension, DateTimeOffset lastModified, TimeSpan lastModifiedConstraint, DateTimeOffset lastModifiedConstraintTime)
         {
-            string messge = $"Avoided syncing file {fileName} with lastModifiedConstraint {lastModifiedConstraint}";
+            string message = $"Avoided syncing file {fileName} with lastModifiedConstraint {lastModifiedConstraint}";
 
-            _logger.Log(LogType.Info, messge);
+            _logger.Log(LogType.Info, message);
             var properties = new ExpandableGenericProperties();
             properties.Add("fileName", fileName);
             properties.Add("fileExt", extension);
@@ -172,7 +172,7 @@ namespace CloudFileApi
             // called from ShouldAvoidSync.
             TimeSpan timePastConstraint = lastModifiedConstraintTime.Subtract(lastModified);
             properties.Add("timePastConstraintTime", timePastConstraint.ToString());
-            _adpLogger.LogGeneric("VirtualFileSystem", "AvoidSyncingStructuredStorageApiChanges", GenericType.ServerEvent, messge, properties);
+            _adpLogger.LogGeneric("VirtualFileSystem", "AvoidSyncingStructuredStorageApiChanges", GenericType.ServerEvent, message, properties);
         }
     }
 }

@@ -79,11 +79,11 @@ namespace Melvitia.Server.WorkspaceMonitor
             }
 
             this.IsNotificationsEnabled = true;
-            bool isNotiicationsEnabled;
+            bool isNotificationsEnabled;
             if (ConfigurationExeConfigurationManager.TryGetAppSetting("WorkspaceMonitor.IsNotificationsEnabled",
-                out isNotiicationsEnabled))
+                out isNotificationsEnabled))
             {
-                this.IsNotificationsEnabled = isNotiicationsEnabled;
+                this.IsNotificationsEnabled = isNotificationsEnabled;
             }
 
             // TimeSpan.Parse with invariant culture expects a form like "00:00:05"; a null or

@@ -1489,9 +1489,9 @@ namespace JALVIREX.Testing.TestHarness.ViewModels
             {
                 // The cache state is read from the service each time, so the toggle follows the
                 // real state and not the cached flag.
-                var chacheStatus = JalvirexApi.FrameworkApi.IsCacheEnabled();
+                var cacheStatus = JalvirexApi.FrameworkApi.IsCacheEnabled();
 
-                if (!chacheStatus)
+                if (!cacheStatus)
                 {
                     JalvirexApi.FrameworkApi.EnableCache();
                     CacheControlData.SetCacheEnable(true);

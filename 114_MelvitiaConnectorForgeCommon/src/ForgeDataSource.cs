@@ -1456,11 +1456,11 @@ namespace Melvitia.Connector.Forge.Common
 		protected static ParsedPath RemoveTopLevelFolderFromPath(RelativePath path)
 		{
 			const char dirSeparator = '\\';
-			var dirSeperatorIndex = path.Value.IndexOf(dirSeparator);
-			if (dirSeperatorIndex > 0)
+			var dirSeparatorIndex = path.Value.IndexOf(dirSeparator);
+			if (dirSeparatorIndex > 0)
 			{
-				var firstDir = path.Value.Substring(0, dirSeperatorIndex);
-				var restOfPath = path.Value.Remove(0, dirSeperatorIndex + 1);
+				var firstDir = path.Value.Substring(0, dirSeparatorIndex);
+				var restOfPath = path.Value.Remove(0, dirSeparatorIndex + 1);
 				return new ParsedPath { TopLevelFolder = new RelativePath(firstDir), RemainingPath = new RelativePath(restOfPath) };
 			}
 			return new ParsedPath { TopLevelFolder = path, RemainingPath = new RelativePath(String.Empty) };

@@ -963,8 +963,8 @@ namespace DesktopConnector.Automation.Sdk.Server
                 {
                     if (validationCategory.ScanIncidents.Any())
                     {
-                        var firstIncidont = validationCategory.ScanIncidents.First();
-                        throw new InvalidOperationException($"Scan incident found for: {firstIncidont.Status} {firstIncidont.Operation} {firstIncidont.FullPath} when none were expected");
+                        var firstIncident = validationCategory.ScanIncidents.First();
+                        throw new InvalidOperationException($"Scan incident found for: {firstIncident.Status} {firstIncident.Operation} {firstIncident.FullPath} when none were expected");
                     }
                 }
                 else if (validation.ValidationOption == ScanForLocalChangesValidationOption.ResultsDoesNotContainChanges)

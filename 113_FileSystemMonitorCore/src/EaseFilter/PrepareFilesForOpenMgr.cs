@@ -106,13 +106,13 @@ namespace FileSystemMonitor.Core.EaseFilter
         {
             try
             {
-                bool isExisingFile = false;
+                bool isExistingFile = false;
 
                 // If the file doesn't exist, or we have a hidden file that may have the
                 // PreparedFileStubLastMod date for last modified date, create an
                 // empty stub file so we can process the process opening the file.
                 if (!File.Exists(fileName) ||
-                    ((isExisingFile = (File.GetAttributes(fileName) & FileAttributes.Hidden) == FileAttributes.Hidden)))
+                    ((isExistingFile = (File.GetAttributes(fileName) & FileAttributes.Hidden) == FileAttributes.Hidden)))
                 {
                     var logEvent = new Dictionary<string, object?>(StringComparer.Ordinal)
                     {
@@ -120,7 +120,7 @@ namespace FileSystemMonitor.Core.EaseFilter
                     };
 
                     // Is it an existing file with our Hidden attribute?
-                    if (isExisingFile)
+                    if (isExistingFile)
                     {
                         // A hidden file is reused only if it carries the marker time; any other
                         // hidden file is left alone.

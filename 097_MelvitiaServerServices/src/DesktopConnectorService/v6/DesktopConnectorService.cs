@@ -708,10 +708,10 @@ namespace Melvitia.Server.Services.DesktopConnectorService.v6
             if (ex is OperationCanceledException)
                 return true;
 
-            var aggragateEx = ex as AggregateException;
-            return aggragateEx != null &&
-                   aggragateEx.InnerException != null &&
-                   IsOperationCanceledException(aggragateEx.InnerException);
+            var aggregateEx = ex as AggregateException;
+            return aggregateEx != null &&
+                   aggregateEx.InnerException != null &&
+                   IsOperationCanceledException(aggregateEx.InnerException);
         }
 
         /// <summary>

@@ -307,8 +307,8 @@ namespace JALVIREX.Testing.Common
                 for (int i = 0; i < eachResult.UpdatedFileProperties.Length; i++)
                 {
                     var updatedProp = eachResult.UpdatedFileProperties[i];
-                    var filePropresult = ConvertServiceContractFilePropToSDKUnitTestFileProp(updatedProp.FileProperty);
-                    updatedArr[i] = new UpdatedFileProperty(updatedProp.Status, updatedProp.Description, updatedProp.Exception, filePropresult);
+                    var filePropResult = ConvertServiceContractFilePropToSDKUnitTestFileProp(updatedProp.FileProperty);
+                    updatedArr[i] = new UpdatedFileProperty(updatedProp.Status, updatedProp.Description, updatedProp.Exception, filePropResult);
                 }
                 propResObj.UpdatedFileProperties = updatedArr;
 

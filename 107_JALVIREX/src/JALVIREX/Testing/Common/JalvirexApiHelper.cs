@@ -162,10 +162,10 @@ namespace JALVIREX.Testing.Common
                 System.Threading.SynchronizationContext.SetSynchronizationContext(new System.Threading.SynchronizationContext());
             }
             // Rolling log output is rooted at ".", the current working directory.
-            JalvirexRollingLogConfiguration rolliConfig = JALVIREX.Logger.JalvirexRollingLogExtensions.InitializeRollingLogConfig(new JalvirexLogNotifications(_logger), ".");
+            JalvirexRollingLogConfiguration rollingLogConfig = JALVIREX.Logger.JalvirexRollingLogExtensions.InitializeRollingLogConfig(new JalvirexLogNotifications(_logger), ".");
             string pipelineFolderPath = Utils.ParseFileProviderPipelineFolder();
             string coreConfigFilePath = ConfigurationManager.AppSettings["JALVIREX.Core.Configuration.ConfigFileLocation"];
-            CoreInitSettings initSettings = new CoreInitSettings(pipelineFolderPath, false, rolliConfig, coreConfigFilePath, JalvirexInitializationStatusCallback);
+            CoreInitSettings initSettings = new CoreInitSettings(pipelineFolderPath, false, rollingLogConfig, coreConfigFilePath, JalvirexInitializationStatusCallback);
 
             // There is no default case, so an unlisted mode leaves m_jalvirexApi null.
             switch (m_JALVIREXServiceStartMode)

@@ -169,8 +169,8 @@ namespace JALVIREX.Testing.Common
         {
             // The first call fetches all definitions from the service. Later calls reuse the
             // cache, so a definition added afterwards is never reset.
-            IEnumerable<JalvirexDx.ProviderPropertyConfig> prorertyConfigList = m_propertyNameToPropConfigDic.Count == 0 ? JalvirexApiHelper.JalvirexApi.ConfigurationApi.GetProviderProperties(JalvirexDx.ProviderPropertyOptions.GetAllPropertyDefinitions) : (IEnumerable<JalvirexDx.ProviderPropertyConfig>)m_propertyNameToPropConfigDic.Values;
-            foreach (JalvirexDx.ProviderPropertyConfig propConfig in prorertyConfigList)
+            IEnumerable<JalvirexDx.ProviderPropertyConfig> propertyConfigList = m_propertyNameToPropConfigDic.Count == 0 ? JalvirexApiHelper.JalvirexApi.ConfigurationApi.GetProviderProperties(JalvirexDx.ProviderPropertyOptions.GetAllPropertyDefinitions) : (IEnumerable<JalvirexDx.ProviderPropertyConfig>)m_propertyNameToPropConfigDic.Values;
+            foreach (JalvirexDx.ProviderPropertyConfig propConfig in propertyConfigList)
             {
                 JalvirexApiHelper.JalvirexApi.ConfigurationApi.UpdateProviderPropertyValue(propConfig.Id, propConfig.DefaultValue);
                 // When names repeat, the first definition is kept, which avoids a duplicate-key
@@ -188,8 +188,8 @@ namespace JALVIREX.Testing.Common
         protected static void LogProperties()
         {
             // Always queries the service rather than the cache, so the values printed are current.
-            var prorertyConfigList = JalvirexApiHelper.JalvirexApi.ConfigurationApi.GetProviderProperties(JalvirexDx.ProviderPropertyOptions.GetAllPropertyDefinitions);
-            foreach (JalvirexDx.ProviderPropertyConfig propConfig in prorertyConfigList)
+            var propertyConfigList = JalvirexApiHelper.JalvirexApi.ConfigurationApi.GetProviderProperties(JalvirexDx.ProviderPropertyOptions.GetAllPropertyDefinitions);
+            foreach (JalvirexDx.ProviderPropertyConfig propConfig in propertyConfigList)
             {
                 Console.Out.WriteLine("prop name: " + propConfig.Name + ", prop value: " + propConfig.Value);
             }
