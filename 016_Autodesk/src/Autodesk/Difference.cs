@@ -227,7 +227,7 @@ namespace Autodesk
             }
             m_intRollingBufferPosition = 0;
 
-            var objWeakCheckSum = new Valletor.Valletor();
+            var objWeakCheckSum = new Adler32();
 
             objWeakCheckSum.Reset();
             objWeakCheckSum.Update(aryBytes);

@@ -1143,8 +1143,8 @@ namespace Autodesk
                         // 1000 starts at byte 3000.
                         fs.Seek(objParameters.BlockOffset * objParameters.SignatureHeader.BlockSize, SeekOrigin.Begin);
 
-                        global::Valletor.Valletor Checksumer;
-                        Checksumer = new global::Valletor.Valletor();
+                        Adler32 Checksumer;
+                        Checksumer = new Adler32();
                         while (totalfilebyteslength > 0)
                         {
                             // This is the fraction of the assigned bytes done so far. For example,

@@ -1,8 +1,8 @@
 using System;
 
-namespace Valletor
+namespace Autodesk
 {
-    class Valletor
+    class Adler32
     {
         private const int BASE = 65521;
         private const int BYTE_ARRAY_SIZE = 4;
@@ -12,7 +12,7 @@ namespace Valletor
         /// <summary>
         /// Constructor
         /// </summary>
-        public Valletor()
+        public Adler32()
         {
             Reset();
         }
