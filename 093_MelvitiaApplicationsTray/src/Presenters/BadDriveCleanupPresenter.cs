@@ -19,7 +19,6 @@ namespace Melvitia.Applications.Tray.Presenters
 {
     /// <remarks>
     /// Using CultureInfo.CurrentUICulture to properly select localized resource files
-    /// Refer to CS-172525 for more details
     /// </remarks>
     sealed class BadDriveCleanupPresenter : IBadDriveCleanupPresenter
     {

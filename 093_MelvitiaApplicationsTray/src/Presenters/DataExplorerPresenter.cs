@@ -88,7 +88,7 @@ namespace Melvitia.Applications.Tray.Presenters
 #pragma warning disable SA1116
             /* Q: Why preselect based on the Explorer selection?
                A: There are currently rules when clicking show extended app menu entries.
-                  If you stay with the selection within the Shell Extension then the menu always should appear. See CS-176510 */
+                  If you stay with the selection within the Shell Extension then the menu always should appear. */
             if (preselectedFiles != null && preselectedFiles.Count > 0)
             {
                 // Only a non-empty list is remembered. An empty list does not clear the stored

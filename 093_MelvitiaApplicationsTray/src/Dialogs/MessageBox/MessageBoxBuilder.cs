@@ -992,7 +992,7 @@ namespace Melvitia.Applications.Tray.Dialogs.MessageBox
             window.Close();
         }
 
-        // FOU-3588 - Need to set dialog result if appropriate
+        // Need to set dialog result if appropriate
         private static void SetDialogResultIfAppropriate(Window window, bool? result)
         {
             // DialogResult may only be set on a window shown through ShowDialog, and setting it on

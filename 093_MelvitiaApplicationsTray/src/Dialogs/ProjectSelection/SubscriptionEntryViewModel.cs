@@ -32,7 +32,7 @@ namespace Melvitia.Applications.Tray.Dialogs.ProjectSelection
         // ReSharper disable once UnusedMember.Local
         public bool IsSelected
         {
-            // [SO-283] - decoupling this View from logic back to the SelectionManager class
+            // decoupling this View from logic back to the SelectionManager class
             get => _isSelectedCallback(this);
             // Selection state lives in the manager; this property only forwards reads and writes
             // through the callbacks.
