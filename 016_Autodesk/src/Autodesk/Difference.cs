@@ -205,13 +205,13 @@ namespace Autodesk
                 System.Buffer.BlockCopy(aryFileBuffer, (int)lngNextFileBufferBytePosition, aryBytes, 0, BlockSize);
 
 
-                lngNextFileBufferBytePosition += (long)BlockSize;
+                lngNextFileBufferBytePosition += BlockSize;
             }
             else
             {
                 //Calculate the number of bytes that need to be written over, these bytes will be stored in the beginning areas of the next data block.
                 int intLeftOvers = (int)(intFileBufferBytesRead - lngNextFileBufferBytePosition);
-                int intNewBytes = (int)(BlockSize - intLeftOvers);
+                int intNewBytes = BlockSize - intLeftOvers;
 
                 //Copy the remaining data from the old data block into the new one exactly as it sits in order to not lose I/O
                 System.Buffer.BlockCopy(aryFileBuffer, (int)lngNextFileBufferBytePosition, aryBytes, 0, intLeftOvers);
@@ -223,7 +223,7 @@ namespace Autodesk
                 System.Buffer.BlockCopy(aryFileBuffer, (int)lngNextFileBufferBytePosition, aryBytes, intLeftOvers, intNewBytes);
 
                 // Move one more set of bytes off.
-                lngNextFileBufferBytePosition = (long)lngNextFileBufferBytePosition + intNewBytes;
+                lngNextFileBufferBytePosition = lngNextFileBufferBytePosition + intNewBytes;
             }
             m_intRollingBufferPosition = 0;
 
@@ -240,7 +240,7 @@ namespace Autodesk
 
         public void ZeroOutBlock()
         {
-            PositionsToZeroOut.Add((long)(InputFileStream.Position + lngNextFileBufferBytePosition - intFileBufferBytesRead - BlockSize));
+            PositionsToZeroOut.Add(InputFileStream.Position + lngNextFileBufferBytePosition - intFileBufferBytesRead - BlockSize);
         }
 
         public void ZeroOutInputFile()
@@ -363,13 +363,13 @@ namespace Autodesk
                     objHeaderStream.Close();
                 }
 
-                File.SetCreationTimeUtc(DataObjectOutputPath, (DateTime)objCreationDate);
-                File.SetLastWriteTime(DataObjectOutputPath, (DateTime)objModifiedDate);
+                File.SetCreationTimeUtc(DataObjectOutputPath, objCreationDate);
+                File.SetLastWriteTime(DataObjectOutputPath, objModifiedDate);
 
                 if (!String.IsNullOrEmpty(HeaderObjectOutputPath))
                 {
-                    File.SetLastWriteTime(HeaderObjectOutputPath, (DateTime)objModifiedDate);
-                    File.SetCreationTimeUtc(HeaderObjectOutputPath, (DateTime)objCreationDate);
+                    File.SetLastWriteTime(HeaderObjectOutputPath, objModifiedDate);
+                    File.SetCreationTimeUtc(HeaderObjectOutputPath, objCreationDate);
                 }
             }
 

@@ -875,11 +875,11 @@ namespace Autodesk
                     else
                     {
                         SourceFile[Instruction].Seek(InputLocation * Multiplier[Instruction], SeekOrigin.Begin);
-                        SourceFile[Instruction].Read(ReadBuffer, 0, (Int32)(BlockCount * Multiplier[Instruction]));
+                        SourceFile[Instruction].Read(ReadBuffer, 0, BlockCount * Multiplier[Instruction]);
 
                         objOutputFileMemoryStream.Seek(OutputLocation, SeekOrigin.Begin);
 
-                        objOutputFileMemoryStream.Write(ReadBuffer, 0, (Int32)(BlockCount * Multiplier[Instruction]));
+                        objOutputFileMemoryStream.Write(ReadBuffer, 0, BlockCount * Multiplier[Instruction]);
                     }
                     strDerivedFileLine = Instructions[0];
 
@@ -1160,11 +1160,11 @@ namespace Autodesk
                     else
                     {
                         SourceFile[Instruction].Seek(InputLocation * Multiplier[Instruction], SeekOrigin.Begin);
-                        SourceFile[Instruction].Read(ReadBuffer, 0, (Int32)(BlockCount * Multiplier[Instruction]));
+                        SourceFile[Instruction].Read(ReadBuffer, 0, BlockCount * Multiplier[Instruction]);
 
                         objPatchedOutputFileStream.Seek(OutputLocation, SeekOrigin.Begin);
 
-                        objPatchedOutputFileStream.Write(ReadBuffer, 0, (Int32)(BlockCount * Multiplier[Instruction]));
+                        objPatchedOutputFileStream.Write(ReadBuffer, 0, BlockCount * Multiplier[Instruction]);
                     }
                     strDerivedFileLine = objInstructionStream.ReadLine();
 

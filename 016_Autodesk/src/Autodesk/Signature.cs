@@ -452,11 +452,11 @@ namespace Autodesk
             CompletedWithErrors = false;
             // Integer division, so a trailing partial block is not counted here. For example,
             // 10,500 bytes with BlockSize 1000 gives 10 blocks.
-            Int64 NumberOfBlocks = (Int64)(objFileInfo.Length / BlockSize);
-            BlocksPerThread = (Int64)(NumberOfBlocks / ThreadCount);
+            Int64 NumberOfBlocks = objFileInfo.Length / BlockSize;
+            BlocksPerThread = NumberOfBlocks / ThreadCount;
             // The last worker takes the remainder. For example, 10 blocks on 3 threads gives
             // offsets 0, 3 and 6 with counts 3, 3 and 4.
-            Int64 RemainderBlocks = (Int64)(NumberOfBlocks % ThreadCount);
+            Int64 RemainderBlocks = NumberOfBlocks % ThreadCount;
 
             // Every flag must exist before any worker starts. Otherwise a fast worker could finish
             // and find the list incomplete.
@@ -468,7 +468,7 @@ namespace Autodesk
             {
                 if (intCounter != (ThreadCount - 1))
                 {
-                    Int64 BlockOffset = (Int64)(intCounter * BlocksPerThread);
+                    Int64 BlockOffset = intCounter * BlocksPerThread;
                     // Workers write to OutputFilePath plus ".000", ".001" and so on. The
                     // completion handler joins these suffixes.
                     ThreadParameters = new CreateChecksumParameters(ref SignatureHeader, ref InputFilePath, ref OutputFilePath, ref intCounter, ref BlocksPerThread, ref BlockOffset, StrongChecksumLength);
@@ -476,7 +476,7 @@ namespace Autodesk
                 else
                 {
                     Int64 BlocksToRead = BlocksPerThread + RemainderBlocks;
-                    Int64 BlockOffset = (Int64)(intCounter * BlocksPerThread);
+                    Int64 BlockOffset = intCounter * BlocksPerThread;
                     ThreadParameters = new CreateChecksumParameters(ref SignatureHeader, ref InputFilePath, ref OutputFilePath, ref intCounter, ref BlocksToRead, ref BlockOffset, StrongChecksumLength);
                 }
 
@@ -532,8 +532,8 @@ namespace Autodesk
                 SignatureStream.Read(bytSignatureVersion, 0, 2);                 // Read Signature Version
                 SignatureStream.Read(bytPrePostProcess, 0, 2);                   // Read Pre/Post Process Value
 
-                int SignatureVersion = (int)BitConverter.ToInt16(bytSignatureVersion, 0);
-                int ProcessValue = (int)BitConverter.ToInt16(bytPrePostProcess, 0);
+                int SignatureVersion = BitConverter.ToInt16(bytSignatureVersion, 0);
+                int ProcessValue = BitConverter.ToInt16(bytPrePostProcess, 0);
                 bool unsupported = false;
 
                 // SHA1 20bytes
@@ -612,7 +612,7 @@ namespace Autodesk
                 // which may be partial, is handled after the loop in a single Read.
                 while ((Total - SignatureStream.Position) > numBytesToRead)
                 {
-                    long read = SignatureStream.Read(BigArray, 0, (int)numBytesToRead);
+                    long read = SignatureStream.Read(BigArray, 0, numBytesToRead);
                     int n;
                     n = 0;
                     int intStrongChecksumLength = (int)StrongChecksumLength;
@@ -639,7 +639,7 @@ namespace Autodesk
                         {
                             aryStrongChecksums[(int)counter] = objChecksum;
                         }
-                        counter += (long)1;
+                        counter += 1;
                     }
                     // This stays below 100 until the end. For example, 500 of 1000 blocks gives
                     // 49, and 0 blocks gives 1 because of Math.Abs. It is set to 100 only when the
@@ -669,7 +669,7 @@ namespace Autodesk
                     {
                         aryStrongChecksums[(int)counter] = objChecksum;
                     }
-                    counter += (long)1;
+                    counter += 1;
                     intPercentDone[0] = Math.Abs((int)Math.Round(100 * (counter / (double)BlockCount)) - 1);
                 }
             }
@@ -727,8 +727,8 @@ namespace Autodesk
                     SignatureFileStream.Read(bytSignatureVersion, 0, 2);                 // Read Signature Version
                     SignatureFileStream.Read(bytPrePostProcess, 0, 2);                   // Read Pre/Post Process Value
 
-                    int SignatureVersion = (int)BitConverter.ToInt16(bytSignatureVersion, 0);
-                    int ProcessValue = (int)BitConverter.ToInt16(bytPrePostProcess, 0);
+                    int SignatureVersion = BitConverter.ToInt16(bytSignatureVersion, 0);
+                    int ProcessValue = BitConverter.ToInt16(bytPrePostProcess, 0);
                     bool unsupported = false;
 
                     // SHA1 20bytes
@@ -827,7 +827,7 @@ namespace Autodesk
                             {
                                 aryStrongChecksums[(int)counter] = objChecksum;
                             }
-                            counter += (long)1;
+                            counter += 1;
                         }
                         intPercentDone[0] = Math.Abs((int)Math.Round(100 * (counter / (double)BlockCount)) - 1);
                     }
@@ -852,7 +852,7 @@ namespace Autodesk
                         {
                             aryStrongChecksums[(int)counter] = objChecksum;
                         }
-                        counter += (long)1;
+                        counter += 1;
                         intPercentDone[0] = Math.Abs((int)Math.Round(100 * (counter / (double)BlockCount)) - 1);
                     }
                 }
