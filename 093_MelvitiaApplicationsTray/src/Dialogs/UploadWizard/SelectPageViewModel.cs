@@ -504,7 +504,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
 
             var destination = _initialData.DestinationPath;
             if (!(destination is null))
-                ValidateAndSetCloudDestination((FolderPath)destination);
+                ValidateAndSetCloudDestination(destination);
         }
 
         private FolderPath ShowDestinationSelectionDialog()
