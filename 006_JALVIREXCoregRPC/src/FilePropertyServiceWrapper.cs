@@ -51,8 +51,7 @@ internal sealed class FilePropertyServiceWrapper : IFilePropertyService
                                                                     IDictionary<string, string> properties)
     {
         GetFilePropertiesMessage request = _contractToProtobufFactory.CreateGetFilePropertiesMessage(file, properties);
-        IGetFilePropertiesResult result = _client.GetFileProperties(request);
-        return result;
+        return _client.GetFileProperties(request);
     }
 
     IFilePropertyDefinitionResult IFilePropertyService.GetFilePropertyDefinition(string propId,

@@ -45,8 +45,7 @@ namespace JALVIREX.Core.gRPC.AddIn
         private static AddInInfo Create(string name, string id, string relativePath, bool isRequired = true)
         {
             FileRelativePath fileRelativePath = new FileRelativePath(relativePath);
-            AddInInfo addInInfo = new AddInInfo(name, id, fileRelativePath, isRequired);
-            return addInInfo;
+            return new AddInInfo(name, id, fileRelativePath, isRequired);
         }
     }
 }
