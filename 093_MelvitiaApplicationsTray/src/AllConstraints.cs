@@ -76,8 +76,7 @@ namespace Melvitia.Applications.Tray
 					}
 				}
 
-				var message = GetMessageFromConstraint(constraint);
-				return message;
+				return GetMessageFromConstraint(constraint);
 			}, messageBox);
 		}
 

@@ -63,8 +63,7 @@ namespace Melvitia.Applications.Tray
             // Resolving these services is done only to construct them before the runtime starts.
             var _ = _serviceProvider.GetServices<ICreateOnStartupDependencies>();
 
-            var trayRuntime = _serviceProvider.GetRequiredService<IDesktopConnectorTrayRuntime>();
-            return trayRuntime;
+            return _serviceProvider.GetRequiredService<IDesktopConnectorTrayRuntime>();
         }
     }
 }

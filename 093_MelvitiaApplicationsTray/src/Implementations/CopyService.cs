@@ -189,8 +189,7 @@ namespace Melvitia.Applications.Tray.Implementations
         {
             // Returns null when an expansion error is caught and reported, so callers must handle
             // a null result.
-            IExpandSourcePathsResult result = TryCopyOperationAndReportErrors(() => ExpandSourcePathsAndCheckAnyReferenceSupportedFilesImpl(sourcePaths));
-            return result;
+            return TryCopyOperationAndReportErrors(() => ExpandSourcePathsAndCheckAnyReferenceSupportedFilesImpl(sourcePaths));
         }
 
         private IExpandSourcePathsResult ExpandSourcePathsAndCheckAnyReferenceSupportedFilesImpl(IEnumerable<IFileSystemPath> sourcePaths)
@@ -200,8 +199,7 @@ namespace Melvitia.Applications.Tray.Implementations
             // including the count check and the copy.
             IEnumerable<FilePath> validSourceFilePaths = expandResult.Files.Where(file => !FileNameFilterUtilities.ShouldFilter(fileNameFilter, file));
             bool containsAnyReferenceSupportedFiles = ContainsReferenceSupportedFiles(validSourceFilePaths);
-            var result = new ExpandSourcePathsResults(expandResult, validSourceFilePaths, containsAnyReferenceSupportedFiles);
-            return result;
+            return new ExpandSourcePathsResults(expandResult, validSourceFilePaths, containsAnyReferenceSupportedFiles);
         }
 
         /// <summary>

@@ -54,9 +54,7 @@ namespace Melvitia.Applications.Tray.Presenters
                     .SetTopmost(true)
                     .Build();
 
-                bool? result = messageBox.ShowDialog();
-
-                return result;
+                return messageBox.ShowDialog();
             });
         }
 

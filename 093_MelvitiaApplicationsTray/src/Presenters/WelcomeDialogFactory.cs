@@ -30,8 +30,7 @@ namespace Melvitia.Applications.Tray.Presenters
             // Needed because the WPF window is hosted from Windows Forms code.
             WpfWinformsInterop.SetupWpfWindowToHostInWinforms(dialog);
 
-            var window = new WindowWrapper(dialog);
-            return window;
+            return new WindowWrapper(dialog);
         }
     }
 }

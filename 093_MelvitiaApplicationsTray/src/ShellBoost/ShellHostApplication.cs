@@ -209,8 +209,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
             // covers only a null result from the service itself.
             if (results == null) return Enumerable.Empty<IShellPropertyValue>();
 
-            var values = results.Values.Select(p => new ShellPropertyValue(p));
-            return values;
+            return results.Values.Select(p => new ShellPropertyValue(p));
         }
 
         /// <summary>
@@ -804,8 +803,7 @@ namespace Melvitia.Applications.Tray.ShellBoost
                 exception = null;
                 try
                 {
-                    var result = f();
-                    return result;
+                    return f();
                 }
                 catch (Exception e)
                 {

@@ -211,8 +211,7 @@ namespace Melvitia.Applications.Tray.Utilities
             var defaultValue = FeatureFlagDefaults.GetFeatureFlagDefault<IReadOnlyDictionary<string, IEnumerable<string>>>(iFeatureFlagPropertyName);
             // The default comes from FeatureFlagDefaults, not from the flag service, so a missing
             // or unreachable flag yields the local default rather than null.
-            var cachedValue = _cache.GetJsonFlag(featureFlagKey, defaultValue);
-            return cachedValue;
+            return _cache.GetJsonFlag(featureFlagKey, defaultValue);
         }
 
         /// <summary>
@@ -228,8 +227,7 @@ namespace Melvitia.Applications.Tray.Utilities
             var featureFlagKey = FeatureFlagUtils.GetLaunchDarklyFeatureFlagKey(iFeatureFlagPropertyName);
             var defaultValue = FeatureFlagDefaults.GetFeatureFlagDefault<bool>(iFeatureFlagPropertyName);
             // The default is passed into the cache, which decides when to fall back to it.
-            var cachedValue = _cache.GetBoolFlag(featureFlagKey, defaultValue);
-            return cachedValue;
+            return _cache.GetBoolFlag(featureFlagKey, defaultValue);
         }
 
         /// <summary>
@@ -242,8 +240,7 @@ namespace Melvitia.Applications.Tray.Utilities
             // No default is passed here, so null means the flag has no cached integer value;
             // callers that need a fallback go through GetCachedIntValueOrDefault.
             var featureFlagKey = FeatureFlagUtils.GetLaunchDarklyFeatureFlagKey(iFeatureFlagPropertyName);
-            var cachedValue = _cache.GetIntFlag(featureFlagKey);
-            return cachedValue;
+            return _cache.GetIntFlag(featureFlagKey);
         }
 
 
@@ -264,9 +261,7 @@ namespace Melvitia.Applications.Tray.Utilities
             {
                 // The default itself is int?, so the result can still be null when no default is
                 // registered for this property.
-                var defaultValue = FeatureFlagDefaults.GetFeatureFlagDefault<int?>(iFeatureFlagPropertyName);
-
-                return defaultValue;
+                return FeatureFlagDefaults.GetFeatureFlagDefault<int?>(iFeatureFlagPropertyName);
             }
 
             return cachedValue;

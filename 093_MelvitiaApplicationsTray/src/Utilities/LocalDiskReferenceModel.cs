@@ -85,8 +85,7 @@ namespace Melvitia.Applications.Tray.Utilities
             cancelToken.ThrowIfCancellationRequested();
             // Passes true and the resolved project into gathering; the token is handed on so the
             // gathering itself can also stop early.
-            var result = _referenceGatherer.GetReferencesWithoutDuplication(filePath, true, inventorProject, cancelToken);
-            return result;
+            return _referenceGatherer.GetReferencesWithoutDuplication(filePath, true, inventorProject, cancelToken);
         }
         #endregion IReferenceGathererModel Implementation
     }

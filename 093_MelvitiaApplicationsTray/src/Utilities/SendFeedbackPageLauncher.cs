@@ -41,9 +41,7 @@ namespace Melvitia.Applications.Tray.Utilities
             // ToString URL-encodes the values, so localized text with spaces or non-ASCII
             // characters survives the round trip.
             sendFeedbackPageUriBuilder.Query = queryString.ToString();
-            var feedbackPageUri = sendFeedbackPageUriBuilder.Uri.AbsoluteUri;
-            
-            return feedbackPageUri;
+            return sendFeedbackPageUriBuilder.Uri.AbsoluteUri;
         }
 
         public static void ShowFeedbackPage(string sendFeedbackPageUrl, string privacyPolicyUri, string name, string emailAddress, string localeIdentifier)

@@ -38,8 +38,7 @@ namespace Melvitia.Applications.Tray.Workflows
         public bool ShouldExecuteWorkflow()
         {
             // gating is not required when running via tray
-            var shouldExecuteWorkflow = _authenticator.IsAuthenticated();
-            return shouldExecuteWorkflow;
+            return _authenticator.IsAuthenticated();
         }
 
         public bool ShouldShowProjectSelection()

@@ -235,8 +235,7 @@ namespace Melvitia.Applications.Tray.Dialogs.DataIngestion
             // for fixing.
             string referenceId = oldFileEdge?.ReferenceId ?? string.Empty;
             bool referenceNeedsFixing = oldFileEdge?.ReferenceNeedsFixing ?? false;
-            LocalFileEdge newEdge = new(parentVertex, childVertex, referenceId, referenceNeedsFixing);
-            return newEdge;
+            return new LocalFileEdge(parentVertex, childVertex, referenceId, referenceNeedsFixing);
         }
 
         /// <summary>

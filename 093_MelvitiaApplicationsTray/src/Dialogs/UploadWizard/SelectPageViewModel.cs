@@ -511,8 +511,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
         {
             using (CreateDropBlocker())
             {
-                var result = _fileDialogPresenters.ShowDestinationSelectionDialog();
-                return result;
+                return _fileDialogPresenters.ShowDestinationSelectionDialog();
             }
         }
 

@@ -291,8 +291,7 @@ namespace Melvitia.Applications.Tray.Dialogs.UploadWizard
             // maps to IsFileMissing whatever its edges.
             var isCircularRef = vertexStatus == VertexStatus.Resolved && fileGraph.IsInCircularReference(vertexFilePath);
             var isRefToSelf = vertexStatus == VertexStatus.Resolved && fileGraph.HasReferenceToSelf(vertexFilePath);
-            var referenceStatus = MapVertexStatusToReferenceStatus(vertexStatus, isCircularRef, isRefToSelf);
-            return referenceStatus;
+            return MapVertexStatusToReferenceStatus(vertexStatus, isCircularRef, isRefToSelf);
         }
 
         private IEnumerable<IUploadItemCandidate> GetUpdatedExpandedDataSetForReplaceReference(ILocalFileGraph fileGraph, ILocalFileGraph toMergeGraph)
