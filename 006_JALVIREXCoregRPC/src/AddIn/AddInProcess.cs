@@ -15,7 +15,7 @@ internal sealed class AddInProcess : JALVIREX.Common.Contracts.AddIns.IAddInProc
     /// <summary>
     /// Debug builds replace this with an infinite timeout in the constructor.
     /// </summary>
-    public TimeSpan StartupTimeout { get; set; } = TimeSpan.FromSeconds(30);
+    public TimeSpan StartupTimeout { get; set; } = TimeSpan.FromSeconds(_defaultAddInStartupTimeout);
 
     private const int _defaultAddInStartupTimeout = 30;
 
