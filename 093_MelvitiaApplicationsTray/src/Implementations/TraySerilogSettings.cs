@@ -80,7 +80,7 @@ namespace Melvitia.Applications.Tray.Implementations
         public bool UseRollingLogs { get; }
 
         // Default of 10MB.
-        internal static long RollingLogsFileSizeLimitBytesDefault => 10 * BytesPerMegabyte;  
+        internal static long RollingLogsFileSizeLimitBytesDefault => _defaultRollingLogsFileSizeLimitMegabytes * BytesPerMegabyte;  
         
         private const long BytesPerMegabyte = 1024L * 1024L;
 
@@ -96,7 +96,7 @@ namespace Melvitia.Applications.Tray.Implementations
         }
 
         // Default of 10.
-        internal static int RollingLogsFileCountLimitDefault => 10;
+        internal static int RollingLogsFileCountLimitDefault => _defaultRollingLogsFileCountLimit;
         
         public int GetRollingLogsFileCountLimit()
         {
