@@ -1708,27 +1708,27 @@ namespace JALVIREX.Core.Internal
                     var filteredoutfopInfos = item.Value;
                     if (filteredoutfopInfos != null && filteredoutfopInfos.Any())
                     {
-                        var fordelunloading = new List<FileOperationProvider>();
-                        var backtoregulars = new List<FileOperationProvider>();
+                        var idleInstances = new List<FileOperationProvider>();
+                        var busyInstances = new List<FileOperationProvider>();
                         // The bag is drained and busy instances are put back, so only idle
                         // filtered-out instances are unloaded this tick.
-                        while (filteredoutfopInfos.TryTake(out var thisone))
+                        while (filteredoutfopInfos.TryTake(out var instance))
                         {
-                            if (thisone.ActiveServiceExecutionCount > 0)
+                            if (instance.ActiveServiceExecutionCount > 0)
                             {
-                                backtoregulars.Add(thisone);
+                                busyInstances.Add(instance);
                             }
                             else
                             {
-                                fordelunloading.Add(thisone);
+                                idleInstances.Add(instance);
                             }
                         }
 
-                        UnloadFileOperationProviderInstance(item, fordelunloading);
+                        UnloadFileOperationProviderInstance(item, idleInstances);
 
-                        foreach (var bringback in backtoregulars)
+                        foreach (var busyInstance in busyInstances)
                         {
-                            filteredoutfopInfos.Add(bringback);
+                            filteredoutfopInfos.Add(busyInstance);
                         }
                     }
                 }
