@@ -128,8 +128,7 @@ namespace JALVIREX.Core.FileReferences
                                                         {
                                                             callSW.Start();
                                                             ISourceFile contractSrcFile = _addInFactory.CreateSourceFile(sourceFile.Name);
-                                                            var t1 = iFileRefService.GetReferences(contractSrcFile, clonedInputProps);
-                                                            return t1;
+                                                            return iFileRefService.GetReferences(contractSrcFile, clonedInputProps);
                                                         }
                                                         finally
                                                         {
@@ -338,8 +337,7 @@ namespace JALVIREX.Core.FileReferences
                                                             // updateRefs is passed as the live list, not a copy,
                                                             // so a provider that keeps it sees the removals made
                                                             // after it returns.
-                                                            var t1 = iFileRefService.UpdateReferences(contractSrcFile, updateRefs, clonedInputProps);
-                                                            return t1;
+                                                            return iFileRefService.UpdateReferences(contractSrcFile, updateRefs, clonedInputProps);
                                                         }
                                                         finally
                                                         {
