@@ -179,8 +179,8 @@ namespace JALVIREX.Core.FileProperties
             if (executionException == null && !getResults.Any())
             {
                 // neither Exception nor providers results,probably there are no suitable providers,
-                var inaugureException = new NoAvailableProviderException();
-                uiResult = new GetFilePropertiesResult(file, getResults, inaugureException);
+                var noProviderException = new NoAvailableProviderException();
+                uiResult = new GetFilePropertiesResult(file, getResults, noProviderException);
             }
             else
             {
@@ -345,8 +345,8 @@ namespace JALVIREX.Core.FileProperties
             if (executionException == null && !updateProvidersResults.Any())
             {
                 // neither Exception nor providers results,probably there are no suitable providers,
-                var inaugureException = new NoAvailableProviderException();
-                uiResult = new UpdateFilePropertiesResult(file, updateProvidersResults, inaugureException);
+                var noProviderException = new NoAvailableProviderException();
+                uiResult = new UpdateFilePropertiesResult(file, updateProvidersResults, noProviderException);
             }
             else
             {
