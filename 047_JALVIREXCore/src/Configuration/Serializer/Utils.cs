@@ -51,7 +51,7 @@ namespace JALVIREX.Core.Configuration.Serializer
       {
          lock (m_configFileAccess)
          {
-            var seriizer = new XmlSerializer(typeof(ConfigurationSettings));
+            var serializer = new XmlSerializer(typeof(ConfigurationSettings));
 
             try
             {
@@ -70,7 +70,7 @@ namespace JALVIREX.Core.Configuration.Serializer
                // leaves a partial file behind.
                using (TextWriter writer = File.CreateText(fileName))
                {
-                  seriizer.Serialize(writer, settings);
+                  serializer.Serialize(writer, settings);
                }
             }
             catch (UnauthorizedAccessException ex)
