@@ -582,23 +582,23 @@ namespace JALVIREX.Addins.FileServices.AutoCAD
                         // The catch block then reports the failure.
                         var existingRefs =  refsWithIds.ToDictionary(r => r.RefId);
                         var options = new List<IDependentFile>();
-                        foreach (var depeninted in dependents)
+                        foreach (var dependent in dependents)
                         {
                             // our IDs for the reference must also be converted to a string representation for the plugin interface
-                            var dependentRefId = depeninted.GetRefId().ToString(CultureInfo.InvariantCulture);
+                            var dependentRefId = dependent.GetRefId().ToString(CultureInfo.InvariantCulture);
                             if (existingRefs.TryGetValue(dependentRefId, out var refRef))
                             {
                                 // If plugin path is the same as cloud path, we need to pull it back and count it as a success even through the plugin cant really change it.
-                                if (depeninted.GetSourcePath().Equals(refRef.Path, StringComparison.InvariantCultureIgnoreCase))
+                                if (dependent.GetSourcePath().Equals(refRef.Path, StringComparison.InvariantCultureIgnoreCase))
                                 {
                                     updatedReferences.Add(fileOperationProviderTypesFactory.CreateUpdatedFileReference(refRef, FileState.NoUpdateNeeded, Resource.AcadFileRefSvc_EquivalentUpdatePath, null));
                                 } 
                                 else
                                 {
                                     // A null path is passed on as an empty string.
-                                    depeninted.SetDestinationPath(refRef.Path ?? string.Empty);
-                                    options.Add(depeninted);
-                                    updatedReferenceDict.Add(depeninted.GetRefId(), refRef);
+                                    dependent.SetDestinationPath(refRef.Path ?? string.Empty);
+                                    options.Add(dependent);
+                                    updatedReferenceDict.Add(dependent.GetRefId(), refRef);
                                 }
                             }
                         }
