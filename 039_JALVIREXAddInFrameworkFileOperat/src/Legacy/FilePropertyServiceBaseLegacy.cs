@@ -419,9 +419,9 @@ namespace JALVIREX.AddInFramework.FileOperationProviders.ProviderViews.Legacy
                 if (exceptionList.Count == 2)
                 {
                     string exceptionStrings = string.Empty;
-                    foreach (Exception exone in exceptionList)
+                    foreach (Exception exception in exceptionList)
                     {
-                        exceptionStrings = exceptionStrings + "**********   Exception   **********\n" + exone.ToString() + "\n\n";
+                        exceptionStrings = exceptionStrings + "**********   Exception   **********\n" + exception.ToString() + "\n\n";
                     }
                     opException = new Exception(exceptionStrings);
                 }
