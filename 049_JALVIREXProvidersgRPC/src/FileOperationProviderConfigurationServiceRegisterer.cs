@@ -12,8 +12,8 @@ namespace JALVIREX.Providers.gRPC
     {
         public FileOperationProviderConfigurationServiceRegisterer(IServiceRegistry registry, IFileOperationProviderConfigurationFactory fileOperationProviderConfigurationFactory)
         {
-            var wrp = fileOperationProviderConfigurationFactory.CreateFileOperationProviderConfigurationWrapper();
-            registry.Register<IFileOperationProviderConfiguration>(wrp);
+            var fileOperationProviderConfigurationWrapper = fileOperationProviderConfigurationFactory.CreateFileOperationProviderConfigurationWrapper();
+            registry.Register<IFileOperationProviderConfiguration>(fileOperationProviderConfigurationWrapper);
 
             // The optional parts are registered only when present, so ActivateAll binds just the
             // services the add-in actually supplies.

@@ -12,8 +12,8 @@ namespace JALVIREX.Providers.gRPC
     {
         public FileOperationProviderServiceRegisterer(IServiceRegistry registry, IFileOperationProviderFactory fileOperationproviderFactory)
         {
-            var wrp = fileOperationproviderFactory.CreateFileOperationProviderWrapper();
-            registry.Register<IFileOperationProvider>(wrp);
+            var fileOperationProviderWrapper = fileOperationproviderFactory.CreateFileOperationProviderWrapper();
+            registry.Register<IFileOperationProvider>(fileOperationProviderWrapper);
 
             // Optional services are registered only if the add-in provides them, so unsupported
             // services are never bound.
