@@ -34,10 +34,10 @@ namespace JALVIREX.Testing.TestPlugins.References.Views
             {
                 // Only a double-click that lands on an element bound to a FileReference opens the
                 // editor, so clicks on headers or empty space do nothing.
-                System.Windows.IInputElement iie = e.MouseDevice.DirectlyOver;
-                if (iie != null && iie is System.Windows.FrameworkElement)
+                System.Windows.IInputElement elementUnderMouse = e.MouseDevice.DirectlyOver;
+                if (elementUnderMouse != null && elementUnderMouse is System.Windows.FrameworkElement)
                 {
-                    if ((iie as System.Windows.FrameworkElement).DataContext is FileReference)
+                    if ((elementUnderMouse as System.Windows.FrameworkElement).DataContext is FileReference)
                     {
                         DataGrid dataGrid = sender as DataGrid;
                         // The editor opens only when exactly one row is selected; with an extended
