@@ -144,15 +144,13 @@ namespace Autodesk.Forge.Dm.Client
         public async Task<ForgeDmResponse> ImmutableDeleteItem(ImmutableDeleteItemRequest request, CancellationToken ct = default)
         {
             var (status, d) = await _transport.SendAsync(nameof(ImmutableDeleteItem), request, ct).ConfigureAwait(false);
-            var r = new ForgeDmResponse { StatusCode = status, Document = d };
-            return r;
+            return new ForgeDmResponse { StatusCode = status, Document = d };
         }
 
         public async Task<ForgeDmResponse> ImmutableDeleteFolder(ImmutableDeleteFolderRequest request, CancellationToken ct = default)
         {
             var (status, d) = await _transport.SendAsync(nameof(ImmutableDeleteFolder), request, ct).ConfigureAwait(false);
-            var r = new ForgeDmResponse { StatusCode = status, Document = d };
-            return r;
+            return new ForgeDmResponse { StatusCode = status, Document = d };
         }
 
         public async Task<ItemResponse> ReserveItem(ReserveItemRequest request, CancellationToken ct = default)
