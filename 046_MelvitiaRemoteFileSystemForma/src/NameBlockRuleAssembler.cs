@@ -15,13 +15,13 @@ namespace Melvitia.RemoteFileSystem.Forma
     /// </summary>
     internal sealed class NameBlockRuleAssembler : INameBlockRuleAssembler
     {
-        // Contract attribute-definition `type` values (FORMA-17536).
+        // Contract attribute-definition `type` values.
         private const string AttributeTypeArray = "array";
         private const string AttributeTypeString = "string";
         private const string AttributeTypeDate = "date";
         private const string AttributeTypeLargeList = "largeList";
 
-        // Contract attribute-constraint `type` and `lengthType` values (FORMA-17536).
+        // Contract attribute-constraint `type` and `lengthType` values.
         private const string ConstraintTypeNumber = "NUMBER";
         private const string ConstraintTypeText = "TEXT";
         private const string LengthTypeFixed = "FIXED";
