@@ -80,7 +80,7 @@ namespace JALVIREX.Caching.Diagnostics
                 // A listener that throws stops delivery to the listeners after it.
                 foreach (var listener in listeners)
                 {
-                    listener.OnItemRemoved(e.CacheyKey);
+                    listener.OnItemRemoved(e.CacheKey);
                 }
             }
         }
@@ -95,7 +95,7 @@ namespace JALVIREX.Caching.Diagnostics
                 {
                     // Metadata is built per listener so one listener changing it cannot affect
                     // what the next receives.
-                    var metadata = e.Data.CopyToMetadata(e.CacheyKey);
+                    var metadata = e.Data.CopyToMetadata(e.CacheKey);
                     metadata.LastCacheAction = CacheActions.Fetched;
 
                     listener.OnItemFetched(metadata);
@@ -111,7 +111,7 @@ namespace JALVIREX.Caching.Diagnostics
             {
                 foreach (var listener in listeners)
                 {
-                    var metadata = e.Data.CopyToMetadata(e.CacheyKey);
+                    var metadata = e.Data.CopyToMetadata(e.CacheKey);
                     metadata.LastCacheAction = CacheActions.Added;
 
                     listener.OnItemAdded(metadata);

@@ -10,9 +10,9 @@ namespace JALVIREX.Core.Caching
     internal class CacheEventArgs<T> : EventArgs
     {
         /// <summary>
-        /// Gets the cacheyKey.
+        /// Gets the cacheKey.
         /// </summary>
-        public String CacheyKey
+        public String CacheKey
         {
             get;
             private set;
@@ -30,9 +30,9 @@ namespace JALVIREX.Core.Caching
         /// <summary>
         /// Constructor
         /// </summary>
-        public CacheEventArgs(String cacheyKey, T data)
+        public CacheEventArgs(String cacheKey, T data)
         {
-            this.CacheyKey = cacheyKey;
+            this.CacheKey = cacheKey;
             this.Data = data;
         }
     }

@@ -10,9 +10,9 @@ namespace JALVIREX.Core.Caching
     internal class CacheRemovedEventArgs<T> : EventArgs
     {
         /// <summary>
-        /// Gets the cacheyKey.
+        /// Gets the cacheKey.
         /// </summary>
-        public String CacheyKey
+        public String CacheKey
         {
             get;
             private set;
@@ -30,11 +30,11 @@ namespace JALVIREX.Core.Caching
         /// <summary>
         /// Constructor
         /// </summary>
-        public CacheRemovedEventArgs(String cacheyKey, String removedReason)
+        public CacheRemovedEventArgs(String cacheKey, String removedReason)
         {
             // The removal reason is held as a plain string, not as a System.Runtime.Caching enum
             // value, so handlers compare text.
-            this.CacheyKey = cacheyKey;
+            this.CacheKey = cacheKey;
             this.RemovedReason = removedReason;
         }
     }
