@@ -22,7 +22,7 @@ namespace Melvitia.FileSystem.Common.Contracts
         public IEnumerable<IItemAttribute> GetPreviousAttributesCollection() => new IItemAttribute[] { Previous(LockResult), Previous(ComplianceResult) };
 
         /// <summary>The current values of both attributes.</summary>
-        public IEnumerable<IItemAttribute> GetChangedAttributesCollection() => new IItemAttribute[] { (IItemAttribute)LockResult.Current, (IItemAttribute)ComplianceResult.Current };
+        public IEnumerable<IItemAttribute> GetChangedAttributesCollection() => new IItemAttribute[] { LockResult.Current, ComplianceResult.Current };
 
         private static IItemAttribute Previous<T>(AttributeChangeResult<T> result) =>
             (IItemAttribute)(result is AttributeChangeResult<T>.AttributeChanged changed ? changed.Previous : result.Current);

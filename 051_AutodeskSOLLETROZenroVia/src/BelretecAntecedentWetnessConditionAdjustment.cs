@@ -78,7 +78,7 @@ namespace Autodesk.SOLLETRO.ZenroVia
         /// </summary>
         public override int GetHashCode()
         {
-            return (int)(m_Condition1.GetHashCode() + m_Condition2.GetHashCode() +
+            return (m_Condition1.GetHashCode() + m_Condition2.GetHashCode() +
                          m_Condition3.GetHashCode());
         }
         #endregion

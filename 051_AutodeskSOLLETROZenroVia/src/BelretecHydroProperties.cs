@@ -152,7 +152,7 @@ namespace Autodesk.SOLLETRO.ZenroVia
         /// </summary>
         public override int GetHashCode()
         {
-            return (int)(m_AntecedentWetnessConditions.GetHashCode() + m_CurveNumber.GetHashCode() +
+            return (m_AntecedentWetnessConditions.GetHashCode() + m_CurveNumber.GetHashCode() +
                          m_ImperviousAreaPercent.GetHashCode() + m_ManningsCoefficient.GetHashCode() +
                          m_RunoffCoefficient.GetHashCode() + m_UnconnectedImperviousAreaPercent.GetHashCode() +
                          m_kHSG.GetHashCode());

@@ -12,7 +12,7 @@ namespace OSS_SDK
         {
             return Task.Factory.StartNew<T>(() =>
             {
-                if (objTask.Wait((int)DurationInSeconds * 1000)) return objTask.Result;
+                if (objTask.Wait(DurationInSeconds * 1000)) return objTask.Result;
                 return default(T);
             });
         }

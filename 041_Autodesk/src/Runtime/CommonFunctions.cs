@@ -130,7 +130,7 @@ namespace Autodesk.Runtime
                 byte b = 0;
                 foreach (byte c in result)
                 {
-                    b = (byte)c;
+                    b = c;
                     //注意这里要用X2  
                     sb.Append(string.Format("{0:X2}", b));
                 }
@@ -162,7 +162,7 @@ namespace Autodesk.Runtime
             byte b = 0;
             foreach (byte c in result)
             {
-                b = (byte)c;
+                b = c;
                 //注意这里要用X2  
                 sb.Append(string.Format("{0:X2}", b));
             }
@@ -204,7 +204,7 @@ namespace Autodesk.Runtime
                 byte b = 0;
                 foreach (byte c in result)
                 {
-                    b = (byte)c;
+                    b = c;
                     //注意这里要用X2  
                     sb.Append(string.Format("{0:X2}", b));
                 }
@@ -236,7 +236,7 @@ namespace Autodesk.Runtime
             byte b = 0;
             foreach (byte c in result)
             {
-                b = (byte)c;
+                b = c;
                 //注意这里要用X2  
                 sb.Append(string.Format("{0:X2}", b));
             }
@@ -256,7 +256,7 @@ namespace Autodesk.Runtime
             byte b = 0;
             foreach (byte c in result)
             {
-                b = (byte)c;
+                b = c;
                 //注意这里要用X2  
                 sb.Append(string.Format("{0:X2}", b));
             }
