@@ -14,6 +14,7 @@ using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma.FileSync;
 using Melvitia.RemoteFileSystem.Forma.FileSync.Models;
 using Melvitia.RemoteFileSystem.Forma.Permissions;
+using Melvitia.RemoteFileSystem.Forma.Utilities;
 using Microsoft.Extensions.DependencyInjection;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
@@ -81,6 +82,22 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             Assert.Equal(parent, folder.ParentId.UniqueId.Value);
             Assert.Equal(new DateTimeOffset(2024, 3, 2, 11, 30, 0, TimeSpan.Zero), folder.ModifiedAt);
             Assert.Equal("Ann", folder.Properties[PropertyNames.AuthorProperty].Value);
+        }
+
+        [Fact]
+        public void ADocumentListedAtAnOlderVersionKeepsItsTipVersionInItsId()
+        {
+            var doc = new Autodesk.HttpClient.Forma.Responses.DocumentResponse("d1")
+            {
+                ParentFolderUrn = "f1",
+                CreatedAt = "2024-03-01T10:00:00Z",
+                TipVersionUrn = "d1?version=2",
+                IncludedVersion = new Autodesk.HttpClient.Forma.Responses.DocumentVersionResponse { Urn = "d1?version=1", Name = "plan.dwg", UpdatedAt = "2024-03-01T10:00:00Z" },
+            };
+
+            var file = new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()).CreateRemoteFile(doc, "p1", "user-1", "hub-1");
+
+            Assert.Equal("d1?version=2", file.Id.ToFileMetaData().VersionUrn);
         }
 
         [Fact]

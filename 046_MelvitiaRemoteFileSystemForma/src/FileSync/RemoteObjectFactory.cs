@@ -154,9 +154,9 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
             var parentFolderUrn = ExceptionUtils.GetNonNullOrThrow(doc.ParentFolderUrn, nameof(doc.ParentFolderUrn), nameof(this.GenerateFileFromVersion));
             var versionUrn = ExceptionUtils.GetNonNullOrThrow(version.Urn, nameof(version.Urn), nameof(this.GenerateFileFromVersion));
 
-            // Rebuilds the id so that its metadata carries the included version's own Urn as the
-            // tip version. The id built by the caller used doc.TipVersionUrn instead. Only the
-            // unique id is kept from originalFileId.
+            // Rebuilds the id from the included version's storage and name, keeping the caller's
+            // doc.TipVersionUrn as the tip version even when the included version is older. Only
+            // the unique id is kept from originalFileId.
             var fileUniqueId = new FileSystemId(
                 originalFileId.UniqueId,
                 MetaData.CreateFileMetaData(
@@ -165,7 +165,7 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
                     parentFolderUrn: parentFolderUrn,
                     storageUrn: version.StorageUrn ?? string.Empty,
                     name: version.Name ?? string.Empty,
-                    versionUrn: versionUrn));
+                    versionUrn: doc.TipVersionUrn));
 
             var parentFolderId = new FileSystemId(
                 new SyncObjectId(parentFolderUrn),
