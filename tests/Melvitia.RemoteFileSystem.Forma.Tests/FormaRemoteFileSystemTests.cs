@@ -9,6 +9,7 @@ using Autodesk.HttpClient.Forma;
 using Autodesk.HttpClient.Forma.Requests;
 using CloudServices;
 using Melvitia.Common.Contracts.Interfaces;
+using Melvitia.Common.Utilities.Exceptions;
 using Melvitia.FileSystem.Common.Contracts;
 using Melvitia.RemoteFileSystem.Contracts;
 using Melvitia.RemoteFileSystem.Forma.FileSync;
@@ -105,6 +106,21 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
         {
             Assert.Equal("System", RemoteObjectFactory.AuthorValue(null).DisplayValue);
             Assert.Equal("v3", RemoteObjectFactory.VersionValue(3).DisplayValue);
+        }
+
+        [Fact]
+        public async Task ARefusedTokenKeepsItsStatusAndServiceCodeWhenPassedOn()
+        {
+            var refused = new InvalidTokenExpectedHttpException(new HttpRequestInfo("GET", "oss", new Uri("http://oss.example/o1")),
+                HttpResponseInfo.FromResponseError(System.Net.HttpStatusCode.Unauthorized, "denied", "TOKEN_EXPIRED"), null, "refused");
+            var client = Melvitia.Applications.Tray.Tests.AnsweringStandIn.Create<Autodesk.FileTransfer.Client.Contracts.IFileTransferClient>(
+                (nameof(Autodesk.FileTransfer.Client.Contracts.IFileTransferClient.GetMaxFileSizeForUploadAsync), _ => throw refused));
+            var wrapper = new FileTransferClientWrapper(client, NoOpLogger.Instance, null);
+
+            var passedOn = await Assert.ThrowsAsync<InvalidTokenExpectedHttpException>(() => wrapper.GetMaxFileSizeForUploadAsync());
+
+            Assert.Equal("401", passedOn.ErrorCode);
+            Assert.Equal("TOKEN_EXPIRED", passedOn.InternalErrorCode);
         }
 
         [Fact]

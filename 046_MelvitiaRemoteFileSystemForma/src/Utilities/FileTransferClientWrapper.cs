@@ -172,7 +172,7 @@ public class FileTransferClientWrapper : IFileTransferClient
                 var httpRequestInfo = new HttpRequestInfo(expectedHttpException.HttpRequest, expectedHttpException.Service, expectedHttpException.Endpoint);
                 // Rebuilds the response details from the existing exception, so the original
                 // request and response data survive the rethrow.
-                var httpResponseInfo = HttpResponseInfo.FromResponseError(expectedHttpException.InternalErrorCode, expectedHttpException.HttpResponse, null);
+                var httpResponseInfo = HttpResponseInfo.FromResponseError(expectedHttpException.ErrorCode, expectedHttpException.HttpResponse, expectedHttpException.InternalErrorCode);
 
                 throw new InvalidTokenExpectedHttpException(httpRequestInfo, httpResponseInfo, e, Resources.InvalidTokenExceptionMessage);
             }
