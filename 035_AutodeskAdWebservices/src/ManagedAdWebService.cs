@@ -15,7 +15,7 @@ namespace Autodesk.AdWebservices
         /// Lazy defers the platform check and native handle creation to the first GetInstance call,
         /// and its default mode runs the factory once even under concurrent first calls.
         /// </summary>
-        private static readonly Lazy<ManagedAdWebService> _lazy = new Lazy<ManagedAdWebService>(() => new ManagedAdWebService());
+        private static Lazy<ManagedAdWebService> _lazy = new Lazy<ManagedAdWebService>(() => new ManagedAdWebService());
 
         private readonly IManagedAdWebService webservice;
 
@@ -164,8 +164,8 @@ namespace Autodesk.AdWebservices
 		#region IDisposable Members
 
 		/// <summary>
-		/// Disposing the shared instance releases the native handle for every caller, because
-		/// GetInstance keeps returning this same object afterwards.
+		/// Disposing the shared instance releases its native handle; GetInstance then makes a new
+		/// instance rather than returning this disposed one.
 		/// </summary>
 		public virtual void Dispose()
 		{
@@ -189,6 +189,7 @@ namespace Autodesk.AdWebservices
 				if (disposing)
 				{
                     webservice.Dispose();
+                    _lazy = new Lazy<ManagedAdWebService>(() => new ManagedAdWebService());
 				}
 				m_IsDisposed = true;
 			}
