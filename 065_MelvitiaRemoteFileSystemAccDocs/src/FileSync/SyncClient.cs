@@ -195,15 +195,25 @@ namespace Melvitia.RemoteFileSystem.AccDocs.FileSync
             // the same position.
             var folderSyncTokenNext = folderSyncUpdate?.NextSyncToken ?? folderSyncToken;
             var documentSyncTokenNext = documentSyncUpdate?.NextSyncToken ?? documentSyncToken;
-            // The token is advanced before publishing. If publishing throws, the next pass still
-            // starts after these changes.
+            // The token is advanced before publishing so the published response carries it. If
+            // publishing throws, the previous token is put back, so the next pass fetches these
+            // changes again.
+            var previousSyncToken = _currentSyncToken;
             _currentSyncToken = new SyncToken(folderSyncTokenNext, documentSyncTokenNext);
 
-            await PublishSyncUpdatesAsync(
-                    overwrite,
-                    currentFiles, deletedFiles, currentFolders, deletedFolders,
-                    ct)
-                .ConfigureAwait(false);
+            try
+            {
+                await PublishSyncUpdatesAsync(
+                        overwrite,
+                        currentFiles, deletedFiles, currentFolders, deletedFolders,
+                        ct)
+                    .ConfigureAwait(false);
+            }
+            catch
+            {
+                _currentSyncToken = previousSyncToken;
+                throw;
+            }
 
             // Permissions are fetched only after an incremental sync has been published, never on
             // an overwrite.
