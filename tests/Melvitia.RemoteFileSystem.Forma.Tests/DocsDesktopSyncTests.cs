@@ -146,5 +146,40 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             var later = await helper.GetFolderSyncResponsesAsync(folderToken, CancellationToken.None);
             Assert.Equal(new[] { "Plans" }, later.SelectMany(r => r.Current.Data).Select(f => f.Name));
         }
+
+        [Fact]
+        public async Task ChangesWhosePublishingFailedArePublishedAgainOnTheNextPass()
+        {
+            var hub = (string)(await PostAsync("dm/_hubs", new { name = "Docs hub", edition = "bim" }))["id"];
+            var project = await PostAsync("dm/_projects", new { hubId = hub, name = "Tower" });
+            var projectId = (string)project["id"];
+            var top = (string)(await PostAsync("dm/GetHubProjectTopFolders", new { projectId }))[0]["id"];
+            var storage = (string)(await PostAsync("dm/CreateStorage", new { folderUrn = top }))["id"];
+            await PostAsync("dm/CreateItem", new { parentFolderUrn = top, project = projectId, versionName = "hello-tower.txt", storageUrn = storage });
+
+            var services = new ServiceCollection();
+            services.AddHttpClient(SyncClientApi.HttpPipelineName);
+            services.AddHttpClientCommon();
+            var authenticator = new Authenticator();
+            var api = new SyncClientApi(services.BuildServiceProvider().GetRequiredService<Autodesk.HttpClient.Contracts.IHttpClientFactory>(), authenticator,
+                new Settings(_server.BaseAddress), new SynchronizationFactory(), new SystemWrapper(), NoOpLogger.Instance, projectId);
+            ISyncResponse published = null;
+            int consumed = 0;
+            // The first response can't be stored; the next is taken.
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a =>
+            {
+                published = (ISyncResponse)a[0];
+                return ++consumed == 1 ? throw new ExpectedException("not stored") : Task.CompletedTask;
+            }));
+            using var client = new SyncClient(new SyncClientApiHelper(authenticator, api), new SyncUpdateFactory(), authenticator, new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()),
+                AnsweringStandIn.Create<MediatR.IMediator>(), subscriber, NoOpLogger.Instance, AnsweringStandIn.Create<IRemotePermissionsConsumer>(), "Autodesk.DataSourceType.BIMDocs",
+                new FileSystemId("hub", string.Empty), new FileSystemId(new SyncObjectId((string)project["attributes"]["rootFolderUrn"]), string.Empty), false, string.Empty, projectId,
+                AnsweringStandIn.Create<Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy>());
+
+            await Assert.ThrowsAsync<ExpectedException>(() => client.SyncAsync(CancellationToken.None));
+            await client.SyncAsync(CancellationToken.None);
+
+            Assert.Equal("hello-tower.txt", published.CurrentFiles.Single().Name.ToString());
+        }
     }
 }

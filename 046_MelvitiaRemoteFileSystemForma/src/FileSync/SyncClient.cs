@@ -169,10 +169,21 @@ namespace Melvitia.RemoteFileSystem.Forma.FileSync
 			LogSyncFilesAndFolders(stopWatch.Elapsed, currentFiles, deletedFiles, currentFolders, deletedFolders);
 
 			// The permissions token is read from the field rather than the local copy, because
-			// SyncPermissionsFromStatusAsync may have cleared or advanced it above.
+			// SyncPermissionsFromStatusAsync may have cleared or advanced it above. The token is
+			// advanced before publishing so the published response carries it, and put back if
+			// publishing throws, so the next pass fetches these changes again.
+			var previousSyncToken = _currentSyncToken;
 			_currentSyncToken = new SyncToken(folderSyncUpdate?.NextSyncToken ?? folderSyncToken, documentSyncUpdate?.NextSyncToken ?? documentSyncToken, _currentSyncToken?.PermissionsSyncToken ?? string.Empty);
 
-			await PublishSyncUpdatesAsync(hasOverwrite, currentFiles, deletedFiles, currentFolders, deletedFolders, ct).ConfigureAwait(false);
+			try
+			{
+				await PublishSyncUpdatesAsync(hasOverwrite, currentFiles, deletedFiles, currentFolders, deletedFolders, ct).ConfigureAwait(false);
+			}
+			catch
+			{
+				_currentSyncToken = previousSyncToken;
+				throw;
+			}
 
 			return true;
 		}
