@@ -156,6 +156,29 @@ namespace Melvitia.RemoteFileSystem.L2FS.Tests
         }
 
         [Fact]
+        public async Task ASyncWhosePublishingFailedPublishesTheSameChangesOnTheNextPass()
+        {
+            var bridge = await BridgeProjectSeed.SeedAsync(_server.BaseAddress, "c1", "fs1");
+            ISyncResponse published = null;
+            var consumed = 0;
+            // The first response can't be stored; the next is taken.
+            var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a =>
+            {
+                published = (ISyncResponse)a[0];
+                return ++consumed == 1 ? throw new Melvitia.Common.Contracts.Interfaces.ExpectedException("not stored") : Task.CompletedTask;
+            }));
+            using var sync = new SyncClient(_client, NoOpLogger.Instance, AnsweringStandIn.Create<IAuthenticator>(), subscriber, new ProjectInfoCache(),
+                CurrencyFactory(), AnsweringStandIn.Create<IPermissionsSyncPolicy>(),
+                AnsweringStandIn.Create<IRemotePermissionsConsumer>(), new RequestIdBuilder(Melvitia.Common.Contracts.FileSystem.Common.ExecutionContext.Empty),
+                "Autodesk.DataSourceType.Fusion", L2FSMetaData.CreateProjectId("hub-1", new ProjectId("project-1"), string.Empty, bridge.RootId, bridge.L2fsUrl), false, null);
+
+            await Assert.ThrowsAsync<Melvitia.Common.Contracts.Interfaces.ExpectedException>(() => sync.SyncAsync(CancellationToken.None));
+            Assert.True(await sync.SyncAsync(CancellationToken.None));
+
+            Assert.Equal(2, published.CurrentFiles.Count());
+        }
+
+        [Fact]
         public void EachServiceCollectionGetsTheDrivesSharedRegistrations()
         {
             new ServiceCollection().AddL2FSRemoteFileSystem("Autodesk.DataSourceType.Fusion");

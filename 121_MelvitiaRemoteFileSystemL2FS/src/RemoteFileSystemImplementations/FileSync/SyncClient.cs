@@ -60,7 +60,8 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
             _requestIdBuilder = requestIdBuilder ?? throw new ArgumentNullException(nameof(requestIdBuilder));
 
             // The token advances only once a sync has fetched all its pages, just before they are
-            // published with it, so a sync that fails part-way resumes from where it started.
+            // published with it, and goes back if publishing fails, so a sync that fails part-way
+            // resumes from where it started.
             _currentSyncToken = syncToken;
             _cachedProjectInfo = CacheProjectInfoForSubscription(syncFolderId, projectInfoCacheWriter);
             _subscriptionL2fsContext = _cachedProjectInfo.ToContext();
@@ -105,10 +106,19 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
                 // false.
                 if (response.ClearLocalData)
                 {
+                    var previousSyncToken = _currentSyncToken;
                     _currentSyncToken = syncToken;
-                    await PublishSyncUpdatesAsync(
-                              response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
-                          .ConfigureAwait(continueOnCapturedContext: false);
+                    try
+                    {
+                        await PublishSyncUpdatesAsync(
+                                  response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
+                              .ConfigureAwait(continueOnCapturedContext: false);
+                    }
+                    catch
+                    {
+                        _currentSyncToken = previousSyncToken;
+                        throw;
+                    }
                     return false;
                 }
 
@@ -141,10 +151,19 @@ namespace Melvitia.RemoteFileSystem.L2FS.RemoteFileSystemImplementations.FileSyn
             LogSyncFilesAndFolders(stopWatch.Elapsed, files, deletedFiles, folders, deletedFolders);
 
             LogDuplicates(allDuplicateFileNames);
+            var startSyncToken = _currentSyncToken;
             _currentSyncToken = syncToken;
-            await PublishSyncUpdatesAsync(
-                      response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
-                  .ConfigureAwait(continueOnCapturedContext: false);
+            try
+            {
+                await PublishSyncUpdatesAsync(
+                          response.ClearLocalData, files, deletedFiles, folders, deletedFolders, ct)
+                      .ConfigureAwait(continueOnCapturedContext: false);
+            }
+            catch
+            {
+                _currentSyncToken = startSyncToken;
+                throw;
+            }
             return true;
         }
 
