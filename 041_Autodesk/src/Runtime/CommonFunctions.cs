@@ -46,7 +46,7 @@ namespace Autodesk.Runtime
                 AES.Key = TDESKey;
                 AES.Mode = CipherMode.ECB;
                 ICryptoTransform DESEncrypt = AES.CreateEncryptor();
-                byte[] Buffer = ASCIIEncoding.ASCII.GetBytes(input);
+                byte[] Buffer = Encoding.UTF8.GetBytes(input);
                 Results = DESEncrypt.TransformFinalBlock(Buffer, 0, Buffer.Length);
                 return Convert.ToBase64String(Results);
             }
@@ -71,7 +71,7 @@ namespace Autodesk.Runtime
                 ICryptoTransform DESEncrypt = AES.CreateDecryptor();
                 byte[] Buffer = Convert.FromBase64String(input);
                 Results = DESEncrypt.TransformFinalBlock(Buffer, 0, Buffer.Length);
-                return ASCIIEncoding.ASCII.GetString(Results);
+                return Encoding.UTF8.GetString(Results);
             }
             catch (Exception ex)
             {
