@@ -36,6 +36,12 @@ public class ProjectInfoTests
     }
 
     [Fact]
+    public void ArchivedProjectGivesArchivedProjectInfo()
+    {
+        Assert.True(new Project { Archived = true }.ToCWProjectInfo().Archived);
+    }
+
+    [Fact]
     public void AddressWithoutTheSegmentsGivesNoIds()
     {
         var info = new Project { L2FSUrl = "https://127.0.0.1/collections" }.ToCWProjectInfo();

@@ -35,7 +35,7 @@ public static class CWInfoExtensions
                                  hubId,
                                  fileSystemId,
                                  string.Empty,
-                                 false
+                                 project.Archived
                                  );
     }
 
