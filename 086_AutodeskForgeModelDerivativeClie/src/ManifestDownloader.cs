@@ -30,18 +30,12 @@ namespace Autodesk.Forge.Model.Derivative.Client
 
         public async Task<Result> Download(Urn urn, Bubble.ManifestFilter filter, string destination, IDictionary<string, object> properties = null, CancellationToken cancellationToken = default)
         {
-            // The manifest is fetched first to find the resource items; a missing output type
-            // means nothing to download.
+            // The manifest is fetched first; a missing output type means nothing to download. The
+            // resource items are looked for only in the manifest of the finished translation.
             Bubble.ManifestItem? manifest = await GetManifest(urn, filter.OutputType, properties, cancellationToken).ConfigureAwait(false);
             if (manifest == null)
             {
                 return Result.DerivativeNotFound;
-            }
-
-            IList<Bubble.ManifestItem> items = manifest.GetAllChildrenByRoleAndType(filter.Role, Bubble.ManifestItemType.RESOURCE);
-            if (items.Count == 0)
-            {
-                return Result.NoResource;
             }
 
             // This polls every five seconds until progress reaches the maximum, with no upper
@@ -56,6 +50,12 @@ namespace Autodesk.Forge.Model.Derivative.Client
             if (manifest.Status != Bubble.Status.SUCCESS)
             {
                 return Result.TranslationFailed;
+            }
+
+            IList<Bubble.ManifestItem> items = manifest.GetAllChildrenByRoleAndType(filter.Role, Bubble.ManifestItemType.RESOURCE);
+            if (items.Count == 0)
+            {
+                return Result.NoResource;
             }
 
             foreach (var item in items)
