@@ -457,7 +457,7 @@ namespace Autodesk.DesktopConnector.DataSources.API.Providers.DiskDataSources.Co
                         results.Push(folderItem);
                     }
                 }
-                catch (ArgumentException)
+                catch (Exception ex) when (ex is ArgumentException || ex is IOException || ex is NotSupportedException || ex is UnauthorizedAccessException)
                 {
                 }
 
