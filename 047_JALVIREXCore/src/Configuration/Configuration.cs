@@ -333,9 +333,6 @@ namespace JALVIREX.Core.Configuration
                         else { ret = false; }
                      }
 
-                     // Reapplies Enabled unconditionally, so a value the manager rejected above is
-                     // still stored in the saved settings.
-                     upProvCfg.References.Enabled = providerCfg.References.Enabled == null ? upProvCfg.References.Enabled : providerCfg.References.Enabled.Value;
                      upProvCfg.References.CacheEnabled = providerCfg.References.CacheEnabled == null ? upProvCfg.References.CacheEnabled : providerCfg.References.CacheEnabled.Value;
                      upProvCfg.References.ThreadSafe = providerCfg.References.ThreadSafe == null ? upProvCfg.References.ThreadSafe : providerCfg.References.ThreadSafe.Value;
 
