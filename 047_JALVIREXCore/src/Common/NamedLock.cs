@@ -75,7 +75,8 @@ namespace JALVIREX.Core.Common
             if (disposing)
             {
                 // Each call decrements, so disposing twice releases two references. Below 1 the
-                // name leaves the manager, and a later GetLock creates a new NamedLock object.
+                // name leaves the manager unless GetLock took it again meanwhile, and a later
+                // GetLock creates a new NamedLock object.
                 if (Interlocked.Decrement(ref _refCount) < 1)
                 {
                     _namedLocker.RemoveLock(_key);

@@ -28,14 +28,17 @@ namespace JALVIREX.Core.Common
         /// </remarks>
         public NamedLock GetLock(String name)
         {
-            // GetOrAdd may run the factory more than once under contention but stores only one
-            // instance. AddRef runs on the returned object.
-            NamedLock r = _lockDict.GetOrAdd(name, (s) =>
+            // GetOrAdd and AddRef run under the same lock as RemoveLock, so a name cannot be
+            // removed between the two. AddRef runs on the returned object.
+            lock (_lockDict)
             {
-                return new NamedLock(name, this);
-            });
-            r.AddRef();
-            return r;
+                NamedLock r = _lockDict.GetOrAdd(name, (s) =>
+                {
+                    return new NamedLock(name, this);
+                });
+                r.AddRef();
+                return r;
+            }
         }
 
         /// <summary>
@@ -44,8 +47,15 @@ namespace JALVIREX.Core.Common
         /// <param name="name">Type of the name of the lock to remove.</param>
         public void RemoveLock(String name)
         {
-            // Removing a name that is absent does nothing.
-            _lockDict.TryRemove(name, out NamedLock r);
+            // Removing a name that is absent does nothing, and a name that GetLock has taken
+            // again since its count reached 0 stays.
+            lock (_lockDict)
+            {
+                if (_lockDict.TryGetValue(name, out NamedLock r) && r.RefCount < 1)
+                {
+                    _lockDict.TryRemove(name, out r);
+                }
+            }
         }
     }
 }
