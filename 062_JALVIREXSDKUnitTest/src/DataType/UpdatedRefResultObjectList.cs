@@ -65,5 +65,15 @@ namespace JALVIREX.SDK.UnitTest.DataType
         public UpdatedRefResultObjectList()
         {
         }
+
+        /// <summary>
+        /// Reads back what GetObjectData wrote: both portable arrays, under the portable list's
+        /// keys.
+        /// </summary>
+        private UpdatedRefResultObjectList(SerializationInfo info, StreamingContext context)
+        {
+            _impl.UpdatedRefResultObjs = (NetStandard.DataType.UpdatedRefResultObject[])info.GetValue("UpdatedRefResultObject", typeof(NetStandard.DataType.UpdatedRefResultObject[]));
+            _impl.UpdatedComposedRefResultObjs = (NetStandard.DataType.UpdatedComposedRefResultObject[])info.GetValue("UpdatedComposedRefResultObject", typeof(NetStandard.DataType.UpdatedComposedRefResultObject[]));
+        }
     }
 }
