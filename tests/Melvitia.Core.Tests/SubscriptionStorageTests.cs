@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Linq;
 using Autodesk.Common.IO;
 using Autodesk.Common.Logging;
 using Melvitia.Common.Utilities.IO;
@@ -47,6 +48,29 @@ namespace Melvitia.Core.Tests
             Assert.Equal(SubscriptionState.Subscribed, stored.State);
             Assert.Equal(project.Id.UniqueId, stored.FolderId.UniqueId);
             Assert.Single(storage.GetAll());
+        }
+
+        [Fact]
+        public void A_renamed_parent_folder_is_read_back_with_its_new_name()
+        {
+            System.IO.Directory.CreateDirectory(_folder);
+            var factory = new SubscriptionFactory();
+            var storage = new SubscriptionManagerStorage(
+                new LiteDatabaseFactory(),
+                new SubscriptionManagerStorageOptions(new FilePath(Path.Combine(_folder, "subscriptions.db"))),
+                factory,
+                new Melvitia.Common.Utilities.IO.FileSystem(),
+                NoOpLogger.Instance);
+
+            var hub = new SubscriptionFolder("acc", new FileSystemId("hub-1", "h"), new FileSystemName("Hub"), "Hub", false);
+            var project = new SubscriptionFolder("acc", new FileSystemId("project-1", "p"), new FileSystemName("Project"), "Project", true, hub.Id);
+            storage.AddOrUpdate(factory.CreateInitialSubscription("acc", new ISubscriptionFolder[] { hub, project }));
+
+            var renamedHub = new SubscriptionFolder("acc", hub.Id, new FileSystemName("Renamed Hub"), "Renamed Hub", false);
+            Assert.False(storage.AddOrUpdate(factory.CreateInitialSubscription("acc", new ISubscriptionFolder[] { renamedHub, project })));
+
+            ISubscription stored = storage.SingleOrDefault("acc", project.Id);
+            Assert.Equal("Renamed Hub", stored.Folders.First().Name.Value);
         }
     }
 }

@@ -100,12 +100,9 @@ namespace Melvitia.Core.SubscriptionManager
 
                             folderCol.Upsert(parentFolderModel);
 
-                            // An already cached folder is kept as it is, so a renamed or moved
-                            // parent updates the database but not the cache until the next load.
-                            if (!_cache.ContainsKey(parentFolder.Id.UniqueId.Value))
-                            {
-                                _cache[parentFolder.Id.UniqueId.Value] = parentFolder;
-                            }
+                            // The cache takes the same last write, so a renamed or moved parent
+                            // is seen at once.
+                            _cache[parentFolder.Id.UniqueId.Value] = parentFolder;
                         }
 
                         // isNew
