@@ -495,16 +495,24 @@ internal sealed class WorkspaceScannerDuplicateHandler : IWorkspaceScannerDuplic
                             {
                                 _fileSystem.DirectoryMove(removeChildFSPathExt, keepChildFSPathExt);
                             }
+                            else if (_fileSystem.FileExists(removeChildFSPathExt))
+                            {
+                                _fileSystem.FileMove(removeChildFSPathExt, keepChildFSPathExt);
+                            }
                         }
                         else if (_fileSystem.FileExists(keepChildFSPathExt))
                         {
                             // The losing file is archived before the move so that the target path
-                            // is free for FileMove.
+                            // is free for the move.
                             _duplicateArchiver.ArchiveEntity(keepChild);
 
                             if (_fileSystem.FileExists(removeChildFSPathExt))
                             {
                                 _fileSystem.FileMove(removeChildFSPathExt, keepChildFSPathExt);
+                            }
+                            else if (_fileSystem.DirectoryExists(removeChildFSPathExt))
+                            {
+                                _fileSystem.DirectoryMove(removeChildFSPathExt, keepChildFSPathExt);
                             }
                         }
                     }
