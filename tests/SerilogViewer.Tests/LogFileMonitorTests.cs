@@ -53,6 +53,24 @@ namespace SerilogViewer.Tests
 		}
 
 		[Fact]
+		public void TruncatedFileNumbersItsPerformanceBeginsFromOneWhileTheWindowIsBusy()
+		{
+			static string Begin(string template) =>
+				"{\"Timestamp\":\"2024-05-01T10:00:00+00:00\",\"Level\":\"Information\",\"MessageTemplate\":\"" + template +
+				"\",\"Properties\":{\"PerformanceGroupId\":\"" + template + "\"}}" + Environment.NewLine;
+			File.WriteAllText(_logFile, Begin("Upload") + Line("Hello {User}", "ann"));
+			var monitor = new LogFileMonitor(_logFile) { ShowPerformanceLogBeginAndEnd = true };
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 2));
+
+			File.WriteAllText(_logFile, Begin("Scan"));
+			// The window runs nothing posted to it until the monitor has read the shorter file.
+			Thread.Sleep(3000);
+
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 1 && monitor.Items[0].Message.StartsWith("Scan")));
+			Assert.Equal("Scan (Begin - 1)", monitor.Items[0].Message);
+		}
+
+		[Fact]
 		public void LineThatIsNotJsonBecomesAnErrorEntry()
 		{
 			File.WriteAllText(_logFile, "not json" + Environment.NewLine + Line("Hello {User}", "ann"));

@@ -124,7 +124,8 @@ namespace SerilogViewer.Models
 						}
 					}
 
-					// Read the file.
+					// Read the file. The lock keeps a clear from another thread out of this pass.
+					lock(_performanceLogItems)
 					using(FileStream fileStream = File.Open(this.LogFile, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete))
 					{
 						// Jump to the offset where we need to start reading.
@@ -239,18 +240,26 @@ namespace SerilogViewer.Models
 
 		private void ClearContentsAndFileIndexes()
 		{
-			ClearLogFile();
-			_lastReadFileInfo = null;
-			_position = 0;
+			lock(_performanceLogItems)
+			{
+				ClearLogFile();
+				_lastReadFileInfo = null;
+				_position = 0;
+			}
 		}
 
 		private void ClearLogFile()
 		{
-			// Runs on the UI thread because the bound collection must change there.
-			Task.Factory.StartNew(() =>
+			// The pairing state is cleared at once, before the next read, by whichever thread asks.
+			lock(_performanceLogItems)
 			{
 				_performanceLogItems.Clear();
 				_performanceGroupNumber = 0;
+			}
+
+			// Runs on the UI thread because the bound collection must change there.
+			Task.Factory.StartNew(() =>
+			{
 				_items.ClearAndNotify();
 			},
 			CancellationToken.None,
