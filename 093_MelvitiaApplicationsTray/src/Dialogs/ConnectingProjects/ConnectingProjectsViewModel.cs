@@ -153,11 +153,13 @@ namespace Melvitia.Applications.Tray.Dialogs.ConnectingProjects
         {
             _userInterfaceContext.BeginExecuteOnUIThread(() =>
             {
-                // Both adds and deletes set StartedProcessing on the add workflow only; the remove
-                // workflow's flag stays false from initialization.
-                if (e.SubscriptionOperation == SubscriptionOperation.Subscribe || e.SubscriptionOperation == SubscriptionOperation.Unsubscribe)
+                if (e.SubscriptionOperation == SubscriptionOperation.Subscribe)
                 {
                     _addProjectsWorkflowData.StartedProcessing = true;
+                }
+                else if (e.SubscriptionOperation == SubscriptionOperation.Unsubscribe)
+                {
+                    _removeProjectsWorkflowData.StartedProcessing = true;
                 }
             });
         }
