@@ -26,10 +26,9 @@ namespace Melvitia.Applications.Tray.Dialogs.HomeScreen.ActivityDisplay.JobConte
         }
 
         /// <summary>
-        /// Throws KeyNotFoundException for an unknown id, and returns null for a job whose command
-        /// list was empty.
+        /// Returns null for an unknown id and for a job whose command list was empty.
         /// </summary>
-        public IJobContextMenuBuilder this[Guid jobUniqueId] => _menuBuilders[jobUniqueId];
+        public IJobContextMenuBuilder this[Guid jobUniqueId] => _menuBuilders.TryGetValue(jobUniqueId, out var builder) ? builder : null;
 
         public void ResetInitialization()
         {
