@@ -49,7 +49,7 @@ namespace ShellN
         /// </summary>
         [MethodImpl(MethodImplOptions.PreserveSig)]
         HRESULT GetPath(
-    /* [size_is][out] */ [MarshalAs(UnmanagedType.LPWStr)] string pszFile,
+    /* [size_is][out] */ [MarshalAs(UnmanagedType.LPWStr)] StringBuilder pszFile,
     /* [in] */ int cch,
     /* [unique][out][in] */ ref WIN32_FIND_DATA pfd,
     /* [in] */ uint fFlags);
