@@ -118,9 +118,10 @@ namespace callback.ShellBoost.Core.Ipc
             {
                 if (disposing)
                 {
+                    // Dispose reverts any impersonation still active. The finalizer leaves it: it runs
+                    // on its own thread after the call, where a failed revert would end the process.
+                    RevertToSelf();
                 }
-                // Dispose always reverts any impersonation still active.
-                RevertToSelf();
                 IsDisposed = true;
             }
         }
