@@ -201,9 +201,7 @@ namespace callback.ShellBoost.Core
 
             if (commonRoot == null)
             {
-                // A null common root with a non-empty list means the items live under different
-                // folders, so no single parent PIDL can be passed to SHCreateDataObject.
-                if (idLists.Count() > 0) throw new ShellBoostException("SHB0041: The items in the list don't share a common folder.", new ArgumentException(null, nameof(idLists)));
+                // Items with no common folder below the desktop are passed relative to the desktop.
                 commonRoot = ShellItemIdList.Desktop;
             }
 
