@@ -821,15 +821,15 @@ namespace callback.ShellBoost.Core.Synchronization
                 {
                     // Resume uses the local file length as the offset. Example: change Size 1000
                     // with 400 bytes already on disk gives Offset 400 and Count 600. LoggedStream
-                    // opened with Open+Write seeks to the end, so new bytes are appended after the
-                    // existing 400.
+                    // opened with OpenOrCreate+Write creates a missing file and seeks to the end, so
+                    // new bytes are appended after the existing 400.
                     options.Count = jobChange.Change.Size;
                     if (info.Exists)
                     {
                         options.Offset = info.Length;
                         options.Count -= options.Offset;
                     }
-                    using (var file = new LoggedStream(ep, jobChange, info.FullName, FileMode.Open, FileAccess.Write))
+                    using (var file = new LoggedStream(ep, jobChange, info.FullName, FileMode.OpenOrCreate, FileAccess.Write))
                     {
                         await MultiPointSynchronizer.SafeCallAsync(
                             context,
@@ -943,7 +943,7 @@ namespace callback.ShellBoost.Core.Synchronization
 
                 // Opening an existing file for writing positions it at the end, so a resumed
                 // download appends.
-                if (mode == FileMode.Open && access == FileAccess.Write)
+                if ((mode == FileMode.Open || mode == FileMode.OpenOrCreate) && access == FileAccess.Write)
                 {
                     _stream.Seek(0, SeekOrigin.End);
                 }
