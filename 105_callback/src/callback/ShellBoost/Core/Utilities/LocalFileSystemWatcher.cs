@@ -941,6 +941,8 @@ namespace callback.ShellBoost.Core.Utilities {
                 if(numberOfBytesTransfered == 0) {
                     // Buffer too small warning.
                     instance.Log(TraceLevel.Warning, $"Too many changes at once in directory.", nameof(CompletionRoutine));
+                    // Nothing is parsed, so the next read is issued here, unless the error above did.
+                    if(errorCode == 0) instance.ReadChanges(false);
                     instance.OnBufferTooSmall(instance, EventArgs.Empty);
                 } else {
                     lock(SyncObject) {
