@@ -19,7 +19,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 
 			protected override void WndProc(ref Message m)
 			{
-				if (Menu.HandleContextMenuMessage(m)) return;
+				if (Menu.HandleContextMenuMessage(ref m)) return;
 				base.WndProc(ref m);
 			}
 

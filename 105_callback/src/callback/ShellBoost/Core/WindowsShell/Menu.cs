@@ -594,7 +594,7 @@ namespace callback.ShellBoost.Core.WindowsShell
 		/// Forwards a window message to the menu stored as a window property on that handle, so
 		/// owner-drawn submenus can paint; returns true only when the menu handled it.
 		/// </summary>
-		public static bool HandleContextMenuMessage(System.Windows.Forms.Message message)
+		public static bool HandleContextMenuMessage(ref System.Windows.Forms.Message message)
 		{
 			var unk = WindowsUtilities.GetProp(message.HWnd, typeof(Menu).FullName);
 			if (unk != IntPtr.Zero)
