@@ -721,7 +721,7 @@ namespace callback.ShellBoost.Core.Synchronization
                                 SetEntryContentAsync(fsa, context, entry, file, options)).ConfigureAwait(false);
                         }
                         if (context.HasErrors)
-                            return;
+                            context.Throw();
                     }
                 }
                 else
@@ -743,7 +743,7 @@ namespace callback.ShellBoost.Core.Synchronization
                                 SetEntryContentAsync(fsa, context, entry, file, options)).ConfigureAwait(false);
                         }
                         if (context.HasErrors)
-                            return;
+                            context.Throw();
                     }
                 }
 
@@ -763,7 +763,7 @@ namespace callback.ShellBoost.Core.Synchronization
                 }
 
                 if (context.HasErrors)
-                    return;
+                    context.Throw();
 
                 Log(TraceLevel.Verbose, jobChange.DestinationSynchronizer, $"Uploaded destination for change {jobChange.Trace()}.");
             }
@@ -840,7 +840,7 @@ namespace callback.ShellBoost.Core.Synchronization
                             file,
                             options)).ConfigureAwait(false);
                         if (context.HasErrors)
-                            return;
+                            context.Throw();
                     }
                 }
                 else
@@ -859,7 +859,7 @@ namespace callback.ShellBoost.Core.Synchronization
                             file,
                             options)).ConfigureAwait(false);
                         if (context.HasErrors)
-                            return;
+                            context.Throw();
                     }
                 }
 
