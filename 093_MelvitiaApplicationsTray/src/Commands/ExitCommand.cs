@@ -14,8 +14,8 @@ namespace Melvitia.Applications.Tray.Commands
         }
 
         /// <summary>
-        /// Passes the restarting flag as true along with a null second argument and the "ExitCmd"
-        /// source tag.
+        /// Reports a manual exit (IsManualExit true) with no exception and the "ExitCmd" source
+        /// tag.
         /// </summary>
         public override void Execute(object parameter)
         {
