@@ -24,17 +24,22 @@ namespace Melvitia.Core.Tests
             }
         }
 
-        [Fact]
-        public void A_stored_subscription_is_read_back_with_its_state()
+        private SubscriptionManagerStorage NewStorage(SubscriptionFactory factory)
         {
             System.IO.Directory.CreateDirectory(_folder);
-            var factory = new SubscriptionFactory();
-            var storage = new SubscriptionManagerStorage(
+            return new SubscriptionManagerStorage(
                 new LiteDatabaseFactory(),
                 new SubscriptionManagerStorageOptions(new FilePath(Path.Combine(_folder, "subscriptions.db"))),
                 factory,
                 new Melvitia.Common.Utilities.IO.FileSystem(),
                 NoOpLogger.Instance);
+        }
+
+        [Fact]
+        public void A_stored_subscription_is_read_back_with_its_state()
+        {
+            var factory = new SubscriptionFactory();
+            var storage = NewStorage(factory);
 
             var hub = new SubscriptionFolder("acc", new FileSystemId("hub-1", "h"), new FileSystemName("Hub"), "Hub", false);
             var project = new SubscriptionFolder("acc", new FileSystemId("project-1", "p"), new FileSystemName("Project"), "Project", true, hub.Id);
@@ -53,14 +58,8 @@ namespace Melvitia.Core.Tests
         [Fact]
         public void A_renamed_parent_folder_is_read_back_with_its_new_name()
         {
-            System.IO.Directory.CreateDirectory(_folder);
             var factory = new SubscriptionFactory();
-            var storage = new SubscriptionManagerStorage(
-                new LiteDatabaseFactory(),
-                new SubscriptionManagerStorageOptions(new FilePath(Path.Combine(_folder, "subscriptions.db"))),
-                factory,
-                new Melvitia.Common.Utilities.IO.FileSystem(),
-                NoOpLogger.Instance);
+            var storage = NewStorage(factory);
 
             var hub = new SubscriptionFolder("acc", new FileSystemId("hub-1", "h"), new FileSystemName("Hub"), "Hub", false);
             var project = new SubscriptionFolder("acc", new FileSystemId("project-1", "p"), new FileSystemName("Project"), "Project", true, hub.Id);

@@ -103,20 +103,10 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             (await _http.PutAsync(new Uri(_server.BaseAddress, "oss/v2/buckets/wip.dm.prod/objects/" + storage.Split('/').Last()), new StringContent("hello from the Tower project"))).EnsureSuccessStatusCode();
             var item = (string)(await PostAsync("dm/CreateItem", new { parentFolderUrn = top, project = projectId, versionName = "hello-tower.txt", storageUrn = storage }))["id"];
 
-            var services = new ServiceCollection();
-            services.AddHttpClient(SyncClientApi.HttpPipelineName);
-            services.AddHttpClientCommon();
-            var authenticator = new Authenticator();
-            var api = new SyncClientApi(services.BuildServiceProvider().GetRequiredService<Autodesk.HttpClient.Contracts.IHttpClientFactory>(), authenticator,
-                new Settings(_server.BaseAddress), new SynchronizationFactory(), new SystemWrapper(), NoOpLogger.Instance, projectId);
-            var helper = new SyncClientApiHelper(authenticator, api);
             ISyncResponse published = null;
             var subscriber = AnsweringStandIn.Create<IRemoteFileSystemSubscriber>((nameof(IRemoteFileSystemSubscriber.ConsumeSyncResponseAsync), a => { published = (ISyncResponse)a[0]; return Task.CompletedTask; }));
             // The first sync of a new subscription: no token yet, so its reason is the initial sync.
-            using var client = new SyncClient(helper, new SyncUpdateFactory(), authenticator, new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()),
-                AnsweringStandIn.Create<MediatR.IMediator>(), subscriber, NoOpLogger.Instance, AnsweringStandIn.Create<IRemotePermissionsConsumer>(), "Autodesk.DataSourceType.BIMDocs",
-                new FileSystemId("hub", string.Empty), new FileSystemId(new SyncObjectId(root), string.Empty), false, string.Empty, projectId,
-                AnsweringStandIn.Create<Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy>());
+            using var client = NewSyncClient(projectId, root, subscriber, out var helper);
 
             Assert.True(await client.SyncAsync(CancellationToken.None));
 
@@ -157,12 +147,6 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
             var storage = (string)(await PostAsync("dm/CreateStorage", new { folderUrn = top }))["id"];
             await PostAsync("dm/CreateItem", new { parentFolderUrn = top, project = projectId, versionName = "hello-tower.txt", storageUrn = storage });
 
-            var services = new ServiceCollection();
-            services.AddHttpClient(SyncClientApi.HttpPipelineName);
-            services.AddHttpClientCommon();
-            var authenticator = new Authenticator();
-            var api = new SyncClientApi(services.BuildServiceProvider().GetRequiredService<Autodesk.HttpClient.Contracts.IHttpClientFactory>(), authenticator,
-                new Settings(_server.BaseAddress), new SynchronizationFactory(), new SystemWrapper(), NoOpLogger.Instance, projectId);
             ISyncResponse published = null;
             int consumed = 0;
             // The first response can't be stored; the next is taken.
@@ -171,15 +155,28 @@ namespace Melvitia.RemoteFileSystem.Forma.Tests
                 published = (ISyncResponse)a[0];
                 return ++consumed == 1 ? throw new ExpectedException("not stored") : Task.CompletedTask;
             }));
-            using var client = new SyncClient(new SyncClientApiHelper(authenticator, api), new SyncUpdateFactory(), authenticator, new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()),
-                AnsweringStandIn.Create<MediatR.IMediator>(), subscriber, NoOpLogger.Instance, AnsweringStandIn.Create<IRemotePermissionsConsumer>(), "Autodesk.DataSourceType.BIMDocs",
-                new FileSystemId("hub", string.Empty), new FileSystemId(new SyncObjectId((string)project["attributes"]["rootFolderUrn"]), string.Empty), false, string.Empty, projectId,
-                AnsweringStandIn.Create<Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy>());
+            using var client = NewSyncClient(projectId, (string)project["attributes"]["rootFolderUrn"], subscriber, out _);
 
             await Assert.ThrowsAsync<ExpectedException>(() => client.SyncAsync(CancellationToken.None));
             await client.SyncAsync(CancellationToken.None);
 
             Assert.Equal("hello-tower.txt", published.CurrentFiles.Single().Name.ToString());
+        }
+
+        /// <summary>A Docs subscription's sync client on the stand-in, and the API helper it reads through.</summary>
+        private SyncClient NewSyncClient(string projectId, string root, IRemoteFileSystemSubscriber subscriber, out SyncClientApiHelper helper)
+        {
+            var services = new ServiceCollection();
+            services.AddHttpClient(SyncClientApi.HttpPipelineName);
+            services.AddHttpClientCommon();
+            var authenticator = new Authenticator();
+            var api = new SyncClientApi(services.BuildServiceProvider().GetRequiredService<Autodesk.HttpClient.Contracts.IHttpClientFactory>(), authenticator,
+                new Settings(_server.BaseAddress), new SynchronizationFactory(), new SystemWrapper(), NoOpLogger.Instance, projectId);
+            helper = new SyncClientApiHelper(authenticator, api);
+            return new SyncClient(helper, new SyncUpdateFactory(), authenticator, new RemoteObjectFactory(NoOpLogger.Instance, new NamingStandards()),
+                AnsweringStandIn.Create<MediatR.IMediator>(), subscriber, NoOpLogger.Instance, AnsweringStandIn.Create<IRemotePermissionsConsumer>(), "Autodesk.DataSourceType.BIMDocs",
+                new FileSystemId("hub", string.Empty), new FileSystemId(new SyncObjectId(root), string.Empty), false, string.Empty, projectId,
+                AnsweringStandIn.Create<Melvitia.RemoteFileSystem.Common.Permissions.IPermissionsSyncPolicy>());
         }
     }
 }
