@@ -36,11 +36,12 @@ namespace Melvitia.Connector.ADrive.Tests
                 settings.Root.Elements("Setting").Where(s => (string)s.Attribute("Value") == "").ToList().ForEach(s => s.SetAttributeValue("Value", "https://127.0.0.1/"));
                 settings.Save(file);
                 bootstrap = new ADriveDataSourceBootstrap();
-            }
 
-            bootstrap.Initialize(new Views.ExecutionContext(IntPtr.Zero, "init", Guid.NewGuid()),
-                new Views.ProviderInitializationInformation(temp, temp, temp, Guid.NewGuid(), "Drive", new Host(), null, null, null, null,
-                    new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online, DateTime.MinValue, Views.SingleSignOnEnvironment.Production));
+                // Initializing reads Settings.xml again, so the other tests' writes to it wait for it.
+                bootstrap.Initialize(new Views.ExecutionContext(IntPtr.Zero, "init", Guid.NewGuid()),
+                    new Views.ProviderInitializationInformation(temp, temp, temp, Guid.NewGuid(), "Drive", new Host(), null, null, null, null,
+                        new Views.ProxySettings(Views.ProxyType.None, null, 0), "en-US", Views.ConnectivityState.Online, DateTime.MinValue, Views.SingleSignOnEnvironment.Production));
+            }
 
             // The host reads it as an icon file (012's IconFile.ToIcon); the connector names it in Windows' separators.
             var path = bootstrap.GetInformation().Root.IconFile.FullPath.Replace('\\', Path.DirectorySeparatorChar);
