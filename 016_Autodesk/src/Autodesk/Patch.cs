@@ -674,7 +674,7 @@ namespace Autodesk
                 }
                 else
                 {
-                    OutputStream.WriteLine("*" + strSignatureSHA1.ToLower() + "|" + "|" + objSignature[i].SignatureHeader.BlockSize);
+                    OutputStream.WriteLine("*" + strSignatureSHA1.ToLower() + "|" + objSignature[i].SignatureHeader.BlockSize);
                 }
 
             }
