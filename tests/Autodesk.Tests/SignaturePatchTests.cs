@@ -60,6 +60,31 @@ namespace Autodesk.Tests
             Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
         }
 
+        private byte[] MakeJsonPatch(byte[] original)
+        {
+            var changed = original.Take(1000).Concat(new byte[300]).Concat(original.Skip(1000)).ToArray();
+            File.WriteAllBytes(PathOf("v1.bin"), original);
+            File.WriteAllBytes(PathOf("v2.bin"), changed);
+            string error = null;
+            Assert.True(Wrapper.CreateSignature(PathOf("v1.bin"), PathOf("v1.sig"), 2048, ref error, _dir), error);
+            Assert.True(Wrapper.CreatePatch(PathOf("v2.bin"), PathOf("v1.sig"), PathOf("v2.patch"), 1, ref error, false, _dir), error);
+            Assert.True(Patch.ConvertPatchToJSON(PathOf("v2.patch"), PathOf("v2.json.zip"), _dir).Code >= 0);
+            return changed;
+        }
+
+        [Fact]
+        public void JsonPatchOverALargerOutputLeavesNoStaleBytes()
+        {
+            var original = new byte[16 * 1024];
+            new Random(3).NextBytes(original);
+            var changed = MakeJsonPatch(original);
+            File.WriteAllBytes(PathOf("v2.rebuilt"), new byte[changed.Length * 2]);
+
+            string error = null;
+            Assert.True(Wrapper.ApplyPatch(PathOf("v1.bin"), PathOf("v2.json.zip"), PathOf("v2.rebuilt"), ref error, _dir), error);
+            Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
+        }
+
         [Fact]
         public void ArchiveSplitInMemoryKeepsItsDataAndTrailingDirectory()
         {

@@ -1338,7 +1338,7 @@ namespace Autodesk
                     return Result;
                 }
 
-                using (FileStream objOutputFileStream = File.OpenWrite(OutputFilePath))
+                using (FileStream objOutputFileStream = File.Create(OutputFilePath))
                 using (FileStream objSourceFileStream = SourceFiles[0].OpenRead())
                 using (FileStream objDerivedFileStream = File.OpenRead(DerivedFilePath))
                 {
@@ -1782,6 +1782,17 @@ namespace Autodesk
 
                     strDerivedFileLine = objInstructionStream.ReadLine();
                     InstructionCount += 1;
+                }
+
+                if (OutputFileSize > CurrentInputFileLocation)
+                {
+                    // ADD the new bytes after the last copied block
+                    InputStream.Seek(CurrentInputFileLocation, SeekOrigin.Begin);
+                    var bits = new byte[OutputFileSize - CurrentInputFileLocation];
+                    InputStream.Read(bits, 0, bits.Length);
+                    OutputStream.Seek(CurrentOutputFileLocation, SeekOrigin.Begin);
+                    OutputStream.Write(bits, 0, bits.Length);
+                    instructions.Add(new JSONInstruction { inputFile = 1, startPosition = CurrentOutputFileLocation, length = bits.Length });
                 }
 
                 var Instructions = instructions.ToArray();
