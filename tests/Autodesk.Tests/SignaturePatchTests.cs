@@ -86,6 +86,23 @@ namespace Autodesk.Tests
         }
 
         [Fact]
+        public void BackgroundApplyReportsAFailedJsonPatch()
+        {
+            var original = new byte[16 * 1024];
+            new Random(4).NextBytes(original);
+            MakeJsonPatch(original);
+            var work = new System.ComponentModel.DoWorkEventArgs(new ApplyPatchParameters
+            {
+                OutputFilePath = PathOf("v2.rebuilt"), PatchFilePath = PathOf("v2.json.zip"),
+                SourceFiles = new[] { new FileInfo(PathOf("v2.bin")) }, TempExtractionPath = _dir
+            });
+
+            new Patch().BackgroundWorkerApplyPatch(null, work);
+
+            Assert.Equal(-1, ((Autodesk.Model.Results.Result)work.Result).Code);
+        }
+
+        [Fact]
         public void ArchiveSplitInMemoryKeepsItsDataAndTrailingDirectory()
         {
             var content = new byte[5000];

@@ -1451,7 +1451,6 @@ namespace Autodesk
         {
             var Params = (ApplyPatchParameters)e.Argument;
             e.Result = ApplyPatch(Params.OutputFilePath, Params.PatchFilePath, ref Params.SourceFiles, Params.TempExtractionPath);
-            e.Result = Result;
         }
 
         public void BackgroundWorkerApplyPatchComplete(object source, RunWorkerCompletedEventArgs e)
