@@ -406,10 +406,9 @@ namespace CSharpDemo.Service
             // IsValueCreated is false would run the factory and construct a new host.
             if (lazy.IsValueCreated)
             {
-                // The returned task is not awaited, so Dispose returns before the host has
-                // stopped. The old instance's stop can still be running when a new singleton is
-                // requested.
-                Instance.StopServiceAsync();
+                // Dispose waits for the stop, so the old host no longer listens when a new
+                // singleton is requested, and a failed stop is raised here.
+                Instance.StopServiceAsync().Wait();
             }
             // Replace the lazy instance so that a later call to "Instance.StartServiceAsync()"
             // gets back a functioning singleton.
