@@ -104,7 +104,7 @@ namespace FileSystemMonitor.Core
 
                 // Any path longer than this folder's own path is treated as outside when not
                 // recursive, so only the folder itself matches.
-                if ((checkPath.Length > Path.Length) && !Recurse)
+                if ((checkPath.Length > thisPath.Length) && !Recurse)
                 {
                     contains = false;
                 }
