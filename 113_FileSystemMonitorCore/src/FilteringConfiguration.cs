@@ -241,17 +241,17 @@ namespace FileSystemMonitor.Core
         #region BehaviorMethods
 
         /// <summary>
-        /// The clone shares the same list instances with this object, so AppendFiltersConfig on one
-        /// mutates the other's lists before replacing its own.
+        /// The clone gets its own copies of the lists, so AppendFiltersConfig on one leaves the
+        /// other's lists unchanged.
         /// </summary>
         public object Clone() => new Filters
         {
-            FileExtensions = FileExtensions,
-            FileNames = FileNames,
-            FileNameContains = FileNameContains,
-            PathContains = PathContains,
-            ParentProcesses = ParentProcesses,
-            AllowReadOfNonExistentFileExtensions = AllowReadOfNonExistentFileExtensions,
+            FileExtensions = new List<string>(FileExtensions),
+            FileNames = new List<string>(FileNames),
+            FileNameContains = new List<string>(FileNameContains),
+            PathContains = new List<string>(PathContains),
+            ParentProcesses = new List<string>(ParentProcesses),
+            AllowReadOfNonExistentFileExtensions = new List<string>(AllowReadOfNonExistentFileExtensions),
             AllowFilesWithoutExtension = AllowFilesWithoutExtension
         };
 

@@ -11,4 +11,15 @@ public class FilteringConfigurationTests
     {
         Assert.True(new MonitorFolder("/data/work", false, null).ContainsPath("/data/work"));
     }
+
+    [Fact]
+    public void AppendingToACloneLeavesTheOriginalFiltersAlone()
+    {
+        var original = Extensions(".dwg");
+        var clone = (Filters)original.Clone();
+
+        clone.AppendFiltersConfig(Extensions(".tmp"));
+
+        Assert.Equal(new[] { ".dwg" }, original.FileExtensions);
+    }
 }
