@@ -274,7 +274,7 @@ namespace FileSystemMonitor.Core
 
             // Once either side forbids files without extension, the merged result forbids them
             // too.
-            if (AllowFilesWithoutExtension && noExtensionMatch)
+            if (AllowFilesWithoutExtension && (noExtensionMatch || !filterConfig.AllowFilesWithoutExtension))
             {
                 AllowFilesWithoutExtension = false;
             }

@@ -22,4 +22,14 @@ public class FilteringConfigurationTests
 
         Assert.Equal(new[] { ".dwg" }, original.FileExtensions);
     }
+
+    [Fact]
+    public void MergingWithFiltersThatForbidFilesWithoutExtensionForbidsThem()
+    {
+        var merged = Extensions(".dwg");
+
+        merged.AppendFiltersConfig(Extensions(".;.tmp"));
+
+        Assert.False(merged.AllowFilesWithoutExtension);
+    }
 }
