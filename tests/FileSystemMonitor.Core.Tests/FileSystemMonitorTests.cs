@@ -8,6 +8,7 @@ using System.Threading;
 using EaseFilter.CommonObjects;
 using Xunit;
 using EaseFilter.FilterControl;
+using FileSystemMonitor.Core.Internal;
 
 namespace FileSystemMonitor.Core.Tests;
 
@@ -15,7 +16,7 @@ namespace FileSystemMonitor.Core.Tests;
 public sealed class FileSystemMonitorTests : IDisposable
 {
     private readonly string _root = Path.Combine(Path.GetTempPath(), "fsm-" + Guid.NewGuid().ToString("N"));
-    private readonly Process _desktopShell;
+    private Process _desktopShell;
     private readonly Callback _callback = new Callback();
     private readonly BlockingCollection<ObjectEventArgs> _events = new BlockingCollection<ObjectEventArgs>();
     private readonly FileSystemMonitorSingleton _monitor;
@@ -38,9 +39,8 @@ public sealed class FileSystemMonitorTests : IDisposable
 
         // A user counts as logged on while they run the desktop shell (explorer); here a short-lived
         // process of that name stands for it.
-        var shell = Path.Combine(_root, "explorer");
-        File.Copy("/bin/sleep", shell);
-        _desktopShell = Process.Start(new ProcessStartInfo(shell, "120") { UseShellExecute = false });
+        File.Copy("/bin/sleep", Path.Combine(_root, "explorer"));
+        _desktopShell = StartDesktopShell();
 
         _monitor = FileSystemMonitorSingleton.Instance;
         _monitor.ObjectEvent += OnObjectEvent;
@@ -58,6 +58,9 @@ public sealed class FileSystemMonitorTests : IDisposable
         Directory.SetCurrentDirectory(Path.GetTempPath());
         Directory.Delete(_root, true);
     }
+
+    private Process StartDesktopShell() =>
+        Process.Start(new ProcessStartInfo(Path.Combine(_root, "explorer"), "120") { UseShellExecute = false });
 
     private void OnObjectEvent(object sender, ObjectEventArgs e) => _events.Add(e);
 
@@ -126,5 +129,20 @@ public sealed class FileSystemMonitorTests : IDisposable
         Assert.ThrowsAny<Exception>(() => FileSystemMonitorSingleton.Instance);
         File.WriteAllText(configuration, text);
         Assert.NotSame(_monitor, FileSystemMonitorSingleton.Instance);
+    }
+
+    [Fact]
+    public void AUserLoggingOnWhenNoneWasLoggedOnIsReported()
+    {
+        _desktopShell.Kill();
+        _desktopShell.WaitForExit();
+        using var users = new MachineUsers();
+        using var changed = new ManualResetEventSlim();
+        users.ActiveUsersChangedEvent += (sender, e) => changed.Set();
+        Thread.Sleep(TimeSpan.FromSeconds(7));
+
+        _desktopShell = StartDesktopShell();
+
+        Assert.True(changed.Wait(TimeSpan.FromSeconds(10)));
     }
 }

@@ -17,7 +17,7 @@ namespace FileSystemMonitor.Core.Internal
         private Timer? _checkLoggedInMachineUsersTimer = null;
         private const int _checkLoggedInMachineUsersTimerInterval = 5;  // 5 Seconds.
         private bool disposed = false;
-        private string _oneStringAllUsers = string.Empty;
+        private string? _oneStringAllUsers = null;
 
         public MachineUsers()
         {
@@ -94,9 +94,8 @@ namespace FileSystemMonitor.Core.Internal
                 var allUsers = string.Join(",", users);
 
                 // The first scan only records a baseline and raises no event. An empty user list
-                // is also stored as "", so a change from no users to some users becomes a new
-                // baseline without an event.
-                if (string.IsNullOrEmpty(_oneStringAllUsers))
+                // is a baseline too, so a change from no users to some users raises the event.
+                if (_oneStringAllUsers == null)
                 {
                     _oneStringAllUsers = allUsers;
                 }
