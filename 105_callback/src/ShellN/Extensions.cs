@@ -134,7 +134,10 @@ namespace ShellN
                     size = 16;
                     break;
             }
-            return Imaging.CreateBitmapSourceFromHIcon(hIcon, new System.Windows.Int32Rect(0, 0, size, size), BitmapSizeOptions.FromEmptyOptions());
+            // The bitmap source copies the pixels, so the HICON this method owns is destroyed here.
+            var source = Imaging.CreateBitmapSourceFromHIcon(hIcon, new System.Windows.Int32Rect(0, 0, size, size), BitmapSizeOptions.FromEmptyOptions());
+            ShellUtilities.DestroyIcon(hIcon);
+            return source;
         }
 
         public static Icon GetItemIconAsIcon(this IShellItem item, SHIL shil)
