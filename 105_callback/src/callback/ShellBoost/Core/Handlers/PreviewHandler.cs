@@ -98,10 +98,9 @@ namespace callback.ShellBoost.Core.Handlers
 			var frame = Site as IPreviewHandlerFrame;
 			if (frame != null)
 			{
+				// The frame is the Site object itself, so it is not released here: the handler keeps
+				// using Site for later accelerators and GetSite.
 				var result = frame.TranslateAcceleratorW(ref msg);
-				// Site is released right after the call, so the frame reference must not be kept
-				// or used again once this line has run.
-				Marshal.ReleaseComObject(frame);
 				// A failing HRESULT from the frame becomes an exception here rather than being
 				// passed back to the shell.
 				result.ThrowOnError(true);
