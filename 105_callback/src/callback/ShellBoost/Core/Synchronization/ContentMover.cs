@@ -624,28 +624,29 @@ namespace callback.ShellBoost.Core.Synchronization
             if (context is null)
                 throw new InvalidOperationException();
 
-            var entry = await GetDestinationEntryAsync(context, jobChange, true).ConfigureAwait(false);
-            if (entry is null)
-            {
-                Log(TraceLevel.Warning, jobChange.DestinationSynchronizer, $"Cannot find destination entry for change {jobChange.Trace()}.");
-                return;
-            }
-
-            ISyncFileSystemWriteAsync fsa = null;
-
-            var fsw = jobChange.DestinationSynchronizer.FileSystemWrite;
-            if (fsw is null)
-            {
-                fsa = jobChange.DestinationSynchronizer.FileSystemWriteAsync;
-                if (fsa is null)
-                    throw new SynchronizationException("SYN0018: JobChange " + jobChange.Trace() + " destination endpoint " + jobChange.DestinationSynchronizer?.ToString() + " is not writable.");
-            }
-
-            // Set only after the destination entry was obtained and a writer was found, and
-            // removed in finally on every exit path.
+            // Set before the destination entry is awaited, so a pass that sees the Uploading
+            // status meanwhile does not start a second upload, and removed in finally on every
+            // exit path.
             _uploadings[jobChange.State.ChangeId] = true;
             try
             {
+                var entry = await GetDestinationEntryAsync(context, jobChange, true).ConfigureAwait(false);
+                if (entry is null)
+                {
+                    Log(TraceLevel.Warning, jobChange.DestinationSynchronizer, $"Cannot find destination entry for change {jobChange.Trace()}.");
+                    return;
+                }
+
+                ISyncFileSystemWriteAsync fsa = null;
+
+                var fsw = jobChange.DestinationSynchronizer.FileSystemWrite;
+                if (fsw is null)
+                {
+                    fsa = jobChange.DestinationSynchronizer.FileSystemWriteAsync;
+                    if (fsa is null)
+                        throw new SynchronizationException("SYN0018: JobChange " + jobChange.Trace() + " destination endpoint " + jobChange.DestinationSynchronizer?.ToString() + " is not writable.");
+                }
+
                 var path = GetSourceDownloadLocalPath(context, jobChange.Change);
 
                 Log(TraceLevel.Verbose, jobChange.DestinationSynchronizer, $"Uploading destination for change {jobChange.Trace()} from path '{path}'.");
