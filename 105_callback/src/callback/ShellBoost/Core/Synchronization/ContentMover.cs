@@ -634,6 +634,7 @@ namespace callback.ShellBoost.Core.Synchronization
                 if (entry is null)
                 {
                     Log(TraceLevel.Warning, jobChange.DestinationSynchronizer, $"Cannot find destination entry for change {jobChange.Trace()}.");
+                    context.Throw();
                     return;
                 }
 
