@@ -96,7 +96,7 @@ namespace JALVIREX.PresentationFramework
 
         /// <summary>
         /// Raises ViewClose for whoever listens, and does nothing when there is no subscriber.
-        /// DialogService subscribes only after Initialize has returned.
+        /// DialogService subscribes only after Initialize has returned or thrown.
         /// </summary>
         protected void CloseView()
         {

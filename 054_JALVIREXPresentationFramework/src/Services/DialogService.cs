@@ -169,15 +169,20 @@ namespace JALVIREX.PresentationFramework.Services
                         // Initialize runs on a thread-pool task, off the UI thread, so the window
                         // appears without waiting for it. The view model must marshal any work
                         // that touches UI objects. ViewClose is subscribed only after Initialize
-                        // returns.
+                        // returns or throws.
                         Task.Factory.StartNew(() =>
                         {
-                            viewmodel.Initialize();
-
-                            viewmodel.ViewClose += (s1, args1) =>
+                            try
                             {
-                                dialogWindow.Close();
-                            };
+                                viewmodel.Initialize();
+                            }
+                            finally
+                            {
+                                viewmodel.ViewClose += (s1, args1) =>
+                                {
+                                    dialogWindow.Close();
+                                };
+                            }
                         });
                     }
                 };
