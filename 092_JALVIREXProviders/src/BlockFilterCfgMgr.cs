@@ -197,8 +197,8 @@ namespace JALVIREX.Providers
 
         private string FormatGuidString(string inGuid)
         {
-            // Throws on an empty string, since Substring(0, 1) needs at least one character.
-            if (inGuid.Substring(0, 1) != "{")
+            // An empty string, as a block written without a GUID has, becomes "{}".
+            if (!inGuid.StartsWith("{", StringComparison.Ordinal))
             {
                 return "{" + inGuid + "}";
             }
