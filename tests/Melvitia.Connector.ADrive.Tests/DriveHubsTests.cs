@@ -160,5 +160,19 @@ namespace Melvitia.Connector.ADrive.Tests
             Assert.False(shares[1].CanCreate);
             Assert.Contains(_server.Log, l => l == "GET /drive/collections/co.ann/shares/private/shared-with-me");
         }
+
+        [Fact]
+        public void AShareLargerThanTwoGigabytesIsListed()
+        {
+            Seed("drive/_drives", "{\"user\":\"ann\",\"collectionId\":\"co.ann\"}");
+            Seed("drive/_shares", "{\"user\":\"ann\",\"id\":\"" + "urn:adsk.wipprod:fs.folder:co.big".SafeUrlEncode_RFC6920() + "\",\"attributes\":" + Share("Big", "Bob", "\"Read\"").Replace("\"size\":0", "\"size\":3000000000") + "}");
+            var sso = new SignedIn(new UserInfo("ann@example.com", "Ann", "Roe", "ann"));
+            var (_, settings) = Connect(sso);
+            var driveService = new ServiceCollection().AddDriveMicroServiceThreeLegged(sso).BuildServiceProvider().GetRequiredService<IDriveMicroService>();
+            var cache = new SharedFoldersCache(driveService, new DriveInfoCache(driveService, sso), new Core(sso), new Melvitia.Connector.Forge.Common.FileTransfer.FileTransfererFactory(),
+                new Autodesk.Common.IO.FolderRelativePath("Shared with me"), settings, System.Threading.CancellationToken.None);
+
+            Assert.Equal(new[] { "Bob Lee - Big" }, cache.GetFolderShares().Select(i => i.Name));
+        }
     }
 }

@@ -22,12 +22,8 @@ namespace Melvitia.Connector.ADrive.DriveMicroService.Responses.Attributes
         [JsonProperty("title", Required = Required.Always)]
         public string Title { get; }
 
-        /// <summary>
-        /// Size is an int, so an item larger than int.MaxValue bytes, about 2 GB, fails to
-        /// deserialize.
-        /// </summary>
         [JsonProperty("size", Required = Required.Always)]
-        public int Size { get; }
+        public long Size { get; }
 
         /// <summary>
         /// Names the ancestor folders of the item as id and name pairs.
@@ -60,7 +56,7 @@ namespace Melvitia.Connector.ADrive.DriveMicroService.Responses.Attributes
         public string MimeType { get; }
 
         [JsonConstructor]
-        public ItemInfoAttributes(ItemType itemType, string name, string title, int size, ItemPath[] path, int versionNumber,
+        public ItemInfoAttributes(ItemType itemType, string name, string title, long size, ItemPath[] path, int versionNumber,
             ItemPermissions permissions, User createdBy, User lastModifiedBy, DateTimeOffset createdDate, DateTimeOffset modifiedDate, string mimeType)
         {
             // The value-type checks here, on item type, sizes, version and dates, can never fail;
