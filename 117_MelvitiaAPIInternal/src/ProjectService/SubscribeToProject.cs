@@ -146,9 +146,9 @@ namespace Melvitia.API.Internal.ProjectService
             }
 
             // The hub folder is a plain parent entry, while the project folder is the directory
-            // subscription and names the hub as its parent. Both copy the hub's properties.
+            // subscription and names the hub as its parent. Each keeps its own properties.
             var hubSubscriptionFolder = new SubscriptionFolder(driveType, account.Id, account.Name, account.DisplayName, isSubscriptionFolder: false, null, account.Properties);
-            var projectSubscriptionFolder = new SubscriptionFolder(driveType, matchingProject.Id, matchingProject.Name, matchingProject.DisplayName, isSubscriptionFolder: true, parentId: account.Id, account.Properties);
+            var projectSubscriptionFolder = new SubscriptionFolder(driveType, matchingProject.Id, matchingProject.Name, matchingProject.DisplayName, isSubscriptionFolder: true, parentId: account.Id, matchingProject.Properties);
 
             // The subscription object is built before the duplicate check, so it is discarded when
             // the project is already subscribed.
