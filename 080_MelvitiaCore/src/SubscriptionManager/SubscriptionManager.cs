@@ -904,7 +904,7 @@ internal sealed class SubscriptionManager : IAutomationSubscriptionManager, ISub
                             ?? throw new InvalidOperationException($"Project '{projectName}' not found");
 
         var accountFolder = new SubscriptionFolder(driveType, accountItem.Id, new FileSystemName(accountName), accountItem.DisplayName, false, null, accountItem.Properties);
-        var projectFolder = new SubscriptionFolder(driveType, projectItem.Id, new FileSystemName(projectName), projectItem.DisplayName, true, accountItem.Id, accountItem.Properties);
+        var projectFolder = new SubscriptionFolder(driveType, projectItem.Id, new FileSystemName(projectName), projectItem.DisplayName, true, accountItem.Id, projectItem.Properties);
 
         var newSubscription = _subscriptionFactory.CreateSubscription(driveType, [accountFolder, projectFolder], SubscriptionState.Initial);
 
