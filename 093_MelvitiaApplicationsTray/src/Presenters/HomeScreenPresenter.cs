@@ -87,7 +87,7 @@ namespace Melvitia.Applications.Tray.Presenters
                 var dlg = _homeScreenDialog;
                 // The dialog is opened without the menu here, so an attention popup differs from a
                 // tray click that asks for the menu.
-                if (dlg == null || dlg.Visibility != System.Windows.Visibility.Visible)
+                if (dlg == null || _userInterfaceContext.ExecuteOnUIThread(() => dlg.Visibility) != System.Windows.Visibility.Visible)
                     Show(showMenuOnHomeScreenOpen: false);
             }
         }
@@ -112,9 +112,9 @@ namespace Melvitia.Applications.Tray.Presenters
 
         public void Show(bool showMenuOnHomeScreenOpen)
         {
-            // This early check runs on the caller's thread; the UI-thread block below still
-            // handles a dialog that is not yet created.
-            if (_homeScreenDialog?.Visibility == System.Windows.Visibility.Visible)
+            // The dialog's visibility is read on the UI thread, as Show may be called from another
+            // thread; the UI-thread block below still handles a dialog that is not yet created.
+            if (_userInterfaceContext.ExecuteOnUIThread(() => _homeScreenDialog?.Visibility == System.Windows.Visibility.Visible))
                 return;
 
             // Runs synchronously on the UI thread, unlike PreWarm, so the dialog exists once Show
