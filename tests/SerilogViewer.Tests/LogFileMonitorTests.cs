@@ -41,6 +41,26 @@ namespace SerilogViewer.Tests
 		}
 
 		[Fact]
+		public void MonitoringGoesOnAfterTheFileWasLockedForAWhile()
+		{
+			File.WriteAllText(_logFile, Line("Hello {User}", "ann"));
+			var monitor = new LogFileMonitor(_logFile);
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 1));
+			// Lets the first pass close the file.
+			Thread.Sleep(500);
+
+			using(var writer = new StreamWriter(new FileStream(_logFile, FileMode.Append, FileAccess.Write, FileShare.None)))
+			{
+				writer.Write(Line("Bye {User}", "bob"));
+				writer.Flush();
+				// The monitor sees the change but cannot open the file while it is held.
+				Thread.Sleep(2500);
+			}
+
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 2));
+		}
+
+		[Fact]
 		public void TruncatedFileIsReadAgainFromTheStart()
 		{
 			File.WriteAllText(_logFile, Line("First {User}", "ann") + Line("Second {User}", "bob"));

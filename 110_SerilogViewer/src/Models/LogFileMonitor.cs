@@ -88,140 +88,148 @@ namespace SerilogViewer.Models
 				{
 					Thread.Sleep(1000);
 
-					// Reset the log file.
-					if (string.IsNullOrEmpty(this.LogFile) || !File.Exists(this.LogFile))
+					try
 					{
-						this.ClearContentsAndFileIndexes();
-						continue;
-					}
-
-					long currentFileSize = new FileInfo(this.LogFile).Length;
-					// A smaller file was truncated or replaced: rows are dropped and the file is
-					// read from the start in this same pass.
-					if (currentFileSize < this.FileSize)
-					{
-						this.ClearContentsAndFileIndexes();
-						// Continue reading the file.
-					}
-
-					this.FileSize = currentFileSize;
-
-					var fileInfoNew = new FileInfo(this.LogFile);
-					fileInfoNew.Refresh();
-					if (_lastReadFileInfo != null)
-					{
-						// If the file was recreated, drop all items.
-						if (fileInfoNew.CreationTime > _lastReadFileInfo.CreationTime)
+						// Reset the log file.
+						if (string.IsNullOrEmpty(this.LogFile) || !File.Exists(this.LogFile))
 						{
 							this.ClearContentsAndFileIndexes();
 							continue;
 						}
 
-						// If there was no change, do not attempt to read.
-						if (fileInfoNew?.LastWriteTime <= _lastReadFileInfo.LastWriteTime)
+						long currentFileSize = new FileInfo(this.LogFile).Length;
+						// A smaller file was truncated or replaced: rows are dropped and the file is
+						// read from the start in this same pass.
+						if (currentFileSize < this.FileSize)
 						{
-							continue;
+							this.ClearContentsAndFileIndexes();
+							// Continue reading the file.
 						}
-					}
 
-					// Read the file. The lock keeps a clear from another thread out of this pass.
-					lock(_performanceLogItems)
-					using(FileStream fileStream = File.Open(this.LogFile, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete))
-					{
-						// Jump to the offset where we need to start reading.
-						if(_position > 0)
-							fileStream.Seek(_position, SeekOrigin.Current);
+						this.FileSize = currentFileSize;
 
-						using(StreamReader streamReader = new StreamReader(fileStream))
+						var fileInfoNew = new FileInfo(this.LogFile);
+						fileInfoNew.Refresh();
+						if (_lastReadFileInfo != null)
 						{
-							var newItems = new List<LogItem>();
-							// Parse each line, using Newtonsoft.Json deserializer.
-							while(!streamReader.EndOfStream)
+							// If the file was recreated, drop all items.
+							if (fileInfoNew.CreationTime > _lastReadFileInfo.CreationTime)
 							{
-								string? jsonString = streamReader.ReadLine();
-								try
-								{
-									var logItem = Newtonsoft.Json.JsonConvert.DeserializeObject<LogItem>(jsonString);
-
-									// An entry written without properties gets an empty set, since the steps below
-									// and the window's filter read them.
-									logItem.Properties ??= new Dictionary<string, string>();
-
-									// Substitute the Message tokens with values.
-									logItem.ExpandProperties();
-
-									// If the log is Performance log, track the beginning and ending of log.
-									if(logItem.Properties.TryGetValue("PerformanceGroupId", out string? performanceGroupId))
-									{
-										// A grouped entry without Duration is a begin; one with
-										// Duration is the matching end.
-										if(!logItem.Properties.TryGetValue("Duration", out string? duration))
-										{
-											// Begin of performance log.
-											_performanceLogItems[performanceGroupId] = logItem;
-											if(_showPerformanceLogBeginAndEnd)
-											{
-												// If we need to debug this, every performance log item is seen both Begin and End. Let us assign a sequence of GroupNumber and print that.
-												// This will help us easily sort and find the log entries.
-												logItem.PerformanceGroupNumber = ++_performanceGroupNumber;
-												logItem.Message += $" (Begin - {logItem.PerformanceGroupNumber})";
-											}
-										}
-										else
-										{
-											// End of performance log.
-											if(_performanceLogItems.TryGetValue(performanceGroupId, out LogItem? itemTop) && itemTop != null)
-											{
-												if(_showPerformanceLogBeginAndEnd)
-												{
-													logItem.Message += $" (End - {itemTop.PerformanceGroupNumber})";
-												}
-												else
-												{
-													// The end is folded into the begin row: it takes the
-													// duration and the end's properties, and the end
-													// line is not listed.
-													itemTop.Duration = duration;
-													itemTop.Properties = logItem.Properties;
-													continue;
-												}
-
-											}
-										}
-									}
-
-									// Finally, add the item to the list.
-									newItems.Add(logItem);
-								}
-								catch(Exception exp)
-								{
-									// Add an error record to display in the list. This will help us see the parsing errors and debug them.
-									newItems.Add(new LogItem
-									{
-										Exception = exp.ToString(),
-										Message = @"Error parsing log file entry",
-										Level = "Error",
-										MessageTemplate = @"Error parsing log file entry",
-										Properties = new Dictionary<string, string> { ["JsonString"] = jsonString },
-										Timestamp = DateTime.Now,
-									});
-									// Keep going to show other valid entries in the file. 
-								}
+								this.ClearContentsAndFileIndexes();
+								continue;
 							}
 
-							// Add all messages using a batch operation on the UI Thread.
-							Task.Factory.StartNew(() =>
+							// If there was no change, do not attempt to read.
+							if (fileInfoNew?.LastWriteTime <= _lastReadFileInfo.LastWriteTime)
 							{
-								_items.AddRange(newItems);
-							},
-							CancellationToken.None,
-							TaskCreationOptions.None,
-							_uiContext);
-
-							// The next poll resumes from here.
-							_position = fileStream.Position;
-							_lastReadFileInfo = fileInfoNew;
+								continue;
+							}
 						}
+
+						// Read the file. The lock keeps a clear from another thread out of this pass.
+						lock(_performanceLogItems)
+						using(FileStream fileStream = File.Open(this.LogFile, FileMode.Open, FileAccess.Read, FileShare.Read | FileShare.Write | FileShare.Delete))
+						{
+							// Jump to the offset where we need to start reading.
+							if(_position > 0)
+								fileStream.Seek(_position, SeekOrigin.Current);
+
+							using(StreamReader streamReader = new StreamReader(fileStream))
+							{
+								var newItems = new List<LogItem>();
+								// Parse each line, using Newtonsoft.Json deserializer.
+								while(!streamReader.EndOfStream)
+								{
+									string? jsonString = streamReader.ReadLine();
+									try
+									{
+										var logItem = Newtonsoft.Json.JsonConvert.DeserializeObject<LogItem>(jsonString);
+
+										// An entry written without properties gets an empty set, since the steps below
+										// and the window's filter read them.
+										logItem.Properties ??= new Dictionary<string, string>();
+
+										// Substitute the Message tokens with values.
+										logItem.ExpandProperties();
+
+										// If the log is Performance log, track the beginning and ending of log.
+										if(logItem.Properties.TryGetValue("PerformanceGroupId", out string? performanceGroupId))
+										{
+											// A grouped entry without Duration is a begin; one with
+											// Duration is the matching end.
+											if(!logItem.Properties.TryGetValue("Duration", out string? duration))
+											{
+												// Begin of performance log.
+												_performanceLogItems[performanceGroupId] = logItem;
+												if(_showPerformanceLogBeginAndEnd)
+												{
+													// If we need to debug this, every performance log item is seen both Begin and End. Let us assign a sequence of GroupNumber and print that.
+													// This will help us easily sort and find the log entries.
+													logItem.PerformanceGroupNumber = ++_performanceGroupNumber;
+													logItem.Message += $" (Begin - {logItem.PerformanceGroupNumber})";
+												}
+											}
+											else
+											{
+												// End of performance log.
+												if(_performanceLogItems.TryGetValue(performanceGroupId, out LogItem? itemTop) && itemTop != null)
+												{
+													if(_showPerformanceLogBeginAndEnd)
+													{
+														logItem.Message += $" (End - {itemTop.PerformanceGroupNumber})";
+													}
+													else
+													{
+														// The end is folded into the begin row: it takes the
+														// duration and the end's properties, and the end
+														// line is not listed.
+														itemTop.Duration = duration;
+														itemTop.Properties = logItem.Properties;
+														continue;
+													}
+
+												}
+											}
+										}
+
+										// Finally, add the item to the list.
+										newItems.Add(logItem);
+									}
+									catch(Exception exp)
+									{
+										// Add an error record to display in the list. This will help us see the parsing errors and debug them.
+										newItems.Add(new LogItem
+										{
+											Exception = exp.ToString(),
+											Message = @"Error parsing log file entry",
+											Level = "Error",
+											MessageTemplate = @"Error parsing log file entry",
+											Properties = new Dictionary<string, string> { ["JsonString"] = jsonString },
+											Timestamp = DateTime.Now,
+										});
+										// Keep going to show other valid entries in the file. 
+									}
+								}
+
+								// Add all messages using a batch operation on the UI Thread.
+								Task.Factory.StartNew(() =>
+								{
+									_items.AddRange(newItems);
+								},
+								CancellationToken.None,
+								TaskCreationOptions.None,
+								_uiContext);
+
+								// The next poll resumes from here.
+								_position = fileStream.Position;
+								_lastReadFileInfo = fileInfoNew;
+							}
+						}
+					}
+					catch(IOException)
+					{
+						// The file was deleted or held by another process after the checks above, for example
+						// while the log rolls over; the next poll looks at it again.
 					}
 				}
 			});
