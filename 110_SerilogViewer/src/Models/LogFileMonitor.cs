@@ -112,15 +112,16 @@ namespace SerilogViewer.Models
 						fileInfoNew.Refresh();
 						if (_lastReadFileInfo != null)
 						{
+							// A clear from another thread may reset the last read file meanwhile.
 							// If the file was recreated, drop all items.
-							if (fileInfoNew.CreationTime > _lastReadFileInfo.CreationTime)
+							if (fileInfoNew.CreationTime > _lastReadFileInfo?.CreationTime)
 							{
 								this.ClearContentsAndFileIndexes();
 								continue;
 							}
 
 							// If there was no change, do not attempt to read.
-							if (fileInfoNew?.LastWriteTime <= _lastReadFileInfo.LastWriteTime)
+							if (fileInfoNew?.LastWriteTime <= _lastReadFileInfo?.LastWriteTime)
 							{
 								continue;
 							}
@@ -241,9 +242,13 @@ namespace SerilogViewer.Models
 		public void SetLogFile(string logFileName)
 		{
 			// Clearing first keeps rows of the old file out of the new one, which is read from
-			// offset 0.
-			ClearContentsAndFileIndexes();
-			this.LogFile = logFileName;
+			// offset 0. Both happen under the reading pass's lock, so no pass reads the old file
+			// between them and leaves its end position for the new one.
+			lock(_performanceLogItems)
+			{
+				ClearContentsAndFileIndexes();
+				this.LogFile = logFileName;
+			}
 		}
 
 		private void ClearContentsAndFileIndexes()
