@@ -106,6 +106,23 @@ namespace SerilogViewer.Tests
 		}
 
 		[Fact]
+		public void LineStillBeingWrittenIsListedOnceWhenComplete()
+		{
+			string line = Line("Hello {User}", "ann");
+			File.WriteAllText(_logFile, line.Substring(0, 40));
+			var monitor = new LogFileMonitor(_logFile);
+			bool errorListed = false;
+			monitor.Items.CollectionChanged += (_, _) => errorListed |= monitor.Items.Any(i => i.Level == "Error");
+			// Lets a poll see the partial line.
+			Thread.Sleep(2500);
+
+			File.AppendAllText(_logFile, line.Substring(40));
+
+			Assert.True(_ui.RunUntil(() => monitor.Items.Count == 1 && monitor.Items[0].Message == "Hello ann"));
+			Assert.False(errorListed);
+		}
+
+		[Fact]
 		public void EntryWithAnExceptionButNoPropertiesIsListed()
 		{
 			File.WriteAllText(_logFile, "{\"Timestamp\":\"2024-05-01T10:00:00+00:00\",\"Level\":\"Error\",\"MessageTemplate\":\"Upload failed\"," +

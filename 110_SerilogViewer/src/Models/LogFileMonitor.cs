@@ -135,7 +135,12 @@ namespace SerilogViewer.Models
 							if(_position > 0)
 								fileStream.Seek(_position, SeekOrigin.Current);
 
-							using(StreamReader streamReader = new StreamReader(fileStream))
+							// Only whole lines are read; a line the logger is still writing is left for the next poll.
+							var rest = new MemoryStream();
+							fileStream.CopyTo(rest);
+							byte[] bytes = rest.ToArray();
+							int end = Array.LastIndexOf(bytes, (byte)'\n') + 1;
+							using(StreamReader streamReader = new StreamReader(new MemoryStream(bytes, 0, end)))
 							{
 								var newItems = new List<LogItem>();
 								// Parse each line, using Newtonsoft.Json deserializer.
@@ -221,8 +226,8 @@ namespace SerilogViewer.Models
 								TaskCreationOptions.None,
 								_uiContext);
 
-								// The next poll resumes from here.
-								_position = fileStream.Position;
+								// The next poll resumes after the last whole line.
+								_position += end;
 								_lastReadFileInfo = fileInfoNew;
 							}
 						}
