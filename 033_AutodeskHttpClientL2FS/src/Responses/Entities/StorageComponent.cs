@@ -15,7 +15,7 @@ namespace Autodesk.HttpClient.L2FS.Responses.Entities
             Check.IsNotNull( src, nameof( src ) );
 
             this.Id   = src.Id;
-            // A missing or unrecognised system name becomes StorageSystem.Unknown instead of
+            // A missing or unrecognised system name becomes StorageSystem.NONE instead of
             // throwing.
             this.StorageType   = Enum<StorageSystem>.TryParse( src.System, out var s ) ? s : StorageSystem.NONE;
         }
