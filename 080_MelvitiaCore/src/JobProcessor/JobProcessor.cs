@@ -37,6 +37,7 @@ namespace Melvitia.Core.JobProcessor
         private readonly AsyncManualResetEvent _jobQueueInterrupted;
         private JobProcessorStatus _status;
         private bool _isDisposed;
+        private volatile bool _isStopping;
         private readonly IJobHistorian _jobHistorian;
         private readonly IJobErrorManager _jobErrorManager;
         private readonly SemaphoreSlim _jobSemaphore;
@@ -345,7 +346,7 @@ namespace Melvitia.Core.JobProcessor
                         // waited for the semaphore.
                         bool allJobsAreFilteredSecondCheck = CheckIfAllJobsAreFiltered(_jobSet, jobFilter);
 
-                        if (allJobsAreFilteredSecondCheck)
+                        if (allJobsAreFilteredSecondCheck || _isStopping)
                         {
                             break;
                         }
@@ -543,7 +544,7 @@ namespace Melvitia.Core.JobProcessor
 
         private async Task StartWaitingForJobs(CancellationToken cancellationToken)
         {
-            while (!cancellationToken.IsCancellationRequested)
+            while (!cancellationToken.IsCancellationRequested && !_isStopping)
             {
                 try
                 {
@@ -593,7 +594,7 @@ namespace Melvitia.Core.JobProcessor
 
         /// <summary>
         /// The cancellation source is disposed without being cancelled here; to stop the runner
-        /// loop, call StopRunningJobs with cancelCurrent first.
+        /// loop, call StopRunningJobs first.
         /// </summary>
         public void Dispose()
         {
@@ -620,8 +621,11 @@ namespace Melvitia.Core.JobProcessor
         {
             _logger.Log(LogType.Information, "Stopping all running jobs.");
 
-            // Without cancelCurrent the runner task is not cancelled, so the await below lasts as
-            // long as the runner loop does.
+            // Without cancelCurrent the runner task is not cancelled: it starts no more jobs and
+            // ends once the running ones have finished.
+            _isStopping = true;
+            _jobQueueInterrupted.Set();
+            _jobsCanRunSignal.Set();
             if (cancelCurrent)
             {
                 _logger.Log(LogType.Information, "Cancelling current job.");
