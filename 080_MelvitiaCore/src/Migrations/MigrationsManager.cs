@@ -37,7 +37,7 @@ internal sealed class MigrationsManager : IMigrationsManager, IDisposable
     }
 
     /// <summary>
-    /// Pending always runs again; NotStarted runs only if any version condition holds; every other
+    /// Pending always runs again; Unknown runs only if any version condition holds; every other
     /// status never runs.
     /// </summary>
     public bool IsMigrationRequired(IMigrationConfiguration configuration)
@@ -60,7 +60,7 @@ internal sealed class MigrationsManager : IMigrationsManager, IDisposable
             return true;
         }
 
-        if (configuration.MigrationStatus == MigrationStatus.Pending)
+        if (configuration.MigrationStatus == MigrationStatus.Unknown)
         {
             return VersionMeetsMigrationCriteria();
         }
