@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using System.Linq;
 using System.Net;
+using System.Threading;
 using Autodesk.Data;
 using Autodesk.Data.Model;
 using CloudServices;
@@ -55,6 +56,25 @@ namespace Autodesk.Data.Model.Tests
 
             Assert.Equal((int)HttpStatusCode.OK, upload.Code);
             Assert.Equal(large, DownloadBack("b.dwg"));
+        }
+
+        [Fact]
+        public void UploadCancelledWhileARangeWaitsIsAFailure()
+        {
+            // One connection: the second range waits for it while the first is sent, and the user cancels then.
+            ServicePointManager.FindServicePoint(_server.BaseAddress).ConnectionLimit = 1;
+            var cancel = new CancellationTokenSource();
+            var upload = new UploadParameter
+            {
+                OSSEndpointInfo = _endpoint, BucketName = "wip.dm.prod", ObjectKey = new[] { "plan.dwg" }, IOStreamArray = new Stream[] { new MemoryStream(new byte[2000]) },
+                ChunkSize = 1024, ThreadCount = 2, CancellationToken = cancel, ConnectionTimeoutInMs = 10000, AuthenticationFunction = () => Utilities.DefaultAuthenticate("token"),
+            };
+            upload.OnProgress += (s, e) => { if (!cancel.IsCancellationRequested) { Thread.Sleep(1000); cancel.Cancel(); } };
+            bool succeeded = false;
+            upload.OnSuccess += (s, e) => succeeded = true;
+
+            Assert.Equal(-1, OSS.Upload(upload).Code);
+            Assert.False(succeeded);
         }
 
         /// <summary>Downloads an object of the bucket; the download must succeed.</summary>

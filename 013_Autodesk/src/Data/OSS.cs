@@ -1628,17 +1628,20 @@ namespace Autodesk.Data
                 //Check that the object was created properly
                 //Summarize the info objects from each result
                 List<GetObjectInfoResponse> lstResponses = new List<GetObjectInfoResponse>();
+                bool blnCancelled = false;
                 foreach (UploadRangeParameter Task in lstUploadRangeParameters)
                 {
-                    // 200, 202 and 416 count as a finished range. A Result code of -1 marks a
-                    // cancellation or connection-level stop and is skipped. Any other code ends
-                    // the upload with that code as the result.
+                    // 200, 202 and 416 count as a finished range. A range never sent (no Result)
+                    // or with a Result code of -1 was stopped by the cancellation, so the object
+                    // is incomplete: the upload ends with -1 after this loop, unless another
+                    // range's code ends it first. Any other code ends the upload with that code
+                    // as the result.
                     if (Task.Status != (int)HttpStatusCode.OK && Task.Status != (int)HttpStatusCode.Accepted && Task.Status != (int)HttpStatusCode.RequestedRangeNotSatisfiable)
                     {
-                        if (Task.Result.Code == -1)
+                        if (Task.Result == null || Task.Result.Code == -1)
                         {
-                            //unable to process filerange - connection error.
-                            //skip for now, will try again later
+                            //unable to process filerange - upload cancelled.
+                            blnCancelled = true;
                             continue;
                         }
                         else
@@ -1661,6 +1664,14 @@ namespace Autodesk.Data
                         objResult.Code = (int)HttpStatusCode.OK;
                     }
 
+                }
+
+                if (blnCancelled)
+                {
+                    objResult.Code = -1;
+                    objResult.Description = "Upload cancelled.";
+                    objUploadParameters.Failure(new OSSEventArgs(objResult));
+                    return objResult;
                 }
 
                 //File uploaded sucessfully.
