@@ -35,7 +35,7 @@ namespace Melvitia.Applications.Tray.Migrations
             get
             {
                 // The status is stored as a string. An empty or unparsable value falls back to
-                // NotStarted.
+                // Unknown.
                 if (Enum.TryParse(
                     Settings.Default.NamingStandardsMigrationStatus,
                     out MigrationStatus migrationStatus))
