@@ -92,7 +92,8 @@ namespace JALVIREX.AddInProcess.MSOfficeOpenXml.Tests
                     "<Company>Analytical Engines</Company><Pages>3</Pages></Properties>");
                 Add("docProps/custom.xml",
                     "<Properties xmlns=\"http://schemas.openxmlformats.org/officeDocument/2006/custom-properties\" xmlns:vt=\"http://schemas.openxmlformats.org/officeDocument/2006/docPropsVTypes\">" +
-                    "<property fmtid=\"" + CustomSet + "\" pid=\"2\" name=\"ProjectNumber\"><vt:lpwstr>P-1843</vt:lpwstr></property></Properties>");
+                    "<property fmtid=\"" + CustomSet + "\" pid=\"2\" name=\"ProjectNumber\"><vt:lpwstr>P-1843</vt:lpwstr></property>" +
+                    "<property fmtid=\"" + CustomSet + "\" pid=\"3\" name=\"SpanCount\"><vt:i4>4</vt:i4></property></Properties>");
             }
             return path;
         }
@@ -118,6 +119,15 @@ namespace JALVIREX.AddInProcess.MSOfficeOpenXml.Tests
             Assert.Equal("Analytical Engines", Value(result, DocumentSummaryInformation, "15"));
             Assert.Equal(3, Convert.ToInt32(Value(result, SummaryInformation, "14")));
             Assert.Equal("P-1843", Value(result, CustomSet, "ProjectNumber"));
+        }
+
+        [Fact]
+        public void GetFileProperties_GivesANumericCustomPropertyAsNumeric()
+        {
+            var property = Assert.Single(Read(WriteDocx("numeric.docx")).FileProperties, p => p.PropSetId == CustomSet && p.PropId == "SpanCount");
+
+            Assert.Equal(AddIns.Contracts.DataTypeEnum.Numeric, property.PropertyDataType);
+            Assert.Equal(4, property.Value);
         }
 
         [Fact]

@@ -367,6 +367,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                 try
                 {
                     //Custom Properties may not be findable in the dictionary so we create a property on the fly for it.
+                    //It starts as text; reading its value sets the type of its vt element.
                     propDef = new PropertyDefinition(item.Attributes["fmtid"].Value
                                 , item.Attributes["name"].Value, nativeDBType
                                 , string.Empty, DataTypeEnum.String);
@@ -534,8 +535,16 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
                         break;
                     default:
                         this.LogDebuggerWaring(string.Format(@"Unidentified property data type '{0}'", propDefinition.NativeDbType));
-                        // An unknown type returns early, leaving the definition's value as it was.
+                        // An unknown type returns early, leaving the definition's value and data
+                        // type as they were.
                         return;
+                }
+
+                // The value read gives the data type, so numbers, dates and yes/no values are not
+                // looked up as text; text and binary values keep the type they were defined with.
+                if (!(propValue is string || propValue is byte[]))
+                {
+                    propDefinition.DataType = propValue is DateTime ? DataTypeEnum.DateTime : propValue is bool ? DataTypeEnum.Bool : DataTypeEnum.Numeric;
                 }
             }
             catch (Exception exp)

@@ -25,7 +25,7 @@ namespace JALVIREX.AddIns.FileOperationProviders.MSOfficeOpenXml
 
         public string SectionName { get; }
 
-        public DataTypeEnum DataType { get; }
+        public DataTypeEnum DataType { get; set; }
 
         public object Value { get; set; }
     }
