@@ -380,10 +380,10 @@ namespace Autodesk.SOLLETRO.ZenroVia
                 double givenCurveNumber = 0.0;
                 double bestCurveNumber = 0.0;
 
-                // The buckets are centred on multiples of 5, with given as the centre. Exactly
-                // 100, or anything outside 40..99, falls through to the invalid curve number
-                // branch.
-                if (perviousAreaCurveNumber >= 40 && perviousAreaCurveNumber < 43)
+                // The buckets are centred on multiples of 5, with given as the centre. Anything
+                // below 43, such as a condition-1 number under 40, takes the lowest bucket; 100
+                // or more falls through to the invalid curve number branch.
+                if (perviousAreaCurveNumber < 43)
                 {
                     bestCurveNumber = 58.0;
                     givenCurveNumber = 40.0;

@@ -71,6 +71,23 @@ namespace Autodesk.SOLLETRO.ZenroVia.Tests
         }
 
         [Fact]
+        public void RunoffByWtCurveNumber_TakesACondition1CurveNumberBelow40()
+        {
+            // CN 55 in condition 1 is 35: S = 1000 / 35 - 10 = 18.5714, Ia = 3.7143;
+            // Q = (6 - 3.7143)^2 / (6 - 3.7143 + 18.5714) = 0.2505 in.
+            var pairs = new List<KeyValuePair<BelretecHydroProperties, double>>
+            {
+                new KeyValuePair<BelretecHydroProperties, double>(new BelretecHydroProperties(1, 55, 0, 0, BelretecHydroProperties.eHydrologicalSoilGroups.kB, 0, 0), 1.0),
+            };
+            var runoff = new DoubleValue(0.0, eUnits.kInches);
+            CalculationResult result = new BelretecHydrologyCalculations()
+                .RunoffByWtCurveNumberAssumedInitial(new DoubleValue(6.0, eUnits.kInches), pairs, runoff);
+
+            Assert.True(result.Result, result.ErrorMessage);
+            Assert.Equal(0.2505, runoff.CurValue, 4);
+        }
+
+        [Fact]
         public void TravelTimeChannelFlow_UsesManningVelocity()
         {
             // R = 10 / 10 = 1 ft, V = 1.49 * 1 * 0.1 / 0.05 = 2.98 ft/s, 2980 ft take 1000 s.
