@@ -195,10 +195,12 @@ namespace Autodesk
 
                 List<Thread> tList = new List<Thread>();
                 Difference[] tRoller = new Difference[ThreadCount];
+                String[] tErrors = new String[ThreadCount];
                 for (int i = 0; i < ThreadCount; i++)
                 {
                     // Local intances used for threads      
                     Difference tempRoller;
+                    Int32 tempIndex = i;
                     Int64 FileStart = sw * i - BlockSize;
                     Int64 FileEnd;
                     if (i == 0)
@@ -214,7 +216,7 @@ namespace Autodesk
                     tRoller[i].BeginRollFromOffset(DerivativeFilePath, FileStart, FileEnd, FileBufferSizeInMegs);
 
                     tempRoller = tRoller[i];
-                    Thread t = new Thread(() => ThreadCode(ref OutputStream, objSignature, tempRoller, FileBufferSizeInMegs, strInstructionFilePath, LoadIntoMemory, objSignatureStream));
+                    Thread t = new Thread(() => tErrors[tempIndex] = ThreadCode(ref OutputStream, objSignature, tempRoller, FileBufferSizeInMegs, strInstructionFilePath, LoadIntoMemory, objSignatureStream));
                     t.Start();
 
                     tList.Add(t);
@@ -235,6 +237,15 @@ namespace Autodesk
                 {
                     // Close file stream
                     tRoller[i].ZeroOutInputFile();
+                }
+
+                foreach (var tError in tErrors)
+                {
+                    if (tError != "Success")
+                    {
+                        Result.Code = -1;
+                        Result.Description = tError;
+                    }
                 }
 
             }
