@@ -86,6 +86,30 @@ namespace Autodesk.Tests
         }
 
         [Fact]
+        public void ConvertedPreprocessedPatchKeepsItsPostProcessInfo()
+        {
+            foreach (var name in new[] { "v1", "v2" })
+            {
+                using (var zip = new Ionic.Zip.ZipFile())
+                {
+                    zip.AddEntry("body.bin", Enumerable.Range(0, 9000).Select(i => (byte)(i % 251)).ToArray());
+                    zip.AddEntry(name + ".txt", name);
+                    zip.Save(PathOf(name + ".f3d"));
+                }
+            }
+
+            string error = null;
+            Assert.True(Wrapper.CreateSignature(PathOf("v1.f3d"), PathOf("v1.sig"), 2048, ref error, _dir, 1, Signature.PrePostProcess.F3D), error);
+            Assert.True(Wrapper.CreatePatch(PathOf("v2.f3d"), PathOf("v1.sig"), PathOf("v2.patch"), 1, ref error, false, _dir, Signature.PrePostProcess.F3D), error);
+            Assert.True(Patch.ConvertPatchToJSON(PathOf("v2.patch"), PathOf("v2.json.zip"), _dir).Code >= 0);
+
+            using (var converted = new Ionic.Zip.ZipFile(PathOf("v2.json.zip")))
+            {
+                Assert.Contains("INFO", converted.EntryFileNames);
+            }
+        }
+
+        [Fact]
         public void BackgroundApplyReportsAFailedJsonPatch()
         {
             var original = new byte[16 * 1024];

@@ -1604,6 +1604,7 @@ namespace Autodesk
 
             string strDerivedFile = null;
             string strInstructionFile = null;
+            string strInfoFile = null;
             string tmpPath = null;
             string outFolder = null;
             string outInstructions = "";
@@ -1683,7 +1684,7 @@ namespace Autodesk
                             }
                             else if (FileName.ToLower() == "info")
                             {
-                                Path.Combine(tmpPath, FileName);
+                                strInfoFile = Path.Combine(tmpPath, FileName);
                             }
                             else
                             {
@@ -1819,6 +1820,10 @@ namespace Autodesk
                     zip.CompressionLevel = Ionic.Zlib.CompressionLevel.Level6;
                     zip.AddFile(outFile, ".").FileName = "patch.bin";
                     zip.AddFile(outJSONFile, ".").FileName = "instructions.json";
+                    if (!String.IsNullOrEmpty(strInfoFile))
+                    {
+                        zip.AddFile(strInfoFile, ".").FileName = "INFO";
+                    }
 
                     zip.UseZip64WhenSaving = Zip64Option.AsNecessary;
 
