@@ -1099,7 +1099,8 @@ namespace Autodesk
                     for (int i = 0; i < SourceFiles.Length; i++)
                     {
                         FileInfo f = SourceFiles[i];
-                        if (strPreProcessedFileSHA1 == SHA1[i].ToUpper() | UsingPreprocessedFile)
+                        // Preprocessed files cannot match the header's checksum: header line k takes source file k.
+                        if (UsingPreprocessedFile ? i == Multiplier.Count : strPreProcessedFileSHA1 == SHA1[i].ToUpper())
                         {
 
                             blnVersionFound = true;
