@@ -1047,14 +1047,13 @@ namespace Autodesk
                 var Multiplier = new List<Int32>();
                 var oFileInfoDic = new StringDictionary();
                 var StreamCount = 0;
+                var SHA1 = new String[SourceFiles.Length];
+                for (int i = 0; i < SourceFiles.Length; i++)
+                {
+                    SHA1[i] = CommonFunctions.GetFileSHA1(SourceFiles[i].FullName);
+                }
                 while (strDerivedFileLine.StartsWith("*"))
                 {
-                    var SHA1 = new String[SourceFiles.Length];
-                    for (int i = 0; i < SourceFiles.Length; i++)
-                    {
-                        SHA1[i] = CommonFunctions.GetFileSHA1(SourceFiles[i].FullName);
-                    }
-
                     if (strDerivedFileLine.Split('|').Length > 3)
                     {
                         OriginalFileCreationTime = Convert.ToDateTime(strDerivedFileLine.Split('|')[2]);
