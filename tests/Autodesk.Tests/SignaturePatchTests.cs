@@ -36,8 +36,10 @@ namespace Autodesk.Tests
             Assert.True(new FileInfo(PathOf("v2.patch")).Length < changed.Length / 4);
         }
 
-        [Fact]
-        public void PatchFromTwoSignaturesIsRebuiltFromBothSources()
+        [Theory]
+        [InlineData(false)]
+        [InlineData(true)]
+        public void PatchFromTwoSignaturesIsRebuiltFromBothSources(bool preprocessedSources)
         {
             var first = new byte[32 * 1024];
             var second = new byte[32 * 1024];
@@ -54,30 +56,7 @@ namespace Autodesk.Tests
             var created = new Patch().CreatePatch(PathOf("v2.bin"), new[] { PathOf("a.sig"), PathOf("b.sig") }, PathOf("v2.patch"), 1, false, _dir);
             Assert.True(created.Code >= 0, created.Description);
             var sources = new[] { new FileInfo(PathOf("a.bin")), new FileInfo(PathOf("b.bin")) };
-            var applied = new Patch().ApplyPatch(PathOf("v2.rebuilt"), PathOf("v2.patch"), ref sources, _dir);
-
-            Assert.True(applied.Code >= 0, applied.Description);
-            Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
-        }
-
-        [Fact]
-        public void PatchFromTwoSignaturesIsRebuiltFromPreprocessedSources()
-        {
-            var first = new byte[32 * 1024];
-            var second = new byte[32 * 1024];
-            new Random(1).NextBytes(first);
-            new Random(2).NextBytes(second);
-            var changed = first.Take(16 * 1024).Concat(second.Skip(16 * 1024)).ToArray();
-            File.WriteAllBytes(PathOf("a.bin"), first);
-            File.WriteAllBytes(PathOf("b.bin"), second);
-            File.WriteAllBytes(PathOf("v2.bin"), changed);
-
-            string error = null;
-            Assert.True(Wrapper.CreateSignature(PathOf("a.bin"), PathOf("a.sig"), 2048, ref error, _dir), error);
-            Assert.True(Wrapper.CreateSignature(PathOf("b.bin"), PathOf("b.sig"), 2048, ref error, _dir), error);
-            Assert.True(new Patch().CreatePatch(PathOf("v2.bin"), new[] { PathOf("a.sig"), PathOf("b.sig") }, PathOf("v2.patch"), 1, false, _dir).Code >= 0);
-            var sources = new[] { new FileInfo(PathOf("a.bin")), new FileInfo(PathOf("b.bin")) };
-            var applied = new Patch().ApplyPatch(PathOf("v2.rebuilt"), PathOf("v2.patch"), ref sources, _dir, true);
+            var applied = new Patch().ApplyPatch(PathOf("v2.rebuilt"), PathOf("v2.patch"), ref sources, _dir, preprocessedSources);
 
             Assert.True(applied.Code >= 0, applied.Description);
             Assert.Equal(changed, File.ReadAllBytes(PathOf("v2.rebuilt")));
